@@ -1,0 +1,10 @@
+namespace Connector.CryptoExchanges.BTSE.Services
+{
+    /// <summary>
+    /// Holds no members, so it offers nothing yet.
+    /// </summary>
+    internal class RestPrivateService
+    {
+
+    }
+}

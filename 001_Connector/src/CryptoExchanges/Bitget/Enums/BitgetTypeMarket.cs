@@ -1,0 +1,11 @@
+namespace Connector.CryptoExchanges.Bitget.Enums
+{
+    /// <summary>
+    /// Market kind for Bitget.
+    /// </summary>
+    public enum BitgetTypeMarket
+    {
+        Spot,
+        Future
+    }
+}

@@ -1,0 +1,42 @@
+using Connector.CryptoExchanges.Freedom.Enums;
+using Freedom.Net.Enums;
+using Newtonsoft.Json;
+using BelbeNor;
+
+namespace Connector.CryptoExchanges.Freedom.Models
+{
+    /// <summary>
+    /// Статический класс для преобразования данных
+    /// </summary>
+    public static class FreedomHelpers
+    {
+        /// <summary>
+        /// Конвертировать из секунд в дату
+        /// </summary>
+        /// <param name="date">Дата</param>
+        /// <returns> Дата </returns>
+        public static DateTime ConvertFromSeconds(this int date)
+        {
+            // The input is read as Unix seconds in UTC. Example: 86400 gives 2 January 1970 00:00
+            // UTC.
+            DateTime dtDateTime = new(1970, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc);
+
+            dtDateTime = dtDateTime.AddSeconds(date);
+
+            return dtDateTime;
+        }
+
+        /// <summary>
+        /// Time frames with no case here, and unknown ones, fall back to one minute.
+        /// </summary>
+        public static FreedomKlineInterval ConvertToFreedomInterval(EnumTimeFrameDownLoad timeFrame) => timeFrame switch
+        {
+            EnumTimeFrameDownLoad.T1 => FreedomKlineInterval.OneMinutes,
+            EnumTimeFrameDownLoad.T2 => FreedomKlineInterval.FiveMinutes,
+            EnumTimeFrameDownLoad.T4 => FreedomKlineInterval.OneHour,
+            EnumTimeFrameDownLoad.T6 => FreedomKlineInterval.OneDay,
+            EnumTimeFrameDownLoad.T9 => FreedomKlineInterval.SevenDays,
+            _ => FreedomKlineInterval.OneMinutes,
+        };
+    }
+}

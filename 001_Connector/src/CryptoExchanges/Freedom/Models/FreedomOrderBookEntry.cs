@@ -1,0 +1,26 @@
+using Connector.CryptoExchanges.Freedom.Enums;
+
+namespace Connector.CryptoExchanges.Freedom.Models
+{
+    /// <summary>
+    /// In a Deleted list Quantity is 0. The socket service never sets Side, so it keeps its
+    /// default.
+    /// </summary>
+    public class FreedomOrderBookEntry
+    {
+        /// <summary>
+        /// Цена
+        /// </summary>
+        public double Price { get; set; }
+
+        /// <summary>
+        /// Суммарный объем доступный для торговли
+        /// </summary>
+        public double Quantity { get; set; }
+
+        /// <summary>
+        /// Направление ордера второй стакан
+        /// </summary>
+        public FreedomSideAlgo Side { get; set; }
+    }
+}

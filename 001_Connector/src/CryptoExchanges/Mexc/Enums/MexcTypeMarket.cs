@@ -1,0 +1,18 @@
+namespace Connector.CryptoExchanges.Mexc.Enums
+{
+    /// <summary>
+    /// Типы рынков поддерживаемых коннектором для Algo.
+    /// </summary>
+    public enum MexcTypeMarket
+    {
+        /// <summary>
+        /// Спотовый рынок.
+        /// </summary>
+        Spot,
+        
+        /// <summary>
+        /// Фьючерсный рынок.
+        /// </summary>
+        Future
+    }
+}

@@ -1,0 +1,24 @@
+using Invia.Net.Enums;
+using BelbeNor;
+
+namespace Connector.Drateza.Heplers;
+
+public static class InviaHelper
+{
+    /// <summary>
+    /// Only the one-minute, hour, day, week and month timeframes are mapped; any other value falls
+    /// back to one minute.
+    /// </summary>
+    public static InviaKlineInterval ConvertToInviaInterval(EnumTimeFrameDownLoad timeFrame)
+    {
+        return timeFrame switch
+        {
+            EnumTimeFrameDownLoad.tfMin1 => InviaKlineInterval.OneMinute,
+            EnumTimeFrameDownLoad.tfHour1 => InviaKlineInterval.OneHour,
+            EnumTimeFrameDownLoad.tfDay1 => InviaKlineInterval.OneDay,
+            EnumTimeFrameDownLoad.tfWeek1 => InviaKlineInterval.OneWeek,
+            EnumTimeFrameDownLoad.tfMonth1 => InviaKlineInterval.OneMonth,
+            _ => InviaKlineInterval.OneMinute
+        };
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Windows.Data;
+using System.Globalization;
+
+namespace Adapter.Convertors
+{
+
+    [ValueConversion(sourceType: typeof(DateTime), targetType: typeof(string))]
+    public class ConvertorString : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var s = System.Convert.ToDouble(value).ToString("F8").TrimEnd('0');
+
+            // After the zeros are cut, zero in any culture leaves "0." or "0,", not "0", so those
+            // forms fall through to the next step. They end up shown as "0" rather than as an
+            // empty string.
+            if (s == "0" || s == "0.0" || s == "0,0")
+                return "";
+
+            // This removes the separator left behind by a whole number. For example, "2." becomes
+            // "2".
+            return s.TrimEnd('.').TrimEnd(',');
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value as string;
+        }
+    }
+}

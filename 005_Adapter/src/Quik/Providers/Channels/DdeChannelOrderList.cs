@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using Adapter.Config;
+using Adapter.Quik.Model.Tables;
+using Adapter.Quik.Providers.XlDde;
+using BelbeNor;
+using BelbeNor.Table;
+
+namespace Adapter.Quik.Providers.Channels;
+
+/// <summary>
+///   Список заявок
+/// </summary>
+internal class DdeChannelOrderList : XlDdeChannel
+{
+    private QuikClass _staticQuik;
+
+    public DdeChannelOrderList(QuikClass staticQuik)
+    {
+        _staticQuik = staticQuik;
+    }
+
+    /// <summary>
+    /// Each row becomes one order. Date and time are collected separately and combined after all
+    /// cells have been read.
+    /// </summary>
+    protected override void ProcessTable(XlTable xt, string topic)
+    {
+        try
+        {
+            for (var r = 0; r < xt.Rows; r++)
+            {
+                IOrders dmn = new OrderModel();
+                var timeOrders = "";
+                var dataOders = "";
+                var listHead = new List<string>();
+                for (var j = 0; j < xt.Columns; j++)
+                {
+                    // Every cell is read in column order so that the reader stays aligned with
+                    // Head.
+                    xt.ReadValue(XlTable.BlockType.Bad);
+                    if (Head.Count == 0 && r == 0)
+                    {
+                        dmn = null;
+                        listHead.Add(xt.StringValue);
+                        continue;
+                    }
+
+                    if (IsSend(xt))
+                    {
+                        try
+                        {
+                            //   Account 
+                            if (Head[j] == "ACCOUNT")
+                                dmn.Account = xt.StringValue;
+                            //   SecCode 
+                            if (Head[j] == "SECCODE")
+                                dmn.Symbol = xt.StringValue;
+                            //   ClassCode 
+                            if (Head[j] == "CLASSCODE")
+                                dmn.ClassCode = xt.StringValue;
+                            //   OrderNum 
+                            if (Head[j] == "ORDERNUM")
+                                dmn.OrderId = xt.ValueType.ToString().ToUpper() == "FLOAT"
+                                    ? ((long)xt.FloatValue).ToString()
+                                    : xt.StringValue;
+                            //   BuySell 
+                            if (Head[j] == "BUYSELL")
+                                dmn.Operation = xt.StringValue == "B" ? EnumOperation.Buy : EnumOperation.Sell;
+                            //   Balance 
+                            if (Head[j] == "BALANCE")
+                                dmn.QuantityRemaining = (int)xt.FloatValue;
+                            //   Price 
+                            if (Head[j] == "PRICE")
+                                dmn.Price = xt.FloatValue;
+                            //   Qty 
+                            if (Head[j] == "QTY")
+                                dmn.Quantity = (int)xt.FloatValue;
+                            //   Status 
+                            if (Head[j] == "STATUS")
+                            {
+                                // English and Russian status texts map to the same enum values.
+                                // Any other text leaves Status at its default.
+                                if (xt.StringValue == "FILLED")
+                                    dmn.Status = EnumOrderStatus.Matched;
+                                if (xt.StringValue == "KILLED")
+                                    dmn.Status = EnumOrderStatus.Cancelled;
+
+                                if (xt.StringValue == "ACTIVE")
+                                    dmn.Status = EnumOrderStatus.Active;
+                                if (xt.StringValue == "Исполнена")
+                                    dmn.Status = EnumOrderStatus.Matched;
+
+                                if (xt.StringValue == "Снята")
+                                    dmn.Status = EnumOrderStatus.Cancelled;
+
+                                if (xt.StringValue == "Активна")
+                                    dmn.Status = EnumOrderStatus.Active;
+                            }
+                            //   ORDERDATE таблица   
+                            if (Head[j] == "ORDERDATE") dataOders = xt.StringValue;
+                            //   ORDERTIME таблица   
+                            if (Head[j] == "ORDERTIME") timeOrders = ConfigTermins.GetTime(xt.StringValue);
+                            //   ClientCode
+                            if (Head[j] == "CLIENTCODE")
+                                dmn.ClientCode = xt.StringValue;
+                            //   TransId
+                            if (Head[j] == "TRANSID")
+                                dmn.UserId = ((int)xt.FloatValue).ToString();
+                        }
+                        catch (ArgumentOutOfRangeException)
+                        {
+                            SendMessage(Cfg.DdeChannelOrders +
+                                        " \"Таблица заявок\" в разных терминалах настроены по разному. \n\rДля правильной настройки таблице ознакомьтесь с инструкцией.\n\rНеобходимо чтоб название и количество выводимых параметров совпадало.");
+                        }
+                        catch (Exception error)
+                        {
+                            SendMessage(Cfg.DdeChannelOrders + " " + error.Message + " Значение=" + Head[j]);
+                        }
+                    }
+                    else
+                    {
+                        dmn = null;
+                    }
+                }
+
+                if (dmn != null)
+                {
+                   // Time is built as "date time". If ORDERDATE or ORDERTIME is missing, the empty
+                   // part is still joined by a space.
+                   dmn.Time = ConfigTermins.ConvertToDateAndTime(dataOders + " " + timeOrders);
+                    _staticQuik.BaseMon.Raise_AddOrders(dmn, _staticQuik);
+                }
+
+                // Head is set only from the header row of the first table.
+                if (listHead.Count > 0) Head = new List<string>(listHead);
+            }
+        }
+        catch (Exception error)
+        {
+            SendMessage(Cfg.DdeChannelOrders + " " + error.Message);
+        }
+    }
+
+    private void SendMessage(string mes)
+    {
+        if (!_isShowMessage)
+        {
+            _staticQuik.BaseMon.Raise_OnSomething(mes, true);
+            _isShowMessage = true;
+        }
+    }
+
+    public override void Disconnected(bool isConnected)
+    {
+        QuikUtil.StartDDE();
+    }
+}
