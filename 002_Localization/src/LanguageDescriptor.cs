@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Markup;
 
-namespace Localization
+namespace PRIVALIN.Resources
 {
     public class LanguageDescriptor
     {

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 
-namespace Localization
+namespace PRIVALIN.Resources
 {
     public static class LanguageModel
     {

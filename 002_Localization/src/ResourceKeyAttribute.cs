@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 
-namespace Localization
+namespace PRIVALIN.Resources
 {
     /// <summary>
     /// Placed on enum members. ResourceId names the resource that holds the member's display text.

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Windows.Data;
 using System.Windows;
 
-namespace Localization
+namespace PRIVALIN.Resources
 {
     public class ResourceKeyConverter : IValueConverter
     {
