@@ -1,4 +1,3 @@
-using ETSPro;
 using System;
 using System.Windows;
 using System.Xml.Serialization;

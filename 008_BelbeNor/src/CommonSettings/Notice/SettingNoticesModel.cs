@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using BelbeNor.CommonSettings.Robot;
 
 namespace BelbeNor.CommonSettings.Notice;
 

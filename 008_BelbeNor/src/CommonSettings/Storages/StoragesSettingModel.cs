@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using ETS_InterfaceStorageHistory;
 
 namespace BelbeNor.CommonSettings.Storages
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using BelbeNor.Enums;
 
 namespace BelbeNor.CommonSettings.Terminals
 {

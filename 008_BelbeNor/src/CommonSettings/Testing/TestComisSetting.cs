@@ -1,5 +1,4 @@
 using System;
-using ETSPro;
 using BelbeNor.Config;
 using System.Runtime.Serialization;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using ETSPro.Annotations;
 using BelbeNor.Config;
 
 namespace BelbeNor.CommonSettings.Trading

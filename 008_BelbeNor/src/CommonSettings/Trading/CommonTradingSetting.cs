@@ -1,4 +1,3 @@
-using ETSPro;
 using BelbeNor.Config;
 using System;
 using System.Runtime.Serialization;

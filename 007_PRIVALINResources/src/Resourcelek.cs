@@ -1,0 +1,100 @@
+namespace PRIVALIN.Resources
+{
+    /// <summary>
+    /// Keys of the 008 BelbeNor enum members (ResourceKey attributes name them with nameof); each value is its member name.
+    /// </summary>
+    public static class Resourcelek
+    {
+        public static readonly string LECKCandle = "LECKCandle";
+        public static readonly string LECKQsh = "LECKQsh";
+        public static readonly string LECKClasterTime = "LECKClasterTime";
+        public static readonly string LECKNotUseKey = "LECKNotUseKey";
+        public static readonly string LECKFixKey = "LECKFixKey";
+        public static readonly string LECKMoneyKey = "LECKMoneyKey";
+        public static readonly string LECKPercentKey = "LECKPercentKey";
+        public static readonly string LECKFromVolume = "LECKFromVolume";
+        public static readonly string LERKChangeByAccountKey = "LERKChangeByAccountKey";
+        public static readonly string LERKDrowDawnByAccountKey = "LERKDrowDawnByAccountKey";
+        public static readonly string LERKDrowDawnKey = "LERKDrowDawnKey";
+        public static readonly string LERKDrowDawnFixKey = "LERKDrowDawnFixKey";
+        public static readonly string LERKDrowDawnRealKey = "LERKDrowDawnRealKey";
+        public static readonly string LERKProfitKey = "LERKProfitKey";
+        public static readonly string LERKProfitFixKey = "LERKProfitFixKey";
+        public static readonly string LERKProfitRealKey = "LERKProfitRealKey";
+        public static readonly string LERKTrallingProfitKey = "LERKTrallingProfitKey";
+        public static readonly string LERKDefenseProfitKey = "LERKDefenseProfitKey";
+        public static readonly string LERKTrallingProfitRealKey = "LERKTrallingProfitRealKey";
+        public static readonly string LERKDefenseProfitFactKey = "LERKDefenseProfitFactKey";
+        public static readonly string LERKTrallingProfitFixKey = "LERKTrallingProfitFixKey";
+        public static readonly string LERKDefenseProfitFixKey = "LERKDefenseProfitFixKey";
+        public static readonly string LERKCountTradesKey = "LERKCountTradesKey";
+        public static readonly string LERKCountLossTradesKey = "LERKCountLossTradesKey";
+        public static readonly string LERKCountLossTradesSeriesKey = "LERKCountLossTradesSeriesKey";
+        public static readonly string LERKCountProfitTradesSeriesKey = "LERKCountProfitTradesSeriesKey";
+        public static readonly string LERKLossByPeriodKey = "LERKLossByPeriodKey";
+        public static readonly string LERKCountTradesSeriesByPeriodKey = "LERKCountTradesSeriesByPeriodKey";
+        public static readonly string LERKProfitByPeriodKey = "LERKProfitByPeriodKey";
+        public static readonly string LERKCounProfitTradesByPeriodKey = "LERKCounProfitTradesByPeriodKey";
+        public static readonly string LERAPauseSecondsKey = "LERAPauseSecondsKey";
+        public static readonly string LERAPauseBarsKey = "LERAPauseBarsKey";
+        public static readonly string LERAStopToEndDayKey = "LERAStopToEndDayKey";
+        public static readonly string LERAStopToEndTimeRiskKey = "LERAStopToEndTimeRiskKey";
+        public static readonly string LERTCKMoneyKey = "LERTCKMoneyKey";
+        public static readonly string LERTCKMoneyRealKey = "LERTCKMoneyRealKey";
+        public static readonly string LERTCKRublesKey = "LERTCKRublesKey";
+        public static readonly string LERTCKPercentsKey = "LERTCKPercentsKey";
+        public static readonly string LERTCKStepsKey = "LERTCKStepsKey";
+        public static readonly string LERTCKCountKey = "LERTCKCountKey";
+        public static readonly string LESOKStopOrderNotUseKey = "LESOKStopOrderNotUseKey";
+        public static readonly string LESOKStopLimitKey = "LESOKStopLimitKey";
+        public static readonly string LESOKTakeProfitLimitOrderKey = "LESOKTakeProfitLimitOrderKey";
+        public static readonly string LESOKLinkedOrderKey = "LESOKLinkedOrderKey";
+        public static readonly string LESOKTrallingProfitKey = "LESOKTrallingProfitKey";
+        public static readonly string LESOKStopAndTrallinProfitKey = "LESOKStopAndTrallinProfitKey";
+        public static readonly string LESTPSCMKMiddlePriceKey = "LESTPSCMKMiddlePriceKey";
+        public static readonly string LESTPSCMKSignalPriceKey = "LESTPSCMKSignalPriceKey";
+        public static readonly string LESTPSCMKTradePriceKey = "LESTPSCMKTradePriceKey";
+        public static readonly string LESTKUnknownKey = "LESTKUnknownKey";
+        public static readonly string LESTKStockKey = "LESTKStockKey";
+        public static readonly string LESTKFuturesKey = "LESTKFuturesKey";
+        public static readonly string LETAKOpenKey = "LETAKOpenKey";
+        public static readonly string LETAKCloseKey = "LETAKCloseKey";
+        public static readonly string LETAKOpenAndCloseKey = "LETAKOpenAndCloseKey";
+        public static readonly string LETAKKillAndClose = "LETAKKillAndClose";
+        public static readonly string LETFKNotUseKey = "LETFKNotUseKey";
+        public static readonly string LETFKTickKey = "LETFKTickKey";
+        public static readonly string LETFKSecondKey = "LETFKSecondKey";
+        public static readonly string LETFKMinuteKey = "LETFKMinuteKey";
+        public static readonly string LETFKDayKey = "LETFKDayKey";
+        public static readonly string LETFKWeekKey = "LETFKWeekKey";
+        public static readonly string LETFKMonthKey = "LETFKMonthKey";
+        public static readonly string LETFKDomQshKey = "LETFKDomQshKey";
+        public static readonly string LETFKAllTimeFrameKey = "LETFKAllTimeFrameKey";
+        public static readonly string LETDKTicksKey = "LETDKTicksKey";
+        public static readonly string LETDKMinutes1Key = "LETDKMinutes1Key";
+        public static readonly string LETDKMinutes5Key = "LETDKMinutes5Key";
+        public static readonly string LETDKMinutes10Key = "LETDKMinutes10Key";
+        public static readonly string LETDKMinutes15Key = "LETDKMinutes15Key";
+        public static readonly string LETDKMinutes30Key = "LETDKMinutes30Key";
+        public static readonly string LETDKHour1Key = "LETDKHour1Key";
+        public static readonly string LETDKHour2Key = "LETDKHour2Key";
+        public static readonly string LETDKHour4Key = "LETDKHour4Key";
+        public static readonly string LETDKDayKey = "LETDKDayKey";
+        public static readonly string LETDKWeekKey = "LETDKWeekKey";
+        public static readonly string LETDKMonthKey = "LETDKMonthKey";
+        public static readonly string LETMKRealKey = "LETMKRealKey";
+        public static readonly string LETMKDebugKey = "LETMKDebugKey";
+        public static readonly string LETTKLongKey = "LETTKLongKey";
+        public static readonly string LETTKShortKey = "LETTKShortKey";
+        public static readonly string LETTKLongAndShortKey = "LETTKLongAndShortKey";
+        public static readonly string LETCKPricePointsKey = "LETCKPricePointsKey";
+        public static readonly string LETCKPercentsKey = "LETCKPercentsKey";
+        public static readonly string LETCKPriceCurrencyKey = "LETCKPriceCurrencyKey";
+        public static readonly string LETOKMarketKey = "LETOKMarketKey";
+        public static readonly string LETOKLimitKey = "LETOKLimitKey";
+        public static readonly string LETPMKLastPriceKey = "LETPMKLastPriceKey";
+        public static readonly string LETPMKBidForBuyOfferForSellKey = "LETPMKBidForBuyOfferForSellKey";
+        public static readonly string LETPMKBidForSellOfferForBuyKey = "LETPMKBidForSellOfferForBuyKey";
+        public static readonly string LETPMKPriceLastOrderKey = "LETPMKPriceLastOrderKey";
+    }
+}
