@@ -38,6 +38,8 @@ namespace BelbeNor.Table
     /// Размер лота
     /// </summary>
     EnumPosLot PosLot { get; }
+    ISecurity Security { get; set; }
+    double BalanceMoney { get; set; }
   }
   #endregion
 }
