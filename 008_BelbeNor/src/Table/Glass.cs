@@ -21,6 +21,11 @@ namespace BelbeNor.Table
         public DateTime SendTimeUpdateLocal { get; set; }
         public DateTime LasTimeUpdateUtc { get; set; }
         public DateTime AnswerTimeUpdateLocal { get; set; }
+
+        /// <summary>
+        /// Set when a view shows QuotationsFull.
+        /// </summary>
+        public bool IsFromObsCol { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,9 @@
+namespace BelbeNor.Robot
+{
+    /// <summary>
+    /// Statistics of a robot's deals.
+    /// </summary>
+    public interface IStatistic
+    {
+    }
+}
