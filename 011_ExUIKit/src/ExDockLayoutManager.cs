@@ -14,7 +14,7 @@ namespace Ex.UI.Kit
     /// </summary>
     public class ExDockLayoutManager : DockLayoutManager
     {
-        public static readonly DependencyProperty AddTabProperty
+        public static readonly DependencyProperty AddTabCommandProperty
           = DependencyProperty.Register(nameof(AddTabCommand), typeof(RoutedCommand), typeof(ExDockLayoutManager),
               new FrameworkPropertyMetadata(new RoutedCommand(nameof(AddTabCommand), typeof(ExDockLayoutManager))));
 
@@ -39,8 +39,8 @@ namespace Ex.UI.Kit
         #region AddTabCommand
         public RoutedCommand AddTabCommand
         {
-            get => (RoutedCommand)GetValue(AddTabProperty);
-            set => SetValue(AddTabProperty, value);
+            get => (RoutedCommand)GetValue(AddTabCommandProperty);
+            set => SetValue(AddTabCommandProperty, value);
         }
         #endregion
 

@@ -1,5 +1,7 @@
 namespace Ex.UI.Kit
 {
+    using System.Collections.ObjectModel;
+    using System.Collections.Specialized;
     using System.Windows;
     using System.Windows.Controls;
 
@@ -59,6 +61,44 @@ namespace Ex.UI.Kit
         public static readonly DependencyProperty HeaderCellPaddingProperty = DependencyProperty.Register(
             "HeaderCellPadding",
             typeof(Thickness), typeof(ExSimpleTable), new FrameworkPropertyMetadata(new Thickness(8, 4, 8, 4)));
+
+        /// <summary>
+        /// Heights of the table's top and bottom areas, for its template.
+        /// </summary>
+        public static readonly DependencyProperty topHeightProperty = DependencyProperty.Register("topHeight",
+            typeof(double), typeof(ExSimpleTable), new FrameworkPropertyMetadata(0.0));
+
+        public static readonly DependencyProperty bottomHeightProperty = DependencyProperty.Register("bottomHeight",
+            typeof(double), typeof(ExSimpleTable), new FrameworkPropertyMetadata(0.0));
+
+        /// <summary>
+        /// Columns given in markup; each one added becomes a grid column in the same place.
+        /// </summary>
+        public ObservableCollection<ExSimpleTableColumnDefinition> ColumnDefinitions { get; } =
+            new ObservableCollection<ExSimpleTableColumnDefinition>();
+
+        public ExSimpleTable()
+        {
+            ColumnDefinitions.CollectionChanged += (s, e) =>
+            {
+                AutoGenerateColumns = false;
+                if (e.Action == NotifyCollectionChangedAction.Add)
+                    for (var i = 0; i < e.NewItems.Count; i++)
+                        Columns.Insert(e.NewStartingIndex + i, ((ExSimpleTableColumnDefinition)e.NewItems[i]).CreateColumn());
+            };
+        }
+
+        public double topHeight
+        {
+            get { return (double)this.GetValue(topHeightProperty); }
+            set { this.SetValue(topHeightProperty, value); }
+        }
+
+        public double bottomHeight
+        {
+            get { return (double)this.GetValue(bottomHeightProperty); }
+            set { this.SetValue(bottomHeightProperty, value); }
+        }
 
         public string ContentCheckBoxHeader
         {

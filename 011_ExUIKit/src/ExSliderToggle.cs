@@ -50,7 +50,7 @@ namespace Ex.UI.Kit
         public static readonly DependencyProperty ContentMarginProperty =
             DependencyProperty.Register("ContentMargin", typeof(Thickness), typeof(ExSliderToggle));
         
-        public static readonly DependencyProperty SelectedGreenChangedCommandProperty = 
+        public static readonly DependencyProperty SelectedGreenValueCommandProperty = 
             DependencyProperty.Register("SelectedGreenValueCommand", typeof(RoutedCommand), typeof(ExSliderToggle)
                                         , new FrameworkPropertyMetadata{ DefaultValue = new RoutedCommand("SelectedGreenValueCommand", typeof(ExSliderToggle)),
                                                                          BindsTwoWayByDefault = true,
@@ -86,8 +86,8 @@ namespace Ex.UI.Kit
 
         public RoutedCommand SelectedGreenValueCommand
         {
-            get => (RoutedCommand)GetValue(SelectedGreenChangedCommandProperty);
-            set => SetValue(SelectedGreenChangedCommandProperty, value);
+            get => (RoutedCommand)GetValue(SelectedGreenValueCommandProperty);
+            set => SetValue(SelectedGreenValueCommandProperty, value);
         }
 
         #endregion

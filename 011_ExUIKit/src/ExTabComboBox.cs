@@ -171,10 +171,10 @@ namespace Ex.UI.Kit
         #region SelectedValue
         public RoutedCommand SelectedValueCommand
         {
-            get => (RoutedCommand)GetValue(SelectedChangedCommandProperty);
-            set => SetValue(SelectedChangedCommandProperty, value);
+            get => (RoutedCommand)GetValue(SelectedValueCommandProperty);
+            set => SetValue(SelectedValueCommandProperty, value);
         }
-        public static readonly DependencyProperty SelectedChangedCommandProperty
+        public static readonly DependencyProperty SelectedValueCommandProperty
             = DependencyProperty.Register(nameof(SelectedValueCommand), typeof(RoutedCommand), typeof(ExTabComboBox),
                 new FrameworkPropertyMetadata(new RoutedCommand(nameof(SelectedValueCommand), typeof(ExTabComboBox)))
                 {
