@@ -32,6 +32,14 @@ namespace PRIVALIN.Resources
             SwitchLanguage(Languages[index]);
         }
 
+        /// <summary>
+        /// For the callers' language enums, whose values are the indexes of Languages.
+        /// </summary>
+        public static void SwitchLanguage(Enum language)
+        {
+            SwitchLanguage(Convert.ToInt32(language));
+        }
+
         public static void SwitchLanguage(LanguageDescriptor desc)
         {
             // Remove old language resource
