@@ -1,0 +1,25 @@
+using System.Collections;
+using System.Resources;
+using PRIVALIN.Resources;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    public class LocalizationTests
+    {
+        [Fact]
+        public void LocalizationAssembly_CarriesTheDictionariesLanguageDescriptorLoads()
+        {
+            // LanguageDescriptor.LoadFromResources reads "/Localization;component/Lang/Lang.{culture}.xaml",
+            // which WPF finds as lang/lang.{culture}.baml in Localization.g.resources (ResourceDictionary itself can't run here).
+            var assembly = typeof(ResourceKeyAttribute).Assembly;
+            Assert.Equal("Localization", assembly.GetName().Name);
+            var names = new List<string>();
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream("Localization.g.resources")))
+                foreach (DictionaryEntry entry in reader)
+                    names.Add((string)entry.Key);
+            Assert.Contains("lang/lang.ru-ru.baml", names);
+            Assert.Contains("lang/lang.en-us.baml", names);
+        }
+    }
+}
