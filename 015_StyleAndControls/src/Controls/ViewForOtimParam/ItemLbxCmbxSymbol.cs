@@ -29,5 +29,4 @@ namespace StyleAndControls.Controls.ViewForOtimParam
 
         internal static string Text(ComboBox box) => string.IsNullOrEmpty(box.Text) ? null : box.Text;
     }
-
 }
