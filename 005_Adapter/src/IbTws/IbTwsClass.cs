@@ -681,7 +681,7 @@ namespace Adapter.IbTws
                     order.LmtPrice = paramOfTransaction.Price;
                     order.OrderType = TypeOrderTwsEnum.LMT.ToString();
                 }
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewStopOrder)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimit)
                 {
                     order.LmtPrice = paramOfTransaction.StopPriceFilled;
                     order.AuxPrice = paramOfTransaction.StopPrice;

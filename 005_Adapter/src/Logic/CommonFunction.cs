@@ -374,7 +374,7 @@ namespace Adapter.Logic
             transactionParam.Account = brm.Account;
             transactionParam.ClientCode = brm.ClientCode;
             transactionParam.TrandId = transactionParam.TrandId;
-            transactionParam.TypeOrder = EnumTypeTransaction.NewOrderLinkedStop;
+            transactionParam.TypeOrder = EnumTypeTransaction.LinkedOrder;
             // The stop fields replace the operation, symbol, class code and quantity taken from
             // the order above; only the order's price stays in the result.
             transactionParam.Operation = stop.Operation;// можно судить о типе Take и выставленной заявки
@@ -710,7 +710,7 @@ namespace Adapter.Logic
                 }
             }
         }
-        public void Alert(EnumNotice nameSignal, NoticeModel message)
+        public void Alert(EnumNotice nameSignal, NoticeModel message = null)
         {
             // Alerts are dropped while the terminal has no main settings.
             if (AbsTerm.MainSettings == null) return;

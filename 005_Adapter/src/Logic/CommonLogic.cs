@@ -255,33 +255,33 @@ namespace Adapter.Logic
                 par.TrallingProfiotstupUnits = inner.TrallingProfitIsPercentsFromMinMax ? EnumTypeChange.Percentage : EnumTypeChange.Points;
                 par.TrallingProfitSpred = inner.TrallingProfitSpred;
                 par.TrallingProfitSpredUnits = inner.TrallingProfitIsPercentsSpred ? EnumTypeChange.Percentage : EnumTypeChange.Points; 
-                par.TypeOrder = EnumTypeTransaction.Order;
+                par.TypeOrder = EnumTypeTransaction.NewOrder;
                 if (inner.TypeOrders == BelbeNor.Config.CfgBelbeNor.EnumTypeOrders.Stop)
                 {
-                    par.TypeOrder = EnumTypeTransaction.StopOrder;
+                    par.TypeOrder = EnumTypeTransaction.StopLimit;
                 }
 
                 if (inner.TypeOrders == BelbeNor.Config.CfgBelbeNor.EnumTypeOrders.TrallingStop)
                 {
-                    par.TypeOrder = EnumTypeTransaction.TrallingStopOrder;
+                    par.TypeOrder = EnumTypeTransaction.TrallingProfit;
                 }
 
                 // A linked-order type is sent as a combined trailing-stop-or-stop transaction.
                 if (inner.TypeOrders == BelbeNor.Config.CfgBelbeNor.EnumTypeOrders.linkedOrder)
                 {
-                    par.TypeOrder = EnumTypeTransaction.TrallingStopOrStopOrder;
+                    par.TypeOrder = EnumTypeTransaction.StopLimitAndtralling;
                 }
 
                 if (inner.TypeOrders == BelbeNor.Config.CfgBelbeNor.EnumTypeOrders.Market)
                 {
-                    par.TypeOrder = EnumTypeTransaction.Market;
+                    par.TypeOrder = EnumTypeTransaction.NewOrder;
+                    par.IsMarketOrder = true;
                 }
 
-                // The StopLimit order type maps to the Stop transaction, and Stop maps to
-                // StopOrder.
+                // The Stop and StopLimit order types are both sent as a stop-limit transaction.
                 if (inner.TypeOrders == BelbeNor.Config.CfgBelbeNor.EnumTypeOrders.StopLimit)
                 {
-                    par.TypeOrder = EnumTypeTransaction.Stop;
+                    par.TypeOrder = EnumTypeTransaction.StopLimit;
                 }
 
                 par.Comment = inner.Signal;
@@ -883,7 +883,7 @@ namespace Adapter.Logic
                 par.OrderIdForKill = order.UserId;
                 par.Symbol = order.Symbol;
                 par.ClassCode = order.ClassCode;
-                par.TypeOrder = EnumTypeTransaction.Market;
+                par.TypeOrder = EnumTypeTransaction.KillOrder;
 
                 AbsTerm.PreTransactionOrder(par);
             }
@@ -906,10 +906,10 @@ namespace Adapter.Logic
                 par.ClientCode = brm.ClientCode;
                 par.TrandId = 500.ToString();
                 par.StopOrderNumberForKill = stopOrder.Number;
-                par.StopOrderIdForKill = "500";
+                par.StopOrderIdForKill = stopOrder.Id;
                 par.Symbol = stopOrder.Symbol;
                 par.ClassCode = stopOrder.ClassCode;
-                par.TypeOrder = EnumTypeTransaction.Stop;
+                par.TypeOrder = EnumTypeTransaction.KillStopOrder;
 
                 AbsTerm.PreTransactionOrder(par);
             }
@@ -982,7 +982,7 @@ namespace Adapter.Logic
                     _commonFunction.AddNewPersonalLog(brModel, AbsTerm, stopOrder.KillComment);
                     if (brModel.TypeRobot != EnumTradingMode.DemoUnload)
                     {
-                        AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Stop, stopOrder.Number,
+                        AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopOrder.Number,
                             stopOrder.Symbol, stopOrder.ClassCode, stopOrder.Id, AbsTerm, brModel));
                     }
                 }
@@ -1014,7 +1014,7 @@ namespace Adapter.Logic
                         _commonFunction.AddNewPersonalLog(brModel, AbsTerm, trallStopRobot.KillComment);
                         if (brModel.TypeRobot != EnumTradingMode.DemoUnload)
                         {
-                            AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Stop, trallStopRobot.Number,
+                            AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, trallStopRobot.Number,
                                 trallStopRobot.Symbol, trallStopRobot.ClassCode, trallStopRobot.Id, AbsTerm, brModel));
                         }
                     }
@@ -1246,7 +1246,7 @@ namespace Adapter.Logic
 
             // Writes the plain entry leg when a separate order is the chosen entry type or when
             // the deal is emulated.
-            if (TypeOpenOrder(EnumTypeTransaction.Order) || trade.IsPretradeEmulationDeal)
+            if (TypeOpenOrder(EnumTypeTransaction.NewOrder) || trade.IsPretradeEmulationDeal)
             {
                 trade.OpenTradeModel.Date = dt;
                 trade.OpenTradeModel.DateLocal = DateTime.Now;
@@ -1304,7 +1304,7 @@ namespace Adapter.Logic
                     {
                         bool isMarketOrder = manOrders.OrderType == EnumTypeOrder.Market;
                         trade.OpenTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(brmModel,
-                            brmModel.OrderOpenCloseType.OpenManagmentOrders, trade.OpenTradeModel, EnumTypeTransaction.Order, isMarketOrder,
+                            brmModel.OrderOpenCloseType.OpenManagmentOrders, trade.OpenTradeModel, EnumTypeTransaction.NewOrder, isMarketOrder,
                             _inn.ClientCode, _inn.Account, _inn.Direction, _inn.IsCryptoHedge));
                         _commonFunction.AddNewPersonalAndCommonLog(brmModel, AbsTerm, message + ". Id Транзакции = " + trade.OpenTradeModel.Id);
                         AddPersonalTransactionLog(brmModel, AbsTerm, trade);
@@ -1324,7 +1324,7 @@ namespace Adapter.Logic
                 {
                     // выставляем заявки для биржи
                     // стоп заявка на открытие позиции
-                    if (TypeOpenOrder(EnumTypeTransaction.StopOrder))
+                    if (TypeOpenOrder(EnumTypeTransaction.StopLimit))
                     {
                         trade.OpenStopOrderTradeModel.Date = dt;
                         trade.OpenStopOrderTradeModel.DateLocal = DateTime.Now;
@@ -1349,7 +1349,7 @@ namespace Adapter.Logic
                         if (brmModel.TypeRobot != EnumTradingMode.DemoUnload)
                         {
                             trade.OpenStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelStop(brmModel,
-                                brmModel.OrderOpenCloseType.OpenManagmentOrders, trade.OpenStopOrderTradeModel, EnumTypeTransaction.StopOrder, false, true, "", ""));
+                                brmModel.OrderOpenCloseType.OpenManagmentOrders, trade.OpenStopOrderTradeModel, EnumTypeTransaction.StopLimit, false, true, "", ""));
 
                             // добавить в лог персональный и общий 
                             _commonFunction.AddNewPersonalAndCommonLog(brmModel, AbsTerm, message + ". Id Транзакции = " + trade.OpenStopOrderTradeModel.Id);
@@ -1367,7 +1367,7 @@ namespace Adapter.Logic
                     }
 
                     // Выставить трейлинг профит на открытие позиции 
-                    if (TypeOpenOrder(EnumTypeTransaction.TrallingStopOrder))
+                    if (TypeOpenOrder(EnumTypeTransaction.TrallingProfit))
                     {
                         trade.OpenTrallingProfitTradeModel.Date = dt;
                         trade.OpenTrallingProfitTradeModel.DateLocal = DateTime.Now;
@@ -1402,7 +1402,7 @@ namespace Adapter.Logic
                         if (brmModel.TypeRobot != EnumTradingMode.DemoUnload)
                         {
                             trade.OpenTrallingProfitTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelTrallingStop(brmModel,
-                                manOrders, trade.OpenTrallingProfitTradeModel, EnumTypeTransaction.TrallingStopOrder, false, false, "", ""));
+                                manOrders, trade.OpenTrallingProfitTradeModel, EnumTypeTransaction.TrallingProfit, false, false, "", ""));
 
                             // добавить в лог персональный и общий 
                             _commonFunction.AddNewPersonalAndCommonLog(brmModel, AbsTerm, message + ". Id Транзакции = " + trade.OpenTrallingProfitTradeModel.Id);
@@ -1428,7 +1428,7 @@ namespace Adapter.Logic
         private bool TypeOpenOrder(EnumTypeTransaction type)
         {
             // тип заявки для отправки заявки на открытие - отдельная биржевая заявка 
-            if (type == EnumTypeTransaction.Order)
+            if (type == EnumTypeTransaction.NewOrder)
             {
                 // First gate: the entry order is a plain order unless the robot is set for
                 // physical limit orders, or a market or plain-position command forces one.
@@ -1462,7 +1462,7 @@ namespace Adapter.Logic
             }
 
             // With physical limit entries, a stop-limit command still uses a plain order.
-            if (type == EnumTypeTransaction.Order
+            if (type == EnumTypeTransaction.NewOrder
                 && _brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder
                 && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limited)
             {
@@ -1474,7 +1474,7 @@ namespace Adapter.Logic
                 }
             }
 
-            if (EnumTypeTransaction.StopOrder == type)
+            if (EnumTypeTransaction.StopLimit == type)
             {
                 // блок на стоп заявку на открытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.OpenStop
@@ -1494,7 +1494,7 @@ namespace Adapter.Logic
                 }
             }
 
-            if (EnumTypeTransaction.TrallingStopOrder == type)
+            if (EnumTypeTransaction.TrallingProfit == type)
             {
                 // блок на тралинг стоп заявку на открытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.OpenTrallingStop
@@ -1525,7 +1525,7 @@ namespace Adapter.Logic
         private bool TypeCoseOrder(EnumTypeTransaction type)
         {
             // тип заявки для отправки заявки на закрытие - отдельная биржевая заявка
-            if (type == EnumTypeTransaction.Order
+            if (type == EnumTypeTransaction.NewOrder
                     && (!_brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
                         || _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType != EnumTypeOrder.Limited
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.CloseMarketPosition
@@ -1559,7 +1559,7 @@ namespace Adapter.Logic
                 }
             }
 
-            if (type == EnumTypeTransaction.Order
+            if (type == EnumTypeTransaction.NewOrder
                 && _brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
                 && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited)
             {
@@ -1572,7 +1572,7 @@ namespace Adapter.Logic
                 }
             }
 
-            if (EnumTypeTransaction.StopOrder == type)
+            if (EnumTypeTransaction.StopLimit == type)
             {
                 // блок на стоп заявку на закрытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.CloseStop
@@ -1592,7 +1592,7 @@ namespace Adapter.Logic
                 }
             }
 
-            if (EnumTypeTransaction.TrallingStopOrder == type)
+            if (EnumTypeTransaction.TrallingProfit == type)
             {
                 // блок на трэйлинг стоп заявку на закрытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.CloseTrallingStop
@@ -1613,7 +1613,7 @@ namespace Adapter.Logic
             }
 
             // Linked exits are used only with physical limit close settings.
-            if (EnumTypeTransaction.linkedOrder == type)
+            if (EnumTypeTransaction.LinkedOrder == type)
             {
                 // связанные заявки на закрытие позиции
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.LinkedOrders
@@ -1676,7 +1676,7 @@ namespace Adapter.Logic
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
                     trade.CloseStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelStop(_brm,
-                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseStopOrderTradeModel, EnumTypeTransaction.StopOrder, false, false, "", ""));
+                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseStopOrderTradeModel, EnumTypeTransaction.StopLimit, false, false, "", ""));
 
                     // добавить в лог персональный и общий 
                     _commonFunction.AddNewPersonalAndCommonLog(_brm, AbsTerm, message + ". Id Транзакции = " + trade.CloseStopOrderTradeModel.Id + " Инструмент: " + trade.CloseStopOrderTradeModel.Symbol + " " + _dir.ToString() + " " + _oper.ToString());
@@ -1732,7 +1732,7 @@ namespace Adapter.Logic
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
                     trade.CloseTrallingProfitTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelTrallingStop(_brm,
-                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTrallingProfitTradeModel, EnumTypeTransaction.TrallingStopOrder, false,
+                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTrallingProfitTradeModel, EnumTypeTransaction.TrallingProfit, false,
                         _brm.StopOrdersForRobot.TpIsActivationTpAtOnce, "", ""));
 
                     // добавить в лог персональный и общий 
@@ -1797,7 +1797,7 @@ namespace Adapter.Logic
                             par.ParentId = Convert.ToInt32(trade.OpenOrderFromTrallingProfitTradeModel.Id);
                         }
 
-                        par.TypeOrder = EnumTypeTransaction.Order;
+                        par.TypeOrder = EnumTypeTransaction.NewOrder;
                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(par);
 
                         // добавить в лог персональный и общий 
@@ -1805,7 +1805,7 @@ namespace Adapter.Logic
                         AddPersonalTransactionLog(_brm, AbsTerm, trade);
                         // The same parameter object is reused for the second transaction, so only
                         // the order type changes between the two sends.
-                        par.TypeOrder = EnumTypeTransaction.StopOrder;
+                        par.TypeOrder = EnumTypeTransaction.StopLimit;
                         trade.CloseStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(par);
 
                         trade.CloseOrderFromStopOrderTradeModel.Id = trade.CloseStopOrderTradeModel.Id;
@@ -1893,7 +1893,7 @@ namespace Adapter.Logic
                     // Trailing and stop are sent as one transaction. All three exit legs share its
                     // id.
                     trade.CloseTrallingProfitTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelTrallingAndStopLimit(_brm,
-                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTrallingProfitTradeModel, trade.CloseStopOrderTradeModel, EnumTypeTransaction.TrallingStopOrStopOrder, "", ""));
+                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTrallingProfitTradeModel, trade.CloseStopOrderTradeModel, EnumTypeTransaction.StopLimitAndtralling, "", ""));
 
                     // добавить в лог персональный и общий 
                     _commonFunction.AddNewPersonalAndCommonLog(_brm, AbsTerm, message + ". Id Транзакции = " + trade.CloseTrallingProfitTradeModel.Id + " Инструмент: " + trade.CloseTrallingProfitTradeModel.Symbol + " " + _dir.ToString() + " " + _oper.ToString());
@@ -1943,7 +1943,7 @@ namespace Adapter.Logic
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
                     trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
-                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.Order, false,
+                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.NewOrder, false,
                         _inn.ClientCode, _inn.Account, _inn.Direction, _inn.IsCryptoHedge));
 
                     // добавить в лог персональный и общий 
@@ -2062,7 +2062,7 @@ namespace Adapter.Logic
                     if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                     {
                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
-                            _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.Order, _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
+                            _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.NewOrder, _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
                             _inn.ClientCode, _inn.Account, _inn.Direction, _inn.IsCryptoHedge));
 
                         // добавить в лог персональный и общий 
@@ -2120,7 +2120,7 @@ namespace Adapter.Logic
                 {
                     // закрыть позицию по профит - выставить заявку синхронно
                     trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
-                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.Order, _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
+                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.NewOrder, _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
                         _inn.ClientCode, _inn.Account, _inn.Direction, _inn.IsCryptoHedge));
 
                     // добавить в лог персональный и общий 
@@ -2208,7 +2208,7 @@ namespace Adapter.Logic
                     if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                     {
                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
-                            _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.Order, _brm.StopOrdersForRobot.TpSperdIsMarketOrder,
+                            _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.NewOrder, _brm.StopOrdersForRobot.TpSperdIsMarketOrder,
                             _inn.ClientCode, _inn.Account, _inn.Direction, _inn.IsCryptoHedge));
 
                         // добавить в лог персональный и общий 
@@ -2226,7 +2226,7 @@ namespace Adapter.Logic
             if (operComment == CloseFromScript || operComment == CloseTime)
             {
                 // обычное закрытие позиции. 
-                if (TypeCoseOrder(EnumTypeTransaction.Order) || trade.IsPretradeEmulationDeal || operComment == CloseTime)
+                if (TypeCoseOrder(EnumTypeTransaction.NewOrder) || trade.IsPretradeEmulationDeal || operComment == CloseTime)
                 {
                     // установить данные по закрывающей заявке
                     trade.CloseTypeOrder = EnumStopOrders.Order;
@@ -2275,7 +2275,7 @@ namespace Adapter.Logic
                         if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                         {
                             trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
-                                _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.Order, _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market || _inn.IsMarket,
+                                _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.NewOrder, _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market || _inn.IsMarket,
                                 _inn.ClientCode, _inn.Account, _inn.Direction, _inn.IsCryptoHedge));
 
                             // добавить в лог персональный и общий 
@@ -2298,7 +2298,7 @@ namespace Adapter.Logic
                         if (_brm.IsPretradeEmulationEnd)
                         {
                             // закрытие позиции стоп-заявкой 
-                            if (TypeCoseOrder(EnumTypeTransaction.StopOrder))
+                            if (TypeCoseOrder(EnumTypeTransaction.StopLimit))
                             {
                                 trade.CloseTypeOrder = EnumStopOrders.Stop;
                                 trade.CloseStopOrderTradeModel.Date = dt;
@@ -2327,7 +2327,7 @@ namespace Adapter.Logic
                                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                                 {
                                     trade.CloseStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelStop(_brm,
-                                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseStopOrderTradeModel, EnumTypeTransaction.StopOrder, false, true, "", ""));
+                                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseStopOrderTradeModel, EnumTypeTransaction.StopLimit, false, true, "", ""));
 
                                     // добавить в лог персональный и общий 
                                     _commonFunction.AddNewPersonalAndCommonLog(_brm, AbsTerm, message + ". Id Транзакции = " + trade.CloseStopOrderTradeModel.Id);
@@ -2344,7 +2344,7 @@ namespace Adapter.Logic
                             }
 
                             // закрытие позиции связанные заявки 
-                            if (TypeCoseOrder(EnumTypeTransaction.linkedOrder))
+                            if (TypeCoseOrder(EnumTypeTransaction.LinkedOrder))
                             {
                                 trade.CloseTypeOrder = EnumStopOrders.linkedOrder;
 
@@ -2408,9 +2408,9 @@ namespace Adapter.Logic
                                             par.ParentId = Convert.ToInt32(trade.OpenOrderFromTrallingProfitTradeModel.Id);
                                         }
 
-                                        par.TypeOrder = EnumTypeTransaction.Order;
+                                        par.TypeOrder = EnumTypeTransaction.NewOrder;
                                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(par);
-                                        par.TypeOrder = EnumTypeTransaction.StopOrder;
+                                        par.TypeOrder = EnumTypeTransaction.StopLimit;
                                         trade.CloseStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(par);
                                         trade.CloseOrderFromStopOrderTradeModel.Id = trade.CloseStopOrderTradeModel.Id;
                                     }
@@ -2437,7 +2437,7 @@ namespace Adapter.Logic
                             }
 
                             // закрытие по трэйлинг стопу 
-                            if (TypeCoseOrder(EnumTypeTransaction.TrallingStopOrder))
+                            if (TypeCoseOrder(EnumTypeTransaction.TrallingProfit))
                             {
                                 trade.CloseTypeOrder = EnumStopOrders.TrallingStop;
 
@@ -2468,7 +2468,7 @@ namespace Adapter.Logic
                                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                                 {
                                     trade.CloseTrallingProfitTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelTrallingStop(_brm,
-                                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTrallingProfitTradeModel, EnumTypeTransaction.TrallingStopOrder, false,
+                                        _brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTrallingProfitTradeModel, EnumTypeTransaction.TrallingProfit, false,
                                         false, "", ""));
 
                                     // добавить в лог персональный и общий 
@@ -3386,7 +3386,7 @@ namespace Adapter.Logic
                     if (brm.TypeRobot != EnumTradingMode.DemoUnload)
                     {
                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(brm,
-                            brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.Order, brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
+                            brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.NewOrder, brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
                             inn.ClientCode, inn.Account, _inn.Direction, _inn.IsCryptoHedge));
 
                         // добавить в лог персональный и общий 

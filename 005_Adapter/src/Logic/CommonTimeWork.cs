@@ -355,7 +355,7 @@ namespace Adapter.Logic
         /// <returns></returns>
         private bool IsAllowTrade(BaseRobotModel brModel, InnerClassForTranslateParam inner, FinInfoInstrument finInfo)
         {
-            string nameSecCode = inner.Bar;
+            string nameSecCode = inner.Symbol;
             DateTime curDate;
             curDate = _absTerm.TimeServer;
 
@@ -415,7 +415,7 @@ namespace Adapter.Logic
         /// <returns></returns>
         private bool IsAllowCloseTrade(BaseRobotModel brModel, InnerClassForTranslateParam inner, FinInfoInstrument finInfo)
         {
-            string nameSecCode = inner.Bar;
+            string nameSecCode = inner.Symbol;
             DateTime curDate;
             curDate = _absTerm.TimeServer;
 
@@ -472,7 +472,7 @@ namespace Adapter.Logic
         private bool IsCloseTrade(BaseRobotModel brModel, InnerClassForTranslateParam inner, FinInfoInstrument finInfo)
         {
 
-            string nameSecCode = inner.Bar;
+            string nameSecCode = inner.Symbol;
             DateTime curDate;
             curDate = _absTerm.TimeServer;
 

@@ -109,7 +109,7 @@ namespace Adapter.Logic
                 {
                     if (item.CloseStopOrderTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.CloseStopOrderTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                     {
-                        AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStop,
+                        AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStopOrder,
                           item.CloseStopOrderTradeModel.Number, item.CloseStopOrderTradeModel.Symbol, item.CloseStopOrderTradeModel.ClassCode,
                           item.CloseStopOrderTradeModel.Id, AbsTerm, brm));
                         item.CloseStopOrderTradeModel.KillDate = AbsTerm.TimeServer;
@@ -121,7 +121,7 @@ namespace Adapter.Logic
                 {
                     if (item.CloseTrallingProfitTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.CloseTrallingProfitTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                     {
-                        AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStop,
+                        AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStopOrder,
                           item.CloseTrallingProfitTradeModel.Number, item.CloseTrallingProfitTradeModel.Symbol, item.CloseTrallingProfitTradeModel.ClassCode,
                           item.CloseTrallingProfitTradeModel.Id, AbsTerm, brm));
                         item.CloseTrallingProfitTradeModel.KillDate = AbsTerm.TimeServer;
@@ -295,7 +295,7 @@ namespace Adapter.Logic
                             if (brm.IndexBar + 1 - item.OpenStopOrderTradeModel.Bar
                                 >= brm.OrderOpenCloseType.OpenManagmentOrders.CandleWaitPerfomedForKillOrder)
                             {
-                                AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStop,
+                                AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStopOrder,
                                 item.OpenStopOrderTradeModel.Number, item.OpenStopOrderTradeModel.Symbol, item.OpenStopOrderTradeModel.ClassCode,
                                 item.OpenStopOrderTradeModel.Id, AbsTerm, brm));
                                 item.OpenStopOrderTradeModel.KillDate = AbsTerm.TimeServer;
@@ -311,7 +311,7 @@ namespace Adapter.Logic
                             if (brm.IndexBar + 1 - item.OpenTrallingProfitTradeModel.Bar
                                 >= brm.OrderOpenCloseType.OpenManagmentOrders.CandleWaitPerfomedForKillOrder)
                             {
-                                AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStop,
+                                AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillStop(BelbeNor.EnumTypeTransaction.KillStopOrder,
                                 item.OpenTrallingProfitTradeModel.Number, item.OpenTrallingProfitTradeModel.Symbol, item.OpenTrallingProfitTradeModel.ClassCode,
                                 item.OpenTrallingProfitTradeModel.Id, AbsTerm, brm));
                                 item.OpenTrallingProfitTradeModel.KillDate = AbsTerm.TimeServer;

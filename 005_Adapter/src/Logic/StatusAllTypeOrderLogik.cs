@@ -826,7 +826,7 @@ namespace Adapter.Logic
                         if (AbsTerm is IbTwsClass)
                         {
                             AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillOrder(brmModel, AbsTerm, orderRobot));
-                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
+                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
                         }
                         else
                         {
@@ -847,11 +847,11 @@ namespace Adapter.Logic
                         if (AbsTerm is IbTwsClass)
                         {
                             AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillOrder(brmModel, AbsTerm, orderRobot));
-                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
+                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
                         }
                         else if (brmModel.TypeRobot != EnumTradingMode.Virtual)
                         {
-                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
+                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
                         }
                         stopRobot.KillDate = term.TimeServer;
 
@@ -919,13 +919,13 @@ namespace Adapter.Logic
                                         {
                                             param.ParentId = Convert.ToInt32(trade.OpenOrderFromTrallingProfitTradeModel.Id);
                                         }
-                                        param.TypeOrder = EnumTypeTransaction.New;
+                                        param.TypeOrder = EnumTypeTransaction.NewOrder;
                                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(param);
 
 
                                         CommonFunctions.AddNewPersonalAndCommonLog(brmModel, AbsTerm, "Выставление новой связанной заявки IbTws. Профит. Id Транзакции = " + trade.CloseTradeModel.Id);
 
-                                        param.TypeOrder = EnumTypeTransaction.NewStopLimit;
+                                        param.TypeOrder = EnumTypeTransaction.StopLimit;
                                         trade.CloseStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(param);
                                         trade.CloseOrderFromStopOrderTradeModel.Id = trade.CloseStopOrderTradeModel.Id;
 
@@ -1081,7 +1081,7 @@ namespace Adapter.Logic
                                     {
                                         direction = EnumDirectionPosition.SellToClosePosition;
                                     }
-                                    orderRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelOrder(brmModel, manOrders, orderRobot, EnumTypeTransaction.New, false, trade.ClientCode, trade.Account, direction, false));
+                                    orderRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelOrder(brmModel, manOrders, orderRobot, EnumTypeTransaction.NewOrder, false, trade.ClientCode, trade.Account, direction, false));
                                     commonFunction.AddNewPersonalLog(brmModel, term, "Выставление новой заявки. Id= " + orderRobot.Id);
 
                                 }
@@ -1405,7 +1405,7 @@ namespace Adapter.Logic
                         if (stopRobot.KillDate.Year == 1 || (stopRobot.KillDate.AddSeconds(30) <= term.TimeServer))
                         {
                             commonFunction.AddNewPersonalLog(brmModel, term, stopRobot.KillComment);
-                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
+                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
                             stopRobot.KillDate = term.TimeServer;
                         }
                     }
@@ -1458,7 +1458,7 @@ namespace Adapter.Logic
 
                                     trallingRobot.RefOnStopOrder = null;
 
-                                    stopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelTrallingAndStopLimit(brmModel, brmModel.OrderOpenCloseType.CloseManagmentOrders, trallingRobot, stopRobot, EnumTypeTransaction.NewStopAndTrallingOrder, trade.ClientCode, trade.Account));
+                                    stopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelTrallingAndStopLimit(brmModel, brmModel.OrderOpenCloseType.CloseManagmentOrders, trallingRobot, stopRobot, EnumTypeTransaction.StopLimitAndtralling, trade.ClientCode, trade.Account));
 
                                     commonFunction.AddNewPersonalLog(brmModel, term, "Выставление новой стоп-заявки: стоп и треллинг-профит. Id= " + stopRobot.Id);
 
@@ -1550,7 +1550,7 @@ namespace Adapter.Logic
                         if (stopRobot.KillDate.Year == 1 || (stopRobot.KillDate.AddSeconds(30) <= term.TimeServer))
                         {
                             commonFunction.AddNewPersonalLog(brmModel, term, stopRobot.KillComment);
-                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
+                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
                             stopRobot.KillDate = term.TimeServer;
                         }
                     }
@@ -1584,7 +1584,7 @@ namespace Adapter.Logic
 
 
                                 if (brmModel.TypeRobot != EnumTradingMode.Virtual)
-                                    stopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelStop(brmModel, manOrders, stopRobot, EnumTypeTransaction.NewStopLimit, false, true, trade.ClientCode, trade.Account));
+                                    stopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelStop(brmModel, manOrders, stopRobot, EnumTypeTransaction.StopLimit, false, true, trade.ClientCode, trade.Account));
                                 if (brmModel.TypeRobot == EnumTradingMode.Virtual)
                                 {
                                     stopRobot.Id = (Convert.ToInt32(stopRobot.Id) + 1).ToString();
@@ -1790,7 +1790,7 @@ namespace Adapter.Logic
                             if ((trade.CloseTrallingProfitTradeModel.KillDate.Year == 1 || (trade.CloseTrallingProfitTradeModel.KillDate.AddSeconds(30) <= term.TimeServer)))
                             {
                                 commonFunction.AddNewPersonalLog(brmModel, term, trade.CloseTrallingProfitTradeModel.KillComment);
-                                AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, trade.CloseTrallingProfitTradeModel.Number, trade.CloseTrallingProfitTradeModel.Symbol, trade.CloseTrallingProfitTradeModel.ClassCode, trade.CloseTrallingProfitTradeModel.Id, term, brmModel));
+                                AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, trade.CloseTrallingProfitTradeModel.Number, trade.CloseTrallingProfitTradeModel.Symbol, trade.CloseTrallingProfitTradeModel.ClassCode, trade.CloseTrallingProfitTradeModel.Id, term, brmModel));
                                 trade.CloseTrallingProfitTradeModel.KillDate = term.TimeServer;
                                 trade.CloseTrallingProfitTradeModel.ReturnCallBack = false;
                             }
@@ -1809,7 +1809,7 @@ namespace Adapter.Logic
                             if ((trade.CloseStopOrderTradeModel.KillDate.Year == 1 || (trade.CloseStopOrderTradeModel.KillDate.AddSeconds(30) <= term.TimeServer)))
                             {
                                 commonFunction.AddNewPersonalLog(brmModel, term, trade.CloseStopOrderTradeModel.KillComment);
-                                AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, trade.CloseStopOrderTradeModel.Number, trade.CloseStopOrderTradeModel.Symbol, trade.CloseStopOrderTradeModel.ClassCode, trade.CloseStopOrderTradeModel.Id, term, brmModel));
+                                AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, trade.CloseStopOrderTradeModel.Number, trade.CloseStopOrderTradeModel.Symbol, trade.CloseStopOrderTradeModel.ClassCode, trade.CloseStopOrderTradeModel.Id, term, brmModel));
                                 trade.CloseStopOrderTradeModel.KillDate = term.TimeServer;
                                 trade.CloseStopOrderTradeModel.ReturnCallBack = false;
                             }
@@ -1858,7 +1858,7 @@ namespace Adapter.Logic
                         if (trallStopRobot.KillDate.Year == 1 || (trallStopRobot.KillDate.AddSeconds(30) <= term.TimeServer))
                         {
                             commonFunction.AddNewPersonalLog(brmModel, term, trallStopRobot.KillComment);
-                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.Del, trallStopRobot.Number, trallStopRobot.Symbol, trallStopRobot.ClassCode, trallStopRobot.Id, term, brmModel));
+                            AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, trallStopRobot.Number, trallStopRobot.Symbol, trallStopRobot.ClassCode, trallStopRobot.Id, term, brmModel));
                             trallStopRobot.KillDate = term.TimeServer;
                         }
                     }
@@ -1887,7 +1887,7 @@ namespace Adapter.Logic
                                 }
 
                                 trallStopRobot.RefOnStopOrder = null;
-                                trallStopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelTrallingStop(brmModel, manOrders, trallStopRobot, EnumTypeTransaction.NewTrallingStop, false, false, trade.ClientCode, trade.Account));
+                                trallStopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelTrallingStop(brmModel, manOrders, trallStopRobot, EnumTypeTransaction.TrallingProfit, false, false, trade.ClientCode, trade.Account));
                                 commonFunction.AddNewPersonalLog(brmModel, term, "Выставление нового треллинг-профит. Id= " + trallStopRobot.Id);
 
                                 if (trade.NewCloseTypeOrder != EnumStopOrders.None)

@@ -739,10 +739,10 @@ namespace Adapter.Quik
         /// </summary>
         public override string TransactionOrder(ParamOfTransactionModel paramOfTransaction)
         {
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillLimitOrder ||
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder ||
                 paramOfTransaction.TypeOrder == EnumTypeTransaction.KillStopOrder)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillLimitOrder)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     this.BaseMon.Raise_OnSomething(
                         "Параметры транзакции. Снятие заявки Код клиента=" + paramOfTransaction.ClientCode +
@@ -778,7 +778,7 @@ namespace Adapter.Quik
             // Cancellations need no quantity or symbol. Only new orders are rejected for these,
             // and the rejection is returned as "0".
             if (paramOfTransaction.Quantity <= 0 &&
-                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillLimitOrder &&
+                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillOrder &&
                 paramOfTransaction.TypeOrder != EnumTypeTransaction.KillStopOrder)
             {
                 this.BaseMon.Raise_OnSomething("Отмена отправки транзакции, т.к. количестов лотов/контрактов 0 или меньше.", false);
@@ -786,7 +786,7 @@ namespace Adapter.Quik
             }
 
             if (string.IsNullOrEmpty(paramOfTransaction.Symbol) &&
-                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillLimitOrder &&
+                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillOrder &&
                 paramOfTransaction.TypeOrder != EnumTypeTransaction.KillStopOrder)
             {
                 this.BaseMon.Raise_OnSomething("Отмена отправки транзакции, т.к. не указан код инструмента.", false);

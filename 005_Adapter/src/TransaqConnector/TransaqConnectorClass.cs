@@ -575,7 +575,7 @@ namespace Adapter.TransaqConnector
             }
 
             // Если объем равен 0 и тип транзакции не отмена заявки и не отмена стоп-заявки, то запрещаем отпрваку транзакции
-            if (paramOfTransaction.Quantity <= 0 && paramOfTransaction.TypeOrder != EnumTypeTransaction.CancelOrder && paramOfTransaction.TypeOrder != EnumTypeTransaction.CancelStopOrder)
+            if (paramOfTransaction.Quantity <= 0 && paramOfTransaction.TypeOrder != EnumTypeTransaction.KillOrder && paramOfTransaction.TypeOrder != EnumTypeTransaction.KillStopOrder)
             {
                 BaseMon.Raise_OnSomething("Отмена отправки транзакции, т.к. количестов лотов/контрактов 0 или меньше.", false);
                 // "0" is the failure result, the same as for a send or parse error.

@@ -211,7 +211,7 @@ namespace Adapter.View
                     // Whether the order is sent as a limit order depends on the order type
                     // currently selected in the combo box.
                     var paramOfTransactionModel = model.CommonFunction.GetParamOfTranscationModelOrder(
-                        model.Brm, order, model.TradeModel, EnumTypeTransaction.High,
+                        model.Brm, order, model.TradeModel, EnumTypeTransaction.NewOrder,
                         (EnumTypeOrder)CmbxTypeOrder.SelectedItem == EnumTypeOrder.Limit, model.ClientCode,
                         model.Account);
                     model.CommonFunction.SendTransactionRobSov(model.Brm, paramOfTransactionModel, comment);

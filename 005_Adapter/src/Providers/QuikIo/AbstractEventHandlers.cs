@@ -70,7 +70,7 @@ namespace Adapter.Providers.QuikIo
 
             // The blocks below are independent ifs, so exactly one matches each order type. A type
             // that matches none gets only the common fields and no ACTION.
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Limite)
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
             {
                 sectionOfTheOrder += "TYPE=" + (paramOfTransaction.IsMarketOrder ? 'M' : 'L') + "; ";
 
@@ -88,7 +88,7 @@ namespace Adapter.Providers.QuikIo
                 sectionOfTheOrder += "ORDER_KEY=" + paramOfTransaction.OrderNumberForKill + "; ";
             }
 
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimite)
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimit)
             {
                 sectionOfTheOrder += "ACTION=NEW_STOP_ORDER; ";
                 
@@ -98,7 +98,7 @@ namespace Adapter.Providers.QuikIo
                 sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.StopPrice.ToString() + "; ";
             }
 
-            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.Trailling)
+            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.TrallingProfit)
             {
                 //тралинг-повтор
                 sectionOfTheOrder += "ACTION=NEW_STOP_ORDER; ";
@@ -118,7 +118,7 @@ namespace Adapter.Providers.QuikIo
 
                 sectionOfTheOrder += "SPREAD_UNITS=" + UnitStringProfitSpred + "; ";
             }
-            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.TrallingLimite)
+            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimitAndtralling)
             {
                 //тралинг-лимитная
                 sectionOfTheOrder += "ACTION=NEW_STOP_ORDER; ";
@@ -151,7 +151,7 @@ namespace Adapter.Providers.QuikIo
 
             }
             
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.StopWithLinkLimite)
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.LinkedOrder)
             {
                 //Цепочка стоп-заявок 
                 sectionOfTheOrder += "ACTION=NEW_STOP_ORDER; ";

@@ -25,20 +25,20 @@ namespace Adapter.TransaqConnector.Model
                 else
                     transaction = term.DataProvider.TransaqCommand.NewOrderBoardSeccode(paramOfTransaction.IsMarketOrder, false, 0, paramOfTransaction.ClassCode, paramOfTransaction.Symbol, paramOfTransaction.ClientCode, System.Math.Round(paramOfTransaction.Quantity, CfgBelbeNor.RoundTo), paramOfTransaction.Price, paramOfTransaction.Operation == EnumOperation.Buy ? 'B' : 'S', "", paramOfTransaction.IsUnion);
             }
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill)
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
             {
                 transaction = term.DataProvider.TransaqCommand.CancelOrder(paramOfTransaction.OrderIdForKill);
             }
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillStop)
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillStopOrder)
             {
                 transaction = term.DataProvider.TransaqCommand.CancelStopOrder(paramOfTransaction.StopOrderIdForKill);
             }
 
             // All three types produce the same stop-order command, so a plain stop also carries
             // the take-profit values.
-            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.TakeProfit ||
-                paramOfTransaction.TypeOrder == EnumTypeTransaction.TakeProfitStop ||
-                paramOfTransaction.TypeOrder == EnumTypeTransaction.Stop)
+            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.TrallingProfit ||
+                paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimitAndtralling ||
+                paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimit)
             {
                 // Получаем параметры тейк-профита:
                 // Цена тейк-профита:
