@@ -26,8 +26,9 @@ namespace Adapter.Logic
         public bool Execute(ScriptSolution.Model.BaseRobotModel brModel, ScriptSolution.Model.InnerClassForTranslateParam inner, ScriptSolution.Data.FinInfoInstrument finInfo)
         {
             int bar = inner.Bar;
-            // Profit and loss checks run on every call, before the stop test, so they can set
-            // RiskRobotModel.Status used below.
+            // The day check and the profit and loss checks run on every call, before the stop
+            // test, so they can set RiskRobotModel.Status used below.
+            _logicRiskManager.CheckDate(brModel, brModel.ScriptRobot.Service, brModel.ScriptRobot);
             _logicRiskManager.CheckProfitLoss(brModel, brModel.ScriptRobot, bar);
             
             var date = brModel.ScriptRobot.Service.ServerTime;
