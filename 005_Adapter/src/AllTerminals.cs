@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Threading;
 using Adapter.IbTws;
@@ -39,8 +40,8 @@ namespace Adapter
         public ObservableList<IOrders> OrdersList { get; set; } = new ObservableList<IOrders>();
         public ObservableList<IStop> StopOrderList { get; set; } = new ObservableList<IStop>();
         public ObservableList<IDeals> DealList { get; set; } = new ObservableList<IDeals>();
-        public ObservableList<IPositionSymbol> Positions { get; set; } = new ObservableList<IPositionSymbol>();
-        public ObservableList<IMoneyLimit> MoneyLimits { get; set; } = new ObservableList<IMoneyLimit>();
+        public ObservableCollection<IPositionSymbol> Positions { get; set; } = new ObservableCollection<IPositionSymbol>();
+        public ObservableCollection<IMoneyLimit> MoneyLimits { get; set; } = new ObservableCollection<IMoneyLimit>();
 
         public event Action<string, bool> OnSomething;
         public event Action<string> OnWriteToLog;
