@@ -820,7 +820,7 @@ namespace Adapter.IbTws
             parentOrder = order;
             for (var i = 0; i < DataProvider.OrdersList.Count; i++)
             {
-                if (DataProvider.OrdersList[i].Status == EnumOrderStatus.SucsessExecuted)
+                if (DataProvider.OrdersList[i].Status == EnumOrderStatus.Performed)
                 {
                     order.ParentId = Convert.ToInt32(((OrderModelIbTws) DataProvider.OrdersList[i]).UserId);
                 }
@@ -1020,13 +1020,13 @@ namespace Adapter.IbTws
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.Second1,
-                EnumTimeFrameDownLoad.Second5,
-                EnumTimeFrameDownLoad.Second15,
-                EnumTimeFrameDownLoad.Minute1,
-                EnumTimeFrameDownLoad.Minute5,
+                EnumTimeFrameDownLoad.Seconds1,
+                EnumTimeFrameDownLoad.Seconds5,
+                EnumTimeFrameDownLoad.Seconds15,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
                 EnumTimeFrameDownLoad.Hour1,
-                EnumTimeFrameDownLoad.DayOne
+                EnumTimeFrameDownLoad.Day
             };
         }
 
@@ -1036,12 +1036,12 @@ namespace Adapter.IbTws
         /// </summary>
         private int GetTimeFrame(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.Second1) return 1;
-            if (timeFrame == EnumTimeFrameDownLoad.Second5) return 5;
-            if (timeFrame == EnumTimeFrameDownLoad.Second15) return 15;
-            if (timeFrame == EnumTimeFrameDownLoad.Minute1) return 30;
-            if (timeFrame == EnumTimeFrameDownLoad.Minute5) return 60;
-            if (timeFrame == EnumTimeFrameDownLoad.Minute5) return 1;
+            if (timeFrame == EnumTimeFrameDownLoad.Seconds1) return 1;
+            if (timeFrame == EnumTimeFrameDownLoad.Seconds5) return 5;
+            if (timeFrame == EnumTimeFrameDownLoad.Seconds15) return 15;
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return 30;
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return 60;
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return 1;
             if (timeFrame == EnumTimeFrameDownLoad.Hour1) return 1;
             return 1;
         }
@@ -1050,7 +1050,7 @@ namespace Adapter.IbTws
         {
             if (timeFrame == EnumTimeFrameDownLoad.Hour1)
                 return EnumTimeFrame.Volume;
-            if (timeFrame == EnumTimeFrameDownLoad.DayOne)
+            if (timeFrame == EnumTimeFrameDownLoad.Day)
                 return EnumTimeFrame.Range;
             return EnumTimeFrame.Minute;
         }

@@ -133,14 +133,14 @@ namespace Adapter.Logic
                             // Worked example: an open buy with SignalPrice 100 and distance 5 is
                             // cancelled once LastPrice reaches 105. The test is inclusive, unlike
                             // the strict tests used for activation.
-                            if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.InWork && item.OpenTradeModel.Operation == BelbeNor.EnumOperation.Buy &&
+                            if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Active && item.OpenTradeModel.Operation == BelbeNor.EnumOperation.Buy &&
                             item.OpenTradeModel.SignalPrice + omOpen.LimitValueDeactivation <= item.FinInfo.Security.LastPrice) //отзываем заявку из-за деактивации
                             {
                                 _commonFunc.KillOrder(brmModel, item.OpenTradeModel, "Снятие отложенной заявки на открытие лонг, т.к. текущая цена отклонилась более чем на величину снятия(деактивации)", item);
                             }
                             // Status is read again here, but the two operations exclude each
                             // other, so at most one open cancellation happens per trade.
-                            if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.InWork && item.OpenTradeModel.Operation == BelbeNor.EnumOperation.Sell &&
+                            if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Active && item.OpenTradeModel.Operation == BelbeNor.EnumOperation.Sell &&
                                 item.OpenTradeModel.SignalPrice - omOpen.LimitValueDeactivation >= item.FinInfo.Security.LastPrice)
                             {
                                 _commonFunc.KillOrder(brmModel, item.OpenTradeModel, "Снятие отложенной заявки на открытие шорт, т.к. текущая цена отклонилась более чем на величину снятия(деактивации)", item);
@@ -153,14 +153,14 @@ namespace Adapter.Logic
                                 // Close orders are cancelled only when CloseTypeOrder is
                                 // NoStopOrder. Closes placed as stop orders are never cancelled
                                 // here.
-                                if (item.CloseTypeOrder == BelbeNor.EnumStopOrders.NoStopOrder && item.CloseTradeModel.Operation == BelbeNor.EnumOperation.Sell && item.CloseTradeModel.Status == BelbeNor.EnumOrderStatus.InWork &&
+                                if (item.CloseTypeOrder == BelbeNor.EnumStopOrders.NotUse && item.CloseTradeModel.Operation == BelbeNor.EnumOperation.Sell && item.CloseTradeModel.Status == BelbeNor.EnumOrderStatus.Active &&
                                     item.CloseTradeModel.SignalPrice - omClose.LimitValueDeactivation >= item.FinInfo.Security.LastPrice)  //отзываем заявку из-за деактивации
                                 {
                                     _commonFunc.KillOrder(brmModel, item.CloseTradeModel, "Снятие отложенной заявки на закрытие лонг, т.к. текущая цена отклонилась более чем на величину снятия(деактивации)", item);
                                 }
                                 // Example: a close buy with SignalPrice 100 and distance 5 is
                                 // cancelled when LastPrice is 105 or higher.
-                                if (item.CloseTypeOrder == BelbeNor.EnumStopOrders.NoStopOrder && item.CloseTradeModel.Operation == BelbeNor.EnumOperation.Buy && item.CloseTradeModel.Status == BelbeNor.EnumOrderStatus.InWork &&
+                                if (item.CloseTypeOrder == BelbeNor.EnumStopOrders.NotUse && item.CloseTradeModel.Operation == BelbeNor.EnumOperation.Buy && item.CloseTradeModel.Status == BelbeNor.EnumOrderStatus.Active &&
                                     item.CloseTradeModel.SignalPrice + omClose.LimitValueDeactivation <= item.FinInfo.Security.LastPrice)
                                 {
                                     _commonFunc.KillOrder(brmModel, item.CloseTradeModel, "Снятие отложенной заявки на закрытие шорт, т.к. текущая цена отклонилась более чем на величину снятия(деактивации)", item);

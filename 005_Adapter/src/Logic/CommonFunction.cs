@@ -165,8 +165,8 @@ namespace Adapter.Logic
             // Returns true only when the order is already cancelled, executed or was never placed;
             // an order for which a cancel was just sent still counts as active and returns false
             // until its status changes.
-            if (orderRobot.Status == EnumOrderStatus.Cancelled || orderRobot.Status == EnumOrderStatus.None
-                || orderRobot.Status == EnumOrderStatus.Executed)
+            if (orderRobot.Status == EnumOrderStatus.Cancel || orderRobot.Status == EnumOrderStatus.None
+                || orderRobot.Status == EnumOrderStatus.Performed)
                 return true;
             return false;
         }
@@ -182,8 +182,8 @@ namespace Adapter.Logic
                     stopRobot.KillDate = AbsTerm.TimeServer;
                 }
             }
-            if (stopRobot.Status == EnumOrderStatus.Cancelled || stopRobot.Status == EnumOrderStatus.None
-                || stopRobot.Status == EnumOrderStatus.Executed)
+            if (stopRobot.Status == EnumOrderStatus.Cancel || stopRobot.Status == EnumOrderStatus.None
+                || stopRobot.Status == EnumOrderStatus.Performed)
                 return true;
             return false;
         }
@@ -201,8 +201,8 @@ namespace Adapter.Logic
                     stopRobot.KillDate = AbsTerm.TimeServer;
                 }
             }
-            if (stopRobot.Status == EnumOrderStatus.Cancelled || stopRobot.Status == EnumOrderStatus.None
-                || stopRobot.Status == EnumOrderStatus.Executed)
+            if (stopRobot.Status == EnumOrderStatus.Cancel || stopRobot.Status == EnumOrderStatus.None
+                || stopRobot.Status == EnumOrderStatus.Performed)
                 return true;
             return false;
         }
@@ -477,7 +477,7 @@ namespace Adapter.Logic
 
             // The alert goes through the instance's own terminal, not through the absTerm
             // argument.
-            AbsTerm.BaseMon.Raise_AlertSignals(EnumNotice.AlertRobotActions, new NoticeModel()
+            AbsTerm.BaseMon.Raise_AlertSignals(EnumNotice.SignalFromScript, new NoticeModel()
             {
                 Account = brmModel.ClientCode,
                 Comment = "Действие: " + mess,
@@ -500,7 +500,7 @@ namespace Adapter.Logic
             if (brmModel.IsPretradeEmulationEnd)
                 AbsTerm.BaseMon.Raise_AddWriteToLog("Счет: " + logs.ClientCode + "; Стратегия: " + brmModel.NameScript + "; Робот: " + brmModel.Name + "; Действие: " + mess);
 
-            AbsTerm.BaseMon.Raise_AlertSignals(EnumNotice.AlertRobotActions, new NoticeModel()
+            AbsTerm.BaseMon.Raise_AlertSignals(EnumNotice.SignalFromScript, new NoticeModel()
             {
                 Account = brmModel.ClientCode,
                 Comment = "Действие: " + mess,
@@ -554,7 +554,7 @@ namespace Adapter.Logic
                     // Opening fills are stored with direction Buy/Sale and closing fills with
                     // Long/Short (see SetDeals), so direction alone tells which side a deal
                     // belongs to.
-                    if (deals[i].Direction == EnumDirectionPosition.Buy || deals[i].Direction == EnumDirectionPosition.Sale)
+                    if (deals[i].Direction == EnumDirectionPosition.OpenLong || deals[i].Direction == EnumDirectionPosition.OpenShort)
                     {
                         qty += deals[i].QuantityDeal;
                         sum += deals[i].QuantityDeal * deals[i].PriceDeal;
@@ -562,7 +562,7 @@ namespace Adapter.Logic
                 }
                 if (!isOpen)
                 {
-                    if (deals[i].Direction == EnumDirectionPosition.Long || deals[i].Direction == EnumDirectionPosition.Short)
+                    if (deals[i].Direction == EnumDirectionPosition.CloseLong || deals[i].Direction == EnumDirectionPosition.CloseShort)
                     {
                         qty += deals[i].QuantityDeal;
                         sum += deals[i].QuantityDeal * deals[i].PriceDeal;
@@ -590,7 +590,7 @@ namespace Adapter.Logic
             {
                 if (isOpen)
                 {
-                    if (deals[i].Direction == EnumDirectionPosition.Buy || deals[i].Direction == EnumDirectionPosition.Sale)
+                    if (deals[i].Direction == EnumDirectionPosition.OpenLong || deals[i].Direction == EnumDirectionPosition.OpenShort)
                     {
                         qty += deals[i].QuantityDeal;
                         sum += deals[i].QuantityDeal * deals[i].PriceDeal;
@@ -598,7 +598,7 @@ namespace Adapter.Logic
                 }
                 if (!isOpen)
                 {
-                    if (deals[i].Direction == EnumDirectionPosition.Long || deals[i].Direction == EnumDirectionPosition.Short)
+                    if (deals[i].Direction == EnumDirectionPosition.CloseLong || deals[i].Direction == EnumDirectionPosition.CloseShort)
                     {
                         qty += deals[i].QuantityDeal;
                         sum += deals[i].QuantityDeal * deals[i].PriceDeal;
@@ -642,19 +642,19 @@ namespace Adapter.Logic
                         // order number differs from the order's filled balance.
                         if (item.Deals.Where(a => a.NumberOrderDeal == item.OpenTradeModel.Number).Sum(a => a.QuantityDeal) != item.OpenTradeModel.Balance)
                             SetDealOnTradeList(item.Deals, item.OpenTradeModel.Number,
-                                item.OpenTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.Buy : EnumDirectionPosition.Sale);
+                                item.OpenTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.OpenLong : EnumDirectionPosition.OpenShort);
                     }
                     if (item.OpenOrderFromStopOrderTradeModel.Balance != 0)
                     {
                         if (item.Deals.Where(a => a.NumberOrderDeal == item.OpenOrderFromStopOrderTradeModel.Number).Sum(a => a.QuantityDeal) != item.OpenOrderFromStopOrderTradeModel.Balance)
                             SetDealOnTradeList(item.Deals, item.OpenOrderFromStopOrderTradeModel.Number,
-                                item.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.Buy : EnumDirectionPosition.Sale);
+                                item.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.OpenLong : EnumDirectionPosition.OpenShort);
                     }
                     if (item.OpenOrderFromTrallingProfitTradeModel.Balance != 0)
                     {
                         if (item.Deals.Where(a => a.NumberOrderDeal == item.OpenOrderFromTrallingProfitTradeModel.Number).Sum(a => a.QuantityDeal) != item.OpenOrderFromTrallingProfitTradeModel.Balance)
                             SetDealOnTradeList(item.Deals, item.OpenOrderFromTrallingProfitTradeModel.Number,
-                                item.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.Buy : EnumDirectionPosition.Sale);
+                                item.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.OpenLong : EnumDirectionPosition.OpenShort);
                     }
                 }
 
@@ -663,21 +663,21 @@ namespace Adapter.Logic
                 {
                     if (item.Deals.Where(a => a.NumberOrderDeal == item.CloseTradeModel.Number).Sum(a => a.QuantityDeal) != item.CloseTradeModel.Balance)
                         SetDealOnTradeList(item.Deals, item.CloseTradeModel.Number,
-                            item.CloseTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.Short : EnumDirectionPosition.Long);
+                            item.CloseTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.CloseShort : EnumDirectionPosition.CloseLong);
                 }
 
                 if (item.CloseOrderFromStopOrderTradeModel.Balance != 0)
                 {
                     if (item.Deals.Where(a => a.NumberOrderDeal == item.CloseOrderFromStopOrderTradeModel.Number).Sum(a => a.QuantityDeal) != item.CloseOrderFromStopOrderTradeModel.Balance)
                         SetDealOnTradeList(item.Deals, item.CloseOrderFromStopOrderTradeModel.Number,
-                                item.CloseOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.Short : EnumDirectionPosition.Long);
+                                item.CloseOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.CloseShort : EnumDirectionPosition.CloseLong);
                 }
 
                 if (item.CloseOrderFromTrallingProfitTradeModel.Balance != 0)
                 {
                     if (item.Deals.Where(a => a.NumberOrderDeal == item.CloseOrderFromTrallingProfitTradeModel.Number).Sum(a => a.QuantityDeal) != item.CloseOrderFromTrallingProfitTradeModel.Balance)
                         SetDealOnTradeList(item.Deals, item.CloseOrderFromTrallingProfitTradeModel.Number,
-                            item.CloseOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.Short : EnumDirectionPosition.Long);
+                            item.CloseOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.CloseShort : EnumDirectionPosition.CloseLong);
                 }
             }
         }
@@ -718,7 +718,7 @@ namespace Adapter.Logic
         }
         public bool CheckLicenseOptionPortfel(BaseRobotModel brm)
         {
-            if (ConfigTermins.TypeLicenseTarifCurrent == EnumPlans.Demo || ConfigTermins.TypeLicenseTarifCurrent == EnumPlans.Lite
+            if (ConfigTermins.TypeLicenseTarifCurrent == EnumPlans.Trial || ConfigTermins.TypeLicenseTarifCurrent == EnumPlans.Lite
                 || ConfigTermins.TypeLicenseTarifCurrent == EnumPlans.Pluse ||
                 ConfigTermins.TypeLicenseTarifCurrent == EnumPlans.Max || ConfigTermins.TypeLicenseTarifCurrent == EnumPlans.Expert)
                 return true;
@@ -738,13 +738,13 @@ namespace Adapter.Logic
             // Real activity moves None or SimulAndReal to SimulAndReal. Real activity on Simul,
             // simulated activity on SimulAndReal, and All all give All. Everything else gives
             // Simul.
-            if ((isReal && curTypeOpenPos == EnumTypeOpenPos.None) || (isReal && curTypeOpenPos == EnumTypeOpenPos.SimulAndReal))
-                return EnumTypeOpenPos.SimulAndReal;
-            else if ((isReal && curTypeOpenPos == EnumTypeOpenPos.Simul) || (!isReal && curTypeOpenPos == EnumTypeOpenPos.SimulAndReal) ||
-                curTypeOpenPos == EnumTypeOpenPos.All)
-                return EnumTypeOpenPos.All;
+            if ((isReal && curTypeOpenPos == EnumTypeOpenPos.None) || (isReal && curTypeOpenPos == EnumTypeOpenPos.RealAndHistory))
+                return EnumTypeOpenPos.RealAndHistory;
+            else if ((isReal && curTypeOpenPos == EnumTypeOpenPos.History) || (!isReal && curTypeOpenPos == EnumTypeOpenPos.RealAndHistory) ||
+                curTypeOpenPos == EnumTypeOpenPos.RealAndHistory)
+                return EnumTypeOpenPos.RealAndHistory;
             else
-                return EnumTypeOpenPos.Simul;
+                return EnumTypeOpenPos.History;
         }
 
         public DateTime GetSignalTime(FinInfoInstrument finInfo, BaseRobotModel brm, InnerClassForTranslateParam inn)

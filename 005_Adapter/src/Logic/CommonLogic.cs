@@ -103,11 +103,11 @@ namespace Adapter.Logic
         private string GetMessageRm(double price, string comment)
         {
             string disirection = "";
-            if (_dir == EnumDirectionPosition.Long)
+            if (_dir == EnumDirectionPosition.OpenLong)
             {
                 disirection = EnumDirectionPosition.CloseShort.ToString();
             }
-            if (_dir == EnumDirectionPosition.Short)
+            if (_dir == EnumDirectionPosition.OpenShort)
             {
                 disirection = EnumDirectionPosition.CloseLong.ToString();
             }
@@ -124,21 +124,21 @@ namespace Adapter.Logic
         {
             // Reset on every call so the order type from the previous command is not reused. In
             // Normal and NormalDelay modes it always stays None.
-            _typeOrder = EnumStopOrders.None;
-            if (brm.TypeRobot != EnumTradingMode.Normal && brm.TypeRobot != EnumTradingMode.NormalDelay)
+            _typeOrder = EnumStopOrders.Null;
+            if (brm.TypeRobot != EnumTradingMode.Real && brm.TypeRobot != EnumTradingMode.NormalDelay)
             {
                 // стоп заявка на открытие позиции
                 if (brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder)
                 {
                     if (ScriptSolution.Config.Cfg.EnumTypeCommand.OpenStop == inn.TypeCommand || ScriptSolution.Config.Cfg.EnumTypeCommand.BuyStop == inn.TypeCommand)
                     {
-                        _typeOrder = EnumStopOrders.Stop;
+                        _typeOrder = EnumStopOrders.StopLimit;
                     }
 
                     // трейлинговая заявка на открытие позиции
                     if (ScriptSolution.Config.Cfg.EnumTypeCommand.OpenTrallingStop == inn.TypeCommand || ScriptSolution.Config.Cfg.EnumTypeCommand.BuyTrallingStop == inn.TypeCommand)
                     {
-                        _typeOrder = EnumStopOrders.TrallingStop;
+                        _typeOrder = EnumStopOrders.TrallingProfit;
                     }
                 }
 
@@ -151,25 +151,25 @@ namespace Adapter.Logic
                         // трейлинговая заявка на закрытие позиции
                         if (ScriptSolution.Config.Cfg.EnumTypeCommand.CloseTrallingStop == inn.TypeCommand || ScriptSolution.Config.Cfg.EnumTypeCommand.SellTrallingStop == inn.TypeCommand)
                         {
-                            _typeOrder = EnumStopOrders.TrallingStop;
+                            _typeOrder = EnumStopOrders.TrallingProfit;
                         }
 
                         // стоп заявка на закрытие позиции
                         if (ScriptSolution.Config.Cfg.EnumTypeCommand.CloseStop == inn.TypeCommand || ScriptSolution.Config.Cfg.EnumTypeCommand.SellStop == inn.TypeCommand)
                         {
-                            _typeOrder = EnumStopOrders.Stop;
+                            _typeOrder = EnumStopOrders.StopLimit;
                         }
 
                         // связанная заявка на закрытие позиции
                         if (ScriptSolution.Config.Cfg.EnumTypeCommand.LinkedOrders == inn.TypeCommand || ScriptSolution.Config.Cfg.EnumTypeCommand.LinkedOrdersForSell == inn.TypeCommand)
                         {
-                            _typeOrder = EnumStopOrders.linkedOrder;
+                            _typeOrder = EnumStopOrders.LinkedOrder;
                         }
 
                         // трейлинг или стоп заявка на закрытие позиции
                         if (ScriptSolution.Config.Cfg.EnumTypeCommand.CloseTrallingStopOrStop == inn.TypeCommand || ScriptSolution.Config.Cfg.EnumTypeCommand.SellTrallingStopOrStop == inn.TypeCommand)
                         {
-                            _typeOrder = EnumStopOrders.TrallingStopOrStop;
+                            _typeOrder = EnumStopOrders.StopAndTrallinProfit;
                         }
                     }
                 }
@@ -180,27 +180,27 @@ namespace Adapter.Logic
                 {
                     if (brm.StopOrdersForRobot.IsRealStop)
                     {
-                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.Stop)
+                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopLimit)
                         {
                             _typeOrder = EnumStopOrders.SendStop;
                         }
 
-                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingStop)
+                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingProfit)
                         {
                             _typeOrder = EnumStopOrders.SendTrallingStop;
                         }
 
-                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.linkedOrder)
+                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.LinkedOrder)
                         {
                             _typeOrder = EnumStopOrders.SenlinkedOrder;
                         }
 
-                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingStopOrStop)
+                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopAndTrallinProfit)
                         {
                             _typeOrder = EnumStopOrders.SendTrallingStopOrStop;
                         }
 
-                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.None)
+                        if (brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.Null)
                         {
                             _typeOrder = EnumStopOrders.SendOrder;
                         }
@@ -252,9 +252,9 @@ namespace Adapter.Logic
                 par.Quantity = inner.Lot;
                 par.TrallingprofitPrice = inner.TrallingProfitPriceActivation;
                 par.TrallingProfiotstup = inner.TrallingProfitOtstupFromMinMax;
-                par.TrallingProfiotstupUnits = inner.TrallingProfitIsPercentsFromMinMax ? EnumTypeChange.Percentage : EnumTypeChange.Points;
+                par.TrallingProfiotstupUnits = inner.TrallingProfitIsPercentsFromMinMax ? EnumTypeChange.Percents : EnumTypeChange.PricePoints;
                 par.TrallingProfitSpred = inner.TrallingProfitSpred;
-                par.TrallingProfitSpredUnits = inner.TrallingProfitIsPercentsSpred ? EnumTypeChange.Percentage : EnumTypeChange.Points; 
+                par.TrallingProfitSpredUnits = inner.TrallingProfitIsPercentsSpred ? EnumTypeChange.Percents : EnumTypeChange.PricePoints; 
                 par.TypeOrder = EnumTypeTransaction.NewOrder;
                 if (inner.TypeOrders == BelbeNor.Config.CfgBelbeNor.EnumTypeOrders.Stop)
                 {
@@ -351,7 +351,7 @@ namespace Adapter.Logic
                 _commonFunction.AddNewPersonalLog(brmodel, terminal, inner.Signal);
                 if (inner.IsImportantMessage)
                 {
-                    _commonFunction.Alert(EnumNotice.Message,
+                    _commonFunction.Alert(EnumNotice.ImportantMessage,
                     new NoticeModel()
                     {
                         Account = brmodel.ClientCode,
@@ -423,7 +423,7 @@ namespace Adapter.Logic
                 }
 
                 // 9. Дальше для обычного робота разрешение работы.
-                if (_dir == EnumDirectionPosition.Long || _dir == EnumDirectionPosition.Short)
+                if (_dir == EnumDirectionPosition.OpenLong || _dir == EnumDirectionPosition.OpenShort)
                 {
                     // также для обычных роботов установить разрешение работы
                     if (!_riskRobotLogic.Execute(_brm, _inn, _finInfo))
@@ -450,7 +450,7 @@ namespace Adapter.Logic
 
             if (_dir != EnumDirectionPosition.AllClose)
             {
-                if (_dir == EnumDirectionPosition.Long || _dir ==EnumDirectionPosition.Short)
+                if (_dir == EnumDirectionPosition.OpenLong || _dir ==EnumDirectionPosition.OpenShort)
                 {
                     if (!_activeDeacitveLogic.ExecuteOpenAcitve(_brm, _inn, _finInfo))
                     {
@@ -501,7 +501,7 @@ namespace Adapter.Logic
                         // The trade must be on the same side as the position named in the command.
                         // Any of the three opening legs (direct, from stop order, from trailing
                         // profit) can carry the operation.
-                        if (inner.Pos.IsShort == true && (v1.OpenTradeModel.Operation == EnumOperation.Short || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Short || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Short) || inner.Pos.IsLong == true && (v1.OpenTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy))
+                        if (inner.Pos.IsShort == true && (v1.OpenTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Sell) || inner.Pos.IsLong == true && (v1.OpenTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy))
                         {
                             // The trade must also match the position's entry signal name and
                             // symbol on one of the same three opening legs. This lets several
@@ -560,7 +560,7 @@ namespace Adapter.Logic
                                                     // during emulation, for emulated deals, or in Demo
                                                     // modes without real stops while nothing has been
                                                     // sent for the close leg yet.
-                                                    if (_brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay || !_brm.IsPretradeEmulationEnd || v1.IsPretradeEmulationDeal || (!_brm.StopOrdersForRobot.IsRealStop && (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload) && _brm.IsPretradeEmulationEnd && v1.CloseTradeModel.Status == EnumOrderStatus.None))
+                                                    if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay || !_brm.IsPretradeEmulationEnd || v1.IsPretradeEmulationDeal || (!_brm.StopOrdersForRobot.IsRealStop && (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload) && _brm.IsPretradeEmulationEnd && v1.CloseTradeModel.Status == EnumOrderStatus.None))
                                                     {
                                                         try
                                                         {
@@ -595,7 +595,7 @@ namespace Adapter.Logic
                                                             }
 
                                                             // если позиция шорт - проверяем на закрытие стопом и профитом
-                                                            if (v1.Operation == EnumOperation.Short || v1.OpenTradeModel.Operation == EnumOperation.Short)
+                                                            if (v1.Operation == EnumOperation.Sell || v1.OpenTradeModel.Operation == EnumOperation.Sell)
 
                                                             {
                                                                 if (_inn.Bar == 0 && _finInfo.Security.LastPrice > 0)
@@ -626,7 +626,7 @@ namespace Adapter.Logic
                                                     }
 
                                                     // если стоп заявка на закрытие 
-                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.Stop)
+                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopLimit)
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
@@ -641,7 +641,7 @@ namespace Adapter.Logic
                                                     }
 
                                                     // если это лимитная заявка на выход
-                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.None)
+                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.Null)
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
@@ -654,7 +654,7 @@ namespace Adapter.Logic
                                                     }
 
                                                     // если это связанная заявка на закрытие
-                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.linkedOrder)
+                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.LinkedOrder)
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
@@ -667,7 +667,7 @@ namespace Adapter.Logic
                                                     }
 
                                                     // если это трйлинг стоп
-                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingStop)
+                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingProfit)
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
@@ -680,7 +680,7 @@ namespace Adapter.Logic
                                                     }
 
                                                     // если это тралинг и стоп лимит
-                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingStopOrStop)
+                                                    if (_brm.StopOrdersForRobot.IsRealStop && _brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopAndTrallinProfit)
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
@@ -748,7 +748,7 @@ namespace Adapter.Logic
                 foreach (ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen v1 in _brm.TradeList)
                 {
                     // если имя совпадают - продолжаем работу 
-                    if ((_inn.Pos.IsShort == true && (v1.OpenTradeModel.Operation == EnumOperation.Short || v1.OpenStopOrderTradeModel.Operation == EnumOperation.Short || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Short || v1.OpenTrallingProfitTradeModel.Operation == EnumOperation.Short || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Short)) || (_inn.Pos.IsLong == true && (v1.OpenTradeModel.Operation == EnumOperation.Buy || v1.OpenStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenTrallingProfitTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy)))
+                    if ((_inn.Pos.IsShort == true && (v1.OpenTradeModel.Operation == EnumOperation.Sell || v1.OpenStopOrderTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Sell || v1.OpenTrallingProfitTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Sell)) || (_inn.Pos.IsLong == true && (v1.OpenTradeModel.Operation == EnumOperation.Buy || v1.OpenStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenTrallingProfitTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy)))
                     {
                         if (v1.OpenTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenStopOrderTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenOrderFromStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenOrderFromStopOrderTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenOrderFromTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenOrderFromTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol)
                         {
@@ -1063,9 +1063,9 @@ namespace Adapter.Logic
             }
 
             // расчет для открытия позиции
-            if (manOrders.OrderType == EnumTypeOrder.Limited)
+            if (manOrders.OrderType == EnumTypeOrder.Limit)
             {
-                if ((_dir == EnumDirectionPosition.Long || _dir == EnumDirectionPosition.CloseShort))
+                if ((_dir == EnumDirectionPosition.OpenLong || _dir == EnumDirectionPosition.CloseShort))
                 {
                     // An individual slippage from the script takes priority over the configured
                     // one and is added as an absolute price amount.
@@ -1082,12 +1082,12 @@ namespace Adapter.Logic
 
                         // Price mode overwrites the step result and is not scaled through
                         // GetValueScale.
-                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                         {
                             priceAct = price + manOrders.SlippageInitialorder;
                         }
 
-                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage)
+                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percents)
                         {
                             priceAct = ConfigTermins.GetValueScale(_finInfo, price * (1 + (manOrders.SlippageInitialorder / 100)), false);
                         }
@@ -1101,11 +1101,11 @@ namespace Adapter.Logic
                 }
             }
 
-            if (manOrders.OrderType == EnumTypeOrder.Limited)
+            if (manOrders.OrderType == EnumTypeOrder.Limit)
             {
                 // Sells and long exits subtract slippage instead. Example: 100 - 3*0.01 = 99.97,
                 // or 99.5 for 0.5%.
-                if (_dir == EnumDirectionPosition.Short || _dir == EnumDirectionPosition.CloseLong)
+                if (_dir == EnumDirectionPosition.OpenShort || _dir == EnumDirectionPosition.CloseLong)
                 {
                     if (_inn.IndividualSlippage > 1e-9)
                     {
@@ -1115,12 +1115,12 @@ namespace Adapter.Logic
                     {
                         priceAct = ConfigTermins.GetValueScale(_finInfo, price - manOrders.SlippageInitialorder * _finInfo.Security.MinStep, false);
 
-                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                         {
                             priceAct = price - manOrders.SlippageInitialorder;
                         }
 
-                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage)
+                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percents)
                         {
                             priceAct = ConfigTermins.GetValueScale(_finInfo, price * (1 - (manOrders.SlippageInitialorder / 100)), false);
                         }
@@ -1171,7 +1171,7 @@ namespace Adapter.Logic
                     }
                 }
 
-                if (_dir == EnumDirectionPosition.Long || _dir == EnumDirectionPosition.Short)
+                if (_dir == EnumDirectionPosition.OpenLong || _dir == EnumDirectionPosition.OpenShort)
                 {
                     trade.OpenTradeModel.SignalPrice = price;
                     trade.OpenTradeModel.SignalPriceForPreTradeEmulation = price;
@@ -1196,12 +1196,12 @@ namespace Adapter.Logic
                 }
 
                 // выводим уведомления
-                if (_brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay)
+                if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay)
                 {
                     if (_brm.IsPretradeEmulationEnd)
                     {
-                        bool isOpen = _dir == EnumDirectionPosition.Long || _dir == EnumDirectionPosition.Short;
-                        EnumNotice eNotice = isOpen ? EnumNotice.Open : EnumNotice.Close;
+                        bool isOpen = _dir == EnumDirectionPosition.OpenLong || _dir == EnumDirectionPosition.OpenShort;
+                        EnumNotice eNotice = isOpen ? EnumNotice.OpenPos : EnumNotice.ClosePos;
                         _commonFunction.Alert(eNotice, new NoticeModel()
                         {
                             Account = _brm.ClientCode,
@@ -1258,11 +1258,11 @@ namespace Adapter.Logic
                 trade.OpenTradeModel.Price = price;
                 trade.OpenTradeModel.SignalName = inn.Signal;
                 trade.OpenTradeModel.Bar = inn.Bar;
-                trade.OpenTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.OpenTradeModel.Status = EnumOrderStatus.Active;
 
                 // In Normal modes and for emulated deals the entry is treated as filled at once,
                 // with no order sent.
-                if (brmModel.TypeRobot == EnumTradingMode.Normal || !brmModel.IsPretradeEmulationEnd || trade.IsPretradeEmulationDeal || brmModel.TypeRobot == EnumTradingMode.NormalDelay)
+                if (brmModel.TypeRobot == EnumTradingMode.Real || !brmModel.IsPretradeEmulationEnd || trade.IsPretradeEmulationDeal || brmModel.TypeRobot == EnumTradingMode.NormalDelay)
                 {
                     // здесь логика верной цены после сигнала на новом баре для маркет позиций
                     if (!trade.IsPretradeEmulationDeal)
@@ -1281,7 +1281,7 @@ namespace Adapter.Logic
                     }
 
                     // здесь статус всегда пишется! а также рассчитывается флаг
-                    trade.OpenTradeModel.Status = EnumOrderStatus.Executed;
+                    trade.OpenTradeModel.Status = EnumOrderStatus.Performed;
                     trade.OpenTradeModel.Balance = trade.OpenTradeModel.Quantity;
                     trade.Deals.Add(AddDealForSovetnic(trade));
 
@@ -1340,12 +1340,12 @@ namespace Adapter.Logic
                         trade.OpenStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? price + manOrders.SlippageInitialorder * _finInfo.Security.MinStep : price - manOrders.SlippageInitialorder * _finInfo.Security.MinStep;
                         // Percentage and Price modes both take price*(1±s/100). The last argument
                         // of GetValueScale tells them apart.
-                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage || manOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percents || manOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                         {
-                            trade.OpenStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? ConfigTermins.GetValueScale(_finInfo, price * (1 + (manOrders.SlippageInitialorder / 100)), manOrders.TypeSlippageInitialorder == EnumTypeChange.Price) : ConfigTermins.GetValueScale(_finInfo, price * (1 - (manOrders.SlippageInitialorder / 100)), manOrders.TypeSlippageInitialorder == EnumTypeChange.Price);
+                            trade.OpenStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? ConfigTermins.GetValueScale(_finInfo, price * (1 + (manOrders.SlippageInitialorder / 100)), manOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency) : ConfigTermins.GetValueScale(_finInfo, price * (1 - (manOrders.SlippageInitialorder / 100)), manOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency);
                         }
 
-                        trade.OpenStopOrderTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                        trade.OpenStopOrderTradeModel.Status = EnumOrderStatus.Active;
                         if (brmModel.TypeRobot != EnumTradingMode.DemoUnload)
                         {
                             trade.OpenStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelStop(brmModel,
@@ -1377,8 +1377,8 @@ namespace Adapter.Logic
                         trade.OpenTrallingProfitTradeModel.Quantity = inn.Lot;
                         trade.OpenTrallingProfitTradeModel.Operation = _oper;
                         trade.OpenTrallingProfitTradeModel.PriceActivation = inn.TrallingProfitPriceActivation;
-                        trade.OpenTrallingProfitTradeModel.TypeOtstup = inn.TrallingProfitIsPercentsFromMinMax ? EnumTypeChange.Percentage : EnumTypeChange.Points;
-                        if (trade.OpenTrallingProfitTradeModel.TypeOtstup == EnumTypeChange.Percentage)
+                        trade.OpenTrallingProfitTradeModel.TypeOtstup = inn.TrallingProfitIsPercentsFromMinMax ? EnumTypeChange.Percents : EnumTypeChange.PricePoints;
+                        if (trade.OpenTrallingProfitTradeModel.TypeOtstup == EnumTypeChange.Percents)
                         {
                             trade.OpenTrallingProfitTradeModel.PriceOtstup = inn.TrallingProfitOtstupFromMinMax;
                         }
@@ -1389,16 +1389,16 @@ namespace Adapter.Logic
 
                         // The spread is always stored in points. In Percentage or Price mode it is
                         // derived from the activation price: activation 200 with s = 1 gives 2.
-                        trade.OpenTrallingProfitTradeModel.TypeSpred = EnumTypeChange.Points;
+                        trade.OpenTrallingProfitTradeModel.TypeSpred = EnumTypeChange.PricePoints;
                         trade.OpenTrallingProfitTradeModel.PriceSpred = manOrders.SlippageInitialorder * _finInfo.Security.MinStep;
-                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage || manOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                        if (manOrders.TypeSlippageInitialorder == EnumTypeChange.Percents || manOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                         {
-                            trade.OpenTrallingProfitTradeModel.PriceSpred = ConfigTermins.GetValueScale(_finInfo, (_inn.TrallingProfitPriceActivation / 100) * manOrders.SlippageInitialorder, manOrders.TypeSlippageInitialorder == EnumTypeChange.Price);
+                            trade.OpenTrallingProfitTradeModel.PriceSpred = ConfigTermins.GetValueScale(_finInfo, (_inn.TrallingProfitPriceActivation / 100) * manOrders.SlippageInitialorder, manOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency);
                         }
 
                         trade.OpenTrallingProfitTradeModel.SignalName = inn.Signal;
                         trade.OpenTrallingProfitTradeModel.Bar = inn.Bar;
-                        trade.OpenTrallingProfitTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                        trade.OpenTrallingProfitTradeModel.Status = EnumOrderStatus.Active;
                         if (brmModel.TypeRobot != EnumTradingMode.DemoUnload)
                         {
                             trade.OpenTrallingProfitTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelTrallingStop(brmModel,
@@ -1433,12 +1433,12 @@ namespace Adapter.Logic
                 // First gate: the entry order is a plain order unless the robot is set for
                 // physical limit orders, or a market or plain-position command forces one.
                 if (!_brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder
-                        || _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType != EnumTypeOrder.Limited
+                        || _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType != EnumTypeOrder.Limit
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuyMarketPosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuyPosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.SellMarketPosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.SellPosition
-                        || _brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay
+                        || _brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay
                        )
                 {
                     // Second gate: only stop, trailing, stop-limit and plain-position commands, or
@@ -1453,7 +1453,7 @@ namespace Adapter.Logic
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuyPosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.SellMarketPosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.SellPosition
-                        || _brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay
+                        || _brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay
                        )
                     {
                         return true;
@@ -1464,7 +1464,7 @@ namespace Adapter.Logic
             // With physical limit entries, a stop-limit command still uses a plain order.
             if (type == EnumTypeTransaction.NewOrder
                 && _brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder
-                && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limited)
+                && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limit)
             {
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.OpenStopLimit
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuyStopLimit
@@ -1479,7 +1479,7 @@ namespace Adapter.Logic
                 // блок на стоп заявку на открытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.OpenStop
                         && _brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1487,7 +1487,7 @@ namespace Adapter.Logic
 
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuyStop
                         && _brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1499,7 +1499,7 @@ namespace Adapter.Logic
                 // блок на тралинг стоп заявку на открытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.OpenTrallingStop
                         && _brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1507,7 +1507,7 @@ namespace Adapter.Logic
 
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuyTrallingStop
                         && _brm.OrderOpenCloseType.OpenManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.OpenManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1527,13 +1527,13 @@ namespace Adapter.Logic
             // тип заявки для отправки заявки на закрытие - отдельная биржевая заявка
             if (type == EnumTypeTransaction.NewOrder
                     && (!_brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
-                        || _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType != EnumTypeOrder.Limited
+                        || _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType != EnumTypeOrder.Limit
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.CloseMarketPosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.ClosePosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuySellMarketPosition
                         || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuySellPosition)
                     // блок для адаптера
-                    || _brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay
+                    || _brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay
                     || !_brm.IsPretradeEmulationEnd)
             {
                 // блок на закрытие позиции
@@ -1550,7 +1550,7 @@ namespace Adapter.Logic
                     || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuySellMarketPosition
                     || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.BuySellPosition
 
-                    || _brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay
+                    || _brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay
                     || !_brm.IsPretradeEmulationEnd
 
                    )
@@ -1561,7 +1561,7 @@ namespace Adapter.Logic
 
             if (type == EnumTypeTransaction.NewOrder
                 && _brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
-                && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited)
+                && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit)
             {
                 // для бирживой заявки
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.CloseStopLimit
@@ -1577,7 +1577,7 @@ namespace Adapter.Logic
                 // блок на стоп заявку на закрытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.CloseStop
                         && _brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1585,7 +1585,7 @@ namespace Adapter.Logic
 
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.SellStop
                         && _brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1597,7 +1597,7 @@ namespace Adapter.Logic
                 // блок на трэйлинг стоп заявку на закрытие
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.CloseTrallingStop
                         && _brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1605,7 +1605,7 @@ namespace Adapter.Logic
 
                 if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.SellTrallingStop
                         && _brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited
+                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit
                    )
                 {
                     return true;
@@ -1621,7 +1621,7 @@ namespace Adapter.Logic
                    )
                 {
                     if (_brm.OrderOpenCloseType.CloseManagmentOrders.IsPhysicalOrder
-                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited)
+                        && _brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit)
                     {
                         return true;
                     }
@@ -1658,7 +1658,7 @@ namespace Adapter.Logic
             DateTime dt = _commonFunction.GetTimeTransaction(_finInfo, _brm, _inn);
             DateTime dts = _commonFunction.GetSignalTime(_finInfo, _brm, _inn);
 
-            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.Stop)
+            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopLimit)
             {
                 trade.CloseStopOrderTradeModel.Operation = _oper;
                 // A lot of zero means the whole position is closed. Example: Lot 0 with Pos 4
@@ -1671,7 +1671,7 @@ namespace Adapter.Logic
                 trade.CloseStopOrderTradeModel.Date = dt;
                 trade.CloseStopOrderTradeModel.DateLocal = DateTime.Now;
                 trade.CloseStopOrderTradeModel.SignalDate = dts;
-                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.Active;
                 trade.CloseStopOrderTradeModel.DontOrderInTerminal = false;
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
@@ -1694,7 +1694,7 @@ namespace Adapter.Logic
             }
 
             // отправка тралинг-заявкок при остановке - выставить автоматом если она стоит 
-            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingStop)
+            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingProfit)
             {
                 trade.CloseTrallingProfitTradeModel.Operation = _oper;
                 trade.CloseTrallingProfitTradeModel.Quantity = _inn.Lot == 0 ? _inn.Pos.Pos : _inn.Lot;
@@ -1710,7 +1710,7 @@ namespace Adapter.Logic
                 trade.CloseTrallingProfitTradeModel.TypeSpred = _brm.StopOrdersForRobot.TpSpredType;
                 // The offset from the extreme stays in percent in Percentage mode; otherwise
                 // configured steps are turned into price. Example: 5 steps of 0.5 gives 2.5.
-                if (trade.CloseTrallingProfitTradeModel.TypeOtstup == EnumTypeChange.Percentage)
+                if (trade.CloseTrallingProfitTradeModel.TypeOtstup == EnumTypeChange.Percents)
                 {
                     trade.CloseTrallingProfitTradeModel.PriceOtstup = _brm.StopOrdersForRobot.TpOtstupFromMinMax;
                 }
@@ -1719,7 +1719,7 @@ namespace Adapter.Logic
                     trade.CloseTrallingProfitTradeModel.PriceOtstup = _brm.StopOrdersForRobot.TpOtstupFromMinMax * _finInfo.Security.MinStep;
                 }
 
-                if (trade.CloseTrallingProfitTradeModel.TypeSpred == EnumTypeChange.Percentage)
+                if (trade.CloseTrallingProfitTradeModel.TypeSpred == EnumTypeChange.Percents)
                 {
                     trade.CloseTrallingProfitTradeModel.PriceSpred = _brm.StopOrdersForRobot.TpSpred;
                 }
@@ -1728,7 +1728,7 @@ namespace Adapter.Logic
                     trade.CloseTrallingProfitTradeModel.PriceSpred = _brm.StopOrdersForRobot.TpSpred * _finInfo.Security.MinStep;
                 }
 
-                trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.Active;
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
                     trade.CloseTrallingProfitTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelTrallingStop(_brm,
@@ -1749,7 +1749,7 @@ namespace Adapter.Logic
             }
 
             // отправка связанная заявка при остановке
-            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.linkedOrder)
+            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.LinkedOrder)
             {
                 // заполнения лимитной заявки
                 trade.CloseTradeModel.Operation = _oper;
@@ -1762,7 +1762,7 @@ namespace Adapter.Logic
                 trade.CloseTradeModel.DateLocal = DateTime.Now;
                 trade.CloseTradeModel.SignalDate = dts;
                 trade.CloseTradeModel.DontOrderInTerminal = false;
-                trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseTradeModel.Status = EnumOrderStatus.Active;
 
                 // заполнения связанных заявок
                 trade.CloseStopOrderTradeModel.Operation = _oper;
@@ -1774,7 +1774,7 @@ namespace Adapter.Logic
                 trade.CloseStopOrderTradeModel.Date = dt;
                 trade.CloseStopOrderTradeModel.DateLocal = DateTime.Now;
                 trade.CloseStopOrderTradeModel.SignalDate = dts;
-                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.Active;
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
                     // Linked orders for this terminal are sent as two separate transactions under
@@ -1841,7 +1841,7 @@ namespace Adapter.Logic
             }
 
             // отправка трейлинг и стоп-заявки при остановке
-            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.TrallingStopOrStop)
+            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopAndTrallinProfit)
             {
                 // установить данные по трейлинг заявке
                 trade.CloseTrallingProfitTradeModel.Operation = _oper;
@@ -1856,7 +1856,7 @@ namespace Adapter.Logic
                 trade.CloseTrallingProfitTradeModel.DontOrderInTerminal = false;
                 trade.CloseTrallingProfitTradeModel.TypeOtstup = _brm.StopOrdersForRobot.TpOtstupFromMinMaxType;
                 trade.CloseTrallingProfitTradeModel.TypeSpred = _brm.StopOrdersForRobot.TpSpredType;
-                if (trade.CloseTrallingProfitTradeModel.TypeOtstup == EnumTypeChange.Percentage)
+                if (trade.CloseTrallingProfitTradeModel.TypeOtstup == EnumTypeChange.Percents)
                 {
                     trade.CloseTrallingProfitTradeModel.PriceOtstup = _brm.StopOrdersForRobot.TpOtstupFromMinMax;
                 }
@@ -1865,7 +1865,7 @@ namespace Adapter.Logic
                     trade.CloseTrallingProfitTradeModel.PriceOtstup = _brm.StopOrdersForRobot.TpOtstupFromMinMax * _finInfo.Security.MinStep;
                 }
 
-                if (trade.CloseTrallingProfitTradeModel.TypeSpred == EnumTypeChange.Percentage)
+                if (trade.CloseTrallingProfitTradeModel.TypeSpred == EnumTypeChange.Percents)
                 {
                     trade.CloseTrallingProfitTradeModel.PriceSpred = _brm.StopOrdersForRobot.TpSpred;
                 }
@@ -1874,7 +1874,7 @@ namespace Adapter.Logic
                     trade.CloseTrallingProfitTradeModel.PriceSpred = _brm.StopOrdersForRobot.TpSpred * _finInfo.Security.MinStep;
                 }
 
-                trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.Active;
 
                 // установить данные по стоп заявке
                 trade.CloseStopOrderTradeModel.Operation = _oper;
@@ -1886,7 +1886,7 @@ namespace Adapter.Logic
                 trade.CloseStopOrderTradeModel.Date = dt;
                 trade.CloseStopOrderTradeModel.DateLocal = DateTime.Now;
                 trade.CloseStopOrderTradeModel.SignalDate = dts;
-                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.Active;
                 trade.CloseStopOrderTradeModel.DontOrderInTerminal = false;
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
@@ -1927,7 +1927,7 @@ namespace Adapter.Logic
             DateTime dts = _commonFunction.GetSignalTime(_finInfo, _brm, _inn);
 
             // блок для закрывающей лимитной заявки
-            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.None)
+            if (_brm.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.Null)
             {
                 trade.CloseTradeModel.Operation = _oper;
                 trade.CloseTradeModel.Quantity = _inn.Lot == 0 ? _inn.Pos.Pos : _inn.Lot;
@@ -1939,7 +1939,7 @@ namespace Adapter.Logic
                 trade.CloseTradeModel.DateLocal = DateTime.Now;
                 trade.CloseTradeModel.SignalDate = dts;
                 trade.CloseTradeModel.DontOrderInTerminal = false;
-                trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseTradeModel.Status = EnumOrderStatus.Active;
                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                 {
                     trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
@@ -1994,7 +1994,7 @@ namespace Adapter.Logic
                 // In Normal modes and for emulated deals the stop exit is filled at once. The stop
                 // leg and the order created by it are both set, so position and statistics see one
                 // fill.
-                if (_brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
+                if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
                 {
                     // устанавливаем статус и баланс по заявке
                     trade.CloseStopOrderTradeModel.Operation = _oper;
@@ -2023,9 +2023,9 @@ namespace Adapter.Logic
                     trade.CloseOrderFromStopOrderTradeModel.Date = dt;
                     trade.CloseOrderFromStopOrderTradeModel.DateLocal = DateTime.Now;
                     trade.CloseOrderFromStopOrderTradeModel.SignalDate = dts;
-                    trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.Executed;
-                    trade.CloseOrderFromStopOrderTradeModel.Status = EnumOrderStatus.Executed;
-                    trade.CloseStopOrderTradeModel.StatusResult = EnumOrderStatus.Executed;
+                    trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.Performed;
+                    trade.CloseOrderFromStopOrderTradeModel.Status = EnumOrderStatus.Performed;
+                    trade.CloseStopOrderTradeModel.StatusResult = EnumOrderStatus.Performed;
 
                     // Live fills use the offer for buys and the bid for sells when both are known.
                     if (!trade.IsPretradeEmulationDeal)
@@ -2058,7 +2058,7 @@ namespace Adapter.Logic
                     trade.CloseTradeModel.DateLocal = DateTime.Now;
                     trade.CloseTradeModel.SignalDate = dts;
 
-                    trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                    trade.CloseTradeModel.Status = EnumOrderStatus.Active;
                     if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                     {
                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
@@ -2093,10 +2093,10 @@ namespace Adapter.Logic
                 trade.CloseTradeModel.Bar = _inn.Bar;
                 trade.CloseTradeModel.DontOrderInTerminal = false;
                 trade.CloseTradeModel.Number = "";
-                trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseTradeModel.Status = EnumOrderStatus.Active;
 
                 // информацию по закрывающему роботу добавляем сразу в trade.
-                if (_brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
+                if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
                 {
                     trade.CloseTrallingProfitTradeModel.Bar = _inn.Bar;
 
@@ -2109,7 +2109,7 @@ namespace Adapter.Logic
                     }
 
                     trade.CloseTradeModel.Balance = trade.CloseTradeModel.Quantity;
-                    trade.CloseTradeModel.Status = EnumOrderStatus.Executed;
+                    trade.CloseTradeModel.Status = EnumOrderStatus.Performed;
 
                     // добавляем сделку в робот 
                     trade.Deals.Add(AddDealForSovetnic(trade));
@@ -2138,7 +2138,7 @@ namespace Adapter.Logic
             if (operComment == CloseTralling)
             {
                 // закрытие по трэйл-профит
-                if (_brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
+                if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
                 {
                     // установить данные по закрывающей заявке
                     trade.CloseTrallingProfitTradeModel.Date = dt;
@@ -2159,7 +2159,7 @@ namespace Adapter.Logic
                     trade.CloseTrallingProfitTradeModel.SignalName = !string.IsNullOrEmpty(operComment) ? operComment + " " + _inn.Signal : _inn.Signal;
                     trade.CloseOrderFromTrallingProfitTradeModel.SignalName = !string.IsNullOrEmpty(operComment) ? operComment + " " + _inn.Signal : _inn.Signal;
                     trade.CloseTrallingProfitTradeModel.PriceMinMax = price;
-                    trade.CloseOrderFromTrallingProfitTradeModel.Status = EnumOrderStatus.Executed;
+                    trade.CloseOrderFromTrallingProfitTradeModel.Status = EnumOrderStatus.Performed;
                     trade.CloseTrallingProfitTradeModel.Price = price;
                     trade.CloseOrderFromTrallingProfitTradeModel.Price = price;
                     trade.CloseTrallingProfitTradeModel.SignalPrice = price;
@@ -2170,7 +2170,7 @@ namespace Adapter.Logic
                     trade.CloseOrderFromTrallingProfitTradeModel.Bar = _inn.Bar;
                     trade.CloseTrallingProfitTradeModel.Balance = trade.CloseTrallingProfitTradeModel.Quantity;
                     trade.CloseOrderFromTrallingProfitTradeModel.Balance = trade.CloseOrderFromTrallingProfitTradeModel.Quantity;
-                    trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.Executed;
+                    trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.Performed;
 
                     if (!trade.IsPretradeEmulationDeal)
                     {
@@ -2204,7 +2204,7 @@ namespace Adapter.Logic
                     trade.CloseTradeModel.Date = dt;
                     trade.CloseTradeModel.DateLocal = DateTime.Now;
                     trade.CloseTradeModel.SignalDate = dts;
-                    trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                    trade.CloseTradeModel.Status = EnumOrderStatus.Active;
                     if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                     {
                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(_brm,
@@ -2245,10 +2245,10 @@ namespace Adapter.Logic
 
                     trade.CloseTradeModel.Price = price;
                     trade.CloseTradeModel.Bar = _inn.Bar;
-                    trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                    trade.CloseTradeModel.Status = EnumOrderStatus.Active;
 
                     // информацию по закрывающему роботу добавляем сразу в trade
-                    if (_brm.TypeRobot == EnumTradingMode.Normal || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
+                    if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
                     {
                         if (!trade.IsPretradeEmulationDeal)
                         {
@@ -2260,7 +2260,7 @@ namespace Adapter.Logic
 
                         trade.CloseTradeModel.Number = "";
                         trade.CloseTradeModel.Balance = trade.CloseTradeModel.Quantity;
-                        trade.CloseTradeModel.Status = EnumOrderStatus.Executed;
+                        trade.CloseTradeModel.Status = EnumOrderStatus.Performed;
 
                         // добавляем сделку в робот
                         trade.Deals.Add(AddDealForSovetnic(trade));
@@ -2300,7 +2300,7 @@ namespace Adapter.Logic
                             // закрытие позиции стоп-заявкой 
                             if (TypeCoseOrder(EnumTypeTransaction.StopLimit))
                             {
-                                trade.CloseTypeOrder = EnumStopOrders.Stop;
+                                trade.CloseTypeOrder = EnumStopOrders.StopLimit;
                                 trade.CloseStopOrderTradeModel.Date = dt;
                                 trade.CloseStopOrderTradeModel.DateLocal = DateTime.Now;
                                 trade.CloseStopOrderTradeModel.SignalDate = dts;
@@ -2313,9 +2313,9 @@ namespace Adapter.Logic
                                 trade.CloseStopOrderTradeModel.Price = price;
                                 trade.CloseStopOrderTradeModel.SignalPrice = price;
                                 trade.CloseStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? trade.CloseStopOrderTradeModel.Price + _brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * _finInfo.Security.MinStep : trade.CloseStopOrderTradeModel.Price - _brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * _finInfo.Security.MinStep;
-                                if (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage || _brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                                if (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percents || _brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                                 {
-                                    trade.CloseStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? ConfigTermins.GetValueScale(_finInfo, trade.CloseStopOrderTradeModel.Price * (1 + (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price)) : ConfigTermins.GetValueScale(_finInfo, trade.CloseStopOrderTradeModel.Price * (1 - (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price));
+                                    trade.CloseStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? ConfigTermins.GetValueScale(_finInfo, trade.CloseStopOrderTradeModel.Price * (1 + (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)) : ConfigTermins.GetValueScale(_finInfo, trade.CloseStopOrderTradeModel.Price * (1 - (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency));
                                 }
 
                                 trade.CloseStopOrderTradeModel.SignalName = _inn.Signal;
@@ -2323,7 +2323,7 @@ namespace Adapter.Logic
                                 trade.CloseStopOrderTradeModel.DontOrderInTerminal = false;
                                 trade.CloseStopOrderTradeModel.Number = "";
                                 trade.CloseStopOrderTradeModel.NumberLinkedOrder = "";
-                                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.Active;
                                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                                 {
                                     trade.CloseStopOrderTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelStop(_brm,
@@ -2346,7 +2346,7 @@ namespace Adapter.Logic
                             // закрытие позиции связанные заявки 
                             if (TypeCoseOrder(EnumTypeTransaction.LinkedOrder))
                             {
-                                trade.CloseTypeOrder = EnumStopOrders.linkedOrder;
+                                trade.CloseTypeOrder = EnumStopOrders.LinkedOrder;
 
                                 // заполнения лимитной заявки
                                 trade.CloseTradeModel.Operation = _oper;
@@ -2358,7 +2358,7 @@ namespace Adapter.Logic
                                 trade.CloseTradeModel.Date = dt;
                                 trade.CloseTradeModel.DateLocal = DateTime.Now;
                                 trade.CloseTradeModel.SignalDate = dts;
-                                trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                                trade.CloseTradeModel.Status = EnumOrderStatus.Active;
 
                                 trade.CloseTradeModel.Price = _inn.OrderPrice;
                                 // Existing exchange numbers on the exit legs reset the stop id to
@@ -2378,7 +2378,7 @@ namespace Adapter.Logic
                                 trade.CloseStopOrderTradeModel.Date = dt;
                                 trade.CloseStopOrderTradeModel.DateLocal = DateTime.Now;
                                 trade.CloseStopOrderTradeModel.SignalDate = dts;
-                                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                                trade.CloseStopOrderTradeModel.Status = EnumOrderStatus.Active;
 
                                 // проскакивание цены 
                                 trade.CloseStopOrderTradeModel.Price = _inn.StopOrderPrice;
@@ -2386,9 +2386,9 @@ namespace Adapter.Logic
                                 // Fill price is the stop price moved by slippage in the trade
                                 // direction. Example: buy stop 50, 4 steps of 0.05, fill 50.2.
                                 trade.CloseStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? _inn.StopOrderPrice + _brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * _finInfo.Security.MinStep : _inn.StopOrderPrice - _brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * _finInfo.Security.MinStep;
-                                if (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage || _brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                                if (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percents || _brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                                 {
-                                    trade.CloseStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? ConfigTermins.GetValueScale(_finInfo, _inn.StopOrderPrice * (1 + (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price)) : ConfigTermins.GetValueScale(_finInfo, _inn.StopOrderPrice * (1 - (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price));
+                                    trade.CloseStopOrderTradeModel.PriceFilled = _oper == EnumOperation.Buy ? ConfigTermins.GetValueScale(_finInfo, _inn.StopOrderPrice * (1 + (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)) : ConfigTermins.GetValueScale(_finInfo, _inn.StopOrderPrice * (1 - (_brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency));
                                 }
 
                                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
@@ -2439,7 +2439,7 @@ namespace Adapter.Logic
                             // закрытие по трэйлинг стопу 
                             if (TypeCoseOrder(EnumTypeTransaction.TrallingProfit))
                             {
-                                trade.CloseTypeOrder = EnumStopOrders.TrallingStop;
+                                trade.CloseTypeOrder = EnumStopOrders.TrallingProfit;
 
                                 // установить данные по закрывающей заявке
                                 trade.CloseTrallingProfitTradeModel.Operation = _oper;
@@ -2454,17 +2454,17 @@ namespace Adapter.Logic
                                 trade.CloseTrallingProfitTradeModel.DontOrderInTerminal = false;
                                 trade.CloseTrallingProfitTradeModel.PriceActivation = _inn.TrallingProfitPriceActivation;
                                 trade.CloseTrallingProfitTradeModel.PriceOtstup = _inn.TrallingProfitOtstupFromMinMax;
-                                trade.CloseTrallingProfitTradeModel.TypeOtstup = _inn.TrallingProfitIsPercentsFromMinMax ? EnumTypeChange.Percentage : EnumTypeChange.Points;
+                                trade.CloseTrallingProfitTradeModel.TypeOtstup = _inn.TrallingProfitIsPercentsFromMinMax ? EnumTypeChange.Percents : EnumTypeChange.PricePoints;
                                 trade.CloseTrallingProfitTradeModel.PriceSpred = _brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * _finInfo.Security.MinStep;
-                                if (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage || _brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                                if (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percents || _brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                                 {
                                     // The spread is derived from the activation price: activation
                                     // 300 with s = 0.5 gives 1.5.
-                                    trade.CloseTrallingProfitTradeModel.PriceSpred = ConfigTermins.GetValueScale(_finInfo, (_inn.TrallingProfitPriceActivation / 100) * _brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder, (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price));
+                                    trade.CloseTrallingProfitTradeModel.PriceSpred = ConfigTermins.GetValueScale(_finInfo, (_inn.TrallingProfitPriceActivation / 100) * _brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder, (_brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency));
                                 }
 
-                                trade.CloseTrallingProfitTradeModel.TypeSpred = EnumTypeChange.Points;
-                                trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                                trade.CloseTrallingProfitTradeModel.TypeSpred = EnumTypeChange.PricePoints;
+                                trade.CloseTrallingProfitTradeModel.Status = EnumOrderStatus.Active;
                                 if (_brm.TypeRobot != EnumTradingMode.DemoUnload)
                                 {
                                     trade.CloseTrallingProfitTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelTrallingStop(_brm,
@@ -2498,7 +2498,7 @@ namespace Adapter.Logic
         public void GetStatusAndBalance(ScriptSolution.Model.BaseRobotModel brmodel, AbstractTerminal terminal)
         {
             // обработка заявок и сделок в нашем статистическом модуле
-            if (brmodel.TypeRobot == EnumTradingMode.Normal || brmodel.TypeRobot == EnumTradingMode.NormalDelay || !brmodel.IsPretradeEmulationEnd)
+            if (brmodel.TypeRobot == EnumTradingMode.Real || brmodel.TypeRobot == EnumTradingMode.NormalDelay || !brmodel.IsPretradeEmulationEnd)
             {
                 return;
             }
@@ -2508,7 +2508,7 @@ namespace Adapter.Logic
         public void GetStatusAndBalanceStopsNew(ScriptSolution.Model.BaseRobotModel brmodel, AbstractTerminal terminal)
         {
             
-            if (brmodel.TypeRobot == EnumTradingMode.Normal || brmodel.TypeRobot == EnumTradingMode.NormalDelay || !brmodel.IsPretradeEmulationEnd)
+            if (brmodel.TypeRobot == EnumTradingMode.Real || brmodel.TypeRobot == EnumTradingMode.NormalDelay || !brmodel.IsPretradeEmulationEnd)
             {
                 return;
             }
@@ -2587,7 +2587,7 @@ namespace Adapter.Logic
             ScriptSolution.Model.DealsOpenClose dealsOpenClose = new ScriptSolution.Model.DealsOpenClose();
 
             // для торгов типа открытие позиции
-            if (_dir == EnumDirectionPosition.Long || _dir == EnumDirectionPosition.Short)
+            if (_dir == EnumDirectionPosition.OpenLong || _dir == EnumDirectionPosition.OpenShort)
             {
                 dealsOpenClose.DateDeal = trade.OpenTradeModel.Date;
                 dealsOpenClose.Direction = _dir;
@@ -2600,7 +2600,7 @@ namespace Adapter.Logic
 
                 // Partial-fill records are kept only in Normal mode, where they feed the
                 // post-emulation position sum.
-                if (_brm.TypeRobot == EnumTradingMode.Normal)
+                if (_brm.TypeRobot == EnumTradingMode.Real)
                 {
                     ScriptSolution.Model.PartialExecutionOrders partial = _commonFunction.SetPrarmPartitionalOrder(trade.OpenTradeModel);
                     trade.OpenPartOrderTradeModel.Add(partial);
@@ -2609,7 +2609,7 @@ namespace Adapter.Logic
             else
             {
                 // блок на закрытие позиции
-                if (trade.CloseTradeModel.Status == EnumOrderStatus.Executed)
+                if (trade.CloseTradeModel.Status == EnumOrderStatus.Performed)
                 {
                     dealsOpenClose.DateDeal = trade.CloseTradeModel.Date;
                     dealsOpenClose.Direction = _dir;
@@ -2620,7 +2620,7 @@ namespace Adapter.Logic
                     dealsOpenClose.SeccodeDeal = trade.CloseTradeModel.Symbol;
                     dealsOpenClose.QuantityDeal = trade.CloseTradeModel.Quantity;
 
-                    if (_brm.TypeRobot == EnumTradingMode.Normal)
+                    if (_brm.TypeRobot == EnumTradingMode.Real)
                     {
                         ScriptSolution.Model.PartialExecutionOrders partial = _commonFunction.SetPrarmPartitionalOrder(trade.CloseTradeModel);
                         partial.Balance = trade.CloseTradeModel.Quantity;
@@ -2629,7 +2629,7 @@ namespace Adapter.Logic
                 }
 
                 // block на закрытие позиции по стоп-заявке
-                if (trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Executed)
+                if (trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Performed)
                 {
                     dealsOpenClose.DateDeal = trade.CloseStopOrderTradeModel.Date;
                     dealsOpenClose.Direction = _dir;
@@ -2640,7 +2640,7 @@ namespace Adapter.Logic
                     dealsOpenClose.SeccodeDeal = trade.CloseStopOrderTradeModel.Symbol;
                     dealsOpenClose.QuantityDeal = trade.CloseStopOrderTradeModel.Quantity;
 
-                    if (_brm.TypeRobot == EnumTradingMode.Normal)
+                    if (_brm.TypeRobot == EnumTradingMode.Real)
                     {
                         ScriptSolution.Model.PartialExecutionOrders partial = _commonFunction.SetPrarmPartitionalOrder(trade.CloseOrderFromStopOrderTradeModel);
                         partial.Balance = trade.CloseOrderFromStopOrderTradeModel.Quantity;
@@ -2649,7 +2649,7 @@ namespace Adapter.Logic
                 }
 
                 // block на закрытие позиции по трайлинг стоп
-                if (trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.Executed)
+                if (trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.Performed)
                 {
                     dealsOpenClose.DateDeal = trade.CloseTrallingProfitTradeModel.Date;
                     dealsOpenClose.Direction = _dir;
@@ -2660,7 +2660,7 @@ namespace Adapter.Logic
                     dealsOpenClose.SeccodeDeal = trade.CloseTrallingProfitTradeModel.Symbol;
                     dealsOpenClose.QuantityDeal = trade.CloseTrallingProfitTradeModel.Quantity;
 
-                    if (_brm.TypeRobot == EnumTradingMode.Normal)
+                    if (_brm.TypeRobot == EnumTradingMode.Real)
                     {
                         ScriptSolution.Model.PartialExecutionOrders partial = _commonFunction.SetPrarmPartitionalOrder(trade.CloseOrderFromTrallingProfitTradeModel);
                         partial.Balance = trade.CloseOrderFromTrallingProfitTradeModel.Quantity;
@@ -2770,9 +2770,9 @@ namespace Adapter.Logic
                     {
                         pos.EntryIsActive = trade.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Active;
                         pos.EntryOrderStatus = trade.OpenOrderFromStopOrderTradeModel.Status;
-                        if (pos.EntryOrderStatus == EnumOrderStatus.None && trade.OpenStopOrderTradeModel.Status == EnumOrderStatus.Executed && trade.OpenStopOrderTradeModel.StatusResult == EnumOrderStatus.OrderExecuted)
+                        if (pos.EntryOrderStatus == EnumOrderStatus.None && trade.OpenStopOrderTradeModel.Status == EnumOrderStatus.Performed && trade.OpenStopOrderTradeModel.StatusResult == EnumOrderStatus.Performed)
                         {
-                            pos.EntryOrderStatus = EnumOrderStatus.AcceptedForTrade;
+                            pos.EntryOrderStatus = EnumOrderStatus.Active;
                         }
                     }
 
@@ -2813,9 +2813,9 @@ namespace Adapter.Logic
                             pos.QuantityClose = trade.CloseOrderFromStopOrderTradeModel.Quantity - trade.CloseOrderFromStopOrderTradeModel.Balance;
                             isEnd = trade.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Active;
                             pos.ExitOrderStatus = trade.CloseOrderFromStopOrderTradeModel.Status;
-                            if (pos.ExitOrderStatus == EnumOrderStatus.None && trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Executed && trade.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.OrderExecuted)
+                            if (pos.ExitOrderStatus == EnumOrderStatus.None && trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Performed && trade.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Performed)
                             {
-                                pos.ExitOrderStatus = EnumOrderStatus.AcceptedForTrade;
+                                pos.ExitOrderStatus = EnumOrderStatus.Active;
                             }
                         }
                     }
@@ -2844,9 +2844,9 @@ namespace Adapter.Logic
                     {
                         pos.EntryIsActive = trade.OpenOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Active;
                         pos.EntryOrderStatus = trade.OpenOrderFromTrallingProfitTradeModel.Status;
-                        if (pos.EntryOrderStatus == EnumOrderStatus.None && trade.OpenTrallingProfitTradeModel.Status == EnumOrderStatus.Executed && trade.OpenTrallingProfitTradeModel.StatusResult == EnumOrderStatus.OrderExecuted)
+                        if (pos.EntryOrderStatus == EnumOrderStatus.None && trade.OpenTrallingProfitTradeModel.Status == EnumOrderStatus.Performed && trade.OpenTrallingProfitTradeModel.StatusResult == EnumOrderStatus.Performed)
                         {
-                            pos.EntryOrderStatus = EnumOrderStatus.AcceptedForTrade;
+                            pos.EntryOrderStatus = EnumOrderStatus.Active;
                         }
                     }
 
@@ -2874,9 +2874,9 @@ namespace Adapter.Logic
                             pos.QuantityClose = trade.CloseOrderFromTrallingProfitTradeModel.Quantity - trade.CloseOrderFromTrallingProfitTradeModel.Balance;
                             isEnd = trade.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Active;
                             pos.ExitOrderStatus = trade.CloseOrderFromTrallingProfitTradeModel.Status;
-                            if (pos.ExitOrderStatus == EnumOrderStatus.None && trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.Executed && trade.CloseTrallingProfitTradeModel.StatusResult == EnumOrderStatus.OrderExecuted)
+                            if (pos.ExitOrderStatus == EnumOrderStatus.None && trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.Performed && trade.CloseTrallingProfitTradeModel.StatusResult == EnumOrderStatus.Performed)
                             {
-                                pos.ExitOrderStatus = EnumOrderStatus.AcceptedForTrade;
+                                pos.ExitOrderStatus = EnumOrderStatus.Active;
                             }
                         }
                     }
@@ -2884,7 +2884,7 @@ namespace Adapter.Logic
 
                 pos.ExitIsActive = isEnd;
                 pos.IsLong = trade.OpenTradeModel.Operation == EnumOperation.Buy || trade.OpenStopOrderTradeModel.Operation == EnumOperation.Buy || trade.OpenTrallingProfitTradeModel.Operation == EnumOperation.Buy;
-                pos.IsShort = trade.OpenTradeModel.Operation == EnumOperation.Short || trade.OpenStopOrderTradeModel.Operation == EnumOperation.Short || trade.OpenTrallingProfitTradeModel.Operation == EnumOperation.Short;
+                pos.IsShort = trade.OpenTradeModel.Operation == EnumOperation.Sell || trade.OpenStopOrderTradeModel.Operation == EnumOperation.Sell || trade.OpenTrallingProfitTradeModel.Operation == EnumOperation.Sell;
                 // During emulation and for emulated deals the position is the sum of entry
                 // balances minus exit balances.
                 if (!brmodel.IsPretradeEmulationEnd || trade.IsPretradeEmulationDeal)
@@ -2992,7 +2992,7 @@ namespace Adapter.Logic
                             ClosePosFromInterface(brm, trade);
 
                             // обновить позицию по накопленным данным
-                            if (brm.TypeRobot == EnumTradingMode.Normal || brm.TypeRobot == EnumTradingMode.NormalDelay)
+                            if (brm.TypeRobot == EnumTradingMode.Real || brm.TypeRobot == EnumTradingMode.NormalDelay)
                             {
                                 _commonFunction.SetMiddlePrice(brm, trade);
                             }
@@ -3083,11 +3083,11 @@ namespace Adapter.Logic
 
             // Entry orders must be fully gone before any exit is touched. True tells the caller to
             // retry later.
-            if (trade.OpenTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.OpenStopOrderTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.OpenTrallingProfitTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.OpenOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
+            if (trade.OpenTradeModel.Status == EnumOrderStatus.Active ||
+                trade.OpenStopOrderTradeModel.Status == EnumOrderStatus.Active ||
+                trade.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Active ||
+                trade.OpenTrallingProfitTradeModel.Status == EnumOrderStatus.Active ||
+                trade.OpenOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Active ||
                 trade.OpenTradeModel.Status == EnumOrderStatus.Active ||
                 trade.OpenStopOrderTradeModel.Status == EnumOrderStatus.Active ||
                 trade.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Active ||
@@ -3134,11 +3134,11 @@ namespace Adapter.Logic
                 }
             }
 
-            if (trade.CloseTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
-                trade.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.AcceptedForTrade ||
+            if (trade.CloseTradeModel.Status == EnumOrderStatus.Active ||
+                trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Active ||
+                trade.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Active ||
+                trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.Active ||
+                trade.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Active ||
                 trade.CloseTradeModel.Status == EnumOrderStatus.Active ||
                 trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Active ||
                 trade.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Active ||
@@ -3310,7 +3310,7 @@ namespace Adapter.Logic
             if (onCurPoz != 0)
             {
                 trade.CloseTradeModel.Date = AbsTerm.TimeServer;
-                trade.CloseTradeModel.Operation = isLong ? EnumOperation.Short : EnumOperation.Buy;
+                trade.CloseTradeModel.Operation = isLong ? EnumOperation.Sell : EnumOperation.Buy;
 
                 trade.CloseTradeModel.Quantity = Math.Abs(onCurPoz);
                 trade.CloseTradeModel.Symbol = symbToKill;
@@ -3320,7 +3320,7 @@ namespace Adapter.Logic
                 // The menu close works at the last price. Limit closes add slippage: a short exit
                 // at 100 with 2 steps of 0.01 buys at 100.02.
                 trade.CloseTradeModel.SignalPrice = trade.FinInfo.Security.LastPrice;
-                if (brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limited)
+                if (brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit)
                 {
                     if (dirInt == EnumDirectionPosition.CloseShort)
                     {
@@ -3332,29 +3332,29 @@ namespace Adapter.Logic
                         trade.CloseTradeModel.Price = ConfigTermins.GetValueScale(trade.FinInfo, trade.FinInfo.Security.LastPrice, false) - brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * trade.FinInfo.Security.MinStep;
                     }
 
-                    if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percentage || brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price)
+                    if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percents || brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                     {
                         if (dirInt == EnumDirectionPosition.CloseShort)
                         {
-                            trade.CloseTradeModel.Price = ConfigTermins.GetValueScale(trade.FinInfo, trade.FinInfo.Security.LastPrice * (1 + (brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price));
+                            trade.CloseTradeModel.Price = ConfigTermins.GetValueScale(trade.FinInfo, trade.FinInfo.Security.LastPrice * (1 + (brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency));
                         }
 
                         if (dirInt == EnumDirectionPosition.CloseLong)
                         {
-                            trade.CloseTradeModel.Price = ConfigTermins.GetValueScale(trade.FinInfo, trade.FinInfo.Security.LastPrice * (1 - (brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Price));
+                            trade.CloseTradeModel.Price = ConfigTermins.GetValueScale(trade.FinInfo, trade.FinInfo.Security.LastPrice * (1 - (brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100)), (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency));
                         }
                     }
                 }
 
-                trade.CloseTradeModel.Status = EnumOrderStatus.AcceptedForTrade;
+                trade.CloseTradeModel.Status = EnumOrderStatus.Active;
 
                 // информацию по закрывающему роботу добавляем сразу в trade
-                if (brm.TypeRobot == EnumTradingMode.Normal || brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
+                if (brm.TypeRobot == EnumTradingMode.Real || brm.TypeRobot == EnumTradingMode.NormalDelay || trade.IsPretradeEmulationDeal)
                 {
                     // здесь статус всегда пишется! а также рассчитывается флаг
                     trade.CloseTradeModel.Number = "";
                     trade.CloseTradeModel.Balance = trade.CloseTradeModel.Quantity;
-                    trade.CloseTradeModel.Status = EnumOrderStatus.Executed;
+                    trade.CloseTradeModel.Status = EnumOrderStatus.Performed;
 
                     // добавляем сделку в робот
                     ScriptSolution.Model.DealsOpenClose newPos = new ScriptSolution.Model.DealsOpenClose();
@@ -3367,7 +3367,7 @@ namespace Adapter.Logic
                     newPos.SeccodeDeal = trade.CloseTradeModel.Symbol;
                     newPos.QuantityDeal = trade.CloseTradeModel.Quantity;
 
-                    if (brm.TypeRobot == EnumTradingMode.Normal)
+                    if (brm.TypeRobot == EnumTradingMode.Real)
                     {
                         ScriptSolution.Model.PartialExecutionOrders partial = _commonFunction.SetPrarmPartitionalOrder(trade.CloseTradeModel);
                         partial.Balance = trade.CloseTradeModel.Quantity;
@@ -3452,10 +3452,10 @@ namespace Adapter.Logic
                         }
 
                         v.CloseTradeModel.Symbol = order.Symbol;
-                        v.CloseTradeModel.Status = EnumOrderStatus.Executed;
+                        v.CloseTradeModel.Status = EnumOrderStatus.Performed;
                         v.CloseTradeModel.Quantity = order.Balance;
                         v.CloseTradeModel.Balance = order.Balance;
-                        v.CloseTradeModel.Operation = order.Operation == EnumOperation.Buy ? EnumOperation.Short : EnumOperation.Buy;
+                        v.CloseTradeModel.Operation = order.Operation == EnumOperation.Buy ? EnumOperation.Sell : EnumOperation.Buy;
 
                         if (v.FinInfo != null && v.FinInfo.Security.LastPrice > 0)
                         {
@@ -3474,7 +3474,7 @@ namespace Adapter.Logic
                         newPos.DateDeal = v.CloseTradeModel.Date;
                         newPos.Direction = order.Operation == EnumOperation.Buy ? EnumDirectionPosition.CloseLong : EnumDirectionPosition.CloseShort;
                         newPos.CommentDeal = v.CloseTradeModel.SignalName;
-                        newPos.OperationDeal = order.Operation == EnumOperation.Buy ? EnumOperation.Short : EnumOperation.Buy;
+                        newPos.OperationDeal = order.Operation == EnumOperation.Buy ? EnumOperation.Sell : EnumOperation.Buy;
                         newPos.PriceDeal = v.CloseTradeModel.SignalPrice;
                         newPos.VolumeDeal = v.CloseTradeModel.Quantity * v.CloseTradeModel.SignalPrice;
                         newPos.SeccodeDeal = v.CloseTradeModel.Symbol;

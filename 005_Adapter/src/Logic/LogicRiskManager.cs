@@ -122,14 +122,14 @@ namespace Adapter.Logic
                 restoreTime = new DateTime(theDate.Year, theDate.Month, theDate.Day, 0, 0, 0).AddDays(1);
             }
 
-            if (riskItem.Action == BelbeNor.EnumRiskAction.ExactTime)
+            if (riskItem.Action == BelbeNor.EnumRiskAction.StopToEndTimeRisk)
             {
                 // ExactTime uses today's date with the rule's end time. If that time has already
                 // passed, the result lies before now.
                 restoreTime = new DateTime(theDate.Year, theDate.Month, theDate.Day, riskItem.TimeEdnRisk.Hour, riskItem.TimeEdnRisk.Minute, riskItem.TimeEdnRisk.Second);
             }
 
-            if (riskItem.Action == BelbeNor.EnumRiskAction.Pause)
+            if (riskItem.Action == BelbeNor.EnumRiskAction.PausaSeconds)
             {
                 // This rebuild drops the fractional seconds from the server time before the pause
                 // is added. Example: at 10:00:05.700 with Pause=60, the stop is 10:01:05.
@@ -138,7 +138,7 @@ namespace Adapter.Logic
                 restoreTime = restoreTime.AddSeconds(riskItem.Pause);
             }
 
-            if (riskItem.Action == BelbeNor.EnumRiskAction.Bar)
+            if (riskItem.Action == BelbeNor.EnumRiskAction.PausaBars)
             {
                 // Bar counts start from the bar after the current one. Example: IndexBar=100 with
                 // Pause=3 gives a stop bar of 104.
@@ -148,7 +148,7 @@ namespace Adapter.Logic
             // A Pause that lands on a different date from the current stop clears both the stop
             // time and the stop bar. This lets a same-day pause replace a stop left over from
             // another day. It also drops any bar stop set earlier.
-            if (riskItem.Action == BelbeNor.EnumRiskAction.Pause)
+            if (riskItem.Action == BelbeNor.EnumRiskAction.PausaSeconds)
             {
                 if (restoreTime.Date != riskRobotModel.StopRobotDateTime.Date)
                 {
@@ -160,7 +160,7 @@ namespace Adapter.Logic
             // If a later bar stop is already set, it is reset to 0, so the new restoreBar always
             // replaces it below. A Bar rule can therefore shorten an existing bar stop rather than
             // only extend it.
-            if (riskItem.Action == BelbeNor.EnumRiskAction.Bar)
+            if (riskItem.Action == BelbeNor.EnumRiskAction.PausaBars)
             {
                 if (riskRobotModel.StopBar > restoreBar)
                 {
@@ -268,17 +268,17 @@ namespace Adapter.Logic
                             CheckMoneyByAccount(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.ChangeAccount)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.ChangeByAccount)
                         {
                             CheckChangeByAccount(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DrawDawn)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DrowDawn)
                         {
                             CheckDrowDawn(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DrawDawnFix)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DrowDawnFix)
                         {
                             CheckDrowDawnFix(brm, riskItem, script.Service);
                         }
@@ -293,28 +293,28 @@ namespace Adapter.Logic
                             CheckProfitFix(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DrawDawnFact)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DrowDawnReal)
                         {
                             CheckDrowDawnFact(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.ProfitFact)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.ProfitReal)
                         {
                             CheckProfitFact(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.TrellingProfitFact ||
-                            riskItem.TypeRisk == BelbeNor.EnumRisk.TrellingProfitCalc)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.TrallingProfitReal ||
+                            riskItem.TypeRisk == BelbeNor.EnumRisk.TrallingProfit)
                         {
                             CheckTrallingProfit(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.TrellingProfitFix)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.TrallingProfitFix)
                         {
                             CheckTrallingProfitFix(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DefenseProfitCalc ||
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.DefenseProfit ||
                             riskItem.TypeRisk == BelbeNor.EnumRisk.DefenseProfitFact)
                         {
                             CheckDefenseProfit(brm, riskItem, script.Service);
@@ -325,23 +325,23 @@ namespace Adapter.Logic
                             CheckDefenseProfitFix(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountDeals)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountTrades)
                         {
                             CheckCountDeals(brm, riskItem, script.Service);
                         }
 
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountLossDeals)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountLossTrades)
                         {
                             CheckCountLossDeals(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountLossDealSeries)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountLossTradesSeries)
                         {
                             CheckCountLossDealSeries(brm, riskItem, script.Service);
                         }
 
-                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountProfitDealSeries)
+                        if (riskItem.TypeRisk == BelbeNor.EnumRisk.CountProfitTradesSeries)
                         {
                             CheckCountProfitDealSeries(brm, riskItem, script.Service);
                         }
@@ -387,7 +387,7 @@ namespace Adapter.Logic
                 string msg = "Изменение по счету=" + change.ToString();
                 string msgForLog = "Торговля запрещена. Изменение по счету=" + System.Math.Round(risk.Change, 2) + " Текущее изменение=" + change.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Изменение по счету=" + change.ToString() + "%";
                     msgForLog = "Торговля запрещена. Изменение по счету=" + System.Math.Round(risk.Change, 2) + "% Текущее изменение=" + change.ToString() + "%";
@@ -407,7 +407,7 @@ namespace Adapter.Logic
                 string msg = "Текущий убыток=" + change.ToString();
                 string msgForLog = "Торговля запрещена. Разрешенные потери=-" + System.Math.Round(risk.Change, 2) + " Текущие потери=" + change.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Текущий убыток=" + change.ToString() + "%";
                     msgForLog = "Торговля запрещена. Разрешенные потери=-" + System.Math.Round(risk.Change, 2) + "% Текущие потери=" + change.ToString() + "%";
@@ -425,7 +425,7 @@ namespace Adapter.Logic
                 string msg = "Текущий фикс. убыток=" + change.ToString();
                 string msgForLog = "Торговля запрещена. Разрешенные потери=-" + System.Math.Round(risk.Change, 2) + " Текущие потери=" + change.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Текущий фикс. убыток=" + change.ToString() + "%";
                     msgForLog = "Торговля запрещена. Разрешенные потери=-" + System.Math.Round(risk.Change, 2) + "% Текущие потери=" + change.ToString() + "%";
@@ -443,7 +443,7 @@ namespace Adapter.Logic
                 string msg = "Текущий убыток (факт)=" + change.ToString();
                 string msgForLog = "Торговля запрещена. Разрешенные потери=-" + System.Math.Round(risk.Change, 2) + " Текущие потери=" + change.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Текущий убыток (факт)=" + change.ToString() + "%";
                     msgForLog = "Торговля запрещена. Разрешенные потери=-" + System.Math.Round(risk.Change, 2) + "% Текущие потери=" + change.ToString() + "%";
@@ -462,7 +462,7 @@ namespace Adapter.Logic
                 string msg = "Текущая прибыль=" + change.ToString();
                 string msgForLog = "Торговля запрещена. Достигнута прибыль=" + System.Math.Round(risk.Change, 2) + " Текущая прибыль=" + change.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Текущая прибыль=" + change.ToString() + "%";
                     msgForLog = "Торговля запрещена. Достигнута прибыль=" + System.Math.Round(risk.Change, 2) + "% Текущая прибыль=" + change.ToString() + "%";
@@ -480,7 +480,7 @@ namespace Adapter.Logic
                 string msg = "Текущая фикс. прибыль=" + change.ToString();
                 string msgForLog = "Торговля запрещена. Достигнута фикс. прибыль=" + System.Math.Round(risk.Change, 2) + " Текущая прибыль=" + change.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Текущая фикс. прибыль=" + change.ToString() + "%";
                     msgForLog = "Торговля запрещена. Достигнута фикс.  прибыль=" + System.Math.Round(risk.Change, 2) + "% Текущая фикс. прибыль=" + change.ToString() + "%";
@@ -498,7 +498,7 @@ namespace Adapter.Logic
         {
             var st = risk.StatisticInterval;
             var change = st.RealNetProfitLoss;
-            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Point)
+            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Steps)
             {
                 change = st.NetProfitLossPoint;
             }
@@ -514,7 +514,7 @@ namespace Adapter.Logic
                 string msg = "Текущая прибыль (факт)=" + change.ToString();
                 string msgForLog = "Торговля запрещена. Достигнута прибыль=" + System.Math.Round(risk.Change, 2) + " Текущая прибыль=" + change.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Текущий прибыль (факт)=" + change.ToString() + "%";
                     msgForLog = "Торговля запрещена. Достигнута прибыль=" + System.Math.Round(risk.Change, 2) + "% Текущая прибыль=" + change.ToString() + "%";
@@ -533,7 +533,7 @@ namespace Adapter.Logic
         {
             string replacMessage = "";
             var value = GetChange(brm, risk);
-            if (risk.TypeRisk == BelbeNor.EnumRisk.TrellingProfitFact)
+            if (risk.TypeRisk == BelbeNor.EnumRisk.TrallingProfitReal)
             {
                 replacMessage = " (факт) ";
                 value = GetChangeFact(brm, risk);
@@ -560,7 +560,7 @@ namespace Adapter.Logic
                 string msg = "Треллинг профит" + replacMessage + "=" + value.ToString();
                 string msgForLog = "Торговля запрещена.Треллинг профит=" + System.Math.Round(risk.Change, 2) + " Текущая прибыль=" + value.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Треллинг профит" + replacMessage + "=" + value.ToString() + "%";
                     msgForLog = "Торговля запрещена. Треллинг профит=" + System.Math.Round(risk.Change, 2) + "% Текущая прибыль=" + value.ToString() + "%";
@@ -600,7 +600,7 @@ namespace Adapter.Logic
                 string msg = "Треллинг профит фикс." + replacMessage + "=" + valueFact.ToString();
                 string msgForLog = "Торговля запрещена.Треллинг профит фикс.=" + System.Math.Round(risk.Change, 2) + " Текущая прибыль фикс.=" + valueFact.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Треллинг профит фикс." + replacMessage + "=" + valueFact.ToString() + "%";
                     msgForLog = "Торговля запрещена. Треллинг профит фикс.=" + System.Math.Round(risk.Change, 2) + "% Текущая прибыль=" + valueFact.ToString() + "%";
@@ -641,7 +641,7 @@ namespace Adapter.Logic
                 string msg = "Защита прибыли" + replacMessage + "=" + value.ToString();
                 string msgForLog = "Торговля запрещена. Защита прибыли=" + System.Math.Round(risk.Change, 2) + " Текущая прибыль=" + value.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Защита прибыли" + replacMessage + "=" + value.ToString() + "%";
                     msgForLog = "Торговля запрещена. Защита прибыли=" + System.Math.Round(risk.Change, 2) + "% Текущая прибыль=" + value.ToString() + "%";
@@ -672,7 +672,7 @@ namespace Adapter.Logic
                 string msg = "Защита прибыли  фикс." + replacMessage + "=" + valueFact.ToString();
                 string msgForLog = "Торговля запрещена. Защита прибыли фикс.=" + System.Math.Round(risk.Change, 2) + " Текущая прибыль=" + valueFact.ToString();
 
-                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+                if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
                 {
                     msg = "Защита прибыли  фикс." + replacMessage + "=" + valueFact.ToString() + "%";
                     msgForLog = "Торговля запрещена. Защита прибыли  фикс.=" + System.Math.Round(risk.Change, 2) + "% Текущая прибыль=" + valueFact.ToString() + "%";
@@ -692,7 +692,7 @@ namespace Adapter.Logic
         {
             var st = risk.StatisticInterval;
             var change = st.CurProfitLossDay;
-            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Point)
+            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Steps)
             {
                 change = st.CurProfitLossDayPoint;
             }
@@ -707,7 +707,7 @@ namespace Adapter.Logic
         {
             var st = risk.StatisticInterval;
             var change = st.RealCurProfitLossDay;
-            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Point)
+            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Steps)
             {
                 change = st.RealCurProfitLossDayPoint;
             }
@@ -719,12 +719,12 @@ namespace Adapter.Logic
         {
             var st = risk.StatisticInterval;
             var change = st.RealCurProfitLossDay;
-            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percent)
+            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Percents)
             {
                 change = st.RealCurProfitLossDayPercentFromEnterMoney;
             }
 
-            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Point)
+            if (risk.TypePointChange == BelbeNor.EnumRiskTypeChange.Steps)
             {
                 change = st.RealCurProfitLossDayPoint;
             }

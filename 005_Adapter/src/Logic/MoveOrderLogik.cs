@@ -66,7 +66,7 @@ namespace Adapter.Logic
             {
                 finInfo = CommonFunction.GetFinIfno(Brm, item.Symbol, item.ClassCode);
 
-                if (item.CloseTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим транзакцию закрытия
+                if (item.CloseTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим транзакцию закрытия
                 {
                     // A cancel is sent again only when more than 5 seconds of server time have
                     // passed since the last one, or when the day has changed. This spaces out
@@ -81,7 +81,7 @@ namespace Adapter.Logic
                     }
                 }
 
-                if (item.CloseOrderFromStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим транзакцию закрытия, выставленную из защитной заявки
+                if (item.CloseOrderFromStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим транзакцию закрытия, выставленную из защитной заявки
                 {
                     if (item.CloseOrderFromStopOrderTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.CloseOrderFromStopOrderTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                     {
@@ -93,7 +93,7 @@ namespace Adapter.Logic
                     }
                 }
 
-                if (item.CloseOrderFromTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим транзакцию закрытия, выставленную из защитной заявки
+                if (item.CloseOrderFromTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим транзакцию закрытия, выставленную из защитной заявки
                 {
                     if (item.CloseOrderFromTrallingProfitTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.CloseOrderFromTrallingProfitTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                     {
@@ -105,7 +105,7 @@ namespace Adapter.Logic
                     }
                 }
 
-                if (item.CloseStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим защитную заявку закрытия
+                if (item.CloseStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим защитную заявку закрытия
                 {
                     if (item.CloseStopOrderTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.CloseStopOrderTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                     {
@@ -117,7 +117,7 @@ namespace Adapter.Logic
                     }
                 }
 
-                if (item.CloseTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим защитную заявку закрытия тралинг
+                if (item.CloseTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим защитную заявку закрытия тралинг
                 {
                     if (item.CloseTrallingProfitTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.CloseTrallingProfitTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                     {
@@ -154,7 +154,7 @@ namespace Adapter.Logic
                     //Меняем цену если надо, исходя из настроек
                     if (brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Limit)
                     {
-                        if (item.ForcedClosePos.Direction == EnumDirectionPosition.Long)
+                        if (item.ForcedClosePos.Direction == EnumDirectionPosition.OpenLong)
                         {
                             if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Step)
                             {
@@ -164,12 +164,12 @@ namespace Adapter.Logic
                                 item.ForcedClosePos.OrderPrice = ConfigTermins.GetValueScale(finInfo, item.ForcedClosePos.OrderPrice + brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * finInfo.Security.MinStep, false);
                             }
 
-                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percent)
+                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percents)
                             {
                                 item.ForcedClosePos.OrderPrice = ConfigTermins.GetValueScale(finInfo, item.ForcedClosePos.OrderPrice * (1 + brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100), false);
                             }
 
-                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Value)
+                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                             {
                                 item.ForcedClosePos.OrderPrice = ConfigTermins.GetValueScale(finInfo, item.ForcedClosePos.OrderPrice + brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder, false);
                             }
@@ -180,19 +180,19 @@ namespace Adapter.Logic
                             }
                         }
 
-                        if (item.ForcedClosePos.Direction == EnumDirectionPosition.Short)
+                        if (item.ForcedClosePos.Direction == EnumDirectionPosition.OpenShort)
                         {
                             if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Step)
                             {
                                 item.ForcedClosePos.OrderPrice = ConfigTermins.GetValueScale(finInfo, item.ForcedClosePos.OrderPrice - brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder * finInfo.Security.MinStep, false);
                             }
 
-                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percent)
+                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Percents)
                             {
-                                item.ForcedClosePos.OrderPrice = ConfigTermins.GetValueScale(finInfo, item.ForcedClosePos.OrderPrice * (1 - brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100), brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Value);
+                                item.ForcedClosePos.OrderPrice = ConfigTermins.GetValueScale(finInfo, item.ForcedClosePos.OrderPrice * (1 - brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder / 100), brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency);
                             }
 
-                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.Value)
+                            if (brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder == EnumTypeChange.PriceCurrency)
                             {
                                 item.ForcedClosePos.OrderPrice = ConfigTermins.GetValueScale(finInfo, item.ForcedClosePos.OrderPrice - brm.OrderOpenCloseType.CloseManagmentOrders.SlippageInitialorder, false);
                             }
@@ -203,15 +203,15 @@ namespace Adapter.Logic
                     item.CloseTradeModel.Bar = item.ForcedClosePos.Bar;
                     item.CloseTradeModel.DontOrderInTerminal = false;
                     item.CloseTradeModel.Number = "";
-                    item.CloseTypeOrder = BelbeNor.EnumStopOrders.None;
+                    item.CloseTypeOrder = BelbeNor.EnumStopOrders.Null;
 
                     // A sell close means a short position is being closed, and a buy close a long
                     // one.
-                    var dirPos = item.CloseTradeModel.Operation == EnumOperation.Sell ? EnumDirectionPosition.Short : EnumDirectionPosition.Long;
+                    var dirPos = item.CloseTradeModel.Operation == EnumOperation.Sell ? EnumDirectionPosition.OpenShort : EnumDirectionPosition.OpenLong;
 
                     // The status is set to Waiting before sending, so the next pass does not find
                     // all orders physical and post a second time.
-                    item.CloseTradeModel.Status = BelbeNor.EnumOrderStatus.Waiting;
+                    item.CloseTradeModel.Status = BelbeNor.EnumOrderStatus.Pending;
 
                     item.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelOrder(brm, brm.OrderOpenCloseType.CloseManagmentOrders,
                        item.CloseTradeModel, BelbeNor.EnumTypeTransaction.NewOrder, brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
@@ -227,7 +227,7 @@ namespace Adapter.Logic
                 {
                     finInfo = CommonFunction.GetFinIfno(Brm, item.Symbol, item.ClassCode);
 
-                    if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Executing || item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Denied)
+                    if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Active || item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Rejected)
                     {
                         // KillComment marks an order already cancelled by candle count, so it is
                         // cancelled only once. Example: posted on bar 10 with a wait of 3 candles,
@@ -236,7 +236,7 @@ namespace Adapter.Logic
                         if (item.OpenTradeModel.KillComment != "Снятие неисполненной заявки по свечам" && brm.IndexBar + 1 - item.OpenTradeModel.Bar
                             >= brm.OrderOpenCloseType.OpenManagmentOrders.CandleWaitPerfomedForKillOrder)
                         {
-                            if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Executing)
+                            if (item.OpenTradeModel.Status == BelbeNor.EnumOrderStatus.Active)
                             {
                                 AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillOrder(Brm, AbsTerm,
                             item.OpenTradeModel));
@@ -252,7 +252,7 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (item.OpenOrderFromStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим выставленную из активной
+                    if (item.OpenOrderFromStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим выставленную из активной
                     {
                         if (item.OpenOrderFromStopOrderTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.OpenOrderFromStopOrderTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                         {
@@ -270,7 +270,7 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (item.OpenOrderFromTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим выставленную из тралинг профита
+                    if (item.OpenOrderFromTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим выставленную из тралинг профита
                     {
                         if (item.OpenOrderFromTrallingProfitTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.OpenOrderFromTrallingProfitTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                         {
@@ -288,7 +288,7 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (item.OpenStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим защитную заявку
+                    if (item.OpenStopOrderTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим защитную заявку
                     {
                         if (item.OpenStopOrderTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.OpenStopOrderTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                         {
@@ -304,7 +304,7 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (item.OpenTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Executing) // Киллим трелинговый стоп
+                    if (item.OpenTrallingProfitTradeModel.Status == BelbeNor.EnumOrderStatus.Active) // Киллим трелинговый стоп
                     {
                         if (item.OpenTrallingProfitTradeModel.KillDate.AddSeconds(5).TimeOfDay < AbsTerm.TimeServer.TimeOfDay || item.OpenTrallingProfitTradeModel.KillDate.Date != AbsTerm.TimeServer.Date)
                         {
@@ -336,7 +336,7 @@ namespace Adapter.Logic
                 PartialExecutionOrders model = CommonFunction.SetPrarmPartitionalOrder(item);
                 // A snapshot is recorded only once the order has left Waiting and PhysicalOrder,
                 // so the history holds orders that the exchange has actually acknowledged.
-                if (model.StatusOrder != BelbeNor.EnumOrderStatus.Waiting && model.StatusOrder != BelbeNor.EnumOrderStatus.PhysicalOrder)
+                if (model.StatusOrder != BelbeNor.EnumOrderStatus.Pending && model.StatusOrder != BelbeNor.EnumOrderStatus.PhysicalOrder)
                 {
                     // Updates the matching snapshot in place (same Id and exchange number) instead
                     // of adding a duplicate.
@@ -347,7 +347,7 @@ namespace Adapter.Logic
                 }
 
                 /// Удаляет выставление при отдалении цены подхода
-                if (item.Status == BelbeNor.EnumOrderStatus.Executing && manOrder.IsKillIfPriceOrder && GetDeviationOpen(part, trade, item, manOrder) && !item.Kill)
+                if (item.Status == BelbeNor.EnumOrderStatus.Active && manOrder.IsKillIfPriceOrder && GetDeviationOpen(part, trade, item, manOrder) && !item.Kill)
                 {
                     SendPersonalLog("Снятие заявки при отклонении цены, на значение больше чем указано в настройках: Id=" + item.Id + ", сигнал " + (!isColse ? trade.SignalOpen : trade.SignalClose));
 
@@ -376,11 +376,11 @@ namespace Adapter.Logic
                                 // MoveCurCountOrder equal to CountMoveOrder + 1 means the last
                                 // allowed move has been used. An opening order still live at that
                                 // point is cancelled for good instead of being moved again.
-                                if (item.Status == BelbeNor.EnumOrderStatus.Executing && manOrder.IsMoveOrder && manOrder.CountMoveOrder + 1 == item.MoveCurCountOrder && !isColse)
+                                if (item.Status == BelbeNor.EnumOrderStatus.Active && manOrder.IsMoveOrder && manOrder.CountMoveOrder + 1 == item.MoveCurCountOrder && !isColse)
                                 {
                                     item.MoveOrder = false;
                                     SendPersonalLog("Снятие заявки после последнего перевыставления: Id=" + item.Id + ", сигнал " + (!isColse ? trade.SignalOpen : trade.SignalClose));
-                                    if (item.Status == BelbeNor.EnumOrderStatus.Executing)
+                                    if (item.Status == BelbeNor.EnumOrderStatus.Active)
                                     {
                                         SetKillExecutePartialOrders(item, trade);
                                     }
@@ -388,7 +388,7 @@ namespace Adapter.Logic
 
                                 #region Обработка выставления не полностью исполеннной заявки
 
-                                if (item.Status == BelbeNor.EnumOrderStatus.Executing)
+                                if (item.Status == BelbeNor.EnumOrderStatus.Active)
                                 {
                                     // Cancelling here only prepares a re-post; the re-post itself
                                     // happens on a later pass, once the order reaches
@@ -426,13 +426,13 @@ namespace Adapter.Logic
                                 // A re-post needs an unfilled remainder (Quantity minus Balance
                                 // greater than 0) and no kill-only setting. A PhysicalOrder still
                                 // counts when it was cancelled with a reason and MoveOrder is set.
-                                if ((item.Status == BelbeNor.EnumOrderStatus.PartiallyExecuted || item.Status == BelbeNor.EnumOrderStatus.Denied
+                                if ((item.Status == BelbeNor.EnumOrderStatus.PartMatched || item.Status == BelbeNor.EnumOrderStatus.Rejected
                                         || (item.Status == BelbeNor.EnumOrderStatus.PhysicalOrder && !string.IsNullOrEmpty(item.KillComment) && item.MoveOrder)) &&
                                     item.Quantity - item.Balance > 0 && !manOrder.IsKillOrder)
                                 {
                                     // A Denied order counts as a rejected post-only attempt, kept
                                     // separately for entry and exit.
-                                    if (item.Status == BelbeNor.EnumOrderStatus.Denied)
+                                    if (item.Status == BelbeNor.EnumOrderStatus.Rejected)
                                     {
                                         if (!isColse)
                                         {
@@ -538,7 +538,7 @@ namespace Adapter.Logic
                                             item.Id = "0";
                                         }
 
-                                        item.Status = BelbeNor.EnumOrderStatus.Waiting;
+                                        item.Status = BelbeNor.EnumOrderStatus.Pending;
                                         item.Date = AbsTerm.TimeServer;
                                         item.Number = "";
                                         item.Price = param.Price;
@@ -576,7 +576,7 @@ namespace Adapter.Logic
                                             item.Id = "0";
                                         }
 
-                                        item.Status = BelbeNor.EnumOrderStatus.Waiting;
+                                        item.Status = BelbeNor.EnumOrderStatus.Pending;
                                         item.Date = AbsTerm.TimeServer;
                                         item.Price = param.Price;
                                         item.Number = "";
@@ -629,7 +629,7 @@ namespace Adapter.Logic
         /// </summary>
         private void CheckClearPosCrypto(IOrderTrade item, TradesOpen trade, ManagmentOrders manOrder, bool isColse)
         {
-            if (item.Status == EnumOrderStatus.PartiallyExecuted && manOrder.CryptoRemainLess > CfgBelbeNor.MyEpsilon)
+            if (item.Status == EnumOrderStatus.PartMatched && manOrder.CryptoRemainLess > CfgBelbeNor.MyEpsilon)
             {
                 if (!isColse && trade.OpenBalance <= manOrder.CryptoRemainLess)
                 {
@@ -723,12 +723,12 @@ namespace Adapter.Logic
                 // A buy order is left behind when the price rises, and a sell order when the price
                 // falls, so the sign of the offset follows the operation.
                 var newValue = order.Operation == EnumOperation.Buy ? part[0].PriceOrder + manOrder.MinStepForKillOrder * finInfo.Security.MinStep : part[0].PriceOrder - manOrder.MinStepForKillOrder * finInfo.Security.MinStep;
-                if (manOrder.TypeMinStepForKillOrder == EnumTypeChange.Percent)
+                if (manOrder.TypeMinStepForKillOrder == EnumTypeChange.Percents)
                 {
                     newValue = order.Operation == EnumOperation.Buy ? (part[0].PriceOrder + ConfigTermins.GetValueScale(finInfo, part[0].PriceOrder / 100 * manOrder.MinStepForKillOrder, false)) : (part[0].PriceOrder - ConfigTermins.GetValueScale(finInfo, part[0].PriceOrder / 100 * manOrder.MinStepForKillOrder, false));
                 }
 
-                if (manOrder.TypeMinStepForKillOrder == EnumTypeChange.Value)
+                if (manOrder.TypeMinStepForKillOrder == EnumTypeChange.PriceCurrency)
                 {
                     newValue = order.Operation == EnumOperation.Buy ? part[0].PriceOrder + manOrder.MinStepForKillOrder : part[0].PriceOrder - manOrder.MinStepForKillOrder;
                 }
@@ -781,12 +781,12 @@ namespace Adapter.Logic
                     searchPrice = paramOfTransaction.Operation == EnumOperation.Buy ? searchMep + manOrder.SlippageSecondorder * finInfo.Security.MinStep : searchMep - manOrder.SlippageSecondorder * finInfo.Security.MinStep;
                 }
 
-                if (manOrder.TypeSlippageSecondorder == EnumTypeChange.Percent)
+                if (manOrder.TypeSlippageSecondorder == EnumTypeChange.Percents)
                 {
                     searchPrice = paramOfTransaction.Operation == EnumOperation.Buy ? searchMep + ConfigTermins.GetValueScale(finInfo, searchMep / 100 * manOrder.SlippageSecondorder, false) : searchMep - ConfigTermins.GetValueScale(finInfo, searchMep / 100 * manOrder.SlippageSecondorder, false);
                 }
 
-                if (manOrder.TypeSlippageSecondorder == EnumTypeChange.Value)
+                if (manOrder.TypeSlippageSecondorder == EnumTypeChange.PriceCurrency)
                 {
                     searchPrice = paramOfTransaction.Operation == EnumOperation.Buy ? ConfigTermins.GetValueScale(finInfo, searchMep + manOrder.SlippageSecondorder, false) : ConfigTermins.GetValueScale(finInfo, searchMep - manOrder.SlippageSecondorder, false);
                 }
@@ -828,12 +828,12 @@ namespace Adapter.Logic
         /// </summary>
         private void SetKillExecutePartialOrders(IOrderTrade item, TradesOpen trade)
         {
-            if (!item.Kill && item.Status == EnumOrderStatus.Executing)
+            if (!item.Kill && item.Status == EnumOrderStatus.Active)
             {
                 item.Kill = true;
 
                 item.KillDate = AbsTerm.TimeServer;
-                if (Brm.TypeRobot == EnumTradingMode.RealTrading)
+                if (Brm.TypeRobot == EnumTradingMode.Real)
                 {
                     AbsTerm.PreTransactionOrder(CommonFunction.GetParamOfTranscationModelForKillOrder(Brm, AbsTerm, item));
                 }

@@ -79,7 +79,7 @@ namespace Adapter.Logic
             {
                 // Entry signals still pass, tagged with the risk comment; any other direction
                 // returns false.
-                if (inner.Direction == EnumDirectionPosition.EnterLong || inner.Direction == EnumDirectionPosition.EnterShort)
+                if (inner.Direction == EnumDirectionPosition.OpenLong || inner.Direction == EnumDirectionPosition.OpenShort)
                 {
                     // Разрешаем открываться
                     inner.Signal = inner.Signal + " Риски: " + comment;

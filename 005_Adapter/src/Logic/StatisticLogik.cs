@@ -46,7 +46,7 @@ namespace Adapter.Logic
 			double price = deal.PriceEnter;
 			double close = finInfo.Security.LastPrice;
 
-			if (deal.TypeDirection == EnumDirectionTrade.Buy)
+			if (deal.TypeDirection == EnumDirectionTrade.Long)
 			{
 				if (deal.MfePoint < Math.Round((close - price), finInfo.Security.Accuracy))
 				{
@@ -61,7 +61,7 @@ namespace Adapter.Logic
 
 			}
 
-			if (deal.TypeDirection == EnumDirectionTrade.Sell)
+			if (deal.TypeDirection == EnumDirectionTrade.Short)
 			{
 				if (deal.MfePoint < Math.Round((price - close), finInfo.Security.Accuracy))
 				{
@@ -149,11 +149,11 @@ namespace Adapter.Logic
 					}
 					// isNotEmpty is true when some open order was filled, or partly filled with a
 					// non-zero balance. A full exit time is only stamped when it is true.
-					if (tor.OpenTradeModel.Status == EnumOrderStatus.Filled ||
-						(tor.OpenTradeModel.Status == EnumOrderStatus.PartiallyFilled && Math.Abs(tor.OpenTradeModel.Balance) > CfgBelbeNor.MyEpsilon
-						|| tor.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Filled ||
-						(tor.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.PartiallyFilled
-						&& Math.Abs(tor.OpenOrderFromStopOrderTradeModel.Balance) > CfgBelbeNor.MyEpsilon) || tor.OpenOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Filled || (tor.OpenOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.PartiallyFilled
+					if (tor.OpenTradeModel.Status == EnumOrderStatus.Performed ||
+						(tor.OpenTradeModel.Status == EnumOrderStatus.PartMatched && Math.Abs(tor.OpenTradeModel.Balance) > CfgBelbeNor.MyEpsilon
+						|| tor.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Performed ||
+						(tor.OpenOrderFromStopOrderTradeModel.Status == EnumOrderStatus.PartMatched
+						&& Math.Abs(tor.OpenOrderFromStopOrderTradeModel.Balance) > CfgBelbeNor.MyEpsilon) || tor.OpenOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Performed || (tor.OpenOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.PartMatched
 						&& Math.Abs(tor.OpenOrderFromTrallingProfitTradeModel.Balance) > CfgBelbeNor.MyEpsilon)))
 					{
 						isNotEmpty = true;
@@ -172,7 +172,7 @@ namespace Adapter.Logic
 						{
 
 							deal.Symbol = tor.OpenTradeModel.Symbol;
-							deal.TypeDirection = (tor.OpenTradeModel.Operation == EnumOperation.Buy) ? EnumDirectionTrade.Buy : EnumDirectionTrade.Sell;
+							deal.TypeDirection = (tor.OpenTradeModel.Operation == EnumOperation.Buy) ? EnumDirectionTrade.Long : EnumDirectionTrade.Short;
 							deal.IsLong = (tor.OpenTradeModel.Operation == EnumOperation.Buy);
 							deal.SignalEnter = tor.OpenTradeModel.SignalName;
 							deal.Quantity = tor.CountQuantityForMiddlePriceOpen;
@@ -210,7 +210,7 @@ namespace Adapter.Logic
 						if (Math.Abs(tor.OpenOrderFromStopOrderTradeModel.Balance) > CfgBelbeNor.MyEpsilon)
 						{
 							deal.Symbol = tor.OpenOrderFromStopOrderTradeModel.Symbol;
-							deal.TypeDirection = (tor.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy) ? EnumDirectionTrade.Buy : EnumDirectionTrade.Sell;
+							deal.TypeDirection = (tor.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy) ? EnumDirectionTrade.Long : EnumDirectionTrade.Short;
 							deal.IsLong = (tor.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy);
 							deal.SignalEnter = tor.OpenOrderFromStopOrderTradeModel.SignalName;
 							deal.Quantity = tor.CountQuantityForMiddlePriceOpen;
@@ -245,7 +245,7 @@ namespace Adapter.Logic
 						if (Math.Abs(tor.OpenOrderFromTrallingProfitTradeModel.Balance) > CfgBelbeNor.MyEpsilon)
 						{
 							deal.Symbol = tor.OpenOrderFromTrallingProfitTradeModel.Symbol;
-							deal.TypeDirection = (tor.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy) ? EnumDirectionTrade.Buy : EnumDirectionTrade.Sell;
+							deal.TypeDirection = (tor.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy) ? EnumDirectionTrade.Long : EnumDirectionTrade.Short;
 							deal.IsLong = (tor.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy);
 							deal.SignalEnter = tor.OpenOrderFromTrallingProfitTradeModel.SignalName;
 							deal.Quantity = tor.CountQuantityForMiddlePriceOpen;
@@ -331,7 +331,7 @@ namespace Adapter.Logic
 							// quantity, or when the close was merged. Later passes treat
 							// DateTimeExit with year above 10 as "closed", so a partial close
 							// stays open.
-							if ((tor.CloseTradeModel.Status == EnumOrderStatus.Filled &&
+							if ((tor.CloseTradeModel.Status == EnumOrderStatus.Performed &&
 								isNotEmpty && Math.Abs(deal.Quantity - tor.CloseTradeModel.Balance) < CfgBelbeNor.MyEpsilon) || tor.MergeDealClose)
 							{
 								deal.DateTimeExit = tor.CloseTradeModel.Date;
@@ -363,7 +363,7 @@ namespace Adapter.Logic
 							else
 								baseLastPriceExitBalance = tor.CountQuantityForMiddlePriceClose;
 
-							if (tor.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Filled &&
+							if (tor.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Performed &&
 								isNotEmpty && Math.Abs(deal.Quantity - tor.CloseOrderFromStopOrderTradeModel.Balance) < CfgBelbeNor.MyEpsilon)
 							{
 								deal.DateTimeExit = tor.CloseOrderFromStopOrderTradeModel.Date;
@@ -392,7 +392,7 @@ namespace Adapter.Logic
 							else
 								baseLastPriceExitBalance = tor.CountQuantityForMiddlePriceClose;
 
-							if (tor.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Filled &&
+							if (tor.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Performed &&
 								isNotEmpty && Math.Abs(deal.Quantity - tor.CloseOrderFromTrallingProfitTradeModel.Balance) < CfgBelbeNor.MyEpsilon)
 							{
 								deal.DateTimeExit = tor.CloseOrderFromTrallingProfitTradeModel.Date;
@@ -499,13 +499,13 @@ namespace Adapter.Logic
 						{
 							FinInfoInstrument item = finInfo;
 
-							if (_absTerm.MainSettings != null && _absTerm.MainSettings.CommonTradingSet.ComissionCommon.UseComisForProfitLoss && finInfo.Comission.TypeComis != EnumComission.None)
+							if (_absTerm.MainSettings != null && _absTerm.MainSettings.CommonTradingSet.ComissionCommon.UseComisForProfitLoss && finInfo.Comission.TypeComis != EnumComission.NotUse)
 							{
 								
 								finInfo.SetComissionOnConatract(brmodel, _absTerm.MainSettings);
 							}
 
-							if (item.Comission.TypeComis != EnumComission.None)
+							if (item.Comission.TypeComis != EnumComission.NotUse)
 							{
 								if (brmodel.IsComissionFromScript)
 								{
@@ -539,7 +539,7 @@ namespace Adapter.Logic
 									// With a percent-type maximum, the flat per-lot commission is
 									// replaced by the percent value when that value is lower but
 									// still above the minimum.
-									if (item.Comission.MaxTypeComis == EnumComission.Percent &&
+									if (item.Comission.MaxTypeComis == EnumComission.Percents &&
 										item.Comission.MaxComis > CfgBelbeNor.MyEpsilon)
 									{
 										double comOpenMax = deal.Quantity * (Math.Round(((deal.PriceEnterQoutation) / 100) * item.Comission.MaxComis, accuracyComiss));
@@ -556,7 +556,7 @@ namespace Adapter.Logic
 									{
 										if (item.Comission.MinComis > CfgBelbeNor.MyEpsilon && item.Comission.MinComis > comClose)
 											comClose = item.Comission.MinComis;
-										if (item.Comission.MaxTypeComis == EnumComission.Percent
+										if (item.Comission.MaxTypeComis == EnumComission.Percents
 											&& item.Comission.MaxComis > CfgBelbeNor.MyEpsilon)
 										{
 											double comCloseMax = (baseLastPriceExitBalance * (Math.Round(((deal.PriceExitQoutation) / 100) * item.Comission.Comission, accuracyComiss)));
@@ -594,7 +594,7 @@ namespace Adapter.Logic
 							}
 
 
-							if (deal.TypeDirection == EnumDirectionTrade.Buy)
+							if (deal.TypeDirection == EnumDirectionTrade.Long)
 							{
 								// Long P&L splits the position in two: the closed part
 								// (baseLastPriceExitBalance) is valued at the exit price, and the
@@ -625,7 +625,7 @@ namespace Adapter.Logic
 							}
 							deal.ProfitLossPercents = Math.Abs(deal.ProfitLoss) > CfgBelbeNor.MyEpsilon ? Math.Round(deal.ProfitLoss / deal.Quantity / deal.PriceEnterQoutation * 100, 4) : 0;
 
-							if (deal.TypeDirection == EnumDirectionTrade.Buy)
+							if (deal.TypeDirection == EnumDirectionTrade.Long)
 							{
 								deal.RealProfitLoss = Math.Round(ConfigTermins.GetValueScaleAccuracy(item, (deal.RealPriceExitQoutation - deal.RealPriceEnterQoutation)) * baseLastPriceExitBalance +
 									ConfigTermins.GetValueScaleAccuracy(item, item.LastPriceQoutation - deal.RealPriceEnterQoutation) * (deal.Quantity - baseLastPriceExitBalance), accuracyComiss);
@@ -705,7 +705,7 @@ namespace Adapter.Logic
 							// which is why this step comes last.
 							deal.RealProfitLoss = Math.Round(deal.RealProfitLoss - deal.Commission - deal.Repo, 8);
 
-							if (deal.TypeDirection == EnumDirectionTrade.Buy)
+							if (deal.TypeDirection == EnumDirectionTrade.Long)
 							{
 								deal.RealSlippageEnter = Math.Round(deal.PriceEnterQoutation - deal.RealPriceEnterQoutation, 8);
 								deal.RealSlippagePercentEnter = Math.Round(((deal.PriceEnterQoutation - deal.RealPriceEnterQoutation) / deal.PriceEnterQoutation) * 100, 4);
@@ -727,7 +727,7 @@ namespace Adapter.Logic
 							deal.TimeHoldPosition = (int)(_absTerm.TimeServer - deal.DateTimeEnter).TotalSeconds;
 						}
 
-						if (deal.TypeDirection == EnumDirectionTrade.Buy)
+						if (deal.TypeDirection == EnumDirectionTrade.Long)
 						{
 							deal.RealSlippageExit = Math.Round(deal.RealPriceExitQoutation - deal.PriceExitQoutation, 8);
 							deal.RealSlippagePercentExit = Math.Round(((deal.RealPriceExitQoutation - deal.PriceExitQoutation) / deal.PriceExitQoutation) * 100, 4);
@@ -948,7 +948,7 @@ namespace Adapter.Logic
 
 				if (item != null)
 				{
-					if (item.TypeDirection == EnumDirectionTrade.Buy)
+					if (item.TypeDirection == EnumDirectionTrade.Long)
 					{
 						StatisticParam(brm.StatisticRobotOnlyLong, brm.TmpParamStatisticRobotOnlyLong, item, brm);
 					}

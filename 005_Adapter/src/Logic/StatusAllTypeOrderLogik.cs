@@ -36,7 +36,7 @@ namespace Adapter.Logic
             {
                 TradesOpen item = brmodel.TradeList[i];
 
-                if (brmodel.TypeRobot == EnumTradingMode.RealTrade || brmodel.TypeRobot == EnumTradingMode.RealTradeWithSecondConnect || brmodel.TypeRobot == EnumTradingMode.Virtual)
+                if (brmodel.TypeRobot == EnumTradingMode.Real || brmodel.TypeRobot == EnumTradingMode.RealTradeWithSecondConnect || brmodel.TypeRobot == EnumTradingMode.Paper)
                 {
                     #region Удаление ордеров
                     if (item.OpenTradeModel.DontOrderInTerminal)
@@ -156,13 +156,13 @@ namespace Adapter.Logic
                             // with an ordinary order) are not cleared here alone. Their limit,
                             // stop and stop-born order are cleared together below, and only once
                             // the whole group is dead.
-                            if (item.CloseTypeOrder != EnumStopOrders.TakeProfitLimitAndStopLimit && item.CloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder)
+                            if (item.CloseTypeOrder != EnumStopOrders.StopAndProfit && item.CloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder)
                             {
                                 commonFunction.AddNewPersonalLog(brmodel, terminal, "Удаление заявки на закрытие из трейдлиста. " + item.CloseTradeModel.KillComment);
                                 item.CloseTradeModel = new OrderTradeModel();
                             }
 
-                            if (item.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndStopLimit || item.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
+                            if (item.CloseTypeOrder == EnumStopOrders.StopAndProfit || item.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
                             {
                                 // The group counts as dead in either of two cases. First: the
                                 // close order has a status but none of the three parts holds a
@@ -170,13 +170,13 @@ namespace Adapter.Logic
                                 // cancelled and the stop is cancelled, or its linked order is
                                 // cancelled, or it was denied and reset to None.
                                 if ((item.CloseTradeModel.Status != EnumOrderStatus.None && item.CloseTradeModel.RefOnOrder == null && item.CloseOrderFromStopOrderTradeModel.RefOnOrder == null && item.CloseStopOrderTradeModel.RefOnStopOrder == null) ||
-                                    (item.CloseTradeModel.Status == EnumOrderStatus.Canceled && (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Canceled || (item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Canceled && !string.IsNullOrWhiteSpace(item.CloseStopOrderTradeModel.NumberLinkedOrder)) || (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Denied))))
+                                    (item.CloseTradeModel.Status == EnumOrderStatus.Cancel && (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Cancel || (item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Cancel && !string.IsNullOrWhiteSpace(item.CloseStopOrderTradeModel.NumberLinkedOrder)) || (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Rejected))))
                                 {
                                     // Even a dead group is cleared only when nothing is waiting to
                                     // replace it, meaning no pending NewQuantity and no move in
                                     // progress. Otherwise a re-send in progress would lose its
                                     // parameters.
-                                    if ((item.CloseTradeModel.NewQuantity == 0 && item.CloseStopOrderTradeModel.NewQuantity == 0 && !item.CloseOrderFromStopOrderTradeModel.MoveOrder) || (!item.CloseOrderFromStopOrderTradeModel.MoveOrder && item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Canceled))
+                                    if ((item.CloseTradeModel.NewQuantity == 0 && item.CloseStopOrderTradeModel.NewQuantity == 0 && !item.CloseOrderFromStopOrderTradeModel.MoveOrder) || (!item.CloseOrderFromStopOrderTradeModel.MoveOrder && item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Cancel))
                                     {
                                         commonFunction.AddNewPersonalLog(brmodel, terminal, "Удаление связанной-заявки1 на закрытие из трейдлиста. " + item.CloseTradeModel.KillComment + GetAddCommentToDelLinkedOrder(item, brmodel.TypeRobot));
                                         brmodel.TradeList[i].CloseTradeModel = new OrderTradeModel();
@@ -192,7 +192,7 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (item.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndStopLimit || item.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
+                    if (item.CloseTypeOrder == EnumStopOrders.StopAndProfit || item.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
                     {
                         if (brmodel.TradeList[i].CloseStopOrderTradeModel.Status != EnumOrderStatus.None)
                         {
@@ -231,17 +231,17 @@ namespace Adapter.Logic
                             // Only single stops are cleared directly here. The four linked close
                             // types are cleared further down, and only when both legs are
                             // finished.
-                            if (item.CloseTypeOrder != EnumStopOrders.TakeProfitLimitAndStopLimit && item.CloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder && item.CloseTypeOrder != EnumStopOrders.StopLimitAndTrallingStop && item.CloseTypeOrder != EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
+                            if (item.CloseTypeOrder != EnumStopOrders.StopAndProfit && item.CloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder && item.CloseTypeOrder != EnumStopOrders.StopAndTrallinProfit && item.CloseTypeOrder != EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
                             {
                                 commonFunction.AddNewPersonalLog(brmodel, terminal, "Удаление стоп-заявки на закрытие из трейдлиста. " + item.CloseStopOrderTradeModel.KillComment + " " + item.CloseOrderFromStopOrderTradeModel.KillComment);
                                 brmodel.TradeList[i].CloseStopOrderTradeModel = new StopOrderTradeModel();
                                 brmodel.TradeList[i].CloseOrderFromStopOrderTradeModel = new OrderTradeModel();
                                 continue;
                             }
-                            if (item.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndStopLimit || item.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
+                            if (item.CloseTypeOrder == EnumStopOrders.StopAndProfit || item.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
                             {
                                 if ((item.CloseTradeModel.Status != EnumOrderStatus.None && item.CloseTradeModel.RefOnOrder == null && item.CloseOrderFromStopOrderTradeModel.RefOnOrder == null && item.CloseStopOrderTradeModel.RefOnStopOrder == null) ||
-                                 (item.CloseTradeModel.Status == EnumOrderStatus.Canceled && (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Canceled || (item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Canceled && !string.IsNullOrWhiteSpace(item.CloseStopOrderTradeModel.NumberLinkedOrder)) || (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Denied))))
+                                 (item.CloseTradeModel.Status == EnumOrderStatus.Cancel && (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Cancel || (item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Cancel && !string.IsNullOrWhiteSpace(item.CloseStopOrderTradeModel.NumberLinkedOrder)) || (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Rejected))))
                                 {
                                     if ((item.CloseTradeModel.NewQuantity == 0 && item.CloseStopOrderTradeModel.NewQuantity == 0 && !item.CloseTradeModel.MoveOrder))
                                     {
@@ -253,13 +253,13 @@ namespace Adapter.Logic
                                     }
                                 }
                             }
-                            if (item.CloseTypeOrder == EnumStopOrders.StopLimitAndTrallingStop || item.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
+                            if (item.CloseTypeOrder == EnumStopOrders.StopAndTrallinProfit || item.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
                             {
                                 // Because of && / || precedence this reads as A || B. A: the stop
                                 // is live but no part holds a terminal reference. B: the stop or
                                 // its order is cancelled, or the stop was denied.
-                                if (item.CloseStopOrderTradeModel.Status != EnumOrderStatus.None && item.CloseStopOrderTradeModel.RefOnStopOrder == null && item.CloseOrderFromStopOrderTradeModel.RefOnOrder == null && (item.CloseTrallingProfitTradeModel.RefOnStopOrder == null && item.CloseOrderFromTrallingProfitTradeModel.RefOnOrder == null) || (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Canceled || item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Canceled ||
-                                    (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Denied)))
+                                if (item.CloseStopOrderTradeModel.Status != EnumOrderStatus.None && item.CloseStopOrderTradeModel.RefOnStopOrder == null && item.CloseOrderFromStopOrderTradeModel.RefOnOrder == null && (item.CloseTrallingProfitTradeModel.RefOnStopOrder == null && item.CloseOrderFromTrallingProfitTradeModel.RefOnOrder == null) || (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Cancel || item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Cancel ||
+                                    (item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Rejected)))
                                 {
                                     // CloseStopOrderTradeModel.NewQuantity is tested twice. The
                                     // trailing-profit model's own NewQuantity is not checked here.
@@ -343,7 +343,7 @@ namespace Adapter.Logic
                         ||
                         Math.Abs(brmodel.TradeList[i].CountQuantityForMiddlePriceOpen - brmodel.TradeList[i].CountQuantityForMiddlePriceClose) <= CfgBelbeNor.MyEpsilon))
                         ||
-                        brmodel.TypeRobot == EnumTradingMode.DemoTrade
+                        brmodel.TypeRobot == EnumTradingMode.Demo
                         ||
                         brmodel.TradeList[i].MergeDealClose)
                 {
@@ -352,18 +352,18 @@ namespace Adapter.Logic
                     // A trade is moved out only when no leg is still Execution (working) and at
                     // least one close leg reports Matched. A merged trade bypasses both
                     // conditions.
-                    if ((brmodel.TradeList[i].OpenTradeModel.Status != EnumOrderStatus.Execution &&
-                        brmodel.TradeList[i].OpenOrderFromStopOrderTradeModel.Status != EnumOrderStatus.Execution &&
-                        brmodel.TradeList[i].OpenOrderFromTrallingProfitTradeModel.Status != EnumOrderStatus.Execution &&
-                        brmodel.TradeList[i].CloseTradeModel.Status != EnumOrderStatus.Execution &&
-                        brmodel.TradeList[i].CloseStopOrderTradeModel.Status != EnumOrderStatus.Execution &&
-                        brmodel.TradeList[i].CloseTrallingProfitTradeModel.Status != EnumOrderStatus.Execution
+                    if ((brmodel.TradeList[i].OpenTradeModel.Status != EnumOrderStatus.Active &&
+                        brmodel.TradeList[i].OpenOrderFromStopOrderTradeModel.Status != EnumOrderStatus.Active &&
+                        brmodel.TradeList[i].OpenOrderFromTrallingProfitTradeModel.Status != EnumOrderStatus.Active &&
+                        brmodel.TradeList[i].CloseTradeModel.Status != EnumOrderStatus.Active &&
+                        brmodel.TradeList[i].CloseStopOrderTradeModel.Status != EnumOrderStatus.Active &&
+                        brmodel.TradeList[i].CloseTrallingProfitTradeModel.Status != EnumOrderStatus.Active
 
                         &&
 
-                        (brmodel.TradeList[i].CloseTradeModel.Status == EnumOrderStatus.Matched ||
-                        brmodel.TradeList[i].CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Matched ||
-                        brmodel.TradeList[i].CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Matched))
+                        (brmodel.TradeList[i].CloseTradeModel.Status == EnumOrderStatus.Performed ||
+                        brmodel.TradeList[i].CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Performed ||
+                        brmodel.TradeList[i].CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Performed))
                         || brmodel.TradeList[i].MergeDealClose) //если цена открытия и закрытия заполнена и все неисполнены, то сделка переносится в историю
                     {
                         // Deal records are written and the unanswered-order counter is cleared
@@ -384,7 +384,7 @@ namespace Adapter.Logic
                         statistic.SetInitialStatistic(brmodel, null);
                         if (brmodel.TradeList[i].MergeDealClose)
                             commonFunction.AddNewPersonalLog(brmodel, terminal, "Объединение заявки с неполным объемом");
-                        if (brmodel.TypeRobot == EnumTradingMode.Virtual)
+                        if (brmodel.TypeRobot == EnumTradingMode.Paper)
                             commonFunction.AddNewPersonalLog(brmodel, terminal, "Debug: удаляем заявку из трейдлиста, т.к. заявка на открытие и закрытие исполнились полностью");
                         terminal.GetPositionFromTradeList(brmodel);
 
@@ -410,24 +410,24 @@ namespace Adapter.Logic
         /// </summary>
         private string GetAddCommentToDelLinkedOrder(TradesOpen item, EnumTradingMode typeRobot)
         {
-            if (typeRobot == EnumTradingMode.Virtual) return "";
+            if (typeRobot == EnumTradingMode.Paper) return "";
             string addComment = "";
             if (item.CloseTradeModel.Status != EnumOrderStatus.None && item.CloseTradeModel.RefOnOrder == null && item.CloseOrderFromStopOrderTradeModel.RefOnOrder == null && item.CloseStopOrderTradeModel.RefOnStopOrder == null)
             {
                 addComment += " Доп. инф. - другой день";
             }
 
-            if (item.CloseTradeModel.Status == EnumOrderStatus.Canceled && item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Canceled)
+            if (item.CloseTradeModel.Status == EnumOrderStatus.Cancel && item.CloseStopOrderTradeModel.Status == EnumOrderStatus.Cancel)
             {
                 addComment += " Доп. инф. - свзязанная заявка снята";
             }
 
-            if (item.CloseTradeModel.Status == EnumOrderStatus.Canceled && item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Canceled && !string.IsNullOrWhiteSpace(item.CloseStopOrderTradeModel.NumberLinkedOrder))
+            if (item.CloseTradeModel.Status == EnumOrderStatus.Cancel && item.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Cancel && !string.IsNullOrWhiteSpace(item.CloseStopOrderTradeModel.NumberLinkedOrder))
             {
                 addComment += " Доп. инф. - заявка от связанной заявки снята";
             }
 
-            if (item.CloseTradeModel.Status == EnumOrderStatus.Canceled && item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Denied)
+            if (item.CloseTradeModel.Status == EnumOrderStatus.Cancel && item.CloseStopOrderTradeModel.Status == EnumOrderStatus.None && item.CloseStopOrderTradeModel.StatusResult == EnumOrderStatus.Rejected)
             {
                 addComment += " Доп. инф. - отвергнута системой";
             }
@@ -470,7 +470,7 @@ namespace Adapter.Logic
 
                     // Open legs of linked types are skipped here. Linked orders are re-sent as a
                     // pair through ChangeOrderPriceOrQtyLinkedOrder, never one leg at a time.
-                    if (brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.TakeProfitLimitAndStopLimit && brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.StopLimitAndOrdinaryOrder)
+                    if (brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.StopAndProfit && brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.StopLimitAndOrdinaryOrder)
                     {
                         ChangeOrderPriceOrQty(brmodel.OrderOpenCloseType.OpenManagmentOrders, brmodel.TradeList[i].OpenTradeModel, AbsTerm, brmodel, commonFunction, false, brmodel.TradeList[i]);
                         ChangeOrderPriceOrQty(brmodel.OrderOpenCloseType.OpenManagmentOrders, brmodel.TradeList[i].OpenOrderFromStopOrderTradeModel, AbsTerm, brmodel, commonFunction, false, brmodel.TradeList[i]);
@@ -485,7 +485,7 @@ namespace Adapter.Logic
 
                     }
 
-                    if (brmodel.TradeList[i].NewCloseTypeOrder != EnumStopOrders.TakeProfitLimitAndStopLimit && brmodel.TradeList[i].NewCloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder)
+                    if (brmodel.TradeList[i].NewCloseTypeOrder != EnumStopOrders.StopAndProfit && brmodel.TradeList[i].NewCloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder)
                     {
                         ChangeOrderPriceOrQty(brmodel.OrderOpenCloseType.CloseManagmentOrders, brmodel.TradeList[i].CloseTradeModel, AbsTerm, brmodel, commonFunction, true, brmodel.TradeList[i]);
                         ChangeOrderPriceOrQty(brmodel.OrderOpenCloseType.CloseManagmentOrders, brmodel.TradeList[i].CloseOrderFromStopOrderTradeModel, AbsTerm, brmodel, commonFunction, true, brmodel.TradeList[i]);
@@ -500,7 +500,7 @@ namespace Adapter.Logic
 
 
 
-                    if (brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndStopLimit || brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
+                    if (brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopAndProfit || brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
                     {
                         // For linked close types the limit leg is checked again before the pair is
                         // re-sent. The first call may already have flagged it DontOrderInTerminal,
@@ -572,13 +572,13 @@ namespace Adapter.Logic
             // Cancelled.
             if (orders.Count == 0 && !trade.IsPretradeEmulationDeal)
             {
-                if (orderRobot.Status != EnumOrderStatus.Matched && orderRobot.Status != EnumOrderStatus.Canceled)
+                if (orderRobot.Status != EnumOrderStatus.Performed && orderRobot.Status != EnumOrderStatus.Cancel)
                 {
                     if (orderRobot.Balance == 0)
                         orderRobot.Status = EnumOrderStatus.Active;
                     else
                     {
-                        orderRobot.Status = EnumOrderStatus.Canceled;
+                        orderRobot.Status = EnumOrderStatus.Cancel;
                     }
 
                 }
@@ -590,11 +590,11 @@ namespace Adapter.Logic
                 {
                     // A partially filled order whose terminal record is missing or deleted is
                     // treated as Cancelled, so the trade can proceed with the filled part.
-                    if (orderRobot.Status != EnumOrderStatus.Matched && orderRobot.Status != EnumOrderStatus.Canceled &&
+                    if (orderRobot.Status != EnumOrderStatus.Performed && orderRobot.Status != EnumOrderStatus.Cancel &&
                         orderRobot.Balance != 0)
                     {
                         if (orderRobot.RefOnOrder == null || orderRobot.RefOnOrder is OrderModel && (orderRobot.RefOnOrder as OrderModel).IsOrderRefDel == true)
-                            orderRobot.Status = EnumOrderStatus.Canceled;
+                            orderRobot.Status = EnumOrderStatus.Cancel;
                     }
                 }
             }
@@ -617,12 +617,12 @@ namespace Adapter.Logic
             // a full-fill alert.
             if (isOpen && orderRobot.Balance == 0 && orders.QuantityRemaining != orders.Quantity)
             {
-                SendAlert(brm, orderRobot, EnumNotice.NotificationOfPartialFilling, true);
+                SendAlert(brm, orderRobot, EnumNotice.Transaction, true);
             }
 
             if (!isOpen && orderRobot.Balance == 0 && orders.QuantityRemaining != orders.Quantity)
             {
-                SendAlert(brm, orderRobot, EnumNotice.NotificationOfFullFilling, false);
+                SendAlert(brm, orderRobot, EnumNotice.Transaction, false);
             }
 
             // For the auto-stop module, Balance is updated only from close orders that have
@@ -673,11 +673,11 @@ namespace Adapter.Logic
             // local seconds. Or it was cancelled unfilled, not by the robot's own move, and the
             // open's kill time is unset, script-driven, or 10 s old.
             if (RemoveOrderFromTradeListOnDifDateServerAndOrder(order) ||
-                (order.Status == EnumOrderStatus.Denied && (!orderOpenCloseType.IsMoveOrder ||
+                (order.Status == EnumOrderStatus.Rejected && (!orderOpenCloseType.IsMoveOrder ||
                 (orderOpenCloseType.IsMoveOrder && orderOpenCloseType.CountMoveOrder == trade.OpenTradeModel.MoveCurCountOrder))) ||
                 (RemoveOrderFromTradeList(order.Date, order.DateLocal, order.Status, order.Symbol, order.ReturnCallBack, brmodel) && (AbsTerm.GetType() != typeof(Quik.QuikClass) ||
                  (AbsTerm.GetType() == typeof(Quik.QuikClass) && (order.ReturnCallBack || order.DateLocal.AddSeconds(30) <= DateTime.Now)))) ||
-                (order.Status == EnumOrderStatus.Canceled && Math.Abs(order.Balance) < CfgBelbeNor.MyEpsilon && !order.MoveOrder && !trade.IsPretradeEmulationDeal && (trade.OpenTradeModel.KillDate.Year == 1 || (!string.IsNullOrEmpty(trade.OpenTradeModel.KillComment) && trade.OpenTradeModel.KillComment.ToLower().Contains("снятие заявки по условиям из скрипта")) ||
+                (order.Status == EnumOrderStatus.Cancel && Math.Abs(order.Balance) < CfgBelbeNor.MyEpsilon && !order.MoveOrder && !trade.IsPretradeEmulationDeal && (trade.OpenTradeModel.KillDate.Year == 1 || (!string.IsNullOrEmpty(trade.OpenTradeModel.KillComment) && trade.OpenTradeModel.KillComment.ToLower().Contains("снятие заявки по условиям из скрипта")) ||
                  (trade.OpenTradeModel.KillDate.Year > 1 && trade.OpenTradeModel.KillDate.AddSeconds(10) <= AbsTerm.TimeServer))))
             {
                 order.KillComment = "Номер заявки №" + order.Number + " Id=" + order.Id +
@@ -697,12 +697,12 @@ namespace Adapter.Logic
                 }
 
 
-                if (order.Status == EnumOrderStatus.Canceled)
+                if (order.Status == EnumOrderStatus.Cancel)
                 {
                     order.KillComment = "Номер заявки №" + order.Number + " Id=" + order.Id +
                                  " Причина: статус заявки: снята.";
                 }
-                else if (order.Status != EnumOrderStatus.Denied && !order.ReturnCallBack)
+                else if (order.Status != EnumOrderStatus.Rejected && !order.ReturnCallBack)
                 {
                     brmodel.CountUnknow = brmodel.CountUnknow + 1;
                     PersonalLog personalLog = new PersonalLog() { Message = "Количество заявок без ответа с биржи подряд = " + brmodel.CountUnknow + ". После трех заявок подряд, робот остановится и будет ждать действий пользователя", NameRobot = brmodel.Name, ClientCode = brmodel.ClientCode, DateTimeMessage = AbsTerm.TimeServer, NumberMessage = brmodel.PersonalLogs.Count + 1 };
@@ -720,14 +720,14 @@ namespace Adapter.Logic
                 // This handles a close leg (its number matches none of the open legs) that was
                 // cancelled outside the robot after a partial fill. It is written off so the
                 // remaining volume can be closed again.
-                if ((order.Number != trade.OpenTradeModel.Number && order.Number != trade.OpenOrderFromStopOrderTradeModel.Number && order.Number != trade.OpenOrderFromTrallingProfitTradeModel.Number) && order.Status == EnumOrderStatus.Canceled && order.Balance != 0 && !order.MoveOrder && !trade.IsPretradeEmulationDeal)
+                if ((order.Number != trade.OpenTradeModel.Number && order.Number != trade.OpenOrderFromStopOrderTradeModel.Number && order.Number != trade.OpenOrderFromTrallingProfitTradeModel.Number) && order.Status == EnumOrderStatus.Cancel && order.Balance != 0 && !order.MoveOrder && !trade.IsPretradeEmulationDeal)
                 {
                     if (trade.CloseTradeModel.Status == EnumOrderStatus.None ||
-                        trade.CloseTradeModel.Status == EnumOrderStatus.Canceled ||
+                        trade.CloseTradeModel.Status == EnumOrderStatus.Cancel ||
                         trade.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.None ||
-                        trade.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Canceled ||
+                        trade.CloseOrderFromStopOrderTradeModel.Status == EnumOrderStatus.Cancel ||
                         trade.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.None ||
-                        trade.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Canceled
+                        trade.CloseOrderFromTrallingProfitTradeModel.Status == EnumOrderStatus.Cancel
                         )
                     {
                         order.KillComment = "Номер заявки №" + order.Number + " Id=" + order.Id +
@@ -766,7 +766,7 @@ namespace Adapter.Logic
                         {
                             brmodel.ExceptionJob = CfgBelbeNor.ExceptionJobNoCallBack;
 
-                            AbsTerm.BaseMon.Raise_AlertSignals(EnumNotice.ExceptionEvent, new NoticeModel
+                            AbsTerm.BaseMon.Raise_AlertSignals(EnumNotice.ImportantMessage, new NoticeModel
                             {
                                 Account = brmodel.ClientCode,
                                 Comment = LanguageModel.GetString(ExceptionJobKeys.ExceptionJobNoCallBack),
@@ -794,7 +794,7 @@ namespace Adapter.Logic
         {
             if (order.Date.Date != AbsTerm.TimeServer.Date && AbsTerm.TimeServer.Date.Year > 1 && order.ReturnCallBack)
             {
-                if (order.Status == EnumOrderStatus.Active || (order.Status == EnumOrderStatus.Execution && (order.RefOnOrder == null || (order.RefOnOrder is OrderModel && (order.RefOnOrder as OrderModel).IsOrderRefDel == true))))
+                if (order.Status == EnumOrderStatus.Active || (order.Status == EnumOrderStatus.Active && (order.RefOnOrder == null || (order.RefOnOrder is OrderModel && (order.RefOnOrder as OrderModel).IsOrderRefDel == true))))
                 {
                     return true;
                 }
@@ -808,12 +808,12 @@ namespace Adapter.Logic
         /// </summary>
         private void ChangeOrderPriceOrQtyLinkedOrder(TradesOpen trade, IOrderTrade orderRobot, IStopOrderTrade stopRobot, IOrderTrade orderFromStopRobot, AbstractTerminal term, BaseRobotModel brmModel, CommonFunction commonFunction)
         {
-            if (orderRobot.Kill && brmModel.TypeRobot != EnumTradingMode.DemoTrade && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect
+            if (orderRobot.Kill && brmModel.TypeRobot != EnumTradingMode.Demo && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect
             ||
-            (((stopRobot.Kill || stopRobot.DontOrderInTerminal) && ((brmModel.TypeRobot != EnumTradingMode.DemoTrade && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)))))
+            (((stopRobot.Kill || stopRobot.DontOrderInTerminal) && ((brmModel.TypeRobot != EnumTradingMode.Demo && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)))))
             {
                 #region Обработка кнопки Отменить у всех
-                if (orderRobot.Status == EnumOrderStatus.Execution && Math.Abs(orderRobot.NewPrice) > CfgBelbeNor.MyEpsilon && orderRobot.Kill)
+                if (orderRobot.Status == EnumOrderStatus.Active && Math.Abs(orderRobot.NewPrice) > CfgBelbeNor.MyEpsilon && orderRobot.Kill)
                 {
                     // A cancel request is repeated at most every 30 s of server time while the
                     // order still shows as working. A KillDate with year 1 means none has been
@@ -837,7 +837,7 @@ namespace Adapter.Logic
                     }
                 }
 
-                if (stopRobot.Status == EnumOrderStatus.Execution && Math.Abs(stopRobot.NewPrice) > CfgBelbeNor.MyEpsilon && stopRobot.Kill)
+                if (stopRobot.Status == EnumOrderStatus.Active && Math.Abs(stopRobot.NewPrice) > CfgBelbeNor.MyEpsilon && stopRobot.Kill)
                 {
                     // The stop cancel waits at least 30 s after the limit cancel, so the two
                     // requests are staggered.
@@ -849,7 +849,7 @@ namespace Adapter.Logic
                             AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillOrder(brmModel, AbsTerm, orderRobot));
                             AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
                         }
-                        else if (brmModel.TypeRobot != EnumTradingMode.Virtual)
+                        else if (brmModel.TypeRobot != EnumTradingMode.Paper)
                         {
                             AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillStop(EnumTypeTransaction.KillStopOrder, stopRobot.Number, stopRobot.Symbol, stopRobot.ClassCode, stopRobot.Id, term, brmModel));
                         }
@@ -858,15 +858,15 @@ namespace Adapter.Logic
                     }
                 }
 
-                if (orderRobot.Status == EnumOrderStatus.Canceled)
+                if (orderRobot.Status == EnumOrderStatus.Cancel)
                 {
-                    if ((brmModel.TypeRobot == EnumTradingMode.RealTrade && !trade.IsPretradeEmulationDeal)
+                    if ((brmModel.TypeRobot == EnumTradingMode.Real && !trade.IsPretradeEmulationDeal)
                          ||
-                         brmModel.TypeRobot == EnumTradingMode.Virtual)
+                         brmModel.TypeRobot == EnumTradingMode.Paper)
                     {
                         // Both legs must be cancelled before re-sending. Otherwise the old and new
                         // pairs could be live at the same time.
-                        if (orderRobot.NewQuantity > 0 && orderRobot.NewPrice > 0 && stopRobot.Status == EnumOrderStatus.Canceled)
+                        if (orderRobot.NewQuantity > 0 && orderRobot.NewPrice > 0 && stopRobot.Status == EnumOrderStatus.Cancel)
                         {
                             if (orderRobot.Kill || stopRobot.Kill)
                             {
@@ -937,7 +937,7 @@ namespace Adapter.Logic
                                         // Virtual robots send nothing. They advance the numeric Id
                                         // by one so the new pair can be told apart from the old
                                         // one.
-                                        stopRobot.Id = brmModel.TypeRobot != EnumTradingMode.Virtual ? AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModellinkedOrder(brmModel, stopRobot, orderRobot, false, true, trade.ClientCode, trade.Account)) :
+                                        stopRobot.Id = brmModel.TypeRobot != EnumTradingMode.Paper ? AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModellinkedOrder(brmModel, stopRobot, orderRobot, false, true, trade.ClientCode, trade.Account)) :
                                             (Convert.ToInt32(stopRobot.Id) + 1).ToString();
 
                                         // All three legs share the stop's transaction Id, which is
@@ -960,10 +960,10 @@ namespace Adapter.Logic
 
                                     // A pending close-type change takes effect only once the
                                     // replacement has been sent.
-                                    if (trade.NewCloseTypeOrder != EnumStopOrders.None)
+                                    if (trade.NewCloseTypeOrder != EnumStopOrders.Null)
                                     {
                                         trade.CloseTypeOrder = trade.NewCloseTypeOrder;
-                                        trade.NewCloseTypeOrder = EnumStopOrders.None;
+                                        trade.NewCloseTypeOrder = EnumStopOrders.Null;
                                     }
 
                                     orderRobot.NewPrice = 0;
@@ -995,16 +995,16 @@ namespace Adapter.Logic
         /// </summary>
         private void ChangeOrderPriceOrQty(ManagmentOrders manOrders, IOrderTrade orderRobot, AbstractTerminal term, BaseRobotModel brmModel, CommonFunction commonFunction, bool isClose, TradesOpen trade)
         {
-            if (orderRobot.Kill && brmModel.TypeRobot != EnumTradingMode.DemoTrade && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
+            if (orderRobot.Kill && brmModel.TypeRobot != EnumTradingMode.Demo && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
             {
                 #region Обработка кнопки Отменить у всех
 
-                if (orderRobot.Status == EnumOrderStatus.Execution && Math.Abs(orderRobot.NewPrice) > CfgBelbeNor.MyEpsilon)
+                if (orderRobot.Status == EnumOrderStatus.Active && Math.Abs(orderRobot.NewPrice) > CfgBelbeNor.MyEpsilon)
                 {
                     if (orderRobot.KillDate.Year == 1 || (orderRobot.KillDate.AddSeconds(30) <= term.TimeServer))
                     {
                         commonFunction.AddNewPersonalLog(brmModel, term, orderRobot.KillComment);
-                        if (brmModel.TypeRobot != EnumTradingMode.Virtual)
+                        if (brmModel.TypeRobot != EnumTradingMode.Paper)
                             AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillOrder(brmModel, AbsTerm, orderRobot));
 
                         orderRobot.KillDate = term.TimeServer;
@@ -1013,16 +1013,16 @@ namespace Adapter.Logic
 
                 // Precedence: Cancelled, or a Matched order that is a close or a partial-fill
                 // trade. A matched close is re-sent only to place the extra volume.
-                if (orderRobot.Status == EnumOrderStatus.Canceled || (isClose || trade.IsPart) && orderRobot.Status == EnumOrderStatus.Matched)
+                if (orderRobot.Status == EnumOrderStatus.Cancel || (isClose || trade.IsPart) && orderRobot.Status == EnumOrderStatus.Performed)
                 {
-                    if (orderRobot.KillStatus == EnumOrderStatus.Matched || (orderRobot.KillStatus == EnumOrderStatus.Execution && orderRobot.KillDate.Year > 1 && orderRobot.Status != EnumOrderStatus.Matched ))
+                    if (orderRobot.KillStatus == EnumOrderStatus.Performed || (orderRobot.KillStatus == EnumOrderStatus.Active && orderRobot.KillDate.Year > 1 && orderRobot.Status != EnumOrderStatus.Performed ))
                     {
-                        if ((brmModel.TypeRobot == EnumTradingMode.RealTrade && brmModel.IsPretradeEmulationEnd) || brmModel.TypeRobot == EnumTradingMode.Virtual)
+                        if ((brmModel.TypeRobot == EnumTradingMode.Real && brmModel.IsPretradeEmulationEnd) || brmModel.TypeRobot == EnumTradingMode.Paper)
                         {
                             if (orderRobot.NewQuantity > 0 && orderRobot.NewPrice > 0)
                             {
-                                if (brmModel.TypeRobot == EnumTradingMode.Virtual)
-                                    if (orderRobot.Status != EnumOrderStatus.Matched) commonFunction.AddNewPersonalLog(brmModel, term, "Debug: замена заявки на новую");
+                                if (brmModel.TypeRobot == EnumTradingMode.Paper)
+                                    if (orderRobot.Status != EnumOrderStatus.Performed) commonFunction.AddNewPersonalLog(brmModel, term, "Debug: замена заявки на новую");
                                     else commonFunction.AddNewPersonalLog(brmModel, term, "Debug: Выставление новой заявки на закрытие по причине: " + orderRobot.KillComment);
 
                                 orderRobot.Quantity = orderRobot.NewQuantity;
@@ -1059,27 +1059,27 @@ namespace Adapter.Logic
                                     orderRobot.Bar = orderRobot.NewBar;
                                 }
 
-                                if (brmModel.TypeRobot != EnumTradingMode.Virtual)
+                                if (brmModel.TypeRobot != EnumTradingMode.Paper)
                                 {
                                     // Direction is derived from the side and from whether this is
                                     // a close: a buy close maps to Sell, a buy open to
                                     // BuyToOpenPosition, and a sell close to SellToClosePosition.
                                     // A sell open stays at the Buy default.
-                                    EnumDirectionPosition direction = EnumDirectionPosition.Buy;
+                                    EnumDirectionPosition direction = EnumDirectionPosition.OpenLong;
 
                                     if (orderRobot.Operation == EnumOperation.Buy && isClose)
                                     {
-                                        direction = EnumDirectionPosition.Sell;
+                                        direction = EnumDirectionPosition.CloseLong;
                                     }
 
                                     if (orderRobot.Operation == EnumOperation.Buy && !isClose)
                                     {
-                                        direction = EnumDirectionPosition.BuyToOpenPosition;
+                                        direction = EnumDirectionPosition.OpenLong;
                                     }
 
                                     if (orderRobot.Operation == EnumOperation.Sell && isClose)
                                     {
-                                        direction = EnumDirectionPosition.SellToClosePosition;
+                                        direction = EnumDirectionPosition.CloseLong;
                                     }
                                     orderRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelOrder(brmModel, manOrders, orderRobot, EnumTypeTransaction.NewOrder, false, trade.ClientCode, trade.Account, direction, false));
                                     commonFunction.AddNewPersonalLog(brmModel, term, "Выставление новой заявки. Id= " + orderRobot.Id);
@@ -1091,7 +1091,7 @@ namespace Adapter.Logic
                                 if (trade.IsPart)
                                     orderRobot.Quantity = orderRobot.NewQuantity;
 
-                                if (brmModel.TypeRobot == EnumTradingMode.Virtual)
+                                if (brmModel.TypeRobot == EnumTradingMode.Paper)
                                 {
                                     orderRobot.Id = "0";
                                 }
@@ -1127,7 +1127,7 @@ namespace Adapter.Logic
             {
                 // A denied stop is still followed if it created a linked order, because that order
                 // may have filled.
-                if ((stopRobot.StatusResult == EnumOrderStatus.Executed || (stopRobot.StatusResult == EnumOrderStatus.Denied && !string.IsNullOrWhiteSpace(stopRobot.NumberLinkedOrder))))
+                if ((stopRobot.StatusResult == EnumOrderStatus.Performed || (stopRobot.StatusResult == EnumOrderStatus.Rejected && !string.IsNullOrWhiteSpace(stopRobot.NumberLinkedOrder))))
                 {
                     for (int i = 0; i < orderMassiv.Count(); i++)
                     {
@@ -1150,12 +1150,12 @@ namespace Adapter.Logic
 
                             if (isOpen && orderRobot.Balance == 0 && orders.QuantityRemaining != orders.Quantity)
                             {
-                                SendAlert(brm, orderRobot, EnumNotice.NotificationOfFullFilling, true);
+                                SendAlert(brm, orderRobot, EnumNotice.Transaction, true);
                             }
 
                             if (!isOpen && orderRobot.Balance == 0 && orders.QuantityRemaining != orders.Quantity)
                             {
-                                SendAlert(brm, orderRobot, EnumNotice.NotificationOfFullFilling, false);
+                                SendAlert(brm, orderRobot, EnumNotice.Transaction, false);
                             }
 
                             orderRobot.Balance = orders.Quantity - orders.QuantityRemaining;
@@ -1184,12 +1184,12 @@ namespace Adapter.Logic
                     }
                     if (orderMassiv.Count == 0 && !trade.IsPretradeEmulationDeal)
                     {
-                        if (orderRobot.Status != EnumOrderStatus.Matched && orderRobot.Status != EnumOrderStatus.Canceled)
+                        if (orderRobot.Status != EnumOrderStatus.Performed && orderRobot.Status != EnumOrderStatus.Cancel)
                         {
                             if (orderRobot.Balance == 0)
                                 orderRobot.Status = EnumOrderStatus.Active;
                             else
-                                orderRobot.Status = EnumOrderStatus.Canceled;
+                                orderRobot.Status = EnumOrderStatus.Cancel;
                         }
                     }
 
@@ -1197,11 +1197,11 @@ namespace Adapter.Logic
                     {
                         if (!trade.IsPretradeEmulationDeal)
                         {
-                            if (orderRobot.Status != EnumOrderStatus.Matched && orderRobot.Status != EnumOrderStatus.Canceled &&
+                            if (orderRobot.Status != EnumOrderStatus.Performed && orderRobot.Status != EnumOrderStatus.Cancel &&
                                 orderRobot.Balance != 0)
                             {
                                 if (orderRobot.RefOnOrder == null || (orderRobot.RefOnOrder is OrderModel && (orderRobot.RefOnOrder as OrderModel).IsOrderRefDel == true))
-                                    orderRobot.Status = EnumOrderStatus.Canceled;
+                                    orderRobot.Status = EnumOrderStatus.Cancel;
                             }
                         }
                     }
@@ -1217,7 +1217,7 @@ namespace Adapter.Logic
         {
             if (stopRobot.Status != EnumOrderStatus.None && stopRobot.Status != EnumOrderStatus.Active)
             {
-                if ((stopRobot.StatusResult == EnumOrderStatus.Executed || (stopRobot.StatusResult == EnumOrderStatus.Denied && !string.IsNullOrWhiteSpace(stopRobot.NumberLinkedOrder))))
+                if ((stopRobot.StatusResult == EnumOrderStatus.Performed || (stopRobot.StatusResult == EnumOrderStatus.Rejected && !string.IsNullOrWhiteSpace(stopRobot.NumberLinkedOrder))))
                 {
                     for (int i = 0; i < orderMassiv.Count; i++)
                     {
@@ -1238,12 +1238,12 @@ namespace Adapter.Logic
 
                             if (isOpen && orderRobot.Balance == 0 && orders.QuantityRemaining != orders.Quantity)
                             {
-                                SendAlert(brm, orderRobot, EnumNotice.NotificationOfPartialFilling, true);
+                                SendAlert(brm, orderRobot, EnumNotice.Transaction, true);
                             }
 
                             if (!isOpen && orderRobot.Balance == 0 && orders.QuantityRemaining != orders.Quantity)
                             {
-                                SendAlert(brm, orderRobot, EnumNotice.NotificationOfFullFilling, false);
+                                SendAlert(brm, orderRobot, EnumNotice.Transaction, false);
                             }
 
                             orderRobot.Balance = orders.Quantity - orders.QuantityRemaining;
@@ -1306,7 +1306,7 @@ namespace Adapter.Logic
 
                     #region Изменение цены или количества заявки
 
-                    if (brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.TakeProfitLimitAndStopLimit && brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.StopLimitAndOrdinaryOrder)
+                    if (brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.StopAndProfit && brmodel.TradeList[i].OpenTypeOrderNew != EnumStopOrders.StopLimitAndOrdinaryOrder)
                     {
                         NotSendTransaction(brmodel, brmodel.TradeList[i].OpenStopOrderTradeModel);
                         ChangeStopOrderPrice(brmodel.TradeList[i], brmodel.OrderOpenCloseType.OpenManagmentOrders, brmodel.TradeList[i].OpenStopOrderTradeModel, terminal, brmodel, commonFunction);
@@ -1321,7 +1321,7 @@ namespace Adapter.Logic
                     SetParamOrderTrallingStop(brmodel.TradeList[i].CloseTrallingProfitTradeModel, stopLimitMassiv);
 
                     // Linked close types are left to their own handlers below.
-                    if (brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.TakeProfitLimitAndStopLimit && brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder && brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.StopLimitAndTrallingStop && brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
+                    if (brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.StopAndProfit && brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.StopLimitAndOrdinaryOrder && brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.StopAndTrallinProfit && brmodel.TradeList[i].CloseTypeOrder != EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
                     {
                         NotSendTransaction(brmodel, brmodel.TradeList[i].CloseStopOrderTradeModel);
                         ChangeStopOrderPrice(brmodel.TradeList[i], brmodel.OrderOpenCloseType.CloseManagmentOrders, brmodel.TradeList[i].CloseStopOrderTradeModel, terminal, brmodel, commonFunction);
@@ -1330,13 +1330,13 @@ namespace Adapter.Logic
                         ChangeTrallingStopOrderPrice(brmodel.TradeList[i], brmodel.OrderOpenCloseType.CloseManagmentOrders, brmodel.TradeList[i].CloseTrallingProfitTradeModel, terminal, brmodel, commonFunction);
                     }
 
-                    if (brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopLimitAndTrallingStop || brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
+                    if (brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopAndTrallinProfit || brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndTakeProfitLimit)
                     {
                         ChangeStopAndTrallingOrderPrice(brmodel.TradeList[i], terminal, brmodel, commonFunction);
                         NotSendTransactionStopAndTralling(brmodel, brmodel.TradeList[i].CloseStopOrderTradeModel);
                     }
 
-                    if (brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder || brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndStopLimit)
+                    if (brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder || brmodel.TradeList[i].CloseTypeOrder == EnumStopOrders.StopAndProfit)
                     {
                         NotSendTransaction(brmodel, brmodel.TradeList[i].CloseStopOrderTradeModel);
 
@@ -1357,11 +1357,11 @@ namespace Adapter.Logic
                                 if (closeTradeModel.KillDate.Year == 1 || closeTradeModel.KillDate.AddSeconds(30) <= AbsTerm.TimeServer)
                                 {
                                     commonFunction.AddNewPersonalLog(brmodel, AbsTerm, item.KillComment);
-                                    if (brmodel.TypeRobot != EnumTradingMode.Virtual)
+                                    if (brmodel.TypeRobot != EnumTradingMode.Paper)
                                         AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelForKillOrder(brmodel, AbsTerm, brmodel.TradeList[i].CloseTradeModel));
 
                                     closeTradeModel.KillDate = AbsTerm.TimeServer;
-                                    item.Status = EnumOrderStatus.Canceled;
+                                    item.Status = EnumOrderStatus.Cancel;
                                 }
                             }
                             else
@@ -1397,10 +1397,10 @@ namespace Adapter.Logic
             TrallingProfitTradeModel trallingRobot = trade.CloseTrallingProfitTradeModel;
             if (stopRobot.Kill || stopRobot.DontOrderInTerminal)
             {
-                if (brmModel.TypeRobot != EnumTradingMode.DemoTrade && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
+                if (brmModel.TypeRobot != EnumTradingMode.Demo && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
                 {
                     #region Обработка кнопки Отменить у всех
-                    if (stopRobot.Status == EnumOrderStatus.Execution && Math.Abs(stopRobot.NewPrice) > CfgBelbeNor.MyEpsilon)
+                    if (stopRobot.Status == EnumOrderStatus.Active && Math.Abs(stopRobot.NewPrice) > CfgBelbeNor.MyEpsilon)
                     {
                         if (stopRobot.KillDate.Year == 1 || (stopRobot.KillDate.AddSeconds(30) <= term.TimeServer))
                         {
@@ -1410,11 +1410,11 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.Kill)
+                    if (stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.Kill)
                     {
-                        if ((brmModel.TypeRobot == EnumTradingMode.RealTrade && !trade.IsPretradeEmulationDeal)
+                        if ((brmModel.TypeRobot == EnumTradingMode.Real && !trade.IsPretradeEmulationDeal)
                              ||
-                             brmModel.TypeRobot == EnumTradingMode.Virtual)
+                             brmModel.TypeRobot == EnumTradingMode.Paper)
                         {
                             if (stopRobot.NewQuantity > 0)
                             {
@@ -1462,10 +1462,10 @@ namespace Adapter.Logic
 
                                     commonFunction.AddNewPersonalLog(brmModel, term, "Выставление новой стоп-заявки: стоп и треллинг-профит. Id= " + stopRobot.Id);
 
-                                    if (trade.NewCloseTypeOrder != EnumStopOrders.None)
+                                    if (trade.NewCloseTypeOrder != EnumStopOrders.Null)
                                     {
                                         trade.CloseTypeOrder = trade.NewCloseTypeOrder;
-                                        trade.NewCloseTypeOrder = EnumStopOrders.None;
+                                        trade.NewCloseTypeOrder = EnumStopOrders.Null;
                                     }
 
                                     stopRobot.NewPrice = 0;
@@ -1505,8 +1505,8 @@ namespace Adapter.Logic
                     (RemoveOrderFromTradeList(stopRobot.Date, stopRobot.DateLocal, stopRobot.Status, stopRobot.Symbol, stopRobot.ReturnCallBack, brmodel) && (AbsTerm.GetType() != typeof(Quik.QuikClass)
                      ||
                     (AbsTerm.GetType() == typeof(Quik.QuikClass) && stopRobot.ReturnCallBack))) ||
-                    (stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel) ||
-                    (stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.StatusResult == EnumOrderStatus.Canceled))
+                    (stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel) ||
+                    (stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.StatusResult == EnumOrderStatus.Cancel))
                 {
                     stopRobot.KillComment = "Номер треллинг профит и стоп-лимит заявки №" + stopRobot.Number + " Id=" + stopRobot.Id +
                                  " Причина: не прошла в систему, статус не изменился. Время выставления заявки " + stopRobot.Date + " Статус: " + stopRobot.Status;
@@ -1521,7 +1521,7 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.StatusResult == EnumOrderStatus.Canceled)
+                    if (stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.StatusResult == EnumOrderStatus.Cancel)
                     {
                         stopRobot.KillComment = "Номер треллинг профит и стоп-лимит заявки №" + stopRobot.Number + " Id=" + stopRobot.Id +
                                  " Причина: статус заявки: снята.";
@@ -1542,10 +1542,10 @@ namespace Adapter.Logic
         {
             if (stopRobot.Kill || stopRobot.DontOrderInTerminal)
             {
-                if (brmModel.TypeRobot != EnumTradingMode.DemoTrade && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
+                if (brmModel.TypeRobot != EnumTradingMode.Demo && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
                 {
                     #region Обработка кнопки Отменить у всех
-                    if (stopRobot.Status == EnumOrderStatus.Execution && Math.Abs(stopRobot.NewPrice) > CfgBelbeNor.MyEpsilon)
+                    if (stopRobot.Status == EnumOrderStatus.Active && Math.Abs(stopRobot.NewPrice) > CfgBelbeNor.MyEpsilon)
                     {
                         if (stopRobot.KillDate.Year == 1 || (stopRobot.KillDate.AddSeconds(30) <= term.TimeServer))
                         {
@@ -1555,11 +1555,11 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.Kill)
+                    if (stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.Kill)
                     {
-                        if ((brmModel.TypeRobot == EnumTradingMode.RealTrade && !trade.IsPretradeEmulationDeal)
+                        if ((brmModel.TypeRobot == EnumTradingMode.Real && !trade.IsPretradeEmulationDeal)
                              ||
-                             brmModel.TypeRobot == EnumTradingMode.Virtual)
+                             brmModel.TypeRobot == EnumTradingMode.Paper)
                         {
                             if (stopRobot.NewQuantity > 0 && stopRobot.NewPrice > 0)
                             {
@@ -1583,18 +1583,18 @@ namespace Adapter.Logic
                                 stopRobot.RefOnStopOrder = null;
 
 
-                                if (brmModel.TypeRobot != EnumTradingMode.Virtual)
+                                if (brmModel.TypeRobot != EnumTradingMode.Paper)
                                     stopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelStop(brmModel, manOrders, stopRobot, EnumTypeTransaction.StopLimit, false, true, trade.ClientCode, trade.Account));
-                                if (brmModel.TypeRobot == EnumTradingMode.Virtual)
+                                if (brmModel.TypeRobot == EnumTradingMode.Paper)
                                 {
                                     stopRobot.Id = (Convert.ToInt32(stopRobot.Id) + 1).ToString();
                                 }
                                 commonFunction.AddNewPersonalLog(brmModel, term, "Выставление новой стоп-заявки. Id= " + stopRobot.Id);
 
-                                if (trade.NewCloseTypeOrder != EnumStopOrders.None)
+                                if (trade.NewCloseTypeOrder != EnumStopOrders.Null)
                                 {
                                     trade.CloseTypeOrder = trade.NewCloseTypeOrder;
-                                    trade.NewCloseTypeOrder = EnumStopOrders.None;
+                                    trade.NewCloseTypeOrder = EnumStopOrders.Null;
                                 }
 
                                 stopRobot.NewPrice = 0;
@@ -1621,8 +1621,8 @@ namespace Adapter.Logic
                     (RemoveOrderFromTradeList(stopRobot.Date, stopRobot.DateLocal, stopRobot.Status, stopRobot.Symbol, stopRobot.ReturnCallBack, brmodel) && (AbsTerm.GetType() != typeof(Quik.QuikClass)
                      ||
                     (AbsTerm.GetType() == typeof(Quik.QuikClass) && stopRobot.ReturnCallBack))) ||
-                    (stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel) ||
-                    (stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.StatusResult == EnumOrderStatus.Canceled))
+                    (stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel) ||
+                    (stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.StatusResult == EnumOrderStatus.Cancel))
                 {
                     stopRobot.KillComment = "Номер стоп-заявки №" + stopRobot.Number + " Id=" + stopRobot.Id +
                                  " Причина: не прошла в систему, статус не изменился. Время выставления заявки " + stopRobot.Date + " Статус: " + stopRobot.Status;
@@ -1637,8 +1637,8 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if ((stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.StatusResult == EnumOrderStatus.Canceled) ||
-                         stopRobot.Status == EnumOrderStatus.Canceled && stopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel)
+                    if ((stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.StatusResult == EnumOrderStatus.Cancel) ||
+                         stopRobot.Status == EnumOrderStatus.Cancel && stopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel)
                     {
                         stopRobot.KillComment = "Номер стоп-заявки №" + stopRobot.Number + " Id=" + stopRobot.Id +
                                  " Причина: статус заявки: снята.";
@@ -1663,9 +1663,9 @@ namespace Adapter.Logic
         private bool RemoveOrderFromTradeListOnDifDateServerAndOrder(IStopOrderTrade stop)
         {
             if ((stop.Date.Date != AbsTerm.TimeServer.Date && stop.Status != EnumOrderStatus.None && stop.RefOnStopOrder == null
-                 && stop.Status != EnumOrderStatus.Matched)
+                 && stop.Status != EnumOrderStatus.Performed)
                  ||
-                 (stop.Date.Date != AbsTerm.TimeServer.Date && stop.Status == EnumOrderStatus.Execution && (stop.RefOnStopOrder == null || (stop.RefOnStopOrder is StopOrderModel
+                 (stop.Date.Date != AbsTerm.TimeServer.Date && stop.Status == EnumOrderStatus.Active && (stop.RefOnStopOrder == null || (stop.RefOnStopOrder is StopOrderModel
                  && (stop.RefOnStopOrder as StopOrderModel).IsStopOrderRefDel == true)))
                  )
             {
@@ -1696,7 +1696,7 @@ namespace Adapter.Logic
                             // A stop denied without a linked order is reset to None so it can be
                             // placed again. One denied with a linked order keeps that order's
                             // number so its fill can be tracked.
-                            if (stopRobot.StatusResult == EnumOrderStatus.Denied)
+                            if (stopRobot.StatusResult == EnumOrderStatus.Rejected)
                             {
                                 if (string.IsNullOrWhiteSpace(stopRobot.RefOnStopOrder.NumberOrder))
                                 {
@@ -1743,7 +1743,7 @@ namespace Adapter.Logic
 
                         stopRobot.LastCheckRefOnStopOrder = AbsTerm.TimeServer;
 
-                        if (stopRobot.StatusResult == EnumOrderStatus.Denied)
+                        if (stopRobot.StatusResult == EnumOrderStatus.Rejected)
                         {
                             if (string.IsNullOrWhiteSpace(stopOrder.NumberOrder))
                             {
@@ -1774,9 +1774,9 @@ namespace Adapter.Logic
             // old type; the re-send itself happens in the per-type handlers once the cancel is
             // confirmed.
             if (trade.CloseTypeOrder != trade.NewCloseTypeOrder &&
-                brmModel.TypeRobot != EnumTradingMode.DemoTrade &&
+                brmModel.TypeRobot != EnumTradingMode.Demo &&
                 brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect &&
-                trade.CloseTypeOrder != EnumStopOrders.None && trade.NewCloseTypeOrder != EnumStopOrders.None)//если изменено свойство закрытия сделки с лимитированного на стоп или наборот
+                trade.CloseTypeOrder != EnumStopOrders.Null && trade.NewCloseTypeOrder != EnumStopOrders.Null)//если изменено свойство закрытия сделки с лимитированного на стоп или наборот
             {
                 #region Стоп заявка
 
@@ -1785,7 +1785,7 @@ namespace Adapter.Logic
                     if (trade.CloseTypeOrder == EnumStopOrders.StopAndStopLimitVersion1 || trade.CloseTypeOrder == EnumStopOrders.StopLimitVersion1)
                     {
                         #region Обработка кнопки Отменить у всех
-                        if (trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.Execution)
+                        if (trade.CloseTrallingProfitTradeModel.Status == EnumOrderStatus.Active)
                         {
                             if ((trade.CloseTrallingProfitTradeModel.KillDate.Year == 1 || (trade.CloseTrallingProfitTradeModel.KillDate.AddSeconds(30) <= term.TimeServer)))
                             {
@@ -1801,10 +1801,10 @@ namespace Adapter.Logic
 
                 if (trade.CloseStopOrderTradeModel.Kill)
                 {
-                    if (trade.CloseTypeOrder == EnumStopOrders.StopLimit || trade.CloseTypeOrder == EnumStopOrders.StopLimitVersion2 || trade.CloseTypeOrder == EnumStopOrders.StopLimitAndTrallingStop || trade.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndTakeProfitLimit || trade.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndStopLimit || trade.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
+                    if (trade.CloseTypeOrder == EnumStopOrders.StopLimit || trade.CloseTypeOrder == EnumStopOrders.StopLimitVersion2 || trade.CloseTypeOrder == EnumStopOrders.StopAndTrallinProfit || trade.CloseTypeOrder == EnumStopOrders.TakeProfitLimitAndTakeProfitLimit || trade.CloseTypeOrder == EnumStopOrders.StopAndProfit || trade.CloseTypeOrder == EnumStopOrders.StopLimitAndOrdinaryOrder)
                     {
                         #region Обработка кнопки Отменить у всех
-                        if (trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Execution)
+                        if (trade.CloseStopOrderTradeModel.Status == EnumOrderStatus.Active)
                         {
                             if ((trade.CloseStopOrderTradeModel.KillDate.Year == 1 || (trade.CloseStopOrderTradeModel.KillDate.AddSeconds(30) <= term.TimeServer)))
                             {
@@ -1820,10 +1820,10 @@ namespace Adapter.Logic
 
                 if (trade.CloseTradeModel.Kill)
                 {
-                    if (trade.CloseTypeOrder == EnumStopOrders.SimpleLimit || trade.CloseTypeOrder == EnumStopOrders.StopLimitAndStopLimit)
+                    if (trade.CloseTypeOrder == EnumStopOrders.TakeProfitLimitOrder || trade.CloseTypeOrder == EnumStopOrders.StopLimitAndStopLimit)
                     {
                         #region Обработка кнопки Отменить у всех
-                        if (trade.CloseTradeModel.Status == EnumOrderStatus.Execution)
+                        if (trade.CloseTradeModel.Status == EnumOrderStatus.Active)
                         {
                             if ((trade.CloseTradeModel.KillDate.Year == 1 || (trade.CloseTradeModel.KillDate.AddSeconds(30) <= term.TimeServer)))
                             {
@@ -1850,10 +1850,10 @@ namespace Adapter.Logic
         {
             if (trallStopRobot.Kill || trallStopRobot.DontOrderInTerminal)
             {
-                if (brmModel.TypeRobot != EnumTradingMode.DemoTrade && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
+                if (brmModel.TypeRobot != EnumTradingMode.Demo && brmModel.TypeRobot != EnumTradingMode.RealTradeWithSecondConnect)
                 {
                     #region Обработка кнопки Отменить у всех
-                    if (trallStopRobot.Status == EnumOrderStatus.Execution && Math.Abs(trallStopRobot.NewPriceActivation) > CfgBelbeNor.MyEpsilon)
+                    if (trallStopRobot.Status == EnumOrderStatus.Active && Math.Abs(trallStopRobot.NewPriceActivation) > CfgBelbeNor.MyEpsilon)
                     {
                         if (trallStopRobot.KillDate.Year == 1 || (trallStopRobot.KillDate.AddSeconds(30) <= term.TimeServer))
                         {
@@ -1863,11 +1863,11 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if (trallStopRobot.Status == EnumOrderStatus.Canceled && trallStopRobot.Kill)
+                    if (trallStopRobot.Status == EnumOrderStatus.Cancel && trallStopRobot.Kill)
                     {
-                        if ((brmModel.TypeRobot == EnumTradingMode.RealTrade && !trade.IsPretradeEmulationDeal)
+                        if ((brmModel.TypeRobot == EnumTradingMode.Real && !trade.IsPretradeEmulationDeal)
                              ||
-                             brmModel.TypeRobot == EnumTradingMode.Virtual)
+                             brmModel.TypeRobot == EnumTradingMode.Paper)
                         {
                             if (trallStopRobot.NewQuantity > 0 && trallStopRobot.NewPriceActivation > 0)
                             {
@@ -1890,10 +1890,10 @@ namespace Adapter.Logic
                                 trallStopRobot.Id = AbsTerm.PreTransactionOrder(commonFunction.GetParamOfTranscationModelTrallingStop(brmModel, manOrders, trallStopRobot, EnumTypeTransaction.TrallingProfit, false, false, trade.ClientCode, trade.Account));
                                 commonFunction.AddNewPersonalLog(brmModel, term, "Выставление нового треллинг-профит. Id= " + trallStopRobot.Id);
 
-                                if (trade.NewCloseTypeOrder != EnumStopOrders.None)
+                                if (trade.NewCloseTypeOrder != EnumStopOrders.Null)
                                 {
                                     trade.CloseTypeOrder = trade.NewCloseTypeOrder;
-                                    trade.NewCloseTypeOrder = EnumStopOrders.None;
+                                    trade.NewCloseTypeOrder = EnumStopOrders.Null;
                                 }
 
                                 trallStopRobot.NewPriceActivation = 0;
@@ -1919,8 +1919,8 @@ namespace Adapter.Logic
                     (RemoveOrderFromTradeList(trallStopRobot.Date, trallStopRobot.DateLocal, trallStopRobot.Status, trallStopRobot.Symbol, trallStopRobot.ReturnCallBack, brmodel) && (AbsTerm.GetType() != typeof(Quik.QuikClass)
                     ||
                     (AbsTerm.GetType() == typeof(Quik.QuikClass) && trallStopRobot.ReturnCallBack))) ||
-                    (trallStopRobot.Status == EnumOrderStatus.Canceled && trallStopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel) ||
-                    (trallStopRobot.Status == EnumOrderStatus.Canceled && trallStopRobot.StatusResult == EnumOrderStatus.Canceled))
+                    (trallStopRobot.Status == EnumOrderStatus.Cancel && trallStopRobot.RefOnStopOrder is TransaqConnector.Model.BaseTransaqCalss.StopOrderTrConModel) ||
+                    (trallStopRobot.Status == EnumOrderStatus.Cancel && trallStopRobot.StatusResult == EnumOrderStatus.Cancel))
                 {
                     trallStopRobot.KillComment = "Номер треллинг-заявки №" + trallStopRobot.Number + " Id=" + trallStopRobot.Id +
                                  " Причина: не прошла в систему, статус не изменился. Время выставления заявки " + trallStopRobot.Date + " Статус: " + trallStopRobot.Status;
@@ -1934,7 +1934,7 @@ namespace Adapter.Logic
                         }
                     }
 
-                    if ((trallStopRobot.Status == EnumOrderStatus.Canceled && trallStopRobot.StatusResult == EnumOrderStatus.Canceled))
+                    if ((trallStopRobot.Status == EnumOrderStatus.Cancel && trallStopRobot.StatusResult == EnumOrderStatus.Cancel))
                     {
                         trallStopRobot.KillComment = "Номер треллинг-заявки №" + trallStopRobot.Number + " Id=" + trallStopRobot.Id +
                                  " Причина: статус заявки: снята.";
@@ -1954,9 +1954,9 @@ namespace Adapter.Logic
         private bool RemoveOrderFromTradeListOnDifDateServerAndOrder(ITrallingProfitTrade stop)
         {
             if ((stop.Date.Date != AbsTerm.TimeServer.Date && stop.Status != EnumOrderStatus.None && stop.RefOnStopOrder == null
-                 && stop.Status != EnumOrderStatus.Matched)
+                 && stop.Status != EnumOrderStatus.Performed)
                  ||
-                 (stop.Date.Date != AbsTerm.TimeServer.Date && stop.Status == EnumOrderStatus.Execution && (stop.RefOnStopOrder == null || (stop.RefOnStopOrder is StopOrderModel
+                 (stop.Date.Date != AbsTerm.TimeServer.Date && stop.Status == EnumOrderStatus.Active && (stop.RefOnStopOrder == null || (stop.RefOnStopOrder is StopOrderModel
                  && (stop.RefOnStopOrder as StopOrderModel).IsStopOrderRefDel == true)))
                  )
             {
@@ -1986,7 +1986,7 @@ namespace Adapter.Logic
                             trallStopRobot.Status = trallStopRobot.RefOnStopOrder.Status;
                             trallStopRobot.StatusResult = trallStopRobot.RefOnStopOrder.Result;
                             trallStopRobot.NumberLinkedOrder = trallStopRobot.RefOnStopOrder.NumberOrder;
-                            if (trallStopRobot.StatusResult == EnumOrderStatus.Denied)
+                            if (trallStopRobot.StatusResult == EnumOrderStatus.Rejected)
                             {
                                 if (string.IsNullOrWhiteSpace(trallStopRobot.RefOnStopOrder.NumberOrder))
                                 {
@@ -2022,7 +2022,7 @@ namespace Adapter.Logic
                         trallStopRobot.StatusResult = stopOrder.Result;
                         trallStopRobot.RefOnStopOrder = stopOrder;
 
-                        if (trallStopRobot.StatusResult == EnumOrderStatus.Denied)
+                        if (trallStopRobot.StatusResult == EnumOrderStatus.Rejected)
                         {
                             if (string.IsNullOrWhiteSpace(stopOrder.NumberOrder))
                             {

@@ -863,12 +863,12 @@ namespace Adapter.TransaqConnector
         {
             var timeFrames = new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.OneMin,
-                EnumTimeFrameDownLoad.TwoMin,
-                EnumTimeFrameDownLoad.FiveMin,
-                EnumTimeFrameDownLoad.TenMin,
-                EnumTimeFrameDownLoad.FifteenMin,
-                EnumTimeFrameDownLoad.Hour
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes2,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes10,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Hour1
             };
             return timeFrames;
         }
@@ -908,30 +908,30 @@ namespace Adapter.TransaqConnector
             // 7 days give 0.
             int candCount = (int)(dateEnd - dateStart).TotalDays / 7 * 5;
             // For one-minute bars, 10 days become 10 * 24 * 60 = 14400 candles.
-            if (timeFrame == EnumTimeFrameDownLoad.OneMin) candCount = candCount * 24 * 60;
-            if (timeFrame == EnumTimeFrameDownLoad.TwoMin)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1) candCount = candCount * 24 * 60;
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes2)
             {
                 timeFrameFirstOneMinCand = 2;
                 // The period code sent differs from the enum name. The code values 1 to 6 are
                 // passed to the history request as they stand.
                 candCount = candCount * 24 * 60 / 5;
             }
-            if (timeFrame == EnumTimeFrameDownLoad.FiveMin)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
             {
                 timeFrameFirstOneMinCand = 2;
                 candCount = candCount * 24 * 60 / 15;
             }
-            if (timeFrame == EnumTimeFrameDownLoad.TenMin)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes10)
             {
                 timeFrameFirstOneMinCand = 4;
                 candCount = candCount * 24 * 60 / 60;
             }
-            if (timeFrame == EnumTimeFrameDownLoad.FifteenMin)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
             {
                 timeFrameFirstOneMinCand = 5;
                 candCount = candCount;
             }
-            if (timeFrame == EnumTimeFrameDownLoad.Hour)
+            if (timeFrame == EnumTimeFrameDownLoad.Hour1)
             {
                 timeFrameFirstOneMinCand = 6;
                 candCount = candCount / 5;

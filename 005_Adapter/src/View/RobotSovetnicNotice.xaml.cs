@@ -60,7 +60,7 @@ namespace Adapter.View
                                          .ToString();
                 if (
                     model.Brm.OrderOpenCloseType.OpenManagmentOrders.TypeSlippageInitialorder ==
-                    EnumTypeChange.Percent)
+                    EnumTypeChange.Percents)
                 {
                     // Percent slippage becomes a whole number of price steps: signal price / 100 ×
                     // percent / MinStep, truncated toward zero. For example, price 250, 0.2 % and
@@ -83,7 +83,7 @@ namespace Adapter.View
                                          .ToString();
                 if (
                     model.Brm.OrderOpenCloseType.CloseManagmentOrders.TypeSlippageInitialorder ==
-                    EnumTypeChange.Percent)
+                    EnumTypeChange.Percents)
                 {
                     TxbxSlippage.Text =
                         ((int)((model.TradeModel.SignalPrice / 100) *

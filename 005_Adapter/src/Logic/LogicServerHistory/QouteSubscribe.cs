@@ -90,7 +90,7 @@ namespace Adapter.Logic.LogicServerHistory
         /// </summary>
         public int GetTimeFrameFromDicTrCon(int timeFrame, EnumTimeFrame typeTimeFrame)
         {
-            if (typeTimeFrame == EnumTimeFrame.Minutes)
+            if (typeTimeFrame == EnumTimeFrame.Minute)
             {
                 if (timeFrame >= 60 && timeFrame % 60 == 0)
                     return 4;
@@ -114,7 +114,7 @@ namespace Adapter.Logic.LogicServerHistory
         /// </summary>
         public int GetTimeFrameFromDic(int timeFrame, EnumTimeFrame typeTimeFrame)
         {
-            if (typeTimeFrame == EnumTimeFrame.Minutes)
+            if (typeTimeFrame == EnumTimeFrame.Minute)
             {
                 if (timeFrame >= 240 && timeFrame % 240 == 0)
                     return 240;

@@ -109,12 +109,12 @@ namespace Adapter.Providers.QuikIo
                 sectionOfTheOrder += "OFFSET=" + paramOfTransaction.TrallingProfiotstup.ToString("0.#########") + "; ";
 
                 // Any unit other than PricePercent is sent as PRICE_UNITS.
-                string UnitStringProfitstup = paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.PricePercent ? "PERCENTS" : "PRICE_UNITS";
+                string UnitStringProfitstup = paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
                 sectionOfTheOrder += "OFFSET_UNITS=" + UnitStringProfitstup + "; ";
                 sectionOfTheOrder += "SPREAD=" + paramOfTransaction.TrallingProfitSpred.ToString("0.#########") + "; ";
 
-                string UnitStringProfitSpred = paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.PricePercent ? "PERCENTS" : "PRICE_UNITS";
+                string UnitStringProfitSpred = paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
                 sectionOfTheOrder += "SPREAD_UNITS=" + UnitStringProfitSpred + "; ";
             }
@@ -132,12 +132,12 @@ namespace Adapter.Providers.QuikIo
                 sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.TrallingprofitPrice.ToString("0.#########") + "; ";
                 sectionOfTheOrder += "OFFSET=" + paramOfTransaction.TrallingProfiotstup.ToString("0.#########") + "; ";
 
-                string UnitStringProfitstup = paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.PricePercent ? "PERCENTS" : "PRICE_UNITS";
+                string UnitStringProfitstup = paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
                 sectionOfTheOrder += "OFFSET_UNITS=" + UnitStringProfitstup + "; ";
                 sectionOfTheOrder += "SPREAD=" + paramOfTransaction.TrallingProfitSpred.ToString("0.#########") + "; ";
 
-                string UnitStringProfitSpred = paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.PricePercent ? "PERCENTS" : "PRICE_UNITS";
+                string UnitStringProfitSpred = paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
                 sectionOfTheOrder += "SPREAD_UNITS=" + UnitStringProfitSpred + "; ";
             }

@@ -404,7 +404,7 @@ namespace Adapter.TransaqConnector.Logik
                                                 _trCon.IsConnect = true;
 
                                                 _trCon.BaseMon.Raise_ConnectionResultEvent();
-                                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.Success);
+                                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                                                 inf += "4";
                                             }
 
@@ -448,7 +448,7 @@ namespace Adapter.TransaqConnector.Logik
 
                                                 inf += "a1";
                                                 _trCon.BaseMon.Raise_ConnectionResultEvent();
-                                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.Error);
+                                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.ImportantMessage);
 
                                                 _trCon.IsConnect = false;
                                                 InitialSubscribe = false;
@@ -477,7 +477,7 @@ namespace Adapter.TransaqConnector.Logik
 
                                                 inf += "a4";
                                                 _trCon.BaseMon.Raise_ConnectionResultEvent();
-                                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.Error);
+                                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.ImportantMessage);
                                                 _trCon.IsConnect = false;
                                                 InitialSubscribe = false;
 
@@ -527,7 +527,7 @@ namespace Adapter.TransaqConnector.Logik
 
                                 _trCon.BaseMon.Raise_ConnectionResultEvent();
                                 inf += "b1";
-                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.Error);
+                                _trCon.CommonLogic._commonFunction.Alert(EnumNotice.ImportantMessage);
                                 inf += "b2";
                             }
                         }
@@ -1933,9 +1933,9 @@ namespace Adapter.TransaqConnector.Logik
                                     if (name == StopOrdersEnum.status.ToString())
                                     {
                                         StopOrderTrConModelItem.Status = GetStatusesStopOrder(tmpValue);
-                                        if (StopOrderTrConModelItem.Status == EnumOrderStatus.Executed)
+                                        if (StopOrderTrConModelItem.Status == EnumOrderStatus.Performed)
                                         {
-                                            StopOrderTrConModelItem.Result = EnumOrderStatus.Matched;
+                                            StopOrderTrConModelItem.Result = EnumOrderStatus.Performed;
                                         }
                                     }
                                     if (_level2 == "stoploss")
@@ -3437,19 +3437,19 @@ namespace Adapter.TransaqConnector.Logik
                 case "watching":
                     return EnumOrderStatus.Active;
                 case "cancelled":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "rejected":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "disabled":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "denied":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "linkwait":
-                    return EnumOrderStatus.Executed;
+                    return EnumOrderStatus.Performed;
                 case "sl_executed":
-                    return EnumOrderStatus.Executed;
+                    return EnumOrderStatus.Performed;
                 case "tp_executed":
-                    return EnumOrderStatus.Executed;
+                    return EnumOrderStatus.Performed;
                 default:
                     return EnumOrderStatus.None;
             }
@@ -3463,19 +3463,19 @@ namespace Adapter.TransaqConnector.Logik
                 case "watching":
                     return EnumOrderStatus.Active;
                 case "cancelled":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "rejected":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "disabled":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "denied":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "linkwait":
-                    return EnumOrderStatus.Executed;
+                    return EnumOrderStatus.Performed;
                 case "sl_executed":
-                    return EnumOrderStatus.Executed;
+                    return EnumOrderStatus.Performed;
                 case "tp_executed":
-                    return EnumOrderStatus.Executed;
+                    return EnumOrderStatus.Performed;
                 default:
                     return EnumOrderStatus.None;
             }
@@ -3490,22 +3490,22 @@ namespace Adapter.TransaqConnector.Logik
                 case "active":
                     return EnumOrderStatus.Active;
                 case "cancelled":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "withdrawtime":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "disabled":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 case "matched":
-                    return EnumOrderStatus.Executed;
+                    return EnumOrderStatus.Performed;
                 case "removed":
-                    return EnumOrderStatus.Removed;
+                    return EnumOrderStatus.Cancel;
                 default:
                     return EnumOrderStatus.None;
             }
         }
         private void SetTypeAndIntervalTimeFrame(Candles item)
         {
-            item.TimeFrameType = EnumTimeFrame.Minutes;
+            item.TimeFrameType = EnumTimeFrame.Minute;
             // Period codes: 1, 2, 3 and 4 are 1, 5, 15 and 60 minutes. 5 is tick and 6 is volume.
             // Any other code stays Minutes with the period left unchanged.
             if (item.Period == 1)

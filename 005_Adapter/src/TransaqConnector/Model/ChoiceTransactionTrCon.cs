@@ -49,11 +49,11 @@ namespace Adapter.TransaqConnector.Model
                 string valueForTakeProfitSpred = System.Math.Abs(paramOfTransaction.TrallingProfitSpred).ToString();
 
                 // Добавляем в защитный спред тейк-профита значок процента (%), если это значение выражено в процентах:
-                if (paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percentage)
+                if (paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percents)
                     valueForTakeProfitProfiotstup += "%";
 
                 // Добавляем в текущий спред тейк-профита значок процента (%), если это значение выражено в процентах:
-                if (paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percentage)
+                if (paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percents)
                     valueForTakeProfitSpred += "%";
 
                 // Quantity is rounded to CfgBelbeNor.RoundTo digits, and any operation other than

@@ -82,17 +82,17 @@ internal class DdeChannelOrderList : XlDdeChannel
                                 // English and Russian status texts map to the same enum values.
                                 // Any other text leaves Status at its default.
                                 if (xt.StringValue == "FILLED")
-                                    dmn.Status = EnumOrderStatus.Matched;
+                                    dmn.Status = EnumOrderStatus.Performed;
                                 if (xt.StringValue == "KILLED")
-                                    dmn.Status = EnumOrderStatus.Cancelled;
+                                    dmn.Status = EnumOrderStatus.Cancel;
 
                                 if (xt.StringValue == "ACTIVE")
                                     dmn.Status = EnumOrderStatus.Active;
                                 if (xt.StringValue == "Исполнена")
-                                    dmn.Status = EnumOrderStatus.Matched;
+                                    dmn.Status = EnumOrderStatus.Performed;
 
                                 if (xt.StringValue == "Снята")
-                                    dmn.Status = EnumOrderStatus.Cancelled;
+                                    dmn.Status = EnumOrderStatus.Cancel;
 
                                 if (xt.StringValue == "Активна")
                                     dmn.Status = EnumOrderStatus.Active;

@@ -83,32 +83,32 @@ namespace Adapter.Quik.Providers.Channels
                             // can show either language. An unknown text leaves Status unchanged.
                             if (Namespace[j] == "STATUS")
                             {
-                                if (xt.StringValue == "FILLED") { model.Status = EnumOrderStatus.Matched; }
-                                if (xt.StringValue == "KILLED") { model.Status = EnumOrderStatus.Canceled; }
-                                if (xt.StringValue == "ACTIVE") { model.Status = EnumOrderStatus.Placed; }
-                                if (xt.StringValue == "Исполнена") { model.Status = EnumOrderStatus.Matched; }
-                                if (xt.StringValue == "Снята") { model.Status = EnumOrderStatus.Canceled; }
-                                if (xt.StringValue == "Активна") { model.Status = EnumOrderStatus.Placed; }
+                                if (xt.StringValue == "FILLED") { model.Status = EnumOrderStatus.Performed; }
+                                if (xt.StringValue == "KILLED") { model.Status = EnumOrderStatus.Cancel; }
+                                if (xt.StringValue == "ACTIVE") { model.Status = EnumOrderStatus.Active; }
+                                if (xt.StringValue == "Исполнена") { model.Status = EnumOrderStatus.Performed; }
+                                if (xt.StringValue == "Снята") { model.Status = EnumOrderStatus.Cancel; }
+                                if (xt.StringValue == "Активна") { model.Status = EnumOrderStatus.Active; }
                             }
                             // As with STATUS, an unlisted description leaves Result at its
                             // default.
                             if (Namespace[j] == "STATUS_DESC")
                             {
-                                if (xt.StringValue == "ORDER SENT TO TS") { model.Result = EnumOrderStatus.StopOrderRunning; }
-                                if (xt.StringValue == "LIMITS CHECK FAILED") { model.Result = EnumOrderStatus.StopOrderFailed; }
-                                if (xt.StringValue == "Не прошла контроль лимитов") { model.Result = EnumOrderStatus.StopOrderFailed; }
-                                if (xt.StringValue == "COORDER KILLED") { model.Result = EnumOrderStatus.Canceled; }
-                                if (xt.StringValue == "COORDER FILLED") { model.Result = EnumOrderStatus.Matched; }
+                                if (xt.StringValue == "ORDER SENT TO TS") { model.Result = EnumOrderStatus.Active; }
+                                if (xt.StringValue == "LIMITS CHECK FAILED") { model.Result = EnumOrderStatus.Rejected; }
+                                if (xt.StringValue == "Не прошла контроль лимитов") { model.Result = EnumOrderStatus.Rejected; }
+                                if (xt.StringValue == "COORDER KILLED") { model.Result = EnumOrderStatus.Cancel; }
+                                if (xt.StringValue == "COORDER FILLED") { model.Result = EnumOrderStatus.Performed; }
                                 if (xt.StringValue == "") { model.Result = EnumOrderStatus.None; }
-                                if (xt.StringValue == "KILLED") { model.Result = EnumOrderStatus.Canceled; }
-                                if (xt.StringValue == "REJECTED BY TS") { model.Result = EnumOrderStatus.StopOrderFailed; }
+                                if (xt.StringValue == "KILLED") { model.Result = EnumOrderStatus.Cancel; }
+                                if (xt.StringValue == "REJECTED BY TS") { model.Result = EnumOrderStatus.Rejected; }
 
-                                if (xt.StringValue == "Выставлена заявка в ТС") { model.Result = EnumOrderStatus.StopOrderRunning; }
-                                if (xt.StringValue == "Связ. заявка снята") { model.Result = EnumOrderStatus.Canceled; }
-                                if (xt.StringValue == "Связ. заявка исполнена") { model.Result = EnumOrderStatus.Matched; }
+                                if (xt.StringValue == "Выставлена заявка в ТС") { model.Result = EnumOrderStatus.Active; }
+                                if (xt.StringValue == "Связ. заявка снята") { model.Result = EnumOrderStatus.Cancel; }
+                                if (xt.StringValue == "Связ. заявка исполнена") { model.Result = EnumOrderStatus.Performed; }
                                 if (xt.StringValue == "") { model.Result = EnumOrderStatus.None; }
-                                if (xt.StringValue == "Снята") { model.Result = EnumOrderStatus.Canceled; }
-                                if (xt.StringValue == "Отвергнута ТС") { model.Result = EnumOrderStatus.StopOrderFailed; }
+                                if (xt.StringValue == "Снята") { model.Result = EnumOrderStatus.Cancel; }
+                                if (xt.StringValue == "Отвергнута ТС") { model.Result = EnumOrderStatus.Rejected; }
                             }
 
                             // UID is converted through long, and TRANSID through int. A TRANSID
@@ -169,10 +169,10 @@ namespace Adapter.Quik.Providers.Channels
         /// </summary>
         private EnumStopOrders GetTypeStop(string type)
         {
-            if (type == "Тэйк-профит") { return EnumStopOrders.TakeProfit; }
-            if (type == "Тэйк-профит и стоп-лимит") { return EnumStopOrders.TakeProfitAndStopLimit; }
+            if (type == "Тэйк-профит") { return EnumStopOrders.TakeProfitLimitOrder; }
+            if (type == "Тэйк-профит и стоп-лимит") { return EnumStopOrders.StopAndProfit; }
             if (type == "Со связ. заявкой") { return EnumStopOrders.LinkedOrder; }
-            return EnumStopOrders.None;
+            return EnumStopOrders.Null;
         }
     }
 }

@@ -75,7 +75,7 @@ public class CurrentParamModelTrCon : ViewModelBase, ISecurity
     /// Starts at Default rather than the enum's zero value. Until an option type arrives, the value
     /// is Default.
     /// </summary>
-    EnumTypeOption _typeOption = EnumTypeOption.Default;
+    EnumTypeOption _typeOption = EnumTypeOption.Null;
     public EnumTypeOption TypeOption
     {
         get => _typeOption;
