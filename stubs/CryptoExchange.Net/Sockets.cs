@@ -50,7 +50,7 @@ namespace CryptoExchange.Net
     {
         private readonly List<UpdateSubscription> _subscriptions = new();
 
-        protected UpdateSubscription Track(UpdateSubscription subscription)
+        public UpdateSubscription Track(UpdateSubscription subscription)
         {
             lock (_subscriptions) _subscriptions.Add(subscription);
             return subscription;
