@@ -57,12 +57,15 @@ namespace StandInExchange
         private static List<string[]> LoadData()
         {
             if (_data != null) return _data;
-            using var stream = typeof(Venue).Assembly.GetManifestResourceStream("exchange-data.csv");
-            using var reader = new StreamReader(stream);
             var rows = new List<string[]>();
-            string line;
-            while ((line = reader.ReadLine()) != null)
-                if (line.Length > 0 && line[0] != '#') rows.Add(line.Split(','));
+            foreach (var name in typeof(Venue).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("exchange-data")).OrderBy(n => n))
+            {
+                using var stream = typeof(Venue).Assembly.GetManifestResourceStream(name);
+                using var reader = new StreamReader(stream);
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                    if (line.Length > 0 && line[0] != '#') rows.Add(line.Split(','));
+            }
             return _data = rows;
         }
 
