@@ -34,8 +34,8 @@ namespace IBApi
         public bool Transmit { get; set; } = true;
         public string Account { get; set; }
         public string FaProfile { get; set; }
-        public double ScaleInitLevelSize { get; set; }
-        public double ScaleSubsLevelSize { get; set; }
+        public int ScaleInitLevelSize { get; set; }
+        public int ScaleSubsLevelSize { get; set; }
         public double ScalePriceIncrement { get; set; }
     }
 

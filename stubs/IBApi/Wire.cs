@@ -60,7 +60,7 @@ namespace IBApi
         {
             OrderId = Int(), ParentId = Int(), Action = Str(), OrderType = Str(), TotalQuantity = Dbl(), LmtPrice = Dbl(),
             AuxPrice = Dbl(), TrailStopPrice = Dbl(), Transmit = Bool(), Account = Str(), FaProfile = Str(),
-            ScaleInitLevelSize = Dbl(), ScaleSubsLevelSize = Dbl(), ScalePriceIncrement = Dbl()
+            ScaleInitLevelSize = Int(), ScaleSubsLevelSize = Int(), ScalePriceIncrement = Dbl()
         };
     }
 }
