@@ -326,29 +326,32 @@ static int32_t execute(const char *tr, order_t *reply, char *msg, size_t msg_siz
     return REPLY_EXECUTED;
 }
 
-static int32_t trans_id_of(const char *tr, uint32_t *trans_id)
+/* what both send calls check first: connection, then ACTION and a numeric TRANS_ID */
+static int32_t check(const char *tr, uint32_t *trans_id, int32_t *ext_error, char *msg, uint32_t msg_size)
 {
     char value[32];
     double d;
-    if (!tr || !field(tr, "ACTION", value, sizeof value) || !field(tr, "TRANS_ID", value, sizeof value) || !number(value, &d) || d < 0)
-        return 0;
+    if (ext_error)
+        *ext_error = 0;
+    put_message(msg, msg_size, "");
+    if (!connected) {
+        put_message(msg, msg_size, "DLL not connected");
+        return T2Q_DLL_NOT_CONNECTED;
+    }
+    if (!tr || !field(tr, "ACTION", value, sizeof value) || !field(tr, "TRANS_ID", value, sizeof value) || !number(value, &d) || d < 0) {
+        put_message(msg, msg_size, "Wrong transaction syntax: ACTION and a numeric TRANS_ID are required");
+        return T2Q_WRONG_SYNTAX;
+    }
     *trans_id = (uint32_t)d;
-    return 1;
+    return T2Q_SUCCESS;
 }
 
 int32_t TRANS2QUIK_SEND_ASYNC_TRANSACTION(const char *tr, int32_t *ext_error, char *msg, uint32_t msg_size)
 {
     uint32_t trans_id;
-    if (ext_error)
-        *ext_error = 0;
-    if (!connected) {
-        put_message(msg, msg_size, "DLL not connected");
-        return T2Q_DLL_NOT_CONNECTED;
-    }
-    if (!trans_id_of(tr, &trans_id)) {
-        put_message(msg, msg_size, "Wrong transaction syntax: ACTION and a numeric TRANS_ID are required");
-        return T2Q_WRONG_SYNTAX;
-    }
+    int32_t checked = check(tr, &trans_id, ext_error, msg, msg_size);
+    if (checked != T2Q_SUCCESS)
+        return checked;
     pthread_mutex_lock(&lock);
     event_t *e = calloc(1, sizeof(event_t));
     e->is_reply = 1;
@@ -356,7 +359,6 @@ int32_t TRANS2QUIK_SEND_ASYNC_TRANSACTION(const char *tr, int32_t *ext_error, ch
     e->reply_code = execute(tr, &e->order, e->msg, sizeof e->msg);
     post(e);
     pthread_mutex_unlock(&lock);
-    put_message(msg, msg_size, "");
     return T2Q_SUCCESS;
 }
 
@@ -366,23 +368,15 @@ int32_t TRANS2QUIK_SEND_SYNC_TRANSACTION(const char *tr, int32_t *reply_code, in
     uint32_t id;
     order_t reply;
     char text[256];
-    if (ext_error)
-        *ext_error = 0;
-    if (!connected) {
-        put_message(msg, msg_size, "DLL not connected");
-        return T2Q_DLL_NOT_CONNECTED;
-    }
-    if (!trans_id_of(tr, &id)) {
-        put_message(msg, msg_size, "Wrong transaction syntax: ACTION and a numeric TRANS_ID are required");
-        return T2Q_WRONG_SYNTAX;
-    }
+    int32_t checked = check(tr, &id, ext_error, msg, msg_size);
+    if (checked != T2Q_SUCCESS)
+        return checked;
     pthread_mutex_lock(&lock);
     *reply_code = execute(tr, &reply, text, sizeof text);
     pthread_mutex_unlock(&lock);
     *trans_id = (int32_t)id;
     *order_num = reply.number;
     put_message(result_msg, result_size, text);
-    put_message(msg, msg_size, "");
     return T2Q_SUCCESS;
 }
 

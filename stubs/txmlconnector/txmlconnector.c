@@ -118,6 +118,15 @@ static void unescape(char *s)
     *w = 0;
 }
 
+static void copy_value(char *out, size_t n, const char *from, size_t len)
+{
+    if (len > n - 1)
+        len = n - 1;
+    memcpy(out, from, len);
+    out[len] = 0;
+    unescape(out);
+}
+
 /* the value of attribute name in the first tag of the command (quoted or not) */
 static int attr(const char *xml, const char *name, char *out, size_t n)
 {
@@ -134,10 +143,7 @@ static int attr(const char *xml, const char *name, char *out, size_t n)
                 stop = v + strcspn(v, " />");
             if (!stop)
                 return 0;
-            size_t k = (size_t)(stop - v) < n - 1 ? (size_t)(stop - v) : n - 1;
-            memcpy(out, v, k);
-            out[k] = 0;
-            unescape(out);
+            copy_value(out, n, v, (size_t)(stop - v));
             return 1;
         }
     }
@@ -172,10 +178,7 @@ static int text(const char *b, const char *e, const char *tag, char *out, size_t
     const char *ib, *ie;
     if (!block(b, e, tag, &ib, &ie))
         return 0;
-    size_t k = (size_t)(ie - ib) < n - 1 ? (size_t)(ie - ib) : n - 1;
-    memcpy(out, ib, k);
-    out[k] = 0;
-    unescape(out);
+    copy_value(out, n, ib, (size_t)(ie - ib));
     return 1;
 }
 
@@ -715,7 +718,7 @@ static void on_history(const char *c, sb_t *r)
         return;
     }
     long step = kinds[k].seconds;
-    candle_t out[MAX];
+    static candle_t out[MAX]; /* under the lock */
     int n = 0;
     for (int i = 0; i < ncandles; i++) {
         candle_t *c1 = &candles[i];
