@@ -141,7 +141,7 @@ namespace TwsStandIn
                         new Thread(() => Serve(session)) { IsBackground = true }.Start();
                     }
                 }
-                catch (SocketException)
+                catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
                 {
                 }
             }) { IsBackground = true }.Start();
@@ -179,7 +179,7 @@ namespace TwsStandIn
                     lock (_lock)
                         Handle(s, new Wire(line));
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException)
             {
             }
             lock (_lock)
