@@ -365,9 +365,11 @@ static void out_securities(sb_t *b)
 static void out_quotation(sb_t *b, const sec_t *s)
 {
     char p1[32], p2[32], p3[32], t[20];
+    time_t n = now();
+    strftime(t, sizeof t, "%H:%M:%S", gmtime(&n)); /* time of day only */
     sb_add(b, "<quotations><quotation secid=\"%d\"><board>%s</board><seccode>%s</seccode><point_cost>%g</point_cost><bid>%s</bid><offer>%s</offer>"
               "<last>%s</last><status>A</status><time>%s</time></quotation></quotations>",
-        s->secid, s->board, s->seccode, s->point_cost, price(s, s->bid, p1), price(s, s->offer, p2), price(s, s->last, p3), when(now(), t));
+        s->secid, s->board, s->seccode, s->point_cost, price(s, s->bid, p1), price(s, s->offer, p2), price(s, s->last, p3), t);
 }
 
 static void out_order(sb_t *b, const order_t *o)
