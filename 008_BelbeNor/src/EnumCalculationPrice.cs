@@ -23,6 +23,8 @@ namespace BelbeNor
         /// из класса скрипта
         /// </summary>
         [ResourceKey("LECPFromScriptKey")]
-        FromScript
+        FromScript,
+        Percent,
+        Price,
     }
 }

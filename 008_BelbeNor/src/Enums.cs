@@ -73,7 +73,8 @@ public enum EnumCategoryFolder
     /// <summary>
     /// Стратегии
     /// </summary>
-    Strategy
+    Strategy,
+    Home,
 }
 /// <summary>
 /// Tells whether a chart's candle-creation rate matches the chart's own frequency and, when it does
@@ -123,7 +124,9 @@ public enum EnumComission
     /// В лотах или контрактах
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LECKFromVolume))]
-    FromVolume
+    FromVolume,
+    Maximum,
+    RespondentPercent,
 }
 /// <summary>
 /// Уровень хранения значение комиссиии
@@ -137,7 +140,10 @@ public enum EnumComissionLevel
     /// <summary>
     /// настройка комиссии для конкретного инструмента
     /// </summary>
-    AllInsrumetns
+    AllInsrumetns,
+    Classcode,
+    None,
+    Symbol,
 }
 /// <summary>
 /// Направление открытия или закрытия позиции
@@ -151,7 +157,9 @@ public enum EnumDirectionNoticeBox
     /// <summary>
     /// инструмент закрывается
     /// </summary>
-    Close
+    Close,
+    Buy,
+    Sell,
 }
 /// <summary>
 /// Направление позиции 
@@ -181,7 +189,8 @@ public enum EnumDirectionPosition
     /// <summary>
     /// Закрывает все активные стоп заявки
     /// </summary>
-    Kill
+    Kill,
+    AllClose,
 }
 /// <summary>
 /// Направление сделки
@@ -331,7 +340,20 @@ public enum EnumNotice
     /// <summary>
     /// Отображать результаты торгов
     /// </summary>
-    TradeStatistics
+    TradeStatistics,
+    Cancel,
+    CommonText,
+    ConditionalExecute,
+    DebugOutput,
+    Denie,
+    DiffPosLimMon,
+    Execute,
+    Loss,
+    Profit,
+    Reconnect,
+    Resume,
+    SendCommand,
+    Sirena,
 }
 /// <summary>
 /// Типы операций сделки
@@ -383,7 +405,10 @@ public enum EnumOrderStatus
     /// <summary>
     /// Отклонён
     /// </summary>
-    Rejected
+    Rejected,
+    PartMatched,
+    Pending,
+    PhysicalOrder,
 }
 /// <summary>
 /// тип лицензии
@@ -421,7 +446,20 @@ public enum EnumPlans
     /// <summary>
     /// Pro полная версия
     /// </summary>
-    ProFull
+    ProFull,
+    Debug,
+    Dynamic,
+    Expert,
+    Lifelong,
+    Limited,
+    Manual,
+    Max,
+    MonthComplete,
+    MonthDemo,
+    Optimum,
+    Pluse,
+    Unlimited,
+    VIP,
 }
 /// <summary>
 /// тип источника данных доступного капитала
@@ -599,7 +637,38 @@ public enum EnumRisk
     /// Колличество сделок с одним результатов за указанный период
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LERKCounProfitTradesByPeriodKey))]
-    CounProfitTradesByPeriod
+    CounProfitTradesByPeriod,
+    AccountMoneyMore,
+    AfterActivated,
+    DefenceProfitForDay,
+    EmulatorPositionLossLess,
+    EmulatorPositionLossMore,
+    EmulatorPositionProfitLess,
+    EmulatorPositionProfitMore,
+    GeneralLoss,
+    GeneralProfit,
+    LimitProfitFixationForDay,
+    LimitProfitFixationForMounth,
+    LimitTrailingProfitForDay,
+    LimitTrailingProfitForMounth,
+    LossRecorded,
+    MaxAllowableLoss,
+    MinDepositAccount,
+    MoneyAccount,
+    PORTFEL,
+    PORTFEL_FUTURES,
+    Pause,
+    PlanningProfit,
+    ProfitRecorded,
+    QuantityLossTradesMore2,
+    QuantityTradesMore2,
+    RiskBlockDD,
+    RiskCurPos,
+    RiskMoneyOnAccounManager,
+    RiskSecurityProfitPoint,
+    TrailingProfitForDay,
+    VALUE_PORTFEL,
+    VALUE_PORTFEL_FUTURES,
 }
 /// <summary>
 /// Риск-действие для исполнения рисков
@@ -629,7 +698,10 @@ public enum EnumRiskAction
     /// Остановить работу стратегии
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LERAStopToEndTimeRiskKey))]
-    StopToEndTimeRisk
+    StopToEndTimeRisk,
+    Close,
+    KillAllOrders,
+    StopBarShutdown,
 }
 /// <summary>
 /// Критерии изменения рисковых параметров
@@ -670,6 +742,8 @@ public enum EnumRiskTypeChange
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LERTCKCountKey))]
     Count,
+    Param,
+    PersentMoney,
 }
 /// <summary>
 /// группа скриптовых файлов
@@ -683,7 +757,8 @@ public enum EnumScript
     /// <summary>
     /// стратегии
     /// </summary>
-    TypeStratetgyScript
+    TypeStratetgyScript,
+    Manual,
 }
 /// <summary>
 /// Тип отправки ордера завершения свечи
@@ -817,7 +892,23 @@ public enum EnumStopOrders
     /// <summary>
     /// Тейк профит лимитная заявка
     /// </summary>
-    TakeProfitLimitOrderFromForm
+    TakeProfitLimitOrderFromForm,
+    BothPart,
+    LinkedOrder,
+    Order,
+    S1stPart,
+    SendOrder,
+    SendStop,
+    SendTrallingStop,
+    SendTrallingStopOrStop,
+    SenlinkedOrder,
+    StopAndStopLimitVersion1,
+    StopLimitAndOrdinaryOrder,
+    StopLimitAndStopLimit,
+    StopLimitVersion1,
+    StopLimitVersion2,
+    T2ndPart,
+    TakeProfitLimitAndTakeProfitLimit,
 }
 /// <summary>
 /// Тип цены для расчёта стопов и тейков
@@ -910,6 +1001,7 @@ public enum EnumSymbolTest
      /// </summary>
     [ResourceKey(nameof(Resourcelek.LESTKFuturesKey))]
     Futures,
+     FOptionSim,
 }
 /// <summary>
 /// группа режимов тестирования
@@ -949,7 +1041,12 @@ public enum EnumTimeAction
     /// Закрыть все стоп-заявки и позиции
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETAKKillAndClose))]
-    KillAndClose
+    KillAndClose,
+     Allow,
+     AllowClosePoz,
+     KillOrders,
+     OnlyAddPosOrder,
+     OnlyClosePoz,
 }
 /// <summary>
 /// Таймфрейм
@@ -1005,6 +1102,11 @@ public enum EnumTimeFrame
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETFKAllTimeFrameKey))]
     AllTimeFrame,
+    Darvas,
+    InMillisecond,
+    PointAndFigure,
+    Range,
+    Volume,
 }
 /// <summary>
 /// список тайм-фреймов для загрузки истории
@@ -1070,7 +1172,22 @@ public enum EnumTimeFrameDownLoad
     /// месяц
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETDKMonthKey))]
-    Month
+    Month,
+    Hour3,
+    Hour5,
+    Hour6,
+    MassFromDic,
+    Minutes2,
+    Minutes3,
+    Minutes4,
+    Minutes45,
+    Minutes6,
+    Minutes8,
+    Minutes9,
+    Seconds1,
+    Seconds15,
+    Seconds5,
+    Year,
 }
 /// <summary>
 /// Режимы торговли
@@ -1086,7 +1203,20 @@ public enum EnumTradingMode
     /// тестовый режим торговли
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETMKDebugKey))]
-    Debug
+    Debug,
+    BackTest,
+    Demo,
+    DemoUnload,
+    Ets,
+    Evaluator,
+    FinResultOptionRobot,
+    None,
+    NormalDelay,
+    Paper,
+    RealTradeWithSecondConnect,
+    Scaner,
+    Simulator,
+    Sovetnic,
 }
 /// <summary>
 /// Направление торговли
@@ -1107,7 +1237,8 @@ public enum EnumTradingType
     /// покупка и продажа
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETTKLongAndShortKey))]
-    LongAndShort
+    LongAndShort,
+    VirtualTrading,
 }
 /// <summary>
 /// Тип изменения цены параметра
@@ -1128,7 +1259,9 @@ public enum EnumTypeChange
     /// Изменение цены в денежных единицах
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETCKPriceCurrencyKey))]
-    PriceCurrency
+    PriceCurrency,
+    Step,
+    Time,
 }
 /// <summary>
 /// Тип графика
@@ -1180,7 +1313,9 @@ public enum EnumTypeLine
     /// <summary>
     /// Треугольник указывающий вниз
     /// </summary>
-    InvertedTriangle
+    InvertedTriangle,
+    Overlay,
+    ThickLine,
 }
 /// <summary>
 /// Тип открытых позиций
@@ -1202,7 +1337,8 @@ public enum EnumTypeOpenPos
     /// <summary>
     /// все сделки
     /// </summary>
-    RealAndHistory
+    RealAndHistory,
+    IsClose,
 }
 /// <summary>
 /// Тип опциона
@@ -1236,7 +1372,11 @@ public enum EnumTypeOrder
     /// лимитная цена
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETOKLimitKey))]
-    Limit
+    Limit,
+    ExtOrder,
+    IntelOrder,
+    Stoplimit,
+    TypePhysicalOrder,
 }
 /// <summary>
 /// Рассчётная цена для перемещения ордера в пунктах
@@ -1262,7 +1402,9 @@ public enum EnumTypePriceForMove
     /// Цена последнего ордера
     /// </summary>
     [ResourceKey(nameof(Resourcelek.LETPMKPriceLastOrderKey))]
-    PriceLastOrder
+    PriceLastOrder,
+    Bid,
+    Offer,
 }
 /// <summary>
 /// Тип транзакции
@@ -1304,7 +1446,9 @@ public enum EnumTypeTransaction
     /// <summary>
     /// выполнение ордера одного из двух элементов стоп ордера с закрытием другого
     /// </summary>
-    StopOrderWithOtherElement
+    StopOrderWithOtherElement,
+    High,
+    Market,
 }
 /// <summary>
 /// Тип не определен
