@@ -1,0 +1,135 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Threading;
+using System.Xml.Serialization;
+using BelbeNor;
+using BelbeNor.CommonSettings.Notice;
+using BelbeNor.CommonSettings.Terminals;
+using BelbeNor.CommonSettings.Trading;
+using BelbeNor.Table;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    public class BelbeNorTests
+    {
+        private static T BinaryRoundTrip<T>(T value)
+        {
+            var formatter = new BinaryFormatter();
+            using (var stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, value);
+                stream.Position = 0;
+                return (T)formatter.Deserialize(stream);
+            }
+        }
+
+        [Fact]
+        public void SettingsTree_SaveAndLoad_KeepsNoticesTerminalsAndCommissions()
+        {
+            var notices = new NoticeSetting();
+            notices.TelegramNoticeSet.Token = "token";
+            notices.TelegramNoticeSet.ChatId = "42";
+            notices.SettingNoticesModels.Add(new SettingNoticesModel { Name = EnumNotice.OpenPos, IsByTelegram = true });
+
+            var terminals = new TerminalSettngModel();
+            terminals.TrConSetting.DeepHistory = 500;
+            terminals.TrConSetting.AvalibleInstruments.Add(new AvalibleInstrumentsModel { Symbol = "SBER", ClassCode = "TQBR" });
+            terminals.QuikSetting.DdeGalssCol.Add(new DdeGlass { NameDdeChannelGlass = "glass1" });
+
+            var trading = new CommonTradingSetting();
+            trading.ComissionCommon.ComisModelList.Add(new ComissionSettingModel { ClassCode = "SPBFUT", Comission = 2.5, TypeComis = EnumComission.Fix });
+
+            var n = BinaryRoundTrip(notices);
+            var t = BinaryRoundTrip(terminals);
+            var c = BinaryRoundTrip(trading);
+
+            Assert.Equal("token", n.TelegramNoticeSet.Token);
+            Assert.Equal("42", n.TelegramNoticeSet.ChatId);
+            Assert.True(n.SettingNoticesModels.Last(a => a.Name == EnumNotice.OpenPos).IsByTelegram);
+            Assert.Equal(500, t.TrConSetting.DeepHistory);
+            Assert.Equal("SBER", t.TrConSetting.AvalibleInstruments.Single().Symbol);
+            Assert.Equal("glass1", t.QuikSetting.DdeGalssCol.Single().NameDdeChannelGlass);
+            var comis = c.ComissionCommon.ComisModelList.Last();
+            Assert.Equal("SPBFUT", comis.ClassCode);
+            Assert.Equal(2.5, comis.Comission);
+            Assert.Equal(EnumComission.Fix, comis.TypeComis);
+        }
+
+        [Fact]
+        public void TerminalSettings_XmlSaveAndLoad_SkipsTheRuntimeSecurityOfAnInstrument()
+        {
+            var terminals = new TerminalSettngModel();
+            terminals.TrConSetting.AvalibleInstruments.Add(new AvalibleInstrumentsModel
+            {
+                Symbol = "GAZP", ClassCode = "TQBR", Security = new BelbeNor.Table.TableClass.Securities { Symbol = "GAZP" }
+            });
+
+            var serializer = new XmlSerializer(typeof(TerminalSettngModel));
+            var writer = new StringWriter();
+            serializer.Serialize(writer, terminals);
+            var loaded = (TerminalSettngModel)serializer.Deserialize(new StringReader(writer.ToString()));
+
+            var instrument = loaded.TrConSetting.AvalibleInstruments.Single();
+            Assert.Equal("GAZP", instrument.Symbol);
+            Assert.Null(instrument.Security);
+        }
+
+        [Fact]
+        public void Commission_CopyAndSmallChanges_FollowTheEpsilonRule()
+        {
+            var source = new ComissionSettingModel { ClassCode = "TQBR", Symbol = "SBER", Comission = 0.05, Repo = 1 };
+            var target = new ComissionSettingModel();
+            var changed = new List<string>();
+            target.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            target.Copy(source);
+            Assert.Equal("SBER", target.Symbol);
+            Assert.Equal(0.05, target.Comission);
+            Assert.Contains(nameof(ComissionSettingModel.Comission), changed);
+
+            changed.Clear();
+            target.Comission = 0.05 + 1e-9;
+            Assert.Empty(changed);
+            Assert.Equal(0.05, target.Comission);
+        }
+
+        private static Glass NewBook(string symbol, int deep)
+        {
+            var glass = new Glass { Symbol = symbol, ClassCode = "Test", Deep = deep };
+            for (int i = 0; i < deep; i++)
+            {
+                glass.QuotationsBuy.Add(new GlassQuotation { IsBuy = true, Price = 100 - i, Qty = i + 1 });
+                glass.QuotationsSell.Add(new GlassQuotation { Price = 101 + i, Qty = i + 1 });
+            }
+            return glass;
+        }
+
+        [Fact]
+        public void AddGlass_LaysOutTheBookAndFollowsInPlaceUpdates()
+        {
+            var storage = DataStorage.Instance;
+            var glass = NewBook("BOOK1", 3);
+
+            storage.AddGlass(Dispatcher.CurrentDispatcher, glass);
+
+            Assert.Contains(glass, storage.Glasses);
+            Assert.Equal(new double[] { 103, 102, 101, 100, 99, 98 }, glass.QuotationsFull.Select(q => q.Price));
+            ((GlassQuotation)glass.QuotationsBuy[0]).Price = 100.5;
+            Assert.Equal(100.5, glass.QuotationsFull[3].Price);
+        }
+
+        [Fact]
+        public void AddGlass_SameInstrumentAgain_ReplacesTheKeptBook()
+        {
+            var storage = DataStorage.Instance;
+            var first = NewBook("BOOK2", 2);
+            var second = NewBook("BOOK2", 2);
+
+            storage.AddGlass(Dispatcher.CurrentDispatcher, first);
+            storage.AddGlass(Dispatcher.CurrentDispatcher, second);
+
+            Assert.Same(second, storage.Glasses.Single(g => g.Symbol == "BOOK2"));
+        }
+    }
+}
