@@ -33,5 +33,8 @@ namespace BelbeNor.CommonSettings.Trading
     /// Сумма облигации
     /// </summary>
     double Repo { get; }
+    string ClassCode { get; }
+    string Symbol { get; }
+    string AddComission { get; }
   }
 }
