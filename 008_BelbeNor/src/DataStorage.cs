@@ -17,7 +17,7 @@ namespace BelbeNor
         }
 
         public ObservableCollection<Glass> Glasses { get; } = new ObservableCollection<Glass>();
-        public ObservableCollection<ISecurity> CurrentParamModelList { get; } = new ObservableCollection<ISecurity>();
+        public ObservableList<ISecurity> CurrentParamModelList { get; } = new ObservableList<ISecurity>();
         public List<ISecurity> AllCryptoSymbols { get; } = new List<ISecurity>();
         public ObservableList<IOrders> OrdersList { get; } = new ObservableList<IOrders>();
         public ObservableList<IStop> StopOrderList { get; } = new ObservableList<IStop>();
