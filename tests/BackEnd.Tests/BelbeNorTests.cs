@@ -56,6 +56,34 @@ namespace BackEnd.Tests
             Assert.Equal(EnumComission.Fix, comis.TypeComis);
         }
 
+        /// <summary>
+        /// MainSettingsModel itself holds a WPF Window (Owner) and CommonSetting an Ex.UI.Kit theme,
+        /// so under Mono the groups are saved one by one, by the writer of each file format.
+        /// </summary>
+        [Fact]
+        public void EverySettingsGroup_SavesAndLoadsInBothFormats()
+        {
+            var groups = new[]
+            {
+                typeof(BelbeNor.CommonSettings.Storages.StoragesSettingModel), typeof(BelbeNor.CommonSettings.Testing.TestSetting),
+                typeof(BelbeNor.CommonSettings.Forvard.ForvardSettingModel), typeof(BelbeNor.CommonSettings.Forvard.OptimizationSettingModel),
+                typeof(BelbeNor.CommonSettings.PortfelTest.PortfelTestSettingModel), typeof(BelbeNor.CommonSettings.Testing.TestComisSetting),
+                typeof(CommonTradingSetting), typeof(BelbeNor.CommonSettings.Chart.SettingChartModel), typeof(NoticeSetting),
+                typeof(TerminalSettngModel), typeof(BelbeNor.CommonSettings.Proxy.ProxySettingModel),
+                typeof(BelbeNor.CommonSettings.DataSource.DataSourceSettingModel)
+            };
+            foreach (var type in groups)
+            {
+                var group = Activator.CreateInstance(type);
+                Assert.IsType(type, BinaryRoundTrip(group));
+
+                var serializer = new XmlSerializer(type);
+                var writer = new StringWriter();
+                serializer.Serialize(writer, group);
+                Assert.IsType(type, serializer.Deserialize(new StringReader(writer.ToString())));
+            }
+        }
+
         [Fact]
         public void TerminalSettings_XmlSaveAndLoad_SkipsTheRuntimeSecurityOfAnInstrument()
         {
