@@ -1,5 +1,3 @@
-using BelbeNor.Table;
-
 namespace BelbeNor.Models.TimeFrameTransformModel
 {
     /// <summary>
@@ -74,18 +72,5 @@ namespace BelbeNor.Models.TimeFrameTransformModel
         /// wherever NumberCandle[i] differs from NumberCandle[i + 1].
         /// </summary>
         public List<int> NumberCandle { get; set; } = new List<int>();
-    }
-
-    /// <summary>
-    /// Ticks of one instrument being loaded from a history server.
-    /// </summary>
-    public class InstrumentsTicks
-    {
-        public ISecurity Sec { get; set; }
-        public string Symbol { get; set; }
-        public string ClassCode { get; set; }
-        public bool IsLoad { get; set; }
-        public DateTime LoadTimeReqest { get; set; }
-        public long LastNumberTick { get; set; }
     }
 }
