@@ -337,7 +337,7 @@ namespace ScriptSolution.Data
                 if(Math.Abs(_entryPrice - value) > CfgBelbeNor.MyEpsilon)
                 {
                     _entryPrice = value;
-                    RaisePropertyChanged("PriceOpen");
+                    RaisePropertyChanged("EntryPrice");
                 }
             } 
         }

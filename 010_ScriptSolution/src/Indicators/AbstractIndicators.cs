@@ -1,6 +1,5 @@
 using ScriptSolution.Indicators.Model;
 using ScriptSolution.Model.Interfaces;
-using Script;
 using BelbeNor;
 using BelbeNor.BaseClass;
 using BelbeNor.Models.TimeFrameTransformModel;

@@ -5,6 +5,7 @@ using PRIVALIN.Resources.LCMarket;
 using ScriptSolution.Config;
 using ScriptSolution.Model;
 using BelbeNor;
+using BelbeNor.CommonSettings;
 using BelbeNor.ModelResult;
 using BelbeNor.Robot;
 using System;
@@ -23,7 +24,7 @@ namespace ScriptSolution.Logic
         BaseRobotModel _robot;        
         Script scr;
         private Dispatcher _mainDispatcher;
-        public MainLogikSetting(BaseRobotModel robot, ServicePropertiesModel service, Dispatcher mainDispatcher)
+        public MainLogikSetting(MainSettingsModel mainSetting, BaseRobotModel robot, ServicePropertiesModel service, Dispatcher mainDispatcher)
         {            
             _robot = robot;
             scr = robot.ScriptRobot;
@@ -31,6 +32,7 @@ namespace ScriptSolution.Logic
             // parameter copy also needs the robot's ScriptRobot and Service, set here.
             scr.SetDispatcher(mainDispatcher);
             scr.Service = service;
+            scr.MainSettings = mainSetting;
             _mainDispatcher = mainDispatcher;
             scr.Brm = robot;
             scr.Candles = _robot.FinInfoBaseInstruments.FinInfo.Candles;
@@ -74,8 +76,8 @@ namespace ScriptSolution.Logic
             string namef = "";
             int line = 0;
             // TargetSite can be null, for instance when the exception was created but never
-            // thrown, and this line would then fail inside the error handler.
-            string namef2 = ex.TargetSite.Name;
+            // thrown.
+            string namef2 = ex.TargetSite?.Name;
             System.Diagnostics.StackTrace st = new StackTrace(ex, true);
             for (int i = 0; i < st.FrameCount; i++)
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BelbeNor;
 using BelbeNor.BaseClass;
+using BelbeNor.CommonSettings.Trading;
 using BelbeNor.Table;
 
 namespace ScriptSolution.Model;
@@ -34,4 +35,10 @@ public class BaseEventScript
         // With no handlers attached, the subscription request is dropped without error.
         OnSubscribeSybmols?.Invoke(symbols);
     }
+
+    /// <summary>
+    /// The host answers with the commission that applies to the instrument.
+    /// </summary>
+    public delegate ComissionSettingModel GetComission(string symbol, string classcode);
+    public event GetComission OnGetComission = null!;
 }

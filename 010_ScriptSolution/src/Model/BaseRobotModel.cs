@@ -196,6 +196,16 @@ namespace ScriptSolution.Model
             OnUpdateTableInfoAftePreTradeEmulation?.Invoke();
         }
 
+        /// <summary>
+        /// Asks the robot's chart to redraw; the main window's dispatcher is passed to the handler.
+        /// </summary>
+        public delegate void UpdateChart(System.Windows.Threading.Dispatcher dispatcher);
+        public event UpdateChart OnUpdateChart;
+        public void Raise_UpdateChart(System.Windows.Threading.Dispatcher dispatcher)
+        {
+            OnUpdateChart?.Invoke(dispatcher);
+        }
+
         [XmlIgnore]
         public bool IsEdit { get; set; } = false;
         [XmlIgnore]
@@ -206,6 +216,42 @@ namespace ScriptSolution.Model
         public bool IsAccountConnect { get; set; } = false;
         [XmlIgnore]
         public bool IsAcceptNewParamScript { get; set; } = false;
+        [XmlIgnore] public bool IsPretradeEmulationEnd { get; set; } = false;
+        [XmlIgnore] public bool IsTickLoad { get; set; } = false;
+        /// <summary>
+        /// Index of the last bar of the robot's candles at the last script calculation.
+        /// </summary>
+        [XmlIgnore] public int IndexBar { get; set; }
+        [XmlIgnore] public bool IsCompile { get; set; } = false;
+        [XmlIgnore] public bool IsCheckLogicInModul { get; set; } = false;
+        [XmlIgnore] public List<TmpValue> TmpCol { get; set; } = new List<TmpValue>();
+        [XmlIgnore] public List<DateTime> ListSynchDataSeries { get; set; } = new List<DateTime>();
+        public bool IsCollapseService { get; set; }
+        public bool IsCollapseStops { get; set; }
+        public bool IsCollapseRisk { get; set; }
+        public bool IsCollapseTime { get; set; }
+        /// <summary>
+        /// Лимиты по символам и общий лимит денег (риск-менеджер)
+        /// </summary>
+        public List<SymbolLimitModel> SymbolLimits { get; set; } = new List<SymbolLimitModel>();
+        public double LimitMoneyAll { get; set; }
+
+        private RiskRobotModel _riskRobotModel;
+        /// <summary>
+        /// Риски робота
+        /// </summary>
+        public RiskRobotModel RiskRobotModel
+        {
+            get => _riskRobotModel ?? (_riskRobotModel = new RiskRobotModel());
+            set
+            {
+                if (_riskRobotModel != value)
+                {
+                    _riskRobotModel = value;
+                    RaisePropertyChanged("RiskRobotModel");
+                }
+            }
+        }
 
 
         private string _exceptionJob;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Windows.Media;
 
-using ScriptSolution.Indicators.ParamIndicators;
+using static ScriptSolution.Indicators.ParamIndicators;
 
 using BelbeNor;
 

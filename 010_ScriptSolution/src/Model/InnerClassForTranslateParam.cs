@@ -210,6 +210,16 @@ namespace ScriptSolution.Model
 
 		public bool IsMarket { get; set; }
 
+		/// <summary>
+		/// Хеджирующая заявка на криптобирже
+		/// </summary>
+		public bool IsCryptoHedge { get; set; }
+
+		/// <summary>
+		/// Extra IB TWS order fields; never null, so the host reads them without a check.
+		/// </summary>
+		public IbTwsOrderModel IbTwsOrder { get; set; } = new IbTwsOrderModel();
+
 		#endregion Properties
 	}
 }

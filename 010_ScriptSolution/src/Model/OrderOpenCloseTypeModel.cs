@@ -29,6 +29,7 @@ namespace ScriptSolution.Model
         private ComissionCommonModel _comissionCommon;
 
         private CommonSettingRobotModel _commonSetting;
+        private ChartServiseModel _chartService;
         
         public int TimeChekcActivationDeaction
         {
@@ -97,6 +98,21 @@ namespace ScriptSolution.Model
         }
 
         /// <summary>
+        /// Настройки данных графика робота (период загрузки свечей, реальные цены сделок)
+        /// </summary>
+        public ChartServiseModel ChartService
+        {
+            get => _chartService ?? (_chartService = new ChartServiseModel());
+            set
+            {
+                if (ReferenceEquals(_chartService, value))
+                    return;
+                _chartService = value;
+                RaisePropertyChanged(nameof(ChartService));
+            }
+        }
+
+        /// <summary>
         /// Reading each property here goes through the lazy getters, so a never-touched member is
         /// written as a fresh default object rather than null.
         /// </summary>
@@ -107,6 +123,7 @@ namespace ScriptSolution.Model
             info.AddValue(nameof(CloseManagmentOrders), CloseManagmentOrders);
             info.AddValue(nameof(ComissionCommon), ComissionCommon);
             info.AddValue(nameof(CommonSetting), CommonSetting);
+            info.AddValue(nameof(ChartService), ChartService);
         }
 
         public OrderOpenCloseTypeModel()
@@ -124,6 +141,7 @@ namespace ScriptSolution.Model
             CloseManagmentOrders = new ManagmentOrders(order.CloseManagmentOrders);
             ComissionCommon = new ComissionCommonModel(order.ComissionCommon);
             CommonSetting = new CommonSettingRobotModel(order.CommonSetting);
+            ChartService = new ChartServiseModel(order.ChartService);
         }
 
         /// <summary>
@@ -137,6 +155,7 @@ namespace ScriptSolution.Model
             CloseManagmentOrders.Copy(order.CloseManagmentOrders);
             ComissionCommon.Copy(order.ComissionCommon);
             CommonSetting.Copy(order.CommonSetting);
+            ChartService.Copy(order.ChartService);
         }
 
         /// <summary>
@@ -150,6 +169,7 @@ namespace ScriptSolution.Model
             CloseManagmentOrders = (ManagmentOrders)info.GetValue(nameof(CloseManagmentOrders), typeof(ManagmentOrders));
             ComissionCommon = (ComissionCommonModel)info.GetValue(nameof(ComissionCommon), typeof(ComissionCommonModel));
             CommonSetting = (CommonSettingRobotModel)info.GetValue(nameof(CommonSetting), typeof(CommonSettingRobotModel));
+            ChartService = (ChartServiseModel)info.GetValue(nameof(ChartService), typeof(ChartServiseModel));
         }
     }
 }

@@ -212,20 +212,20 @@ namespace ScriptSolution.Indicators.Model
             // unchanged.
             if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple)
             {
-                ParamIndicators.Sma(_sdPlus, period, settingIndicators[1].PriceSeriesSource);
-                ParamIndicators.Sma(_sdMinus, period, settingIndicators[2].PriceSeriesSource);
+                ParamIndicators.Sma(_sdPlus, period, settingIndicators[1].PriceSeriesSource, 0);
+                ParamIndicators.Sma(_sdMinus, period, settingIndicators[2].PriceSeriesSource, 0);
             }
 
             if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed)
             {
-                ParamIndicators.Smma(_sdPlus, period, settingIndicators[1].PriceSeriesSource);
-                ParamIndicators.Smma(_sdMinus, period, settingIndicators[2].PriceSeriesSource);
+                ParamIndicators.Smma(_sdPlus, period, settingIndicators[1].PriceSeriesSource, 0);
+                ParamIndicators.Smma(_sdMinus, period, settingIndicators[2].PriceSeriesSource, 0);
             }
 
             if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential)
             {
-                ParamIndicators.Ema(_sdPlus, period, settingIndicators[1].PriceSeriesSource);
-                ParamIndicators.Ema(_sdMinus, period, settingIndicators[2].PriceSeriesSource);
+                ParamIndicators.Ema(_sdPlus, period, settingIndicators[1].PriceSeriesSource, 0);
+                ParamIndicators.Ema(_sdMinus, period, settingIndicators[2].PriceSeriesSource, 0);
             }
 
             // Bounded by the DI+ line length, so DI- at index 2 must be at least as long.
@@ -267,17 +267,17 @@ namespace ScriptSolution.Indicators.Model
             // ADX is the average of DX with the same method and period as the DI lines.
             if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple)
             {
-                ParamIndicators.Sma(_dx, period, settingIndicators[0].PriceSeriesSource);
+                ParamIndicators.Sma(_dx, period, settingIndicators[0].PriceSeriesSource, 0);
             }
 
             if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed)
             {
-                ParamIndicators.Smma(_dx, period, settingIndicators[0].PriceSeriesSource);
+                ParamIndicators.Smma(_dx, period, settingIndicators[0].PriceSeriesSource, 0);
             }
 
             if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential)
             {
-                ParamIndicators.Ema(_dx, period, settingIndicators[0].PriceSeriesSource);
+                ParamIndicators.Ema(_dx, period, settingIndicators[0].PriceSeriesSource, 0);
             }
         }
 

@@ -121,16 +121,16 @@ namespace ScriptSolution.Indicators.Model
 				// Only Simple, Smoothed and Exponential fill the averages; any other method leaves
 				// them unfilled before they are read below.
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple) {
-					ParamIndicators.Sma(_ad, num3, _adMaShort);
-					ParamIndicators.Sma(_ad, num4, _adMaLong);
+					ParamIndicators.Sma(_ad, num3, _adMaShort, 0);
+					ParamIndicators.Sma(_ad, num4, _adMaLong, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed) {
-					ParamIndicators.Smma(_ad, num3, _adMaShort);
-					ParamIndicators.Smma(_ad, num4, _adMaLong);
+					ParamIndicators.Smma(_ad, num3, _adMaShort, 0);
+					ParamIndicators.Smma(_ad, num4, _adMaLong, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential) {
-					ParamIndicators.Ema(_ad, num3, _adMaShort);
-					ParamIndicators.Ema(_ad, num4, _adMaLong);
+					ParamIndicators.Ema(_ad, num3, _adMaShort, 0);
+					ParamIndicators.Ema(_ad, num4, _adMaLong, 0);
 				}
 				for (int i = ParamIndicators.AddShift(1, settingIndicators[0].PriceSeriesSource, 0); i < seriesPrice.CloseSeries.Count; i++) {
 					int num = i + settingIndicators[0].Shift;

@@ -91,13 +91,13 @@ namespace ScriptSolution.Indicators.Model
 				// The period is read by position and must remain the first line parameter.
 				int num3 = Convert.ToInt32(settingIndicators[0].LineParam[0].Value);
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple) {
-					ParamIndicators.Sma(_spreads, num3, _ma);
+					ParamIndicators.Sma(_spreads, num3, _ma, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed) {
-					ParamIndicators.Smma(_spreads, num3, _ma);
+					ParamIndicators.Smma(_spreads, num3, _ma, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential) {
-					ParamIndicators.Ema(_spreads, num3, _ma);
+					ParamIndicators.Ema(_spreads, num3, _ma, 0);
 				}
 				for (int i = ParamIndicators.AddShift(1, settingIndicators[0].PriceSeriesSource, 0); i < seriesPrice.HighSeries.Count; i++) {
 					int num = i + settingIndicators[0].Shift;

@@ -125,10 +125,10 @@ namespace ScriptSolution.Indicators.Model
 				}
 			}
 			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple) {
-				ParamIndicators.Sma(_sdPlus, period, _maDiPuls);
+				ParamIndicators.Sma(_sdPlus, period, _maDiPuls, 0);
 			}
 			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed) {
-				ParamIndicators.Smma(_sdPlus, period, _maDiPuls);
+				ParamIndicators.Smma(_sdPlus, period, _maDiPuls, 0);
 			}
 			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential) {
 				// Exponential mode uses the local rounding average rather than the shared one.

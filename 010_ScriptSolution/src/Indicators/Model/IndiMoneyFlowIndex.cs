@@ -3,7 +3,7 @@ using ScriptSolution.Config;
 using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.BaseClass;
-using static ScriptSolution.ParamIndicators;
+using static ScriptSolution.Indicators.ParamIndicators;
 
 namespace ScriptSolution.Indicators.Model;
 

@@ -164,38 +164,32 @@ namespace ScriptSolution.Indicators.Model
 			// bars are skipped before values are meaningful.
 			ParamIndicators.GetMinusSeriesFromSeries(seriesPrice.CloseSeries, llvn, cllvn, Convert.ToInt32(
 				lineK.LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), false);
-			// Numerator and denominator are smoothed only for the Simple method; for the other
-			// methods smacllvn and smahhvnllvn stay as they were, so the ratio below uses stale or
-			// empty series.
-			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple)
-				ParamIndicators.Sma(cllvn, Convert.ToInt32(
+			// Numerator and denominator are smoothed with the %K line's method.
+			ParamIndicators.CalculationMa(settingIndicators[0].MethodCalculation, cllvn, Convert.ToInt32(
 					settingIndicators[0].LineParam.First(a => a.NameControl == _nameSmoothing).Value), smacllvn, settingIndicators[0].Shift);
 
 			// Highest high minus lowest low (the denominator of %K).
 			ParamIndicators.GetMinusSeriesFromSeries(hhvn, llvn, hhvnllvn, Convert.ToInt32(
 				lineK.LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), false);
-			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple)
-				ParamIndicators.Sma(hhvnllvn, Convert.ToInt32(
+			ParamIndicators.CalculationMa(settingIndicators[0].MethodCalculation, hhvnllvn, Convert.ToInt32(
 					settingIndicators[0].LineParam.First(a => a.NameControl == _nameSmoothing).Value), smahhvnllvn, settingIndicators[0].Shift);
 
 			// Warm-up is Period + Smoothing - 1 bars; with defaults 5 and 3 the first 7 bars are
 			// skipped, because the raw range needs 5 bars and its 3-bar average needs 2 more.
 			ParamIndicators.GetDecreaseSeriesWithSeries(smacllvn, smahhvnllvn, tmp, Convert.ToInt32(settingIndicators[0].LineParam[0].Value + settingIndicators[0].LineParam[1].Value - 1));
-			// The result is written into this instance's own LinesIndicators, not into
-			// settingIndicators, so a passed-in settings list gets no values.
-			ParamIndicators.GetIncreaseSeriesWithValue(tmp, 100, LinesIndicators[0].PriceSeriesSource, Convert.ToInt32(settingIndicators[0].LineParam[0].Value + settingIndicators[0].LineParam[1].Value - 1));
+			ParamIndicators.GetIncreaseSeriesWithValue(tmp, 100, settingIndicators[0].PriceSeriesSource, Convert.ToInt32(settingIndicators[0].LineParam[0].Value + settingIndicators[0].LineParam[1].Value - 1));
 
 			// %D is a moving average of %K with the %D period; the averaging method is read from
 			// the %K line (index 0), not from the %D line.
 			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple)
-				ParamIndicators.Sma(LinesIndicators[0].PriceSeriesSource, Convert.ToInt32(
-					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), LinesIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
+				ParamIndicators.Sma(settingIndicators[0].PriceSeriesSource, Convert.ToInt32(
+					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), settingIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
 			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed)
-				ParamIndicators.Smma(LinesIndicators[0].PriceSeriesSource, Convert.ToInt32(
-					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), LinesIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
+				ParamIndicators.Smma(settingIndicators[0].PriceSeriesSource, Convert.ToInt32(
+					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), settingIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
 			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential)
-				ParamIndicators.Ema(LinesIndicators[0].PriceSeriesSource, Convert.ToInt32(
-					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), LinesIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
+				ParamIndicators.Ema(settingIndicators[0].PriceSeriesSource, Convert.ToInt32(
+					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), settingIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
 
 		}
 

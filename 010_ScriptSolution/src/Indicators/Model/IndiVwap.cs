@@ -134,15 +134,15 @@ namespace ScriptSolution.Indicators.Model
 							if (useMedian)
 							{
 								volume = volume + seriesPrice.Volume[iP];
-								// The Median flag uses (H+L+C)/3 here, and the Typical flag below
-								// uses (H+L)/2; the values in MedianSeries and TypicalSeries are
-								// not used for weighting.
-								vwap = vwap + ((seriesPrice.HighSeries[iP] + seriesPrice.LowSeries[iP] + seriesPrice.CloseSeries[iP]) / 3.0 * seriesPrice.Volume[iP]);
+								// Median (H+L)/2 and Typical (H+L+C)/3 are taken from the candle
+								// itself; the values in MedianSeries and TypicalSeries are not used
+								// for weighting.
+								vwap = vwap + ((seriesPrice.HighSeries[iP] + seriesPrice.LowSeries[iP]) / 2.0 * seriesPrice.Volume[iP]);
 							}
 							if (useTypical)
 							{
 								volume = volume + seriesPrice.Volume[iP];
-								vwap = vwap + ((seriesPrice.HighSeries[iP] + seriesPrice.LowSeries[iP]) / 2.0 * seriesPrice.Volume[iP]);
+								vwap = vwap + ((seriesPrice.HighSeries[iP] + seriesPrice.LowSeries[iP] + seriesPrice.CloseSeries[iP]) / 3.0 * seriesPrice.Volume[iP]);
 							}
 						}
 					}

@@ -1004,8 +1004,11 @@ namespace ScriptSolution.Model.Statistics
         AvaregeLossPercent = Math.Round(AvaregeLossPercent / (double) LossDeals, 4);
         LossDealsPercents = Math.Round(LossDeals * 1.0 / CountDeals * 100.0, 2);
       }
-      AvaregeProfitLoss = Math.Round(NetProfitLoss / (double) CountDeals, round);
-      AvaregeProfitLossPercent = Math.Round(NetProfitLossPercent / CountDeals, 4);
+      if (CountDeals > 0)
+      {
+        AvaregeProfitLoss = Math.Round(NetProfitLoss / (double) CountDeals, round);
+        AvaregeProfitLossPercent = Math.Round(NetProfitLossPercent / CountDeals, 4);
+      }
       // The period length counts both end days, so a test from the 1st to the 10th is 10 days. A 2
       // percent result over 10 days annualises to 2 / 10 * 365 = 73.
       YearProfitLossPercent = Math.Round(NetProfitLossPercent / ((endTimeTest - startTimeTest).Days + 1) * 365.0, 4);
@@ -1125,7 +1128,7 @@ namespace ScriptSolution.Model.Statistics
         {
           // Adds a zero return for each day in the gap between the two dates, so days without data
           // still count in the mean and the deviation.
-          for (int i = 0; i < (dates[index] - dates[index - 1]).Days; ++i)
+          for (int i = 0; i < (dates[index].Date - dates[index - 1].Date).Days - 1; ++i)
             list.Add(0.0);
           double num2 = 0.0;
           if (list.Count > 0)
