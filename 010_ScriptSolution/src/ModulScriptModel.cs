@@ -95,7 +95,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Long,
+            Direction = EnumDirectionPosition.OpenLong,
 
             Operation = EnumOperation.Buy,
 
@@ -129,7 +129,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Short,
+            Direction = EnumDirectionPosition.OpenShort,
 
             Operation = EnumOperation.Sell,
 
@@ -163,7 +163,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Long,
+            Direction = EnumDirectionPosition.OpenLong,
 
             Operation = EnumOperation.Buy,
 
@@ -196,7 +196,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Short,
+            Direction = EnumDirectionPosition.OpenShort,
 
             Operation = EnumOperation.Sell,
 
@@ -231,7 +231,7 @@ public class ModulScriptModel : Script
                 Bar = bar,
                 TypeCommand = Cfg.EnumTypeCommand.CoverAtMarket,
                 Signal = comment,
-                Direction = EnumDirectionPosition.CoverShort,
+                Direction = EnumDirectionPosition.CloseShort,
 
                 Operation = EnumOperation.Buy,
 
@@ -268,7 +268,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Long,
+            Direction = EnumDirectionPosition.OpenLong,
 
             Operation = EnumOperation.Buy,
 
@@ -305,7 +305,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Long,
+            Direction = EnumDirectionPosition.OpenLong,
 
             Operation = EnumOperation.Buy,
 
@@ -493,7 +493,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Short,
+            Direction = EnumDirectionPosition.OpenShort,
 
             Operation = EnumOperation.Sell,
 
@@ -532,7 +532,7 @@ public class ModulScriptModel : Script
             Signal = comment,
             ClientCode = clientCode,
             Account = account,
-            Direction = EnumDirectionPosition.Short,
+            Direction = EnumDirectionPosition.OpenShort,
 
             Operation = EnumOperation.Sell,
 
@@ -566,7 +566,7 @@ public class ModulScriptModel : Script
                 Bar = bar,
                 TypeCommand = Cfg.EnumTypeCommand.CoverAtMarket,
                 Signal = comment,
-                Direction = EnumDirectionPosition.CoverShort,
+                Direction = EnumDirectionPosition.CloseShort,
 
                 Operation = EnumOperation.Buy,
 
@@ -601,7 +601,7 @@ public class ModulScriptModel : Script
                 Bar = bar,
                 TypeCommand = Cfg.EnumTypeCommand.CoverAtMarket,
                 Signal = comment,
-                Direction = EnumDirectionPosition.CoverShort,
+                Direction = EnumDirectionPosition.CloseShort,
 
                 Operation = EnumOperation.Buy,
 
@@ -638,7 +638,7 @@ public class ModulScriptModel : Script
                 TypeCommand = Cfg.EnumTypeCommand.CoverAtProfit,
                 OrderPrice = price,
                 Signal = comment,
-                Direction = EnumDirectionPosition.CoverShort,
+                Direction = EnumDirectionPosition.CloseShort,
 
                 Operation = EnumOperation.Buy,
 
@@ -673,7 +673,7 @@ public class ModulScriptModel : Script
                 TypeCommand = Cfg.EnumTypeCommand.CoverAtProfit,
                 OrderPrice = price,
                 Signal = comment,
-                Direction = EnumDirectionPosition.CoverShort,
+                Direction = EnumDirectionPosition.CloseShort,
 
                 Operation = EnumOperation.Buy,
 

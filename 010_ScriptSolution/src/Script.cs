@@ -65,6 +65,13 @@ public class Script
     }
 
     /// <summary>
+    /// Source of a combo-box parameter's items, stored by name in ParamOptimization.MethodName.
+    /// </summary>
+    public enum EnumTypeGetIEnumerable
+    {
+    }
+
+    /// <summary>
     /// Dispatcher of the main window; scripts that touch views post to it.
     /// </summary>
     protected Dispatcher MainDispatcher;

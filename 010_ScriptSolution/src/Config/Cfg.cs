@@ -331,7 +331,11 @@ namespace ScriptSolution.Config
             /// <summary>
             /// Дублирование
             /// </summary>
-            Duplication
+            Duplication,
+            /// <summary>
+            /// Name ModulSolution uses for Copy
+            /// </summary>
+            Copying = Copy
         }
     }
 }

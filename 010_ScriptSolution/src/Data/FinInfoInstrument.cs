@@ -37,6 +37,14 @@ namespace ScriptSolution.Data
         public bool IsSecondTimeFrame { get; set; }
 
         /// <summary>
+        /// Period of candles the robot loads; default when the whole history is used.
+        /// </summary>
+        [XmlIgnore]
+        public DateTime TimeStartData { get; set; }
+        [XmlIgnore]
+        public DateTime TimeEndData { get; set; }
+
+        /// <summary>
         /// Свойство используется только при тестировании. У него устанавливается таймфрейм,
         /// в котором будет покупаться/продаваться инструмент.
         /// По нему идут все расчеты
@@ -759,14 +767,14 @@ namespace ScriptSolution.Data
                 string resNameComis = "allMarket";
                 for (int i = 0; i < mainSettings.CommonTradingSet.ComissionCommon.ComisModelList.Count; i++)
                 {
-                    IComissionSettingModel tmpComiss = mainSettings.CommonTradingSet.ComissionCommon.ComisModelList[i];
+                    ComissionSettingModel tmpComiss = mainSettings.CommonTradingSet.ComissionCommon.ComisModelList[i];
                     // Устанавливаем комиссию для всех инструментов на бирже
                     if (tmpComiss.ClassCode == EnumComissionLevel.Classcode.ToString()
                         && resNameComis == "allMarket")
                     {
                         Comission = tmpComiss;
                         ComissOnContractLot = tmpComiss.Comission;
-                        IsPercentComis = tmpComiss.TypeComis == EnumComission.PercentPrice;
+                        IsPercentComis = tmpComiss.TypeComis == EnumComission.Percents;
                         AccuracyComissOnContractLot = tmpComiss.Accuracy;
                         AddComission = tmpComiss.AddComission;
                     }
@@ -780,7 +788,7 @@ namespace ScriptSolution.Data
                         resNameComis = "Classcode";
                         Comission = tmpComiss;
                         ComissOnContractLot = tmpComiss.Comission;
-                        IsPercentComis = tmpComiss.TypeComis == EnumComission.PercentPrice;
+                        IsPercentComis = tmpComiss.TypeComis == EnumComission.Percents;
                         AccuracyComissOnContractLot = tmpComiss.Accuracy;
                         AddComission = tmpComiss.AddComission;
                     }
@@ -794,7 +802,7 @@ namespace ScriptSolution.Data
                         resNameComis = "Symbol";
                         Comission = tmpComiss;
                         ComissOnContractLot = tmpComiss.Comission;
-                        IsPercentComis = tmpComiss.TypeComis == EnumComission.PercentPrice;
+                        IsPercentComis = tmpComiss.TypeComis == EnumComission.Percents;
                         AccuracyComissOnContractLot = tmpComiss.Accuracy;
                         AddComission = tmpComiss.AddComission;
                         break;

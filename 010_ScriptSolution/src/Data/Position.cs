@@ -328,6 +328,12 @@ namespace ScriptSolution.Data
         }
 
         /// <summary>
+        /// Лимитные заявки входа и выхода позиции
+        /// </summary>
+        [XmlIgnore] public BelbeNor.Table.IOrders OpenLimitOrder { get; set; }
+        [XmlIgnore] public BelbeNor.Table.IOrders ExitLimitOrder { get; set; }
+
+        /// <summary>
         /// Цена входа в позицию
         /// </summary>
         public double EntryPrice {

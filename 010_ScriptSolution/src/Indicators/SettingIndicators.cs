@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 using ScriptSolution.Model.Interfaces;
 using BelbeNor;
 using BelbeNor.BaseClass;
-using BelbeNor.Models;
+using TimeFrameTransformModel = BelbeNor.Models.TimeFrameTransformModel;
 using static ScriptSolution.Indicators.ParamIndicators;
 
 namespace ScriptSolution.Indicators

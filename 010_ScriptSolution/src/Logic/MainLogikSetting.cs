@@ -1,12 +1,10 @@
 using System.Windows;
 using ClassControlsAndStyle.Dialogs;
 using PRIVALIN.Resources;
-using PRIVALIN.Resources.LCMarket;
 using ScriptSolution.Config;
 using ScriptSolution.Model;
 using BelbeNor;
 using BelbeNor.CommonSettings;
-using BelbeNor.ModelResult;
 using BelbeNor.Robot;
 using System;
 using System.Diagnostics;

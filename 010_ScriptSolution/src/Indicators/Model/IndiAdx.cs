@@ -3,7 +3,6 @@ using ScriptSolution.Config;
 using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.BaseClass;
-using BelbeNor.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

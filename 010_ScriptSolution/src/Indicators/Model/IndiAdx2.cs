@@ -4,7 +4,6 @@ using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.BaseClass;
 using BelbeNor.Config;
-using BelbeNor.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

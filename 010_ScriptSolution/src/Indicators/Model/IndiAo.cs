@@ -3,12 +3,10 @@ using ScriptSolution.Config;
 using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.BaseClass;
-using BelbeNor.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using BelbeNor.ChartIndicator;
 
 namespace ScriptSolution.Indicators.Model
 {

@@ -228,7 +228,7 @@ public class IndiAtr : AbstractIndicators, ISerializable
 		AnchorToControl = info.GetString(@"AnchorToControl") ?? "";
 		TimeFramePeriod = info.GetInt32(@"TimeFramePeriod");
 		TimeFrameType = (EnumTimeFrame)(info.GetValue(@"TimeFrameType",
-			typeof(EnumTimeFrame)) ?? EnumTimeFrame.Minutes);
+			typeof(EnumTimeFrame)) ?? EnumTimeFrame.Minute);
 		Symbol = info.GetString(@"Symbol") ?? "";
 		ClassCode = info.GetString(@"ClassCode") ?? "";
 		PlotPane = info.GetInt32(@"PlotPane");

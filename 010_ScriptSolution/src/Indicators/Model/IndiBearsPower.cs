@@ -139,7 +139,7 @@ public class IndiBearsPower : AbstractIndicators, ISerializable
 		AddName = info.GetString(@"AddName") ?? "";
 		TimeFramePeriod = info.GetInt32(@"TimeFramePeriod");
 		TimeFrameType = (EnumTimeFrame)(info.GetValue(@"TimeFrameType",
-			typeof(EnumTimeFrame)) ?? EnumTimeFrame.Minutes);
+			typeof(EnumTimeFrame)) ?? EnumTimeFrame.Minute);
 		Symbol = info.GetString(@"Symbol") ?? "";
 		ClassCode = info.GetString(@"ClassCode") ?? "";
 		PlotPane = info.GetInt32(@"PlotPane");

@@ -234,7 +234,7 @@ public class IndiBollingerBands : AbstractIndicators, ISerializable
 		AddName = info.GetString(@"AddName") ?? "";
 		TimeFramePeriod = info.GetInt32(@"TimeFramePeriod");
 		TimeFrameType = (EnumTimeFrame)(info.GetValue(@"TimeFrameType",
-			typeof(EnumTimeFrame)) ?? EnumTimeFrame.Minutes);
+			typeof(EnumTimeFrame)) ?? EnumTimeFrame.Minute);
 		Symbol = info.GetString(@"Symbol") ?? "";
 		ClassCode = info.GetString(@"ClassCode") ?? "";
 		PlotPane = info.GetInt32(@"PlotPane");

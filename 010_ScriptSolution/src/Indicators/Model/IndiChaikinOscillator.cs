@@ -51,7 +51,7 @@ namespace ScriptSolution.Indicators.Model
 			Name = "Chaikin Oscillator: " + AddName;
 			TimeFramePeriod = 1;
 			var line = new SettingLines {
-				TypeLine = EnumTypeLine.PolygonalLine,
+				TypeLine = EnumTypeLine.Line,
 				Width = 1,
 				ArgbLine = Color.Red.ToArgb(),
 				Shift = 0,

@@ -40,7 +40,7 @@ namespace ScriptSolution.Indicators.Model
 			Name = "Cumulate Volume: " + AddName;
 			TimeFramePeriod = 1;
 			var line = new SettingLines {
-				TypeLine = EnumTypeLine.PolygonalLine,
+				TypeLine = EnumTypeLine.Line,
 				Width = 2,
 				IsUseColorForHisogram = true,
 				ArgbLine = Color.RoyalBlue.ToArgb(),

@@ -51,7 +51,7 @@ namespace ScriptSolution.Indicators.Model
 			Name = "Envelopes: " + AddName;
 			TimeFramePeriod = 1;
 			var line = new SettingLines {
-				TypeLine = EnumTypeLine.PolygonalLine,
+				TypeLine = EnumTypeLine.Line,
 				ArgbLine = Color.CornflowerBlue.ToArgb(),
 				TypePriceSeries = ParamIndicators.EnumPriceSeries.Close,
 				MethodCalculation = ParamIndicators.EnumMethodCalcultaion.Simple,
@@ -76,7 +76,7 @@ namespace ScriptSolution.Indicators.Model
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.EnvolopesUp),
 				NameLineForControl = _nameUpperEnvelopes,
 				ArgbLine = line.ArgbLine,
-				TypeLine = EnumTypeLine.PolygonalLine,
+				TypeLine = EnumTypeLine.Line,
 				Width = 1,
 				Shift = 0,
 				IsShift = false,
@@ -88,7 +88,7 @@ namespace ScriptSolution.Indicators.Model
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.EnvolopesDown),
 				NameLineForControl = _nameLowerEnvelopes,
 				ArgbLine = line.ArgbLine,
-				TypeLine = EnumTypeLine.PolygonalLine,
+				TypeLine = EnumTypeLine.Line,
 				Width = 1,
 				Shift = 0,
 				IsShift = false,

@@ -98,28 +98,28 @@ namespace ScriptSolution.Indicators.Model
 			settingLines = new SettingLines
 			{
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.FractalUpNew),
-				TypeLine = EnumTypeLine.Dot,
+				TypeLine = EnumTypeLine.LineDot,
 				Width = 0,
 				Shift = 0,
 				IsShift = false,
 				IsTypePriceSeries = false,
 				IsMethodCalculation = false,
 				NameLineForControl = _nameUpFractalNew,
-				Visible = EnumChartVisible.Visible_No
+				Visible = EnumChartVisible.Hidden
 			};
 			LinesIndicators.Add(settingLines);
 
 			settingLines = new SettingLines
 			{
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.FractalDownNew),
-				TypeLine = EnumTypeLine.Dot,
+				TypeLine = EnumTypeLine.LineDot,
 				Width = 0,
 				Shift = 0,
 				IsShift = false,
 				IsTypePriceSeries = false,
 				IsMethodCalculation = false,
 				NameLineForControl = _nameDownFractalNew,
-				Visible = EnumChartVisible.Visible_No
+				Visible = EnumChartVisible.Hidden
 			};
 			LinesIndicators.Add(settingLines);
 		}

@@ -57,7 +57,7 @@ namespace ScriptSolution.Indicators.Model
 			SettingLines settingLines = new SettingLines
 			{
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.FractalUp),
-				TypeLine = EnumTypeLine.Dot_pixel,
+				TypeLine = EnumTypeLine.LineDot,
 				Width = 10,
 				ArgbLine = Color.LawnGreen.ToArgb(),
 				Shift = 0,
@@ -74,7 +74,7 @@ namespace ScriptSolution.Indicators.Model
 			{
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.FractalDown),
 				ArgbLine = Color.Blue.ToArgb(),
-				TypeLine = EnumTypeLine.Dash_dot_dot_pixel,
+				TypeLine = EnumTypeLine.LineDash,
 				Width = 10,
 				Shift = 0,
 				IsShift = false,

@@ -126,7 +126,7 @@ namespace ScriptSolution.Indicators.Model
 
             // The histogram has no parameters of its own; its warm-up length is built from the
             // other two lines' settings.
-            sl = new SettingLines { NameLine = "Osma histogramm", ColorLine = Color.Red, TypeLine = EnumTypeLine.Gistogramm, NameLineForControl = "OsmaHist" };
+            sl = new SettingLines { NameLine = "Osma histogramm", ColorLine = Color.Red, TypeLine = EnumTypeLine.Histogram, NameLineForControl = "OsmaHist" };
 
             LinesIndicators.Add(sl);
 

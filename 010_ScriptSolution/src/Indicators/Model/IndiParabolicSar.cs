@@ -77,7 +77,7 @@ namespace ScriptSolution.Indicators.Model
 
             // This line must stay at index 0 and keep Step before MaxStep, because Calculation
             // reads LineParam[0] and LineParam[1] by position.
-            SettingLines sl = new() { TypeLine = EnumTypeLine.Points, Width = 4, ArgbLine = Color.Blue.ToArgb(), Shift = 0, IsShift = false, IsTypePriceSeries = false, IsMethodCalculation = false, NameLineForControl = "Sar" };
+            SettingLines sl = new() { TypeLine = EnumTypeLine.Dotted, Width = 4, ArgbLine = Color.Blue.ToArgb(), Shift = 0, IsShift = false, IsTypePriceSeries = false, IsMethodCalculation = false, NameLineForControl = "Sar" };
             sl.LineParam.Add(new SettingLineParam { NameControl = nameStep, Name = LanguageModel.GetString(LanguageIndiKeys.SarStep), Value = 0.02 });
             sl.LineParam.Add(new SettingLineParam { NameControl = nameMaxStep, Name = LanguageModel.GetString(LanguageIndiKeys.SarStepMax), Value = 0.2 });
 
@@ -89,7 +89,7 @@ namespace ScriptSolution.Indicators.Model
 
             // The second line receives a value only on reversal bars, namely the level projected
             // just before the flip. On all other bars it is 0.
-            sl = new SettingLines { NameLine = "PrevSar", TypeLine = EnumTypeLine.Points, Width = 4, ArgbLine = Color.CornflowerBlue.ToArgb(), Shift = 0, IsShift = false, IsTypePriceSeries = false, IsMethodCalculation = false, NameLineForControl = "SarPrev" };
+            sl = new SettingLines { NameLine = "PrevSar", TypeLine = EnumTypeLine.Dotted, Width = 4, ArgbLine = Color.CornflowerBlue.ToArgb(), Shift = 0, IsShift = false, IsTypePriceSeries = false, IsMethodCalculation = false, NameLineForControl = "SarPrev" };
 
             LinesIndicators.Add(sl);
 

@@ -108,7 +108,7 @@ public class IndiPivot : AbstractIndicators, ISerializable
         var st2 = new SettingLines
         {
             NameLine = LanguageModel.GetString(LanguageIndiKeys.PivotUpPoint), //"Pivot up point"
-            TypeLine = EnumTypeLine.Point, Width = 6, ArgbLine = Color.Green.ToArgb(), Shift = 0, IsShift = false,
+            TypeLine = EnumTypeLine.Dotted, Width = 6, ArgbLine = Color.Green.ToArgb(), Shift = 0, IsShift = false,
             IsTypePriceSeries = false, IsMethodCalculation = false, NameLineForControl = _namePointUpPivot
         };
         LinesIndicators.Add(st2);
@@ -116,7 +116,7 @@ public class IndiPivot : AbstractIndicators, ISerializable
         var st3 = new SettingLines
         {
             NameLine = LanguageModel.GetString(LanguageIndiKeys.PivotDownPoint), //"Pivot down point"
-            ArgbLine = Color.BlueViolet.ToArgb(), TypeLine = EnumTypeLine.Point, 
+            ArgbLine = Color.BlueViolet.ToArgb(), TypeLine = EnumTypeLine.Dotted, 
             Width = 6, Shift = 0, IsShift = false, IsTypePriceSeries = false, IsMethodCalculation = false, NameLineForControl = _namePointDownPivot
         };
         LinesIndicators.Add(st3);

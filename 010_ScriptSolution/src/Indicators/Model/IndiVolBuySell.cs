@@ -31,7 +31,7 @@ namespace ScriptSolution.Indicators.Model
 			SettingLines volBuy = new SettingLines
 			{
 				NameLine = "VolBuy",
-				TypeLine = EnumTypeLine.HistogramAlligator,
+				TypeLine = EnumTypeLine.Histogram,
 				Width = 2,
 				IsUseColorForHisogram = true,
 				ArgbLine = Color.Green.ToArgb(),
@@ -44,7 +44,7 @@ namespace ScriptSolution.Indicators.Model
 			volBuy = new SettingLines
 			{
 				NameLine = "VolSell",
-				TypeLine = EnumTypeLine.HistogramAlligator,
+				TypeLine = EnumTypeLine.Histogram,
 				Width = 2,
 				IsUseColorForHisogram = true,
 				ArgbLine = Color.OrangeRed.ToArgb(),

@@ -28,7 +28,7 @@ namespace ScriptSolution.Indicators.Model
 
 			SettingLines volume = new SettingLines
 			{
-				TypeLine = EnumTypeLine.HistogramAlligator,
+				TypeLine = EnumTypeLine.Histogram,
 				Width = 2,
 				IsUseColorForHisogram = true,
 				ArgbLine = Color.CornflowerBlue.ToArgb(),

@@ -1,4 +1,3 @@
-using ClassControlsAndStyle;
 using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.Table;

@@ -228,16 +228,16 @@ namespace ScriptSolution.Model.ModelsForRobots
         public void SetActionString()
         {
            ActionString = Action.ToString();
-            if (Action == EnumRiskAction.StopEAT)
+            if (Action == EnumRiskAction.StopToEndTimeRisk)
             {
                 // Only the time of day from TimeEdnRisk is shown; the date part is dropped.
                 ActionString =LanguageModel.GetString(LanguageRobotSettingKeys.StopBeforeKey) +" "+ TimeEdnRisk.TimeOfDay.ToString();
             }
-            if (Action == EnumRiskAction.PauseSecond)
+            if (Action == EnumRiskAction.PausaSeconds)
             {
                 ActionString = LanguageModel.GetString(LanguageRobotSettingKeys.PauseSecondKey) + " " + Pause.ToString();
             }
-            if (Action == EnumRiskAction.PauseBars)
+            if (Action == EnumRiskAction.PausaBars)
             {
                 ActionString =LanguageModel.GetString(LanguageRobotSettingKeys.PauseBarsKey) + " " + Pause.ToString();
             }

@@ -6,7 +6,6 @@ using PRIVALIN.Resources;
 using System;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using PRIVALIN.Resources.Translate;
  
 namespace ScriptSolution.Model.Statistics
 {

@@ -1,7 +1,6 @@
 using System;
 using BelbeNor; //ViewModelBase
 using BelbeNor.Config;
-using PRIVALIN.Resources.Translate;
 
 namespace ScriptSolution.Model.Statistics
 {

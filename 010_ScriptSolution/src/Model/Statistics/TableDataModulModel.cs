@@ -20,6 +20,8 @@ namespace ScriptSolution.Model.Statistics
         private ObservableCollection<IOrders> _orders;
         private ObservableCollection<IStop> _stops;
 
+        public System.Collections.Generic.List<ISecurity> AllCryptoSymbols = new System.Collections.Generic.List<ISecurity>();
+
         /// <summary>
         /// Setting a different collection instance raises a change notification; adding or removing
         /// items in the same instance is reported by the collection itself, not by this property.
