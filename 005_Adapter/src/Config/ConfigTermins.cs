@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using BelbeNor;
+using BelbeNor.Config;
 using ScriptSolution.Data;
 
 namespace Adapter.Config

@@ -5,7 +5,6 @@ using Adapter.Config;
 using Adapter.Model;
 using ScriptSolution;
 using ScriptSolution.Data;
-using ScriptSolution.Interfaces;
 using ScriptSolution.Model;
 using ScriptSolution.Model.OrderAndStopOrderModels;
 using BelbeNor;

@@ -6,7 +6,7 @@ using ScriptSolution.Model.ModelsForRobots;
 using BelbeNor;
 using System;
 using static ScriptSolution.Config.Cfg;
-using Config = BelbeNor.Config;
+using BelbeNor.Config;
 
 namespace Adapter.Logic
 {
@@ -87,7 +87,7 @@ namespace Adapter.Logic
                             // why the robot is idle.
                             if (!IsAllowTrade(brModel, inner, finInfo) || IsCloseTrade(brModel, inner, finInfo))
                             {
-                                brModel.ExceptionJob = Config.CfgBelbeNor.ExceptionJobTime;
+                                brModel.ExceptionJob = CfgBelbeNor.ExceptionJobTime;
                                 return false;
 
                             }
@@ -97,7 +97,7 @@ namespace Adapter.Logic
                                 {
                                     // Only the time marker is cleared. An ExceptionJob set for
                                     // another reason stays in place.
-                                    if (brModel.ExceptionJob == Config.CfgBelbeNor.ExceptionJobTime)
+                                    if (brModel.ExceptionJob == CfgBelbeNor.ExceptionJobTime)
                                     {
                                         brModel.ExceptionJob = "";
                                     }
@@ -109,7 +109,7 @@ namespace Adapter.Logic
                                     //Нужен чтобы эмуляция прошла и подхватила цены и индикаторы
                                     if (!brModel.IsPretradeEmulationEnd)
                                     {
-                                        if (brModel.ExceptionJob == Config.CfgBelbeNor.ExceptionJobTime)
+                                        if (brModel.ExceptionJob == CfgBelbeNor.ExceptionJobTime)
                                         {
                                             brModel.ExceptionJob = "";
                                         }
@@ -121,7 +121,7 @@ namespace Adapter.Logic
 
                         else
                         {
-                            if (brModel.ExceptionJob == Config.CfgBelbeNor.ExceptionJobTime)
+                            if (brModel.ExceptionJob == CfgBelbeNor.ExceptionJobTime)
                             {
                                 brModel.ExceptionJob = "";
                             }
@@ -325,7 +325,7 @@ namespace Adapter.Logic
                         {
                             if (IsDayTrade(timeModel, curDate))
                             {
-                                if (brModel.ExceptionJob == Config.CfgBelbeNor.ExceptionJobTime)
+                                if (brModel.ExceptionJob == CfgBelbeNor.ExceptionJobTime)
                                 {
                                     brModel.ExceptionJob = "";
                                 }
@@ -338,7 +338,7 @@ namespace Adapter.Logic
             }
             else
             {
-                if (brModel.ExceptionJob == Config.CfgBelbeNor.ExceptionJobTime)
+                if (brModel.ExceptionJob == CfgBelbeNor.ExceptionJobTime)
                 {
                     brModel.ExceptionJob = "";
                 }
@@ -583,7 +583,7 @@ namespace Adapter.Logic
         private static void SetCloseEndPeriod(InnerClassForTranslateParam inner, FinInfoInstrument finInfo)
         {
 
-            if (inner.OrderPrice < Config.CfgBelbeNor.MyEpsilon)
+            if (inner.OrderPrice < CfgBelbeNor.MyEpsilon)
             {
                 inner.OrderPrice = finInfo.Security.LastPrice;
             }

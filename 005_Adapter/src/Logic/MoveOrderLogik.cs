@@ -5,7 +5,6 @@ using ScriptSolution.Model;
 using ScriptSolution.Model.OrderAndStopOrderModels;
 using BelbeNor;
 using BelbeNor.Config;
-using BelbeNor.Terminal;
 using System;
 using System.Collections.ObjectModel;
 

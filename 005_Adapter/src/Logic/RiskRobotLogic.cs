@@ -1,4 +1,3 @@
-using ScriptSolution.Style;
 using BelbeNor;
 using BelbeNor.Config;
 using System;

@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Adapter.Config;
-using Adapter.ExchangeInformation;
-using Adapter.TerminalMetods;
-using ScriptSolution.Tools;
 using ScriptSolution.Model;
-using ScriptSolution.Elements.Time;
-using ScriptSolution.Data.DataManager;
+using ScriptSolution.Model.OrderAndStopOrderModels;
 
 using BelbeNor;
-using ScriptSolution.Logic.OrderMatching;
-using ScriptSolution.Data.DataManager.UpdateInformation;
 using ScriptSolution.Data
 	;
 using BelbeNor.Config;

@@ -20,6 +20,8 @@ namespace Adapter.Model.Tables
 
         public string TypeLimit { get; set; }
 
+        public EnumPosLot PosLot { get; set; }
+
         #region Поля модели
 
         ///<summary> Код фирмы</summary>
