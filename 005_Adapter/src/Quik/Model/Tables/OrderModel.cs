@@ -1,4 +1,5 @@
 using System;
+using BelbeNor;
 using BelbeNor.Config;
 using BelbeNor.Table;
 

@@ -17,6 +17,8 @@ namespace Adapter.Quik.Model.Tables
     /// </summary>
     public class PositionFuturesModel : BelbeNor.ViewModelBase, IPositionSymbol
     {
+        public BelbeNor.EnumPosLot PosLot { get; set; }
+
         /// <summary>
         /// Every double here except BalanceMoney uses CfgBelbeNor.MyEpsilon as its change
         /// threshold. Strings and enums change on any difference.

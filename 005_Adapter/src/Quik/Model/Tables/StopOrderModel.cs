@@ -1,3 +1,4 @@
+using BelbeNor;
 using BelbeNor.Config;
 using BelbeNor.Table;
 using System;
