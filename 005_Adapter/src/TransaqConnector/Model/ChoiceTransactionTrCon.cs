@@ -25,20 +25,20 @@ namespace Adapter.TransaqConnector.Model
                 else
                     transaction = term.DataProvider.TransaqCommand.NewOrderBoardSeccode(paramOfTransaction.IsMarketOrder, false, 0, paramOfTransaction.ClassCode, paramOfTransaction.Symbol, paramOfTransaction.ClientCode, System.Math.Round(paramOfTransaction.Quantity, CfgBelbeNor.RoundTo), paramOfTransaction.Price, paramOfTransaction.Operation == EnumOperation.Buy ? 'B' : 'S', "", paramOfTransaction.IsUnion);
             }
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill)
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
             {
                 transaction = term.DataProvider.TransaqCommand.CancelOrder(paramOfTransaction.OrderIdForKill);
             }
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillStop)
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillStopOrder)
             {
                 transaction = term.DataProvider.TransaqCommand.CancelStopOrder(paramOfTransaction.StopOrderIdForKill);
             }
 
             // All three types produce the same stop-order command, so a plain stop also carries
             // the take-profit values.
-            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.TakeProfit ||
-                paramOfTransaction.TypeOrder == EnumTypeTransaction.TakeProfitStop ||
-                paramOfTransaction.TypeOrder == EnumTypeTransaction.Stop)
+            if(paramOfTransaction.TypeOrder == EnumTypeTransaction.TrallingProfit ||
+                paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimitAndtralling ||
+                paramOfTransaction.TypeOrder == EnumTypeTransaction.StopLimit)
             {
                 // Получаем параметры тейк-профита:
                 // Цена тейк-профита:
@@ -49,11 +49,11 @@ namespace Adapter.TransaqConnector.Model
                 string valueForTakeProfitSpred = System.Math.Abs(paramOfTransaction.TrallingProfitSpred).ToString();
 
                 // Добавляем в защитный спред тейк-профита значок процента (%), если это значение выражено в процентах:
-                if (paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percentage)
+                if (paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percents)
                     valueForTakeProfitProfiotstup += "%";
 
                 // Добавляем в текущий спред тейк-профита значок процента (%), если это значение выражено в процентах:
-                if (paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percentage)
+                if (paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percents)
                     valueForTakeProfitSpred += "%";
 
                 // Quantity is rounded to CfgBelbeNor.RoundTo digits, and any operation other than
