@@ -1,0 +1,100 @@
+using Google.Protobuf;
+using Google.Protobuf.WellKnownTypes;
+using Tinkoff.InvestApi.V1;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    public class TinkoffTests
+    {
+        [Fact]
+        public void MarketDataResponse_RoundTrip_KeepsTheTradePayload()
+        {
+            var time = Timestamp.FromDateTime(new DateTime(2026, 5, 4, 10, 30, 0, DateTimeKind.Utc));
+            var sent = new MarketDataResponse
+            {
+                Trade = new Trade { InstrumentUid = "uid-1", Direction = TradeDirection.Sell, Price = 300.15m, Quantity = 7, Time = time }
+            };
+
+            var got = MarketDataResponse.Parser.ParseFrom(sent.ToByteArray());
+
+            Assert.Equal(MarketDataResponse.PayloadOneofCase.Trade, got.PayloadCase);
+            Assert.Equal(sent, got);
+            Assert.Equal(300.15m, (decimal)got.Trade.Price);
+            Assert.Equal(time, got.Trade.Time);
+        }
+
+        [Fact]
+        public void MarketDataResponse_Oneof_KeepsTheLastCaseSetOrRead()
+        {
+            var response = new MarketDataResponse { Trade = new Trade { Quantity = 1 } };
+            response.Orderbook = new OrderBook { InstrumentUid = "uid-2" };
+            Assert.Equal(MarketDataResponse.PayloadOneofCase.Orderbook, response.PayloadCase);
+            Assert.Null(response.Trade);
+
+            // Two payloads on the wire: the one read last wins.
+            var bytes = new MarketDataResponse { Trade = new Trade { Quantity = 3 } }.ToByteArray()
+                .Concat(new MarketDataResponse { TradingStatus = new TradingStatus { InstrumentUid = "uid-3" } }.ToByteArray()).ToArray();
+            var got = MarketDataResponse.Parser.ParseFrom(bytes);
+            Assert.Equal(MarketDataResponse.PayloadOneofCase.TradingStatus, got.PayloadCase);
+            Assert.Equal("uid-3", got.TradingStatus.InstrumentUid);
+        }
+
+        [Fact]
+        public void GetCandlesRequest_RoundTrip_KeepsOptionalPresence()
+        {
+            var sent = new GetCandlesRequest
+            {
+                InstrumentId = "",
+                Interval = CandleInterval._15Min,
+                From = Timestamp.FromDateTime(new DateTime(2026, 1, 5, 0, 0, 0, DateTimeKind.Utc)),
+                To = Timestamp.FromDateTime(new DateTime(2026, 1, 6, 0, 0, 0, DateTimeKind.Utc)),
+            };
+
+            var got = GetCandlesRequest.Parser.ParseFrom(sent.ToByteArray());
+
+            Assert.True(got.HasInstrumentId);
+            Assert.False(got.HasLimit);
+            Assert.False(got.HasCandleSourceType);
+            Assert.Equal(CandleInterval._15Min, got.Interval);
+            Assert.Equal(sent, got);
+        }
+
+        [Fact]
+        public void OrderStateStream_RoundTrip_KeepsTradesAndClonesDeep()
+        {
+            var state = new OrderStateStreamResponse.Types.OrderState
+            {
+                OrderId = "42", ClientCode = "2000000001", Direction = OrderDirection.Buy, OrderType = OrderType.Limit,
+                ExecutionReportStatus = OrderExecutionReportStatus.ExecutionReportStatusPartiallyfill,
+                LotsRequested = 5, LotsExecuted = 2, OrderPrice = new MoneyValue { Units = 300, Nano = 100_000_000, Currency = "rub" },
+                Trades = { new OrderTrade { TradeId = "7", Price = 300.1m, Quantity = 2 } },
+            };
+            var sent = new OrderStateStreamResponse { OrderState = state };
+
+            var got = OrderStateStreamResponse.Parser.ParseFrom(sent.ToByteArray());
+            Assert.Equal(sent, got);
+            Assert.Equal("7", got.OrderState.Trades.Single().TradeId);
+
+            var copy = got.Clone();
+            copy.OrderState.Trades[0].Quantity = 9;
+            Assert.Equal(2, got.OrderState.Trades[0].Quantity);
+        }
+
+        [Fact]
+        public void Quotation_And_MoneyValue_ConvertToAndFromDecimal()
+        {
+            Quotation negative = -1.25m;
+            Assert.Equal(-1, negative.Units);
+            Assert.Equal(-250_000_000, negative.Nano);
+            Assert.Equal(-1.25m, (decimal)negative);
+
+            Quotation fine = 0.1234567891m;
+            Assert.Equal(0.123456789m, (decimal)fine);
+
+            var money = new MoneyValue { Units = 12, Nano = 500_000_000, Currency = "rub" };
+            Assert.Equal(12.5m, (decimal)money);
+            Assert.Equal($"{12.5m} rub", money.Format());
+        }
+    }
+}
