@@ -7,7 +7,7 @@ namespace Tinkoff.InvestApi.V1;
 
 public enum OrderDirection { Unspecified = 0, Buy = 1, Sell = 2 }
 public enum OrderType { Unspecified = 0, Limit = 1, Market = 2, Bestprice = 3 }
-public enum TimeInForceType { TimeInForceUnspecified = 0, TimeInForceDay = 1 }
+public enum TimeInForceType { TimeInForceUnspecified = 0, Day = 1 }
 
 public enum OrderExecutionReportStatus
 {
