@@ -93,13 +93,17 @@ internal sealed class StandInCallInvoker(StandInServer server, string token) : C
         }
     }
 
+    /// <summary>Hands the client's requests to the server in order, after the write returns, as a network would.</summary>
     private sealed class RequestWriter<T>(Action<T> send, Action complete) : IClientStreamWriter<T>
     {
+        private Task _sent = Task.CompletedTask;
+
         public WriteOptions WriteOptions { get; set; }
 
         public Task WriteAsync(T message)
         {
-            send(message);
+            lock (this)
+                _sent = _sent.ContinueWith(_ => send(message), TaskScheduler.Default);
             return Task.CompletedTask;
         }
 

@@ -54,8 +54,6 @@ public abstract class StubMessage<T> : IMessage<T>, IBufferMessage where T : Stu
 
     public override int GetHashCode() => Fields.Aggregate(1, (h, f) => h * 31 + f.Hash((T)this)) ^ (_unknownFields?.GetHashCode() ?? 0);
 
-    public override string ToString() => $"{typeof(T).Name} ({CalculateSize()} bytes)";
-
     protected abstract class Field
     {
         public uint Tag;
