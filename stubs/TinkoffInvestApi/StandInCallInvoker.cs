@@ -25,7 +25,14 @@ internal sealed class StandInCallInvoker(StandInServer server, string token) : C
     public override AsyncServerStreamingCall<TResponse> AsyncServerStreamingCall<TRequest, TResponse>(Method<TRequest, TResponse> method, string host, CallOptions options, TRequest request)
     {
         var responses = new ResponsePipe<TResponse>(method.ResponseMarshaller, options.CancellationToken);
-        server.Open(token, method.Name, Copy(method.RequestMarshaller, request), responses.Push);
+        try
+        {
+            server.Open(token, method.Name, Copy(method.RequestMarshaller, request), responses.Push);
+        }
+        catch (RpcException ex)
+        {
+            responses.Close(ex);
+        }
         return new AsyncServerStreamingCall<TResponse>(responses, Task.FromResult(new Metadata()), () => Status.DefaultSuccess, () => new Metadata(), responses.Close);
     }
 
@@ -67,8 +74,14 @@ internal sealed class StandInCallInvoker(StandInServer server, string token) : C
             return true;
         }
 
-        public void Close()
+        private RpcException _error;
+
+        public void Close() => Close(null);
+
+        /// <summary>Ends the stream; a reader past the last message gets the error, as from a failed call.</summary>
+        public void Close(RpcException error)
         {
+            _error ??= error;
             _closed = true;
             _ready.Release();
         }
@@ -87,7 +100,7 @@ internal sealed class StandInCallInvoker(StandInServer server, string token) : C
             if (_callToken.IsCancellationRequested)
                 throw new RpcException(new Status(StatusCode.Cancelled, "Call canceled by the client."));
             if (!_queue.TryDequeue(out var message))
-                return false;
+                return _error is null ? false : throw _error;
             Current = message;
             return true;
         }

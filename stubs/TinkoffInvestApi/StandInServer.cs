@@ -50,7 +50,7 @@ public sealed class StandInServer
         public readonly string Method = method;
         public readonly Account Account = account;
         public readonly Func<object, bool> Push = push;
-        public readonly HashSet<string> Trades = new(), Info = new();
+        public readonly HashSet<string> Trades = new();
         public readonly Dictionary<string, int> Books = new();
     }
 
@@ -119,8 +119,9 @@ public sealed class StandInServer
     private static Account Owned(Account account, string accountId)
         => accountId == account.Id ? account : throw Error(StatusCode.PermissionDenied, $"account {accountId} is not available for this token");
 
-    private Instrument Find(string id) => _instruments.FirstOrDefault(i => i.Uid == id || i.Ticker == id)
-        ?? throw Error(StatusCode.NotFound, $"instrument {id} not found");
+    private Instrument Lookup(string id) => _instruments.FirstOrDefault(i => i.Uid == id || i.Ticker == id);
+
+    private Instrument Find(string id) => Lookup(id) ?? throw Error(StatusCode.NotFound, $"instrument {id} not found");
 
     private decimal PriceOf(Instrument instrument)
     {
@@ -191,22 +192,25 @@ public sealed class StandInServer
         }
     }
 
+    /// <summary>Unknown instruments are left out of a subscription.</summary>
     private void Subscribe(Subscriber subscriber, MarketDataRequest request)
     {
+        IEnumerable<Instrument> Known(IEnumerable<string> ids) => ids.Select(Lookup).Where(i => i != null).ToList();
+
         if (request.SubscribeTradesRequest is { } trades)
-            foreach (var i in trades.Instruments)
-                Toggle(subscriber.Trades, Find(i.InstrumentId).Uid, trades.SubscriptionAction);
-        if (request.SubscribeInfoRequest is { } info)
-            foreach (var i in info.Instruments)
-            {
-                var instrument = Find(i.InstrumentId);
-                if (Toggle(subscriber.Info, instrument.Uid, info.SubscriptionAction))
-                    subscriber.Push(new MarketDataResponse { TradingStatus = new TradingStatus { InstrumentUid = instrument.Uid, TradingStatus_ = instrument.Status } });
-            }
+            foreach (var instrument in Known(trades.Instruments.Select(i => i.InstrumentId)))
+                if (trades.SubscriptionAction == SubscriptionAction.Subscribe)
+                    subscriber.Trades.Add(instrument.Uid);
+                else
+                    subscriber.Trades.Remove(instrument.Uid);
+        if (request.SubscribeInfoRequest is { SubscriptionAction: SubscriptionAction.Subscribe } info)
+            foreach (var instrument in Known(info.Instruments.Select(i => i.InstrumentId)))
+                subscriber.Push(new MarketDataResponse { TradingStatus = new TradingStatus { InstrumentUid = instrument.Uid, TradingStatus_ = instrument.Status } });
         if (request.SubscribeOrderBookRequest is { } books)
             foreach (var i in books.Instruments)
             {
-                var instrument = Find(i.InstrumentId);
+                if (Lookup(i.InstrumentId) is not { } instrument)
+                    continue;
                 subscriber.Books.Remove(instrument.Uid);
                 if (books.SubscriptionAction != SubscriptionAction.Subscribe)
                     continue;
@@ -214,9 +218,6 @@ public sealed class StandInServer
                 subscriber.Push(new MarketDataResponse { Orderbook = Book(instrument, i.Depth) });
             }
     }
-
-    private static bool Toggle(HashSet<string> set, string uid, SubscriptionAction action)
-        => action == SubscriptionAction.Subscribe ? set.Add(uid) : set.Remove(uid) && false;
 
     private IEnumerable<Instrument> Listed(string kind, InstrumentsRequest request)
         => _instruments.Where(i => i.Kind == kind && (request.InstrumentStatus == InstrumentStatus.All || i.Status == SecurityTradingStatus.NormalTrading));
@@ -409,7 +410,7 @@ public sealed class StandInServer
             AvailableValue = Money(account.Cash, _cashCurrency),
             BlockedValue = Money(_orders.Where(o => o.Open && o.Account == account && o.Side == OrderDirection.Buy).Sum(o => (o.Lots - o.Done) * o.Price * o.Instrument.Lot), _cashCurrency),
         });
-        foreach (var p in account.Lots)
+        foreach (var p in account.Lots.Where(p => p.Value != 0))
         {
             var instrument = Find(p.Key);
             var blocked = _orders.Where(o => o.Open && o.Account == account && o.Instrument == instrument && o.Side == OrderDirection.Sell).Sum(o => o.Lots - o.Done) * instrument.Lot;
