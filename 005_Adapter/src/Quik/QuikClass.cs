@@ -247,10 +247,10 @@ namespace Adapter.Quik
 
             // quikItem is a fresh placeholder when no terminal matched the name, so these comments
             // are then written to an object nobody keeps.
-            if (sender.ToString().ToUpper() == "DLL_DISCONNECTED" || sender.ToString().ToUpper() == "DLLDISCONNECTED") { quikItem.Comment = "Соединение с терминалом потеряно"; base.BaseMon.Raise_OnSomething("Соединение потеряно. Терминал \"" + name + "\" ", false); base.BaseMon.Raise_AddWriteToLog("Соединение потеряно. Терминал \"" + name + "\" "); this.BaseMon.Raise_ConnectionResultEvent(); base.CommonLogic._commonFunction.Alert(BelbeNor.EnumNotice.Fail, null); }
-            if (sender.ToString().ToUpper() == "QUIK_DISCONNECTED" || sender.ToString().ToUpper() == "QUIKDISCONNECTED") { quikItem.Comment = "Соединение терминала с сервером потеряно"; base.BaseMon.Raise_OnSomething("Соединение с сервером потеряно. Терминал: \"" + name + "\" ", false); base.BaseMon.Raise_AddWriteToLog("Соединение с сервером потеряно. Терминал: \"" + name + "\" "); this.BaseMon.Raise_ConnectionResultEvent(); base.CommonLogic._commonFunction.Alert(BelbeNor.EnumNotice.Fail, null); }
+            if (sender.ToString().ToUpper() == "DLL_DISCONNECTED" || sender.ToString().ToUpper() == "DLLDISCONNECTED") { quikItem.Comment = "Соединение с терминалом потеряно"; base.BaseMon.Raise_OnSomething("Соединение потеряно. Терминал \"" + name + "\" ", false); base.BaseMon.Raise_AddWriteToLog("Соединение потеряно. Терминал \"" + name + "\" "); this.BaseMon.Raise_ConnectionResultEvent(); base.CommonLogic._commonFunction.Alert(BelbeNor.EnumNotice.Disconnect, null); }
+            if (sender.ToString().ToUpper() == "QUIK_DISCONNECTED" || sender.ToString().ToUpper() == "QUIKDISCONNECTED") { quikItem.Comment = "Соединение терминала с сервером потеряно"; base.BaseMon.Raise_OnSomething("Соединение с сервером потеряно. Терминал: \"" + name + "\" ", false); base.BaseMon.Raise_AddWriteToLog("Соединение с сервером потеряно. Терминал: \"" + name + "\" "); this.BaseMon.Raise_ConnectionResultEvent(); base.CommonLogic._commonFunction.Alert(BelbeNor.EnumNotice.Disconnect, null); }
             if (sender.ToString().ToUpper() == "QUIK_CONNECTED" || sender.ToString().ToUpper() == "ALREADY_CONNECTED_TO_QUIK" || sender.ToString().ToUpper() == "QUIKCONNECTED" || sender.ToString().ToUpper() == "ALREADYCONNECTEDTOQUIK") { base.BaseMon.Raise_OnSomething("Соединение с сервером установлено. Терминал: \"" + name + "\" ", false); base.BaseMon.Raise_AddWriteToLog("Соединение с сервером установлено. Терминал: \"" + name + "\" "); } 
-            if (sender.ToString().ToUpper() == "SUCCESS") { base.BaseMon.Raise_OnSomething("Соединение установлено. Терминал \"" + name + "\" ", false); base.BaseMon.Raise_AddWriteToLog("Соединение установлено. Терминал \"" + name + "\" "); this.BaseMon.Raise_ConnectionResultEvent(); base.CommonLogic._commonFunction.Alert(BelbeNor.EnumNotice.SuccessConnection, null); }
+            if (sender.ToString().ToUpper() == "SUCCESS") { base.BaseMon.Raise_OnSomething("Соединение установлено. Терминал \"" + name + "\" ", false); base.BaseMon.Raise_AddWriteToLog("Соединение установлено. Терминал \"" + name + "\" "); this.BaseMon.Raise_ConnectionResultEvent(); base.CommonLogic._commonFunction.Alert(BelbeNor.EnumNotice.Connect, null); }
             if (sender.ToString().ToUpper() == "QUIK_TERMINAL_NOT_FOUND" ||sender.ToString().ToUpper() == "QUIKTERMINALNOTFOUND") { quikItem.Comment = "Терминал не запущен или не включены внешние транзакции"; base.BaseMon.Raise_OnSomething("\"" + name + "\" терминал не запущен или не включены внешние транзакции", false); this.BaseMon.Raise_ConnectionResultEvent(); }
             if (sender.ToString().ToUpper() == "FAILED") { quikItem.Comment = "Терминал не подключен"; base.BaseMon.Raise_OnSomething("Терминал не подключен: \"" + name + "\" ", false); this.BaseMon.Raise_ConnectionResultEvent(); }
         }
@@ -739,10 +739,10 @@ namespace Adapter.Quik
         /// </summary>
         public override string TransactionOrder(ParamOfTransactionModel paramOfTransaction)
         {
-            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillLimitOrder ||
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder ||
                 paramOfTransaction.TypeOrder == EnumTypeTransaction.KillStopOrder)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillLimitOrder)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     this.BaseMon.Raise_OnSomething(
                         "Параметры транзакции. Снятие заявки Код клиента=" + paramOfTransaction.ClientCode +
@@ -778,7 +778,7 @@ namespace Adapter.Quik
             // Cancellations need no quantity or symbol. Only new orders are rejected for these,
             // and the rejection is returned as "0".
             if (paramOfTransaction.Quantity <= 0 &&
-                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillLimitOrder &&
+                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillOrder &&
                 paramOfTransaction.TypeOrder != EnumTypeTransaction.KillStopOrder)
             {
                 this.BaseMon.Raise_OnSomething("Отмена отправки транзакции, т.к. количестов лотов/контрактов 0 или меньше.", false);
@@ -786,7 +786,7 @@ namespace Adapter.Quik
             }
 
             if (string.IsNullOrEmpty(paramOfTransaction.Symbol) &&
-                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillLimitOrder &&
+                paramOfTransaction.TypeOrder != EnumTypeTransaction.KillOrder &&
                 paramOfTransaction.TypeOrder != EnumTypeTransaction.KillStopOrder)
             {
                 this.BaseMon.Raise_OnSomething("Отмена отправки транзакции, т.к. не указан код инструмента.", false);
