@@ -12,13 +12,23 @@ namespace BelbeNor
         private bool _isSelected;
         private double _progressUpdate;
 
+        [NonSerialized]
+        private ISecurity _security;
+
         public string Symbol { get; set; }
         public string ClassCode { get; set; }
         public string ClassCodeVisible { get; set; }
         public string ShortName { get; set; }
 
+        /// <summary>
+        /// The terminal's live instrument; not saved.
+        /// </summary>
         [XmlIgnore]
-        public ISecurity Security { get; set; }
+        public ISecurity Security
+        {
+            get => _security;
+            set => _security = value;
+        }
 
         public bool IsSelected
         {

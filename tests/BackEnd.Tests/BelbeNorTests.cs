@@ -104,6 +104,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void ConnectionSettings_SaveAndLoad_KeepRowsAndAccountsButNotTheLiveInstrument()
+        {
+            var info = new BelbeNor.UserConnector.TerminalInfo { Name = "Binance 1" };
+            info.UserConSettings.Add(new BelbeNor.UserConnector.SettingUserCon { NameControl = "PublicKey", IsStirng = true, ValueString = "key" });
+            info.AccountsPairs.Add(new AccountsPair { Account = "key", ClientCode = "secret", IsCryptoExchange = true });
+            info.AvalibleInstruments.Add(new AvalibleInstrumentsModel { Symbol = "BTCUSDT", Security = new BelbeNor.Table.TableClass.Securities() });
+
+            var loaded = (BelbeNor.UserConnector.TerminalInfo)BinaryRoundTrip(new List<BelbeNor.Terminals.ITerminalInfo> { info }).Single();
+
+            Assert.Equal("key", loaded.UserConSettings.Single(a => a.NameControl == "PublicKey").ValueString);
+            Assert.Equal("secret", loaded.AccountsPairs.Single().ClientCode);
+            Assert.Equal("BTCUSDT", loaded.AvalibleInstruments.Single().Symbol);
+            Assert.Null(loaded.AvalibleInstruments.Single().Security);
+        }
+
+        [Fact]
         public void Commission_CopyAndSmallChanges_FollowTheEpsilonRule()
         {
             var source = new ComissionSettingModel { ClassCode = "TQBR", Symbol = "SBER", Comission = 0.05, Repo = 1 };
