@@ -26,7 +26,7 @@ namespace BelbeNor.Config
         public static string AdapterIqFeed = "IqFeed";
 
         public static string ClasscodeFut = "FUT";
-        public static string ClasscodeAlorFut = "FORTS";
+        public static string ClasscodeAlorFut = "RFUD";
         public static string ClassCodeSpbopt = "SPBOPT";
         public static string ClasscodeSpbfut = "SPBFUT";
 
