@@ -11,6 +11,8 @@ namespace BelbeNor.Table
         string ClientCode { get; set; }
         string ClassCode { get; set; }
         string Symbol { get; set; }
+        string Comment { get; set; }
+        string RobotName { get; set; }
         EnumOperation Operation { get; set; }
         EnumOrderStatus Status { get; set; }
         double Price { get; set; }

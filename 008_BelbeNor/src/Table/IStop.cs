@@ -8,6 +8,8 @@ namespace BelbeNor.Table
         string Id { get; set; }
         string Number { get; set; }
         string NumberOrder { get; set; }
+        string Account { get; set; }
+        string ClientCode { get; set; }
         string ClassCode { get; set; }
         string Symbol { get; set; }
         EnumOrderStatus Status { get; set; }

@@ -11,6 +11,8 @@ namespace BelbeNor.Table.TableClass
         public string ClientCode { get; set; }
         public string ClassCode { get; set; }
         public string Symbol { get; set; }
+        public string Comment { get; set; }
+        public string RobotName { get; set; }
         public EnumOperation Operation { get; set; }
         public EnumOrderStatus Status { get; set; }
         public double Price { get; set; }
