@@ -1004,11 +1004,8 @@ namespace ScriptSolution.Model.Statistics
         AvaregeLossPercent = Math.Round(AvaregeLossPercent / (double) LossDeals, 4);
         LossDealsPercents = Math.Round(LossDeals * 1.0 / CountDeals * 100.0, 2);
       }
-      if (CountDeals > 0)
-      {
-        AvaregeProfitLoss = Math.Round(NetProfitLoss / (double) CountDeals, round);
-        AvaregeProfitLossPercent = Math.Round(NetProfitLossPercent / CountDeals, 4);
-      }
+      AvaregeProfitLoss = Math.Round(NetProfitLoss / (double) CountDeals, round);
+      AvaregeProfitLossPercent = Math.Round(NetProfitLossPercent / CountDeals, 4);
       // The period length counts both end days, so a test from the 1st to the 10th is 10 days. A 2
       // percent result over 10 days annualises to 2 / 10 * 365 = 73.
       YearProfitLossPercent = Math.Round(NetProfitLossPercent / ((endTimeTest - startTimeTest).Days + 1) * 365.0, 4);
