@@ -185,7 +185,7 @@ namespace Adapter
         /// Переносит накопленные заявки, сделки, инструменты и тики из очередей в таблицы.
         /// Проход не начинается, пока не закончен предыдущий.
         /// </summary>
-        public void ProcessQueues()
+        private void ProcessQueues()
         {
             if (Interlocked.Exchange(ref _isProcessQueues, 1) == 1)
                 return;

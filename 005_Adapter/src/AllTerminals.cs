@@ -51,7 +51,7 @@ namespace Adapter
         /// <summary>
         /// Все созданные терминалы.
         /// </summary>
-        public IEnumerable<AbstractTerminal> Terminals =>
+        private IEnumerable<AbstractTerminal> Terminals =>
             new AbstractTerminal[] { Quik, TrCon, IbTws }.Concat(UserAdapters).Concat(CryptoAdapters).Where(t => t != null);
 
         public IEnumerable<ITerminalInfo> AllTerminalInfos => GetAllTerminals();
