@@ -178,10 +178,11 @@ namespace Adapter
                                           (string.IsNullOrEmpty(classCode) || string.IsNullOrEmpty(p.ClassCode) || p.ClassCode == classCode));
 
         /// <summary>
-        /// Денежный лимит клиента; при isOnlyClientCode счет не сравнивается.
+        /// Денежный лимит клиента; счет сравнивается, если он есть у лимита и не задан isOnlyClientCode.
         /// </summary>
         public IMoneyLimit GetImoneyItem(string clientCode, string account, bool isOnlyClientCode) =>
-            MoneyLimits.FirstOrDefault(m => m != null && m.ClientCode == clientCode && (isOnlyClientCode || m.Account == account));
+            MoneyLimits.FirstOrDefault(m => m != null && m.ClientCode == clientCode &&
+                                            (isOnlyClientCode || string.IsNullOrEmpty(m.Account) || m.Account == account));
 
         public void AddNewPersonalLog(BaseRobotModel brm, string message) =>
             GetTerminal(brm)?.CommonLogic?._commonFunction.AddNewPersonalLog(brm, message);
