@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Resources;
+using BelbeNor;
 using PRIVALIN.Resources;
 using Xunit;
 
@@ -20,6 +21,17 @@ namespace BackEnd.Tests
                     names.Add((string)entry.Key);
             Assert.Contains("lang/lang.ru-ru.baml", names);
             Assert.Contains("lang/lang.en-us.baml", names);
+        }
+
+        [Fact]
+        public void ResourceKeyAttribute_GetAttribute_GivesTheMembersResourceId()
+        {
+            // The enum converter shows the dictionary text of this id; the ids come from Resourcelek and literals.
+            Assert.Equal("LECKCandle", ResourceKeyAttribute.GetAttribute(EnumCandle.Candle).ResourceId);
+            Assert.Equal("LECPFromScriptKey", ResourceKeyAttribute.GetAttribute(EnumCalculationPrice.FromScript).ResourceId);
+            Assert.Null(ResourceKeyAttribute.GetAttribute(EnumCandle.None));
+            Assert.Null(ResourceKeyAttribute.GetAttribute(null));
+            Assert.Throws<InvalidOperationException>(() => ResourceKeyAttribute.GetAttribute((EnumCandle)99));
         }
     }
 }
