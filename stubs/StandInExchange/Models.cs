@@ -57,6 +57,7 @@ namespace StandInExchange
         public decimal LastFillPrice { get; set; }
         public decimal LastFillQuantity { get; set; }
         public long LastTradeId { get; set; }
+        public bool LastFillIsMaker { get; set; }
         public bool PostOnly { get; set; }
         public OrderState State { get; set; }
         public string RejectReason { get; set; }

@@ -308,6 +308,7 @@ namespace StandInExchange
                 order.LastFillPrice = price;
                 order.LastFillQuantity = qty;
                 order.LastTradeId = trade.Id;
+                order.LastFillIsMaker = isMaker;
                 order.State = order.Remaining == 0 ? OrderState.Filled : OrderState.PartiallyFilled;
                 order.UpdateTime = trade.Time;
                 var fill = new Fill
