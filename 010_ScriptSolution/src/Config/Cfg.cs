@@ -196,7 +196,96 @@ namespace ScriptSolution.Config
             /// <summary>
             /// Перекомпануем ТФ
             /// </summary>
-            CompressTimeFrame
+            CompressTimeFrame,
+            /// <summary>
+            /// Commands of the host logic (Adapter and ModulSolution): order types, time-work, risk and
+            /// robot-management commands.
+            /// </summary>
+            Buy,
+            BuyBreakEven,
+            BuyGreed,
+            BuyLimit,
+            BuyMarket,
+            BuyMarketForBuyLimitOrder,
+            BuyMarketForCloseLimitOrder,
+            BuyMarketPosition,
+            BuyPosition,
+            BuySellMarketPosition,
+            BuySellPosition,
+            BuyStop,
+            BuyStopForBuyMarketOrder,
+            BuyStopForCloseMarketOrder,
+            BuyStopLimit,
+            BuyTrallingStop,
+            BuyTrellForBuyMarketOrder,
+            BuyTrellForCloseMarketOrder,
+            CloseAllPositions,
+            CloseBuy,
+            CloseBuyFromStopLoss,
+            CloseFromStopLoss,
+            CloseFromTakeProfit,
+            CloseMarketPosition,
+            ClosePosition,
+            CloseSell,
+            CloseSellFromStopLoss,
+            CloseStop,
+            CloseStopLimit,
+            CloseTrallingStop,
+            CloseTrallingStopOrStop,
+            FallBack,
+            FilterStop,
+            KillCloseLimit,
+            KillCloseStop,
+            KillOrders,
+            KillWorkLimit,
+            KillWorkStop,
+            LinkedOrders,
+            LinkedOrdersForSell,
+            MoveToOrderBook,
+            MoveToStopOrderBook,
+            OpenPosition,
+            OpenStop,
+            OpenStopLimit,
+            OpenTrallingStop,
+            ResetClientCode,
+            Resume,
+            RiskToBack,
+            Sell,
+            SellBreakEven,
+            SellGreed,
+            SellLimit,
+            SellMarket,
+            SellMarketForCloseLimitOrder,
+            SellMarketForSellLimitOrder,
+            SellMarketPosition,
+            SellPosition,
+            SellStop,
+            SellStopForCloseMarketOrder,
+            SellStopForSellMarketOrder,
+            SellStopLimit,
+            SellTrallingStop,
+            SellTrallingStopOrStop,
+            SellTrellForCloseMarketOrder,
+            SellTrellForSellMarketOrder,
+            SetClientCode,
+            SetConnectTerminal,
+            SetParameters,
+            SetStartRobot,
+            SetStopRobot,
+            SetTradeBySignalIsTradingNowTrue,
+            SetTrallingStop,
+            StartNewDealLongFromAreaLoss,
+            StartNewDealShortFromAreaLoss,
+            TodayCloseStopBuyOrder,
+            TodayDeleteStopBuyOrder,
+            TodayDeleteStopSellOrder,
+            UpdatePos,
+            /// <summary>
+            /// Names the host logic uses for three commands above.
+            /// </summary>
+            AddMessageInLog = LogRobot,
+            SendSignal = SendALert,
+            Risk = RiskRobot
         }
 
         /// <summary>
@@ -242,7 +331,11 @@ namespace ScriptSolution.Config
             /// <summary>
             /// Дублирование
             /// </summary>
-            Duplication
+            Duplication,
+            /// <summary>
+            /// Name ModulSolution uses for Copy
+            /// </summary>
+            Copying = Copy
         }
     }
 }

@@ -1125,7 +1125,7 @@ namespace ScriptSolution.Model.Statistics
         {
           // Adds a zero return for each day in the gap between the two dates, so days without data
           // still count in the mean and the deviation.
-          for (int i = 0; i < (dates[index] - dates[index - 1]).Days; ++i)
+          for (int i = 0; i < (dates[index].Date - dates[index - 1].Date).Days - 1; ++i)
             list.Add(0.0);
           double num2 = 0.0;
           if (list.Count > 0)
