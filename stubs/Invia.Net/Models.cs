@@ -122,8 +122,8 @@ namespace Invia.Net.Objects.Models.Socket
         public string Board { get; set; }
         public decimal? PriceMin { get; set; }
         public decimal? PriceMax { get; set; }
-        public decimal MarginBuy { get; set; }
-        public decimal MarginSell { get; set; }
+        public decimal? MarginBuy { get; set; }
+        public decimal? MarginSell { get; set; }
         public InviaTradingStatus TradingStatus { get; set; }
     }
     public class InviaStreamTrade { public long Id { get; set; } public string Symbol { get; set; } public string Board { get; set; } public decimal Price { get; set; } public decimal Quantity { get; set; } public DateTime Timestamp { get; set; } public InviaSide Side { get; set; } }
