@@ -2,6 +2,7 @@ using Adapter.IbTws.Model;
 using BelbeNor;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
+using BelbeNor.UserConnector;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 
@@ -18,7 +19,7 @@ namespace Adapter.IbTws
         public int DownLoaderHisoricalInt { get; set; }
         public int DownLoaderHisoricalIntEnd { get; set; }
 
-        public List<IbTwsItem> IbTwsItems = new List<IbTwsItem>(); 
+        public List<TerminalInfo> IbTwsItems = new List<TerminalInfo>(); 
         #region Items
 
 

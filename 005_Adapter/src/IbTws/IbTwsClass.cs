@@ -1039,19 +1039,16 @@ namespace Adapter.IbTws
             if (timeFrame == EnumTimeFrameDownLoad.Seconds1) return 1;
             if (timeFrame == EnumTimeFrameDownLoad.Seconds5) return 5;
             if (timeFrame == EnumTimeFrameDownLoad.Seconds15) return 15;
-            if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return 30;
-            if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return 60;
-            if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return 1;
-            if (timeFrame == EnumTimeFrameDownLoad.Hour1) return 1;
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return 1;
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return 5;
+            if (timeFrame == EnumTimeFrameDownLoad.Hour1) return 60;
             return 1;
         }
 
         private EnumTimeFrame GetTypeTimeFrame(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.Hour1)
-                return EnumTimeFrame.Volume;
             if (timeFrame == EnumTimeFrameDownLoad.Day)
-                return EnumTimeFrame.Range;
+                return EnumTimeFrame.Day;
             return EnumTimeFrame.Minute;
         }
 

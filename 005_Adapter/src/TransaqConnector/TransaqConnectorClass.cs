@@ -7,7 +7,6 @@ using Adapter.TransaqConnector.Model.BaseTransaqCalss;
 using Adapter.TransaqConnector.Settings;
 using ScriptSolution.Model;
 using BelbeNor.Config;
-using BelbeNor.Equity;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Terminals;
@@ -29,7 +28,7 @@ namespace Adapter.TransaqConnector
     /// <summary>
     /// Класс отвечающий за подключение адаптера к торговому терминалу TransaqConnector и работу с ним через API
     /// </summary>
-    public class TransaqConnectorClass : AbstractTerminal, ITerminal
+    public class TransaqConnectorClass : AbstractTerminal
     {
         /// <summary>
         /// Поставщик данных

@@ -15,6 +15,9 @@ namespace Adapter.IbTws.Model
         /// </summary>
         public DateTime LastTimeUpdate { get; set; }
 
+        /// <inheritdoc cref="IPositionSymbol.PosLot" />
+        public EnumPosLot PosLot { get; set; }
+
         /// <inheritdoc cref="IPositionSymbol.NameSymbol" />
         public string NameSymbol
         {

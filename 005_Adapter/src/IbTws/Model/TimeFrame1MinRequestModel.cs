@@ -1,6 +1,6 @@
 using System;
 using IBApi;
-using BelbeNor.Models;
+using TimeFrameTransformModel = BelbeNor.Models.TimeFrameTransformModel;
 
 namespace Adapter.IbTws.Model
 {

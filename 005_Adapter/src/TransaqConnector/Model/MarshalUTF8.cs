@@ -43,7 +43,10 @@ namespace Adapter.TransaqConnector.Model
         {
             byte[] array;
 
-            int i = Marshal.PtrToStringAnsi(pData).Length;
+            // the length in bytes up to the terminating zero (a UTF-8 character may take several bytes)
+            int i = 0;
+            while (Marshal.ReadByte(pData, i) != 0)
+                i++;
             array = new byte[i];
 
             Marshal.Copy(pData, array, 0, i);
