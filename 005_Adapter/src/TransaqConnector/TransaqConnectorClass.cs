@@ -268,7 +268,7 @@ namespace Adapter.TransaqConnector
                                 setConSet.OConn = new TXmlConnector10();                           
                         }
 
-                        int level = StaticTrCon.MainSettings.TerminalSettng.TrConSetting.LevelLogs;
+                        int level = commonSetting.LevelLogs;
                         if (level == 0)
                         {
                             // A log level of 0 means unset and falls back to 2.
@@ -671,9 +671,9 @@ namespace Adapter.TransaqConnector
         {
             // A history depth of 0 or less turns off history requests. This is reported in the log
             // only once.
-            if (StaticTrCon.MainSettings.TerminalSettng.TrConSetting.DeepHistory > 0)
+            if (commonSetting.DeepHistory > 0)
             {
-                string messageHistory = OConn.SendCommand(DataProvider.TransaqCommand.GetHistoryDateBoardSeccode(sec.ClassCode, sec.Symbol, timeFrame, StaticTrCon.MainSettings.TerminalSettng.TrConSetting.DeepHistory, "true"));
+                string messageHistory = OConn.SendCommand(DataProvider.TransaqCommand.GetHistoryDateBoardSeccode(sec.ClassCode, sec.Symbol, timeFrame, commonSetting.DeepHistory, "true"));
                 BaseMon.Raise_OnSomething("Загрузка истории по инструменту " + sec.Symbol + " таймфрейм: " + subscribeTimeFrame + " " + typeTimeFrame + ". Результат: " + messageHistory, false);
             }
             else
@@ -704,7 +704,7 @@ namespace Adapter.TransaqConnector
                 // checks. The history flag is the inverse of IsDontLoadHistoryTicks.
                 if (secs.Count > 0 && StaticTrCon.QouteSubscribeClass.ColInstrumentTick.Count > 0)
                 {
-                    OConn.SendCommand(DataProvider.TransaqCommand.SubscribeTick(StaticTrCon.QouteSubscribeClass.ColInstrumentTick, !MainSettings.TerminalSettng.TrConSetting.IsDontLoadHistoryTicks));
+                    OConn.SendCommand(DataProvider.TransaqCommand.SubscribeTick(StaticTrCon.QouteSubscribeClass.ColInstrumentTick, !commonSetting.IsDontLoadHistoryTicks));
                 }
             }
         }
@@ -715,7 +715,7 @@ namespace Adapter.TransaqConnector
         /// <param name="sec"></param>
         private void SubScribeTick(ISecurity sec)
         {
-            string messageTick = OConn.SendCommand(DataProvider.TransaqCommand.SubscribeTick(StaticTrCon.QouteSubscribeClass.ColInstrumentTick, !MainSettings.TerminalSettng.TrConSetting.IsDontLoadHistoryTicks));
+            string messageTick = OConn.SendCommand(DataProvider.TransaqCommand.SubscribeTick(StaticTrCon.QouteSubscribeClass.ColInstrumentTick, !commonSetting.IsDontLoadHistoryTicks));
             BaseMon.Raise_OnSomething("Загрузка тиковый данных по инструменту: " + sec.Symbol + ". Результат: " + messageTick, false);
         }
 
@@ -903,37 +903,31 @@ namespace Adapter.TransaqConnector
 
             int timeFrameFirstOneMinCand = 1;
             // This estimates bars from calendar days, counting five trading days per seven. For
-            // example, 14 days gives 14 / 7 * 5 = 10 days. Integer division makes any range under
-            // 7 days give 0.
-            int candCount = (int)(dateEnd - dateStart).TotalDays / 7 * 5;
+            // example, 14 days gives 14 * 5 / 7 = 10 days.
+            int candCount = (int)((dateEnd - dateStart).TotalDays * 5 / 7);
             // For one-minute bars, 10 days become 10 * 24 * 60 = 14400 candles.
             if (timeFrame == EnumTimeFrameDownLoad.Minutes1) candCount = candCount * 24 * 60;
+            // Transaq period codes: 1 - 1 min, 2 - 5 min, 3 - 15 min, 4 - 1 hour. A bar size
+            // without its own code loads the largest period it is made of.
             if (timeFrame == EnumTimeFrameDownLoad.Minutes2)
             {
+                timeFrameFirstOneMinCand = 1;
+                candCount = candCount * 24 * 60;
+            }
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes5 || timeFrame == EnumTimeFrameDownLoad.Minutes10)
+            {
                 timeFrameFirstOneMinCand = 2;
-                // The period code sent differs from the enum name. The code values 1 to 6 are
-                // passed to the history request as they stand.
                 candCount = candCount * 24 * 60 / 5;
-            }
-            if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
-            {
-                timeFrameFirstOneMinCand = 2;
-                candCount = candCount * 24 * 60 / 15;
-            }
-            if (timeFrame == EnumTimeFrameDownLoad.Minutes10)
-            {
-                timeFrameFirstOneMinCand = 4;
-                candCount = candCount * 24 * 60 / 60;
             }
             if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
             {
-                timeFrameFirstOneMinCand = 5;
-                candCount = candCount;
+                timeFrameFirstOneMinCand = 3;
+                candCount = candCount * 24 * 60 / 15;
             }
             if (timeFrame == EnumTimeFrameDownLoad.Hour1)
             {
-                timeFrameFirstOneMinCand = 6;
-                candCount = candCount / 5;
+                timeFrameFirstOneMinCand = 4;
+                candCount = candCount * 24;
             }
 
             var isDownLoad = true;

@@ -73,10 +73,9 @@ namespace Adapter.TransaqConnector.View
             ChbxLoadMCT.IsChecked = _trCon.commonSetting.IsLoadHistoryMCT;
             ChbxLoadOption.IsChecked = _trCon.commonSetting.IsLoadHistoryOption;
 
-            // Fixed choices 1 to 2 to 3; nothing in this file reads the selection back when
-            // saving.
+            // Fixed choices 1 to 2 to 3; an unset level (0) shows 1.
             CmbxLevelLogs.ItemsSource = new List<int>() { 1, 2, 3 };
-            CmbxLevelLogs.SelectedIndex = 0;
+            CmbxLevelLogs.SelectedIndex = Math.Max(0, _trCon.commonSetting.LevelLogs - 1);
 
             // The search control is appended on every call, so calling LoadSetting twice adds a
             // second one.
@@ -240,6 +239,7 @@ namespace Adapter.TransaqConnector.View
             // Non-numeric or empty text throws here, after the reconnect times are already
             // written.
             _trCon.commonSetting.DeepHistory = Convert.ToInt32(TxbxDeepHistory.Text);
+            _trCon.commonSetting.LevelLogs = Convert.ToInt32(CmbxLevelLogs.SelectedItem);
 
             List<ISecurity> securities = new List<ISecurity>();
 
