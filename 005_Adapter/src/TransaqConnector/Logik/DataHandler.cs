@@ -1507,20 +1507,18 @@ namespace Adapter.TransaqConnector.Logik
                                     {
                                         var attributeValue = xmlReader.GetAttribute(i);
 
-                                        if (i == 0) item.TradeDateTime = attributeValue.ConvertToDateTime();
-                                        if (i == 1) item.Open = attributeValue.ConvertToDoubleMy();
-                                        if (i == 2) item.Close = attributeValue.ConvertToDoubleMy();
-                                        if (i == 3) item.High = attributeValue.ConvertToDoubleMy();
-                                        // Attribute order depends on the count. With 6 attributes
-                                        // the order is date, open, close, high, low, volume. With
-                                        // 7 it is date, open, close, high, oi, low, volume.
-                                        if (i == 4 && xmlReader.AttributeCount == 6) item.Low = attributeValue.ConvertToDoubleMy();
-                                        if (i == 5 && xmlReader.AttributeCount == 6) item.Volume = Convert.ToInt64(attributeValue.ConvertToDoubleMy());
-                                        if (i == 6 && xmlReader.AttributeCount == 6) item.Oi = Convert.ToInt32(attributeValue);
-
-                                        if (i == 4 && xmlReader.AttributeCount == 7) item.Oi = Convert.ToInt32(attributeValue.ConvertToDoubleMy());
-                                        if (i == 5 && xmlReader.AttributeCount == 7) item.Low = attributeValue.ConvertToDoubleMy();
-                                        if (i == 6 && xmlReader.AttributeCount == 7) item.Volume = Convert.ToInt64(attributeValue);
+                                        // The candle's attributes are read by name (date, open, high, low, close,
+                                        // volume, oi); their order is not fixed.
+                                        if (i == 0)
+                                        {
+                                            item.TradeDateTime = xmlReader.GetAttribute("date").ConvertToDateTime();
+                                            item.Open = xmlReader.GetAttribute("open").ConvertToDoubleMy();
+                                            item.High = xmlReader.GetAttribute("high").ConvertToDoubleMy();
+                                            item.Low = xmlReader.GetAttribute("low").ConvertToDoubleMy();
+                                            item.Close = xmlReader.GetAttribute("close").ConvertToDoubleMy();
+                                            item.Volume = Convert.ToInt64(xmlReader.GetAttribute("volume").ConvertToDoubleMy());
+                                            item.Oi = Convert.ToInt32((xmlReader.GetAttribute("oi") ?? "0").ConvertToDoubleMy());
+                                        }
                                         // After the last attribute the candle is merged. A candle
                                         // with the same time overwrites the stored one. Otherwise
                                         // it is inserted after the last stored candle with an

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
-using System.Windows.Threading;
 using System.Xml.Serialization;
 using Adapter.TransaqConnector.Logik;
 using BelbeNor;
@@ -29,53 +28,53 @@ namespace Adapter.TransaqConnector.Model
 
         /// <summary>
         /// Each overload handles one connector instance type and forwards its payload to
-        /// OnNewDataEvent on the current thread's dispatcher. A null event makes Invoke throw.
+        /// OnNewDataEvent on the library's callback thread. A null event throws.
         /// </summary>
         internal void OnNewDataConnector(object sender, TXmlConnector.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
         internal void OnNewDataConnector(object sender, TXmlConnector2.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
         internal void OnNewDataConnector(object sender, TXmlConnector3.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
         internal void OnNewDataConnector(object sender, TXmlConnector4.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
 
         internal void OnNewDataConnector(object sender, TXmlConnector5.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
 
         internal void OnNewDataConnector(object sender, TXmlConnector6.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
 
         internal void OnNewDataConnector(object sender, TXmlConnector7.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
 
         internal void OnNewDataConnector(object sender, TXmlConnector8.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
 
         internal void OnNewDataConnector(object sender, TXmlConnector9.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
 
         internal void OnNewDataConnector(object sender, TXmlConnector10.NewDataEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(OnNewDataEvent, e.data);
+            OnNewDataEvent(e.data);
         }
 
         #endregion

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Adapter.Model;
+using Adapter.TransaqConnector;
+using Adapter.TransaqConnector.Model;
+using Adapter.TransaqConnector.Model.BaseTransaqCalss;
+using BelbeNor;
+using BelbeNor.Models.TimeFrameTransformModel;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    /// <summary>
+    /// The Transaq adapter on the txmlconnector stand-in (libtxmlconnector64*.dll.so beside the tests, built by .ci/run).
+    /// </summary>
+    public class TransaqTests
+    {
+        private static TransaqConnectorClass Connected(string login, out TrConItem item)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "trcon-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var trCon = new TransaqConnectorClass(dir);
+            trCon.LoadSettings();
+            item = new TrConItem { Login = login, Password = login, IpAdress = "127.0.0.1", Port = "3900", IsUse = true };
+            trCon.AddTerminalSetting(item);
+            trCon.Connect();
+            var it = item;
+            Wait(() => it.IsConnect && trCon.AllSymbols.Any(a => a.Symbol == "SBER"));
+            return trCon;
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+                Thread.Sleep(50);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void ConnectReceivesSecuritiesAndOrderReachesTheOrdersAndDealsTables()
+        {
+            var trCon = Connected("demo", out var item);
+            try
+            {
+                string id = trCon.TransactionOrder(new ParamOfTransactionModel
+                {
+                    TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR",
+                    ClientCode = "C00001", Account = "C00001", Price = 270.20, Quantity = 1
+                });
+                Assert.False(string.IsNullOrEmpty(id) || id == "0", id);
+                Wait(() => trCon.BaseTable.OrdersList.OfType<OrderTrCon>().Any(o => o.Symbol == "SBER"));
+                Wait(() => trCon.BaseTable.DealsList.OfType<DealTrCon>().Any(d => d.Symbol == "SBER" && d.Operation == EnumOperation.Buy));
+            }
+            finally
+            {
+                trCon.Disconnect();
+            }
+            Assert.Null(item.OConn);
+        }
+
+        [Fact]
+        public void HistoryOfFifteenMinuteBarsAsksForTheFifteenMinutePeriod()
+        {
+            var trCon = Connected("demo", out _);
+            try
+            {
+                Candles history = null;
+                int count = 0;
+                double high = 0;
+                trCon.BaseMon.OnHistoryCandleFromServer += c => { count = c.Candle.Count; high = c.Candle[0].High; history = c; };
+                trCon.GetHistoryData(new AvalibleInstrumentsModel { Symbol = "SBER", ClassCode = "TQBR" }, EnumTimeFrameDownLoad.Minutes15,
+                    DateTime.Now.AddDays(-3), DateTime.Now, 0);
+                Wait(() => history != null);
+                // Transaq period 3 is 15 minutes: the six one-minute candles of 11.12 10:00-10:05 make one bar
+                Assert.Equal(3, history.Period);
+                Assert.Equal(2, count);
+                Assert.Equal(270.40, high, 2);
+            }
+            finally
+            {
+                trCon.Disconnect();
+            }
+        }
+    }
+}
