@@ -136,6 +136,32 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void AtrAndRsiQuik_Period3_WilderAverages()
+        {
+            // True ranges 3,2,2,3,3,3,3,4,5,2: first ATR is their mean over 3 bars, then (prev*2 + TR)/3.
+            // RSI: up and down moves averaged the same way from bar 3; 100 * up / (up + down).
+            var atr = Line("Atr", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            var rsi = Line("Rsi", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            new IndiAtr().Calculation(Series(), new List<SettingLines> { atr });
+            new IndiRsiQuik().Calculation(Series(), new List<SettingLines> { rsi });
+            Assert.Equal(3.220241, Last(atr), 5);
+            Assert.Equal(61.296509, Last(rsi), 5);
+        }
+
+        [Fact]
+        public void CciAndMoneyFlow_Period3_OnTypicalPrice()
+        {
+            // Typical prices of bars 7..9: 15, 16.3333, 15; CCI = (15 - 15.4444) / (0.015 * 0.5926).
+            // MFI: money flow of the rising bars 7 and 8 (4500 + 1633.33) against falling bar 9 (3000).
+            var cci = Line("Cci", EnumMethodCalcultaion.Simple, EnumPriceSeries.Typical, Period(3));
+            var mfi = Line("Mfi", EnumMethodCalcultaion.Simple, EnumPriceSeries.Typical, Period(3));
+            new IndiCci().Calculation(Series(), new List<SettingLines> { cci });
+            new IndiMoneyFlowIndex().Calculation(Series(), new List<SettingLines> { mfi });
+            Assert.Equal(-50, Last(cci), 5);
+            Assert.Equal(67.153285, Last(mfi), 5);
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
