@@ -33,7 +33,8 @@ namespace BackEnd.Tests
             for (int i = 0; i < C.Length; i++)
             {
                 s.CloseSeries.Add(C[i]); s.HighSeries.Add(H[i]); s.LowSeries.Add(L[i]); s.OpenSeries.Add(C[i]);
-                s.Volume.Add(V[i]);
+                s.Volume.Add(V[i]); s.VolBuy.Add(V[i]); s.VolSell.Add(50);
+                s.DateTimeCandle.Add(new DateTime(2024, 1, 1, 10, 0, 0).AddHours(i < 5 ? i : 24 + i));
                 s.MedianSeries.Add((H[i] + L[i]) / 2); s.TypicalSeries.Add((H[i] + L[i] + C[i]) / 3);
             }
             return s;
@@ -159,6 +160,26 @@ namespace BackEnd.Tests
             new IndiMoneyFlowIndex().Calculation(Series(), new List<SettingLines> { mfi });
             Assert.Equal(-50, Last(cci), 5);
             Assert.Equal(67.153285, Last(mfi), 5);
+        }
+
+        [Fact]
+        public void AwesomeOscillator_ShortMinusLongAverageOfMedian()
+        {
+            // Median prices of bars 6..9: 13.5, 15, 16.5, 15; SMA(2) 15.75 - SMA(4) 15.
+            var line = Line("Ao", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, ("ShortPeriod", 2), ("LongPeirod", 4));
+            new IndiAo().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(0.75, Last(line), 6);
+        }
+
+        [Theory]
+        [InlineData("All", 1300)]   // buy minus sell volume over all bars
+        [InlineData("Daily", 650)]  // bars 5..9 are on the second day
+        public void CumulVolume_SumsBuyMinusSellVolumeOverThePeriod(string type, double expected)
+        {
+            var line = Line("CumulVolume", 0, 0);
+            line.LineParam.Add(new SettingLineParam { NameControl = "Type", ValueString = type });
+            new IndiCumulVolume().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(expected, Last(line));
         }
 
         [Fact]
