@@ -192,11 +192,15 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void AccumulationDistribution_SumsCloseLocationTimesVolume()
+        public void AccumulationDistributionAndChaikinOscillator()
         {
             var line = Line("Ad", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close);
             new IndiAd().Calculation(Series(), new List<SettingLines> { line });
             Assert.Equal(-186.666667, Last(line), 5);
+            // Chaikin oscillator: SMA(2) - SMA(4) of that line at the last bar, -186.67 - -176.67.
+            var osc = Line("ChaikinOscillator", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, ("ShortPeriod", 2), ("LongPeirod", 4));
+            new IndiChaikinOscillator().Calculation(Series(), new List<SettingLines> { osc });
+            Assert.Equal(-10, Last(osc), 6);
         }
     }
 
