@@ -183,6 +183,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void AdxAndDiPlus_Period3_DirectionalMovesOverTrueRange()
+        {
+            // +DM/TR*100 of bars 7..9: 50, 40, 0, so DI+ = 30 and DI- = 0 (no down move there);
+            // DX of bars 7..9: 55.56, 45.95, 100, ADX = 67.167.
+            var adx = new List<SettingLines> { Line("Adx", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)),
+                Line("DIPlus", 0, 0), Line("DIMinus", 0, 0) };
+            var diPlus = Line("DiPlus", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            new IndiAdx().Calculation(Series(), adx);
+            new IndiDiPlus().Calculation(Series(), new List<SettingLines> { diPlus });
+            Assert.Equal(30, Last(adx[1]), 6);
+            Assert.Equal(0, Last(adx[2]), 6);
+            Assert.Equal(67.167167, Last(adx[0]), 5);
+            Assert.Equal(30, Last(diPlus));
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
