@@ -199,6 +199,24 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Macd_PercentDifferenceOfAverages_SignalAndHistogram()
+        {
+            // Last bar: SMA(2) 15.5 against SMA(4) 14.75 is 5.084746 %; the signal is the SMA(3) of
+            // 1.818182, 6.896552, 5.084746; the histogram is their difference.
+            var lines = new List<SettingLines>
+            {
+                Line("Macd", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, ("ShortPeriod", 2), ("LongPeirod", 4)),
+                Line("SignalLine", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)),
+                Line("MacdHistogramm", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close)
+            };
+            lines[0].NameLine = "Macd"; lines[1].NameLine = "SignalLine"; lines[2].NameLine = "MACD histogramm";
+            new IndiMacd().Calculation(Series(), lines);
+            Assert.Equal(5.084746, Last(lines[0]), 6);
+            Assert.Equal(4.599827, Last(lines[1]), 5);
+            Assert.Equal(0.484919, Last(lines[2]), 5);
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
