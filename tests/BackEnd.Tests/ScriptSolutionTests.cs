@@ -217,6 +217,15 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Trix_Period3_ChangeOfTripleAverage()
+        {
+            // Triple SMA(3) of the closes: 13.3333 at bar 8 and 14 at bar 9, a 5 % change.
+            var line = Line("Trix", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            new IndiTrix().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(5, Last(line), 6);
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
