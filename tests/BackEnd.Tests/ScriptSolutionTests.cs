@@ -226,6 +226,31 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Ichimoku_TenkanAndKijun_MidpointsOfTheRange()
+        {
+            // Tenkan over bars 7..9: (19 + 13) / 2; Kijun over bars 5..9: (19 + 12) / 2.
+            var lines = new List<SettingLines>
+            {
+                Line("Tenkan", 0, 0, Period(3)), Line("Kijun", 0, 0, Period(5)),
+                Line("Senkou Span1", 0, 0, Period(5), ("HorizontalShift", 2)), Line("Senkou Span2", 0, 0)
+            };
+            lines[0].NameLine = "Tenkan"; lines[1].NameLine = "Kijun"; lines[2].NameLine = "Senkou"; lines[3].NameLine = "Senkou Span2";
+            new IndiIchimoku().Calculation(Series(), lines);
+            Assert.Equal(16, Last(lines[0]));
+            Assert.Equal(15.5, Last(lines[1]));
+        }
+
+        [Fact]
+        public void VolBuySell_CopiesBuyAndSellVolume()
+        {
+            var buy = Line("VolBuy", 0, 0);
+            var sell = Line("VolSell", 0, 0);
+            new IndiVolBuySell().Calculation(Series(), new List<SettingLines> { buy, sell });
+            Assert.Equal(V, buy.PriceSeriesSource);
+            Assert.All(sell.PriceSeriesSource, v => Assert.Equal(50, v));
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
