@@ -251,6 +251,19 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Osma_AbsoluteDifferenceOfAverages_SignalAndHistogram()
+        {
+            // Last bar: SMA(2) 15.5 - SMA(4) 14.75 = 0.75; signal SMA(3) of 0.25, 1, 0.75.
+            var macd = Line("MacdLine", 0, EnumPriceSeries.Close, ("ShortPeriod", 2), ("ShortMethod", 0), ("LongPeirod", 4), ("LongMethod", 0));
+            macd.LineParam[1].ValueString = macd.LineParam[3].ValueString = "Simple";
+            var lines = new List<SettingLines> { macd, Line("SignalLine", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("OsmaHist", 0, 0) };
+            new IndiOsma().Calculation(Series(), lines);
+            Assert.Equal(0.75, Last(lines[0]), 6);
+            Assert.Equal(0.666667, Last(lines[1]), 5);
+            Assert.Equal(0.083333, Last(lines[2]), 5);
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
