@@ -163,12 +163,16 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void AwesomeOscillator_ShortMinusLongAverageOfMedian()
+        public void AwesomeAndAccelerationOscillators_OnMedianPrice()
         {
             // Median prices of bars 6..9: 13.5, 15, 16.5, 15; SMA(2) 15.75 - SMA(4) 15.
             var line = Line("Ao", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, ("ShortPeriod", 2), ("LongPeirod", 4));
             new IndiAo().Calculation(Series(), new List<SettingLines> { line });
             Assert.Equal(0.75, Last(line), 6);
+            // AC: AO minus its SMA(2): 0.75 - (0.875 + 0.75) / 2.
+            var ac = Line("Ac", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, ("ShortPeriod", 2), ("LongPeirod", 4));
+            new IndiAc().Calculation(Series(), new List<SettingLines> { ac });
+            Assert.Equal(-0.0625, Last(ac), 6);
         }
 
         [Theory]
@@ -261,6 +265,16 @@ namespace BackEnd.Tests
             Assert.Equal(0.75, Last(lines[0]), 6);
             Assert.Equal(0.666667, Last(lines[1]), 5);
             Assert.Equal(0.083333, Last(lines[2]), 5);
+        }
+
+        [Fact]
+        public void Ama_Period3_AdaptsTheSmoothingToTheEfficiencyRatio()
+        {
+            // Seeded with the close of bar 2; then AMA += (ER * (2/3 - 2/31) + 2/31)^2 * (C - AMA),
+            // ER = |C[i] - C[i-3]| / sum of |bar-to-bar changes| over 3 bars.
+            var line = Line("Ama", 0, EnumPriceSeries.Close, ("AmaPeriod", 3), ("FaseEmaPeriod", 2), ("SlowEmaPeriod", 30));
+            new IndiAma().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(13.43807, Last(line), 5);
         }
 
         [Fact]
