@@ -278,6 +278,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Fractals_Window3_KeepTheLastFractalAndMarkWhereItIsFound()
+        {
+            // Highs 12,12,13,13,14,16,15,17,19,16: the last up fractal is bar 5 (16), found at bar 7;
+            // lows 9,10,11,10,11,13,12,13,14,14: the last down fractal is bar 6 (12), found at bar 8.
+            var lines = new List<SettingLines> { Line("UpFractal", 0, EnumPriceSeries.High, Period(3)),
+                Line("DownFractal", 0, EnumPriceSeries.Low, Period(3)), Line("UpDotFractal", 0, 0), Line("DownDotFractal", 0, 0) };
+            new IndiFractals().Calculation(Series(), lines);
+            Assert.Equal(16, Last(lines[0]));
+            Assert.Equal(12, Last(lines[1]));
+            Assert.Equal(16, lines[2].PriceSeriesSource[7]);
+            Assert.Equal(0, Last(lines[2]));
+            Assert.Equal(12, lines[3].PriceSeriesSource[8]);
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
