@@ -1,0 +1,165 @@
+using System;
+using Adapter.Logic;
+using Adapter.Logic.LogicServerHistory;
+using BelbeNor;
+using BelbeNor.Config;
+using ScriptSolution;
+using ScriptSolution.Logic;
+using ScriptSolution.Model;
+using ScriptSolution.Model.ModelsForRobots;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    /// <summary>
+    /// The trading logic's rules of 005 that run without WPF: the risk manager's rules and actions,
+    /// the day reset of its latches and the time-of-work check.
+    /// </summary>
+    public class AdapterTests
+    {
+        private static (BaseRobotModel robot, Script script, RiskModel rule) RobotWithRule(EnumRisk type, EnumRiskAction action,
+            double change, DateTime serverTime, int pause = 0)
+        {
+            var script = new Script { Service = new ServicePropertiesModel { ServerTime = serverTime } };
+            var robot = new BaseRobotModel { ScriptRobot = script };
+            robot.RiskRobotModel.LastDateWork = serverTime;
+            var rule = new RiskModel { IsUse = true, TypeRisk = type, Action = action, Change = change, Pause = pause };
+            robot.RiskRobotModel.Conditions.Add(rule);
+            return (robot, script, rule);
+        }
+
+        [Fact]
+        public void RiskManager_CountOfTrades_PausesUntilWholeSecondPlusPause_AndLatches()
+        {
+            var now = new DateTime(2026, 3, 2, 10, 0, 5, 700);
+            var (robot, script, rule) = RobotWithRule(EnumRisk.CountTrades, EnumRiskAction.PausaSeconds, 3, now, 60);
+            rule.StatisticInterval.CountDeals = 2;
+            var rm = new LogicRiskManager();
+
+            rm.CheckProfitLoss(robot, script);
+            Assert.Equal(string.Empty, robot.RiskRobotModel.Status ?? string.Empty);
+
+            rule.StatisticInterval.CountDeals = 3;
+            rm.CheckProfitLoss(robot, script);
+            Assert.Equal(new DateTime(2026, 3, 2, 10, 1, 5), robot.RiskRobotModel.StopRobotDateTime);
+            Assert.False(string.IsNullOrEmpty(robot.RiskRobotModel.Status));
+            Assert.False(string.IsNullOrEmpty(rule.ActivatedMessage));
+
+            // Latched: a later pass on the same day does not move the stop.
+            ((ServicePropertiesModel)script.Service).ServerTime = now.AddMinutes(5);
+            rm.CheckProfitLoss(robot, script);
+            Assert.Equal(new DateTime(2026, 3, 2, 10, 1, 5), robot.RiskRobotModel.StopRobotDateTime);
+        }
+
+        [Fact]
+        public void RiskManager_Actions_CloseStopsToMidnight_BarsCountFromNextBar_OutsideWindowSkipped()
+        {
+            var now = new DateTime(2026, 3, 2, 14, 30, 0);
+            var (closeRobot, closeScript, closeRule) = RobotWithRule(EnumRisk.CountTrades, EnumRiskAction.Close, 1, now);
+            closeRule.StatisticInterval.CountDeals = 1;
+            new LogicRiskManager().CheckProfitLoss(closeRobot, closeScript);
+            Assert.Equal(new DateTime(2026, 3, 3), closeRobot.RiskRobotModel.StopRobotDateTime);
+
+            var (barRobot, barScript, barRule) = RobotWithRule(EnumRisk.CountTrades, EnumRiskAction.PausaBars, 1, now, 3);
+            barRule.StatisticInterval.CountDeals = 1;
+            barScript.IndexBar = 100;
+            new LogicRiskManager().CheckProfitLoss(barRobot, barScript);
+            Assert.Equal(104, barRobot.RiskRobotModel.StopBar);
+
+            var (lateRobot, lateScript, lateRule) = RobotWithRule(EnumRisk.CountTrades, EnumRiskAction.PausaSeconds, 1, now, 60);
+            lateRule.StatisticInterval.CountDeals = 5;
+            lateRule.TimeStartRisk = new DateTime(1, 1, 1, 15, 0, 0);
+            new LogicRiskManager().CheckProfitLoss(lateRobot, lateScript);
+            Assert.True(string.IsNullOrEmpty(lateRule.ActivatedMessage));
+            Assert.Equal(default(DateTime), lateRobot.RiskRobotModel.StopRobotDateTime);
+        }
+
+        [Fact]
+        public void RiskManager_MoneyOnAccount_BlocksBelowMinimum_ButNotOnUnsetBalance()
+        {
+            var now = new DateTime(2026, 3, 2, 11, 0, 0);
+            var (robot, script, rule) = RobotWithRule(EnumRisk.MoneyAccount, EnumRiskAction.PausaSeconds, 1000, now, 30);
+            var day = new ScriptSolution.Model.Statistics.StatisticDayModel();
+            robot.StatisticDay = day;
+            var rm = new LogicRiskManager();
+
+            rm.CheckProfitLoss(robot, script);
+            Assert.True(string.IsNullOrEmpty(rule.ActivatedMessage));
+
+            day.MoneyOnAccount = 900;
+            rm.CheckProfitLoss(robot, script);
+            Assert.Equal(now.AddSeconds(30), robot.RiskRobotModel.StopRobotDateTime);
+        }
+
+        [Fact]
+        public void RiskManager_NewServerDay_ClearsLatch_SoTheRuleFiresAgain()
+        {
+            var day1 = new DateTime(2026, 3, 2, 12, 0, 0);
+            var (robot, script, rule) = RobotWithRule(EnumRisk.CountTrades, EnumRiskAction.PausaSeconds, 1, day1, 10);
+            rule.StatisticInterval.CountDeals = 1;
+            var rm = new LogicRiskManager();
+            rm.CheckDate(robot, script.Service, script);
+            rm.CheckProfitLoss(robot, script);
+            Assert.False(string.IsNullOrEmpty(rule.ActivatedMessage));
+
+            var day2 = day1.AddDays(1);
+            ((ServicePropertiesModel)script.Service).ServerTime = day2;
+            rm.CheckDate(robot, script.Service, script);
+            Assert.True(string.IsNullOrEmpty(rule.ActivatedMessage));
+            rm.CheckProfitLoss(robot, script);
+            Assert.Equal(day2.AddSeconds(10), robot.RiskRobotModel.StopRobotDateTime);
+        }
+
+        [Fact]
+        public void RobotRiskPath_RunsTheDayCheck_SoYesterdaysLatchDoesNotBlockToday()
+        {
+            var day1 = new DateTime(2026, 3, 2, 12, 0, 0);
+            var (robot, script, rule) = RobotWithRule(EnumRisk.CountTrades, EnumRiskAction.PausaSeconds, 1, day1, 10);
+            rule.StatisticInterval.CountDeals = 1;
+            var logic = new RiskRobotLogic(null, null);
+            var entry = new InnerClassForTranslateParam { Direction = EnumDirectionPosition.OpenLong, Signal = "s" };
+
+            Assert.True(logic.Execute(robot, entry, null));
+            Assert.Equal(day1.AddSeconds(10), robot.RiskRobotModel.StopRobotDateTime);
+
+            var day2 = day1.AddDays(1);
+            ((ServicePropertiesModel)script.Service).ServerTime = day2;
+            logic.Execute(robot, new InnerClassForTranslateParam { Direction = EnumDirectionPosition.OpenLong, Signal = "s" }, null);
+            Assert.Equal(day2.AddSeconds(10), robot.RiskRobotModel.StopRobotDateTime);
+        }
+
+        [Fact]
+        public void TimeOfWork_ClearsTheTimeException_OnlyInsideAWindowOnATradingDay()
+        {
+            CfgBelbeNor.ExceptionJobTime = "time";
+            var robot = new BaseRobotModel { IsPretradeEmulationEnd = true, ExceptionJob = "time" };
+            robot.TimeTradeModel.TimeOpenPozModelslist.Add(new TimeOpenPozModel
+            {
+                TimeStart = new DateTime(1, 1, 1, 10, 0, 0),
+                TimeEnd = new DateTime(1, 1, 1, 18, 0, 0),
+                IsTorgMonday = true
+            });
+            var monday = new DateTime(2026, 3, 2);
+
+            new CommonTimeWork().CheckJobTime(robot, monday.AddHours(19));
+            Assert.Equal("time", robot.ExceptionJob);
+            new CommonTimeWork().CheckJobTime(robot, monday.AddDays(1).AddHours(12));
+            Assert.Equal("time", robot.ExceptionJob);
+            new CommonTimeWork().CheckJobTime(robot, monday.AddHours(12));
+            Assert.Equal("", robot.ExceptionJob);
+        }
+
+        [Fact]
+        public void QouteSubscribe_RegistersOnce_AndMapsTimeFrames()
+        {
+            var subscribe = new QouteSubscribe();
+            Assert.False(subscribe.CheckSubscribeQuote("SBER"));
+            Assert.True(subscribe.CheckSubscribeQuote("SBER"));
+            Assert.Equal(240, subscribe.GetTimeFrameFromDic(480, EnumTimeFrame.Minute));
+            Assert.Equal(15, subscribe.GetTimeFrameFromDic(45, EnumTimeFrame.Minute));
+            Assert.Equal(-1, subscribe.GetTimeFrameFromDic(1, EnumTimeFrame.Day));
+            Assert.Equal(4, subscribe.GetTimeFrameFromDicTrCon(120, EnumTimeFrame.Minute));
+            Assert.Equal(2, subscribe.GetTimeFrameFromDicTrCon(10, EnumTimeFrame.Minute));
+        }
+    }
+}
