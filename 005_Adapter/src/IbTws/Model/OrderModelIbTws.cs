@@ -6,7 +6,6 @@ namespace Adapter.IbTws.Model
     using System;
     using System.Windows;
     using System.Xml.Serialization;
-    using Tws;
 
     /// <summary>
     /// Order model for the brokerage terminal connection. It holds the shared order fields from

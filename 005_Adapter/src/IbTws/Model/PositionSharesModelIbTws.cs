@@ -10,6 +10,8 @@ namespace Adapter.IbTws.Model
     /// </summary>
     public class PositionSharesModelIbTws : ViewModelBase, IPositionSymbol
     {
+        public EnumPosLot PosLot { get; set; }
+
         /// <summary>
         /// Время последнего обновления.
         /// </summary>

@@ -32,7 +32,7 @@ namespace Adapter.IbTws.Model
         /// <summary>
         /// Свеча (в процессе формирования или полученная)
         /// </summary>
-        public TimeFrameTransformModel.Candles Candle { get; set; }
+        public BelbeNor.Models.TimeFrameTransformModel.Candles Candle { get; set; }
         /// <summary>
         /// Свеча получена (в процессе формирования)
         /// </summary>
