@@ -64,6 +64,12 @@ namespace BelbeNor
         public bool IsCancelLoad { get; set; }
 
         /// <summary>
+        /// Set when the terminal was asked for the instrument's quotes.
+        /// </summary>
+        [XmlIgnore]
+        public bool IsSubscribeQoute { get; set; }
+
+        /// <summary>
         /// Progress of a download running from start to end that has reached current.
         /// </summary>
         public void SetProgress(DateTime current, DateTime start, DateTime end)

@@ -28,6 +28,7 @@ namespace BelbeNor.Table
         double MinAmount { get; set; }
         double MaxAmount { get; set; }
         double MinNational { get; set; }
+        double CouponValue { get; set; }
         bool IsTrade { get; set; }
         bool IsCrypto { get; set; }
         DateTime DateExpire { get; set; }
