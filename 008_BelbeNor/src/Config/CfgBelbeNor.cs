@@ -77,6 +77,7 @@ namespace BelbeNor.Config
         public enum EnumTypeOrders
         {
             Market,
+            Limit,
             Stop,
             StopLimit,
             TrallingStop,
