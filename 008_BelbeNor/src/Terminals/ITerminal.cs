@@ -1,0 +1,9 @@
+namespace BelbeNor.Terminals
+{
+    /// <summary>
+    /// A terminal adapter whose settings view edits its connections.
+    /// </summary>
+    public interface ITerminal
+    {
+    }
+}
