@@ -157,7 +157,6 @@ namespace Adapter.Model
                 }
             }
         }
-        [XmlIgnore]
         public bool Is64Bit
         {
             get => _is64Bit; set

@@ -1,3 +1,4 @@
+using System.Globalization;
 using BelbeNor;
 
 namespace Adapter.Providers.QuikIo
@@ -44,7 +45,7 @@ namespace Adapter.Providers.QuikIo
             // only for new orders.
             if (paramOfTransaction.TypeOrder != EnumTypeTransaction.KillOrder && paramOfTransaction.TypeOrder != EnumTypeTransaction.KillStopOrder)
             {
-                sectionOfTheOrder += "QUANTITY=" + paramOfTransaction.Quantity.ToString() + "; ";
+                sectionOfTheOrder += "QUANTITY=" + paramOfTransaction.Quantity.ToString(CultureInfo.InvariantCulture) + "; ";
                 // Any operation other than Buy is sent as a sell.
                 sectionOfTheOrder += "OPERATION=" + (paramOfTransaction.Operation == EnumOperation.Buy ? 'B' : 'S') + "; ";
                 sectionOfTheOrder += "COMMENT=" + paramOfTransaction.Comment + "; ";
@@ -76,9 +77,7 @@ namespace Adapter.Providers.QuikIo
 
                 sectionOfTheOrder += "ACTION=NEW_ORDER; ";
 
-                // ToString() without a culture follows the current culture, so the decimal
-                // separator depends on the machine's settings.
-                sectionOfTheOrder += "PRICE=" + paramOfTransaction.Price.ToString() + "; ";
+                sectionOfTheOrder += "PRICE=" + paramOfTransaction.Price.ToString(CultureInfo.InvariantCulture) + "; ";
             }
 
             if(paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
@@ -94,8 +93,8 @@ namespace Adapter.Providers.QuikIo
                 
                 // For a stop-limit, PRICE is the execution price after triggering and STOPPRICE is
                 // the trigger level.
-                sectionOfTheOrder += "PRICE=" + paramOfTransaction.StopPriceFilled.ToString() + "; ";
-                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.StopPrice.ToString() + "; ";
+                sectionOfTheOrder += "PRICE=" + paramOfTransaction.StopPriceFilled.ToString(CultureInfo.InvariantCulture) + "; ";
+                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.StopPrice.ToString(CultureInfo.InvariantCulture) + "; ";
             }
 
             if(paramOfTransaction.TypeOrder == EnumTypeTransaction.TrallingProfit)
@@ -105,14 +104,14 @@ namespace Adapter.Providers.QuikIo
                 sectionOfTheOrder += "STOP_ORDER_KIND=TAKE_PROFIT_STOP_ORDER; ";
                 // The "0.#########" format keeps up to nine decimals and drops trailing zeros and
                 // the trailing point. For example, 1.50 is written as "1.5".
-                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.TrallingprofitPrice.ToString("0.#########") + "; ";
-                sectionOfTheOrder += "OFFSET=" + paramOfTransaction.TrallingProfiotstup.ToString("0.#########") + "; ";
+                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.TrallingprofitPrice.ToString("0.#########", CultureInfo.InvariantCulture) + "; ";
+                sectionOfTheOrder += "OFFSET=" + paramOfTransaction.TrallingProfiotstup.ToString("0.#########", CultureInfo.InvariantCulture) + "; ";
 
                 // Any unit other than PricePercent is sent as PRICE_UNITS.
                 string UnitStringProfitstup = paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
                 sectionOfTheOrder += "OFFSET_UNITS=" + UnitStringProfitstup + "; ";
-                sectionOfTheOrder += "SPREAD=" + paramOfTransaction.TrallingProfitSpred.ToString("0.#########") + "; ";
+                sectionOfTheOrder += "SPREAD=" + paramOfTransaction.TrallingProfitSpred.ToString("0.#########", CultureInfo.InvariantCulture) + "; ";
 
                 string UnitStringProfitSpred = paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
@@ -125,17 +124,17 @@ namespace Adapter.Providers.QuikIo
                 // This kind combines trailing take-profit with a stop-limit. STOPPRICE2 holds the
                 // stop-limit trigger, while STOPPRICE holds the take-profit level.
                 sectionOfTheOrder += "STOP_ORDER_KIND=TAKE_PROFIT_AND_STOP_LIMIT_ORDER; ";
-                sectionOfTheOrder += "PRICE=" + paramOfTransaction.StopPriceFilled.ToString() + "; ";
-                sectionOfTheOrder += "STOPPRICE2=" + paramOfTransaction.StopPrice.ToString() + "; ";
+                sectionOfTheOrder += "PRICE=" + paramOfTransaction.StopPriceFilled.ToString(CultureInfo.InvariantCulture) + "; ";
+                sectionOfTheOrder += "STOPPRICE2=" + paramOfTransaction.StopPrice.ToString(CultureInfo.InvariantCulture) + "; ";
 
                 //тралинг - склько в процент насколько будет тралиться цена
-                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.TrallingprofitPrice.ToString("0.#########") + "; ";
-                sectionOfTheOrder += "OFFSET=" + paramOfTransaction.TrallingProfiotstup.ToString("0.#########") + "; ";
+                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.TrallingprofitPrice.ToString("0.#########", CultureInfo.InvariantCulture) + "; ";
+                sectionOfTheOrder += "OFFSET=" + paramOfTransaction.TrallingProfiotstup.ToString("0.#########", CultureInfo.InvariantCulture) + "; ";
 
                 string UnitStringProfitstup = paramOfTransaction.TrallingProfiotstupUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
                 sectionOfTheOrder += "OFFSET_UNITS=" + UnitStringProfitstup + "; ";
-                sectionOfTheOrder += "SPREAD=" + paramOfTransaction.TrallingProfitSpred.ToString("0.#########") + "; ";
+                sectionOfTheOrder += "SPREAD=" + paramOfTransaction.TrallingProfitSpred.ToString("0.#########", CultureInfo.InvariantCulture) + "; ";
 
                 string UnitStringProfitSpred = paramOfTransaction.TrallingProfitSpredUnits == EnumTypeChange.Percents ? "PERCENTS" : "PRICE_UNITS";
 
@@ -156,9 +155,9 @@ namespace Adapter.Providers.QuikIo
                 //Цепочка стоп-заявок 
                 sectionOfTheOrder += "ACTION=NEW_STOP_ORDER; ";
                 sectionOfTheOrder += "STOP_ORDER_KIND=WITH_LINKED_LIMIT_ORDER; ";
-                sectionOfTheOrder += "PRICE=" + paramOfTransaction.StopPriceFilled.ToString() + "; ";
-                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.StopPrice.ToString() + "; ";
-                sectionOfTheOrder += "LINKED_ORDER_PRICE=" + paramOfTransaction.Price.ToString() + "; ";
+                sectionOfTheOrder += "PRICE=" + paramOfTransaction.StopPriceFilled.ToString(CultureInfo.InvariantCulture) + "; ";
+                sectionOfTheOrder += "STOPPRICE=" + paramOfTransaction.StopPrice.ToString(CultureInfo.InvariantCulture) + "; ";
+                sectionOfTheOrder += "LINKED_ORDER_PRICE=" + paramOfTransaction.Price.ToString(CultureInfo.InvariantCulture) + "; ";
                 // NO keeps the stop active when the linked limit order is only partly filled.
                 sectionOfTheOrder += "KILL_IF_LINKED_ORDER_PARTLY_FILLED=NO; ";
             }

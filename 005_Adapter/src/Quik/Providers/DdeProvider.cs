@@ -5,6 +5,7 @@ using Adapter.Quik.Providers.Channels;
 using Adapter.Quik.Providers.XlDde;
 using BelbeNor.Table;
 using BelbeNor;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers
 {
@@ -40,6 +41,7 @@ namespace Adapter.Quik.Providers
 			_server.AddChannel(Cfg.DdeAllTradesChannel, new DdeChannelAllTrades(staticQuik));
 			_server.AddChannel(Cfg.DdeOption, new DdeChannelOptionData(staticQuik));
 			_server.Register();
+			QuikUtil.Server = _server;
 			IsConnected = true;
 		}
 

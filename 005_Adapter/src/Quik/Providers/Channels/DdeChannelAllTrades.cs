@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Adapter.Config;
 using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
-using BelbeNor.Consts;
+using ETS.Util;
 
 
 namespace Adapter.Quik.Providers.Channels

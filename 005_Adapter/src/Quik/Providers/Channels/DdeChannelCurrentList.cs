@@ -5,7 +5,7 @@ using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
 using BelbeNor;
 using BelbeNor.Config;
-using BelbeNor.Consts;
+using ETS.Util;
 
 
 namespace Adapter.Quik.Providers.Channels

@@ -2,10 +2,10 @@ using Adapter.Config;
 using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
 using BelbeNor;
-using BelbeNor.Consts;
 
 using System;
 using System.Collections.Generic;
+using ETS.Util;
 
 
 namespace Adapter.Quik.Providers.Channels

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {
@@ -31,9 +32,9 @@ namespace Adapter.Quik.Providers.Channels
                     for (int j = 0; j < xt.Columns; j++)
                     {
                         xt.ReadValue(XlTable.BlockType.Bad);
-                        // Head is empty only before the first header row is stored, so this branch
+                        // Namespace is empty only before the first header row is stored, so this branch
                         // runs for row 0 of the first table alone.
-                        if (Head.Count == 0 && r == 0)
+                        if (Namespace.Count == 0 && r == 0)
                         {
                             dmn = null;
 
@@ -45,72 +46,72 @@ namespace Adapter.Quik.Providers.Channels
                             try
                             {
                                 //  Код фирмы(торгового подразделения) - FIRMID
-                                if (Head[j].ToUpper() == "FIRMID")
+                                if (Namespace[j].ToUpper() == "FIRMID")
                                     dmn.Firm = xt.StringValue;
 
                                 // Код валюты - CURRCODE
-                                if (Head[j].ToUpper() == "CURRCODE")
+                                if (Namespace[j].ToUpper() == "CURRCODE")
                                     dmn.Currency = xt.StringValue;
 
                                 //  Название коллекции - TAG
-                                if (Head[j].ToUpper() == "TAG")
+                                if (Namespace[j].ToUpper() == "TAG")
                                     dmn.Group = xt.StringValue;
 
                                 //  Код Клиента - CLIENT_CODE
-                                if (Head[j].ToUpper() == "CLIENT_CODE")
+                                if (Namespace[j].ToUpper() == "CLIENT_CODE")
                                     dmn.ClientCode = xt.StringValue;
 
                                 //  Вид лимита - LIMIT_KIND
-                                if (Head[j].ToUpper() == "LIMIT_KIND")
+                                if (Namespace[j].ToUpper() == "LIMIT_KIND")
                                     dmn.LimitKind = xt.StringValue;
 
                                 //  Входящие обязательства - OPENBAL 
-                                if (Head[j].ToUpper() == "OPENBAL")
+                                if (Namespace[j].ToUpper() == "OPENBAL")
                                     dmn.EnterBalance = xt.FloatValue;
 
                                 //  Входящий лимит - OPENLIMIT
-                                if (Head[j].ToUpper() == "OPENLIMIT")
+                                if (Namespace[j].ToUpper() == "OPENLIMIT")
                                     dmn.OpenLimit = xt.FloatValue;
 
                                 //  Задолженность - CURRENTBAL
-                                if (Head[j].ToUpper() == "CURRENTBAL")
+                                if (Namespace[j].ToUpper() == "CURRENTBAL")
                                     dmn.CurrentBalance = xt.FloatValue;
 
                                 //  Лимит по сделкам - CURRENTLIMIT
-                                if (Head[j].ToUpper() == "CURRENTLIMIT")
+                                if (Namespace[j].ToUpper() == "CURRENTLIMIT")
                                     dmn.CurrentLimit = xt.FloatValue;
 
                                 //  Зарезервированное обеспечение - LOCKED
-                                if (Head[j].ToUpper() == "LOCKED")
+                                if (Namespace[j].ToUpper() == "LOCKED")
                                     dmn.Locked = xt.FloatValue;
 
                                 //  Задолженность по сделкам - TOTAL
-                                if (Head[j].ToUpper() == "TOTAL")
+                                if (Namespace[j].ToUpper() == "TOTAL")
                                     dmn.Total = xt.FloatValue;
 
                                 //  Денежные средства - AVAILABLE
-                                if (Head[j].ToUpper() == "AVAILABLE")
+                                if (Namespace[j].ToUpper() == "AVAILABLE")
                                     dmn.FreeMoney = xt.FloatValue;
 
                                 //  Задолженность по счету - BALANCE
-                                if (Head[j].ToUpper() == "BALANCE")
+                                if (Namespace[j].ToUpper() == "BALANCE")
                                     dmn.Balance = xt.FloatValue;
 
                                 //  Коэффициент риска - LEVERAGE
-                                if (Head[j].ToUpper() == "LEVERAGE")
+                                if (Namespace[j].ToUpper() == "LEVERAGE")
                                     dmn.Leverage = xt.FloatValue;
 
                             }
                             catch (ArgumentOutOfRangeException)
                             {
-                                // Head shorter than the column count means the table layout
+                                // Namespace shorter than the column count means the table layout
                                 // differs from the one the header was read from.
                                 var mes = "\"Таблица лимитов по денежным средствам\" в разных терминалах настроены по разному. \n\rДля правильной настройки таблице ознакомьтесь с инструкцией.\n\rНеобходимо чтоб название и количество выводимых параметров совпадало.";
                                 SendMessage(Cfg.DdeLimeiteByCash + " " + mes);
                             }
                             catch (Exception error)
                             {
-                                SendMessage(Cfg.DdeLimeiteByCash + " " + error.Message + " Значение=" + Head[j]);
+                                SendMessage(Cfg.DdeLimeiteByCash + " " + error.Message + " Значение=" + Namespace[j]);
                             }
 
                         }
@@ -125,7 +126,7 @@ namespace Adapter.Quik.Providers.Channels
                     // currency check with a model.
                     if (listHead.Count > 0)
                     {
-                        Head = new List<string>(listHead);
+                        Namespace = new List<string>(listHead);
                     }
                     // Only USD rows are forwarded. The comparison is exact and case-sensitive, and
                     // other currencies are read but ignored.

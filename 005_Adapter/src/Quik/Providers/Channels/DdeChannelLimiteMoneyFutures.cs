@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {
@@ -17,7 +18,7 @@ namespace Adapter.Quik.Providers.Channels
         }
         /// <summary>
         /// Each row is read cell by cell with ReadValue, so cells must be consumed in column order
-        /// even when a value is not mapped. The first row of the first table, while Head is empty,
+        /// even when a value is not mapped. The first row of the first table, while Namespace is empty,
         /// is taken as the header row.
         /// </summary>
         protected override void ProcessTable(XlTable xt, string topic)
@@ -37,9 +38,9 @@ namespace Adapter.Quik.Providers.Channels
                         // consumed too; skipping it would shift every later cell into the wrong
                         // column.
                         xt.ReadValue(XlTable.BlockType.Bad);
-                        // Head persists across calls, so only the very first table supplies column
+                        // Namespace persists across calls, so only the very first table supplies column
                         // names. Later tables are mapped by position against those names.
-                        if (Head.Count == 0 && r == 0)
+                        if (Namespace.Count == 0 && r == 0)
                         {
                             // A header row is never forwarded as a model.
                             dmn = null;
@@ -55,11 +56,11 @@ namespace Adapter.Quik.Providers.Channels
                             try
                             {
                                 //  Коды фирмы и торгующего подразделения  - FIRMID
-                                if (Head[j] == "FIRMID")
+                                if (Namespace[j] == "FIRMID")
                                     dmn.Company = xt.StringValue;
 
                                 // Идентификатор ТС - TRDACCID, ClientCode
-                                if (Head[j] == "TRDACCID")
+                                if (Namespace[j] == "TRDACCID")
                                 {
                                     // TRDACCID fills Account, Exchange and ClientCode with the
                                     // same value.
@@ -69,60 +70,60 @@ namespace Adapter.Quik.Providers.Channels
                                 }
 
                                 // Тип лимита - LIMIT_TYPE
-                                if (Head[j] == "LIMIT_TYPE")
+                                if (Namespace[j] == "LIMIT_TYPE")
                                     dmn.TypeLimit = xt.StringValue;
 
                                 //   Коэффициент ликвидности - LIQUIDITY_COEFF
-                                if (Head[j] == "LIQUIDITY_COEFF")
+                                if (Namespace[j] == "LIQUIDITY_COEFF")
                                     dmn.Kmolotiluas = xt.FloatValue;
 
                                 // Входящие обязательства - CBP_PREV_LIMIT
-                                if (Head[j] == "CBP_PREV_LIMIT")
+                                if (Namespace[j] == "CBP_PREV_LIMIT")
                                     dmn.EnterBalance = xt.FloatValue;
 
                                 // Денежные средства - CBPLIMIT
-                                if (Head[j] == "CBPLIMIT")
+                                if (Namespace[j] == "CBPLIMIT")
                                     dmn.Balance = xt.FloatValue;
 
                                 // Требования ГО за позиции - CBPLUSED
-                                if (Head[j] == "CBPLUSED")
+                                if (Namespace[j] == "CBPLUSED")
                                     dmn.CurrentEmptyPosition = xt.FloatValue;
 
                                 // Требования ГО для выставленных заявок - CBPLUSED_FOR_ORDERS
-                                if (Head[j] == "CBPLUSED_FOR_ORDERS")
+                                if (Namespace[j] == "CBPLUSED_FOR_ORDERS")
                                     dmn.CurrentEmptyOrder = xt.FloatValue;
 
                                 // Требования ГО для открытых позиций - CBPLUSED_FOR_POSITIONS
-                                if (Head[j] == "CBPLUSED_FOR_POSITIONS")
+                                if (Namespace[j] == "CBPLUSED_FOR_POSITIONS")
                                     dmn.CurrentEmptyOpen = xt.FloatValue;
 
                                 // Свободные средства - CBPLPLANNED
-                                if (Head[j] == "CBPLPLANNED")
+                                if (Namespace[j] == "CBPLPLANNED")
                                     dmn.FreeMoney = xt.FloatValue;
 
                                 // Вариационная маржа - VARMARGIN
-                                if (Head[j] == "VARMARGIN")
+                                if (Namespace[j] == "VARMARGIN")
                                     dmn.VariableMarga = xt.FloatValue;
 
                                 // Накопленная прибыль - ACCRUEDINT
-                                if (Head[j] == "ACCRUEDINT")
+                                if (Namespace[j] == "ACCRUEDINT")
                                     dmn.Dohod = xt.FloatValue;
 
                                 // Премия по опционам - OPTIONS_PREMIUM
-                                if (Head[j] == "OPTIONS_PREMIUM")
+                                if (Namespace[j] == "OPTIONS_PREMIUM")
                                     dmn.BonusByOption = xt.FloatValue;
 
                                 // Биржевые сборы - TS_COMISSION
-                                if (Head[j] == "TS_COMISSION")
+                                if (Namespace[j] == "TS_COMISSION")
                                     dmn.ExchangeFee = xt.FloatValue;
 
                                 // Выделенное ГО - KGO
-                                if (Head[j] == "KGO")
+                                if (Namespace[j] == "KGO")
                                     dmn.CountGo = xt.FloatValue;
                             }
                             catch (ArgumentOutOfRangeException)
                             {
-                                // This is raised when Head has fewer entries than the table has
+                                // This is raised when Namespace has fewer entries than the table has
                                 // columns, for example when terminals were set up with different
                                 // column lists.
                                 var mes = "\"Таблица ограничений по клиентским счетам\" в разных терминалах настроены по разному. \n\rДля правильной настройки таблице ознакомьтесь с инструкцией.\n\rНеобходимо чтоб название и количество выводимых параметров совпадало.";
@@ -130,9 +131,9 @@ namespace Adapter.Quik.Providers.Channels
                             }
                             catch (Exception error)
                             {
-                                // Head[j] is evaluated again here. If it throws, the exception
+                                // Namespace[j] is evaluated again here. If it throws, the exception
                                 // escapes to the outer catch and ends the table.
-                                SendMessage(Cfg.DdeChannelLimiteByAccount + " " + error.Message + " Значение=" + Head[j]);
+                                SendMessage(Cfg.DdeChannelLimiteByAccount + " " + error.Message + " Значение=" + Namespace[j]);
                             }
 
                         }
@@ -153,11 +154,11 @@ namespace Adapter.Quik.Providers.Channels
                                 _staticQuik.BaseMon.Raise_AddLimitMoneyShares(dmn, _staticQuik);
                             }
 
-                    // listHead is filled only on the header row, so Head is set once and then
+                    // listHead is filled only on the header row, so Namespace is set once and then
                     // stays fixed.
                     if (listHead.Count > 0)
                     {
-                        Head = new List<string>(listHead);
+                        Namespace = new List<string>(listHead);
                     }
                 }
             }

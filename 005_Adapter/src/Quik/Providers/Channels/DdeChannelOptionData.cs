@@ -4,6 +4,7 @@ using Adapter.Quik.Providers.XlDde;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {
@@ -37,9 +38,9 @@ namespace Adapter.Quik.Providers.Channels
                     for (int j = 0; j < xt.Columns; j++)
                     {
                         xt.ReadValue(XlTable.BlockType.Bad);
-                        // The first row of the first table becomes Head; no model is built from
+                        // The first row of the first table becomes Namespace; no model is built from
                         // it.
-                        if (Head.Count == 0 && r == 0)
+                        if (Namespace.Count == 0 && r == 0)
                         {
                             dmn = null;
 
@@ -51,71 +52,71 @@ namespace Adapter.Quik.Providers.Channels
                             try
                             {
                                 //  Имя базового актива – BASE_ACTIVE_NAME
-                                if (Head[j] == "BASE_ACTIVE_NAME")
+                                if (Namespace[j] == "BASE_ACTIVE_NAME")
                                     dmn.BaseActiveName = xt.StringValue;
 
                                 //  Код базового актива - BASE_ACTIVE_CODE
-                                if (Head[j] == "BASE_ACTIVE_CODE")
+                                if (Namespace[j] == "BASE_ACTIVE_CODE")
                                     dmn.BaseActiveCode = xt.StringValue;
 
                                 //  Цена базового актива - SETTLE_PRICE
-                                if (Head[j] == "SETTLE_PRICE")
+                                if (Namespace[j] == "SETTLE_PRICE")
                                     dmn.SettlePrice = Convert.ToDouble(xt.FloatValue);
 
                                 //  Дата истечения опциона - OPTION_EXPIRY
-                                if (Head[j] == "OPTION_EXPIRY")
+                                if (Namespace[j] == "OPTION_EXPIRY")
                                     dmn.OptionExpiry = Convert.ToDateTime(xt.StringValue);
 
                                 //  Дата истечения опциона в днях  - OPTION_EXPIRY_DAYS
-                                if (Head[j] == "OPTION_EXPIRY_DAYS")
+                                if (Namespace[j] == "OPTION_EXPIRY_DAYS")
                                     dmn.OptionExpirDate = Convert.ToInt32(xt.StringValue);
 
                                 //  Вид опциона - OPTION_TYPE  
-                                if (Head[j] == "OPTION_TYPE")
+                                if (Namespace[j] == "OPTION_TYPE")
                                     dmn.OptionType = xt.StringValue;
 
                                 //    Величина волатильности - VOLATILE_VALUE
-                                if (Head[j] == "VOLATILE_VALUE")
+                                if (Namespace[j] == "VOLATILE_VALUE")
                                     dmn.VolatileValue = Convert.ToDouble(xt.FloatValue);
 
                                 //  Безрисковая ставка - RATE_VALUE
-                                if (Head[j] == "RATE_VALUE")
+                                if (Namespace[j] == "RATE_VALUE")
                                     dmn.RateValue = Convert.ToDouble(xt.FloatValue);
 
                                 //  Расчетная цена опциона(Цена внут.модели) - PREMIUM_VALUE
-                                if (Head[j] == "PREMIUM_VALUE")
+                                if (Namespace[j] == "PREMIUM_VALUE")
                                     dmn.PremiumValue = Convert.ToDouble(xt.FloatValue);
 
                                 //  Цена исполнения опциона - STRIKE
-                                if (Head[j] == "STRIKE")
+                                if (Namespace[j] == "STRIKE")
                                     dmn.Strike = Convert.ToDouble(xt.FloatValue);
 
                                 //  Волатильность опциона - VOLATILITY
-                                if (Head[j] == "VOLATILITY")
+                                if (Namespace[j] == "VOLATILITY")
                                     dmn.Volatility = Convert.ToDouble(xt.FloatValue);
 
                                 //  Теоретическая цена - THEORETICAL_PRICE
-                                if (Head[j] == "THEORETICAL_PRICE")
+                                if (Namespace[j] == "THEORETICAL_PRICE")
                                     dmn.TheoreticalPrice = Convert.ToDouble(xt.FloatValue);
 
                                 // Коэффициент дельта - DELTA_COEFF
-                                if (Head[j] == "DELTA_COEFF")
+                                if (Namespace[j] == "DELTA_COEFF")
                                     dmn.DeltaCoeff = Convert.ToDouble(xt.FloatValue);
 
                                 //  Коэффициент гамма - GAMMA_COEFF
-                                if (Head[j] == "GAMMA_COEFF")
+                                if (Namespace[j] == "GAMMA_COEFF")
                                     dmn.GammaCoef = Convert.ToDecimal(xt.FloatValue);
 
                                 //  Коэффциент тета - THETA_COEFF
-                                if (Head[j] == "THETA_COEFF")
+                                if (Namespace[j] == "THETA_COEFF")
                                     dmn.ThetaCoeff = Convert.ToDouble(xt.FloatValue);
 
                                 //  Коэффициент вега - VEGA_COEFF
-                                if (Head[j] == "VEGA_COEFF")
+                                if (Namespace[j] == "VEGA_COEFF")
                                     dmn.VegaCoef = Convert.ToDouble(xt.FloatValue);
 
                                 //  Коэффициент ро - RHO_COEFF
-                                if (Head[j] == "RHO_COEFF")
+                                if (Namespace[j] == "RHO_COEFF")
                                     dmn.RhoCoef = Convert.ToDouble(xt.FloatValue);
 
 
@@ -128,7 +129,7 @@ namespace Adapter.Quik.Providers.Channels
                             }
                             catch (Exception error)
                             {
-                                SendMessage(Cfg.DdeOption + " " + error.Message + " Значение=" + Head[j]);
+                                SendMessage(Cfg.DdeOption + " " + error.Message + " Значение=" + Namespace[j]);
                             }
 
                         }
@@ -178,7 +179,7 @@ namespace Adapter.Quik.Providers.Channels
 
                     if (listHead.Count > 0)
                     {
-                        Head = new List<string>(listHead);
+                        Namespace = new List<string>(listHead);
                     }
                 }
 

@@ -5,6 +5,7 @@ using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
 using BelbeNor;
 using BelbeNor.Table;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels;
 
@@ -37,9 +38,9 @@ internal class DdeChannelOrderList : XlDdeChannel
                 for (var j = 0; j < xt.Columns; j++)
                 {
                     // Every cell is read in column order so that the reader stays aligned with
-                    // Head.
+                    // Namespace.
                     xt.ReadValue(XlTable.BlockType.Bad);
-                    if (Head.Count == 0 && r == 0)
+                    if (Namespace.Count == 0 && r == 0)
                     {
                         dmn = null;
                         listHead.Add(xt.StringValue);
@@ -51,33 +52,33 @@ internal class DdeChannelOrderList : XlDdeChannel
                         try
                         {
                             //   Account 
-                            if (Head[j] == "ACCOUNT")
+                            if (Namespace[j] == "ACCOUNT")
                                 dmn.Account = xt.StringValue;
                             //   SecCode 
-                            if (Head[j] == "SECCODE")
+                            if (Namespace[j] == "SECCODE")
                                 dmn.Symbol = xt.StringValue;
                             //   ClassCode 
-                            if (Head[j] == "CLASSCODE")
+                            if (Namespace[j] == "CLASSCODE")
                                 dmn.ClassCode = xt.StringValue;
                             //   OrderNum 
-                            if (Head[j] == "ORDERNUM")
+                            if (Namespace[j] == "ORDERNUM")
                                 dmn.OrderId = xt.ValueType.ToString().ToUpper() == "FLOAT"
                                     ? ((long)xt.FloatValue).ToString()
                                     : xt.StringValue;
                             //   BuySell 
-                            if (Head[j] == "BUYSELL")
+                            if (Namespace[j] == "BUYSELL")
                                 dmn.Operation = xt.StringValue == "B" ? EnumOperation.Buy : EnumOperation.Sell;
                             //   Balance 
-                            if (Head[j] == "BALANCE")
+                            if (Namespace[j] == "BALANCE")
                                 dmn.QuantityRemaining = (int)xt.FloatValue;
                             //   Price 
-                            if (Head[j] == "PRICE")
+                            if (Namespace[j] == "PRICE")
                                 dmn.Price = xt.FloatValue;
                             //   Qty 
-                            if (Head[j] == "QTY")
+                            if (Namespace[j] == "QTY")
                                 dmn.Quantity = (int)xt.FloatValue;
                             //   Status 
-                            if (Head[j] == "STATUS")
+                            if (Namespace[j] == "STATUS")
                             {
                                 // English and Russian status texts map to the same enum values.
                                 // Any other text leaves Status at its default.
@@ -98,14 +99,14 @@ internal class DdeChannelOrderList : XlDdeChannel
                                     dmn.Status = EnumOrderStatus.Active;
                             }
                             //   ORDERDATE таблица   
-                            if (Head[j] == "ORDERDATE") dataOders = xt.StringValue;
+                            if (Namespace[j] == "ORDERDATE") dataOders = xt.StringValue;
                             //   ORDERTIME таблица   
-                            if (Head[j] == "ORDERTIME") timeOrders = ConfigTermins.GetTime(xt.StringValue);
+                            if (Namespace[j] == "ORDERTIME") timeOrders = ConfigTermins.GetTime(xt.StringValue);
                             //   ClientCode
-                            if (Head[j] == "CLIENTCODE")
+                            if (Namespace[j] == "CLIENTCODE")
                                 dmn.ClientCode = xt.StringValue;
                             //   TransId
-                            if (Head[j] == "TRANSID")
+                            if (Namespace[j] == "TRANSID")
                                 dmn.UserId = ((int)xt.FloatValue).ToString();
                         }
                         catch (ArgumentOutOfRangeException)
@@ -115,7 +116,7 @@ internal class DdeChannelOrderList : XlDdeChannel
                         }
                         catch (Exception error)
                         {
-                            SendMessage(Cfg.DdeChannelOrders + " " + error.Message + " Значение=" + Head[j]);
+                            SendMessage(Cfg.DdeChannelOrders + " " + error.Message + " Значение=" + Namespace[j]);
                         }
                     }
                     else
@@ -132,8 +133,8 @@ internal class DdeChannelOrderList : XlDdeChannel
                     _staticQuik.BaseMon.Raise_AddOrders(dmn, _staticQuik);
                 }
 
-                // Head is set only from the header row of the first table.
-                if (listHead.Count > 0) Head = new List<string>(listHead);
+                // Namespace is set only from the header row of the first table.
+                if (listHead.Count > 0) Namespace = new List<string>(listHead);
             }
         }
         catch (Exception error)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {
@@ -31,9 +32,9 @@ namespace Adapter.Quik.Providers.Channels
                     for (int j = 0; j < xt.Columns; j++)
                     {
                         xt.ReadValue(XlTable.BlockType.Bad);
-                        // Row 0 of the first table provides Head; later tables rely on it by
+                        // Row 0 of the first table provides Namespace; later tables rely on it by
                         // position.
-                        if (Head.Count == 0 && r == 0)
+                        if (Namespace.Count == 0 && r == 0)
                         {
                             dmn = null;
 
@@ -45,78 +46,78 @@ namespace Adapter.Quik.Providers.Channels
                             try
                             {
                                 //  Код фирмы(торгового подразделения) - FIRMID
-                                if (Head[j].ToUpper() == "FIRMID")
+                                if (Namespace[j].ToUpper() == "FIRMID")
                                 {
                                     dmn.Firm = xt.StringValue;
                                     // FIRMID is copied to both Firm and Exchange.
                                     dmn.Exchange = xt.StringValue;
                                 }
                                 // Код валюты - CURRCODE
-                                if (Head[j].ToUpper() == "CURRCODE")
+                                if (Namespace[j].ToUpper() == "CURRCODE")
                                     dmn.Currency = xt.StringValue;
 
                                 //  Название коллекции - TAG
-                                if (Head[j].ToUpper() == "TAG")
+                                if (Namespace[j].ToUpper() == "TAG")
                                     dmn.Group = xt.StringValue;
 
                                 //  Код Клиента - CLIENTCODE
-                                if (Head[j].ToUpper() == "CLIENTCODE")
+                                if (Namespace[j].ToUpper() == "CLIENTCODE")
                                     dmn.ClientCode = xt.StringValue;
 
                                 //  Вид лимита - LIMIT_KIND
-                                if (Head[j].ToUpper() == "LIMIT_KIND")
+                                if (Namespace[j].ToUpper() == "LIMIT_KIND")
                                     dmn.LimitKind = xt.StringValue;
 
                                 //  Входящие обязательства - INALLASSETS 
-                                if (Head[j].ToUpper() == "INALLASSETS")
+                                if (Namespace[j].ToUpper() == "INALLASSETS")
                                     dmn.EnterBalance = xt.FloatValue;
 
                                 //  Входящий лимит - OPENLIMIT
-                                if (Head[j].ToUpper() == "OPENLIMIT")
+                                if (Namespace[j].ToUpper() == "OPENLIMIT")
                                     dmn.OpenLimit = xt.FloatValue;
 
                                 //  Задолженность - ALLASSETS
-                                if (Head[j].ToUpper() == "ALLASSETS")
+                                if (Namespace[j].ToUpper() == "ALLASSETS")
                                     dmn.CurrentBalance = xt.FloatValue;
 
                                 //  Лимит по сделкам - LIMALL
-                                if (Head[j].ToUpper() == "LIMALL")
+                                if (Namespace[j].ToUpper() == "LIMALL")
                                     dmn.CurrentLimit = xt.FloatValue;
 
                                 //  Зарезервированное обеспечение - LOCKED
-                                if (Head[j].ToUpper() == "LOCKED")
+                                if (Namespace[j].ToUpper() == "LOCKED")
                                     dmn.Locked = xt.FloatValue;
 
                                 //  Задолженность по сделкам - TOTAL
-                                if (Head[j].ToUpper() == "TOTAL")
+                                if (Namespace[j].ToUpper() == "TOTAL")
                                     dmn.Total = xt.FloatValue;
 
                                 //  Денежные средства - AVAILABLE 
-                                if (Head[j].ToUpper() == "AVAILABLE" || Head[j].ToUpper() == "TOTALMONEYBAL")
+                                if (Namespace[j].ToUpper() == "AVAILABLE" || Namespace[j].ToUpper() == "TOTALMONEYBAL")
                                     dmn.FreeMoney = xt.FloatValue;
 
                                 //  Задолженность по счету - ALLASSETS
-                                if (Head[j].ToUpper() == "ALLASSETS")
+                                if (Namespace[j].ToUpper() == "ALLASSETS")
                                     dmn.Balance = xt.FloatValue;
 
                                 //  Коэффициент риска - LEVERAGE
-                                if (Head[j].ToUpper() == "LEVERAGE")
+                                if (Namespace[j].ToUpper() == "LEVERAGE")
                                     dmn.Leverage = xt.FloatValue;
 
                                 //  Является ли клиентский счет срочным - ISFUTURES
-                                if (Head[j].ToUpper() == "ISFUTURES")
+                                if (Namespace[j].ToUpper() == "ISFUTURES")
                                     dmn.EbsFutureAccount = xt.StringValue;
 
                                 //  Коэффициент ликвидности - FUNDSLEVEL
-                                if (Head[j].ToUpper() == "FUNDSLEVEL")
+                                if (Namespace[j].ToUpper() == "FUNDSLEVEL")
                                     dmn.FundLevel = xt.FloatValue;
 
                                 //   Объем длинной позиции – VALLONG
-                                if (Head[j].ToUpper() == "VALLONG")
+                                if (Namespace[j].ToUpper() == "VALLONG")
                                     dmn.Longs = xt.FloatValue;
 
                                 //   Объем короткой позиции – VALSHORT
-                                if (Head[j].ToUpper() == "VALSHORT")
+                                if (Namespace[j].ToUpper() == "VALSHORT")
                                     dmn.Longs = xt.FloatValue;
                             }
                             catch (ArgumentOutOfRangeException)
@@ -126,7 +127,7 @@ namespace Adapter.Quik.Providers.Channels
                             }
                             catch (Exception error)
                             {
-                                SendMessage(Cfg.DdeChannelportfel + " " + error.Message + " Значение=" + Head[j]);
+                                SendMessage(Cfg.DdeChannelportfel + " " + error.Message + " Значение=" + Namespace[j]);
                             }
 
                         }
@@ -141,7 +142,7 @@ namespace Adapter.Quik.Providers.Channels
                     // sent.
                     if (listHead.Count > 0)
                     {
-                        Head = new List<string>(listHead);
+                        Namespace = new List<string>(listHead);
                     }
 
                     if (dmn != null)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {
@@ -34,7 +35,7 @@ namespace Adapter.Quik.Providers.Channels
                         xt.ReadValue(XlTable.BlockType.Bad);
                         // Headers come only from the first row of the first table, and later
                         // tables are matched by column position.
-                        if (Head.Count == 0 && r == 0)
+                        if (Namespace.Count == 0 && r == 0)
                         {
                             dmn = null;
 
@@ -46,15 +47,15 @@ namespace Adapter.Quik.Providers.Channels
                             try
                             {
                                 //  Коды фирмы и торгующего подразделения  - FIRMID
-                                if (Head[j] == "FIRMID")
+                                if (Namespace[j] == "FIRMID")
                                     dmn.Company = xt.StringValue;
 
                                 //  Идентификатор торгового счета - TRDACCID
-                                if (Head[j] == "TRDACCID")
+                                if (Namespace[j] == "TRDACCID")
                                     dmn.ClientCode = xt.StringValue;
 
                                 // Код финансового инструмента - SECCODE 
-                                if (Head[j] == "SECCODE")
+                                if (Namespace[j] == "SECCODE")
                                 {
                                     // SECCODE fills both Symbol and NameSymbol.
                                     dmn.Symbol = xt.StringValue;
@@ -62,27 +63,27 @@ namespace Adapter.Quik.Providers.Channels
                                 }
 
                                 // Входящие обязательства - START_NET
-                                if (Head[j] == "START_NET")
+                                if (Namespace[j] == "START_NET")
                                     dmn.EnterBalance = (int)xt.FloatValue;
 
                                 // Задолженность - TOTAL_NET
-                                if (Head[j] == "TOTAL_NET")
+                                if (Namespace[j] == "TOTAL_NET")
                                     dmn.Balance = (int)xt.FloatValue;
 
                                 // Планируемое свободное ГО  - CBPLPLANNED
-                                if (Head[j] == "CBPLPLANNED")
+                                if (Namespace[j] == "CBPLPLANNED")
                                     dmn.PlanEmptyPos = xt.FloatValue;
 
                                 //   Вариационная маржа - VARMARGIN
-                                if (Head[j] == "VARMARGIN")
+                                if (Namespace[j] == "VARMARGIN")
                                     dmn.VariableMarga = xt.FloatValue;
 
                                 //  Эффективная цена позиции - AVRPOSNPRICE
-                                if (Head[j] == "AVRPOSNPRICE")
+                                if (Namespace[j] == "AVRPOSNPRICE")
                                     dmn.EffectPricePos = xt.FloatValue;
 
                                 //    Балансовая стоимость позиции - POSITIONVALUE
-                                if (Head[j] == "POSITIONVALUE")
+                                if (Namespace[j] == "POSITIONVALUE")
                                     dmn.CostPos = xt.FloatValue;
 
 
@@ -94,7 +95,7 @@ namespace Adapter.Quik.Providers.Channels
                             }
                             catch (Exception error)
                             {
-                                SendMessage(Cfg.DdeChannelPositionToClientAccount + " " + error.Message + " Значение=" + Head[j]);
+                                SendMessage(Cfg.DdeChannelPositionToClientAccount + " " + error.Message + " Значение=" + Namespace[j]);
                             }
 
                         }
@@ -114,7 +115,7 @@ namespace Adapter.Quik.Providers.Channels
                     // The header row is stored once and never forwarded.
                     if (listHead.Count > 0)
                     {
-                        Head = new List<string>(listHead);
+                        Namespace = new List<string>(listHead);
                     }
                 }
             }

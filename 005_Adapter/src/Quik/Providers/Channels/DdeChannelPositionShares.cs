@@ -2,6 +2,7 @@ using Adapter.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
 using System;
 using System.Collections.Generic;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {

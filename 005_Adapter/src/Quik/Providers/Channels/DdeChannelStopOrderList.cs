@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Adapter.Quik.Model.Tables;
 using Adapter.Quik.Providers.XlDde;
 using BelbeNor;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {

@@ -3,6 +3,7 @@ using BelbeNor.Table;
 using Adapter.Quik.Providers.XlDde;
 using System;
 using System.Collections.Generic;
+using ETS.Util;
 
 namespace Adapter.Quik.Providers.Channels
 {

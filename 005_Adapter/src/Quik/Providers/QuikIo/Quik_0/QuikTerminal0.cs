@@ -1,4 +1,5 @@
 using Adapter.Providers.QuikIo;
+using Quik.Providers.QuikIo.Quik_0;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;

@@ -428,7 +428,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_1
         /// Native signature for connection events; nConnectionEvent carries one of the result codes
         /// above, such as 8, 9, 10 or 11.
         /// </summary>
-        public delegate void connection_status_callback(int nConnectionEvent, uint nExtendedErrorCode, byte[] lpstrInfoMessage);
+        public delegate void connection_status_callback(int nConnectionEvent, uint nExtendedErrorCode, [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] byte[] lpstrInfoMessage);
         ///  <summary>
         ///
         ///

@@ -22,7 +22,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
         /// </summary>
         private StringBuilder msg = new StringBuilder(256);
         private int len = 0;
-        private Model.Data data;
+        private Data data;
 
         private bool _is64bit;
         #region 64 bit
@@ -35,7 +35,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
         uint EMsgSz = 50;
         int rez = -1;
         #endregion
-        public QuikTerminal2(string key, Model.Data data)
+        public QuikTerminal2(string key, Data data)
         {
             this.Key = key;
             IsConnected = false;
@@ -339,7 +339,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
         }
 
 
-        public void SendOrder(Model.ParamOfTransactionModel paramOfTransaction)
+        public void SendOrder(Adapter.Model.ParamOfTransactionModel paramOfTransaction)
         {
             if (!_is64bit)
             {

@@ -95,18 +95,20 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
         /// A registered delegate must be kept reachable by the caller; this class does not hold
         /// onto it.
         /// </summary>
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         public delegate void connection_status_callback(
                                     [MarshalAs(UnmanagedType.I4)]
                                     Int32 nConnectionEvent,
                                     [MarshalAs(UnmanagedType.U4)]
                                     UInt32 nExtendedErrorCode,
-                                    byte[] lpstrInfoMessage
+                                    [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] byte[] lpstrInfoMessage
                                     );
 
         /// <summary>
         /// The descriptor is only valid while the callback runs; read it with the REPLY_* accessors
         /// there.
         /// </summary>
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         public delegate void transaction_reply_callback(
                                     [MarshalAs(UnmanagedType.I4)]
                                     Int32 nTransactionResult,

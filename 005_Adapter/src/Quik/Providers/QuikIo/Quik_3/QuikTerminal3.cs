@@ -26,7 +26,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
         private StringBuilder msg = new StringBuilder(256);
 
         private int len = 0;
-        private Model.Data data;
+        private Data data;
 
         private bool _is64bit;
 
@@ -40,7 +40,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
         int rez = -1;
         #endregion
 
-        public QuikTerminal3(string key, Model.Data data)
+        public QuikTerminal3(string key, Data data)
         {
 
             this.Key = key;
@@ -341,7 +341,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
         }
 
        
-        public void SendOrder(Model.ParamOfTransactionModel paramOfTransaction)
+        public void SendOrder(Adapter.Model.ParamOfTransactionModel paramOfTransaction)
         {
             if (!_is64bit)
             {

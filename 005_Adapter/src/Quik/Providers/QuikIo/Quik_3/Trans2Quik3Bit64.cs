@@ -103,7 +103,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
                                     Int32 nConnectionEvent,
                                     [MarshalAs(UnmanagedType.U4)]
                                     UInt32 nExtendedErrorCode,
-                                    byte[] lpstrInfoMessage
+                                    [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] byte[] lpstrInfoMessage
                                     );
 
         /// <summary>

@@ -1,5 +1,6 @@
 using Adapter.Model;
 using Adapter.Providers.QuikIo;
+using Quik.Providers.QuikIo.Quik_4;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;

@@ -1,6 +1,5 @@
 using Adapter.Model;
 using Adapter.Providers.QuikIo;
-using Adapter.Service;
 using Quik.Providers.QuikIo.Quik_5;
 using System;
 using Result = Quik.Providers.QuikIo.Quik_5.Trans2Quik.Result;

@@ -17,7 +17,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_5
         /// The info message arrives as a raw byte buffer, so receivers convert it with
         /// ByteToString, which stops at the first zero byte.
         /// </summary>
-        public delegate void connection_status_callback(Int32 nConnectionEvent, UInt32 nExtendedErrorCode, byte[] lpstrInfoMessage);
+        public delegate void connection_status_callback(Int32 nConnectionEvent, UInt32 nExtendedErrorCode, [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] byte[] lpstrInfoMessage);
 
         /// <summary>
         /// The reply message is marshalled as an ANSI string, while the descriptor stays a raw

@@ -145,13 +145,13 @@ internal class QuikTerminal6: AbstractEventHandlers
             switch (nConnectionEvent)
             {
                 // Events not listed here leave IsConnected unchanged.
-                case (int)Trans2Quik.Result.QUIK_DISCONNECTED:
+                case Trans2Quik6Bit64.TRANS2QUIK_QUIK_DISCONNECTED:
                     this.IsConnected = false;
                     break;
-                case (int)Trans2Quik.Result.DLL_DISCONNECTED:
+                case Trans2Quik6Bit64.TRANS2QUIK_DLL_DISCONNECTED:
                     this.IsConnected = false;
                     break;
-                case (int)Trans2Quik.Result.QUIK_CONNECTED:
+                case Trans2Quik6Bit64.TRANS2QUIK_QUIK_CONNECTED:
                     this.IsConnected = true;
                     break;
             }
@@ -174,15 +174,15 @@ internal class QuikTerminal6: AbstractEventHandlers
         OnTransStatus(Trans2Quik6Bit64.ResultToString(nTransactionResult & 0xFF), (int)(uint)dwTransId, nOrderNum, TransactionReplyMessage);
 
         // Only these three results change IsConnected. Any other reply leaves it as it was.
-        switch ((Trans2Quik.Result)nTransactionResult)
+        switch (nTransactionResult)
         {
-            case Trans2Quik.Result.SUCCESS:
+            case Trans2Quik6Bit64.TRANS2QUIK_SUCCESS:
                 this.IsConnected = true;
                 break;
-            case Trans2Quik.Result.QUIK_NOT_CONNECTED:
+            case Trans2Quik6Bit64.TRANS2QUIK_QUIK_NOT_CONNECTED:
                 this.IsConnected = false;
                 break;
-            case Trans2Quik.Result.DLL_NOT_CONNECTED:
+            case Trans2Quik6Bit64.TRANS2QUIK_DLL_NOT_CONNECTED:
                 this.IsConnected = false;
                 break;
         }

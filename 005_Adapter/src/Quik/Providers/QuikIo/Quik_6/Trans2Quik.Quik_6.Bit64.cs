@@ -37,7 +37,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_6
     public const int TRANS2QUIK_WRONG_INPUT_PARAMS = 14; //Неверные входные параметры функции
 
     // callback ответа функций SET_CONNECTION_STATUS_CALLBACK или TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK
-    public delegate void connection_status_callback(int nConnectionEvent,	uint nExtendedErrorCode, byte[] lpstrInfoMessage);
+    public delegate void connection_status_callback(int nConnectionEvent,	uint nExtendedErrorCode, [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] byte[] lpstrInfoMessage);
     // callback ответа функций SET_TRANSACTIONS_REPLY_CALLBACK или TRANS2QUIK_SET_TRANSACTIONS_REPLY_CALLBACK
     public delegate void transaction_reply_callback(int nTransactionResult, int nTransactionExtendedErrorCode, int nTransactionReplyCode, 
                                                     uint dwTransId, UInt64 dOrderNum, [MarshalAs(UnmanagedType.LPStr)] string TransactionReplyMessage, IntPtr pTransReplyDescriptor);

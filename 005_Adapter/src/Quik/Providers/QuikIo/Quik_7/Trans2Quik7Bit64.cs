@@ -159,7 +159,7 @@ public static class Trans2Quik7Bit64
     public delegate void connection_status_callback(
             int             nConnectionEvent, 
             uint            nExtendedErrorCode, 
-            byte[]          lpstrInfoMessage);
+            [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] byte[]          lpstrInfoMessage);
 
 
     // Объявление делегата для callback-функции транзакции (соответствует прототипу в Win32,

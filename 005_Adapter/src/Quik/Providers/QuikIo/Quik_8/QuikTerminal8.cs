@@ -25,14 +25,14 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_8
 
         public string Key = "";
         public string Path = "";
-        Data.Data data;
+        Data data;
 
         bool _is64bit;
         byte[] EMsg = new byte[50];
         UInt32 EMsgSz = 50;
         Int32 rez = -1;
 
-        public QuikTerminal8(string key, Data.Data data)
+        public QuikTerminal8(string key, Data data)
         {
             Key = key;
             IsConnected = false;

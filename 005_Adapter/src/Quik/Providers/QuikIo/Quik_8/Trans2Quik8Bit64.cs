@@ -70,7 +70,7 @@ public static class Trans2Quik8Bit64
     /// The delegate must stay reachable for as long as the library can call it, or the callback
     /// pointer handed to native code goes stale.
     /// </summary>
-    public delegate void connection_status_callback(Int32 nConnectionEvent, UInt32 nExtendedErrorCode, byte[] lpstrInfoMessage);
+    public delegate void connection_status_callback(Int32 nConnectionEvent, UInt32 nExtendedErrorCode, [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] byte[] lpstrInfoMessage);
 
     /// <summary>
     /// These reply accessors return pointers to native ANSI strings owned by the library; read them

@@ -1,4 +1,3 @@
-using Adapter.Data;
 using Adapter.Model;
 using Adapter.Providers.QuikIo;
 using Quik.Providers.QuikIo.Quik_9;
@@ -28,7 +27,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
 
         public string Key = "";
         public string Path = "";
-        Data.Data data;
+        Data data;
 
         bool _is64bit;
         /// <summary>
@@ -39,7 +38,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
         UInt32 EMsgSz = 50;
         Int32 rez = -1;
 
-        public QuikTerminal9(string key, Data.Data data)
+        public QuikTerminal9(string key, Data data)
         {
             Key = key;
             IsConnected = false;

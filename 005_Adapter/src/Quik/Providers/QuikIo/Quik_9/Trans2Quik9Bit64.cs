@@ -34,7 +34,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
         /// The native side passes lpstrInfoMessage as a byte array, which ByteToString cuts at the
         /// first zero byte.
         /// </summary>
-        public delegate void connection_status_callback(Int32 nConnectionEvent, UInt32 nExtendedErrorCode, Byte[] lpstrInfoMessage);
+        public delegate void connection_status_callback(Int32 nConnectionEvent, UInt32 nExtendedErrorCode, [MarshalAs(UnmanagedType.LPArray, SizeConst = 256)] Byte[] lpstrInfoMessage);
         public delegate void transaction_reply_callback(Int32 nTransactionResult, Int32 nTransactionExtendedErrorCode, Int32 nTransactionReplyCode, UInt32 dwTransId, UInt64 dOrderNum, [MarshalAs(UnmanagedType.LPStr)] string TransactionReplyMessage, IntPtr pTransReplyDescriptor);
         #endregion
         

@@ -1,0 +1,11 @@
+using BelbeNor.Table.TableClass;
+
+namespace Adapter.Quik.Model.Tables
+{
+    /// <summary>
+    /// Сделка: строка DDE-таблицы deallist
+    /// </summary>
+    public class DealModel : Deal
+    {
+    }
+}
