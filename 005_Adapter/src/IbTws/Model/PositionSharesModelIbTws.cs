@@ -10,8 +10,6 @@ namespace Adapter.IbTws.Model
     /// </summary>
     public class PositionSharesModelIbTws : ViewModelBase, IPositionSymbol
     {
-        public EnumPosLot PosLot { get; set; }
-
         /// <summary>
         /// Время последнего обновления.
         /// </summary>
