@@ -10,12 +10,13 @@ namespace Adapter.IbTws.Model
     /// </summary>
     public class PositionSharesModelIbTws : ViewModelBase, IPositionSymbol
     {
-        public EnumPosLot PosLot { get; set; }
-
         /// <summary>
         /// Время последнего обновления.
         /// </summary>
         public DateTime LastTimeUpdate { get; set; }
+
+        /// <inheritdoc cref="IPositionSymbol.PosLot" />
+        public EnumPosLot PosLot { get; set; }
 
         /// <inheritdoc cref="IPositionSymbol.NameSymbol" />
         public string NameSymbol
