@@ -83,5 +83,36 @@ namespace BackEnd.Tests
                 trCon.Disconnect();
             }
         }
+
+        [Fact]
+        public void RestingOrderAndStopOrderAreCancelled()
+        {
+            var trCon = Connected("demo", out _);
+            try
+            {
+                var order = new ParamOfTransactionModel
+                {
+                    TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR",
+                    ClientCode = "C00001", Account = "C00001", Price = 260.00, Quantity = 1
+                };
+                string id = trCon.TransactionOrder(order);
+                Wait(() => trCon.BaseTable.OrdersList.Any(o => o.Price == 260.00 && o.Status == EnumOrderStatus.Active));
+                trCon.TransactionOrder(new ParamOfTransactionModel { TypeOrder = EnumTypeTransaction.KillOrder, ClassCode = "TQBR", Symbol = "SBER", ClientCode = "C00001", OrderIdForKill = id });
+                Wait(() => trCon.BaseTable.OrdersList.Any(o => o.Price == 260.00 && o.Status == EnumOrderStatus.Cancel));
+
+                string stopId = trCon.TransactionOrder(new ParamOfTransactionModel
+                {
+                    TypeOrder = EnumTypeTransaction.StopLimit, Operation = EnumOperation.Sell, Symbol = "SBER", ClassCode = "TQBR",
+                    ClientCode = "C00001", Account = "C00001", StopPrice = 250.00, StopPriceFilled = 249.50, Quantity = 1
+                });
+                Wait(() => trCon.BaseTable.StopsList.OfType<StopOrderTrConModel>().Any(s => s.Id == stopId && s.Status == EnumOrderStatus.Active));
+                trCon.TransactionOrder(new ParamOfTransactionModel { TypeOrder = EnumTypeTransaction.KillStopOrder, ClassCode = "TQBR", Symbol = "SBER", ClientCode = "C00001", StopOrderIdForKill = stopId });
+                Wait(() => trCon.BaseTable.StopsList.OfType<StopOrderTrConModel>().Any(s => s.Id == stopId && s.Status == EnumOrderStatus.Cancel));
+            }
+            finally
+            {
+                trCon.Disconnect();
+            }
+        }
     }
 }
