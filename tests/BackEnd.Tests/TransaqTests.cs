@@ -44,6 +44,8 @@ namespace BackEnd.Tests
             var trCon = Connected("demo", out var item);
             try
             {
+                // the security's point cost comes in <point_cost>
+                Assert.Equal(1, trCon.AllSymbols.First(a => a.Symbol == "SBER").Security.PointCost);
                 string id = trCon.TransactionOrder(new ParamOfTransactionModel
                 {
                     TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR",

@@ -668,7 +668,7 @@ namespace Adapter.TransaqConnector.Logik
                                             Convert.ToInt32(tmpValue);
 
                                     }
-                                    if (name == SecuritiesEnum.pointCost.ToString())
+                                    if (name == SecuritiesEnum.point_cost.ToString())
                                     {
                                         CurrentParamModelTrCon.PointCost = tmpValue.ConvertToDoubleMy();
                                     }
@@ -2707,7 +2707,7 @@ namespace Adapter.TransaqConnector.Logik
                                             Convert.ToInt32(tmpValue);
 
                                     }
-                                    if (name == SecuritiesEnum.pointCost.ToString())
+                                    if (name == SecuritiesEnum.point_cost.ToString())
                                     {
                                         CurrentParamModelTrCon.PointCost = tmpValue.ConvertToDoubleMy();
                                     }
@@ -3685,7 +3685,7 @@ namespace Adapter.TransaqConnector.Logik
             decimals,
             minstep,
             lotsize,
-            pointCost,
+            point_cost,
             opmask,
             usercredit,
             bymarket,

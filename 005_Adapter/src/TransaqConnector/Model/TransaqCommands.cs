@@ -120,11 +120,11 @@ namespace Adapter.TransaqConnector.Model
         public string GetUnionPortfolio(string union)
         {
             return "<command id=\"get_mc_portfolio\" " +
-                   "union=" + union +
-                   " registers=" + false +
-                   " depo=" + false +
-                   " currency=" + false +
-                   " asset=" + false +
+                   "union=\"" + union + "\"" +
+                   " registers=\"false\"" +
+                   " depo=\"false\"" +
+                   " currency=\"false\"" +
+                   " asset=\"false\"" +
                    "/>";
         }
 
