@@ -338,10 +338,9 @@ namespace Adapter.Quik.Providers.QuikIo
 							if (t2QItemAccountsPair.ClientCode == paramOfTransaction.ClientCode &&
 							    t2QItemAccountsPair.Account == paramOfTransaction.Account)
 							{
-								isFindAccount = true;
-								// If the matching terminal is not connected to its server, nothing
-								// is sent, but the account still counts as found and no "-1" is
-								// set.
+								// A terminal not connected to its server sends nothing and does not
+								// count as found, so the caller gets "-1".
+								isFindAccount |= _data.T2QItems[c].IsConnTerminalToSever;
 								if (i == 0 && _data.T2QItems[c].IsConnTerminalToSever)
 									TransQuikItems0.SendOrder(paramOfTransaction);
 								if (i == 1 && _data.T2QItems[c].IsConnTerminalToSever)
