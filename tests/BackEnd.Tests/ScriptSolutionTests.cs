@@ -33,7 +33,8 @@ namespace BackEnd.Tests
             for (int i = 0; i < C.Length; i++)
             {
                 s.CloseSeries.Add(C[i]); s.HighSeries.Add(H[i]); s.LowSeries.Add(L[i]); s.OpenSeries.Add(C[i]);
-                s.Volume.Add(V[i]);
+                s.Volume.Add(V[i]); s.VolBuy.Add(V[i]); s.VolSell.Add(50);
+                s.DateTimeCandle.Add(new DateTime(2024, 1, 1, 10, 0, 0).AddHours(i < 5 ? i : 24 + i));
                 s.MedianSeries.Add((H[i] + L[i]) / 2); s.TypicalSeries.Add((H[i] + L[i] + C[i]) / 3);
             }
             return s;
@@ -136,6 +137,162 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void AtrAndRsiQuik_Period3_WilderAverages()
+        {
+            // True ranges 3,2,2,3,3,3,3,4,5,2: first ATR is their mean over 3 bars, then (prev*2 + TR)/3.
+            // RSI: up and down moves averaged the same way from bar 3; 100 * up / (up + down).
+            var atr = Line("Atr", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            var rsi = Line("Rsi", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            new IndiAtr().Calculation(Series(), new List<SettingLines> { atr });
+            new IndiRsiQuik().Calculation(Series(), new List<SettingLines> { rsi });
+            Assert.Equal(3.220241, Last(atr), 5);
+            Assert.Equal(61.296509, Last(rsi), 5);
+        }
+
+        [Fact]
+        public void CciAndMoneyFlow_Period3_OnTypicalPrice()
+        {
+            // Typical prices of bars 7..9: 15, 16.3333, 15; CCI = (15 - 15.4444) / (0.015 * 0.5926).
+            // MFI: money flow of the rising bars 7 and 8 (4500 + 1633.33) against falling bar 9 (3000).
+            var cci = Line("Cci", EnumMethodCalcultaion.Simple, EnumPriceSeries.Typical, Period(3));
+            var mfi = Line("Mfi", EnumMethodCalcultaion.Simple, EnumPriceSeries.Typical, Period(3));
+            new IndiCci().Calculation(Series(), new List<SettingLines> { cci });
+            new IndiMoneyFlowIndex().Calculation(Series(), new List<SettingLines> { mfi });
+            Assert.Equal(-50, Last(cci), 5);
+            Assert.Equal(67.153285, Last(mfi), 5);
+        }
+
+        [Fact]
+        public void AwesomeAndAccelerationOscillators_OnMedianPrice()
+        {
+            // Median prices of bars 6..9: 13.5, 15, 16.5, 15; SMA(2) 15.75 - SMA(4) 15.
+            var line = Line("Ao", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, ("ShortPeriod", 2), ("LongPeirod", 4));
+            new IndiAo().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(0.75, Last(line), 6);
+            // AC: AO minus its SMA(2): 0.75 - (0.875 + 0.75) / 2.
+            var ac = Line("Ac", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, ("ShortPeriod", 2), ("LongPeirod", 4));
+            new IndiAc().Calculation(Series(), new List<SettingLines> { ac });
+            Assert.Equal(-0.0625, Last(ac), 6);
+        }
+
+        [Theory]
+        [InlineData("All", 1300)]   // buy minus sell volume over all bars
+        [InlineData("Daily", 650)]  // bars 5..9 are on the second day
+        public void CumulVolume_SumsBuyMinusSellVolumeOverThePeriod(string type, double expected)
+        {
+            var line = Line("CumulVolume", 0, 0);
+            line.LineParam.Add(new SettingLineParam { NameControl = "Type", ValueString = type });
+            new IndiCumulVolume().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(expected, Last(line));
+        }
+
+        [Fact]
+        public void AdxAndDiPlus_Period3_DirectionalMovesOverTrueRange()
+        {
+            // +DM/TR*100 of bars 7..9: 50, 40, 0, so DI+ = 30 and DI- = 0 (no down move there);
+            // DX of bars 7..9: 55.56, 45.95, 100, ADX = 67.167.
+            var adx = new List<SettingLines> { Line("Adx", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)),
+                Line("DIPlus", 0, 0), Line("DIMinus", 0, 0) };
+            var diPlus = Line("DiPlus", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            new IndiAdx().Calculation(Series(), adx);
+            new IndiDiPlus().Calculation(Series(), new List<SettingLines> { diPlus });
+            Assert.Equal(30, Last(adx[1]), 6);
+            Assert.Equal(0, Last(adx[2]), 6);
+            Assert.Equal(67.167167, Last(adx[0]), 5);
+            Assert.Equal(30, Last(diPlus));
+        }
+
+        [Fact]
+        public void Macd_PercentDifferenceOfAverages_SignalAndHistogram()
+        {
+            // Last bar: SMA(2) 15.5 against SMA(4) 14.75 is 5.084746 %; the signal is the SMA(3) of
+            // 1.818182, 6.896552, 5.084746; the histogram is their difference.
+            var lines = new List<SettingLines>
+            {
+                Line("Macd", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, ("ShortPeriod", 2), ("LongPeirod", 4)),
+                Line("SignalLine", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)),
+                Line("MacdHistogramm", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close)
+            };
+            lines[0].NameLine = "Macd"; lines[1].NameLine = "SignalLine"; lines[2].NameLine = "MACD histogramm";
+            new IndiMacd().Calculation(Series(), lines);
+            Assert.Equal(5.084746, Last(lines[0]), 6);
+            Assert.Equal(4.599827, Last(lines[1]), 5);
+            Assert.Equal(0.484919, Last(lines[2]), 5);
+        }
+
+        [Fact]
+        public void Trix_Period3_ChangeOfTripleAverage()
+        {
+            // Triple SMA(3) of the closes: 13.3333 at bar 8 and 14 at bar 9, a 5 % change.
+            var line = Line("Trix", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            new IndiTrix().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(5, Last(line), 6);
+        }
+
+        [Fact]
+        public void Ichimoku_TenkanAndKijun_MidpointsOfTheRange()
+        {
+            // Tenkan over bars 7..9: (19 + 13) / 2; Kijun over bars 5..9: (19 + 12) / 2.
+            var lines = new List<SettingLines>
+            {
+                Line("Tenkan", 0, 0, Period(3)), Line("Kijun", 0, 0, Period(5)),
+                Line("Senkou Span1", 0, 0, Period(5), ("HorizontalShift", 2)), Line("Senkou Span2", 0, 0)
+            };
+            lines[0].NameLine = "Tenkan"; lines[1].NameLine = "Kijun"; lines[2].NameLine = "Senkou"; lines[3].NameLine = "Senkou Span2";
+            new IndiIchimoku().Calculation(Series(), lines);
+            Assert.Equal(16, Last(lines[0]));
+            Assert.Equal(15.5, Last(lines[1]));
+        }
+
+        [Fact]
+        public void VolBuySell_CopiesBuyAndSellVolume()
+        {
+            var buy = Line("VolBuy", 0, 0);
+            var sell = Line("VolSell", 0, 0);
+            new IndiVolBuySell().Calculation(Series(), new List<SettingLines> { buy, sell });
+            Assert.Equal(V, buy.PriceSeriesSource);
+            Assert.All(sell.PriceSeriesSource, v => Assert.Equal(50, v));
+        }
+
+        [Fact]
+        public void Osma_AbsoluteDifferenceOfAverages_SignalAndHistogram()
+        {
+            // Last bar: SMA(2) 15.5 - SMA(4) 14.75 = 0.75; signal SMA(3) of 0.25, 1, 0.75.
+            var macd = Line("MacdLine", 0, EnumPriceSeries.Close, ("ShortPeriod", 2), ("ShortMethod", 0), ("LongPeirod", 4), ("LongMethod", 0));
+            macd.LineParam[1].ValueString = macd.LineParam[3].ValueString = "Simple";
+            var lines = new List<SettingLines> { macd, Line("SignalLine", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("OsmaHist", 0, 0) };
+            new IndiOsma().Calculation(Series(), lines);
+            Assert.Equal(0.75, Last(lines[0]), 6);
+            Assert.Equal(0.666667, Last(lines[1]), 5);
+            Assert.Equal(0.083333, Last(lines[2]), 5);
+        }
+
+        [Fact]
+        public void Ama_Period3_AdaptsTheSmoothingToTheEfficiencyRatio()
+        {
+            // Seeded with the close of bar 2; then AMA += (ER * (2/3 - 2/31) + 2/31)^2 * (C - AMA),
+            // ER = |C[i] - C[i-3]| / sum of |bar-to-bar changes| over 3 bars.
+            var line = Line("Ama", 0, EnumPriceSeries.Close, ("AmaPeriod", 3), ("FaseEmaPeriod", 2), ("SlowEmaPeriod", 30));
+            new IndiAma().Calculation(Series(), new List<SettingLines> { line });
+            Assert.Equal(13.43807, Last(line), 5);
+        }
+
+        [Fact]
+        public void Fractals_Window3_KeepTheLastFractalAndMarkWhereItIsFound()
+        {
+            // Highs 12,12,13,13,14,16,15,17,19,16: the last up fractal is bar 5 (16), found at bar 7;
+            // lows 9,10,11,10,11,13,12,13,14,14: the last down fractal is bar 6 (12), found at bar 8.
+            var lines = new List<SettingLines> { Line("UpFractal", 0, EnumPriceSeries.High, Period(3)),
+                Line("DownFractal", 0, EnumPriceSeries.Low, Period(3)), Line("UpDotFractal", 0, 0), Line("DownDotFractal", 0, 0) };
+            new IndiFractals().Calculation(Series(), lines);
+            Assert.Equal(16, Last(lines[0]));
+            Assert.Equal(12, Last(lines[1]));
+            Assert.Equal(16, lines[2].PriceSeriesSource[7]);
+            Assert.Equal(0, Last(lines[2]));
+            Assert.Equal(12, lines[3].PriceSeriesSource[8]);
+        }
+
+        [Fact]
         public void ChaikinVolatility_Period3_ChangeOfAveragedRange()
         {
             // Ranges 3,3,3 at bars 4..6 and 4,5,2 at bars 7..9: (11/3 - 3) / 3 * 100.
@@ -145,11 +302,15 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void AccumulationDistribution_SumsCloseLocationTimesVolume()
+        public void AccumulationDistributionAndChaikinOscillator()
         {
             var line = Line("Ad", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close);
             new IndiAd().Calculation(Series(), new List<SettingLines> { line });
             Assert.Equal(-186.666667, Last(line), 5);
+            // Chaikin oscillator: SMA(2) - SMA(4) of that line at the last bar, -186.67 - -176.67.
+            var osc = Line("ChaikinOscillator", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, ("ShortPeriod", 2), ("LongPeirod", 4));
+            new IndiChaikinOscillator().Calculation(Series(), new List<SettingLines> { osc });
+            Assert.Equal(-10, Last(osc), 6);
         }
     }
 
