@@ -1,0 +1,48 @@
+namespace Connector.Enums
+{
+    /// <summary>
+    /// Exchange and broker names: each connector's NameUserAdapter.
+    /// </summary>
+    public enum ExchangeName
+    {
+        Binance,
+        Bybit,
+        Kucoin,
+        Okx,
+        Bitfinex,
+        HTX,
+        Bittrex,
+        Gateio,
+        Mexc,
+        BitMart,
+        Bitget,
+        BingX,
+        Phemex,
+        HitBtc,
+        Bitmex,
+        Commex,
+        Freedom,
+        Tinkoff
+    }
+
+    /// <summary>
+    /// Connector mode (setting ConnectorMode): market data only, or with the account.
+    /// </summary>
+    public enum ConnectionType
+    {
+        Public,
+        Private
+    }
+
+    /// <summary>
+    /// Market of the account (setting TypeAccount).
+    /// </summary>
+    public enum CryptoMarketType
+    {
+        Spot,
+        Margin,
+        Futures,
+        CoinM,
+        Option
+    }
+}
