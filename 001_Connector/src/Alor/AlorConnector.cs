@@ -560,7 +560,7 @@ public class AlorConnector : AbstractTerminal
 		string orderIdInEts = Guid.NewGuid().ToString();
 		if (connector.Value.Rest.IsPrivate)
 		{
-			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.New)
+			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
 			{
 				if (!paramOfTransaction.IsMarketOrder)
 				{
@@ -580,7 +580,7 @@ public class AlorConnector : AbstractTerminal
 				}
 			}
 
-			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Cancel)
+			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
 			{
 				// OrderNumberForKill must be convertible to Int64; Convert throws on any other
 				// text.

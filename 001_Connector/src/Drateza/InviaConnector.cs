@@ -523,7 +523,7 @@ namespace Connector.Drateza
             string clientOrderId = Guid.NewGuid().ToString();
             if (paramWrapper.Value.Rest.IsPrivate)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.CREATE_ORDER)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     if (!paramOfTransaction.IsMarketOrder)
                     {
@@ -544,7 +544,7 @@ namespace Connector.Drateza
                     }
                 }
 
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KILL_ORDER)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     // The order number must be a numeric string; Convert.ToInt64 throws on any
                     // other text.

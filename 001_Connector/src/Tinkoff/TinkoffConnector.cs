@@ -660,7 +660,7 @@ namespace Connector.Tinkoff
                     // the asynchronous request finishes, so the return value does not confirm
                     // acceptance.
                     string numberGuid = Guid.NewGuid().ToString();
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.ORDER)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         if (!paramOfTransaction.IsMarketOrder)
                         {
@@ -676,7 +676,7 @@ namespace Connector.Tinkoff
                     }
                     // A kill request still returns a fresh GUID, not the number of the order being
                     // cancelled.
-                    if (paramOfTransaction.TypeOrder==EnumTypeTransaction.KILL_ORDER)
+                    if (paramOfTransaction.TypeOrder==EnumTypeTransaction.KillOrder)
                     {
                         item.Value.CancelOrderAsync(paramOfTransaction.OrderNumberForKill);
                     }

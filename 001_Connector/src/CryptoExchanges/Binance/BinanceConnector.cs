@@ -664,7 +664,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
         {
             if (connector.Key.IsPrivateConnect)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.PostNew)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     // The client order id joins UTC ticks with a per-connector counter, so two
                     // orders in the same tick still get different ids. The counter moves only
@@ -739,7 +739,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
 
                 // Cancel needs a numeric order number; a non-numeric OrderNumberForKill makes
                 // Convert.ToInt64 throw.
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     connector.Value.CancelOrderAsync(paramOfTransaction.Symbol, Convert.ToInt64(paramOfTransaction.OrderNumberForKill));
                 }

@@ -671,7 +671,7 @@ namespace Connector.CryptoExchanges.BingX
 
             if (connectors.Rest.IsPrivate())
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.New)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     // The client order id carries the side as a "b_" or "s_" prefix, then a GUID
                     // with '-' replaced by '_'. The same id is returned to the caller whether or
@@ -787,7 +787,7 @@ namespace Connector.CryptoExchanges.BingX
                     return orderId;
                 }
                 // After a cancel is issued, execution falls through to the final return of "0".
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Cancel)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     if (connectors.Rest.GetTypeMarket() == BingXTypeMarket.Futures)
                     {

@@ -690,7 +690,7 @@ namespace Connector.CryptoExchanges.BitMart
                         x.Symbol.Equals(paramOfTransaction.Symbol) &&
                         x.ClassCode == $"BitMart ({BitMartTypeMarket.Spot})");
 
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Limit)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         // The client order id is a GUID without dashes, 32 hex characters. It is
                         // returned to the caller even when no order was sent, for example when the
@@ -725,7 +725,7 @@ namespace Connector.CryptoExchanges.BitMart
                         return clOrdID;
                     }
 
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill && instrument != null)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder && instrument != null)
                     {
                         connector.Value?.CancelOrderAsync(instrument.ShortName, paramOfTransaction.OrderIdForKill);
                     }

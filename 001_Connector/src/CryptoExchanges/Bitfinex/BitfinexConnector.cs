@@ -547,7 +547,7 @@ public class BitfinexConnector : AbstractTerminal
         {
             if (item.Key.IsPrivateConnect)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.OpenOrder)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     // The client order number is the first four bytes of a new GUID read as an
                     // Int32, made non-negative by Math.Abs. Note that Math.Abs throws
@@ -594,7 +594,7 @@ public class BitfinexConnector : AbstractTerminal
                     return orderNumber.ToString();
 
                 }
-                else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.DeleteOrder)
+                else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     // OrderNumberForKill must parse as Int64; Convert throws on text that is not
                     // numeric. Cancel requests fall through and return "0".

@@ -684,7 +684,7 @@ public class BitgetConnector : AbstractTerminal
 
             if (connector.Key.IsPrivateConnect)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Send)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     var clientGuid = Guid.NewGuid().ToString();
 
@@ -739,7 +739,7 @@ public class BitgetConnector : AbstractTerminal
                     return clientGuid;
                 }
 
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Cancel)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     if (tick != null)
                     {

@@ -603,7 +603,7 @@ namespace Connector.CryptoExchanges.Bitmex
 
             if (position.Value.Rest.IsPrivate())
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Open)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     string orderId = Guid.NewGuid().ToString();
                     if (!paramOfTransaction.IsMarketOrder)
@@ -649,7 +649,7 @@ namespace Connector.CryptoExchanges.Bitmex
 
                     return orderId;
                 }
-                else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Cancel)
+                else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     if (position.Value.Rest.GetTypeMarket() == BitmexTypeMarket.Futures)
                     {

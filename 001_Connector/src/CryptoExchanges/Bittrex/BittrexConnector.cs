@@ -614,7 +614,7 @@ public class BittrexConnector : AbstractTerminal
 
                 _counterTransaction++;
                 return orderId;
-            case EnumTypeTransaction.KillLimitOrder:
+            case EnumTypeTransaction.KillOrder:
                 // Cancellation returns "0" like any non-new-order request. The caller gets no
                 // order id back for a cancel.
                 kp.Value.CancelOrderAsync(paramOfTransaction.OrderNumberForKill);

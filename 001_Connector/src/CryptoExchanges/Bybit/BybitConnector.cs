@@ -500,7 +500,7 @@ namespace Connector.CryptoExchanges.Bybit
             {
                 if (connector.Key.IsPrivateConnect)
                 {
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.TransactionNew)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         // The GUID is sent as the client order id and returned to the caller. It
                         // is registered in BybitTransaction before placing, so exchange updates
@@ -596,7 +596,7 @@ namespace Connector.CryptoExchanges.Bybit
                         return message;
                     }
                     //Заявка на удаление
-                    else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.TransactionKill)
+                    else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                     {
                         connector.Value.CancelOrderAsync(paramOfTransaction.Symbol, paramOfTransaction.OrderNumberForKill);
                     }

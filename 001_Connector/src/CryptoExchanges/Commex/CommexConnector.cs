@@ -690,7 +690,7 @@ namespace Connector.CryptoExchanges.Commex
 
             if (pair.Value.Rest.IsPrivate())
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Transaction)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     // This client id is generated before sending and is returned to the caller.
                     // The placement call is not awaited, so the id comes back whether or not the

@@ -521,7 +521,7 @@ namespace Connector.CryptoExchanges.FTX
             {
                 if (connector.Key.Key == paramOfTransaction.Account && connector.Key.SecretKey == paramOfTransaction.ClientCode)
                 {
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewTransaction)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         var orderSide = paramOfTransaction.Operation == EnumOperation.Sell ? OrderSide.Sell : OrderSide.Buy;
                         // Id combines UTC ticks with a running counter, for example

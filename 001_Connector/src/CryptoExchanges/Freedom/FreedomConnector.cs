@@ -578,7 +578,7 @@ namespace Connector.CryptoExchanges.Freedom
 
             if (kvp.Value != null)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Order) // Заявка
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder) // Заявка
                 {
                     if (!paramOfTransaction.IsMarketOrder) // Лимитная заявка
                     {

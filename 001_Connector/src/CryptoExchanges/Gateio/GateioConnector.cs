@@ -695,7 +695,7 @@ namespace Connector.CryptoExchanges.Gateio
             {
                 if (connector.Key.IsPrivateConnect)
                 {
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KeepOrder)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         // The client id is "t-" plus the UTC tick count, so two orders sent within
                         // the same tick get the same id.

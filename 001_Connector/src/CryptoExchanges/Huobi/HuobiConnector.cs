@@ -488,7 +488,7 @@ namespace Connector.CryptoExchanges.Huobi
 			{
 				if (dataCon.Key.IsPrivateConnect)
 				{
-					if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Create)
+					if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
 					{
 						// Spot orders are identified by this client code: "Huobi-" + UTC ticks +
 						// "-" + counter. The counter keeps two orders placed in the same tick
@@ -588,7 +588,7 @@ namespace Connector.CryptoExchanges.Huobi
 						}
 						#endregion Выставляем заявку
 					}
-					else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill)
+					else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
 					{
 						#region Снимаем заявку
 						// Cancellation needs a numeric order number; Convert.ToInt64 throws if

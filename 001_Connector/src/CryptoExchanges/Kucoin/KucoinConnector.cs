@@ -618,7 +618,7 @@ namespace Connector.CryptoExchanges.Kucoin
             {
                 if (connector.Key.IsPrivateConnect)
                 {
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Order)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         // The tag combines the adapter name, the UTC ticks and a running counter,
                         // so two orders sent in the same tick still get different tags.
@@ -682,7 +682,7 @@ namespace Connector.CryptoExchanges.Kucoin
                         return tag;
                     }
 
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                     {
                         connector.Value.CancelOrderAsync(GetSymbolShortName(paramOfTransaction), paramOfTransaction.OrderNumberForKill);
                     }

@@ -836,7 +836,7 @@ namespace Connector.CryptoExchanges.Mexc
                     return "0";
                 }
 
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.OTransaction)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     // This client ID is returned to the caller before the exchange answers,
                     // because PlaceOrderAsync is not awaited. Placement errors therefore do not
@@ -873,7 +873,7 @@ namespace Connector.CryptoExchanges.Mexc
 
                     return id;
                 }
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillTransaction)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     // The cancel is fire-and-forget, and "0" is returned whether or not it
                     // succeeds.

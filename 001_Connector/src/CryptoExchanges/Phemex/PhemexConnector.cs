@@ -772,7 +772,7 @@ namespace Connector.CryptoExchanges.Phemex
 
             if (curCon.Value.Rest.IsPrivate())
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Order)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     var id = Guid.NewGuid().ToString();
                     if (!paramOfTransaction.IsMarketOrder && !paramOfTransaction.IsPostOnly)
