@@ -285,7 +285,7 @@ public class AlorConnector : AbstractTerminal
 					BaseMon.Raise_ConnectionResultEvent();
 					// SendMes is cleared so that a later error is reported again through
 					// ConnectError.
-					CommonLogic._commonFunction.Alert(EnumNotice.Connected);
+					CommonLogic._commonFunction.Alert(EnumNotice.Connect);
 				}
 			}
 		}
@@ -413,7 +413,7 @@ public class AlorConnector : AbstractTerminal
 
 			if (flagSend)
 			{
-				CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+				CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 			}
 
 			IsConnect = false;
@@ -459,7 +459,7 @@ public class AlorConnector : AbstractTerminal
 				}
 
 				BaseMon.Raise_ConnectionResultEvent();
-				CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+				CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 				IsConnect = false;
 			}
 
@@ -533,7 +533,7 @@ public class AlorConnector : AbstractTerminal
 	{
 		return new List<EnumTimeFrameDownLoad>
 		{
-			EnumTimeFrameDownLoad.Min1,
+			EnumTimeFrameDownLoad.Minutes1,
 			EnumTimeFrameDownLoad.Day,
 			EnumTimeFrameDownLoad.Week,
 			EnumTimeFrameDownLoad.Month,

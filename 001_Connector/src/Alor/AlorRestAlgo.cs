@@ -140,7 +140,7 @@ namespace Connector.Alor
             var timeEnd = dateEnd;
             // One-minute candles are requested in three-month windows; every other timeframe is
             // fetched in a single request covering the whole range.
-            if (timeFrame == EnumTimeFrameDownLoad.m1)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
             {
                 // The first window always spans three months, even when dateEnd is earlier, so the
                 // first request can reach past the requested end.
@@ -226,13 +226,13 @@ namespace Connector.Alor
                     return EnumOrderStatus.Active;
 
                 case AlorOrderStatus.Canceled:
-                    return EnumOrderStatus.Canceled;
+                    return EnumOrderStatus.Cancel;
 
                 case AlorOrderStatus.Filled:
-                    return EnumOrderStatus.Matched;
+                    return EnumOrderStatus.Performed;
 
                 case AlorOrderStatus.Rejected:
-                    return EnumOrderStatus.Denied;
+                    return EnumOrderStatus.Rejected;
 
                 default:
                     return EnumOrderStatus.Active;

@@ -188,7 +188,7 @@ public class AlorSocketAlgo
 						_abstractTerminal.QueueOrders.Enqueue(new Orders()
 						{
 							Status = userOrder.Status == global::Alor.Net.Objects.Models.Rest.AlorOrderStatus.Cancelled ?
-								EnumOrderStatus.Canceled : EnumOrderStatus.Refused,
+								EnumOrderStatus.Cancel : EnumOrderStatus.Rejected,
 							Account = _socketService.GetToken(),
 							ClientCode = _socketService.GetAccount(),
 							UserId = userOrder.ClientOrderId ?? string.Empty,
@@ -206,7 +206,7 @@ public class AlorSocketAlgo
 					{
 						_abstractTerminal.QueueOrders.Enqueue(new Orders()
 						{
-							Status = EnumOrderStatus.Executed,
+							Status = EnumOrderStatus.Performed,
 							Account = _socketService.GetToken(),
 							ClientCode = _socketService.GetAccount(),
 							Quantity = userOrder.Quantity,

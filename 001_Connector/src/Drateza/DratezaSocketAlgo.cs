@@ -230,7 +230,7 @@ public class DratezaSocketAlgo
             {
                 _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                 {
-                    Status = userOrder.Status == DratezaOrderStatus.Filled ? EnumOrderStatus.ExecutedFully : EnumOrderStatus.Cancelled,
+                    Status = userOrder.Status == DratezaOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Cancel,
                     Account = _socketService.GetToken(),
                     ClientCode = _socketService.GetAccount(),
                     UserId = userOrder.ClientOrderId ?? string.Empty,

@@ -282,7 +282,7 @@ namespace Connector.Drateza
                         Error = "";
                         SendMes = false;
                         BaseMon.Raise_ConnectionResultEvent();
-                        CommonLogic._commonFunction.Alert(EnumNotice.Connected, null);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
                     }
                 }
                 #endregion
@@ -391,7 +391,7 @@ namespace Connector.Drateza
                 BaseMon.Raise_ConnectionResultEvent();
                 if (resultTrue)
                 {
-                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnected, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                 }
 
                 IsConnect = false;
@@ -436,7 +436,7 @@ namespace Connector.Drateza
                         }
                     }
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnected, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                     IsConnect = false;
                 }
                 SendMes = true;
@@ -501,8 +501,8 @@ namespace Connector.Drateza
         {
             return new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.Minute1, EnumTimeFrameDownLoad.Minute30,
-                EnumTimeFrameDownLoad.Hour1, EnumTimeFrameDownLoad.Hour4, EnumTimeFrameDownLoad.Day1,
+                EnumTimeFrameDownLoad.Minutes1, EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1, EnumTimeFrameDownLoad.Hour4, EnumTimeFrameDownLoad.Day,
             };
         }
 
@@ -530,7 +530,7 @@ namespace Connector.Drateza
                         // Placement is started without awaiting, so the id is returned before the
                         // exchange confirms and placement errors are not reported here.
                         paramWrapper.Value.Rest.PlaceOrderAsync(paramOfTransaction.Symbol, paramOfTransaction.ClassCode,
-                            paramOfTransaction.Operation == EnumOperation.SELL ? InviaSide.Sell : InviaSide.Buy,
+                            paramOfTransaction.Operation == EnumOperation.Sell ? InviaSide.Sell : InviaSide.Buy,
                             InviaOrderType.Limit,
                             clientOrderId, InviaTimeInForce.PostOnly, paramOfTransaction.Quantity,
                             paramOfTransaction.Price);
@@ -538,7 +538,7 @@ namespace Connector.Drateza
                     else
                     {
                         paramWrapper.Value.Rest.PlaceOrderAsync(paramOfTransaction.Symbol, paramOfTransaction.ClassCode,
-                            paramOfTransaction.Operation == EnumOperation.SELL ? InviaSide.Sell : InviaSide.Buy,
+                            paramOfTransaction.Operation == EnumOperation.Sell ? InviaSide.Sell : InviaSide.Buy,
                             InviaOrderType.Market,
                             clientOrderId, InviaTimeInForce.PostOnly, paramOfTransaction.Quantity);
                     }

@@ -140,7 +140,7 @@ namespace Connector.Drateza
             var start = dateStart;
             var end = dateEnd;
 
-            if (timeFrame == EnumTimeFrameDownLoad.Minute1)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
             {
                 // The first window is always three months long, even when dateEnd is earlier.
                 // Inside the loop the end is clamped to dateEnd only after the first request, so
@@ -238,11 +238,11 @@ namespace Connector.Drateza
                 case InviaOrderStatus.New:
                     return EnumOrderStatus.Active;
                 case InviaOrderStatus.PartiallyFilled:
-                    return EnumOrderStatus.PartiallyMatched;
+                    return EnumOrderStatus.PartMatched;
                 case InviaOrderStatus.Filled:
-                    return EnumOrderStatus.Matched;
+                    return EnumOrderStatus.Performed;
                 case InviaOrderStatus.Cancelled:
-                    return EnumOrderStatus.Canceled;
+                    return EnumOrderStatus.Cancel;
                 default:
                     return EnumOrderStatus.Active;
             }

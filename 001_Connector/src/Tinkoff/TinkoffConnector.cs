@@ -631,17 +631,17 @@ namespace Connector.Tinkoff
         {
             return new()
             {
-                EnumTimeFrameDownLoad.TimeFrame1Min,
-                EnumTimeFrameDownLoad.TimeFrame2Min,
-                EnumTimeFrameDownLoad.TimeFrame3Min,
-                EnumTimeFrameDownLoad.TimeFrame10Min,
-                EnumTimeFrameDownLoad.TimeFrame15Min,
-                EnumTimeFrameDownLoad.TimeFrame30Min,
-                EnumTimeFrameDownLoad.TimeFrameHour,
-                EnumTimeFrameDownLoad.TimeFrameHour2,
-                EnumTimeFrameDownLoad.TimeFrameHour4,
-                EnumTimeFrameDownLoad.TimeFrameDay,
-                EnumTimeFrameDownLoad.TimeFrameMonth
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes2,
+                EnumTimeFrameDownLoad.Minutes3,
+                EnumTimeFrameDownLoad.Minutes10,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour2,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Month
             };
         }
 

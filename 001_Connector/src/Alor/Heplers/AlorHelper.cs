@@ -15,11 +15,11 @@ namespace Connector.Alor.Heplers
         public static AlorKlineInterval ConvertToAlorInterval(EnumTimeFrameDownLoad timeFrame) =>
                 timeFrame switch
                 {
-                    EnumTimeFrameDownLoad.M1 => AlorKlineInterval.Minute,
-                    EnumTimeFrameDownLoad.H1 => AlorKlineInterval.Hour,
-                    EnumTimeFrameDownLoad.D1 => AlorKlineInterval.Day,
-                    EnumTimeFrameDownLoad.W1 => AlorKlineInterval.Week,
-                    EnumTimeFrameDownLoad.MN1 => AlorKlineInterval.Month,
+                    EnumTimeFrameDownLoad.Minutes1 => AlorKlineInterval.Minute,
+                    EnumTimeFrameDownLoad.Hour1 => AlorKlineInterval.Hour,
+                    EnumTimeFrameDownLoad.Day => AlorKlineInterval.Day,
+                    EnumTimeFrameDownLoad.Week => AlorKlineInterval.Week,
+                    EnumTimeFrameDownLoad.Month => AlorKlineInterval.Month,
                     _ => AlorKlineInterval.Minute,
                 };
     }

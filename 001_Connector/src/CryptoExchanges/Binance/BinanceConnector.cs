@@ -561,7 +561,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                 Error = "";
                 SendMes = false;
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.Connected, null);
+                CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
             }
         }
         catch (Exception ex)
@@ -596,7 +596,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                 }
 
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.UnConnected, null);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                 IsConnect = false;
             }
 
@@ -631,7 +631,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
 
         if (isSendMess)
         {
-            CommonLogic._commonFunction.Alert(EnumNotice.UnConnected, null);
+            CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
         }
 
         IsConnect = false;
@@ -778,14 +778,14 @@ public class BinanceConnector : Adapter.AbstractTerminal
     public override List<EnumTimeFrameDownLoad> GetTimeFramesSupplyData() => 
         new()
     {
-        EnumTimeFrameDownLoad.TimeFrame1S,
-        EnumTimeFrameDownLoad.TimeFrame1M,
-        EnumTimeFrameDownLoad.TimeFrame5M,
-        EnumTimeFrameDownLoad.TimeFrame15M,
-        EnumTimeFrameDownLoad.TimeFrame30M,
-        EnumTimeFrameDownLoad.TimeFrame60M,
-        EnumTimeFrameDownLoad.TimeFrame120M,
-        EnumTimeFrameDownLoad.TimeFrame180M
+        EnumTimeFrameDownLoad.Seconds1,
+        EnumTimeFrameDownLoad.Minutes1,
+        EnumTimeFrameDownLoad.Minutes5,
+        EnumTimeFrameDownLoad.Minutes15,
+        EnumTimeFrameDownLoad.Minutes30,
+        EnumTimeFrameDownLoad.Hour1,
+        EnumTimeFrameDownLoad.Hour2,
+        EnumTimeFrameDownLoad.Hour3
     };
 
     /// <summary>

@@ -319,7 +319,7 @@ namespace Connector.CryptoExchanges.BingX
                     Error = "";
                     SendMes = false;
                     BaseMon.Raise_ConnectionResultEvent();
-                    _ = CommonLogic._commonFunction.Alert(EnumNotice.Terminal_Connect, null);
+                    _ = CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
                 }
             }
             catch (Exception ex)
@@ -489,7 +489,7 @@ namespace Connector.CryptoExchanges.BingX
                 try
                 {
                     if (isWrong)
-                        _ = CommonLogic._commonFunction.Alert(EnumNotice.Terminal_Disconnect, null); //вывод нотификации о дисконнекте
+                        _ = CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null); //вывод нотификации о дисконнекте
                 }
                 catch (Exception ex)
                 {
@@ -567,7 +567,7 @@ namespace Connector.CryptoExchanges.BingX
                         }
                     }
                     BaseMon.Raise_ConnectionResultEvent();  // Разбудить главный поток на отправку инфы о подключении терминала
-                    _ = CommonLogic._commonFunction.Alert(EnumNotice.Terminal_Disconnect, null);
+                    _ = CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                     IsConnect = false;
                 }
                 SendMes = true;
@@ -637,15 +637,15 @@ namespace Connector.CryptoExchanges.BingX
         {
             return new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.Tick,
+                EnumTimeFrameDownLoad.Ticks,
                 EnumTimeFrameDownLoad.Minutes1,
                 EnumTimeFrameDownLoad.Minutes5,
                 EnumTimeFrameDownLoad.Minutes15,
                 EnumTimeFrameDownLoad.Minutes30,
-                EnumTimeFrameDownLoad.Minutes60,
-                EnumTimeFrameDownLoad.Days,
-                EnumTimeFrameDownLoad.Weeks,
-                EnumTimeFrameDownLoad.Years,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Week,
+                EnumTimeFrameDownLoad.Year,
                 EnumTimeFrameDownLoad.MassFromDic
             };
         }

@@ -30,16 +30,16 @@ namespace Connector.CryptoExchanges.BingX
         {
             switch (timeFrame)
             {
-                case EnumTimeFrameDownLoad.PERIOD_M1: return BingXKlineInterval.OneMinute;
-                case EnumTimeFrameDownLoad.PERIOD_M5: return BingXKlineInterval.FiveMinutes;
-                case EnumTimeFrameDownLoad.PERIOD_M15: return BingXKlineInterval.FifteenMinutes;
-                case EnumTimeFrameDownLoad.PERIOD_M30: return BingXKlineInterval.ThirtyMinutes;
-                case EnumTimeFrameDownLoad.PERIOD_H1: return BingXKlineInterval.OneHour;
-                case EnumTimeFrameDownLoad.PERIOD_H2: return BingXKlineInterval.TwoHours;
-                case EnumTimeFrameDownLoad.PERIOD_H4: return BingXKlineInterval.FourHours;                
-                case EnumTimeFrameDownLoad.PERIOD_D1: return BingXKlineInterval.OneDay;                
-                case EnumTimeFrameDownLoad.PERIOD_W1: return BingXKlineInterval.OneWeek;
-                case EnumTimeFrameDownLoad.PERIOD_MN1: return BingXKlineInterval.OneMonth;
+                case EnumTimeFrameDownLoad.Minutes1: return BingXKlineInterval.OneMinute;
+                case EnumTimeFrameDownLoad.Minutes5: return BingXKlineInterval.FiveMinutes;
+                case EnumTimeFrameDownLoad.Minutes15: return BingXKlineInterval.FifteenMinutes;
+                case EnumTimeFrameDownLoad.Minutes30: return BingXKlineInterval.ThirtyMinutes;
+                case EnumTimeFrameDownLoad.Hour1: return BingXKlineInterval.OneHour;
+                case EnumTimeFrameDownLoad.Hour2: return BingXKlineInterval.TwoHours;
+                case EnumTimeFrameDownLoad.Hour4: return BingXKlineInterval.FourHours;                
+                case EnumTimeFrameDownLoad.Day: return BingXKlineInterval.OneDay;                
+                case EnumTimeFrameDownLoad.Week: return BingXKlineInterval.OneWeek;
+                case EnumTimeFrameDownLoad.Month: return BingXKlineInterval.OneMonth;
                 // Any unmapped time frame silently becomes one minute rather than failing.
                 default:
                     return BingXKlineInterval.OneMinute;

@@ -790,7 +790,7 @@ namespace Connector.CryptoExchanges.BingX
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Done : item.Status == BingXOrderStatus.PartiallyFilled || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Fail : EnumOrderStatus.Active,
+                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : item.Status == BingXOrderStatus.PartiallyFilled || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         QuantityRemaining = item.Status == BingXOrderStatus.Filled ? 0 : item.QuantityRemaining,
@@ -828,7 +828,7 @@ namespace Connector.CryptoExchanges.BingX
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Done : item.Status == BingXOrderStatus.PartiallyFilled || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Fail : EnumOrderStatus.Active,
+                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : item.Status == BingXOrderStatus.PartiallyFilled || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         QuantityRemaining = item.Status == BingXOrderStatus.Filled ? 0 : item.QuantityRemaining,

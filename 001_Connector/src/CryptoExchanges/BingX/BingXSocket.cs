@@ -448,7 +448,7 @@ namespace Connector.CryptoExchanges.BingX
                     // because QuantityFilled is not subtracted in this branch.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = EnumOrderStatus.PutInQueue,
+                        Status = EnumOrderStatus.Active,
                         Account = _socketPrivateService.BingXSetting.Key,
                         ClientCode = _socketPrivateService.BingXSetting.SecretKey,
                         UserId = order.ClientOrderId ?? string.Empty,
@@ -468,7 +468,7 @@ namespace Connector.CryptoExchanges.BingX
                         ActionTime = order.UpdateTime,
                         ExchangeName = $"BingX (Spot)",
                         Message = $"Symbol: {order.Symbol}, " +
-                    $"Status: {EnumOrderStatus.PutInQueue}, " +
+                    $"Status: {EnumOrderStatus.Active}, " +
                     $"Number: {order.OrderId}, " +
                     $"Id: {order.ClientOrderId}, " +
                     $"Balance: {order.Quantity}, Quantity: {order.Quantity}, Operation: {order.Side}"
@@ -480,7 +480,7 @@ namespace Connector.CryptoExchanges.BingX
                     // is quantity minus filled, for example 10 minus 4 gives 6.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = EnumOrderStatus.CancelPartiallyFilled,
+                        Status = EnumOrderStatus.Cancel,
                         Account = _socketPrivateService.BingXSetting.Key,
                         ClientCode = _socketPrivateService.BingXSetting.SecretKey,
                         UserId = order.ClientOrderId ?? string.Empty,
@@ -501,7 +501,7 @@ namespace Connector.CryptoExchanges.BingX
                         ActionTime = order.UpdateTime,
                         ExchangeName = $"BingX (Spot)",
                         Message = $"Symbol: {order.Symbol}, " +
-                    $"Status: {EnumOrderStatus.CancelPartiallyFilled}, " +
+                    $"Status: {EnumOrderStatus.Cancel}, " +
                     $"Number: {order.OrderId}, " +
                     $"Id: {order.ClientOrderId}, " +
                     $"Balance: {order.Quantity}, Quantity: {order.Quantity}, Operation: {order.Side}"
@@ -533,7 +533,7 @@ namespace Connector.CryptoExchanges.BingX
                     // PutInQueue. UserId is not null-coalesced in this branch, unlike the others.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = order.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Matched : EnumOrderStatus.PutInQueue,
+                        Status = order.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
                         Account = _socketPrivateService.BingXSetting.Key,
                         ClientCode = _socketPrivateService.BingXSetting.SecretKey,
                         OrderId = $"{order.OrderId}",
@@ -553,7 +553,7 @@ namespace Connector.CryptoExchanges.BingX
                         ActionTime = order.UpdateTime,
                         ExchangeName = $"BingX (Spot)",
                         Message = $"Symbol: {order.Symbol}, " +
-                    $"Status: {(order.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Matched : EnumOrderStatus.PutInQueue)}, " +
+                    $"Status: {(order.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active)}, " +
                     $"Number: {order.OrderId}, " +
                     $"Id: {order.ClientOrderId}, " +
                     $"Balance: {order.Quantity}, Quantity: {order.Quantity}, Operation: {order.Side}"
@@ -601,7 +601,7 @@ namespace Connector.CryptoExchanges.BingX
                     // normally the full quantity.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = EnumOrderStatus.PutInQueue,
+                        Status = EnumOrderStatus.Active,
                         Account = _socketPrivateService.BingXSetting.Key,
                         ClientCode = _socketPrivateService.BingXSetting.SecretKey,
                         QuantityRemaining = orderUpdate.Quantity - orderUpdate.QuantityFilled,
@@ -621,7 +621,7 @@ namespace Connector.CryptoExchanges.BingX
                         ActionTime = orderUpdate.UpdateTime,
                         ExchangeName = $"BingX (Futures)",
                         Message = $"Symbol: {orderUpdate.Symbol}, " +
-                    $"Status: {EnumOrderStatus.PutInQueue}, " +
+                    $"Status: {EnumOrderStatus.Active}, " +
                     $"Number: {orderUpdate.OrderId}, " +
                     $"Id: {orderUpdate.ClientOrderId}, " +
                     $"Balance: {orderUpdate.Quantity}, Quantity: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Operation: {orderUpdate.Side}"
@@ -633,7 +633,7 @@ namespace Connector.CryptoExchanges.BingX
                     // directly.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = orderUpdate.Status == BingXOrderStatus.Rejected ? EnumOrderStatus.Denied : EnumOrderStatus.CancelPartiallyFilled,
+                        Status = orderUpdate.Status == BingXOrderStatus.Rejected ? EnumOrderStatus.Rejected : EnumOrderStatus.Cancel,
                         Account = _socketPrivateService.BingXSetting.Key,
                         ClientCode = _socketPrivateService.BingXSetting.SecretKey,
                         UserId = orderUpdate.ClientOrderId ?? string.Empty,
@@ -654,7 +654,7 @@ namespace Connector.CryptoExchanges.BingX
                         ActionTime = orderUpdate.UpdateTime,
                         ExchangeName = $"BingX (Futures)",
                         Message = $"Symbol: {orderUpdate.Symbol}, " +
-                    $"Status: {(orderUpdate.Status == BingXOrderStatus.Rejected ? EnumOrderStatus.Denied : EnumOrderStatus.CancelPartiallyFilled)}, " +
+                    $"Status: {(orderUpdate.Status == BingXOrderStatus.Rejected ? EnumOrderStatus.Rejected : EnumOrderStatus.Cancel)}, " +
                     $"Number: {orderUpdate.OrderId}, " +
                     $"Id: {orderUpdate.ClientOrderId}, " +
                     $"Balance: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Quantity: {orderUpdate.Quantity}, Operation: {orderUpdate.Side}"
@@ -685,7 +685,7 @@ namespace Connector.CryptoExchanges.BingX
                     // defaults.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = orderUpdate.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Matched : EnumOrderStatus.PutInQueue,
+                        Status = orderUpdate.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
                         Account = _socketPrivateService.BingXSetting.Key,
                         ClientCode = _socketPrivateService.BingXSetting.SecretKey,
                         QuantityRemaining = orderUpdate.Quantity - orderUpdate.QuantityFilled,

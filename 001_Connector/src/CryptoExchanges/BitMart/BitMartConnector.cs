@@ -333,7 +333,7 @@ namespace Connector.CryptoExchanges.BitMart
                     Error = "";
                     SendMes = false;
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.NoticeConnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                 }
             }
             catch (Exception ex)
@@ -483,7 +483,7 @@ namespace Connector.CryptoExchanges.BitMart
 
             if (onlyConnnect)
             {
-                CommonLogic._commonFunction.Alert(EnumNotice.NoticeDisconnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
             }
 
             IsConnect = false;
@@ -519,7 +519,7 @@ namespace Connector.CryptoExchanges.BitMart
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.NoticeDisconnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
 
@@ -571,16 +571,16 @@ namespace Connector.CryptoExchanges.BitMart
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.ONE_MINUTE,
-                EnumTimeFrameDownLoad.FIVE_MINUTE,
-                EnumTimeFrameDownLoad.FIFTEEN_MINUTE,
-                EnumTimeFrameDownLoad.THIRTY_MINUTE,
-                EnumTimeFrameDownLoad.ONE_HOUR,
-                EnumTimeFrameDownLoad.TWO_HOUR,
-                EnumTimeFrameDownLoad.FOUR_HOUR,
-                EnumTimeFrameDownLoad.DAY_1,
-                EnumTimeFrameDownLoad.WEEK_1,
-                EnumTimeFrameDownLoad.MONTH_1
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour2,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Week,
+                EnumTimeFrameDownLoad.Month
             };
         }
 

@@ -23,25 +23,25 @@ namespace Connector.CryptoExchanges.BitMart
         /// </summary>
         public static BitMartKlineInterval  GetTimeFrame(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.M1)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
                 return BitMartKlineInterval.OneMinute;
-            if (timeFrame == EnumTimeFrameDownLoad.M5)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
                 return BitMartKlineInterval.FiveMinutes;
-            if (timeFrame == EnumTimeFrameDownLoad.M15)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
                 return BitMartKlineInterval.FifteenMinutes;
-            if (timeFrame == EnumTimeFrameDownLoad.M30)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes30)
                 return BitMartKlineInterval.ThirtyMinutes;
-            if (timeFrame == EnumTimeFrameDownLoad.H1)
+            if (timeFrame == EnumTimeFrameDownLoad.Hour1)
                 return BitMartKlineInterval.OneHour;
-            if (timeFrame == EnumTimeFrameDownLoad.H2)
+            if (timeFrame == EnumTimeFrameDownLoad.Hour2)
                 return BitMartKlineInterval.TwoHour;
-            if (timeFrame == EnumTimeFrameDownLoad.H4)
+            if (timeFrame == EnumTimeFrameDownLoad.Hour4)
                 return BitMartKlineInterval.FourHour;
-            if (timeFrame == EnumTimeFrameDownLoad.D1)
+            if (timeFrame == EnumTimeFrameDownLoad.Day)
                 return BitMartKlineInterval.OneDay;
-            if (timeFrame == EnumTimeFrameDownLoad.W1)
+            if (timeFrame == EnumTimeFrameDownLoad.Week)
                 return BitMartKlineInterval.OneWeek;
-            if (timeFrame == EnumTimeFrameDownLoad.MN1)
+            if (timeFrame == EnumTimeFrameDownLoad.Month)
                 return BitMartKlineInterval.OneMonth;
 
             return BitMartKlineInterval.OneMinute;
@@ -53,36 +53,36 @@ namespace Connector.CryptoExchanges.BitMart
         /// </summary>
         public static DateTime AddTimeToEndTime(EnumTimeFrameDownLoad timeFrame, DateTime endTime, int limit)
         {
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.M1))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes1))
                 return endTime.AddMinutes(limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.M5))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes5))
                 return endTime.AddMinutes(5 * limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.M15))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes15))
                 return endTime.AddMinutes(15 * limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.M30))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes30))
                 return endTime.AddMinutes(30 * limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.H1))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour1))
                 return endTime.AddHours(limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.H2))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour2))
                 return endTime.AddHours(2 * limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.H4))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour4))
                 return endTime.AddHours(4 * limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.D1))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Day))
                 return endTime.AddDays(limit);
 
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.W1))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Week))
                 return endTime.AddDays( limit*7);
 
             // Months vary in length, so AddMonths is used rather than a fixed day count; adding 1
             // month to 31 January lands on the last day of February.
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.MN1))
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Month))
                 return endTime.AddMonths(limit);
 
             // Timeframes not matched above fall back to one-minute candles, matching the default

@@ -604,7 +604,7 @@ namespace Connector.CryptoExchanges.BitMart
             ClassCode = $"BitMart ({BitMartTypeMarket.Spot})",
             OrderId = x.OrderId.ToString(),
             Operation = x.Side.Equals(OrderDirection.Buy) ? EnumOperation.Buy : EnumOperation.Sell,
-            Status = x.Status == OrderState.Filled ? EnumOrderStatus.Matched : EnumOrderStatus.Pending,
+            Status = x.Status == OrderState.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Pending,
           };
 
           _abstractTerminal.QueueOrders.Enqueue(order);
@@ -671,7 +671,7 @@ namespace Connector.CryptoExchanges.BitMart
           var orders = historyOrders.Select(x => new Orders()
           {
             Status = x.Status == CryptoCon.BitMart.BitMart.Net.Enums.BitMartStatusOpenOrder.Filled
-            ? EnumOrderStatus.Matched
+            ? EnumOrderStatus.Performed
             : (x.Status == CryptoCon.BitMart.BitMart.Net.Enums.BitMartStatusOpenOrder.Canceled || x.Status == CryptoCon.BitMart.BitMart.Net.Enums.BitMartStatusOpenOrder.PartiallyCanceled)
             ? EnumOrderStatus.Cancel
             : EnumOrderStatus.Pending,
@@ -757,7 +757,7 @@ namespace Connector.CryptoExchanges.BitMart
           var orders = openOrders.Select(x => new Orders()
           {
             Status = x.Status == CryptoCon.BitMart.BitMart.Net.Enums.BitMartStatusOpenOrder.Filled
-            ? EnumOrderStatus.Matched
+            ? EnumOrderStatus.Performed
             : x.Status == CryptoCon.BitMart.BitMart.Net.Enums.BitMartStatusOpenOrder.Canceled
             ? EnumOrderStatus.Cancel
             : EnumOrderStatus.Pending,

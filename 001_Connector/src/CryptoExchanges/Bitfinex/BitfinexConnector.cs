@@ -468,7 +468,7 @@ public class BitfinexConnector : AbstractTerminal
                 SendMes = false;
 
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.AlertMessageConnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Connect);
             }
 
         }
@@ -500,7 +500,7 @@ public class BitfinexConnector : AbstractTerminal
                     }
                 }
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.AlertMessageDisconnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                 IsConnect = false;
             }
             SendMes = true;
@@ -528,7 +528,7 @@ public class BitfinexConnector : AbstractTerminal
             }
         }
         BaseMon.Raise_ConnectionResultEvent();
-        if (_isSend) CommonLogic._commonFunction.Alert(EnumNotice.AlertMessageDisconnected);
+        if (_isSend) CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
         IsConnect = false;
         IsLoad = false;
         SendMes = false;
@@ -623,10 +623,10 @@ public class BitfinexConnector : AbstractTerminal
     {
         return new List<EnumTimeFrameDownLoad>
         {
-                EnumTimeFrameDownLoad.Minute1,
-                EnumTimeFrameDownLoad.Minute5,
-                EnumTimeFrameDownLoad.Minute15,
-                EnumTimeFrameDownLoad.Minute30,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
                 EnumTimeFrameDownLoad.Hour1,
                 EnumTimeFrameDownLoad.Hour4,
                 EnumTimeFrameDownLoad.Day,

@@ -304,7 +304,7 @@ namespace Connector.CryptoExchanges.Bitfinex
                         case OrderStatus.PartiallyFilled:
                             qOrders = new Orders
                             {
-                                Status = EnumOrderStatus.PartiallyFilled,
+                                Status = EnumOrderStatus.PartMatched,
                                 Account = _key,
                                 ClientCode = _secret,
                                 OrderId = order.Id.ToString(),
@@ -346,7 +346,7 @@ namespace Connector.CryptoExchanges.Bitfinex
                         case OrderStatus.Cancelled:
                             qOrders = new Orders
                             {
-                                Status = EnumOrderStatus.Canceled,
+                                Status = EnumOrderStatus.Cancel,
                                 Account = _key,
                                 ClientCode = _secret,
                                 OrderId = order.Id.ToString(),
@@ -623,8 +623,8 @@ namespace Connector.CryptoExchanges.Bitfinex
                     Orders qOrder = new Orders
                     {
                         Status = order.Status == OrderStatus.Active ? EnumOrderStatus.Active :
-                        order.Status == OrderStatus.PartiallyFilled ? EnumOrderStatus.PartiallyFilled :
-                        order.Status == OrderStatus.Cancelled ? EnumOrderStatus.Canceled : EnumOrderStatus.Active,
+                        order.Status == OrderStatus.PartiallyFilled ? EnumOrderStatus.PartMatched :
+                        order.Status == OrderStatus.Cancelled ? EnumOrderStatus.Cancel : EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
                         UserId = order.ClientOrderId.HasValue ? $"{ order.ClientOrderId.Value}" : string.Empty,
@@ -859,21 +859,21 @@ namespace Connector.CryptoExchanges.Bitfinex
 
         private KlineInterval ConvertTimeFrame(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.M1)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
                 return KlineInterval.OneMinute;
-            else if (timeFrame == EnumTimeFrameDownLoad.M5)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
                 return KlineInterval.FiveMinutes;
-            else if (timeFrame == EnumTimeFrameDownLoad.M15)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
                 return KlineInterval.FifteenMinutes;
-            else if (timeFrame == EnumTimeFrameDownLoad.M30)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes30)
                 return KlineInterval.ThirtyMinutes;
-            else if (timeFrame == EnumTimeFrameDownLoad.H1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour1)
                 return KlineInterval.OneHour;
-            else if (timeFrame == EnumTimeFrameDownLoad.D1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Day)
                 return KlineInterval.OneDay;
-            else if (timeFrame == EnumTimeFrameDownLoad.W1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Week)
                 return KlineInterval.OneWeek;
-            else if (timeFrame == EnumTimeFrameDownLoad.Mn)
+            else if (timeFrame == EnumTimeFrameDownLoad.Month)
                 return KlineInterval.OneMonth;
 
             // Timeframes with no mapping yield KlineInterval's default value.

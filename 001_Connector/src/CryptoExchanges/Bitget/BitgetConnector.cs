@@ -557,15 +557,15 @@ public class BitgetConnector : AbstractTerminal
     {
         return new()
         {
-            EnumTimeFrameDownLoad.Minute1,
-            EnumTimeFrameDownLoad.Minute5,
-            EnumTimeFrameDownLoad.Minute10,
-            EnumTimeFrameDownLoad.Minute15,
-            EnumTimeFrameDownLoad.Minute30,
+            EnumTimeFrameDownLoad.Minutes1,
+            EnumTimeFrameDownLoad.Minutes5,
+            EnumTimeFrameDownLoad.Minutes10,
+            EnumTimeFrameDownLoad.Minutes15,
+            EnumTimeFrameDownLoad.Minutes30,
             EnumTimeFrameDownLoad.Hour1,
-            EnumTimeFrameDownLoad.Day1,
-            EnumTimeFrameDownLoad.Week1,
-            EnumTimeFrameDownLoad.Month1,
+            EnumTimeFrameDownLoad.Day,
+            EnumTimeFrameDownLoad.Week,
+            EnumTimeFrameDownLoad.Month,
         }; 
     }
 

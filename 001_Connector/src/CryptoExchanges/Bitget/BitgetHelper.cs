@@ -33,35 +33,35 @@ namespace Connector.CryptoExchanges.Bitget
         /// </summary>
         public static BitgetKlineInterval GetSpotKlineInterval(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.M1)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
             {
                 return BitgetKlineInterval.OneMinute;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M5)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
             {
                 return BitgetKlineInterval.FiveMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M15)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
             {
                 return BitgetKlineInterval.FifteenMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.H1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour1)
             {
                 return BitgetKlineInterval.OneHour;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.H4)
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour4)
             {
                 return BitgetKlineInterval.FourHour;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.D1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Day)
             {
                 return BitgetKlineInterval.OneDay;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.W1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Week)
             {
                 return BitgetKlineInterval.OneWeek;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.Mn1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Month)
             {
                 return BitgetKlineInterval.OneMonth;
             }
@@ -74,39 +74,39 @@ namespace Connector.CryptoExchanges.Bitget
         /// </summary>
         public static BitgetFuturesKlineInterval GetFutureKlineInterval(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.M1)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
             {
                 return BitgetFuturesKlineInterval.OneMinute;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M5)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
             {
                 return BitgetFuturesKlineInterval.FiveMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M15)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
             {
                 return BitgetFuturesKlineInterval.FifteenMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M30)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes30)
             {
                 return BitgetFuturesKlineInterval.ThirtyMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.H1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour1)
             {
                 return BitgetFuturesKlineInterval.OneHour;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.H4)
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour4)
             {
                 return BitgetFuturesKlineInterval.FourHours;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.D1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Day)
             {
                 return BitgetFuturesKlineInterval.OneDay;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.W1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Week)
             {
                 return BitgetFuturesKlineInterval.OneWeek;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.Mn1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Month)
             {
                 return BitgetFuturesKlineInterval.OneMonth;
             }
@@ -214,13 +214,13 @@ namespace Connector.CryptoExchanges.Bitget
         {
             switch (directionPosition)
             {
-                case EnumDirectionPosition.Buy:
+                case EnumDirectionPosition.OpenLong:
                     return BitgetSide.OpenLong;
-                case EnumDirectionPosition.Sell:
+                case EnumDirectionPosition.CloseLong:
                     return BitgetSide.CloseLong;
-                case EnumDirectionPosition.SellShort:
+                case EnumDirectionPosition.OpenShort:
                     return BitgetSide.OpenShort;
-                case EnumDirectionPosition.BuyCover:
+                case EnumDirectionPosition.CloseShort:
                     return BitgetSide.CloseShort;
                 // Unknown directions open a long.
                 default:

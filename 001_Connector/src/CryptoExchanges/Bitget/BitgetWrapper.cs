@@ -390,7 +390,7 @@ namespace Connector.CryptoExchanges.Bitget
                         // time.
                         _abstractTerminal.QueueOrders.Enqueue(new TableClass.Orders
                         {
-                            Status = EnumOrderStatus.Cancelled,
+                            Status = EnumOrderStatus.Cancel,
                             Symbol = BitgetHelper.ToFormatSymbol(order.SymbolId),
                             ClassCode = SpotClassCode,
                             QuantityRemaining = Convert.ToDouble(order.Quantity - order.QuantityFilled),
@@ -412,7 +412,7 @@ namespace Connector.CryptoExchanges.Bitget
                             ExchangeName = SpotClassCode,
                             Message =
                                 $"Symbol: {order.SymbolId}, " +
-                                $"Status: {EnumOrderStatus.Cancelled}, " +
+                                $"Status: {EnumOrderStatus.Cancel}, " +
                                 $"Number: {order.OrderId}, " +
                                 $"Id: {order.ClientOrderId ?? string.Empty}, " +
                                 $"Balance: {order.Quantity - order.QuantityFilled}, " +
@@ -466,7 +466,7 @@ namespace Connector.CryptoExchanges.Bitget
                         {
                             Status = order.Status == BitgetOrderStatus.PartiallyFilled
                                 ? EnumOrderStatus.Active
-                                : EnumOrderStatus.Closed,
+                                : EnumOrderStatus.Performed,
                             Symbol = BitgetHelper.ToFormatSymbol(order.SymbolId),
                             ClassCode = SpotClassCode,
                             QuantityRemaining = Convert.ToDouble(order.Quantity - order.QuantityFilled),
@@ -492,7 +492,7 @@ namespace Connector.CryptoExchanges.Bitget
                             ExchangeName = SpotClassCode,
                             Message =
                                 $"Symbol: {order.SymbolId}, " +
-                                $"Status: {(order.Status == BitgetOrderStatus.Filled ? EnumOrderStatus.Closed : EnumOrderStatus.Active)}, " +
+                                $"Status: {(order.Status == BitgetOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active)}, " +
                                 $"Number: {order.OrderId}, " +
                                 $"Id: {order.ClientOrderId ?? string.Empty}, " +
                                 $"Balance: {order.Quantity - order.QuantityFilled}, " +
@@ -557,7 +557,7 @@ namespace Connector.CryptoExchanges.Bitget
                     {
                         _abstractTerminal.QueueOrders.Enqueue(new TableClass.Orders
                         {
-                            Status = EnumOrderStatus.Cancelled,
+                            Status = EnumOrderStatus.Cancel,
                             Symbol = BitgetHelper.ToFormatSymbol(order.Symbol),
                             ClassCode = FutureClassCode,
                             QuantityRemaining = Convert.ToDouble(order.Quantity - order.QuantityFilled),
@@ -577,7 +577,7 @@ namespace Connector.CryptoExchanges.Bitget
                             ExchangeName = FutureClassCode,
                             Message =
                                 $"Symbol: {order.Symbol}, " +
-                                $"Status: {EnumOrderStatus.Cancelled}, " +
+                                $"Status: {EnumOrderStatus.Cancel}, " +
                                 $"Number: {order.OrderId}, " +
                                 $"Id: {order.ClientOrderId ?? string.Empty}, " +
                                 $"Balance: {order.Quantity - order.QuantityFilled}, " +
@@ -612,7 +612,7 @@ namespace Connector.CryptoExchanges.Bitget
                         {
                             Status = order.Status == BitgetOrderStatus.PartiallyFilled
                                 ? EnumOrderStatus.Active
-                                : EnumOrderStatus.Closed,
+                                : EnumOrderStatus.Performed,
                             Symbol = BitgetHelper.ToFormatSymbol(order.Symbol),
                             ClassCode = FutureClassCode,
                             QuantityRemaining = Convert.ToDouble(order.Quantity - order.QuantityFilled),
@@ -632,7 +632,7 @@ namespace Connector.CryptoExchanges.Bitget
                             ExchangeName = FutureClassCode,
                             Message =
                                 $"Symbol: {order.Symbol}, " +
-                                $"Status: {(order.Status == BitgetOrderStatus.Filled ? EnumOrderStatus.Closed : EnumOrderStatus.Active)}, " +
+                                $"Status: {(order.Status == BitgetOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active)}, " +
                                 $"Number: {order.OrderId}, " +
                                 $"Id: {order.ClientOrderId ?? string.Empty}, " +
                                 $"Balance: {order.Quantity - order.QuantityFilled}, " +
@@ -1178,9 +1178,9 @@ namespace Connector.CryptoExchanges.Bitget
                         orders.Select(x => new TableClass.Orders
                             {
                                 Status = x.Status == BitgetOrderStatus.Cancelled
-                                    ? EnumOrderStatus.Cancelled
+                                    ? EnumOrderStatus.Cancel
                                     : x.Status == BitgetOrderStatus.Filled
-                                        ? EnumOrderStatus.Closed
+                                        ? EnumOrderStatus.Performed
                                         : EnumOrderStatus.Active,
                                 Account = Key,
                                 Symbol = BitgetHelper.ToFormatSymbol(x.Symbol),
@@ -1209,9 +1209,9 @@ namespace Connector.CryptoExchanges.Bitget
                         orders.Select(x => new TableClass.Orders
                             {
                                 Status = x.Status == BitgetOrderStatus.Cancelled
-                                    ? EnumOrderStatus.Cancelled
+                                    ? EnumOrderStatus.Cancel
                                     : x.Status == BitgetOrderStatus.Filled
-                                        ? EnumOrderStatus.Closed
+                                        ? EnumOrderStatus.Performed
                                         : EnumOrderStatus.Active,
                                 Account = Key,
                                 Symbol = BitgetHelper.ToFormatSymbol(x.Symbol),

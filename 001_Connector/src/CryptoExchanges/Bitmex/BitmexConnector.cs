@@ -268,7 +268,7 @@ namespace Connector.CryptoExchanges.Bitmex
                     // Clears the latch in ConnectError so the next failure is reported again.
                     SendMes = false;
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.TerminalConnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                 }
             }
             catch (Exception exception)
@@ -456,7 +456,7 @@ namespace Connector.CryptoExchanges.Bitmex
                 //notice disconnect
                 try
                 {
-                    if (userStop) CommonLogic._commonFunction.Alert(EnumNotice.TerminalDisconnected);
+                    if (userStop) CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                 }
                 catch (Exception ex)
                 {
@@ -529,7 +529,7 @@ namespace Connector.CryptoExchanges.Bitmex
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.TerminalDisconnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
 
@@ -582,7 +582,7 @@ namespace Connector.CryptoExchanges.Bitmex
         public override List<EnumTimeFrameDownLoad> GetTimeFramesSupplyData()
         {
             var timeFrames = new List<EnumTimeFrameDownLoad>()
-                { EnumTimeFrameDownLoad.D, EnumTimeFrameDownLoad.H1, EnumTimeFrameDownLoad.M15, EnumTimeFrameDownLoad.M1 };
+                { EnumTimeFrameDownLoad.Day, EnumTimeFrameDownLoad.Hour1, EnumTimeFrameDownLoad.Minutes15, EnumTimeFrameDownLoad.Minutes1 };
             return timeFrames;
         }
 

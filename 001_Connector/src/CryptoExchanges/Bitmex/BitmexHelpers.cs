@@ -10,10 +10,10 @@ namespace Connector.CryptoExchanges.Bitmex
         {
             switch (timeFrame)
             {
-                case EnumTimeFrameDownLoad.OneMinute: return BitmexKlineInterval.OneMinute;
-                case EnumTimeFrameDownLoad.FiveMinutes: return BitmexKlineInterval.FiveMinutes;
-                case EnumTimeFrameDownLoad.OneHour: return BitmexKlineInterval.OneHour;
-                case EnumTimeFrameDownLoad.OneDay: return BitmexKlineInterval.OneDay;
+                case EnumTimeFrameDownLoad.Minutes1: return BitmexKlineInterval.OneMinute;
+                case EnumTimeFrameDownLoad.Minutes5: return BitmexKlineInterval.FiveMinutes;
+                case EnumTimeFrameDownLoad.Hour1: return BitmexKlineInterval.OneHour;
+                case EnumTimeFrameDownLoad.Day: return BitmexKlineInterval.OneDay;
                 // Any timeframe without its own case falls back to one-minute candles, so an
                 // unmapped choice fetches minute data rather than failing.
                 default: return BitmexKlineInterval.OneMinute;

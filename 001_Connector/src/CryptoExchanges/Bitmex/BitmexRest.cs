@@ -456,7 +456,7 @@ namespace Connector.CryptoExchanges.Bitmex
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = item.Status == BitmexOrderStatus.New ? EnumOrderStatus.Pending : item.Status == BitmexOrderStatus.PartiallyFilled ? EnumOrderStatus.Active : item.Status == BitmexOrderStatus.Filled ? EnumOrderStatus.Completed : EnumOrderStatus.Unknown,
+                        Status = item.Status == BitmexOrderStatus.New ? EnumOrderStatus.Pending : item.Status == BitmexOrderStatus.PartiallyFilled ? EnumOrderStatus.Active : item.Status == BitmexOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Unknown,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         QuantityRemaining = item.QuantityRemaining,
@@ -467,7 +467,7 @@ namespace Connector.CryptoExchanges.Bitmex
                         Symbol = item.Symbol,
                         ClassCode = _spot,
                         Quantity = item.Quantity,
-                        Operation = item.Side == BitmexSide.Buy ? EnumOperation.BUY : EnumOperation.SELL,
+                        Operation = item.Side == BitmexSide.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     });
                 }
             }
@@ -505,7 +505,7 @@ namespace Connector.CryptoExchanges.Bitmex
                         Symbol = item.Symbol,
                         ClassCode = _futures,
                         Quantity = item.Quantity,
-                        Operation = item.Side == BitmexSide.Buy ? EnumOperation.BUY : EnumOperation.SELL,
+                        Operation = item.Side == BitmexSide.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     });
                 }
             }
@@ -539,7 +539,7 @@ namespace Connector.CryptoExchanges.Bitmex
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         ClassCode = _spot,
-                        Operation = item.Side == BitmexDirection.Sell ? EnumOperation.SELL : EnumOperation.BUY,
+                        Operation = item.Side == BitmexDirection.Sell ? EnumOperation.Sell : EnumOperation.Buy,
                         Price = item.Price,
                         Symbol = item.Symbol,
                         OrderId = item.OrderId,
@@ -576,7 +576,7 @@ namespace Connector.CryptoExchanges.Bitmex
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         ClassCode = _futures,
-                        Operation = item.Side == BitmexDirection.Sell ? EnumOperation.SELL : EnumOperation.BUY,
+                        Operation = item.Side == BitmexDirection.Sell ? EnumOperation.Sell : EnumOperation.Buy,
                         Price = item.Price,
                         Symbol = item.Symbol,
                         OrderId = item.OrderId.ToString(),

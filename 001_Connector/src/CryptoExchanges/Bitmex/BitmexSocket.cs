@@ -671,7 +671,7 @@ public class BitmexSocket
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = orderData.Status == BitmexOrderStatus.Expired ? EnumOrderStatus.Pending : EnumOrderStatus.Cancelled,
+                        Status = orderData.Status == BitmexOrderStatus.Expired ? EnumOrderStatus.Pending : EnumOrderStatus.Cancel,
                         Account = _socketPrivateService.BitmexSetting.Key,
                         ClientCode = _socketPrivateService.BitmexSetting.SecretKey,
                         UserId = orderData.ClientOrderId ?? string.Empty,
@@ -692,7 +692,7 @@ public class BitmexSocket
                         ActionTime = orderData.UpdateTime,
                         ExchangeName = orderData.Symbol.Contains('_') ? _spot : _futures,
                         Message = $"Symbol: {orderData.Symbol}, " +
-                                  $"Status: {EnumOrderStatus.Cancelled}, " +
+                                  $"Status: {EnumOrderStatus.Cancel}, " +
                                   $"Number: {orderData.OrderId}, " +
                                   $"Id: {orderData.ClientOrderId}, " +
                                   $"Balance: {orderData.Quantity}, Quantity: {orderData.Quantity - orderData.QuantityFilled}, Operation: {orderData.Side}"
@@ -703,7 +703,7 @@ public class BitmexSocket
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = orderData.Status == BitmexOrderStatus.Filled ? EnumOrderStatus.Matched : EnumOrderStatus.Active,
+                        Status = orderData.Status == BitmexOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
                         Account = _socketPrivateService.BitmexSetting.Key,
                         ClientCode = _socketPrivateService.BitmexSetting.SecretKey,
                         Quantity = orderData.Quantity,
@@ -723,7 +723,7 @@ public class BitmexSocket
                         ActionTime = orderData.UpdateTime,
                         ExchangeName = orderData.Symbol.Contains('_') ? _spot : _futures,
                         Message = $"Symbol: {orderData.Symbol}, " +
-                                  $"Status: {(orderData.Status == BitmexOrderStatus.Filled ? EnumOrderStatus.Matched : EnumOrderStatus.Active)}, " +
+                                  $"Status: {(orderData.Status == BitmexOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active)}, " +
                                   $"Number: {orderData.OrderId}, " +
                                   $"Id: {orderData.ClientOrderId}, " +
                                   $"Balance: {orderData.Quantity}, Quantity: {orderData.Quantity - orderData.QuantityFilled}, Operation: {orderData.Side}"

@@ -478,7 +478,7 @@ public class BittrexConnector : AbstractTerminal
                 SendMes = false;
                 BaseMon.Raise_ConnectionResultEvent();
 
-                CommonLogic._commonFunction.Alert(EnumNotice.ConnectAlert);
+                CommonLogic._commonFunction.Alert(EnumNotice.Connect);
             }
 
         }
@@ -511,7 +511,7 @@ public class BittrexConnector : AbstractTerminal
                     }
 
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.ErrorConnectAlert);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                 IsConnect = false;
             }
 
@@ -534,7 +534,7 @@ public class BittrexConnector : AbstractTerminal
             }
 
         BaseMon.Raise_ConnectionResultEvent();
-        if (kill) CommonLogic._commonFunction.Alert(EnumNotice.ErrorConnectAlert);
+        if (kill) CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 
         IsConnect = false;
         IsLoad = false;
@@ -640,8 +640,8 @@ public class BittrexConnector : AbstractTerminal
     {
         return new List<EnumTimeFrameDownLoad>
         {
-            EnumTimeFrameDownLoad.Min1,
-            EnumTimeFrameDownLoad.Min5,
+            EnumTimeFrameDownLoad.Minutes1,
+            EnumTimeFrameDownLoad.Minutes5,
             EnumTimeFrameDownLoad.Hour1,
             EnumTimeFrameDownLoad.Day
         };

@@ -155,7 +155,7 @@ namespace Connector.CryptoExchanges.Bittrex
                         Quantity = Convert.ToDouble(Math.Abs(x.Delta.Quantity.GetValueOrDefault())),
                         Operation = x.Delta.Side.Equals(OrderSide.Buy) ? EnumOperation.Buy : EnumOperation.Sell,
                         Time = x.Delta.CreateTime,
-                        Status = EnumOrderStatus.Placed
+                        Status = EnumOrderStatus.Active
                     };
                     _abstractTerminal.QueueOrders.Enqueue(order);
                 }
@@ -163,7 +163,7 @@ namespace Connector.CryptoExchanges.Bittrex
                 {
                     var order = new Orders()
                     {
-                        Status = EnumOrderStatus.Placed,
+                        Status = EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
                         QuantityRemaining = Convert.ToDouble(Math.Abs(x.Delta.Quantity.GetValueOrDefault() - x.Delta.QuantityFilled)),
@@ -186,7 +186,7 @@ namespace Connector.CryptoExchanges.Bittrex
                 {
                     var order = new Orders()
                     {
-                        Status = EnumOrderStatus.Cancelled,
+                        Status = EnumOrderStatus.Cancel,
                         Account = _key,
                         ClientCode = _secret,
                         QuantityRemaining = Convert.ToDouble(Math.Abs(x.Delta.Quantity.GetValueOrDefault() - x.Delta.QuantityFilled)),
@@ -209,7 +209,7 @@ namespace Connector.CryptoExchanges.Bittrex
                 {
                     var order = new Orders()
                     {
-                        Status = EnumOrderStatus.Matched,
+                        Status = EnumOrderStatus.Performed,
                         Account = _key,
                         ClientCode = _secret,
                         QuantityRemaining = Convert.ToDouble(Math.Abs(x.Delta.Quantity.GetValueOrDefault() - x.Delta.QuantityFilled)),
@@ -387,7 +387,7 @@ namespace Connector.CryptoExchanges.Bittrex
                     {
                         var tmp = new Orders()
                         {
-                            Status = EnumOrderStatus.Placed,
+                            Status = EnumOrderStatus.Active,
                             Account = _key,
                             ClientCode = _secret,
                             QuantityRemaining = Convert.ToDouble(Math.Abs(x.Quantity.GetValueOrDefault() - x.QuantityFilled)),
@@ -456,7 +456,7 @@ namespace Connector.CryptoExchanges.Bittrex
                     {
                         var tmp = new Orders()
                         {
-                            Status = o.Status == OrderStatus.Open ? EnumOrderStatus.Placed : EnumOrderStatus.Matched,
+                            Status = o.Status == OrderStatus.Open ? EnumOrderStatus.Active : EnumOrderStatus.Performed,
                             Account = _key,
                             ClientCode = _secret,
                             QuantityRemaining = Convert.ToDouble(Math.Abs(o.Quantity.GetValueOrDefault() - o.QuantityFilled)),
@@ -479,7 +479,7 @@ namespace Connector.CryptoExchanges.Bittrex
                         {
                             var tmp = new Orders()
                             {
-                                Status = EnumOrderStatus.Cancelled,
+                                Status = EnumOrderStatus.Cancel,
                                 Account = _key,
                                 ClientCode = _secret,
                                 QuantityRemaining = Convert.ToDouble(Math.Abs(active.Delta.Quantity.GetValueOrDefault() - active.Delta.QuantityFilled)),
@@ -686,11 +686,11 @@ namespace Connector.CryptoExchanges.Bittrex
         {
             switch (timeFrame)
             {
-                case EnumTimeFrameDownLoad.OneMinute:
+                case EnumTimeFrameDownLoad.Minutes1:
                     return KlineInterval.OneMinute;
-                case EnumTimeFrameDownLoad.FiveMinutes:
+                case EnumTimeFrameDownLoad.Minutes5:
                     return KlineInterval.FiveMinutes;
-                case EnumTimeFrameDownLoad.Hour:
+                case EnumTimeFrameDownLoad.Hour1:
                     return KlineInterval.OneHour;
                 case EnumTimeFrameDownLoad.Day:
                     return KlineInterval.OneDay;

@@ -300,7 +300,7 @@ namespace Connector.CryptoExchanges.Bybit
             BaseMon.Raise_ConnectionResultEvent();
             // The disconnect alert is raised only if some terminal in use was actually connected.
             if (update)
-                CommonLogic._commonFunction.Alert(EnumNotice.TerminalDisconnection);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 
             IsConnect = false;
             IsLoad = false;
@@ -514,9 +514,9 @@ namespace Connector.CryptoExchanges.Bybit
                         // Otherwise the default one-way index is kept.
                         if (paramOfTransaction.IsCryptoHedging)
                         {
-                            if (paramOfTransaction.Direction == EnumDirectionPosition.Long || paramOfTransaction.Direction == EnumDirectionPosition.AllLong)
+                            if (paramOfTransaction.Direction == EnumDirectionPosition.OpenLong || paramOfTransaction.Direction == EnumDirectionPosition.CloseLong)
                                 positionIdxV5 = PositionIdxV5.HedgeModeBuy;
-                            else if (paramOfTransaction.Direction == EnumDirectionPosition.Short || paramOfTransaction.Direction == EnumDirectionPosition.AllShort)
+                            else if (paramOfTransaction.Direction == EnumDirectionPosition.OpenShort || paramOfTransaction.Direction == EnumDirectionPosition.CloseShort)
                                 positionIdxV5 = PositionIdxV5.HedgeModeSell;
                         }
 
@@ -631,15 +631,15 @@ namespace Connector.CryptoExchanges.Bybit
         {
             return new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.Minute1,
-                EnumTimeFrameDownLoad.Minute3,
-                EnumTimeFrameDownLoad.Minute15,
-                EnumTimeFrameDownLoad.Minute30,
-                EnumTimeFrameDownLoad.Minute45,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes3,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Minutes45,
                 EnumTimeFrameDownLoad.Hour1,
                 EnumTimeFrameDownLoad.Hour2,
                 EnumTimeFrameDownLoad.Hour4,
-                EnumTimeFrameDownLoad.MN1,
+                EnumTimeFrameDownLoad.Month,
             };
         }
 

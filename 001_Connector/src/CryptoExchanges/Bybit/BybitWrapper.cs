@@ -392,7 +392,7 @@ namespace Connector.CryptoExchanges.Bybit
                     // status Executed and LastPriceOnCreated as the price.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = EnumOrderStatus.Executed,
+                        Status = EnumOrderStatus.Performed,
                         Account = bybitTransaction.Key,
                         ClientCode = bybitTransaction.SecretKey,
                         QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
@@ -412,7 +412,7 @@ namespace Connector.CryptoExchanges.Bybit
                         ActionTime = x.UpdateTime,
                         ExchangeName = x.Category == Category.Spot ? SPOT : FUTURES,
                         Message = $"Symbol: {x.Symbol}, " +
-                        $"Status: {EnumOrderStatus.Executed}, " +
+                        $"Status: {EnumOrderStatus.Performed}, " +
                         $"Number: {x.OrderId}," +
                         $"Id: {x.ClientOrderId}, " +
                         $"Balance: {x.Quantity - x.QuantityFilled}, Quantity: {x.Quantity}, Operation: {x.Side}",
@@ -425,7 +425,7 @@ namespace Connector.CryptoExchanges.Bybit
                     // CancelOrderTime takes the order's creation time.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = EnumOrderStatus.Cancelled,
+                        Status = EnumOrderStatus.Cancel,
                         Account = bybitTransaction.Key,
                         ClientCode = bybitTransaction.SecretKey,
                         UserId = x.ClientOrderId == null ? string.Empty : x.ClientOrderId,
@@ -450,7 +450,7 @@ namespace Connector.CryptoExchanges.Bybit
                         ActionTime = x.UpdateTime,
                         ExchangeName = x.Category == Category.Spot ? SPOT : FUTURES,
                         Message = $"Symbol: {x.Symbol}, " +
-                        $"Status: {EnumOrderStatus.Cancelled}, " +
+                        $"Status: {EnumOrderStatus.Cancel}, " +
                         $"Number: {x.OrderId}," +
                         $"Id: {x.ClientOrderId ?? string.Empty}, " +
                         $"Balance: {x.Quantity - x.QuantityFilled}, Quantity: {x.Quantity}, Operation: {x.Side}",
@@ -461,7 +461,7 @@ namespace Connector.CryptoExchanges.Bybit
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = x.Status == OrderStatusV5.Filled ? EnumOrderStatus.Executed : EnumOrderStatus.Pending,
+                        Status = x.Status == OrderStatusV5.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Pending,
                         Account = bybitTransaction.Key,
                         ClientCode = bybitTransaction.SecretKey,
                         QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
@@ -488,7 +488,7 @@ namespace Connector.CryptoExchanges.Bybit
                         ActionTime = x.UpdateTime,
                         ExchangeName = x.Category == Category.Spot ? SPOT : FUTURES,
                         Message = $"Symbol: {x.Symbol}, " +
-                        $"Status: {EnumOrderStatus.Executed}, " +
+                        $"Status: {EnumOrderStatus.Performed}, " +
                         $"Number: {x.OrderId}," +
                         $"Id: {x.ClientOrderId ?? string.Empty}, " +
                         $"Balance: {x.Quantity - x.QuantityFilled}, Quantity: {x.Quantity}, Operation: {x.Side}",
@@ -1424,8 +1424,8 @@ namespace Connector.CryptoExchanges.Bybit
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = item.Status == OrderStatusV5.Cancelled || item.Status == OrderStatusV5.PartiallyFilledCanceled ? EnumOrderStatus.Cancelled :
-                        item.Status == OrderStatusV5.New || item.Status == OrderStatusV5.Active ? EnumOrderStatus.Pending : EnumOrderStatus.Executed,
+                        Status = item.Status == OrderStatusV5.Cancelled || item.Status == OrderStatusV5.PartiallyFilledCanceled ? EnumOrderStatus.Cancel :
+                        item.Status == OrderStatusV5.New || item.Status == OrderStatusV5.Active ? EnumOrderStatus.Pending : EnumOrderStatus.Performed,
                         Account = _key,
                         ClientCode = _secret,
                         QuantityRemaining = Convert.ToDouble(item.Quantity - item.QuantityFilled),
@@ -1447,8 +1447,8 @@ namespace Connector.CryptoExchanges.Bybit
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = item.Status == OrderStatusV5.Cancelled || item.Status == OrderStatusV5.PartiallyFilledCanceled ? EnumOrderStatus.Cancelled :
-                        item.Status == OrderStatusV5.New || item.Status == OrderStatusV5.Active ? EnumOrderStatus.Pending : EnumOrderStatus.Executed,
+                        Status = item.Status == OrderStatusV5.Cancelled || item.Status == OrderStatusV5.PartiallyFilledCanceled ? EnumOrderStatus.Cancel :
+                        item.Status == OrderStatusV5.New || item.Status == OrderStatusV5.Active ? EnumOrderStatus.Pending : EnumOrderStatus.Performed,
                         Account = _key,
                         ClientCode = _secret,
                         QuantityRemaining = Convert.ToDouble(item.Quantity - item.QuantityFilled),
@@ -1649,39 +1649,39 @@ namespace Connector.CryptoExchanges.Bybit
 
         private KlineIntervalV5 ConvertToKline(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.M1)
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
             {
                 return KlineIntervalV5.OneMinute;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M5)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
             {
                 return KlineIntervalV5.FiveMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M15)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
             {
                 return KlineIntervalV5.FifteenMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.M30)
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes30)
             {
                 return KlineIntervalV5.ThirtyMinutes;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.H1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour1)
             {
                 return KlineIntervalV5.OneHour;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.H4)
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour4)
             {
                 return KlineIntervalV5.FourHours;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.D1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Day)
             {
                 return KlineIntervalV5.OneDay;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.W1)
+            else if (timeFrame == EnumTimeFrameDownLoad.Week)
             {
                 return KlineIntervalV5.OneWeek;
             }
-            else if (timeFrame == EnumTimeFrameDownLoad.MN)
+            else if (timeFrame == EnumTimeFrameDownLoad.Month)
             {
                 return KlineIntervalV5.OneMonth;
             }

@@ -330,7 +330,7 @@ namespace Connector.CryptoExchanges.Commex
                     Error = "";
                     SendMes = false;
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.Connected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                 }
                 #endregion
             }
@@ -518,7 +518,7 @@ namespace Connector.CryptoExchanges.Commex
                 try
                 {
                     if (disconnect)
-                        CommonLogic._commonFunction.Alert(EnumNotice.DisConnected);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                 }
                 catch (Exception ex)
                 {
@@ -587,7 +587,7 @@ namespace Connector.CryptoExchanges.Commex
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.DisConnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 
                     IsConnect = false;
                 }
@@ -661,16 +661,16 @@ namespace Connector.CryptoExchanges.Commex
         {
             return new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.M1,
-                EnumTimeFrameDownLoad.M3,
-                EnumTimeFrameDownLoad.M5,
-                EnumTimeFrameDownLoad.M15,
-                EnumTimeFrameDownLoad.M30,
-                EnumTimeFrameDownLoad.H1,
-                EnumTimeFrameDownLoad.H2,
-                EnumTimeFrameDownLoad.H3,
-                EnumTimeFrameDownLoad.H4,
-                EnumTimeFrameDownLoad.D1
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes3,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour2,
+                EnumTimeFrameDownLoad.Hour3,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day
             };
         }
         #endregion

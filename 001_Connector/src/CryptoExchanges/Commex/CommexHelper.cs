@@ -14,13 +14,13 @@ namespace Connector.CryptoExchanges.Commex
         {
             return timeFrame switch
             {
-                EnumTimeFrameDownLoad.M1 => CommexKlineInterval.Min1,
-                EnumTimeFrameDownLoad.M5 => CommexKlineInterval.Min5,
-                EnumTimeFrameDownLoad.M15 => CommexKlineInterval.Min15,
-                EnumTimeFrameDownLoad.M30 => CommexKlineInterval.Min30,
-                EnumTimeFrameDownLoad.H1 => CommexKlineInterval.Hour1,
-                EnumTimeFrameDownLoad.H2 => CommexKlineInterval.Hour2,
-                EnumTimeFrameDownLoad.H4 => CommexKlineInterval.Hour4,
+                EnumTimeFrameDownLoad.Minutes1 => CommexKlineInterval.Min1,
+                EnumTimeFrameDownLoad.Minutes5 => CommexKlineInterval.Min5,
+                EnumTimeFrameDownLoad.Minutes15 => CommexKlineInterval.Min15,
+                EnumTimeFrameDownLoad.Minutes30 => CommexKlineInterval.Min30,
+                EnumTimeFrameDownLoad.Hour1 => CommexKlineInterval.Hour1,
+                EnumTimeFrameDownLoad.Hour2 => CommexKlineInterval.Hour2,
+                EnumTimeFrameDownLoad.Hour4 => CommexKlineInterval.Hour4,
                 EnumTimeFrameDownLoad.Day => CommexKlineInterval.Day1,
                 EnumTimeFrameDownLoad.Week => CommexKlineInterval.Week1,
                 EnumTimeFrameDownLoad.Month => CommexKlineInterval.Month1,

@@ -762,9 +762,9 @@ namespace Connector.CryptoExchanges.Commex
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
                         Status = order.Status == CommexOrderStatus.Filled
-                            ? EnumOrderStatus.Filled
+                            ? EnumOrderStatus.Performed
                             : order.Status == CommexOrderStatus.Canceled || order.Status == CommexOrderStatus.Expired
-                                ? EnumOrderStatus.Canceled
+                                ? EnumOrderStatus.Cancel
                                 : EnumOrderStatus.Active,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
@@ -808,9 +808,9 @@ namespace Connector.CryptoExchanges.Commex
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
                         Status = order.Status == CommexOrderStatus.Filled
-                            ? EnumOrderStatus.Filled
+                            ? EnumOrderStatus.Performed
                             : order.Status == CommexOrderStatus.Canceled || order.Status == CommexOrderStatus.Expired
-                                ? EnumOrderStatus.Canceled
+                                ? EnumOrderStatus.Cancel
                                 : EnumOrderStatus.Active,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),

@@ -574,7 +574,7 @@ public class CommexSocket
                 {
                      _abstractTerminal.QueueOrders.Enqueue(new Orders
                                                            {
-                                                               Status          = orderUpdate.Status == global::Commex.Net.Enums.CommexOrderStatus.Expired ? EnumOrderStatus.PartCance : EnumOrderStatus.Cancel,
+                                                               Status          = orderUpdate.Status == global::Commex.Net.Enums.CommexOrderStatus.Expired ? EnumOrderStatus.Cancel : EnumOrderStatus.Cancel,
                                                                Account         = _socketPrivateService.CommexSetting.Key,
                                                                ClientCode      = _socketPrivateService.CommexSetting.SecretKey,
                                                                UserId          = orderUpdate.ClientOrderId ?? string.Empty,
@@ -594,7 +594,7 @@ public class CommexSocket
                                            ActionName   = "Socket (User order)",
                                            ActionTime   = orderUpdate.UpdateTime,
                                            ExchangeName = "Binance (Futures)",
-                                           Message      = $"Symbol: {orderUpdate.Symbol}, Status: {(orderUpdate.Status == global::Commex.Net.Enums.CommexOrderStatus.Expired ? EnumOrderStatus.PartCance : EnumOrderStatus.Cancel)}, Number: {orderUpdate.OrderId}, Id: {orderUpdate.ClientOrderId}, Balance: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Quantity: {orderUpdate.Quantity}, Operation: {orderUpdate.Side}"
+                                           Message      = $"Symbol: {orderUpdate.Symbol}, Status: {(orderUpdate.Status == global::Commex.Net.Enums.CommexOrderStatus.Expired ? EnumOrderStatus.Cancel : EnumOrderStatus.Cancel)}, Number: {orderUpdate.OrderId}, Id: {orderUpdate.ClientOrderId}, Balance: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Quantity: {orderUpdate.Quantity}, Operation: {orderUpdate.Side}"
                                        });
                     
                     return;

@@ -137,15 +137,15 @@ namespace Connector.CryptoExchanges.Derebit
             // one-minute candles.
             DeribitKlinePeriod periodkline = DeribitKlinePeriod.OneMinute;
 
-            if (interval.Equals(EnumTimeFrameDownLoad.Min1))
+            if (interval.Equals(EnumTimeFrameDownLoad.Minutes1))
                 periodkline = DeribitKlinePeriod.OneMinute;
-            else if (interval.Equals(EnumTimeFrameDownLoad.Min5))
+            else if (interval.Equals(EnumTimeFrameDownLoad.Minutes5))
                 periodkline = DeribitKlinePeriod.FiveMinutes;
-            else if (interval.Equals(EnumTimeFrameDownLoad.Min15))
+            else if (interval.Equals(EnumTimeFrameDownLoad.Minutes15))
                 periodkline = DeribitKlinePeriod.FifteenMinutes;
-            else if (interval.Equals(EnumTimeFrameDownLoad.Min30))
+            else if (interval.Equals(EnumTimeFrameDownLoad.Minutes30))
                 periodkline = DeribitKlinePeriod.ThirtyMinutes;
-            else if (interval.Equals(EnumTimeFrameDownLoad.Hour))
+            else if (interval.Equals(EnumTimeFrameDownLoad.Hour1))
                 periodkline = DeribitKlinePeriod.OneHour;
             else if (interval.Equals(EnumTimeFrameDownLoad.Day))
                 periodkline = DeribitKlinePeriod.OneDay;

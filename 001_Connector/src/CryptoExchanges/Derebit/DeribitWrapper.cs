@@ -314,7 +314,7 @@ public class DeribitWrapper
         {
             var orders = openOrders.Select(x => new Orders()
                 {
-                    Status = EnumOrderStatus.Activ,
+                    Status = EnumOrderStatus.Active,
                     Account = Key,
                     ClientCode = SecretKey,
                     Price = Convert.ToDouble(x.Price),
@@ -348,10 +348,10 @@ public class DeribitWrapper
             var orders = historyOrders.Select(x => new Orders
                 {
                     Status = x.OrderState.Equals(DeribitOrderState.filled)
-                        ? EnumOrderStatus.Matched
+                        ? EnumOrderStatus.Performed
                         : x.OrderState.Equals(DeribitOrderState.cancelled)
-                            ? EnumOrderStatus.Canceled
-                            : EnumOrderStatus.Activ,
+                            ? EnumOrderStatus.Cancel
+                            : EnumOrderStatus.Active,
                     Account = Key,
                     ClientCode = SecretKey,
                     QuantityRemaining = x.OrderState.Equals(DeribitOrderState.filled)
@@ -779,7 +779,7 @@ public class DeribitWrapper
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = EnumOrderStatus.Activ,
+                        Status = EnumOrderStatus.Active,
                         Account = Key,
                         ClientCode = SecretKey,
                         Symbol = order.InstrumentName.FormatSpotSymbol(),
@@ -798,7 +798,7 @@ public class DeribitWrapper
                     _abstractTerminal.QueueOrders.Enqueue(
                         new Orders()
                         {
-                            Status = EnumOrderStatus.Canceled,
+                            Status = EnumOrderStatus.Cancel,
                             Account = Key,
                             ClientCode = SecretKey,
                             UserId = order.Label,
@@ -817,7 +817,7 @@ public class DeribitWrapper
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = order.Amount == order.FilledAmount ? EnumOrderStatus.Matched : EnumOrderStatus.Activ,
+                        Status = order.Amount == order.FilledAmount ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
                         Account = Key,
                         ClientCode = SecretKey,
                         Symbol = order.InstrumentName.FormatSpotSymbol(),

@@ -431,7 +431,7 @@ namespace Connector.CryptoExchanges.FTX
                         Error = "";
                         SendMes = false;
                         BaseMon.Raise_ConnectionResultEvent();
-                        CommonLogic._commonFunction.Alert(EnumNotice.CloseConnection, null);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
                     }
                 }
                 
@@ -464,7 +464,7 @@ namespace Connector.CryptoExchanges.FTX
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.LostConnection, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                     IsConnect = false;
                 }
 
@@ -495,7 +495,7 @@ namespace Connector.CryptoExchanges.FTX
             BaseMon.Raise_ConnectionResultEvent();
             if (flag)
             {
-                CommonLogic._commonFunction.Alert(EnumNotice.LostConnection, null);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
             }
             IsConnect = false;
             IsLoad = false;
@@ -588,14 +588,14 @@ namespace Connector.CryptoExchanges.FTX
         {
             return new List<EnumTimeFrameDownLoad>
                                         {
-                                            EnumTimeFrameDownLoad.M1,
-                                            EnumTimeFrameDownLoad.M5,
-                                            EnumTimeFrameDownLoad.M15,
-                                            EnumTimeFrameDownLoad.M30,
-                                            EnumTimeFrameDownLoad.H1,
-                                            EnumTimeFrameDownLoad.H2,
-                                            EnumTimeFrameDownLoad.H4,
-                                            EnumTimeFrameDownLoad.D1
+                                            EnumTimeFrameDownLoad.Minutes1,
+                                            EnumTimeFrameDownLoad.Minutes5,
+                                            EnumTimeFrameDownLoad.Minutes15,
+                                            EnumTimeFrameDownLoad.Minutes30,
+                                            EnumTimeFrameDownLoad.Hour1,
+                                            EnumTimeFrameDownLoad.Hour2,
+                                            EnumTimeFrameDownLoad.Hour4,
+                                            EnumTimeFrameDownLoad.Day
                                         };
         }
 

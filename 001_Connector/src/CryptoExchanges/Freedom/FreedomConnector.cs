@@ -430,7 +430,7 @@ namespace Connector.CryptoExchanges.Freedom
                 {
                     if (flagSend)
                     {
-                        CommonLogic._commonFunction.Alert(EnumNotice.DisConnect);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     }
                 }
                 catch (Exception ex)
@@ -487,7 +487,7 @@ namespace Connector.CryptoExchanges.Freedom
                     }
                     BaseMon.Raise_ConnectionResultEvent();
 
-                    CommonLogic._commonFunction.Alert(EnumNotice.DisConnect);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
                 SendMes = true;
@@ -552,11 +552,11 @@ namespace Connector.CryptoExchanges.Freedom
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.Min1,
-                EnumTimeFrameDownLoad.Min5,
-                EnumTimeFrameDownLoad.Min15,
-                EnumTimeFrameDownLoad.Min60,
-                EnumTimeFrameDownLoad.Min1440,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Day,
             };
         }
 

@@ -172,9 +172,9 @@ namespace Connector.CryptoExchanges.Freedom
                         Price = order.Price,
                         Quantity = order.Quantity,
                         QuantityRemaining = order.QuantityRemaining,
-                        Status = order.Status == FreedomOrderStatusAlgo.Filled ? EnumOrderStatus.Matched :
+                        Status = order.Status == FreedomOrderStatusAlgo.Filled ? EnumOrderStatus.Performed :
                             order.Status == FreedomOrderStatusAlgo.Cancelled ||
-                            order.Status == FreedomOrderStatusAlgo.Rejected ? EnumOrderStatus.Canceled :
+                            order.Status == FreedomOrderStatusAlgo.Rejected ? EnumOrderStatus.Cancel :
                             EnumOrderStatus.Active,
                         Time = order.Time,
                         Accepttime = order.Time,

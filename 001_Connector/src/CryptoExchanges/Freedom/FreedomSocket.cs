@@ -209,7 +209,7 @@ namespace Connector.CryptoExchanges.Freedom
                     {
                         Account = _socketPrivateService.GetPublicKey(),
                         ClientCode = _socketPrivateService.GetPrivateKey(),
-                        Status = orderData.Status == Enums.FreedomOrderStatusAlgo.Filled ? BelbeNor.EnumOrderStatus.Matched : BelbeNor.EnumOrderStatus.Active,
+                        Status = orderData.Status == Enums.FreedomOrderStatusAlgo.Filled ? BelbeNor.EnumOrderStatus.Performed : BelbeNor.EnumOrderStatus.Active,
                         ClassCode = _freedom,
                         Symbol = orderData.Symbol,
                         UserId = orderData.ClientOrderId.Replace("api:", string.Empty),

@@ -603,7 +603,7 @@ namespace Connector.CryptoExchanges.Gateio
                         SendMes = false;
 
                         BaseMon.Raise_ConnectionResultEvent();
-                        CommonLogic._commonFunction.Alert(EnumNotice.Connected);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                     }
                 }
             }
@@ -637,7 +637,7 @@ namespace Connector.CryptoExchanges.Gateio
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
 
@@ -669,7 +669,7 @@ namespace Connector.CryptoExchanges.Gateio
             BaseMon.Raise_ConnectionResultEvent();
             if (IsMessagDis)
             {
-                CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
             }
 
             IsConnect = false;
@@ -817,11 +817,11 @@ namespace Connector.CryptoExchanges.Gateio
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.Min1,
-                EnumTimeFrameDownLoad.Min5,
-                EnumTimeFrameDownLoad.Min15,
-                EnumTimeFrameDownLoad.Min30,
-                EnumTimeFrameDownLoad.Hour,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
                 EnumTimeFrameDownLoad.Hour2,
                 EnumTimeFrameDownLoad.Hour4
             };

@@ -324,7 +324,7 @@ public class GateioWrapper
                         {
                             Orders order = new Orders
                             {
-                                Status = EnumOrderStatus.Activ,
+                                Status = EnumOrderStatus.Active,
                                 Account = _key,
                                 ClientCode = _secret,
                                 QuantityRemaining = Convert.ToDouble(item.Left),
@@ -345,7 +345,7 @@ public class GateioWrapper
                                 ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                 ExchangeName = SPOT,
                                 Message = $"Symbol: {item.CurrencyPair.FormatSymbolName()}, " +
-                                $"Status: {EnumOrderStatus.Activ}, " +
+                                $"Status: {EnumOrderStatus.Active}, " +
                                 $"Number: {item.Id}," +
                                 $"Id: {item.Text ?? string.Empty}, " +
                                 $"Balance: {item.Left}, Quantity: {item.Amount}, Operation: {item.Side}"
@@ -377,7 +377,7 @@ public class GateioWrapper
                                 ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                 ExchangeName = SPOT,
                                 Message = $"Symbol: {item.CurrencyPair.FormatSymbolName()}, " +
-                                $"Status: {EnumOrderStatus.Activ}, " +
+                                $"Status: {EnumOrderStatus.Active}, " +
                                 $"Number: {item.Id}," +
                                 $"Id: {item.Text ?? string.Empty}, " +
                                 $"Balance: {item.Left}, Quantity: {item.Amount}, Operation: {item.Side}"
@@ -393,7 +393,7 @@ public class GateioWrapper
                             {
                                 Orders order = new Orders
                                 {
-                                    Status = EnumOrderStatus.Execute,
+                                    Status = EnumOrderStatus.Performed,
                                     Account = _key,
                                     ClientCode = _secret,
                                     QuantityRemaining = Convert.ToDouble(item.Left),
@@ -413,7 +413,7 @@ public class GateioWrapper
                                     ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                     ExchangeName = SPOT,
                                     Message = $"Symbol: {item.CurrencyPair.FormatSymbolName()}, " +
-                                    $"Status: {EnumOrderStatus.Execute}, " +
+                                    $"Status: {EnumOrderStatus.Performed}, " +
                                     $"Number: {item.Id}," +
                                     $"Id: {item.Text ?? string.Empty}, " +
                                     $"Balance: {item.Left}, Quantity: {item.Amount}, Operation: {item.Side}"
@@ -424,7 +424,7 @@ public class GateioWrapper
                             {
                                 Orders order = new Orders
                                 {
-                                    Status = EnumOrderStatus.Cancelled,
+                                    Status = EnumOrderStatus.Cancel,
                                     Account = _key,
                                     ClientCode = _secret,
                                     QuantityRemaining = Convert.ToDouble(item.Left),
@@ -445,7 +445,7 @@ public class GateioWrapper
                                     ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                     ExchangeName = SPOT,
                                     Message = $"Symbol: {item.CurrencyPair.FormatSymbolName()}, " +
-                                    $"Status: {EnumOrderStatus.Cancelled}, " +
+                                    $"Status: {EnumOrderStatus.Cancel}, " +
                                     $"Number: {item.Id}," +
                                     $"Id: {item.Text ?? string.Empty}, " +
                                     $"Balance: {item.Left}, Quantity: {item.Amount}, Operation: {item.Side}"
@@ -545,7 +545,7 @@ public class GateioWrapper
                         {
                             var _order = new Orders
                             {
-                                Status = EnumOrderStatus.Activ,
+                                Status = EnumOrderStatus.Active,
                                 Account = _key,
                                 ClientCode = _secret,
                                 QuantityRemaining = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Left.GetValueOrDefault()))),
@@ -566,7 +566,7 @@ public class GateioWrapper
                                 ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                 ExchangeName = FUTURES,
                                 Message = $"Symbol: {item.Contract.FormatSymbolName()}, " +
-                                    $"Status: {EnumOrderStatus.Activ}, " +
+                                    $"Status: {EnumOrderStatus.Active}, " +
                                     $"Number: {item.Id}," +
                                     $"Id: {item.Text ?? string.Empty}, " +
                                     $"Balance: {item.Left}, Quantity: {item.Size}, Operation: {(item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy)}"
@@ -598,7 +598,7 @@ public class GateioWrapper
                                 ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                 ExchangeName = FUTURES,
                                 Message = $"Symbol: {item.Contract.FormatSymbolName()}, " +
-                                    $"Status: {EnumOrderStatus.Activ}, " +
+                                    $"Status: {EnumOrderStatus.Active}, " +
                                     $"Number: {item.Id}," +
                                     $"Id: {item.Text ?? string.Empty}, " +
                                     $"Balance: {item.Left}, Quantity: {item.Size}, Operation: {(item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy)}"
@@ -611,7 +611,7 @@ public class GateioWrapper
                         {
                             var order = new Orders
                             {
-                                Status = EnumOrderStatus.Cancelled,
+                                Status = EnumOrderStatus.Cancel,
                                 Account = _key,
                                 ClientCode = _secret,
                                 QuantityRemaining = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Left.GetValueOrDefault()))),
@@ -632,7 +632,7 @@ public class GateioWrapper
                                 ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                 ExchangeName = FUTURES,
                                 Message = $"Symbol: {item.Contract.FormatSymbolName()}, " +
-                                    $"Status: {EnumOrderStatus.Cancelled}, " +
+                                    $"Status: {EnumOrderStatus.Cancel}, " +
                                     $"Number: {item.Id}," +
                                     $"Id: {item.Text ?? string.Empty}, " +
                                     $"Balance: {item.Left}, Quantity: {item.Size}, Operation: {(item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy)}"
@@ -644,7 +644,7 @@ public class GateioWrapper
                         {
                             var order = new Orders
                             {
-                                Status = EnumOrderStatus.Execute,
+                                Status = EnumOrderStatus.Performed,
                                 Account = _key,
                                 ClientCode = _secret,
                                 QuantityRemaining = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Left.GetValueOrDefault()))),
@@ -664,7 +664,7 @@ public class GateioWrapper
                                 ActionTime = item.CreateTime is null ? DateTime.UtcNow : (DateTime)item.CreateTime,
                                 ExchangeName = FUTURES,
                                 Message = $"Symbol: {item.Contract.FormatSymbolName()}, " +
-                                    $"Status: {EnumOrderStatus.Execute}, " +
+                                    $"Status: {EnumOrderStatus.Performed}, " +
                                     $"Number: {item.Id}," +
                                     $"Id: {item.Text ?? string.Empty}, " +
                                     $"Balance: {item.Left}, Quantity: {item.Size}, Operation: {(item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy)}"
@@ -819,7 +819,7 @@ public class GateioWrapper
                     {
                         var _orders = orders.Select(x => new Orders
                         {
-                            Status = EnumOrderStatus.Activ,
+                            Status = EnumOrderStatus.Active,
                             Account = _key,
                             ClientCode = _secret,
                             QuantityRemaining = Convert.ToDouble(x.Amount - x.FilledTotal),
@@ -853,7 +853,7 @@ public class GateioWrapper
                     {
                         var _orders = orders.Select(x => new Orders
                         {
-                            Status = x.Status == OrderStatus.Finished && x.FinishAs == PerpetualFuturesOrderFinishedAs.Filled ? EnumOrderStatus.Execute : x.FinishAs == PerpetualFuturesOrderFinishedAs.Cancelled ? EnumOrderStatus.Cancelled : EnumOrderStatus.Activ,
+                            Status = x.Status == OrderStatus.Finished && x.FinishAs == PerpetualFuturesOrderFinishedAs.Filled ? EnumOrderStatus.Performed : x.FinishAs == PerpetualFuturesOrderFinishedAs.Cancelled ? EnumOrderStatus.Cancel : EnumOrderStatus.Active,
                             Account = _key,
                             ClientCode = _secret,
                             QuantityRemaining = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, x.Left.GetValueOrDefault()))),
@@ -961,7 +961,7 @@ public class GateioWrapper
                     {
                         var _history = orders.Select(x => new Orders
                         {
-                            Status = x.Status == GateIoConnector.Gateio.Net.Enums.OrderResultStatus.Open ? EnumOrderStatus.Activ : x.Status == GateIoConnector.Gateio.Net.Enums.OrderResultStatus.Closed ? EnumOrderStatus.Execute : EnumOrderStatus.Cancelled,
+                            Status = x.Status == GateIoConnector.Gateio.Net.Enums.OrderResultStatus.Open ? EnumOrderStatus.Active : x.Status == GateIoConnector.Gateio.Net.Enums.OrderResultStatus.Closed ? EnumOrderStatus.Performed : EnumOrderStatus.Cancel,
                             Account = _key,
                             ClientCode = _secret,
                             QuantityRemaining = Math.Abs(Convert.ToDouble(x.Left)),
@@ -987,7 +987,7 @@ public class GateioWrapper
                     {
                         var historyOrders = orders.Select(x => new Orders
                         {
-                            Status = x.FinishAs == PerpetualFuturesOrderFinishedAs.Filled ? EnumOrderStatus.Execute : x.FinishAs == PerpetualFuturesOrderFinishedAs.Cancelled ? EnumOrderStatus.Cancelled : EnumOrderStatus.Activ,
+                            Status = x.FinishAs == PerpetualFuturesOrderFinishedAs.Filled ? EnumOrderStatus.Performed : x.FinishAs == PerpetualFuturesOrderFinishedAs.Cancelled ? EnumOrderStatus.Cancel : EnumOrderStatus.Active,
                             Account = _key,
                             ClientCode = _secret,
                             QuantityRemaining = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, x.Left.GetValueOrDefault()))),
@@ -1497,42 +1497,42 @@ public class GateioWrapper
 
     private KlineInterval GetSpotInterval(EnumTimeFrameDownLoad timeFrame)
     {
-        if(timeFrame == EnumTimeFrameDownLoad.TFMIN1)
+        if(timeFrame == EnumTimeFrameDownLoad.Minutes1)
         {
             return KlineInterval.OneMinute;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFMIN5)
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
         {
             return KlineInterval.FiveMinutes;
         }
 
-        if(timeFrame == EnumTimeFrameDownLoad.TFMIN15)
+        if(timeFrame == EnumTimeFrameDownLoad.Minutes15)
         {
             return KlineInterval.FifteenMinutes;
         }
 
-        if(timeFrame == EnumTimeFrameDownLoad.TFMIN30)
+        if(timeFrame == EnumTimeFrameDownLoad.Minutes30)
         {
             return KlineInterval.ThirtyMinutes;
         }
 
-        if(timeFrame == EnumTimeFrameDownLoad.TFHOUR1)
+        if(timeFrame == EnumTimeFrameDownLoad.Hour1)
         {
             return KlineInterval.OneHour;
         }
 
-        if(timeFrame == EnumTimeFrameDownLoad.TFHOUR4)
+        if(timeFrame == EnumTimeFrameDownLoad.Hour4)
         {
             return KlineInterval.FourHours;
         }
 
-        if(timeFrame == EnumTimeFrameDownLoad.TFDAY1)
+        if(timeFrame == EnumTimeFrameDownLoad.Day)
         {
             return KlineInterval.OneDay;
         }
 
-        if(timeFrame == EnumTimeFrameDownLoad.TFWEEK1)
+        if(timeFrame == EnumTimeFrameDownLoad.Week)
         {
             return KlineInterval.OneWeek;
         }
@@ -1543,42 +1543,42 @@ public class GateioWrapper
 
     private PerpetualFuturesKlineInterval GetFuturesInterval(EnumTimeFrameDownLoad timeFrame)
     {
-        if (timeFrame == EnumTimeFrameDownLoad.TFMIN1)
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
         {
             return PerpetualFuturesKlineInterval.OneMinute;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFMIN5)
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes5)
         {
             return PerpetualFuturesKlineInterval.FiveMinutes;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFMIN15)
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes15)
         {
             return PerpetualFuturesKlineInterval.FifteenMinutes;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFMIN30)
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes30)
         {
             return PerpetualFuturesKlineInterval.ThirtyMinutes;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFHOUR1)
+        if (timeFrame == EnumTimeFrameDownLoad.Hour1)
         {
             return PerpetualFuturesKlineInterval.OneHour;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFHOUR4)
+        if (timeFrame == EnumTimeFrameDownLoad.Hour4)
         {
             return PerpetualFuturesKlineInterval.FourHours;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFDAY1)
+        if (timeFrame == EnumTimeFrameDownLoad.Day)
         {
             return PerpetualFuturesKlineInterval.OneDay;
         }
 
-        if (timeFrame == EnumTimeFrameDownLoad.TFWEEK1)
+        if (timeFrame == EnumTimeFrameDownLoad.Week)
         {
             return PerpetualFuturesKlineInterval.OneWeek;
         }

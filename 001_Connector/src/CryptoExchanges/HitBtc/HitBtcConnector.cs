@@ -316,7 +316,7 @@ namespace Connector.CryptoExchanges.HitBtc
                     SendMes = false;
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.TaskFinish);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                 }
             }
             catch (Exception error)
@@ -456,7 +456,7 @@ namespace Connector.CryptoExchanges.HitBtc
                     // The stop alert sounds only if some terminal was connected before this call.
                     if (isColor)
                     {
-                        CommonLogic._commonFunction.Alert(EnumNotice.TaskStop);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     }
                 }
                 catch (Exception error)
@@ -512,7 +512,7 @@ namespace Connector.CryptoExchanges.HitBtc
                         }
                     }
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.TaskStop);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
 
@@ -578,16 +578,16 @@ namespace Connector.CryptoExchanges.HitBtc
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.MIN1,
-                EnumTimeFrameDownLoad.MIN5,
-                EnumTimeFrameDownLoad.MIN15,
-                EnumTimeFrameDownLoad.MIN30,
-                EnumTimeFrameDownLoad.HOUR,
-                EnumTimeFrameDownLoad.HOUR2,
-                EnumTimeFrameDownLoad.HOUR4,
-                EnumTimeFrameDownLoad.DAY,
-                EnumTimeFrameDownLoad.WEEK,
-                EnumTimeFrameDownLoad.MONTH
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour2,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Week,
+                EnumTimeFrameDownLoad.Month
             };
         }
 

@@ -24,23 +24,23 @@ public static class HitBtcHelpers
     {     
         switch (timeFrame)
         {
-            case EnumTimeFrameDownLoad.MIN1:
+            case EnumTimeFrameDownLoad.Minutes1:
                 return HitBtcKlineInterval.Minute1;
-            case EnumTimeFrameDownLoad.MIN5:
+            case EnumTimeFrameDownLoad.Minutes5:
                 return HitBtcKlineInterval.Minute5;
-            case EnumTimeFrameDownLoad.MIN15:
+            case EnumTimeFrameDownLoad.Minutes15:
                 return HitBtcKlineInterval.Minute15;
-            case EnumTimeFrameDownLoad.MIN30:
+            case EnumTimeFrameDownLoad.Minutes30:
                 return HitBtcKlineInterval.Minute30;
-            case EnumTimeFrameDownLoad.HOUR:
+            case EnumTimeFrameDownLoad.Hour1:
                 return HitBtcKlineInterval.Hour1;
-            case EnumTimeFrameDownLoad.HOUR4:
+            case EnumTimeFrameDownLoad.Hour4:
                 return HitBtcKlineInterval.Hour4;
-            case EnumTimeFrameDownLoad.DAY:
+            case EnumTimeFrameDownLoad.Day:
                 return HitBtcKlineInterval.Day1;
-            case EnumTimeFrameDownLoad.WEEK:
+            case EnumTimeFrameDownLoad.Week:
                 return HitBtcKlineInterval.Week1;
-            case EnumTimeFrameDownLoad.MONTH:
+            case EnumTimeFrameDownLoad.Month:
                 return HitBtcKlineInterval.Month1;
             default:
                 return HitBtcKlineInterval.Minute1;

@@ -415,7 +415,7 @@ namespace Connector.CryptoExchanges.Huobi
 					Error = "";
 					SendMes = false;
 					BaseMon.Raise_ConnectionResultEvent();
-					CommonLogic._commonFunction.Alert(EnumNotice.ConnectorActive);
+					CommonLogic._commonFunction.Alert(EnumNotice.Connect);
 				}
 			}
 			catch (Exception ex)
@@ -445,7 +445,7 @@ namespace Connector.CryptoExchanges.Huobi
 						}
 					}
 					BaseMon.Raise_ConnectionResultEvent();
-					CommonLogic._commonFunction.Alert(EnumNotice.ConnectorInactive);
+					CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 					IsConnect = false;
 				}
 				SendMes = true;
@@ -468,7 +468,7 @@ namespace Connector.CryptoExchanges.Huobi
 			}
 			BaseMon.Raise_ConnectionResultEvent();
 			if (alert)
-				CommonLogic._commonFunction.Alert(EnumNotice.ConnectorInactive);
+				CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 			IsConnect = false;
 			IsLoad = false;
 			SendMes = false;
@@ -620,14 +620,14 @@ namespace Connector.CryptoExchanges.Huobi
 		{
 			return new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.OneMin,
-                EnumTimeFrameDownLoad.TwoMin,
-                EnumTimeFrameDownLoad.FourMin,
-                EnumTimeFrameDownLoad.SixMin,
-                EnumTimeFrameDownLoad.EightMin,
-                EnumTimeFrameDownLoad.TenMin,
-                EnumTimeFrameDownLoad.FifteenMin,
-                EnumTimeFrameDownLoad.HalfHour,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes2,
+                EnumTimeFrameDownLoad.Minutes4,
+                EnumTimeFrameDownLoad.Minutes6,
+                EnumTimeFrameDownLoad.Minutes8,
+                EnumTimeFrameDownLoad.Minutes10,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
             };
 		}
 

@@ -260,21 +260,21 @@ namespace Connector.CryptoExchanges.Huobi
             // One minute is the fallback for any time frame not matched below.
             var klineInterval = KlineInterval.OneMinute;
 
-            if (interval.Equals(EnumTimeFrameDownLoad.M1))
+            if (interval.Equals(EnumTimeFrameDownLoad.Minutes1))
                 klineInterval = KlineInterval.OneMinute;
-            if (interval.Equals(EnumTimeFrameDownLoad.M5))
+            if (interval.Equals(EnumTimeFrameDownLoad.Minutes5))
                 klineInterval = KlineInterval.FiveMinutes;
-            if (interval.Equals(EnumTimeFrameDownLoad.M15))
+            if (interval.Equals(EnumTimeFrameDownLoad.Minutes15))
                 klineInterval = KlineInterval.FifteenMinutes;
-            if (interval.Equals(EnumTimeFrameDownLoad.H1))
+            if (interval.Equals(EnumTimeFrameDownLoad.Hour1))
                 klineInterval = KlineInterval.OneHour;
-            if (interval.Equals(EnumTimeFrameDownLoad.H4))
+            if (interval.Equals(EnumTimeFrameDownLoad.Hour4))
                 klineInterval = KlineInterval.FourHour;
-            if (interval.Equals(EnumTimeFrameDownLoad.D1))
+            if (interval.Equals(EnumTimeFrameDownLoad.Day))
                 klineInterval = KlineInterval.OneDay;
-            if (interval.Equals(EnumTimeFrameDownLoad.W1))
+            if (interval.Equals(EnumTimeFrameDownLoad.Week))
                 klineInterval = KlineInterval.OneWeek;
-            if (interval.Equals(EnumTimeFrameDownLoad.MN))
+            if (interval.Equals(EnumTimeFrameDownLoad.Month))
                 klineInterval = KlineInterval.OneMonth;
 
             // The market is chosen by the "(Spot)", "(Futures)" or "(Coinm)" marker in the

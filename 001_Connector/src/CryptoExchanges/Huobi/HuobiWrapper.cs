@@ -310,7 +310,7 @@ namespace Connector.CryptoExchanges.Huobi
 				{
 					Orders order = new()
 					{
-						Status = BelbeNor.EnumOrderStatus.Cancelled,
+						Status = BelbeNor.EnumOrderStatus.Cancel,
 						Account = Key,
 						ClientCode = SecretKey,
 						UserId = x.ClientOrderId == null ? string.Empty : x.ClientOrderId,
@@ -332,7 +332,7 @@ namespace Connector.CryptoExchanges.Huobi
 						ActionTime = x.UpdateTime ?? DateTime.UtcNow,
 						ExchangeName = $"Huobi (Spot)",
 						Message = $"Symbol: {x.Symbol}, " +
-						$"Status: {BelbeNor.EnumOrderStatus.Cancelled}, " +
+						$"Status: {BelbeNor.EnumOrderStatus.Cancel}, " +
 						$"Number: {x.OrderId}," +
 						$"Id: {x.ClientOrderId}, " +
 						$"Balance: {x.Quantity}, Quantity: {x.Quantity}, Operation: {x.Side}"
@@ -365,7 +365,7 @@ namespace Connector.CryptoExchanges.Huobi
 
 						Orders orders = new()
 						{
-							Status = x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Matched : BelbeNor.EnumOrderStatus.PartMatched,
+							Status = x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Performed : BelbeNor.EnumOrderStatus.PartMatched,
 							Account = Key,
 							ClientCode = SecretKey,
 							QuantityRemaining = Convert.ToDouble(x?.QuantityRemaining),
@@ -396,7 +396,7 @@ namespace Connector.CryptoExchanges.Huobi
 							ActionTime = x.TradeTime,
 							ExchangeName = $"Huobi ({_typeMarket})",
 							Message = $"Symbol: {x.Symbol}, " +
-							$"Status: {(x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Matched : BelbeNor.EnumOrderStatus.PartMatched)}, " +
+							$"Status: {(x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Performed : BelbeNor.EnumOrderStatus.PartMatched)}, " +
 							$"Number: {x.OrderId}," +
 							$"Id: {x.ClientOrderId ?? string.Empty}, " +
 							$"Volume: {x.QuantityRemaining}, Quantity: {x.Quantity}, Operation: {x.Side}"
@@ -477,7 +477,7 @@ namespace Connector.CryptoExchanges.Huobi
 						{
 							Orders orders = new()
 							{
-								Status = BelbeNor.EnumOrderStatus.Cancelled,
+								Status = BelbeNor.EnumOrderStatus.Cancel,
 								Account = Key,
 								ClientCode = SecretKey,
 								UserId = x.client_order_id == null ? string.Empty : x.client_order_id.Value.ToString(),
@@ -498,7 +498,7 @@ namespace Connector.CryptoExchanges.Huobi
 								ActionTime = DateTimeOffset.FromUnixTimeMilliseconds(x.ts).DateTime,
 								ExchangeName = $"Huobi (Futures)",
 								Message = $"Symbol: {x.contract_code}, " +
-								$"Status: {(x.status == 7 ? BelbeNor.EnumOrderStatus.Cancelled : BelbeNor.EnumOrderStatus.MatchRejected)}, " +
+								$"Status: {(x.status == 7 ? BelbeNor.EnumOrderStatus.Cancel : BelbeNor.EnumOrderStatus.Rejected)}, " +
 								$"Number: {x.order_id_str}," +
 								$"Id: {x.client_order_id ?? -1}, " +
 								$"Balance: {x.volume - x.trade_volume}, Quantity: {x.volume}, Operation: {x.direction}"
@@ -545,7 +545,7 @@ namespace Connector.CryptoExchanges.Huobi
 
 							Orders orders = new()
 							{
-								Status = x.status == 6 ? BelbeNor.EnumOrderStatus.Matched : BelbeNor.EnumOrderStatus.PartMatched,
+								Status = x.status == 6 ? BelbeNor.EnumOrderStatus.Performed : BelbeNor.EnumOrderStatus.PartMatched,
 								Account = Key,
 								ClientCode = SecretKey,
 								QuantityRemaining = security.LotSizeAccuracy == 0 ? Convert.ToDouble(x.volume - x.trade.Sum(a => a.trade_volume)) * security.LotSize : Convert.ToDouble(x.volume - x.trade.Sum(a => a.trade_volume)) / Math.Pow(10, security.LotSizeAccuracy),
@@ -574,7 +574,7 @@ namespace Connector.CryptoExchanges.Huobi
 								ActionTime = DateTimeOffset.FromUnixTimeMilliseconds(x.ts).DateTime,
 								ExchangeName = "Huobi (Futures)",
 								Message = $"Symbol: {x.contract_code}, " +
-								$"Status: {(x.status == 6 ? BelbeNor.EnumOrderStatus.Matched : BelbeNor.EnumOrderStatus.PartMatched)}, " +
+								$"Status: {(x.status == 6 ? BelbeNor.EnumOrderStatus.Performed : BelbeNor.EnumOrderStatus.PartMatched)}, " +
 								$"Number: {x.order_id_str}," +
 								$"Id: {x.client_order_id ?? -1}, " +
 								$"Balance: {x.volume - x.trade.Sum(ms => ms.trade_volume)}, Quantity: {x.volume}, Operation: {x.direction}"
@@ -635,7 +635,7 @@ namespace Connector.CryptoExchanges.Huobi
 					{
 						Orders orders = new()
 						{
-							Status = BelbeNor.EnumOrderStatus.Cancelled,
+							Status = BelbeNor.EnumOrderStatus.Cancel,
 							Account = Key,
 							ClientCode = SecretKey,
 							UserId = x.ClientOrderId == null ? string.Empty : x.ClientOrderId,
@@ -658,7 +658,7 @@ namespace Connector.CryptoExchanges.Huobi
 							ActionTime = x.UpdateTime ?? DateTime.UtcNow,
 							ExchangeName = $"Huobi ({_typeMarket})",
 							Message = $"Symbol: {x.Symbol}, " +
-							$"Status: {BelbeNor.EnumOrderStatus.Cancelled}, " +
+							$"Status: {BelbeNor.EnumOrderStatus.Cancel}, " +
 							$"Number: {x.OrderId}," +
 							$"Id: {x.ClientOrderId}, " +
 							$"Balance: {x.QuantityRemaining}, Quantity: {x.Quantity}, Operation: {x.Side}"
@@ -689,7 +689,7 @@ namespace Connector.CryptoExchanges.Huobi
 
 						Orders orders = new()
 						{
-							Status = x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Matched : BelbeNor.EnumOrderStatus.PartMatched,
+							Status = x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Performed : BelbeNor.EnumOrderStatus.PartMatched,
 							Account = Key,
 							ClientCode = SecretKey,
 							QuantityRemaining = security.LotSizeAccuracy == 0 ? Convert.ToDouble(x.QuantityRemaining) * security.LotSize : Convert.ToDouble(x.QuantityRemaining) / Math.Pow(10, security.LotSizeAccuracy),
@@ -710,7 +710,7 @@ namespace Connector.CryptoExchanges.Huobi
 							ActionTime = x.TradeTime,
 							ExchangeName = $"Huobi ({_typeMarket})",
 							Message = $"Symbol: {x.Symbol}, " +
-							$"Status: {(x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Matched : BelbeNor.EnumOrderStatus.PartMatched)}, " +
+							$"Status: {(x.Status.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Performed : BelbeNor.EnumOrderStatus.PartMatched)}, " +
 							$"Number: {x.OrderId}," +
 							$"Id: {x.ClientOrderId ?? string.Empty}, " +
 							$"Volume: {x.QuantityRemaining}, Quantity: {x.Quantity}, Operation: {x.Side}"
@@ -986,7 +986,7 @@ namespace Connector.CryptoExchanges.Huobi
 
 			// The first request fetches monthly candles only to learn the earliest open time the
 			// exchange holds for this instrument. First() throws if the response is empty.
-			var firstRequestCandle = await _huobiRestAPI.GetKlinesAsync(avalibleInstruments, EnumTimeFrameDownLoad.MONTH, limit: 2000);
+			var firstRequestCandle = await _huobiRestAPI.GetKlinesAsync(avalibleInstruments, EnumTimeFrameDownLoad.Month, limit: 2000);
 			var availableDate = firstRequestCandle.First().OpenTime;
 			// A start earlier than the first available candle is moved forward, so the loop does
 			// not walk through years of empty windows.
@@ -1304,9 +1304,9 @@ namespace Connector.CryptoExchanges.Huobi
 						// MatchRejected. Anything else is PartMatched and is filtered out below.
 						Orders ord = new()
 						{
-							Status = x.State.Equals(OrderState.Canceled) ? BelbeNor.EnumOrderStatus.Cancelled :
-							x.State.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Matched : x.State.Equals(OrderStatus.Closed) ?
-							BelbeNor.EnumOrderStatus.MatchRejected : BelbeNor.EnumOrderStatus.PartMatched,
+							Status = x.State.Equals(OrderState.Canceled) ? BelbeNor.EnumOrderStatus.Cancel :
+							x.State.Equals(OrderState.Filled) ? BelbeNor.EnumOrderStatus.Performed : x.State.Equals(OrderStatus.Closed) ?
+							BelbeNor.EnumOrderStatus.Rejected : BelbeNor.EnumOrderStatus.PartMatched,
 							Account = Key,
 							ClientCode = SecretKey,
 							QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
@@ -1510,35 +1510,35 @@ namespace Connector.CryptoExchanges.Huobi
 		/// </summary>
 		private DateTime AddTimeToDateStart(DateTime dateStart, EnumTimeFrameDownLoad timeFrame)
 		{
-			if (timeFrame.Equals(EnumTimeFrameDownLoad.MINUTE1))
+			if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes1))
 			{
 				return dateStart.AddMinutes(1);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.MINUTE5))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes5))
 			{
 				return dateStart.AddMinutes(5);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.MINUTE15))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes15))
 			{
 				return dateStart.AddMinutes(15);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.HOUR1))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour1))
 			{
 				return dateStart.AddHours(1);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.HOUR4))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour4))
 			{
 				return dateStart.AddHours(4);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.DAY1))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Day))
 			{
 				return dateStart.AddDays(1);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.WEEK))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Week))
 			{
 				return dateStart.AddDays(7);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.MONTH))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Month))
 			{
 				return dateStart.AddMonths(1);
 			}
@@ -1553,35 +1553,35 @@ namespace Connector.CryptoExchanges.Huobi
 		/// </summary>
 		private DateTime AddTimeToEndTime(EnumTimeFrameDownLoad timeFrame, DateTime endTime)
 		{
-			if (timeFrame.Equals(EnumTimeFrameDownLoad.MINUTE1))
+			if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes1))
 			{
 				return endTime.AddMinutes(1500);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.MINUTE5))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes5))
 			{
 				return endTime.AddMinutes(7500);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.MINUTE15))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes15))
 			{
 				return endTime.AddMinutes(22500);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.HOUR1))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour1))
 			{
 				return endTime.AddHours(1500);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.HOUR4))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour4))
 			{
 				return endTime.AddHours(6000);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.DAY1))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Day))
 			{
 				return endTime.AddDays(1500);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.WEEK))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Week))
 			{
 				return endTime.AddDays(10500);
 			}
-			else if (timeFrame.Equals(EnumTimeFrameDownLoad.MONTH))
+			else if (timeFrame.Equals(EnumTimeFrameDownLoad.Month))
 			{
 				return endTime.AddMonths(1500);
 			}

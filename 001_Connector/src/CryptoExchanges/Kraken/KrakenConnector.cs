@@ -493,7 +493,7 @@ public class KrakenConnector : AbstractTerminal
                 SendMes = false;
 
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.ConnectionSuccess);
+                CommonLogic._commonFunction.Alert(EnumNotice.Connect);
             }
         }
         catch (Exception ex)
@@ -522,7 +522,7 @@ public class KrakenConnector : AbstractTerminal
                 }
 
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.ConnectionFailed);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                 IsConnect = false;
             }
 
@@ -558,7 +558,7 @@ public class KrakenConnector : AbstractTerminal
         // The failure alert is sent only if some used terminal was actually connected.
         if (sendMessage)
         {
-            CommonLogic._commonFunction.Alert(EnumNotice.ConnectionFailed);
+            CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
         }
         IsConnect = false;
         IsLoad = false;
@@ -593,15 +593,15 @@ public class KrakenConnector : AbstractTerminal
 
     public override List<EnumTimeFrameDownLoad> GetTimeFramesSupplyData() => new List<EnumTimeFrameDownLoad>
     {
-        EnumTimeFrameDownLoad.M1,
-        EnumTimeFrameDownLoad.M2,
-        EnumTimeFrameDownLoad.M5,
-        EnumTimeFrameDownLoad.M10,
-        EnumTimeFrameDownLoad.M15,
-        EnumTimeFrameDownLoad.M30,
-        EnumTimeFrameDownLoad.H1,
-        EnumTimeFrameDownLoad.H2,
-        EnumTimeFrameDownLoad.H4,
+        EnumTimeFrameDownLoad.Minutes1,
+        EnumTimeFrameDownLoad.Minutes2,
+        EnumTimeFrameDownLoad.Minutes5,
+        EnumTimeFrameDownLoad.Minutes10,
+        EnumTimeFrameDownLoad.Minutes15,
+        EnumTimeFrameDownLoad.Minutes30,
+        EnumTimeFrameDownLoad.Hour1,
+        EnumTimeFrameDownLoad.Hour2,
+        EnumTimeFrameDownLoad.Hour4,
     };
 
     #endregion Private methods

@@ -525,7 +525,7 @@ namespace Connector.CryptoExchanges.Kucoin
                     Error = "";
                     SendMes = false;
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.Connected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                 }
 
             }
@@ -559,7 +559,7 @@ namespace Connector.CryptoExchanges.Kucoin
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
 
@@ -591,7 +591,7 @@ namespace Connector.CryptoExchanges.Kucoin
 
             if (isNotice)
             {
-                CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
             }
 
             // Disconnect resets state immediately, but the sockets are closed only by the next
@@ -712,13 +712,13 @@ namespace Connector.CryptoExchanges.Kucoin
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.Min1,
-                EnumTimeFrameDownLoad.Min2,
-                EnumTimeFrameDownLoad.Min4,
-                EnumTimeFrameDownLoad.Min6,
-                EnumTimeFrameDownLoad.Min8,
-                EnumTimeFrameDownLoad.Min9,
-                EnumTimeFrameDownLoad.Min10
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes2,
+                EnumTimeFrameDownLoad.Minutes4,
+                EnumTimeFrameDownLoad.Minutes6,
+                EnumTimeFrameDownLoad.Minutes8,
+                EnumTimeFrameDownLoad.Minutes9,
+                EnumTimeFrameDownLoad.Minutes10
             };
         }
 

@@ -461,7 +461,7 @@ public class KucoinWrapper
                 {
                     order = new Orders
                     {
-                        Status = x.QuantityFilled == x.Quantity ? EnumOrderStatus.Filled : EnumOrderStatus.Active,
+                        Status = x.QuantityFilled == x.Quantity ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
                         QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
@@ -482,7 +482,7 @@ public class KucoinWrapper
                         ActionTime = x.Timestamp,
                         ExchangeName = SPOT,
                         Message = ($"Symbol: {x.Symbol}, " +
-                        $"Status: {(x.QuantityFilled == x.Quantity ? EnumOrderStatus.Filled : EnumOrderStatus.Active)}, " +
+                        $"Status: {(x.QuantityFilled == x.Quantity ? EnumOrderStatus.Performed : EnumOrderStatus.Active)}, " +
                         $"Number: {x.OrderId}," +
                         $"Id: {x.ClientOrderid ?? String.Empty}, " +
                         $"Balance: {x.Quantity - x.QuantityFilled}, Quantity: {x.Quantity}, Operation: {x.Side}")
@@ -657,7 +657,7 @@ public class KucoinWrapper
                 {
                     order = new Orders
                     {
-                        Status = x.Quantity == x.QuantityFilled ? EnumOrderStatus.Filled : EnumOrderStatus.Active,
+                        Status = x.Quantity == x.QuantityFilled ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
                         QuantityRemaining = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity - x.QuantityFilled) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity - x.QuantityFilled) * ticker.LotSize,
@@ -678,7 +678,7 @@ public class KucoinWrapper
                         ActionTime = x.Timestamp,
                         ExchangeName = FUTURES,
                         Message = ($"Symbol: {FormatSpotSymbol(x.Symbol.ToUpper())}, " +
-                        $"Status: {(x.Quantity == x.QuantityFilled ? EnumOrderStatus.Filled : EnumOrderStatus.Active)}, " +
+                        $"Status: {(x.Quantity == x.QuantityFilled ? EnumOrderStatus.Performed : EnumOrderStatus.Active)}, " +
                         $"Number: {x.OrderId}," +
                         $"Id: {x.ClientOrderId ?? String.Empty}, " +
                         $"Balance: {x.Quantity - x.QuantityFilled}, Quantity: {x.Quantity}, Operation: {x.Side}")
@@ -1146,7 +1146,7 @@ public class KucoinWrapper
 
             if (order is not null)
             {
-                EnumOrderStatus status = order.CancelExist ? EnumOrderStatus.Cancel : EnumOrderStatus.Filled;
+                EnumOrderStatus status = order.CancelExist ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed;
 
                 _abstractTerminal.QueueOrders.Enqueue(new Orders()
                 {
@@ -1178,7 +1178,7 @@ public class KucoinWrapper
             {
                 // A futures order is Cancel only when its remark contains "Order Cancel". A null
                 // or any other remark counts as Filled.
-                EnumOrderStatus status = order.Remark != null ? order.Remark.Contains("Order Cancel") ? EnumOrderStatus.Cancel : EnumOrderStatus.Filled : EnumOrderStatus.Filled;
+                EnumOrderStatus status = order.Remark != null ? order.Remark.Contains("Order Cancel") ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed : EnumOrderStatus.Performed;
 
                 _abstractTerminal.QueueOrders.Enqueue(new Orders()
                 {
@@ -1363,7 +1363,7 @@ public class KucoinWrapper
             {
                 foreach (var item in spotOrders)
                 {
-                    status = item.CancelExist ? EnumOrderStatus.Cancel : EnumOrderStatus.Filled;
+                    status = item.CancelExist ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed;
 
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
@@ -1393,7 +1393,7 @@ public class KucoinWrapper
             EnumOrderStatus status = EnumOrderStatus.Active;
             foreach (var item in futuresOrders)
             {
-                status = item.Remark != null ? item.Remark.Contains("Order Cancel") ? EnumOrderStatus.Cancel : EnumOrderStatus.Filled : EnumOrderStatus.Filled;
+                status = item.Remark != null ? item.Remark.Contains("Order Cancel") ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed : EnumOrderStatus.Performed;
 
                 _abstractTerminal.QueueOrders.Enqueue(new Orders()
                 {
@@ -1779,14 +1779,14 @@ public class KucoinWrapper
     /// </summary>
     KlineInterval ConvertSpotTimeFrame(EnumTimeFrameDownLoad timeFrame)
     {
-        if (timeFrame == EnumTimeFrameDownLoad.TICKS_AND_ORDER_BOOK) return KlineInterval.OneMinute;
-        if (timeFrame == EnumTimeFrameDownLoad.FIFTHTEEN_SECONDS) return KlineInterval.FiveMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.ONE_MINUTE) return KlineInterval.FifteenMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.FIVE_MINUTES) return KlineInterval.ThirtyMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.FIFTHTEEN_MINUTES) return KlineInterval.OneHour;
-        if (timeFrame == EnumTimeFrameDownLoad.THIRTY_MINUTES) return KlineInterval.FourHours;
-        if (timeFrame == EnumTimeFrameDownLoad.ONE_DAY) return KlineInterval.OneDay;
-        if (timeFrame == EnumTimeFrameDownLoad.ONE_WEEK) return KlineInterval.OneWeek;
+        if (timeFrame == EnumTimeFrameDownLoad.Ticks) return KlineInterval.OneMinute;
+        if (timeFrame == EnumTimeFrameDownLoad.Seconds15) return KlineInterval.FiveMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return KlineInterval.FifteenMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return KlineInterval.ThirtyMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes15) return KlineInterval.OneHour;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes30) return KlineInterval.FourHours;
+        if (timeFrame == EnumTimeFrameDownLoad.Day) return KlineInterval.OneDay;
+        if (timeFrame == EnumTimeFrameDownLoad.Week) return KlineInterval.OneWeek;
 
         return default;
     }
@@ -1796,14 +1796,14 @@ public class KucoinWrapper
     /// </summary>
     FuturesKlineInterval ConvertFuturesTimeFrame(EnumTimeFrameDownLoad timeFrame)
     {
-        if (timeFrame == EnumTimeFrameDownLoad.TICKS_AND_ORDER_BOOK) return FuturesKlineInterval.OneMinute;
-        if (timeFrame == EnumTimeFrameDownLoad.FIFTHTEEN_SECONDS) return FuturesKlineInterval.FiveMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.ONE_MINUTE) return FuturesKlineInterval.FifteenMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.FIVE_MINUTES) return FuturesKlineInterval.ThirtyMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.FIFTHTEEN_MINUTES) return FuturesKlineInterval.OneHour;
-        if (timeFrame == EnumTimeFrameDownLoad.THIRTY_MINUTES) return FuturesKlineInterval.FourHours;
-        if (timeFrame == EnumTimeFrameDownLoad.ONE_DAY) return FuturesKlineInterval.OneDay;
-        if (timeFrame == EnumTimeFrameDownLoad.ONE_WEEK) return FuturesKlineInterval.OneWeek;
+        if (timeFrame == EnumTimeFrameDownLoad.Ticks) return FuturesKlineInterval.OneMinute;
+        if (timeFrame == EnumTimeFrameDownLoad.Seconds15) return FuturesKlineInterval.FiveMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return FuturesKlineInterval.FifteenMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return FuturesKlineInterval.ThirtyMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes15) return FuturesKlineInterval.OneHour;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes30) return FuturesKlineInterval.FourHours;
+        if (timeFrame == EnumTimeFrameDownLoad.Day) return FuturesKlineInterval.OneDay;
+        if (timeFrame == EnumTimeFrameDownLoad.Week) return FuturesKlineInterval.OneWeek;
 
         return FuturesKlineInterval.OneMinute;
     }

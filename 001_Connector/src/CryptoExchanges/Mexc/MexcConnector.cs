@@ -361,7 +361,7 @@ namespace Connector.CryptoExchanges.Mexc
                     SendMes = false;
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.IsConnect, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
 
                 }
             }
@@ -523,7 +523,7 @@ namespace Connector.CryptoExchanges.Mexc
 
             if (notify)
             {
-                CommonLogic._commonFunction.Alert(EnumNotice.IsDisconect, null);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
             }
 
             IsConnect = false;
@@ -561,7 +561,7 @@ namespace Connector.CryptoExchanges.Mexc
 
                     BaseMon.Raise_ConnectionResultEvent();
 
-                    CommonLogic._commonFunction.Alert(EnumNotice.IsDisconect, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                     IsConnect = false;
                 }
 
@@ -714,14 +714,14 @@ namespace Connector.CryptoExchanges.Mexc
         {
             var timeFrames = new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.M1,
-                EnumTimeFrameDownLoad.M3,
-                EnumTimeFrameDownLoad.M30,
-                EnumTimeFrameDownLoad.H1,
-                EnumTimeFrameDownLoad.H4,
-                EnumTimeFrameDownLoad.D1,
-                EnumTimeFrameDownLoad.mn1,
-                EnumTimeFrameDownLoad.y1
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes3,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Month,
+                EnumTimeFrameDownLoad.Year
             };
 
             return timeFrames;

@@ -298,14 +298,14 @@ namespace Connector.CryptoExchanges.Mexc
         /// </summary>
         private MexcKlineInterval GetTimeFrame(EnumTimeFrameDownLoad timeFrame)
         {
-            if (timeFrame == EnumTimeFrameDownLoad.M1) return MexcKlineInterval.OneMinutes;
-            else if (timeFrame == EnumTimeFrameDownLoad.M5) return MexcKlineInterval.FiveMinutes;
-            else if (timeFrame == EnumTimeFrameDownLoad.M15) return MexcKlineInterval.FifteenMinutes;
-            else if (timeFrame == EnumTimeFrameDownLoad.M30) return MexcKlineInterval.ThirtyMinutes;
-            else if (timeFrame == EnumTimeFrameDownLoad.H1) return MexcKlineInterval.OneHour;
-            else if (timeFrame == EnumTimeFrameDownLoad.H4) return MexcKlineInterval.FourHours;
-            else if (timeFrame == EnumTimeFrameDownLoad.D1) return MexcKlineInterval.OneDay;
-            else if (timeFrame == EnumTimeFrameDownLoad.MN) return MexcKlineInterval.OneMonth;
+            if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return MexcKlineInterval.OneMinutes;
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return MexcKlineInterval.FiveMinutes;
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes15) return MexcKlineInterval.FifteenMinutes;
+            else if (timeFrame == EnumTimeFrameDownLoad.Minutes30) return MexcKlineInterval.ThirtyMinutes;
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour1) return MexcKlineInterval.OneHour;
+            else if (timeFrame == EnumTimeFrameDownLoad.Hour4) return MexcKlineInterval.FourHours;
+            else if (timeFrame == EnumTimeFrameDownLoad.Day) return MexcKlineInterval.OneDay;
+            else if (timeFrame == EnumTimeFrameDownLoad.Month) return MexcKlineInterval.OneMonth;
 
             return MexcKlineInterval.OneMinutes;
         }
@@ -317,14 +317,14 @@ namespace Connector.CryptoExchanges.Mexc
         /// </summary>
         private DateTime AddTimeToEndTime(EnumTimeFrameDownLoad timeFrame, DateTime endTime, int limit)
         {
-            if (timeFrame.Equals(EnumTimeFrameDownLoad.M1)) return endTime.AddMinutes(limit);
-            else if (timeFrame.Equals(EnumTimeFrameDownLoad.M5)) return endTime.AddMinutes(limit * 5);
-            else if (timeFrame.Equals(EnumTimeFrameDownLoad.M15)) return endTime.AddMinutes(limit * 15);
-            else if (timeFrame.Equals(EnumTimeFrameDownLoad.M30)) return endTime.AddMinutes(limit * 30);
-            else if (timeFrame.Equals(EnumTimeFrameDownLoad.H1)) return endTime.AddHours(limit);
-            else if (timeFrame.Equals(EnumTimeFrameDownLoad.H4)) return endTime.AddHours(limit * 4);
-            else if (timeFrame.Equals(EnumTimeFrameDownLoad.D1)) return endTime.AddDays(limit);
-            else if (timeFrame.Equals(EnumTimeFrameDownLoad.MN)) return endTime.AddMonths(limit);
+            if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes1)) return endTime.AddMinutes(limit);
+            else if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes5)) return endTime.AddMinutes(limit * 5);
+            else if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes15)) return endTime.AddMinutes(limit * 15);
+            else if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes30)) return endTime.AddMinutes(limit * 30);
+            else if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour1)) return endTime.AddHours(limit);
+            else if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour4)) return endTime.AddHours(limit * 4);
+            else if (timeFrame.Equals(EnumTimeFrameDownLoad.Day)) return endTime.AddDays(limit);
+            else if (timeFrame.Equals(EnumTimeFrameDownLoad.Month)) return endTime.AddMonths(limit);
 
             return endTime.AddMinutes(limit);
         }

@@ -687,7 +687,7 @@ public class OkexConnector : AbstractTerminal
 
 	public override List<EnumTimeFrameDownLoad> GetTimeFramesSupplyData()
 	{
-		return new List<EnumTimeFrameDownLoad> { EnumTimeFrameDownLoad.OneMinute, EnumTimeFrameDownLoad.FiveMinute, EnumTimeFrameDownLoad.FifteenMinute, EnumTimeFrameDownLoad.ThirtyMinute, EnumTimeFrameDownLoad.OneHour, EnumTimeFrameDownLoad.TwoHour, EnumTimeFrameDownLoad.FourHour, EnumTimeFrameDownLoad.OneDay };
+		return new List<EnumTimeFrameDownLoad> { EnumTimeFrameDownLoad.Minutes1, EnumTimeFrameDownLoad.Minutes5, EnumTimeFrameDownLoad.Minutes15, EnumTimeFrameDownLoad.Minutes30, EnumTimeFrameDownLoad.Hour1, EnumTimeFrameDownLoad.Hour2, EnumTimeFrameDownLoad.Hour4, EnumTimeFrameDownLoad.Day };
 	}
 
 	public override Candles GetHistoryData(AvalibleInstrumentsModel symbol, EnumTimeFrameDownLoad timeFrame, DateTime dateStart, DateTime dateEnd, int deep, ForeignInstrumentModel instr = null)

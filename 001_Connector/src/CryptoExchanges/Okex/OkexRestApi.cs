@@ -220,47 +220,47 @@ public class OkexRestApi
         // Период
         var timeframe = OkexPeriod.OneMinute;
         // 1分钟
-        if (interval.Equals(EnumTimeFrameDownLoad.M1))
+        if (interval.Equals(EnumTimeFrameDownLoad.Minutes1))
         {
             timeframe = OkexPeriod.OneMinute;
         }
         // 5分钟
-        else if (interval.Equals(EnumTimeFrameDownLoad.M5))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Minutes5))
         {
             timeframe = OkexPeriod.FiveMinutes;
         }
         // 15分钟
-        else if (interval.Equals(EnumTimeFrameDownLoad.M15))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Minutes15))
         {
             timeframe = OkexPeriod.FifteenMinutes;
         }
         // 30分钟
-        else if (interval.Equals(EnumTimeFrameDownLoad.M30))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Minutes30))
         {
             timeframe = OkexPeriod.ThirtyMinutes;
         }
         // 1час
-        else if (interval.Equals(EnumTimeFrameDownLoad.H1))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Hour1))
         {
             timeframe = OkexPeriod.OneHour;
         }
         // 4часа
-        else if (interval.Equals(EnumTimeFrameDownLoad.H4))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Hour4))
         {
             timeframe = OkexPeriod.FourHours;
         }
         // 1день
-        else if (interval.Equals(EnumTimeFrameDownLoad.D1))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Day))
         {
             timeframe = OkexPeriod.OneDay;
         }
         // 1неделя
-        else if (interval.Equals(EnumTimeFrameDownLoad.W1))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Week))
         {
             timeframe = OkexPeriod.OneWeek;
         }
         // 1месяц
-        else if (interval.Equals(EnumTimeFrameDownLoad.MN))
+        else if (interval.Equals(EnumTimeFrameDownLoad.Month))
         {
             timeframe = OkexPeriod.OneMonth;
         }

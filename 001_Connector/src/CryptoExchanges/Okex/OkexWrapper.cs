@@ -369,7 +369,7 @@ public class OkexWrapper
                 {
                     var orders = new Orders
                     {
-                        Status = EnumOrderStatus.Completed,
+                        Status = EnumOrderStatus.Performed,
                         Account = Key,
                         ClientCode = SecretKey,
                         Symbol = order.Instrument.ToSameFormatSymbol(),
@@ -536,7 +536,7 @@ public class OkexWrapper
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = EnumOrderStatus.Completed,
+                        Status = EnumOrderStatus.Performed,
                         Account = Key,
                         ClientCode = SecretKey,
                         QuantityRemaining = Convert.ToDouble(order.Quantity - order.AccumulatedFillQuantity),
@@ -584,7 +584,7 @@ public class OkexWrapper
             {
                 _abstractTerminal.QueueOrders.Enqueue(new Orders
                 {
-                    Status = EnumOrderStatus.Completed,
+                    Status = EnumOrderStatus.Performed,
                     Account = Key,
                     ClientCode = SecretKey,
                     QuantityRemaining = Convert.ToDouble(order.Quantity - order.AccumulatedFillQuantity),
@@ -1121,7 +1121,7 @@ public class OkexWrapper
             var ordersList = orders.Select(x => new Orders()
             {
                 Status = x.OrderState.Equals(OkexOrderState.Filled)
-                    ? EnumOrderStatus.Completed
+                    ? EnumOrderStatus.Performed
                     : x.OrderState.Equals(OkexOrderState.Cancelled)
                         ? EnumOrderStatus.Cancel
                         : EnumOrderStatus.Active,
@@ -1252,28 +1252,28 @@ public class OkexWrapper
     /// </summary>
     private DateTime AddTimeToEndTime(EnumTimeFrameDownLoad timeFrame, DateTime endTime)
     {
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_1M))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes1))
             return endTime.AddMinutes(-100);
 
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_5M))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes5))
             return endTime.AddMinutes(-500);
 
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_15M))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes15))
             return endTime.AddMinutes(-1500);
 
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_1H))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour1))
             return endTime.AddHours(-100);
 
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_4H))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour4))
             return endTime.AddHours(-400);
 
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_1D))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Day))
             return endTime.AddDays(-100);
 
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_1W))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Week))
             return endTime.AddDays(-700);
 
-        if (timeFrame.Equals(EnumTimeFrameDownLoad.TF_CANDLE_1MON))
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Month))
             return endTime.AddMonths(-100);
 
         // Returns DateTime.MinValue for frames without a window size.

@@ -431,7 +431,7 @@ namespace Connector.CryptoExchanges.Phemex
                     SendMes = false;
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.Rising);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                 }
 
             }
@@ -598,7 +598,7 @@ namespace Connector.CryptoExchanges.Phemex
                     // The falling alert is sent only if at least one terminal in use had been
                     // connected.
                     if (send)
-                        CommonLogic._commonFunction.Alert(EnumNotice.Fall);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                 }
                 catch (Exception ex)
                 {
@@ -677,7 +677,7 @@ namespace Connector.CryptoExchanges.Phemex
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.Fall);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
                 SendMes = true;
@@ -744,14 +744,14 @@ namespace Connector.CryptoExchanges.Phemex
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.OneMinute,
-                EnumTimeFrameDownLoad.FiveMinute,
-                EnumTimeFrameDownLoad.FifteenMinutes,
-                EnumTimeFrameDownLoad.ThirtyMinutes,
-                EnumTimeFrameDownLoad.HalfHourly,
-                EnumTimeFrameDownLoad.Hour,
-                EnumTimeFrameDownLoad.FiveHours,
-                EnumTimeFrameDownLoad.SixHours,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour5,
+                EnumTimeFrameDownLoad.Hour6,
                 EnumTimeFrameDownLoad.Day,
                 EnumTimeFrameDownLoad.Week
             };

@@ -33,23 +33,23 @@ namespace Connector.CryptoExchanges.Phemex
         {
             switch (timeFrame)
             {
-                case BelbeNor.EnumTimeFrameDownLoad.M1:
+                case BelbeNor.EnumTimeFrameDownLoad.Minutes1:
                     return Phemes.Net.Enums.PhemexKlineInterval.OneMinute;
-                case BelbeNor.EnumTimeFrameDownLoad.M5:
+                case BelbeNor.EnumTimeFrameDownLoad.Minutes5:
                     return Phemes.Net.Enums.PhemexKlineInterval.FiveMinutes;
-                case BelbeNor.EnumTimeFrameDownLoad.M15:
+                case BelbeNor.EnumTimeFrameDownLoad.Minutes15:
                     return Phemes.Net.Enums.PhemexKlineInterval.FifteenMinutes;
-                case BelbeNor.EnumTimeFrameDownLoad.M30:
+                case BelbeNor.EnumTimeFrameDownLoad.Minutes30:
                     return Phemes.Net.Enums.PhemexKlineInterval.ThirtyMinutes;
-                case BelbeNor.EnumTimeFrameDownLoad.H1:
+                case BelbeNor.EnumTimeFrameDownLoad.Hour1:
                     return Phemes.Net.Enums.PhemexKlineInterval.OneHour;
-                case BelbeNor.EnumTimeFrameDownLoad.H4:
+                case BelbeNor.EnumTimeFrameDownLoad.Hour4:
                     return Phemes.Net.Enums.PhemexKlineInterval.FourHours;
-                case BelbeNor.EnumTimeFrameDownLoad.D1:
+                case BelbeNor.EnumTimeFrameDownLoad.Day:
                     return Phemes.Net.Enums.PhemexKlineInterval.OneDay;
-                case BelbeNor.EnumTimeFrameDownLoad.W1:
+                case BelbeNor.EnumTimeFrameDownLoad.Week:
                     return Phemes.Net.Enums.PhemexKlineInterval.OneWeek;
-                case BelbeNor.EnumTimeFrameDownLoad.MN1:
+                case BelbeNor.EnumTimeFrameDownLoad.Month:
                     return Phemes.Net.Enums.PhemexKlineInterval.OneMonth;
                 // Any timeframe not listed falls back to one-minute candles rather than throwing.
                 default:

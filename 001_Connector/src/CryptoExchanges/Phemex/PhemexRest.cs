@@ -566,7 +566,7 @@ namespace Connector.CryptoExchanges.Phemex
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Filled ? EnumOrderStatus.Execute :
+                        Status = responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Filled ? EnumOrderStatus.Performed :
                             (responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Canceled ||
                              responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Rejected) ?
                                     EnumOrderStatus.Cancel : EnumOrderStatus.Active,
@@ -602,7 +602,7 @@ namespace Connector.CryptoExchanges.Phemex
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Filled ? EnumOrderStatus.Execute :
+                        Status = responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Filled ? EnumOrderStatus.Performed :
                             (responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Canceled ||
                              responseData.Status == Phemes.Net.Enums.PhemexOrderStatus.Rejected) ?
                                     EnumOrderStatus.Cancel : EnumOrderStatus.Active,

@@ -572,7 +572,7 @@ public class PhemexSocket
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                     {
-                        Status = EnumOrderStatus.Done,
+                        Status = EnumOrderStatus.Performed,
                         Account = _socketPrivateService.PhemexSetting.Key,
                         ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
                         UserId = closedOrder.ClientOrderId ?? string.Empty,
@@ -592,7 +592,7 @@ public class PhemexSocket
                         ActionTime = closedOrder.UpdateTime,
                         ExchangeName = "Phemex (Spot)",
                         Message = $"Symbol: {closedOrder.Symbol}, " +
-                                     $"Status: {EnumOrderStatus.Done}, " +
+                                     $"Status: {EnumOrderStatus.Performed}, " +
                                      $"Number: {closedOrder.OrderId}, " +
                                      $"Id: {closedOrder.ClientOrderId}, " +
                                      $"Balance: {closedOrder.Quantity}, Quantity: {closedOrder.Quantity - closedOrder.QuantityFilled}, Operation: {closedOrder.Side}"
@@ -605,7 +605,7 @@ public class PhemexSocket
                     _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                     {
                         Status = closedOrder.Status.Equals(PhemexOrderStatus.Rejected)
-                             ? EnumOrderStatus.Denied : EnumOrderStatus.Active,
+                             ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
                         Account = _socketPrivateService.PhemexSetting.Key,
                         ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
                         Quantity = closedOrder.Quantity,
@@ -624,7 +624,7 @@ public class PhemexSocket
                         ActionTime = closedOrder.UpdateTime,
                         ExchangeName = "Phemex (Spot)",
                         Message = $"Symbol: {closedOrder.Symbol}, " +
-                                     $"Status: {(closedOrder.Status.Equals(PhemexOrderStatus.Rejected) ? EnumOrderStatus.Denied : EnumOrderStatus.Active)}, " +
+                                     $"Status: {(closedOrder.Status.Equals(PhemexOrderStatus.Rejected) ? EnumOrderStatus.Rejected : EnumOrderStatus.Active)}, " +
                                      $"Number: {closedOrder.OrderId}, " +
                                      $"Id: {closedOrder.ClientOrderId}, " +
                                      $"Balance: {closedOrder.Quantity}, Quantity: {closedOrder.Quantity - closedOrder.QuantityFilled}, Operation: {closedOrder.Side}"
@@ -754,7 +754,7 @@ public class PhemexSocket
                     {
                         Status = orderUpdate.Status != PhemexOrderStatus.PartialFilled ||
                                  orderUpdate.Status != PhemexOrderStatus.Replaced
-                            ? EnumOrderStatus.Done
+                            ? EnumOrderStatus.Performed
                             : EnumOrderStatus.Pending,
                         Account = _socketPrivateService.PhemexSetting.Key,
                         ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
@@ -775,7 +775,7 @@ public class PhemexSocket
                         ActionTime = orderUpdate.UpdateTime,
                         ExchangeName = "Phemex (Futures)",
                         Message = $"Symbol: {orderUpdate.Symbol}, " +
-                                     $"Status: {(orderUpdate.Status != PhemexOrderStatus.PartialFilled ? EnumOrderStatus.Done : EnumOrderStatus.Pending)}, " +
+                                     $"Status: {(orderUpdate.Status != PhemexOrderStatus.PartialFilled ? EnumOrderStatus.Performed : EnumOrderStatus.Pending)}, " +
                                      $"Number: {orderUpdate.OrderId}, " +
                                      $"Id: {orderUpdate.ClientOrderId}, " +
                                      $"Balance: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Quantity: {orderUpdate.Quantity}, Operation: {orderUpdate.Side}"
@@ -809,7 +809,7 @@ public class PhemexSocket
                     {
                         Status = orderUpdate.Status.Equals(PhemexOrderStatus.Rejected) ||
                                  orderUpdate.Status.Equals(PhemexOrderStatus.Canceled)
-                            ? EnumOrderStatus.Denied : EnumOrderStatus.Active,
+                            ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
                         Account = _socketPrivateService.PhemexSetting.Key,
                         ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
                         QuantityRemaining = orderUpdate.Quantity - orderUpdate.QuantityFilled,

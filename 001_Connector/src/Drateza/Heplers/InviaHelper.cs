@@ -13,11 +13,11 @@ public static class InviaHelper
     {
         return timeFrame switch
         {
-            EnumTimeFrameDownLoad.tfMin1 => InviaKlineInterval.OneMinute,
+            EnumTimeFrameDownLoad.Minutes1 => InviaKlineInterval.OneMinute,
             EnumTimeFrameDownLoad.tfHour1 => InviaKlineInterval.OneHour,
-            EnumTimeFrameDownLoad.tfDay1 => InviaKlineInterval.OneDay,
-            EnumTimeFrameDownLoad.tfWeek1 => InviaKlineInterval.OneWeek,
-            EnumTimeFrameDownLoad.tfMonth1 => InviaKlineInterval.OneMonth,
+            EnumTimeFrameDownLoad.Day => InviaKlineInterval.OneDay,
+            EnumTimeFrameDownLoad.Week => InviaKlineInterval.OneWeek,
+            EnumTimeFrameDownLoad.Month => InviaKlineInterval.OneMonth,
             _ => InviaKlineInterval.OneMinute
         };
     }

@@ -70,12 +70,12 @@ namespace Connector.Tinkoff.Helpers
                 case TinkoffOrderStatus.PartiallyFilled:
                     return EnumOrderStatus.Pending;
                 case TinkoffOrderStatus.Rejected:
-                    return EnumOrderStatus.Broken;
+                    return EnumOrderStatus.Rejected;
                 // An unknown status is treated as still pending, not as broken.
                 case TinkoffOrderStatus.Unspecified:
                     return EnumOrderStatus.Pending;
                 default:
-                    return EnumOrderStatus.Undefined;
+                    return EnumOrderStatus.Unknown;
             }
         }
 
@@ -162,27 +162,27 @@ namespace Connector.Tinkoff.Helpers
         {
             switch (interval)
             {
-                case EnumTimeFrameDownLoad.OneMinute:
+                case EnumTimeFrameDownLoad.Minutes1:
                     return TinkoffKlineInterval.OneMinute;
-                case EnumTimeFrameDownLoad.FiveMinutes:
+                case EnumTimeFrameDownLoad.Minutes5:
                     return TinkoffKlineInterval.FiveMinutes;
-                case EnumTimeFrameDownLoad.TenMinutes:
+                case EnumTimeFrameDownLoad.Minutes10:
                     return TinkoffKlineInterval.TenMinutes;
-                case EnumTimeFrameDownLoad.FifteenMinutes:
+                case EnumTimeFrameDownLoad.Minutes15:
                     return TinkoffKlineInterval.FifteenMinutes;
-                case EnumTimeFrameDownLoad.ThirtyMinutes:
+                case EnumTimeFrameDownLoad.Minutes30:
                     return TinkoffKlineInterval.ThirtyMinutes;
-                case EnumTimeFrameDownLoad.OneHour:
+                case EnumTimeFrameDownLoad.Hour1:
                     return TinkoffKlineInterval.OneHour;
-                case EnumTimeFrameDownLoad.TwoHours:
+                case EnumTimeFrameDownLoad.Hour2:
                     return TinkoffKlineInterval.TwoHours;
-                case EnumTimeFrameDownLoad.FourHours:
+                case EnumTimeFrameDownLoad.Hour4:
                     return TinkoffKlineInterval.FourHours;
-                case EnumTimeFrameDownLoad.OneDay:
+                case EnumTimeFrameDownLoad.Day:
                     return TinkoffKlineInterval.OneDay;
-                case EnumTimeFrameDownLoad.OneWeek:
+                case EnumTimeFrameDownLoad.Week:
                     return TinkoffKlineInterval.OneWeek;
-                case EnumTimeFrameDownLoad.OneMonth:
+                case EnumTimeFrameDownLoad.Month:
                     return TinkoffKlineInterval.OneMonth;
                 default:
                     return TinkoffKlineInterval.OneMinute;
