@@ -29,9 +29,11 @@ namespace Connector
                 new CryptoExchanges.Phemex.PhemexConnector(),
                 new CryptoExchanges.HitBtc.HitBtcConnector(),
                 new CryptoExchanges.Bitmex.BitmexConnector(),
+                new CryptoExchanges.Bittrex.BittrexConnector(),
+                new CryptoExchanges.Commex.CommexConnector(),
                 new Alor.AlorConnector(),
                 new Tinkoff.TinkoffConnector(),
-				new Invia.InviaConnector()
+				new Drateza.InviaConnector()
             };
             
             // Sorts the listed connectors by display name; Freedom is inserted after sorting so it
