@@ -1,3 +1,4 @@
+using Adapter;
 using Connector.Drateza.Heplers;
 using Connector.Drateza.Interfaces;
 using Connector.Drateza.Models;

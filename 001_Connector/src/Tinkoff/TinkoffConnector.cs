@@ -1,3 +1,4 @@
+using Adapter.Model;
 using Connector.Logger;
 using Connector.Tinkoff.Models;
 using Connector.Tinkoff.Enums;

@@ -1,3 +1,4 @@
+using Adapter.Model;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -32,7 +32,6 @@ using Account = BelbeNor.Table.Account;
 namespace Connector.CryptoExchanges.Bitfinex;
 
 using Adapter;
-using Adapter.Interfaces;
 using Adapter.Logic;
 using Adapter.Model;
 

@@ -1,3 +1,4 @@
+using Adapter;
 using Bitmex.Net.Enums;
 using Connector.CryptoExchanges.Bitmex.Enums;
 using Connector.CryptoExchanges.Bitmex.Interfaces;

@@ -33,7 +33,6 @@ using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 using Candle = BelbeNor.Models.TimeFrameTransformModel.CandleModel;
 using CryptoCon.Bybit.Enums;
-using Adapter.Models;
 using Connector.Logger.Models;
 using CryptoCon.Bybit.Models.FuturesAccount;
 using Bybit.Net.Objects.Internal;

@@ -1,6 +1,3 @@
-using Adapter.Attributes;
-using Adapter.Entitys;
-using Adapter.MessagesTS;
 using Connector.Codes.API.Client;
 using Connector.Generator;
 using Connector.Logger;

@@ -22,7 +22,6 @@ using BelbeNor.Table;
 using BelbeNor.Terminals;
 using BelbeNor.UserConnector;
 using Adapter;
-using Adapter.Attributes;
 using Adapter.Logic;
 using Adapter.Model;
 using BelbeNor.Table.TableClass;

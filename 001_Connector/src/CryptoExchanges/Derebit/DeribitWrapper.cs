@@ -1,3 +1,4 @@
+using Adapter;
 using Connector.CryptoExchanges.Derebit;
 using Connector.Logger;
 using Connector.Logger.Models;

@@ -11,7 +11,6 @@ using Connector.Enums;
 using Connector.Logger;
 using Connector.Logger.Models;
 using Adapter;
-using Adapter.Interfaces;
 using Adapter.Logic;
 using Adapter.Model;
 using BelbeNor;

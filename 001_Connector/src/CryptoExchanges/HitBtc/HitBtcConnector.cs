@@ -10,7 +10,7 @@ using Connector.CryptoExchanges.HitBtc.Enums;
 using PRIVALIN.Resources;
 using HitBtc.Net.Enums;
 using BelbeNor;
-using BelbeNor.CommonLogic;
+using Adapter.Logic;
 using BelbeNor.Models;
 using BelbeNor.Table;
 using BelbeNor.Terminals;

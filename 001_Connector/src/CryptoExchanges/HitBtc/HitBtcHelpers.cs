@@ -1,7 +1,7 @@
 using System;
 using HitBtc.Net.Enums;
 using System.Linq;
-using BelbeNor.CommonLogic;
+using Adapter.Logic;
 
 namespace Connector.CryptoExchanges.HitBtc;
 using BelbeNor;

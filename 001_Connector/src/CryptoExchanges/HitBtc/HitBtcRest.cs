@@ -13,9 +13,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Adapter;
-using Adapter.Enums;
-using Adapter.Models;
-using Adapter.Models.QueueMessage;
 using Newtonsoft.Json;
 
 namespace Connector.CryptoExchanges.HitBtc

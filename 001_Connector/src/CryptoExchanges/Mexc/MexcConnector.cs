@@ -13,8 +13,6 @@ using BelbeNor.Models.TimeFrameTransformModel;
 using System.Timers;
 using System.Collections.ObjectModel;
 using Adapter.Model;
-using Adapter.Untils;
-using Null = Adapter.Logic.Null;
 using ETS.Util;
 using BelbeNor.Models.CryptoWallet;
 using Mexc.Mexc.Models;

@@ -1,3 +1,5 @@
+using Adapter;
+using Adapter.Model;
 using Connector;
 using Connector.CryptoExchanges.Phemex;
 using Connector.CryptoExchanges.Phemex.Enums;
