@@ -1,4 +1,9 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Adapter.TransaqConnector;
+using Adapter.TransaqConnector.Model;
 using Adapter.Logic;
 using Adapter.Logic.LogicServerHistory;
 using BelbeNor;
@@ -160,6 +165,43 @@ namespace BackEnd.Tests
             Assert.Equal(-1, subscribe.GetTimeFrameFromDic(1, EnumTimeFrame.Day));
             Assert.Equal(4, subscribe.GetTimeFrameFromDicTrCon(120, EnumTimeFrame.Minute));
             Assert.Equal(2, subscribe.GetTimeFrameFromDicTrCon(10, EnumTimeFrame.Minute));
+        }
+
+        [Fact]
+        public void RobotCommand_OpenPositionAtMarket_GoesToTheTerminalAsAMarketOrderAndFills()
+        {
+            // CommonLogic.Execute on the Transaq adapter over its txmlconnector stand-in (built by .ci/run)
+            var dir = Path.Combine(Path.GetTempPath(), "p005exec" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var trCon = new TransaqConnectorClass(dir);
+            trCon.LoadSettings();
+            var item = new TrConItem { Login = "demo", Password = "demo", IpAdress = "127.0.0.1", Port = "3900", IsUse = true };
+            trCon.AddTerminalSetting(item);
+            trCon.Connect();
+            try
+            {
+                Wait(() => item.IsConnect && trCon.AllSymbols.Any(a => a.Symbol == "SBER"));
+                var inner = new InnerClassForTranslateParam
+                {
+                    TypeCommand = ScriptSolution.Config.Cfg.EnumTypeCommand.OpenPosition, TypeOrders = CfgBelbeNor.EnumTypeOrders.Market,
+                    Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR", Account = "C00001", ClientCode = "C00001", Lot = 1
+                };
+                trCon.SendTransaction(new BaseRobotModel(), inner);
+
+                Assert.False(string.IsNullOrEmpty(inner.IdSimpleOrder) || inner.IdSimpleOrder == "0", inner.IdSimpleOrder);
+                Wait(() => trCon.BaseTable.DealsList.Any(d => d.Symbol == "SBER" && d.Operation == EnumOperation.Buy));
+            }
+            finally
+            {
+                trCon.Disconnect();
+            }
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+                Thread.Sleep(50);
+            Assert.True(done());
         }
     }
 }
