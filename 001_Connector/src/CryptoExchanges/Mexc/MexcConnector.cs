@@ -13,8 +13,6 @@ using BelbeNor.Models.TimeFrameTransformModel;
 using System.Timers;
 using System.Collections.ObjectModel;
 using Adapter.Model;
-using Adapter.Untils;
-using Null = Adapter.Logic.Null;
 using ETS.Util;
 using BelbeNor.Models.CryptoWallet;
 using Mexc.Mexc.Models;
@@ -361,7 +359,7 @@ namespace Connector.CryptoExchanges.Mexc
                     SendMes = false;
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.IsConnect, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
 
                 }
             }
@@ -523,7 +521,7 @@ namespace Connector.CryptoExchanges.Mexc
 
             if (notify)
             {
-                CommonLogic._commonFunction.Alert(EnumNotice.IsDisconect, null);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
             }
 
             IsConnect = false;
@@ -561,7 +559,7 @@ namespace Connector.CryptoExchanges.Mexc
 
                     BaseMon.Raise_ConnectionResultEvent();
 
-                    CommonLogic._commonFunction.Alert(EnumNotice.IsDisconect, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                     IsConnect = false;
                 }
 
@@ -714,14 +712,14 @@ namespace Connector.CryptoExchanges.Mexc
         {
             var timeFrames = new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.M1,
-                EnumTimeFrameDownLoad.M3,
-                EnumTimeFrameDownLoad.M30,
-                EnumTimeFrameDownLoad.H1,
-                EnumTimeFrameDownLoad.H4,
-                EnumTimeFrameDownLoad.D1,
-                EnumTimeFrameDownLoad.mn1,
-                EnumTimeFrameDownLoad.y1
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes3,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Month,
+                EnumTimeFrameDownLoad.Year
             };
 
             return timeFrames;
@@ -836,7 +834,7 @@ namespace Connector.CryptoExchanges.Mexc
                     return "0";
                 }
 
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.OTransaction)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     // This client ID is returned to the caller before the exchange answers,
                     // because PlaceOrderAsync is not awaited. Placement errors therefore do not
@@ -873,7 +871,7 @@ namespace Connector.CryptoExchanges.Mexc
 
                     return id;
                 }
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillTransaction)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     // The cancel is fire-and-forget, and "0" is returned whether or not it
                     // succeeds.
