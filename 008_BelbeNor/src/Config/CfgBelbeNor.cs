@@ -80,7 +80,8 @@ namespace BelbeNor.Config
             Stop,
             StopLimit,
             TrallingStop,
-            linkedOrder
+            linkedOrder,
+            Limit
         }
 
         public static List<EnumTypeChange> StopsTypePriceList => Values<EnumTypeChange>();

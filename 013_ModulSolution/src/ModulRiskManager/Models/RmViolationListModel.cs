@@ -1,6 +1,5 @@
 using System;
 using BelbeNor;
-using BelbeNor.OrderNs;
 
 namespace ModulRiskManager.Models
 {

@@ -25,7 +25,7 @@ namespace ModulRiskManager.UserControls
             // SetTypeToControlDd are never reached from these lists.
             CmbxTypeCalcDd.ItemsSource = new List<EnumRiskTypeChange>()
         {
-            EnumRiskTypeChange.PunktsPriceInstr
+            EnumRiskTypeChange.Steps
         };
             // Selecting index 0 right after InitializeComponent makes the handler set the unit
             // labels to money before any robot is loaded.
@@ -34,7 +34,7 @@ namespace ModulRiskManager.UserControls
 
             CmbxTypeCalcProfit.ItemsSource = new List<EnumRiskTypeChange>()
         {
-            EnumRiskTypeChange.PunktsPriceInstr
+            EnumRiskTypeChange.Steps
         };
             CmbxTypeCalcProfit.SelectedIndex = 0;
         }
@@ -98,7 +98,7 @@ namespace ModulRiskManager.UserControls
                     Name = CfgModulRm.MainRiskDd,
                     Change = System.Convert.ToDouble(TxbxDdBlock.Text),
                     TypePointChange = (EnumRiskTypeChange)CmbxTypeCalcDd.SelectedItem,
-                    Action = EnumRiskAction.SuspendWork,
+                    Action = EnumRiskAction.StopToEndTimeRisk,
                     TimeEdnRisk = new System.DateTime(2017, 1, 1, 23, 59, 59),
                     TypeRisk = EnumRisk.RiskBlockDD,
                     ClosePosAndKillOrders = true,
@@ -111,7 +111,7 @@ namespace ModulRiskManager.UserControls
                     Name = CfgModulRm.MainRiskProfit,
                     Change = System.Convert.ToDouble(TxbxProfit.Text),
                     TypePointChange = (EnumRiskTypeChange)CmbxTypeCalcProfit.SelectedItem,
-                    Action = EnumRiskAction.SuspendWork,
+                    Action = EnumRiskAction.StopToEndTimeRisk,
                     TimeEdnRisk = new System.DateTime(2017, 1, 1, 23, 59, 59),
                     TypeRisk = EnumRisk.RiskCurPos,
                     ClosePosAndKillOrders = true,
@@ -126,7 +126,7 @@ namespace ModulRiskManager.UserControls
                     Name = CfgModulRm.MainRiskMoneyOnAccount,
                     Change = System.Convert.ToDouble(TxbxMinLevelMoneyOnAccount.Text),
                     TypePointChange = (EnumRiskTypeChange)CmbxTypeCalcProfit.SelectedItem,
-                    Action = EnumRiskAction.SuspendWork,
+                    Action = EnumRiskAction.StopToEndTimeRisk,
                     TimeEdnRisk = new System.DateTime(2017, 1, 1, 23, 59, 59),
                     TypeRisk = EnumRisk.RiskMoneyOnAccounManager,
                     ClosePosAndKillOrders = true,
@@ -144,7 +144,7 @@ namespace ModulRiskManager.UserControls
                     Change = System.Convert.ToDouble(TxbxDefendProfitOtstup.Text),
                     ConditionActivation = System.Convert.ToDouble(TxbxDefendProfitActivation.Text),
                     TypePointChange = (EnumRiskTypeChange)CmbxTypeCalcProfit.SelectedItem,
-                    Action = EnumRiskAction.SuspendWork,
+                    Action = EnumRiskAction.StopToEndTimeRisk,
                     TimeEdnRisk = new System.DateTime(2017, 1, 1, 23, 59, 59),
                     TypeRisk = EnumRisk.RiskSecurityProfitPoint,
                     ClosePosAndKillOrders = true,
@@ -160,11 +160,11 @@ namespace ModulRiskManager.UserControls
                     Change = System.Convert.ToDouble(TxbxTrallingProfitTypeCalcOtstup.Text),
                     ConditionActivation = System.Convert.ToDouble(TxbxTrallingProfitTypeCalcActivation.Text),
                     TypePointChange = (EnumRiskTypeChange)CmbxTypeCalcProfit.SelectedItem,
-                    Action = EnumRiskAction.SuspendWork,
+                    Action = EnumRiskAction.StopToEndTimeRisk,
                     TimeEdnRisk = new System.DateTime(2017, 1, 1, 23, 59, 59),
-                    TypeRisk = EnumRisk.RiskTrallingProfit,
+                    TypeRisk = EnumRisk.TrallingProfit,
                     ClosePosAndKillOrders = true,
-                    ActionString = EnumRisk.RiskTrallingProfit.ToString()
+                    ActionString = EnumRisk.TrallingProfit.ToString()
                 });
             }
 
@@ -250,11 +250,11 @@ namespace ModulRiskManager.UserControls
         /// </summary>
         private void SetTypeToControl(EnumRiskTypeChange type)
         {
-            TxblProfit.Text = "Прибыль, " + (type == EnumRiskTypeChange.PunktsPriceInstr ? "деньги" : "%");
-            TxblPriceActivationTrallingProfit.Text = "Активация, " + (type == EnumRiskTypeChange.PunktsPriceInstr ? "деньги" : "%");
-            TxblTrallingProfitOtstup.Text = "Отступ, " + (type == EnumRiskTypeChange.PunktsPriceInstr ? "деньги" : "%");
-            TxblDefenseProfitActivation.Text = "Активация, " + (type == EnumRiskTypeChange.PunktsPriceInstr ? "деньги" : "%");
-            TxblDefenseProfitOtstup.Text = "Уровень защиты, " + (type == EnumRiskTypeChange.PunktsPriceInstr ? "деньги" : "%");
+            TxblProfit.Text = "Прибыль, " + (type == EnumRiskTypeChange.Steps ? "деньги" : "%");
+            TxblPriceActivationTrallingProfit.Text = "Активация, " + (type == EnumRiskTypeChange.Steps ? "деньги" : "%");
+            TxblTrallingProfitOtstup.Text = "Отступ, " + (type == EnumRiskTypeChange.Steps ? "деньги" : "%");
+            TxblDefenseProfitActivation.Text = "Активация, " + (type == EnumRiskTypeChange.Steps ? "деньги" : "%");
+            TxblDefenseProfitOtstup.Text = "Уровень защиты, " + (type == EnumRiskTypeChange.Steps ? "деньги" : "%");
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace ModulRiskManager.UserControls
 
         private void SetTypeToControlDd(EnumRiskTypeChange type)
         {
-            TxblDd.Text = "Просадка, " + (type == EnumRiskTypeChange.PunktsPriceInstr ? "деньги" : "%");
+            TxblDd.Text = "Просадка, " + (type == EnumRiskTypeChange.Steps ? "деньги" : "%");
         }
     }
 }

@@ -45,11 +45,11 @@ namespace ModulRiskManager.View
             CmbxPointChange.IsEnabled = false;
             TxblPointChange.IsEnabled = false;
             CmbxTypeRisk.ItemsSource = new List<EnumRisk>()
-            {EnumRisk.TotalCountDeals,EnumRisk.TotalCountLossDeals, EnumRisk.CountLossDealsInRow, EnumRisk.CountProfitDealsInRow };
+            {EnumRisk.CountTrades,EnumRisk.CountLossTrades, EnumRisk.CountLossTradesSeries, EnumRisk.CountProfitTradesSeries };
             // Selecting defaults first fires SelectionChanged, filling hints before Load may
             // override the choice with saved values.
             CmbxTypeRisk.SelectedIndex = 0;
-            CmbxAction.ItemsSource = new List<EnumRiskAction>() { EnumRiskAction.Pause, EnumRiskAction.StopTrade, EnumRiskAction.StopTradeDayAfterTime };
+            CmbxAction.ItemsSource = new List<EnumRiskAction>() { EnumRiskAction.PausaSeconds, EnumRiskAction.StopToEndDay, EnumRiskAction.StopToEndTimeRisk };
             CmbxAction.SelectedIndex = 0;
             TxbxName.Text = risk.Name;
             Load();
@@ -96,7 +96,7 @@ namespace ModulRiskManager.View
             {
                 // A pause action needs a positive number of seconds; other actions ignore the
                 // pause value.
-                if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.Pause && Convert.ToInt32(TxbxPause.Text) <= 0)
+                if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.PausaSeconds && Convert.ToInt32(TxbxPause.Text) <= 0)
                 {
 
                     new ClassControlsAndStyle.Dialogs.DialogMessage("Величина паузы должна быть больше нуля",
@@ -131,12 +131,12 @@ namespace ModulRiskManager.View
                 // Display text defaults to the enum name and is replaced with a readable form for
                 // timed stop and pause, e.g. a pause of 30 becomes "Пауза 30 сек.".
                 _risk.ActionString = _risk.Action.ToString();
-                if (_risk.Action == EnumRiskAction.StopTradeDayAfterTime)
+                if (_risk.Action == EnumRiskAction.StopToEndTimeRisk)
                 {
                     _risk.ActionString = "Остановить до " + _risk.TimeEdnRisk.TimeOfDay;
                 }
 
-                if (_risk.Action == EnumRiskAction.Pause)
+                if (_risk.Action == EnumRiskAction.PausaSeconds)
                 {
                     _risk.ActionString = "Пауза " + _risk.Pause + " сек.";
                 }
@@ -178,7 +178,7 @@ namespace ModulRiskManager.View
                 // The selected item here is an EnumRiskAction cast to EnumRisk, so the hint shown
                 // depends on the numeric value of the action.
                 SetTooltip((EnumRisk)comb.SelectedItem);
-                if ((EnumRiskAction)comb.SelectedItem == EnumRiskAction.Pause)
+                if ((EnumRiskAction)comb.SelectedItem == EnumRiskAction.PausaSeconds)
                 {
                     TxbxPause.IsEnabled = true;
                     TxblPausa.IsEnabled = true;
@@ -201,28 +201,28 @@ namespace ModulRiskManager.View
         /// </summary>
         private void SetTooltip(EnumRisk nameRisk)
         {
-            if (nameRisk == EnumRisk.TotalCountDeals)
+            if (nameRisk == EnumRisk.CountTrades)
             {
                 TxblTypeRisk.Text = "Общее количество сделок, которое разрешено совершить трейдеру";
                 TxblCondition.Text = "";
                 TxblChange.Text = "Количество сделок в штуках. Сделкой считается новая заявка, по которой была частично или полностью исполнена на увеличение текущей позиции или открытие позиции в противоположную сторону";
             }
 
-            if (nameRisk == EnumRisk.TotalCountLossDeals)
+            if (nameRisk == EnumRisk.CountLossTrades)
             {
                 TxblTypeRisk.Text = "Общее количество убыточных сделок за день";
                 TxblCondition.Text = "";
                 TxblChange.Text = "Количество сделок в штуках. Сделкой считается новая заявка, по которой была частично или полностью исполнена на увеличение текущей позиции или открытие позиции в противоположную сторону";
             }
 
-            if (nameRisk == EnumRisk.CountLossDealsInRow)
+            if (nameRisk == EnumRisk.CountLossTradesSeries)
             {
                 TxblTypeRisk.Text = "Закрытие подряд сделок с убытком";
                 TxblCondition.Text = "";
                 TxblChange.Text = "Количество сделок в штуках. Сделкой считается новая заявка, по которой была частично или полностью исполнена на увеличение текущей позиции или открытие позиции в противоположную сторону";
             }
 
-            if (nameRisk == EnumRisk.CountProfitDealsInRow)
+            if (nameRisk == EnumRisk.CountProfitTradesSeries)
             {
                 TxblTypeRisk.Text = "Закрытие подряд сделок с прибылью";
                 TxblCondition.Text = "";

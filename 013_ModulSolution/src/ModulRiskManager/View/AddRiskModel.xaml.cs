@@ -41,18 +41,18 @@ public partial class AddRiskModel : ExWindow
         InitializeComponent();
         Owner = allTerminals.MainSettings.Owner;
         _risk = risk;
-        CmbxPointChange.ItemsSource = new List<EnumRiskTypeChange>() { EnumRiskTypeChange.Points };
+        CmbxPointChange.ItemsSource = new List<EnumRiskTypeChange>() { EnumRiskTypeChange.Steps };
         CmbxPointChange.SelectedIndex = 0;
 
         CmbxTypeRisk.ItemsSource = new List<EnumRisk>()
         {
-            EnumRisk.GeneralProfit, EnumRisk.GeneralLoss, EnumRisk.TrailingProfit,
-            EnumRisk.TrailingProfitForDay, EnumRisk.DefenceProfit, EnumRisk.DefenceProfitForDay
+            EnumRisk.GeneralProfit, EnumRisk.GeneralLoss, EnumRisk.TrallingProfit,
+            EnumRisk.TrailingProfitForDay, EnumRisk.DefenseProfit, EnumRisk.DefenceProfitForDay
         };
 
         CmbxTypeRisk.SelectedIndex = 0;
 
-        CmbxAction.ItemsSource = new List<EnumRiskAction>() { EnumRiskAction.Pause, EnumRiskAction.KillAllOrders, EnumRiskAction.StopUntil };
+        CmbxAction.ItemsSource = new List<EnumRiskAction>() { EnumRiskAction.PausaSeconds, EnumRiskAction.KillAllOrders, EnumRiskAction.StopToEndTimeRisk };
         CmbxAction.SelectedIndex = 0;
 
         TxbxName.Text = risk.Name;
@@ -63,18 +63,18 @@ public partial class AddRiskModel : ExWindow
     {
         // NotDefined means the field was never saved, so the first list item, set as the default
         // in the constructor, stays selected.
-        if (_risk.TypeRisk != EnumRisk.NotDefined)
+        if (_risk.TypeRisk != EnumRisk.None)
         {
             CmbxTypeRisk.SelectedItem = _risk.TypeRisk;
         }
 
-        if (_risk.TypePointChange != EnumRiskTypeChange.NotDefined)
+        if (_risk.TypePointChange != EnumRiskTypeChange.None)
         {
             CmbxPointChange.SelectedItem = _risk.TypePointChange;
         }
 
 
-        if (_risk.Action != EnumRiskAction.NotDefined)
+        if (_risk.Action != EnumRiskAction.None)
         {
             CmbxAction.SelectedItem = _risk.Action;
         }
@@ -108,7 +108,7 @@ public partial class AddRiskModel : ExWindow
     {
         // The cast assumes an action is always selected, which holds because the constructor
         // selects index 0. Non-numeric text in a numeric box throws here.
-        if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.Pause)
+        if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.PausaSeconds)
         {
             if (Convert.ToInt32(TxbxPause.Text) <= 0)
             {
@@ -127,7 +127,7 @@ public partial class AddRiskModel : ExWindow
 
         // A rule saved for the first time, with Action still NotDefined, is switched on. Editing
         // an existing rule keeps its IsUse flag as it was.
-        if (_risk.Action == EnumRiskAction.NotDefined)
+        if (_risk.Action == EnumRiskAction.None)
         {
             _risk.IsUse = true;
         }
@@ -149,12 +149,12 @@ public partial class AddRiskModel : ExWindow
         // includes their parameter, for example "Пауза 30 сек." for a 30-second pause.
         _risk.ActionString = _risk.Action.ToString();
 
-        if (_risk.Action == EnumRiskAction.StopUntil)
+        if (_risk.Action == EnumRiskAction.StopToEndTimeRisk)
         {
             _risk.ActionString = "Остановить до " + _risk.TimeEdnRisk.TimeOfDay.ToString();
         }
 
-        if (_risk.Action == EnumRiskAction.Pause)
+        if (_risk.Action == EnumRiskAction.PausaSeconds)
         {
             _risk.ActionString = "Пауза " + _risk.Pause.ToString() + " сек.";
         }
@@ -188,8 +188,8 @@ public partial class AddRiskModel : ExWindow
             SetTooltip((EnumRisk)cmbx.SelectedItem);
 
             if ((EnumRisk)cmbx.SelectedItem == EnumRisk.TrailingProfitForDay ||
-                (EnumRisk)cmbx.SelectedItem == EnumRisk.TrailingProfit ||
-                (EnumRisk)cmbx.SelectedItem == EnumRisk.DefenceProfit ||
+                (EnumRisk)cmbx.SelectedItem == EnumRisk.TrallingProfit ||
+                (EnumRisk)cmbx.SelectedItem == EnumRisk.DefenseProfit ||
                 (EnumRisk)cmbx.SelectedItem == EnumRisk.DefenceProfitForDay)
             {
                 TxbxCondition.IsEnabled = true;
@@ -201,12 +201,12 @@ public partial class AddRiskModel : ExWindow
             if ((EnumRisk)cmbx.SelectedItem == EnumRisk.GeneralProfit ||
                 (EnumRisk)cmbx.SelectedItem == EnumRisk.GeneralLoss ||
                 (EnumRisk)cmbx.SelectedItem == EnumRisk.TrailingProfitForDay ||
-                (EnumRisk)cmbx.SelectedItem == EnumRisk.TrailingProfit ||
-                (EnumRisk)cmbx.SelectedItem == EnumRisk.DefenceProfit ||
+                (EnumRisk)cmbx.SelectedItem == EnumRisk.TrallingProfit ||
+                (EnumRisk)cmbx.SelectedItem == EnumRisk.DefenseProfit ||
                 (EnumRisk)cmbx.SelectedItem == EnumRisk.DefenceProfitForDay ||
                 (EnumRisk)cmbx.SelectedItem == EnumRisk.Pause)
             {
-                CmbxPointChange.ItemsSource = new List<EnumRiskTypeChange>() { EnumRiskTypeChange.Points };
+                CmbxPointChange.ItemsSource = new List<EnumRiskTypeChange>() { EnumRiskTypeChange.Steps };
                 CmbxPointChange.SelectedIndex = 0;
             }
         }
@@ -217,7 +217,7 @@ public partial class AddRiskModel : ExWindow
     /// </summary>
     private void SetTooltip(EnumRisk nameRisk)
     {
-        if (nameRisk == EnumRisk.TrailingProfit)
+        if (nameRisk == EnumRisk.TrallingProfit)
         {
             // Trailing example: with activation 500 and offset 100, the stop is at 400; a new peak
             // of 513 moves it to 413.
@@ -233,7 +233,7 @@ public partial class AddRiskModel : ExWindow
             TxblChange.Text = "Величина отступа от максимального значения профита после активации треллинг-профит, при достижении которой активируется условие указанное в действии.";
         }
 
-        if (nameRisk == EnumRisk.DefenceProfit)
+        if (nameRisk == EnumRisk.DefenseProfit)
         {
             // Protective example: with activation 500 and level 300, the stop stays fixed at 300
             // whatever the later profit.
@@ -274,7 +274,7 @@ public partial class AddRiskModel : ExWindow
 
         if (cmbx != null && cmbx.SelectedItem != null)
         {
-            if ((EnumRiskAction)cmbx.SelectedItem == EnumRiskAction.Pause)
+            if ((EnumRiskAction)cmbx.SelectedItem == EnumRiskAction.PausaSeconds)
             {
                 TxbxPause.IsEnabled = true;
                 TxblPausa.IsEnabled = true;
@@ -293,7 +293,7 @@ public partial class AddRiskModel : ExWindow
         {
             // Only the unit labels change; the stored numbers are not converted. Points matches no
             // branch, so its labels keep whatever text they had.
-            if ((EnumRiskTypeChange)cmbx.SelectedItem == EnumRiskTypeChange.Percentages)
+            if ((EnumRiskTypeChange)cmbx.SelectedItem == EnumRiskTypeChange.Percents)
             {
                 TxblCondition.Text = "Условие активации, %.";
                 TxblChange.Text = "Изменение, %.";

@@ -283,7 +283,7 @@ namespace ModulRiskManager.View
 
             _logicModuls.AddEvenForRobots(robotModel, _robotsItem.Stratetgy, false, false);
 
-            var wind = new AddNewRobot(robotModel, absTerminal, _robotsItem.Stratetgy, scriptRobot);
+            var wind = new ModulSolution.Rm.AddNewRobot(robotModel, absTerminal, _robotsItem.Stratetgy, scriptRobot);
             wind.ShowDialog();
 
             if (robotModel.ClientCode != null)
@@ -488,7 +488,7 @@ namespace ModulRiskManager.View
                 {
                     ScriptSolution.Script scriptRobot;
                     scriptRobot = new LogicRm();
-                    var wind = new AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
+                    var wind = new ModulSolution.Rm.AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
                     wind.ShowDialog();
                     if (Convert.ToBoolean(wind.DialogResult))
                     {
@@ -619,7 +619,7 @@ namespace ModulRiskManager.View
                 {
                     ScriptSolution.Script scriptRobot;
                     scriptRobot = new LogicRm();
-                    var wind = new AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
+                    var wind = new ModulSolution.Rm.AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
                     wind.ShowDialog();
                     if (Convert.ToBoolean(wind.DialogResult))
                     {

@@ -1,6 +1,5 @@
 using Adapter;
 using Adapter.Config;
-using Adapter.Interfaces;
 using Adapter.Logic;
 using ModulSolution.Config;
 using ModulSolution.Model;
@@ -206,7 +205,7 @@ namespace ModulSolution.Logic
             for (int i = 0; i < MainSettingProp.CommonTradingSet.ComissionCommon.ComisModelList.Count; i++) {
                 ComissionSettingModel comisModel = MainSettingProp.CommonTradingSet.ComissionCommon.ComisModelList[i];
                 // When several AllMarket rows exist, the last one wins.
-                if (comisModel.ClassCode == EnumComissionLevel.AllMarket.ToString() && level == "allMarket") {
+                if (comisModel.ClassCode == EnumComissionLevel.AllMarkets.ToString() && level == "allMarket") {
                     comis = comisModel;
                 }
             }
@@ -376,7 +375,7 @@ namespace ModulSolution.Logic
                                             "ID " + "" + LanguageModel.GetString(LanguageLogicKey.TransactionKey) + ":  " + id + ";  " + "" + LanguageModel.GetString(LanguageLogicKey.CommentKey) + ":  " + message);
                                     }
 
-                                    terminal.CommonLogic._commonFunction.Alert(EnumNotice.Experts,
+                                    terminal.CommonLogic._commonFunction.Alert(EnumNotice.SignalFromScript,
                                         new NoticeModel {
                                             Account = baseRobot.ClientCode,
                                             Comment = messageResult,
@@ -427,7 +426,7 @@ namespace ModulSolution.Logic
             if (!exit) {
                 string message = " ID " + "" + LanguageModel.GetString(LanguageLogicKey.TransactionKey) + ":  " + tid.ToString() + ";  № " + "" + LanguageModel.GetString(LanguageLogicKey.TradeKey) + ":  " + orderId.ToString()
                                  + ";  " + "" + LanguageModel.GetString(LanguageLogicKey.StatusKey) + ":  " + (error != null ? error.ToString() : null) + ";  " + "" + LanguageModel.GetString(LanguageLogicKey.CommentKey) + ":  " + msgError;
-                absTerminal.Quik.CommonLogic._commonFunction.Alert(EnumNotice.Experts, new NoticeModel {
+                absTerminal.Quik.CommonLogic._commonFunction.Alert(EnumNotice.SignalFromScript, new NoticeModel {
                     Comment = message,
                     Time = absTerminal.TimeServer
                 });
@@ -611,7 +610,7 @@ namespace ModulSolution.Logic
 
                                 absTerminal.Raise_OnSomething(messageResult, false);
                                 absTerminal.Raise_AddWriteToLog(messageResult);
-                                terminal.CommonLogic._commonFunction.Alert(EnumNotice.Experts, new NoticeModel {
+                                terminal.CommonLogic._commonFunction.Alert(EnumNotice.SignalFromScript, new NoticeModel {
                                     Account = baseRobot.ClientCode,
                                     Comment = messageResult,
                                     Time = absTerminal.TimeServer,
@@ -747,7 +746,7 @@ namespace ModulSolution.Logic
                 || inner.TypeCommand == EnumTypeCommand.ResetClientCode) {
                 // Client code set and reset commands are dropped for robots using stop-limits,
                 // unless time-based closing after open is enabled.
-                if (robot.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopLimits && !robot.StopOrdersForRobot.IsCloseTimePozAfterOpen) {
+                if (robot.StopOrdersForRobot.TypeStopLimit == EnumStopOrders.StopLimit && !robot.StopOrdersForRobot.IsCloseTimePozAfterOpen) {
                     return;
                 }
             }
@@ -891,7 +890,7 @@ namespace ModulSolution.Logic
         }
 
         private bool CheckLicenseScaners() {
-            if (_curDef == EnumPlans.FreeDemo || _curDef == EnumPlans.MonthDemo) {
+            if (_curDef == EnumPlans.Trial || _curDef == EnumPlans.MonthDemo) {
                 return false;
             }
 
@@ -958,7 +957,7 @@ namespace ModulSolution.Logic
         /// </summary>
         private void CheckEtsLicense() {
             _curDef = DefSystem.GetDef();
-            if (_curDef == EnumPlans.FreeDemo) {
+            if (_curDef == EnumPlans.Trial) {
                 _сountMaxRunsRobot = 0;
             }
 
@@ -1053,7 +1052,7 @@ namespace ModulSolution.Logic
                             robot.CountUnknow = 0;
                             robot.IsRun = false;
                             absTerminal.Raise_OnSomething("" + LanguageModel.GetString(LanguageLogicKey.StopRobotKey), false);
-                            absTerminal.Raise_AlertSignals(EnumNotice.Experts, new NoticeModel {
+                            absTerminal.Raise_AlertSignals(EnumNotice.SignalFromScript, new NoticeModel {
                                 Account = robot.ClientCode,
                                 Comment = "" + LanguageModel.GetString(LanguageLogicKey.StopRobotKey),
                                 Time = absTerminal.TimeServer,
@@ -1131,8 +1130,8 @@ namespace ModulSolution.Logic
                                 bool clear = false;
                                 for (int j = robot.TradeList.Count - 1; j >= 0; j--) {
                                     if (robot.TradeList[j].StatusOpen ==
-                                        EnumOrderStatus.InWork || robot.TradeList[j].StatusClose ==
-                                        EnumOrderStatus.InWork) {
+                                        EnumOrderStatus.Active || robot.TradeList[j].StatusClose ==
+                                        EnumOrderStatus.Active) {
                                         clear = true;
                                     }
                                 }
@@ -1153,7 +1152,7 @@ namespace ModulSolution.Logic
                                 if (robot.TradeList.Count > 0 && (IsTradeInstrument(robot) || robot.TimeTradeModel.IgnorTimeExchange &&
                                     robot.TimeTradeModel.TimeOpenPozModelslist.Count > 0)) {
                                     terminal.CommonLogic.GetCurPosition(robot);
-                                    if (robot.TypeRobot != EnumTradingMode.RealTime) {
+                                    if (robot.TypeRobot != EnumTradingMode.Paper) {
                                         terminal.ExecutePartialOrders(robot);
                                     }
 
@@ -1254,7 +1253,7 @@ namespace ModulSolution.Logic
                             statRobots.RealStatistic.ProfitTrades += robot.StatisticRobot.ProfitDeals;
                         }
 
-                        if (robot.TypeRobot == EnumTradingMode.RealTime) {
+                        if (robot.TypeRobot == EnumTradingMode.Paper) {
                             statRobots.PaperStatistic.CountRobots += 1;
                             statRobots.PaperStatistic.ProfitLossReal += robot.StatisticRobot.RealNetProfitLoss;
                             statRobots.PaperStatistic.ProfitLoss += robot.StatisticRobot.NetProfitLoss;

@@ -1,5 +1,4 @@
 using BelbeNor;
-using BelbeNor.Classes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

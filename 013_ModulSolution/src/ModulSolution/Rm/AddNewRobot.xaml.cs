@@ -103,7 +103,7 @@ public partial class AddNewRobot
             {
                 IsUse = false,
                 IsClosePoz = true,
-                TypeAction = EnumTimeAction.CloseAllPoz,
+                TypeAction = EnumTimeAction.Close,
                 TimeStart = new DateTime(1, 1, 1, 13, 59, 45),
                 TimeEnd = new DateTime(1, 1, 1, 14, 0, 0),
                 IsTorgFriday = true,
@@ -119,7 +119,7 @@ public partial class AddNewRobot
             {
                 IsUse = false,
                 IsClosePoz = true,
-                TypeAction = EnumTimeAction.CloseAllPoz,
+                TypeAction = EnumTimeAction.Close,
                 TimeStart = new DateTime(1, 1, 1, 18, 44, 45),
                 TimeEnd = new DateTime(1, 1, 1, 18, 45, 0),
                 IsTorgFriday = true,
@@ -135,7 +135,7 @@ public partial class AddNewRobot
             {
                 IsUse = false,
                 IsClosePoz = true,
-                TypeAction = EnumTimeAction.CloseAllPoz,
+                TypeAction = EnumTimeAction.Close,
                 TimeStart = new DateTime(1, 1, 1, 23, 44, 45),
                 TimeEnd = new DateTime(1, 1, 1, 23, 45, 0),
                 IsTorgFriday = true,

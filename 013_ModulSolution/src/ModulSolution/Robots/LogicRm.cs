@@ -13,6 +13,7 @@ using BelbeNor;
 using BelbeNor.BaseClass;
 using BelbeNor.Config;
 using BelbeNor.Table;
+using BelbeNor.Table.TableClass;
 
 namespace ModulSolution.Robots
 {
@@ -398,7 +399,7 @@ namespace ModulSolution.Robots
             var operation = posAcc.EnterPos > 0 ? EnumOperation.Buy : EnumOperation.Sell;
             var price = posAcc.Security.ClosePrice > 1e-10 ? posAcc.Security.ClosePrice : posAcc.Security.OpenPrice;
             // These fixed trade and order ids link the synthetic deal to its order in GetOrder.
-            _deals.Insert(0, new DealModel
+            _deals.Insert(0, new Deal
             {
               Account = pos.Account,
               ClientCode = pos.ClientCode,
@@ -421,7 +422,7 @@ namespace ModulSolution.Robots
               Operation = operation,
               OrderId = "222222",
               Time = new DateTime(date.Year, date.Month, date.Day, 0, 0, 0),
-              Status = EnumOrderStatus.Canceled,
+              Status = EnumOrderStatus.Cancel,
               QuantityRemaining = 0,
             });
           }
@@ -481,7 +482,7 @@ namespace ModulSolution.Robots
               {
                 // Only the symbol matters for the limit check, so a deal holding just the symbol
                 // is enough.
-                CheckDeal(new DealModel {Symbol = posAcc.Symbol });
+                CheckDeal(new Deal {Symbol = posAcc.Symbol });
               }
             }
           }
@@ -589,8 +590,8 @@ namespace ModulSolution.Robots
             // trades and statistics, so the alert can fire again.
             if (Brm.TypeRobot != EnumTradingMode.Sovetnic)
             {
-              if (_positionsAccounts[i].Trade.OpenTradeModel.Status == EnumOrderStatus.Canceled ||
-                  (_positionsAccounts[i].Trade.OpenTradeModel.RefOnOrder != null && _positionsAccounts[i].Trade.OpenTradeModel.RefOnOrder.Status == EnumOrderStatus.Canceled))
+              if (_positionsAccounts[i].Trade.OpenTradeModel.Status == EnumOrderStatus.Cancel ||
+                  (_positionsAccounts[i].Trade.OpenTradeModel.RefOnOrder != null && _positionsAccounts[i].Trade.OpenTradeModel.RefOnOrder.Status == EnumOrderStatus.Cancel))
               {
                 Brm.TradeList.Remove(_positionsAccounts[i].Trade);
                 Brm.StatisticRobot.TradeDealsList.Remove(_positionsAccounts[i].Trade.Statistic);
@@ -764,8 +765,8 @@ namespace ModulSolution.Robots
           {
             if (Brm.TypeRobot != EnumTradingMode.Sovetnic)
             {
-              if (posAcc[i].Trade.OpenTradeModel.Status == EnumOrderStatus.Canceled || 
-                  (posAcc[i].Trade.OpenTradeModel.RefOnOrder != null && posAcc[i].Trade.OpenTradeModel.RefOnOrder.Status == EnumOrderStatus.Canceled))
+              if (posAcc[i].Trade.OpenTradeModel.Status == EnumOrderStatus.Cancel || 
+                  (posAcc[i].Trade.OpenTradeModel.RefOnOrder != null && posAcc[i].Trade.OpenTradeModel.RefOnOrder.Status == EnumOrderStatus.Cancel))
               {
                 Brm.TradeList.Remove(posAcc[i].Trade);
                 Brm.StatisticRobot.TradeDealsList.Remove(posAcc[i].Trade.Statistic);
@@ -858,7 +859,7 @@ namespace ModulSolution.Robots
       
       // An unknown symbol gives an empty model instead of null. Callers detect it by its empty
       // Symbol.
-      return new CurrentParamModel();
+      return new Securities();
     }
     /// <summary>   
     /// Возвращается позиции по счету   
@@ -931,7 +932,7 @@ namespace ModulSolution.Robots
 
             if (isNotClosed)
             {
-              order.Status = EnumOrderStatus.Canceled;
+              order.Status = EnumOrderStatus.Cancel;
             }
             order.OrderId = deal.OrderId;
           }
@@ -948,7 +949,7 @@ namespace ModulSolution.Robots
           // of the position still open. Volume is scaled to match.
           if (deal.TradeId == posAcc.StartNumberDeal && Math.Abs(posAcc.EnterOst) > CfgBelbeNor.MyEpsilon)
           {
-            deal = new DealModel
+            deal = new Deal
             {
               DateTrade = _deals[i].DateTrade,
               OrderId = _deals[i].OrderId,
@@ -1013,8 +1014,8 @@ namespace ModulSolution.Robots
                   // It is then skipped for all later deals.
                   if (Math.Abs(trade.CloseTradeModel.Balance - trade.OpenTradeModel.Balance) < CfgBelbeNor.MyEpsilon)
                   {
-                    trade.CloseTradeModel.Status = EnumOrderStatus.Canceled;
-                    trade.OpenTradeModel.Status = EnumOrderStatus.Canceled;
+                    trade.CloseTradeModel.Status = EnumOrderStatus.Cancel;
+                    trade.OpenTradeModel.Status = EnumOrderStatus.Cancel;
                     trade.CloseTradeModel.SignalName = "Закрыта";
                   }
                   if (string.IsNullOrWhiteSpace(trade.CloseTradeModel.Number))
@@ -1106,8 +1107,8 @@ namespace ModulSolution.Robots
       {
          if (isOpen)
          {
-           if (deals[i].Direction == EnumDirectionPosition.Buy ||
-               deals[i].Direction == EnumDirectionPosition.Short)
+           if (deals[i].Direction == EnumDirectionPosition.OpenLong ||
+               deals[i].Direction == EnumDirectionPosition.OpenShort)
            {
              // Volume-weighted average. Example: 2 at 100 and 1 at 103 give 303 / 3 = 101.
              count += deals[i].QuantityDeal;
@@ -1116,8 +1117,8 @@ namespace ModulSolution.Robots
          }
          if (isOpen == false)
          {
-           if (deals[i].Direction == EnumDirectionPosition.Sell ||
-               deals[i].Direction == EnumDirectionPosition.Cover)
+           if (deals[i].Direction == EnumDirectionPosition.CloseLong ||
+               deals[i].Direction == EnumDirectionPosition.CloseShort)
            {
              count += deals[i].QuantityDeal;
              sum += deals[i].QuantityDeal * deals[i].PriceDeal;
@@ -1157,7 +1158,7 @@ namespace ModulSolution.Robots
       // A zero quantity means the full deal quantity is used.
       var quantity = Math.Abs(openQty) <= CfgBelbeNor.MyEpsilon ? dealTable.Quantity : openQty;
 
-      deal.Direction = trades.OpenTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.Buy : EnumDirectionPosition.Short;
+      deal.Direction = trades.OpenTradeModel.Operation == EnumOperation.Buy ? EnumDirectionPosition.OpenLong : EnumDirectionPosition.OpenShort;
       deal.CommentDeal = trades.OpenTradeModel.SignalName;
       deal.DateDeal = dealTable.DateTrade;
       deal.OperationDeal = trades.OpenTradeModel.Operation;
@@ -1173,7 +1174,7 @@ namespace ModulSolution.Robots
       var deal = new DealsOpenClose();
       var quantity = Math.Abs(closeQty) <= CfgBelbeNor.MyEpsilon ? dealTable.Quantity : closeQty;
 
-      deal.Direction = trades.CloseTradeModel.Operation == EnumOperation.Sell ? EnumDirectionPosition.Sell : EnumDirectionPosition.Cover;
+      deal.Direction = trades.CloseTradeModel.Operation == EnumOperation.Sell ? EnumDirectionPosition.CloseLong : EnumDirectionPosition.CloseShort;
       deal.CommentDeal = trades.CloseTradeModel.SignalName;
       deal.DateDeal = dealTable.DateTrade;
       deal.OperationDeal = trades.CloseTradeModel.Operation;
@@ -1430,7 +1431,7 @@ namespace ModulSolution.Robots
         var haveEnableTypeLimit = false;
         foreach (var item in brModel.TimeTradeModel.TimeOpenPozModelslist)
         {
-          if (item.IsUse && item.TypeAction == EnumTimeAction.OpenPoz)
+          if (item.IsUse && item.TypeAction == EnumTimeAction.Open)
           {
             // A window ends TimeBeforeEnd seconds before TimeEnd. Example: a 10:00–18:45 window
             // with 300 seconds closes at 18:40. Only the time of day is compared, so a window that

@@ -82,9 +82,9 @@ namespace ModulSolution.View
 			// do not act until the user turns them on.
 			if (_robot.GuidRobotItem == Guid.Empty)
             {
-                robot.TimeTradeModel.TimeOpenPozModelslist.Add(new TimeOpenPozModel { IsUse = false, IsClosePoz = true, TypeAction = EnumTimeAction.ClosePosition, TimeStart = new DateTime(1, 1, 1, 13, 59, 45), TimeEnd = new DateTime(1, 1, 1, 14, 0, 0), IsTorgFriday = true, IsTorgMonday = true, IsTorgSaturday = true, IsTorgSunday = true, IsTorgThursday = true, IsTorgTuesday = true, IsTorgWednesday = true });
-                robot.TimeTradeModel.TimeOpenPozModelslist.Add(new TimeOpenPozModel { IsUse = false, IsClosePoz = true, TypeAction = EnumTimeAction.ClosePosition, TimeStart = new DateTime(1, 1, 1, 18, 44, 45), TimeEnd = new DateTime(1, 1, 1, 18, 45, 0), IsTorgFriday = true, IsTorgMonday = true, IsTorgSaturday = true, IsTorgSunday = true, IsTorgThursday = true, IsTorgTuesday = true, IsTorgWednesday = true });
-                robot.TimeTradeModel.TimeOpenPozModelslist.Add(new TimeOpenPozModel { IsUse = false, IsClosePoz = true, TypeAction = EnumTimeAction.ClosePosition, TimeStart = new DateTime(1, 1, 1, 23, 44, 45), TimeEnd = new DateTime(1, 1, 1, 23, 45, 0), IsTorgFriday = true, IsTorgMonday = true, IsTorgSaturday = true, IsTorgSunday = true, IsTorgThursday = true, IsTorgTuesday = true, IsTorgWednesday = true });
+                robot.TimeTradeModel.TimeOpenPozModelslist.Add(new TimeOpenPozModel { IsUse = false, IsClosePoz = true, TypeAction = EnumTimeAction.Close, TimeStart = new DateTime(1, 1, 1, 13, 59, 45), TimeEnd = new DateTime(1, 1, 1, 14, 0, 0), IsTorgFriday = true, IsTorgMonday = true, IsTorgSaturday = true, IsTorgSunday = true, IsTorgThursday = true, IsTorgTuesday = true, IsTorgWednesday = true });
+                robot.TimeTradeModel.TimeOpenPozModelslist.Add(new TimeOpenPozModel { IsUse = false, IsClosePoz = true, TypeAction = EnumTimeAction.Close, TimeStart = new DateTime(1, 1, 1, 18, 44, 45), TimeEnd = new DateTime(1, 1, 1, 18, 45, 0), IsTorgFriday = true, IsTorgMonday = true, IsTorgSaturday = true, IsTorgSunday = true, IsTorgThursday = true, IsTorgTuesday = true, IsTorgWednesday = true });
+                robot.TimeTradeModel.TimeOpenPozModelslist.Add(new TimeOpenPozModel { IsUse = false, IsClosePoz = true, TypeAction = EnumTimeAction.Close, TimeStart = new DateTime(1, 1, 1, 23, 44, 45), TimeEnd = new DateTime(1, 1, 1, 23, 45, 0), IsTorgFriday = true, IsTorgMonday = true, IsTorgSaturday = true, IsTorgSunday = true, IsTorgThursday = true, IsTorgTuesday = true, IsTorgWednesday = true });
                 // SetTradeDays is run after the entries are added so their day flags take effect.
                 for (int i = 0; i < robot.TimeTradeModel.TimeOpenPozModelslist.Count; i++)
                 {
@@ -124,8 +124,8 @@ namespace ModulSolution.View
                 CmbxTypeClientCode.ItemsSource = pairLsit;
                 CmbxTypeClientCode.SelectedIndex = 0;
             }
-            if (_robot.TypeRobot == EnumTradingMode.LETMKPaper) CmbxTypeRobot.SelectedIndex = 0;
-            if (_robot.TypeRobot == EnumTradingMode.LETMKReal) CmbxTypeRobot.SelectedIndex = 1;
+            if (_robot.TypeRobot == EnumTradingMode.Paper) CmbxTypeRobot.SelectedIndex = 0;
+            if (_robot.TypeRobot == EnumTradingMode.Real) CmbxTypeRobot.SelectedIndex = 1;
             CmbxTypeTorg.ItemsSource = CfgBelbeNor.TypeTorg;
             // Index 0 is set first so that something stays selected when the robot's trading type
             // is not among the listed items.
@@ -324,8 +324,8 @@ namespace ModulSolution.View
 
                 // The mode is matched by the localized text of the combo box item. The two keys
                 // must equal the strings shown in CmbxTypeRobot.
-                if (LanguageModel.GetString("LETMKPaperKey") == CmbxTypeRobot.SelectedItem.ToString()) _robot.TypeRobot = EnumTradingMode.LETMKPaper;
-                if (LanguageModel.GetString("LETMKRealKey") == CmbxTypeRobot.SelectedItem.ToString()) _robot.TypeRobot = EnumTradingMode.LETMKReal;
+                if (LanguageModel.GetString("LETMKPaperKey") == CmbxTypeRobot.SelectedItem.ToString()) _robot.TypeRobot = EnumTradingMode.Paper;
+                if (LanguageModel.GetString("LETMKRealKey") == CmbxTypeRobot.SelectedItem.ToString()) _robot.TypeRobot = EnumTradingMode.Real;
 
                 ResetStratetgy(_robot.Instrument, CmbxTypeInstrument.SelectedItem.ToString());
                 _robot.Instrument = CmbxTypeInstrument.SelectedItem.ToString();

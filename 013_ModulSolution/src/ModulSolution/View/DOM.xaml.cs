@@ -14,7 +14,6 @@ using Adapter.Model;
 using Ex.UI.Kit;
 using ScriptSolution.Model;
 using BelbeNor;
-using BelbeNor.Facade;
 using BelbeNor.Table;
 
 namespace ModulSolution.View
@@ -257,7 +256,7 @@ namespace ModulSolution.View
 
                         // Side comes from the slider: green means buy. When the market radio is
                         // checked the typed price is replaced by GetMarketPrice.
-                        var param = GetParamOfTranscationModelOrder((CmbxClientCode.SelectedItem as AccountsPair), (CmbxSymbol.SelectedItem as ISecurity), SliderToggle.IsGreen ? EnumOperation.Buy : EnumOperation.Sell, EnumTypeTransaction.Order, Convert.ToBoolean(RbtnIsMarket.IsChecked), ConfigTermins.ConvertToDoubleMy(TxbxPrice.Text), _qty);
+                        var param = GetParamOfTranscationModelOrder((CmbxClientCode.SelectedItem as AccountsPair), (CmbxSymbol.SelectedItem as ISecurity), SliderToggle.IsGreen ? EnumOperation.Buy : EnumOperation.Sell, EnumTypeTransaction.NewOrder, Convert.ToBoolean(RbtnIsMarket.IsChecked), ConfigTermins.ConvertToDoubleMy(TxbxPrice.Text), _qty);
                         _term.PreTransactionOrder(param);
                     }
                 }
@@ -281,7 +280,7 @@ namespace ModulSolution.View
 
                         // Twice the position in the opposite direction closes it and opens the
                         // same size the other way, e.g. position 3 sends sell 6.
-                        var param = GetParamOfTranscationModelOrder((CmbxClientCode.SelectedItem as AccountsPair), (CmbxSymbol.SelectedItem as ISecurity), ConfigTermins.ConvertToDoubleMy(TxbxPos.Text) > 0 ? EnumOperation.Sell : EnumOperation.Buy, EnumTypeTransaction.Order, true, 0, Math.Abs(Convert.ToDouble(TxbxPos.Text) * 2));
+                        var param = GetParamOfTranscationModelOrder((CmbxClientCode.SelectedItem as AccountsPair), (CmbxSymbol.SelectedItem as ISecurity), ConfigTermins.ConvertToDoubleMy(TxbxPos.Text) > 0 ? EnumOperation.Sell : EnumOperation.Buy, EnumTypeTransaction.NewOrder, true, 0, Math.Abs(Convert.ToDouble(TxbxPos.Text) * 2));
                         _term.PreTransactionOrder(param);
                     }
                 }
@@ -301,7 +300,7 @@ namespace ModulSolution.View
                         // Opposite side for the absolute position size, e.g. -4 sends buy 4; the
                         // request is built before the zero check but only sent when the position
                         // is non-zero.
-                        var param = GetParamOfTranscationModelOrder(itemClient as AccountsPair, sec, ConfigTermins.ConvertToDoubleMy(TxbxPos.Text) > 0 ? EnumOperation.Sell : EnumOperation.Buy, EnumTypeTransaction.Order, true, 0, Math.Abs(ConfigTermins.ConvertToDoubleMy(TxbxPos.Text)));
+                        var param = GetParamOfTranscationModelOrder(itemClient as AccountsPair, sec, ConfigTermins.ConvertToDoubleMy(TxbxPos.Text) > 0 ? EnumOperation.Sell : EnumOperation.Buy, EnumTypeTransaction.NewOrder, true, 0, Math.Abs(ConfigTermins.ConvertToDoubleMy(TxbxPos.Text)));
                         if (!string.IsNullOrEmpty(TxbxPos.Text) && ConfigTermins.ConvertToDoubleMy(TxbxPos.Text) != 0)
                         {
                             _term.PreTransactionOrder(param);
@@ -426,7 +425,7 @@ namespace ModulSolution.View
                 Account = client.Account,
                 ClientCode = client.ClientCode,
                 TrandId = 666.ToString(),
-                TypeOrder = EnumTypeTransaction.StopOrder,
+                TypeOrder = EnumTypeTransaction.StopLimit,
                 Operation = oper,
                 Symbol = finInfo.Symbol,
                 ClassCode = finInfo.ClassCode,

@@ -2,7 +2,6 @@ using ClassControlsAndStyle.Dialogs;
 using PRIVALIN.Resources;
 using Ex.UI.Kit;
 using ScriptSolution.Model;
-using ScriptSolution.Model.AdditionallyModel;
 using ScriptSolution.Model.ModelsForRobots;
 using BelbeNor;
 using BelbeNor.CommonSettings;
@@ -50,7 +49,7 @@ namespace ModulSolution.View.UC
             
             CmbxPointChange.ItemsSource = new List<EnumRiskTypeChange>
                 {
-                    EnumRiskTypeChange.Point,
+                    EnumRiskTypeChange.Steps,
                     EnumRiskTypeChange.Money,
                 };
             CmbxPointChange.SelectedIndex = 0;
@@ -72,12 +71,12 @@ namespace ModulSolution.View.UC
                     EnumRisk.AfterActivated,
                     EnumRisk.EmulatorPositionLossLess,
                     EnumRisk.EmulatorPositionProfitMore,
-                    EnumRisk.ProfitProtect,
+                    EnumRisk.DefenseProfit,
                     EnumRisk.EmulatorPositionProfitLess,
-                    EnumRisk.QuantityDealsMore,
-                    EnumRisk.QuantityDealsLossMore,
-                    EnumRisk.CloseTradeLossInRow,
-                    EnumRisk.QuantityTradesProfitInRow,
+                    EnumRisk.CountTrades,
+                    EnumRisk.CountLossTrades,
+                    EnumRisk.CountLossTradesSeries,
+                    EnumRisk.CountProfitTradesSeries,
                 };
             }
             else
@@ -91,11 +90,11 @@ namespace ModulSolution.View.UC
                     EnumRisk.EmulatorPositionLossMore,
                     EnumRisk.AfterActivated,
                     EnumRisk.EmulatorPositionProfitMore,
-                    EnumRisk.ProfitProtect,
-                    EnumRisk.QuantityDealsMore,
-                    EnumRisk.QuantityDealsLossMore,
-                    EnumRisk.CloseTradeLossInRow,
-                    EnumRisk.QuantityTradesProfitInRow,
+                    EnumRisk.DefenseProfit,
+                    EnumRisk.CountTrades,
+                    EnumRisk.CountLossTrades,
+                    EnumRisk.CountLossTradesSeries,
+                    EnumRisk.CountProfitTradesSeries,
                 };
             }
 
@@ -105,9 +104,9 @@ namespace ModulSolution.View.UC
 
             CmbxAction.ItemsSource = new List<EnumRiskAction>
                 {
-                    EnumRiskAction.Pause,
-                    EnumRiskAction.StopBar,
-                    EnumRiskAction.StopSession,
+                    EnumRiskAction.PausaSeconds,
+                    EnumRiskAction.PausaBars,
+                    EnumRiskAction.StopToEndDay,
                     EnumRiskAction.StopBarShutdown,
                 };
             CmbxAction.SelectedIndex = 0;
@@ -154,15 +153,15 @@ namespace ModulSolution.View.UC
                     EnumRisk.MaxAllowableLoss,
                     EnumRisk.EmulatorPositionLossMore,
                     EnumRisk.EmulatorPositionProfitMore,
-                    EnumRisk.QuantityDealsMore,
-                    EnumRisk.QuantityDealsLossMore,
+                    EnumRisk.CountTrades,
+                    EnumRisk.CountLossTrades,
                 };
                 CmbxTypeRisk.SelectedIndex = 0;
 
                 CmbxAction.ItemsSource = new List<EnumRiskAction>
                 {
-                    EnumRiskAction.Pause,
-                    EnumRiskAction.StopSession,
+                    EnumRiskAction.PausaSeconds,
+                    EnumRiskAction.StopToEndDay,
                     EnumRiskAction.StopBarShutdown,
                 };
                 CmbxAction.SelectedIndex = 0;
@@ -179,17 +178,17 @@ namespace ModulSolution.View.UC
 
                 CmbxTypeRisk.ItemsSource = new List<EnumRisk>
                 {
-                    EnumRisk.QuantityDealsMore,
-                    EnumRisk.QuantityDealsLossMore,
-                    EnumRisk.CloseTradeLossInRow,
-                    EnumRisk.QuantityTradesProfitInRow,
+                    EnumRisk.CountTrades,
+                    EnumRisk.CountLossTrades,
+                    EnumRisk.CountLossTradesSeries,
+                    EnumRisk.CountProfitTradesSeries,
                 };
                 CmbxTypeRisk.SelectedIndex = 0;
 
                 CmbxAction.ItemsSource = new List<EnumRiskAction>
                 {
-                    EnumRiskAction.Pause,
-                    EnumRiskAction.StopSession,
+                    EnumRiskAction.PausaSeconds,
+                    EnumRiskAction.StopToEndDay,
                     EnumRiskAction.StopBarShutdown,
                 };
                 CmbxAction.SelectedIndex = 0;
@@ -213,14 +212,14 @@ namespace ModulSolution.View.UC
                     EnumRisk.EmulatorPositionLossLess,
                     EnumRisk.AfterActivated,
                     EnumRisk.EmulatorPositionProfitLess,
-                    EnumRisk.ProfitProtect,
+                    EnumRisk.DefenseProfit,
                 };
                 CmbxTypeRisk.SelectedIndex = 0;
 
                 CmbxAction.ItemsSource = new List<EnumRiskAction>
                 {
-                    EnumRiskAction.Pause,
-                    EnumRiskAction.StopSession,
+                    EnumRiskAction.PausaSeconds,
+                    EnumRiskAction.StopToEndDay,
                     EnumRiskAction.StopBarShutdown,
                 };
                 CmbxAction.SelectedIndex = 0;
@@ -287,7 +286,7 @@ namespace ModulSolution.View.UC
         private void BtnSave_Click(object sender, RoutedEventArgs e)
         {
             // Только для паузы
-            if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.Pause && Convert.ToInt32(TxbxPause.Text) <= 0)
+            if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.PausaSeconds && Convert.ToInt32(TxbxPause.Text) <= 0)
             {
                 new DialogMessage(LanguageModel.GetString(LanguageRobotSettingKeys.ValuePauseKey),
                         LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
@@ -376,7 +375,7 @@ namespace ModulSolution.View.UC
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.AfterActivated
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.EmulatorPositionLossLess
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.EmulatorPositionProfitMore
-                    || (EnumRisk)cmb.SelectedItem == EnumRisk.ProfitProtect
+                    || (EnumRisk)cmb.SelectedItem == EnumRisk.DefenseProfit
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.EmulatorPositionProfitLess)
                 {
                     TxbxCondition.IsEnabled = true;
@@ -396,7 +395,7 @@ namespace ModulSolution.View.UC
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.AfterActivated
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.EmulatorPositionLossLess
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.EmulatorPositionProfitMore
-                    || (EnumRisk)cmb.SelectedItem == EnumRisk.ProfitProtect
+                    || (EnumRisk)cmb.SelectedItem == EnumRisk.DefenseProfit
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.EmulatorPositionProfitLess
                     || (EnumRisk)cmb.SelectedItem == EnumRisk.AccountMoneyMore)
                 {
@@ -405,7 +404,7 @@ namespace ModulSolution.View.UC
                         CmbxPointChange.ItemsSource = new List<EnumRiskTypeChange>
                         {
                           EnumRiskTypeChange.Money,
-                          EnumRiskTypeChange.Point,
+                          EnumRiskTypeChange.Steps,
                         };
                     }
                     else
@@ -421,14 +420,14 @@ namespace ModulSolution.View.UC
                     CmbxPointChange.SelectedIndex = 0;
                 }
 
-                if ((EnumRisk)cmb.SelectedItem == EnumRisk.QuantityDealsMore
-                    || (EnumRisk)cmb.SelectedItem == EnumRisk.QuantityDealsLossMore
-                    || (EnumRisk)cmb.SelectedItem == EnumRisk.CloseTradeLossInRow
-                    || (EnumRisk)cmb.SelectedItem == EnumRisk.QuantityTradesProfitInRow)
+                if ((EnumRisk)cmb.SelectedItem == EnumRisk.CountTrades
+                    || (EnumRisk)cmb.SelectedItem == EnumRisk.CountLossTrades
+                    || (EnumRisk)cmb.SelectedItem == EnumRisk.CountLossTradesSeries
+                    || (EnumRisk)cmb.SelectedItem == EnumRisk.CountProfitTradesSeries)
                 {
                     CmbxPointChange.ItemsSource = new List<EnumRiskTypeChange>
                         {
-                          EnumRiskTypeChange.Quantity,
+                          EnumRiskTypeChange.Count,
                         };
                     CmbxPointChange.SelectedIndex = 0;
                 }
@@ -466,14 +465,14 @@ namespace ModulSolution.View.UC
             var cmb = sender as ExComboBox;
             if (cmb != null && cmb.SelectedItem != null)
             {
-                if ((EnumRiskAction)cmb.SelectedItem == EnumRiskAction.Pause)
+                if ((EnumRiskAction)cmb.SelectedItem == EnumRiskAction.PausaSeconds)
                 {
                     TxbxPause.IsEnabled = true;
                     TxblPausa.IsEnabled = true;
                     TxblPausa.Text = LanguageModel.GetString(LanguageRobotSettingKeys.PauseSecondKey);
                 }
 
-                if ((EnumRiskAction)cmb.SelectedItem == EnumRiskAction.StopBar)
+                if ((EnumRiskAction)cmb.SelectedItem == EnumRiskAction.PausaBars)
                 {
                     TxbxPause.IsEnabled = true;
                     TxblPausa.IsEnabled = true;
@@ -526,19 +525,19 @@ namespace ModulSolution.View.UC
             var cmb = sender as ExComboBox;
             if (cmb != null && cmb.SelectedItem != null)
             {
-                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.Percent)
+                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.Percents)
                 {
                     TxblCondition.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ConditionActivatePercentKey);
                     TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ChangesPercentKey);
                 }
 
-                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.MoneyToRisk)
+                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.Money)
                 {
                     TxblCondition.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ConditionActivateMoneyKey);
                     TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ChangesMoneyKey);
                 }
 
-                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.Point)
+                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.Steps)
                 {
                     TxblCondition.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ConditionActivatePointsKey);
                     TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ChangesPointsKey);
@@ -550,7 +549,7 @@ namespace ModulSolution.View.UC
                     TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ChangesMoneyKey);
                 }
 
-                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.Quantity)
+                if ((EnumRiskTypeChange)cmb.SelectedItem == EnumRiskTypeChange.Count)
                 {
                     TxblCondition.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ConditionActivateQuantityKey);
                     TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.QuantityKey);
@@ -564,7 +563,7 @@ namespace ModulSolution.View.UC
         /// </summary>
         private void SetTooltip(EnumRisk nameRisk)
         {
-            if (nameRisk == EnumRisk.QuantityDealsMore)
+            if (nameRisk == EnumRisk.CountTrades)
             {
                 TxblTypeRisk.Text = LanguageModel.GetString(LanguageRobotSettingKeys.QuantityTradesKey);
                 // Count types have no activation condition, so the label is cleared.
@@ -572,21 +571,21 @@ namespace ModulSolution.View.UC
                 TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.QuantityTrades2Key);
             }
 
-            if (nameRisk == EnumRisk.QuantityDealsLossMore)
+            if (nameRisk == EnumRisk.CountLossTrades)
             {
                 TxblTypeRisk.Text = LanguageModel.GetString(LanguageRobotSettingKeys.QuantityLossTradesKey);
                 TxblCondition.Text = string.Empty;
                 TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.QuantityTrades2Key);
             }
 
-            if (nameRisk == EnumRisk.CloseTradeLossInRow)
+            if (nameRisk == EnumRisk.CountLossTradesSeries)
             {
                 TxblTypeRisk.Text = LanguageModel.GetString(LanguageRobotSettingKeys.CloseTradeLossInRowKey);
                 TxblCondition.Text = string.Empty;
                 TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.QuantityTrades2Key);
             }
 
-            if (nameRisk == EnumRisk.QuantityTradesProfitInRow)
+            if (nameRisk == EnumRisk.CountProfitTradesSeries)
             {
                 TxblTypeRisk.Text = LanguageModel.GetString(LanguageRobotSettingKeys.QuantityTradesProfitInRowKey);
                 TxblCondition.Text = string.Empty;
@@ -608,7 +607,7 @@ namespace ModulSolution.View.UC
                 TxblChange.Text = LanguageModel.GetString(LanguageRobotSettingKeys.AfterActivateKey);
             }
 
-            if (nameRisk == EnumRisk.ProfitProtect)
+            if (nameRisk == EnumRisk.DefenseProfit)
             {
                 TxblTypeRisk.Text = LanguageModel.GetString(LanguageRobotSettingKeys.AfterActivateDescriptionKey);
                 TxblCondition.Text = LanguageModel.GetString(LanguageRobotSettingKeys.ValueProfitProtectKey);

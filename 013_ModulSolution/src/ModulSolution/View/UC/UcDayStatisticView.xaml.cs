@@ -1,5 +1,4 @@
 using System.Windows;
-using ScriptSolution.Helper;
 using System.Windows.Controls;
 using ScriptSolution.Model;
 using ScriptSolution.Model.Statistics;

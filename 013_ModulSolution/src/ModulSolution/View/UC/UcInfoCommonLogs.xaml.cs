@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using ScriptSolution.Model;
 using System.Windows.Controls;
-using ScriptSolution.Helper;
 
 namespace ModulSolution.View.UC
 {

@@ -2,8 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using Adapter;
-using ScriptSolution.ConfigFile;
-using ScriptSolution.Helper;
 using ScriptSolution.Model;
 using ScriptSolution.Model.OrderAndStopOrderModels;
 using ScriptSolution.Model.Statistics;

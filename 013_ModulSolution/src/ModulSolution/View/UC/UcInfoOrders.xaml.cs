@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using ScriptSolution.Helper;
 using ScriptSolution.Model;
 using ScriptSolution.Model.OrderAndStopOrderModels;
 using ModulSolution.Model;

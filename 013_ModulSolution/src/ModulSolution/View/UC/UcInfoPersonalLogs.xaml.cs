@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using ScriptSolution.Model;
-using ScriptSolution.Helper;
 using System.Windows.Controls;
 
 

@@ -104,7 +104,7 @@ namespace ModulSolution.View.UC
             ListCalc = new List<EnumCalculationPrice>
             {
                 EnumCalculationPrice.Price,
-                EnumCalculationPrice.Money
+                EnumCalculationPrice.FixMoney
             };
         }
         public void SetRefForTest(StopOrdersForRobotModel stopOrderSetting)
@@ -125,7 +125,7 @@ namespace ModulSolution.View.UC
             // Index 0 is selected first so a default is in place before the saved value is
             // applied; when the saved type is NotUsed, the first item stays selected.
             CmbxTypeStop.SelectedIndex = 0;
-            if(stopOrderSetting.TypeStopLimit!= EnumStopOrders.NotUsed)
+            if(stopOrderSetting.TypeStopLimit!= EnumStopOrders.NotUse)
                 CmbxTypeStop.SelectedItem = stopOrderSetting.TypeStopLimit;
             ChbxIsRealStop.IsChecked = stopOrderSetting.IsRealStop;
             CmbxSlTypePrice.ItemsSource = CfgBelbeNor.StopsTypePriceStrartCalculationList; 
@@ -211,9 +211,9 @@ namespace ModulSolution.View.UC
         {
             // The breakeven check runs before any field is copied, because it may rewrite the
             // breakeven offset text that is saved further down.
-            if ((EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopOrder ||
-                (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.TralingStopAndLimit ||
-                (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopLimitOrders)
+            if ((EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopLimit ||
+                (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopAndTrallinProfit ||
+                (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopAndProfit)
             {
                 // A breakeven offset that is not below a positive breakeven level is rejected:
                 // with breakeven 10 and offset 10 or 12 the user is warned and the offset is saved
@@ -284,7 +284,7 @@ namespace ModulSolution.View.UC
             var cmbxTypeStop = sender as ExComboBox;
             if (cmbxTypeStop != null)
             {
-                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.StopOrder)
+                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.StopLimit)
                 {
                     GridStopLimit.Visibility = Visibility.Visible;
                     TbiStopLimit.Visibility = Visibility.Visible;
@@ -296,7 +296,7 @@ namespace ModulSolution.View.UC
                     // block is shown, because their enabled state depends on it.
                     SetTlSpredControl(!Convert.ToBoolean(ChbxSlSpredMarket.IsChecked));
                 }
-                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.LimitOrders)
+                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.TakeProfitLimitOrder)
                 {
                     GridStopLimit.Visibility = Visibility.Hidden;
                     TbiStopLimit.Visibility = Visibility.Hidden;
@@ -305,7 +305,7 @@ namespace ModulSolution.View.UC
                     GridProfit.Visibility = Visibility.Visible;
                     TbiProfit.Visibility = Visibility.Visible;
                 }
-                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.StopLimitOrders)
+                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.StopAndProfit)
                 {
                     GridStopLimit.Visibility = Visibility.Visible;
                     TbiStopLimit.Visibility = Visibility.Visible;
@@ -315,7 +315,7 @@ namespace ModulSolution.View.UC
                     TbiProfit.Visibility = Visibility.Visible;
                     SetTlSpredControl(!Convert.ToBoolean(ChbxSlSpredMarket.IsChecked));
                 }
-                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.TralingStopOrders)
+                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.TrallingProfit)
                 {
                     GridStopLimit.Visibility = Visibility.Hidden;
                     TbiStopLimit.Visibility = Visibility.Hidden;
@@ -327,7 +327,7 @@ namespace ModulSolution.View.UC
                     // unchecked.
                     SetTpActivetionControl(!Convert.ToBoolean(ChbxTpIsActivationTpAtOnce.IsChecked));
                 }
-                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.TralingStopAndLimit)
+                if ((EnumStopOrders)cmbxTypeStop.SelectedItem == EnumStopOrders.StopAndTrallinProfit)
                 {
                     GridStopLimit.Visibility = Visibility.Visible;
                     TbiStopLimit.Visibility = Visibility.Visible;
@@ -351,7 +351,7 @@ namespace ModulSolution.View.UC
             // Point offsets are whole numbers, so the field allows 0 decimals; any other type
             // allows 8. The same rule is used by every type handler below.
             if (sender is ExComboBox sendertoggleButton)
-                TxbxSlOtstup.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxSlOtstup.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
         }
@@ -360,7 +360,7 @@ namespace ModulSolution.View.UC
         private void CmbxSlTypeSpred_SelectionChanged(object sender, RoutedEventArgs e)
         {
             if (sender is ExComboBox sendertoggleButton)
-                TxbxSlSpred.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxSlSpred.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
         }
@@ -370,12 +370,12 @@ namespace ModulSolution.View.UC
         {
             if (sender is ExComboBox sendertoggleButton)
             {
-                TxbxSlBreakeven.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxSlBreakeven.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
                 // Breakeven level and breakeven offset share one type combo box, so both fields
                 // get the same precision.
-                TxbxSlBreakevenOtstup.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxSlBreakevenOtstup.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
             }
@@ -403,7 +403,7 @@ namespace ModulSolution.View.UC
                     TxbxSlOtstup.IsEnabled = true;
                     CmbxSlOtstupType.IsEnabled = true;
                 }
-                if ((EnumCalculationPrice)cmbxEtsType.SelectedItem == EnumCalculationPrice.Money)
+                if ((EnumCalculationPrice)cmbxEtsType.SelectedItem == EnumCalculationPrice.FixMoney)
                 {
                     TxbxSlOtstupFromEnterMoney.IsEnabled = true;
                     TxblSlOtstupFromEnterMoney.IsEnabled = true;
@@ -433,7 +433,7 @@ namespace ModulSolution.View.UC
         private void CmbxTpActivationPriceType_SelectionChanged(object sender, RoutedEventArgs e)
         {
             if (sender is ExComboBox sendertoggleButton)
-                TxbxTpActivationPrice.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxTpActivationPrice.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
         }
@@ -442,7 +442,7 @@ namespace ModulSolution.View.UC
         private void CmbxTpOtstupFromMinMaxType_SelectionChanged(object sender, RoutedEventArgs e)
         {
             if (sender is ExComboBox sendertoggleButton)
-                TxbxTpOtstupFromMinMaxType.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxTpOtstupFromMinMaxType.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
         }
@@ -451,7 +451,7 @@ namespace ModulSolution.View.UC
         private void CmbxTpSpredType_SelectionChanged(object sender, RoutedEventArgs e)
         {
             if (sender is ExComboBox sendertoggleButton)
-                TxbxTpSpred.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxTpSpred.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
         }
@@ -490,7 +490,7 @@ namespace ModulSolution.View.UC
                 TxbxTpActivationPrice.IsEnabled = true;
                 CmbxTpActivationPriceType.IsEnabled = true;
             }
-            if (item == EnumCalculationPrice.Money)
+            if (item == EnumCalculationPrice.FixMoney)
             {
                 TxbxTpActivationFromEnterMoney.IsEnabled = true;
                 TxblTpActivationFromEnterMoney.IsEnabled = true;
@@ -513,7 +513,7 @@ namespace ModulSolution.View.UC
         private void CmbxLimitPriceType_SelectionChanged(object sender, RoutedEventArgs e)
         {
             if (sender is ExComboBox sendertoggleButton)
-                TxbxLimitPrice.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.Point
+                TxbxLimitPrice.DecimalPlaces = (EnumTypeChange)sendertoggleButton.SelectedItem != EnumTypeChange.PricePoints
                     ? 8
                     : 0;
         }
@@ -540,7 +540,7 @@ namespace ModulSolution.View.UC
                     CmbxLimitPriceType.IsEnabled = true;
                     CmbxLimitPriceType.IsEnabled = true;
                 }
-                if ((EnumCalculationPrice)cmbxEtsType.SelectedItem == EnumCalculationPrice.Money)
+                if ((EnumCalculationPrice)cmbxEtsType.SelectedItem == EnumCalculationPrice.FixMoney)
                 {
                     TxblLimitFromEnterMoney.IsEnabled = true;
                     TxbxLimitFromEnterMoney.IsEnabled = true;
@@ -664,8 +664,8 @@ namespace ModulSolution.View.UC
                     Math.Round(Convert.ToDouble(TxbxTpOtstupFromMinMaxType.Text), 2);
                 var minPriceStepTempStoplimptPriceSprad =
                     Math.Round(Convert.ToDouble(TxbxTpSpred.Text), 2);
-                if ((EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.TralingStopOrders ||
-                    (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.TralingStopAndLimit)
+                if ((EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.TrallingProfit ||
+                    (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopAndTrallinProfit)
                 {
                     if ( ((EnumTypeChange)CmbxTpOtstupFromMinMaxType.SelectedItem == EnumTypeChange.Time &&
                           Math.Abs(minPriceStepTempStoplimptPriceOtstupUp
@@ -689,9 +689,9 @@ namespace ModulSolution.View.UC
             // class code; other class codes get a warning and false.
             if (ChbxIsRealStop.IsChecked == true)
             {
-                if ((EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopOrder ||
-                    (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.TralingStopAndLimit ||
-                    (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopLimitOrders)
+                if ((EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopLimit ||
+                    (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopAndTrallinProfit ||
+                    (EnumStopOrders)CmbxTypeStop.SelectedItem == EnumStopOrders.StopAndProfit)
                 {
                     if (ChbxSlSpredMarket.IsChecked == true &&
                         classCode != CfgBelbeNor.ClasscodeSpbfut)

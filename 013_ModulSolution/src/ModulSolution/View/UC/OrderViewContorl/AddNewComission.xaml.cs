@@ -47,8 +47,8 @@ namespace ModulSolution.View.UC.OrderViewContorl
 
             CmbxTypeComission.ItemsSource = new List<EnumComission>()
             {
-                EnumComission.Fixed,
-                EnumComission.Percent
+                EnumComission.Fix,
+                EnumComission.Percents
             };
 
             // Index 0 comes first so the box still has a value if the stored type is not in the
@@ -59,7 +59,7 @@ namespace ModulSolution.View.UC.OrderViewContorl
             TxbxAccuracy.Text = _comisModel.Accuracy.ToString();
             CmbxMaxComisType.ItemsSource = new List<EnumComission>()
             {
-              EnumComission.None,
+              EnumComission.NotUse,
               EnumComission.Maximum,
             };
             CmbxMaxComisType.SelectedIndex = 0;
@@ -107,7 +107,7 @@ namespace ModulSolution.View.UC.OrderViewContorl
                 }
 
                 // "All" sits at index 0 of every symbol list and is selected by default.
-                symList.Insert(0, EnumComissionLevel.All.ToString());
+                symList.Insert(0, EnumComissionLevel.AllInsrumetns.ToString());
                 CmbxSymbol.ItemsSource = symList;
                 CmbxSymbol.SelectedIndex = 0;
             }

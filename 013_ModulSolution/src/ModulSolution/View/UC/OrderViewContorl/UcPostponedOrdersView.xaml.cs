@@ -56,8 +56,8 @@ namespace ModulSolution.View.UC.OrderViewContorl
         {
             // The physical-order boxes can only be changed for market orders. For any other order
             // type they stay disabled but still show the stored value.
-            ChbxPhysicalOpenOrder.IsEnabled = model.OpenManagmentOrders.OrderType == EnumTypeOrder.MARKET;
-            ChbxPhysicalCloseOrder.IsEnabled = model.CloseManagmentOrders.OrderType == EnumTypeOrder.MARKET;
+            ChbxPhysicalOpenOrder.IsEnabled = model.OpenManagmentOrders.OrderType == EnumTypeOrder.Market;
+            ChbxPhysicalCloseOrder.IsEnabled = model.CloseManagmentOrders.OrderType == EnumTypeOrder.Market;
 
             // Setting IsChecked here fires the Checked/Unchecked handlers, so IsPhysicalOrderTmp
             // and the enabled state of the extra boxes follow these assignments. The explicit
@@ -71,8 +71,8 @@ namespace ModulSolution.View.UC.OrderViewContorl
             ChbxLimitOrderCloseOrder.IsChecked = model.CloseManagmentOrders.IsLimitOrderOrder;
             ChbxStopLimiCloseOrder.IsChecked = model.CloseManagmentOrders.IsStopLimiOrder;
             ChbxTrellingProfitCloseOrder.IsChecked = model.CloseManagmentOrders.IsTrellingProfitOrder;
-            SetAdditionalParam(model.OpenManagmentOrders.IsPhysicalOrder, model.OpenManagmentOrders.OrderType == EnumTypeOrder.MARKET);
-            SetAdditionalParamClose(model.CloseManagmentOrders.IsPhysicalOrder, model.CloseManagmentOrders.OrderType == EnumTypeOrder.MARKET);
+            SetAdditionalParam(model.OpenManagmentOrders.IsPhysicalOrder, model.OpenManagmentOrders.OrderType == EnumTypeOrder.Market);
+            SetAdditionalParamClose(model.CloseManagmentOrders.IsPhysicalOrder, model.CloseManagmentOrders.OrderType == EnumTypeOrder.Market);
         }
 
         /// <summary>
@@ -96,12 +96,12 @@ namespace ModulSolution.View.UC.OrderViewContorl
 
         private void ChbxPhysicalOpenOrder_OnUnchecked(object sender, RoutedEventArgs e)
         {
-            SetAdditionalParam(false, model.OpenManagmentOrders.OrderType == EnumTypeOrder.MARKET);
+            SetAdditionalParam(false, model.OpenManagmentOrders.OrderType == EnumTypeOrder.Market);
         }
 
         private void ChbxPhysicalOpenOrder_OnChecked(object sender, RoutedEventArgs e)
         {
-            SetAdditionalParam(true, model.OpenManagmentOrders.OrderType == EnumTypeOrder.MARKET);
+            SetAdditionalParam(true, model.OpenManagmentOrders.OrderType == EnumTypeOrder.Market);
         }
 
         private void ChbxPhysicalCloseOrder_OnUnchecked(object sender, RoutedEventArgs e)
@@ -109,7 +109,7 @@ namespace ModulSolution.View.UC.OrderViewContorl
             // The Tmp flag tracks the box as it is toggled, before SaveInitialSettings writes
             // IsPhysicalOrder.
             model.CloseManagmentOrders.IsPhysicalOrderTmp = false;
-            SetAdditionalParamClose(false, model.CloseManagmentOrders.OrderType == EnumTypeOrder.MARKET);
+            SetAdditionalParamClose(false, model.CloseManagmentOrders.OrderType == EnumTypeOrder.Market);
         }
 
         private void ChbxPhysicalCloseOrder_OnChecked(object sender, RoutedEventArgs e)
@@ -132,7 +132,7 @@ namespace ModulSolution.View.UC.OrderViewContorl
                 return;
             }
             model.CloseManagmentOrders.IsPhysicalOrderTmp = true;
-            SetAdditionalParamClose(true, model.CloseManagmentOrders.OrderType == EnumTypeOrder.MARKET);
+            SetAdditionalParamClose(true, model.CloseManagmentOrders.OrderType == EnumTypeOrder.Market);
         }
 
         /// <summary>
