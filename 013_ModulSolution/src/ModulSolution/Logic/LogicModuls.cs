@@ -182,12 +182,12 @@ namespace ModulSolution.Logic
         }
 
         /// <summary>
-        /// Removing the handler before adding it keeps RobotSignal from being subscribed twice when
+        /// Removing the handlers before adding them keeps RobotSignal and the commission lookup from being subscribed twice when
         /// a robot is rebuilt.
         /// </summary>
         private void AddEvents(BaseRobotModel item, StratetgyItem itemStratetgy) {
             item.EventBaseScript.OnSomething -= RobotSignal;
-            item.EventBaseScript.OnGetComission += EventBaseScript_OnGetComission;
+            item.EventBaseScript.OnGetComission -= EventBaseScript_OnGetComission;
             item.EventBaseScript.OnSomething += RobotSignal;
             item.EventBaseScript.OnGetComission += EventBaseScript_OnGetComission;
         }
@@ -214,7 +214,7 @@ namespace ModulSolution.Logic
                 ComissionSettingModel comisModel = MainSettingProp.CommonTradingSet.ComissionCommon.ComisModelList[i];
                 if (comisModel.ClassCode == classcode) {
                     if (level == "allMarket" || level == "Classcode") {
-                        if (comisModel.Symbol == EnumComissionLevel.Symbol.ToString() && level != "Symbol") {
+                        if (comisModel.Symbol == EnumComissionLevel.AllInsrumetns.ToString() && level != "Symbol") {
                             level = "Classcode";
                             comis = comisModel;
                         }

@@ -43,6 +43,7 @@ namespace ModulSolution.View
     {
         public RobotsBaseView()
         {
+            InitializeComponent();
         }
 
         private Adapter.AllTerminals absTerminal;
@@ -50,10 +51,10 @@ namespace ModulSolution.View
 
         public static readonly DependencyProperty DraggedItemProperty = DependencyProperty.Register(nameof(DraggedItem), typeof(BaseRobotModel), typeof(RobotsBaseView));
         internal ObservableCollection<BaseRobotModel> TableItems = new ObservableCollection<BaseRobotModel>();
-        readonly string _path;
+        string _path;
         Config.History history = new Config.History();
         RobotsItem _robotsItem = new RobotsItem();
-        readonly LogicModuls _logicModuls = new LogicModuls();
+        LogicModuls _logicModuls = new LogicModuls();
         private Dispatcher _dispatcher;
         private bool _isLoad;
         private bool IsEditing;
@@ -65,9 +66,16 @@ namespace ModulSolution.View
 
         List<ExCheckBox> _columnCheckBox = new List<ExCheckBox>();
 
-        public RobotsBaseView(RobotsItem robotItem, Adapter.AllTerminals term, string path, LogicModuls logicModul)
+        public RobotsBaseView(RobotsItem robotItem, Adapter.AllTerminals term, string path, LogicModuls logicModul) : this()
         {
-            InitializeComponent();
+            LoadSetting(robotItem, term, path, logicModul);
+        }
+
+        /// <summary>
+        /// Fills the view for one strategy; 012's MainView calls it on the view its XAML created.
+        /// </summary>
+        public void LoadSetting(RobotsItem robotItem, Adapter.AllTerminals term, string path, LogicModuls logicModul)
+        {
             _dispatcher = term.MainDispatcher;
             _logicModuls = logicModul;
             _robotsItem = robotItem;
