@@ -1,6 +1,6 @@
 using System;
 using IBApi;
-using BelbeNor.Models;
+using TimeFrameTransformModel = BelbeNor.Models.TimeFrameTransformModel;
 
 namespace Adapter.IbTws.Model
 {
@@ -32,7 +32,7 @@ namespace Adapter.IbTws.Model
         /// <summary>
         /// Свеча (в процессе формирования или полученная)
         /// </summary>
-        public TimeFrameTransformModel.Candles Candle { get; set; }
+        public BelbeNor.Models.TimeFrameTransformModel.Candles Candle { get; set; }
         /// <summary>
         /// Свеча получена (в процессе формирования)
         /// </summary>
