@@ -81,8 +81,7 @@ namespace BelbeNor.Config
             Stop,
             StopLimit,
             TrallingStop,
-            linkedOrder,
-            Limit
+            linkedOrder
         }
 
         public static List<EnumTypeChange> StopsTypePriceList => Values<EnumTypeChange>();
