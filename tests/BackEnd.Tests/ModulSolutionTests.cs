@@ -1,13 +1,17 @@
 using System;
+using BelbeNor;
 using ModulSolution.Config;
+using ModulSolution.Robots;
 using ScriptSolution.Config;
+using ScriptSolution.Logic;
+using ScriptSolution.Model;
+using ScriptSolution.Model.ModelsForRobots;
 using Xunit;
 
 namespace BackEnd.Tests
 {
-    // CopyTradingLogic, History/XmlHistory and the engine cannot run under Mono: the copy-trading rows (SubAccountModel →
-    // SubSymbols) hold a System.Windows.Visibility field and XmlHistory's reader names MainSettingsModel (Owner: Window);
-    // LogicModuls/LogicRm also wait for 005's core to enter the build.
+    // CopyTradingLogic and History/XmlHistory cannot run under Mono: the copy-trading rows (SubAccountModel → SubSymbols)
+    // hold a System.Windows.Visibility field and XmlHistory's reader names MainSettingsModel (Owner: Window).
     public class ModulSolutionTests
     {
         [Fact]
@@ -19,6 +23,33 @@ namespace BackEnd.Tests
             }
             Assert.Equal(Cfg.TypeCopy.Copying, CfgModulSolution.GetEnumTypeCopy("Копия"));
             Assert.Equal(Cfg.TypeCopy.Copying, CfgModulSolution.GetEnumTypeCopy(null));
+        }
+
+        [Fact]
+        public void Risk_manager_allows_trading_only_inside_an_enabled_opening_window_of_the_day()
+        {
+            var friday = new DateTime(2026, 12, 11);                       // a Friday
+            var service = new ServicePropertiesModel();
+            var rm = new LogicRm { Service = service };
+            var brm = new BaseRobotModel();
+            Assert.True(rm.TradeIsAllow(brm));                             // no windows: always allowed
+
+            var window = new TimeOpenPozModel
+            {
+                IsUse = true, TypeAction = EnumTimeAction.Open, IsTorgFriday = true, TimeBeforeEnd = 300,
+                TimeStart = friday.AddHours(10), TimeEnd = friday.AddHours(18).AddMinutes(45)
+            };
+            brm.TimeTradeModel.TimeOpenPozModelslist.Add(window);
+
+            service.ServerTime = friday.AddHours(12);
+            Assert.True(rm.TradeIsAllow(brm));
+            service.ServerTime = friday.AddHours(18).AddMinutes(41);   // inside the last 300 s
+            Assert.False(rm.TradeIsAllow(brm));
+            service.ServerTime = friday.AddDays(1).AddHours(12);        // Saturday is not a trading day of the window
+            Assert.False(rm.TradeIsAllow(brm));
+
+            window.IsUse = false;                                          // a window turned off limits nothing
+            Assert.True(rm.TradeIsAllow(brm));
         }
     }
 }
