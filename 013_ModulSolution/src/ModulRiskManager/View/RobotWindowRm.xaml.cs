@@ -171,6 +171,7 @@ namespace ModulRiskManager.View
             // which walks BaseRobotModelList, sees every row of the table.
             TableItems = robotItem.BaseRobotModelList;
             absTerminal = term;
+            Caption = robotItem.Stratetgy.NameStratetgy;
             _path = path;
             DtgdRobot.ItemsSource = TableItems;
             // Saves on application exit through CloseAppliaction. The handler holds a reference to
