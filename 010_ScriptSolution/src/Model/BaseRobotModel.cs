@@ -234,6 +234,10 @@ namespace ScriptSolution.Model
         /// Лимиты по символам и общий лимит денег (риск-менеджер)
         /// </summary>
         public List<SymbolLimitModel> SymbolLimits { get; set; } = new List<SymbolLimitModel>();
+        /// <summary>
+        /// Risk manager: the terminal reports balances in lots ("Размер лота"), so LogicRm does not divide them by the lot size.
+        /// </summary>
+        public bool IsSizeLot { get; set; }
         public double LimitMoneyAll { get; set; }
 
         private RiskRobotModel _riskRobotModel;

@@ -82,6 +82,8 @@ public partial class AddNewRobot
         }
 
         TxbxName.Text = robot.Name;
+        if (robot.IsSizeLot)
+            ChbxIsSizeLot.IsChecked = true;
 
         OrdersView.LoadInitialSettings(_absTerminal, _stratetgyItem, _robot.OrderOpenCloseType, _robot.StopOrdersForRobot, ConfigTermins.ModulNameRiskManager);
         OrdersView.SetCollapsedRm();
@@ -278,6 +280,7 @@ public partial class AddNewRobot
             _robot.ClientCode = _clientCode;
             _robot.Account = _account;
             _robot.Name = TxbxName.Text;
+            _robot.IsSizeLot = ChbxIsSizeLot.IsChecked == true;
             _robot.TypeRobot = (EnumTradingMode) CmbxTypeRobot.SelectedItem;
             _robot.NameScript = _stratetgyItem.NameStratetgy;
             RmProfitLoss.SaveParam(_robot);

@@ -289,6 +289,7 @@ namespace ModulSolution.Robots
     /// <inheritdoc />
     public override void Execute()
     {
+      SizeLot = Brm.IsSizeLot;
       // Until synchronization is done, the local tables are emptied and reloaded in full on every
       // run, so each rebuild starts from the whole terminal history.
       ClearTableAndIndex();
