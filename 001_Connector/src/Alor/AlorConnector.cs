@@ -285,7 +285,7 @@ public class AlorConnector : AbstractTerminal
 					BaseMon.Raise_ConnectionResultEvent();
 					// SendMes is cleared so that a later error is reported again through
 					// ConnectError.
-					CommonLogic._commonFunction.Alert(EnumNotice.Connected);
+					CommonLogic._commonFunction.Alert(EnumNotice.Connect);
 				}
 			}
 		}
@@ -413,7 +413,7 @@ public class AlorConnector : AbstractTerminal
 
 			if (flagSend)
 			{
-				CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+				CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 			}
 
 			IsConnect = false;
@@ -459,7 +459,7 @@ public class AlorConnector : AbstractTerminal
 				}
 
 				BaseMon.Raise_ConnectionResultEvent();
-				CommonLogic._commonFunction.Alert(EnumNotice.Disconnected);
+				CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 				IsConnect = false;
 			}
 
@@ -533,7 +533,7 @@ public class AlorConnector : AbstractTerminal
 	{
 		return new List<EnumTimeFrameDownLoad>
 		{
-			EnumTimeFrameDownLoad.Min1,
+			EnumTimeFrameDownLoad.Minutes1,
 			EnumTimeFrameDownLoad.Day,
 			EnumTimeFrameDownLoad.Week,
 			EnumTimeFrameDownLoad.Month,
@@ -560,7 +560,7 @@ public class AlorConnector : AbstractTerminal
 		string orderIdInEts = Guid.NewGuid().ToString();
 		if (connector.Value.Rest.IsPrivate)
 		{
-			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.New)
+			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
 			{
 				if (!paramOfTransaction.IsMarketOrder)
 				{
@@ -580,7 +580,7 @@ public class AlorConnector : AbstractTerminal
 				}
 			}
 
-			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Cancel)
+			if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
 			{
 				// OrderNumberForKill must be convertible to Int64; Convert throws on any other
 				// text.

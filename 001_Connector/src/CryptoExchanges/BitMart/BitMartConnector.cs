@@ -1,3 +1,4 @@
+using Adapter.Model;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -333,7 +334,7 @@ namespace Connector.CryptoExchanges.BitMart
                     Error = "";
                     SendMes = false;
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.NoticeConnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect);
                 }
             }
             catch (Exception ex)
@@ -483,7 +484,7 @@ namespace Connector.CryptoExchanges.BitMart
 
             if (onlyConnnect)
             {
-                CommonLogic._commonFunction.Alert(EnumNotice.NoticeDisconnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
             }
 
             IsConnect = false;
@@ -519,7 +520,7 @@ namespace Connector.CryptoExchanges.BitMart
                     }
 
                     BaseMon.Raise_ConnectionResultEvent();
-                    CommonLogic._commonFunction.Alert(EnumNotice.NoticeDisconnected);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
 
@@ -571,16 +572,16 @@ namespace Connector.CryptoExchanges.BitMart
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.ONE_MINUTE,
-                EnumTimeFrameDownLoad.FIVE_MINUTE,
-                EnumTimeFrameDownLoad.FIFTEEN_MINUTE,
-                EnumTimeFrameDownLoad.THIRTY_MINUTE,
-                EnumTimeFrameDownLoad.ONE_HOUR,
-                EnumTimeFrameDownLoad.TWO_HOUR,
-                EnumTimeFrameDownLoad.FOUR_HOUR,
-                EnumTimeFrameDownLoad.DAY_1,
-                EnumTimeFrameDownLoad.WEEK_1,
-                EnumTimeFrameDownLoad.MONTH_1
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour2,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Week,
+                EnumTimeFrameDownLoad.Month
             };
         }
 
@@ -690,7 +691,7 @@ namespace Connector.CryptoExchanges.BitMart
                         x.Symbol.Equals(paramOfTransaction.Symbol) &&
                         x.ClassCode == $"BitMart ({BitMartTypeMarket.Spot})");
 
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Limit)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         // The client order id is a GUID without dashes, 32 hex characters. It is
                         // returned to the caller even when no order was sent, for example when the
@@ -725,7 +726,7 @@ namespace Connector.CryptoExchanges.BitMart
                         return clOrdID;
                     }
 
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill && instrument != null)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder && instrument != null)
                     {
                         connector.Value?.CancelOrderAsync(instrument.ShortName, paramOfTransaction.OrderIdForKill);
                     }

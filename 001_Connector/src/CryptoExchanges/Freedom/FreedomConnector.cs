@@ -11,7 +11,6 @@ using Connector.Enums;
 using Connector.Logger;
 using Connector.Logger.Models;
 using Adapter;
-using Adapter.Interfaces;
 using Adapter.Logic;
 using Adapter.Model;
 using BelbeNor;
@@ -430,7 +429,7 @@ namespace Connector.CryptoExchanges.Freedom
                 {
                     if (flagSend)
                     {
-                        CommonLogic._commonFunction.Alert(EnumNotice.DisConnect);
+                        CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     }
                 }
                 catch (Exception ex)
@@ -487,7 +486,7 @@ namespace Connector.CryptoExchanges.Freedom
                     }
                     BaseMon.Raise_ConnectionResultEvent();
 
-                    CommonLogic._commonFunction.Alert(EnumNotice.DisConnect);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                     IsConnect = false;
                 }
                 SendMes = true;
@@ -552,11 +551,11 @@ namespace Connector.CryptoExchanges.Freedom
         {
             return new List<EnumTimeFrameDownLoad>
             {
-                EnumTimeFrameDownLoad.Min1,
-                EnumTimeFrameDownLoad.Min5,
-                EnumTimeFrameDownLoad.Min15,
-                EnumTimeFrameDownLoad.Min60,
-                EnumTimeFrameDownLoad.Min1440,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Day,
             };
         }
 
@@ -578,7 +577,7 @@ namespace Connector.CryptoExchanges.Freedom
 
             if (kvp.Value != null)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Order) // Заявка
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder) // Заявка
                 {
                     if (!paramOfTransaction.IsMarketOrder) // Лимитная заявка
                     {

@@ -415,7 +415,7 @@ namespace Connector.CryptoExchanges.Huobi
 					Error = "";
 					SendMes = false;
 					BaseMon.Raise_ConnectionResultEvent();
-					CommonLogic._commonFunction.Alert(EnumNotice.ConnectorActive);
+					CommonLogic._commonFunction.Alert(EnumNotice.Connect);
 				}
 			}
 			catch (Exception ex)
@@ -445,7 +445,7 @@ namespace Connector.CryptoExchanges.Huobi
 						}
 					}
 					BaseMon.Raise_ConnectionResultEvent();
-					CommonLogic._commonFunction.Alert(EnumNotice.ConnectorInactive);
+					CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 					IsConnect = false;
 				}
 				SendMes = true;
@@ -468,7 +468,7 @@ namespace Connector.CryptoExchanges.Huobi
 			}
 			BaseMon.Raise_ConnectionResultEvent();
 			if (alert)
-				CommonLogic._commonFunction.Alert(EnumNotice.ConnectorInactive);
+				CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 			IsConnect = false;
 			IsLoad = false;
 			SendMes = false;
@@ -488,7 +488,7 @@ namespace Connector.CryptoExchanges.Huobi
 			{
 				if (dataCon.Key.IsPrivateConnect)
 				{
-					if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Create)
+					if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
 					{
 						// Spot orders are identified by this client code: "Huobi-" + UTC ticks +
 						// "-" + counter. The counter keeps two orders placed in the same tick
@@ -588,7 +588,7 @@ namespace Connector.CryptoExchanges.Huobi
 						}
 						#endregion Выставляем заявку
 					}
-					else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.Kill)
+					else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
 					{
 						#region Снимаем заявку
 						// Cancellation needs a numeric order number; Convert.ToInt64 throws if
@@ -620,14 +620,14 @@ namespace Connector.CryptoExchanges.Huobi
 		{
 			return new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.OneMin,
-                EnumTimeFrameDownLoad.TwoMin,
-                EnumTimeFrameDownLoad.FourMin,
-                EnumTimeFrameDownLoad.SixMin,
-                EnumTimeFrameDownLoad.EightMin,
-                EnumTimeFrameDownLoad.TenMin,
-                EnumTimeFrameDownLoad.FifteenMin,
-                EnumTimeFrameDownLoad.HalfHour,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes2,
+                EnumTimeFrameDownLoad.Minutes4,
+                EnumTimeFrameDownLoad.Minutes6,
+                EnumTimeFrameDownLoad.Minutes8,
+                EnumTimeFrameDownLoad.Minutes10,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
             };
 		}
 

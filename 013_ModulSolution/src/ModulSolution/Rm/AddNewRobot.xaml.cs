@@ -82,6 +82,8 @@ public partial class AddNewRobot
         }
 
         TxbxName.Text = robot.Name;
+        if (robot.IsSizeLot)
+            ChbxIsSizeLot.IsChecked = true;
 
         OrdersView.LoadInitialSettings(_absTerminal, _stratetgyItem, _robot.OrderOpenCloseType, _robot.StopOrdersForRobot, ConfigTermins.ModulNameRiskManager);
         OrdersView.SetCollapsedRm();
@@ -103,7 +105,7 @@ public partial class AddNewRobot
             {
                 IsUse = false,
                 IsClosePoz = true,
-                TypeAction = EnumTimeAction.CloseAllPoz,
+                TypeAction = EnumTimeAction.Close,
                 TimeStart = new DateTime(1, 1, 1, 13, 59, 45),
                 TimeEnd = new DateTime(1, 1, 1, 14, 0, 0),
                 IsTorgFriday = true,
@@ -119,7 +121,7 @@ public partial class AddNewRobot
             {
                 IsUse = false,
                 IsClosePoz = true,
-                TypeAction = EnumTimeAction.CloseAllPoz,
+                TypeAction = EnumTimeAction.Close,
                 TimeStart = new DateTime(1, 1, 1, 18, 44, 45),
                 TimeEnd = new DateTime(1, 1, 1, 18, 45, 0),
                 IsTorgFriday = true,
@@ -135,7 +137,7 @@ public partial class AddNewRobot
             {
                 IsUse = false,
                 IsClosePoz = true,
-                TypeAction = EnumTimeAction.CloseAllPoz,
+                TypeAction = EnumTimeAction.Close,
                 TimeStart = new DateTime(1, 1, 1, 23, 44, 45),
                 TimeEnd = new DateTime(1, 1, 1, 23, 45, 0),
                 IsTorgFriday = true,
@@ -278,6 +280,7 @@ public partial class AddNewRobot
             _robot.ClientCode = _clientCode;
             _robot.Account = _account;
             _robot.Name = TxbxName.Text;
+            _robot.IsSizeLot = ChbxIsSizeLot.IsChecked == true;
             _robot.TypeRobot = (EnumTradingMode) CmbxTypeRobot.SelectedItem;
             _robot.NameScript = _stratetgyItem.NameStratetgy;
             RmProfitLoss.SaveParam(_robot);
