@@ -16,6 +16,7 @@ using Adapter.Model;
 using BelbeNor;
 using BelbeNor.CommonSettings;
 using BelbeNor.Models;
+using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Terminals;
 using BelbeNor.UserConnector;

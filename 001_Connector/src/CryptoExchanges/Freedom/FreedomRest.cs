@@ -11,6 +11,7 @@ using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
 using System.Collections.Concurrent;
+using System.IO;
 
 namespace Connector.CryptoExchanges.Freedom
 {
@@ -63,9 +64,9 @@ namespace Connector.CryptoExchanges.Freedom
 
         private void InitErrorsDictionary()
         {
-            _errorsRestApiTranslate = new Dictionary<int, string>(new List<KeyValuePair<int, string>>()
+            _errorsRestApiTranslate = new List<KeyValuePair<int, string>>()
             {
-            });
+            }.ToDictionary(p => p.Key, p => p.Value);
         }
 
         private readonly string _freedom = "Freedom";

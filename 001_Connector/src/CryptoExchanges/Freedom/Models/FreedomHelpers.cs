@@ -29,13 +29,13 @@ namespace Connector.CryptoExchanges.Freedom.Models
         /// <summary>
         /// Time frames with no case here, and unknown ones, fall back to one minute.
         /// </summary>
-        public static FreedomKlineInterval ConvertToFreedomInterval(EnumTimeFrameDownLoad timeFrame) => timeFrame switch
+        public static FreedomKlineInterval ConvertToFreedomInterval(this EnumTimeFrameDownLoad timeFrame) => timeFrame switch
         {
-            EnumTimeFrameDownLoad.T1 => FreedomKlineInterval.OneMinutes,
-            EnumTimeFrameDownLoad.T2 => FreedomKlineInterval.FiveMinutes,
-            EnumTimeFrameDownLoad.T4 => FreedomKlineInterval.OneHour,
-            EnumTimeFrameDownLoad.T6 => FreedomKlineInterval.OneDay,
-            EnumTimeFrameDownLoad.T9 => FreedomKlineInterval.SevenDays,
+            EnumTimeFrameDownLoad.Minutes1 => FreedomKlineInterval.OneMinutes,
+            EnumTimeFrameDownLoad.Minutes5 => FreedomKlineInterval.FiveMinutes,
+            EnumTimeFrameDownLoad.Hour1 => FreedomKlineInterval.OneHour,
+            EnumTimeFrameDownLoad.Day => FreedomKlineInterval.OneDay,
+            EnumTimeFrameDownLoad.Week => FreedomKlineInterval.SevenDays,
             _ => FreedomKlineInterval.OneMinutes,
         };
     }

@@ -134,7 +134,7 @@ namespace Connector.CryptoExchanges.Freedom.Services
                             Quantity = Convert.ToDouble(x.Quantity),
                             QuantityRemaining = Convert.ToDouble(x.QuantityRemaining),
                             Side = x.Side == FreedomOperation.Buy ? FreedomSideAlgo.Buy : FreedomSideAlgo.Sell,
-                            Status = x.OrderStatus,
+                            Status = (FreedomOrderStatusAlgo)x.OrderStatus,
                             Time = x.Date,
                             Trades = x.Trades.Select(trade => new FreedomUserTradeAlgo
                             {

@@ -87,7 +87,7 @@ namespace Connector.CryptoExchanges.Freedom.Services
                         QuantityRemaining = Convert.ToDouble(order.QuantityRemaining),
                         Time = order.Date,
                         Side = (FreedomSideAlgo)(order.Side == global::Freedom.Net.Enums.FreedomOperation.Buy ? 0 : 1),
-                        Status = order.OrderStatus,
+                        Status = (FreedomOrderStatusAlgo)order.OrderStatus,
                         Trades = order.Trades.Select(trade => new FreedomUserTradeAlgo()
                         {
                             Symbol = order.Symbol,
