@@ -13,7 +13,7 @@ namespace Connector.CryptoExchanges.BitMart
         /// <summary>
         /// Removes every "_" and "$" from the symbol, e.g. "BTC_USDT" becomes "BTCUSDT".
         /// </summary>
-        public static string ToFormSymbol(string symbol)
+        public static string ToFormSymbol(this string symbol)
             => symbol.Replace("_", string.Empty).Replace("$",string.Empty);
 
       

@@ -3,12 +3,10 @@ using BitMart.BitMart.Net.Enums;
 using BitMart.BitMart.Net.Objects.Models.Spot.RestApi;
 using Connector.CryptoExchanges.BitMart.Enums;
 using Connector.CryptoExchanges.BitMart.Models;
-using Connector.CryptoExchanges.Mexc.Enums;
 using Connector.Logger;
 using Connector.Logger.Models;
 using PRIVALIN.Resources;
 using BelbeNor;
-using BelbeNor.Exceptions;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
@@ -22,10 +20,7 @@ using Tinkoff.InvestApi.V1;
 using OrderType = BitMart.BitMart.Net.Enums.BitMartTypeOrder;
 using OrderState = BitMart.BitMart.Net.Enums.BitMartStatusOrder;
 using CandleInterval = BitMart.BitMart.Net.Enums.BitMartKlineInterval;
-using Margin = Tinkoff.InvestApi.V1.Margin;
-using Portfolio = Tinkoff.InvestApi.V1.Portfolio;
 using OrderDirection = BitMart.BitMart.Net.Enums.BitMartSide;
-using PortfolioPosition = Tinkoff.InvestApi.V1.PortfolioPosition;
 using BitMart.BitMart.Net.Objects.Models.Spot.SocketModels;
 using BitMart.BitMart.Net.Objects.Models.Spot.SocketModels.Models;
 using System.Threading.Tasks.Dataflow;
@@ -331,10 +326,8 @@ namespace Connector.CryptoExchanges.BitMart
 
     private async Task UnSubscribeSpot(List<AvalibleInstrumentsModel> avalibleInstrumentsModels)
     {
-      // The class code is built with the Mexc market enum. It only matches if that value renders
-      // as the same text as the BitMart spot class code used elsewhere.
       var symbols = avalibleInstrumentsModels.Where(x => x.ClassCode
-        .Equals($"BitMart ({MexcTypeMarket.Spot})"))
+        .Equals($"BitMart ({BitMartTypeMarket.Spot})"))
         .Select(x => x.ShortName).ToList();
 
       // Trade and order-book unsubscribes run one after the other, not in parallel.
@@ -345,7 +338,7 @@ namespace Connector.CryptoExchanges.BitMart
     public void UnSubscribeToUserOrderAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModels)
     {
       var symbols = avalibleInstrumentsModels.Where(x => x.ClassCode
-        .Equals($"BitMart ({MexcTypeMarket.Spot})"))
+        .Equals($"BitMart ({BitMartTypeMarket.Spot})"))
         .Select(x => x.ShortName).ToList();
 
       // This blocks the calling thread until the socket call finishes, despite the Async name.

@@ -698,7 +698,7 @@ public class BitgetConnector : AbstractTerminal
                         }
                         else
                         {
-                            connector.Value.PlaceOrderAsync(tick.ShortName, paramOfTransaction.Operation == EnumOperation.Buy ? BitgetSide.BuySpot : BitgetSide.SellSpot,
+                            connector.Value.PlaceOrderAsync(tick.ShortName, paramOfTransaction.Operation == EnumOperation.Buy ? BitgetSide.Buy : BitgetSide.Sell,
                             BitgetPlaceOrderType.Limit, Convert.ToDecimal(paramOfTransaction.Quantity), Convert.ToDecimal(paramOfTransaction.Price),
                                     paramOfTransaction.IsPostOnly, clientGuid);
                         }
@@ -719,8 +719,8 @@ public class BitgetConnector : AbstractTerminal
                             // while a spot account uses the buy side or the copy-specific sell
                             // side.
                             connector.Value.PlaceOrderAsync(tick.ShortName, connector.Key.Market == BitgetTypeMarket.Future ? BitgetHelper.GetDirection(paramOfTransaction.Direction) : paramOfTransaction.Operation == EnumOperation.Buy
-                                ? BitgetSide.BuySpot
-                                : BitgetSide.SellCopySpot, BitgetPlaceOrderType.Limit, Convert.ToDecimal(paramOfTransaction.Quantity), Convert.ToDecimal(newPrice), false, clientGuid);
+                                ? BitgetSide.Buy
+                                : BitgetSide.Sell, BitgetPlaceOrderType.Limit, Convert.ToDecimal(paramOfTransaction.Quantity), Convert.ToDecimal(newPrice), false, clientGuid);
                         }
                         else
                         {
@@ -728,8 +728,8 @@ public class BitgetConnector : AbstractTerminal
                                 ? Math.Round(tick.LastPrice / 1.01, tick.Accuracy)
                                 : Math.Round(tick.LastPrice * 1.01, tick.Accuracy);
                             connector.Value.PlaceOrderAsync(tick.ShortName, paramOfTransaction.Operation == EnumOperation.Buy
-                                ? BitgetSide.BuySpot
-                                : BitgetSide.SellSpot, BitgetPlaceOrderType.Limit, Convert.ToDecimal(paramOfTransaction.Quantity), Convert.ToDecimal(newPrice), false, clientGuid);
+                                ? BitgetSide.Buy
+                                : BitgetSide.Sell, BitgetPlaceOrderType.Limit, Convert.ToDecimal(paramOfTransaction.Quantity), Convert.ToDecimal(newPrice), false, clientGuid);
                         }
                     }
 

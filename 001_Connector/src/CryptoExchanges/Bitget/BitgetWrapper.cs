@@ -19,6 +19,7 @@ using BelbeNor;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
+using TableClass = BelbeNor.Table.TableClass;
 using Bitget.Net.Objects.Models.CopyTrading;
 
 namespace Connector.CryptoExchanges.Bitget

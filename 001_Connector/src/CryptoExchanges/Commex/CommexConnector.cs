@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Commex.Net.Enums;
-using Connector.Commons.AdapterInterfaces;
 using Connector.CryptoExchanges.Commex.Enums;
 using Connector.CryptoExchanges.Commex.Interfaces;
 using Connector.CryptoExchanges.Commex.Models;

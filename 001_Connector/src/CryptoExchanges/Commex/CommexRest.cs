@@ -9,7 +9,6 @@ using Connector.CryptoExchanges.Commex.Enums;
 using Connector.CryptoExchanges.Commex.Interfaces;
 using Connector.CryptoExchanges.Commex.Models;
 using Connector.Models;
-using Connector.Source;
 using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.Models.TimeFrameTransformModel;
@@ -58,7 +57,7 @@ namespace Connector.CryptoExchanges.Commex
 
         private void InitErrorsDictionary()
         {
-            _errorsRestApiTranslate = new Dictionary<int, string>(new List<KeyValuePair<int, string>>
+            _errorsRestApiTranslate = new List<KeyValuePair<int, string>>
             {
                 new KeyValuePair<int, string>(-1022,
                     LanguageModel.GetString(LanguageBinanceKeys.ErrorSignatureRequestKey)),
@@ -87,7 +86,7 @@ namespace Connector.CryptoExchanges.Commex
                     LanguageModel.GetString(LanguageBinanceKeys.ErrorInvalidApiPublicKey)),
                 new KeyValuePair<int, string>(-4115, LanguageModel.GetString(LanguageBaseKeys.ErrorDuplicateOrderSentKey)),
                 new KeyValuePair<int, string>(-2027, LanguageModel.GetString(LanguageBinanceKeys.MaxPositionKey)),
-            });
+            }.ToDictionary(p => p.Key, p => p.Value);
         }
 
         public bool IsGetDealOder()

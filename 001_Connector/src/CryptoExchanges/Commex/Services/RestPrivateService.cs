@@ -58,7 +58,7 @@ public class RestPrivateService : IRestPrivateService
                     Fee = Convert.ToDouble(x.Fee),
                     Id = x.Id,
                     IsBestMatch = x.IsBestMatch,
-                    Side = x.IsBuyer ? CommexDirection.BUY : CommexDirection.SELL,
+                    Side = x.IsBuyer ? CommexDirection.Buy : CommexDirection.Sell,
                     OrderId = x.OrderId,
                     OrderListId = x.OrderListId,
                     Price = Convert.ToDouble(x.Price),
@@ -100,7 +100,7 @@ public class RestPrivateService : IRestPrivateService
                     QuoteQuantity = Convert.ToDouble(x.QuoteQuantity ?? 0),
                     Symbol = x.Symbol.ToUpper(),
                     Timestamp = x.Timestamp,
-                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.BUY : CommexDirection.SELL,
+                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.Buy : CommexDirection.Sell,
                     IsMaker = x.Maker,
                 }).ToList(),
             };
@@ -131,7 +131,7 @@ public class RestPrivateService : IRestPrivateService
                     Price = Convert.ToDouble(x.Price),
                     Quantity = Convert.ToDouble(x.Quantity),
                     QuantityRemaining = Convert.ToDouble(x.QuantityRemaining),
-                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.BUY : CommexDirection.SELL,
+                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.Buy : CommexDirection.Sell,
                 }).ToList(),
             };
         }
@@ -161,7 +161,7 @@ public class RestPrivateService : IRestPrivateService
                     Price = Convert.ToDouble(x.Price),
                     Quantity = Convert.ToDouble(x.Quantity),
                     QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
-                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.BUY : CommexDirection.SELL,
+                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.Buy : CommexDirection.Sell,
                 }).ToList(),
             };
         }
@@ -191,7 +191,7 @@ public class RestPrivateService : IRestPrivateService
                     Price = Convert.ToDouble(x.Price),
                     Quantity = Convert.ToDouble(x.Quantity),
                     QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
-                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.BUY : CommexDirection.SELL,
+                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.Buy : CommexDirection.Sell,
                     Status = x.Status
                 }).ToList(),
             };
@@ -222,7 +222,7 @@ public class RestPrivateService : IRestPrivateService
                     Price = Convert.ToDouble(x.Price),
                     Quantity = Convert.ToDouble(x.Quantity),
                     QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
-                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.BUY : CommexDirection.SELL,
+                    Side = x.Side == CommexOrderSide.BUY ? CommexDirection.Buy : CommexDirection.Sell,
                     Status = x.Status
                 }).ToList(),
             };

@@ -127,7 +127,7 @@ namespace Connector.CryptoExchanges.Commex.Services
                     Amount = Convert.ToDouble(data.Data.Quantity),
                     Price = Convert.ToDouble(data.Data.Price),
                     TradeTime = data.Data.TradeTime,
-                    Side = data.Data.BuyerIsMaker ? CommexDirection.SELL : CommexDirection.BUY,
+                    Side = data.Data.BuyerIsMaker ? CommexDirection.Sell : CommexDirection.Buy,
                 };
 
                 handleTrade?.Invoke(trade);
@@ -215,7 +215,7 @@ namespace Connector.CryptoExchanges.Commex.Services
                     Amount = Convert.ToDouble(data.Data.Quantity),
                     Price = Convert.ToDouble(data.Data.Price),
                     TradeTime = data.Data.TradeTime,
-                    Side = data.Data.BuyerIsMaker ? CommexDirection.SELL : CommexDirection.BUY,
+                    Side = data.Data.BuyerIsMaker ? CommexDirection.Sell : CommexDirection.Buy,
                 };
 
                 handleMessage?.Invoke(trade);
