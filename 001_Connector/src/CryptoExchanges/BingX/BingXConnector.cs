@@ -5,7 +5,6 @@ using Adapter.Model;
 using BingX.Net.Clients;
 using PRIVALIN.Resources;
 using Connector.CryptoExchanges.BingX.Enums;
-using Connector.CryptoExchanges.BingX.ErrorsHandling;
 using Connector.CryptoExchanges.BingX.Interfaces;
 using Connector.CryptoExchanges.BingX.Models;
 using Connector.CryptoExchanges.BingX.Services;
@@ -19,7 +18,6 @@ using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
 using BelbeNor.Terminals;
 using ExchangeName = Connector.Enums.ExchangeName;
-using BelbeNor.CommonSettings.MarketWatch;
 using BelbeNor.UserConnector;
 using System.Numerics;
 
@@ -319,7 +317,7 @@ namespace Connector.CryptoExchanges.BingX
                     Error = "";
                     SendMes = false;
                     BaseMon.Raise_ConnectionResultEvent();
-                    _ = CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Connect, null);
                 }
             }
             catch (Exception ex)
@@ -489,7 +487,7 @@ namespace Connector.CryptoExchanges.BingX
                 try
                 {
                     if (isWrong)
-                        _ = CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null); //вывод нотификации о дисконнекте
+                        CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null); //вывод нотификации о дисконнекте
                 }
                 catch (Exception ex)
                 {
@@ -567,7 +565,7 @@ namespace Connector.CryptoExchanges.BingX
                         }
                     }
                     BaseMon.Raise_ConnectionResultEvent();  // Разбудить главный поток на отправку инфы о подключении терминала
-                    _ = CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
+                    CommonLogic._commonFunction.Alert(EnumNotice.Disconnect, null);
                     IsConnect = false;
                 }
                 SendMes = true;

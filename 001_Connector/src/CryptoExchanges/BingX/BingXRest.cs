@@ -99,7 +99,7 @@ namespace Connector.CryptoExchanges.BingX
             // Code.GetValueOrDefault(), so a response without a code becomes 0. That is not a key,
             // so the raw response Message is shown instead. Duplicate keys would make this
             // constructor throw, so each code may appear only once.
-            _errorsRestApiTranslate = new Dictionary<int, string>(new List<KeyValuePair<int, string>>
+            _errorsRestApiTranslate = new List<KeyValuePair<int, string>>
             {
                 new KeyValuePair<int, string>(-1022, LanguageModel.GetString(LanguageBinanceKeys.ErrorSignatureRequestKey)),
                 new KeyValuePair<int, string>(-1000, LanguageModel.GetString(LanguageBinanceKeys.ErrorUnknownKey)),
@@ -116,7 +116,7 @@ namespace Connector.CryptoExchanges.BingX
                 new KeyValuePair<int, string>(-4057, LanguageModel.GetString(LanguageBinanceKeys.ErrorInvalidApiPublicKey)),
                 new KeyValuePair<int, string>(-4115, LanguageModel.GetString(LanguageBaseKeys.ErrorDuplicateOrderSentKey)),
                 new KeyValuePair<int, string>(-2027, LanguageModel.GetString(LanguageBinanceKeys.MaxPositionKey)),
-            });
+            }.ToDictionary(p => p.Key, p => p.Value);
         }
 
         /// <summary>

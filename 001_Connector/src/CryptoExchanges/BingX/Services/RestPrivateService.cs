@@ -5,7 +5,6 @@ using Connector.CryptoExchanges.BingX.Enums;
 using Connector.CryptoExchanges.BingX.Interfaces;
 using Connector.CryptoExchanges.BingX.Models;
 using Connector.Logger;
-using Connector.Logger.Enums;
 using Connector.Logger.Models;
 using CryptoExchange.Net.Authentication;
 using CryptoExchange.Net.Objects;
