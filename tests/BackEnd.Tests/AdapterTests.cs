@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Adapter.TransaqConnector;
+using Adapter.Model;
 using Adapter.TransaqConnector.Model;
 using Adapter.Logic;
 using Adapter.Logic.LogicServerHistory;
@@ -190,6 +191,37 @@ namespace BackEnd.Tests
 
                 Assert.False(string.IsNullOrEmpty(inner.IdSimpleOrder) || inner.IdSimpleOrder == "0", inner.IdSimpleOrder);
                 Wait(() => trCon.BaseTable.DealsList.Any(d => d.Symbol == "SBER" && d.Operation == EnumOperation.Buy));
+            }
+            finally
+            {
+                trCon.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void RiskManagerCancel_GoesOutAsAKillOfThatOrder_AndTheOrderEndsCancelled()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "p005kill" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var trCon = new TransaqConnectorClass(dir);
+            trCon.LoadSettings();
+            var item = new TrConItem { Login = "demo", Password = "demo", IpAdress = "127.0.0.1", Port = "3900", IsUse = true };
+            trCon.AddTerminalSetting(item);
+            trCon.Connect();
+            try
+            {
+                Wait(() => item.IsConnect && trCon.AllSymbols.Any(a => a.Symbol == "SBER"));
+                trCon.TransactionOrder(new ParamOfTransactionModel
+                {
+                    TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR",
+                    ClientCode = "C00001", Account = "C00001", Price = 200, Quantity = 1
+                });
+                Wait(() => trCon.BaseTable.OrdersList.Any(o => o.Symbol == "SBER" && o.Status == EnumOrderStatus.Active && !string.IsNullOrEmpty(o.OrderId)));
+                var order = trCon.BaseTable.OrdersList.First(o => o.Symbol == "SBER" && o.Status == EnumOrderStatus.Active);
+
+                trCon.CommonLogic.KillOrderRm(new BaseRobotModel { Account = "C00001", ClientCode = "C00001" }, order);
+
+                Wait(() => order.Status == EnumOrderStatus.Cancel);
             }
             finally
             {
