@@ -72,7 +72,7 @@ namespace Connector.CryptoExchanges.Bitmex
         {
             // The table of localized error texts starts empty. Until codes are added, every error
             // falls back to the server message.
-            _errorsRestApiTranslate = new Dictionary<int, string>(new List<KeyValuePair<int, string>>());
+            _errorsRestApiTranslate = new List<KeyValuePair<int, string>>().ToDictionary(p => p.Key, p => p.Value);
         }
 
         public bool IsGetDealOder()

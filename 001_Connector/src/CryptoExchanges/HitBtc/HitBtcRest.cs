@@ -65,7 +65,7 @@ namespace Connector.CryptoExchanges.HitBtc
         {
             // Starts with no error translations; the dictionary is built only by the private
             // constructor.
-            _errorsRestApiTranslate = new Dictionary<int, string>(new List<KeyValuePair<int, string>>());           
+            _errorsRestApiTranslate = new List<KeyValuePair<int, string>>().ToDictionary(p => p.Key, p => p.Value);
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace Connector.CryptoExchanges.Phemex
         {
             // The translation table starts empty, so every lookup below falls back to the
             // exchange's own message until entries are added.
-            _errorsRestApiTranslate = new Dictionary<int, string>(new List<KeyValuePair<int, string>>());
+            _errorsRestApiTranslate = new List<KeyValuePair<int, string>>().ToDictionary(p => p.Key, p => p.Value);
         }
 
         public bool IsGetDealOder()
