@@ -17,7 +17,7 @@ using BelbeNor;
 using BelbeNor.CommonSettings;
 using BelbeNor.CommonSettings.Notice;
 using BelbeNor.Models;
-using BelbeNor.Models.CryptoExchanges;
+using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
 using BelbeNor.Terminals;
@@ -725,7 +725,7 @@ namespace Connector.CryptoExchanges.Phemex
         /// <param name="deep">Количество загружаемых свечек.</param>
         /// <param name="instr">Инструмент, требуемый для коннекторов такого типа что из TypeMarket надо эвалить WebSocketURL</param>
         /// <returns>Свечи по историческому инструменту.</returns>
-        public override TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel avalibleInstrument, EnumTimeFrameDownLoad timeFrame, DateTime dateStart, DateTime dateEnd, int deep, ForeignInstrumentModel? instr = null)
+        public override Candles GetHistoryData(AvalibleInstrumentsModel avalibleInstrument, EnumTimeFrameDownLoad timeFrame, DateTime dateStart, DateTime dateEnd, int deep, ForeignInstrumentModel? instr = null)
         {
             return _PhemexRest.DownloadKlinesAsync(avalibleInstrument, timeFrame, dateStart, dateEnd, 1000).GetAwaiter().GetResult();
         }
