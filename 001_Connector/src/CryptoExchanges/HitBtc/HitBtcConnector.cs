@@ -4,7 +4,6 @@ using Adapter.Logic;
 using Adapter.Model;
 using Connector.Enums;
 using Connector.Logger;
-using Connector.Logger.ExtensionsLogger;
 using Connector.Logger.Models;
 using Connector.CryptoExchanges.HitBtc.Enums;
 using PRIVALIN.Resources;
@@ -12,6 +11,7 @@ using HitBtc.Net.Enums;
 using BelbeNor;
 using Adapter.Logic;
 using BelbeNor.Models;
+using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Terminals;
 using BelbeNor.UserConnector;
@@ -555,7 +555,7 @@ namespace Connector.CryptoExchanges.HitBtc
         /// <summary>
         /// Запрос исторических данных
         /// </summary>
-        public override TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel avalibleInstrument, EnumTimeFrameDownLoad timeFrame,
+        public override Candles GetHistoryData(AvalibleInstrumentsModel avalibleInstrument, EnumTimeFrameDownLoad timeFrame,
             DateTime dateStart, DateTime dateEnd, int deep, ForeignInstrumentModel instr = null)
         {
             var candle = _HitBtcRest.DownloadKlinesAsync(avalibleInstrument, timeFrame, dateStart, dateEnd).GetAwaiter().GetResult();

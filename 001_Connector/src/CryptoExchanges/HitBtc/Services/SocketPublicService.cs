@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Connector.CryptoExchanges.HitBtc.Enums;
-using Connector.CryptoExchanges.HitBtc.Events;
 using Connector.CryptoExchanges.HitBtc.Interfaces;
 using Connector.CryptoExchanges.HitBtc.Models;
 using CryptoExchange.Net.Objects;

@@ -1,0 +1,17 @@
+namespace Connector.CryptoExchanges.HitBtc.Models;
+
+/// <summary>
+/// An instrument's trading rules as the connector uses them.
+/// </summary>
+public class HitBtcExchangeInfo
+{
+    public string Symbol { get; set; }
+    public string BaseAsset { get; set; }
+    public string QuoteAsset { get; set; }
+    public double LotSize { get; set; }
+    public double PriceStep { get; set; }
+    public int AccuracyPrice { get; set; }
+    public int AccuracyLostSize { get; set; }
+    public double MaxAmount { get; set; }
+    public double MinAmount { get; set; }
+}

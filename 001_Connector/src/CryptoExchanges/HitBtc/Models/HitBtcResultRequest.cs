@@ -1,0 +1,12 @@
+namespace Connector.CryptoExchanges.HitBtc.Models;
+
+/// <summary>
+/// The outcome of a request: success flag, message and code of an error, data on success.
+/// </summary>
+public class HitBtcResultRequest<T>
+{
+    public bool IsSuccess { get; set; }
+    public string Message { get; set; } = string.Empty;
+    public int? Code { get; set; }
+    public T Data { get; set; }
+}
