@@ -86,7 +86,7 @@ namespace Archive
                     {
                         // The name holds the date and UTC hour, so a second run within the same
                         // hour saves over the earlier archive.
-                        zipFile.Save($@"{_savePath}\{DateTime.UtcNow:d} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
+                        zipFile.Save($@"{_savePath}\{DateTime.UtcNow:dd.MM.yyyy} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
                     }
                     else
                     {
@@ -100,7 +100,7 @@ namespace Archive
                         if (oldest != null)
                         {
                             File.Delete(oldest.FullName);
-                            zipFile.Save($@"{_savePath}\{DateTime.UtcNow:d} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
+                            zipFile.Save($@"{_savePath}\{DateTime.UtcNow:dd.MM.yyyy} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
                         }
                     }
                     return new ArchiveResult { MessageException = "Успешно архивировали данные!", Success = true };

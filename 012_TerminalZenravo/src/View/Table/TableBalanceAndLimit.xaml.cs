@@ -6,7 +6,6 @@ using ClassControlsAndStyle.Dialogs;
 using PRIVALIN.Resources;
 using Ex.UI.Kit;
 using TerminalZenravo.Config;
-using TerminalZenravo.Control.ColumnBindingFilter;
 using TerminalZenravo.Model;
 
 namespace TerminalZenravo.View.Table

@@ -68,7 +68,7 @@ namespace TerminalZenravo.View.Table
                     {
                         _sendOrder = new SendOrder(_allTerminals);
                     }
-                    _sendOrder.UpdateData(sec.Symbol, sec.ClassCode, sec.ClientCode, sec.ClientCode);
+                    _sendOrder.UpdateData(sec.Symbol, sec.ClassCode, sec.ClientCode, sec.Account);
                 }
             }
         }

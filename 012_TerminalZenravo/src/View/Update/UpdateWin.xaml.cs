@@ -12,6 +12,7 @@ using System.Reflection;
 using ClassControlsAndStyle.Dialogs;
 using PRIVALIN.Resources;
 using Ionic.Zip;
+using ZipFile = Ionic.Zip.ZipFile;
 using TerminalZenravo.Config;
 using TerminalZenravo.Model;
 

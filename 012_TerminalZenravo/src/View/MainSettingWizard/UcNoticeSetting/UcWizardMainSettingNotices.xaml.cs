@@ -18,12 +18,12 @@ namespace TerminalZenravo.View.MainSettingWizard.UcNoticeSetting
 
         public void Load(BelbeNor.CommonSettings.MainSettingsModel setting)
         {
-            var allNotice = new List<EnumNotice>() { EnumNotice.ВремяActiveKey, EnumNotice.КолметодActiveKey, EnumNotice.ПлохоеСоединениеActiveKey, EnumNotice.ЗвонокActiveKey, EnumNotice.СитуацияЕСMACDКиторыеПродажаActiveKey, EnumNotice.СитуацияЕСMACDКиторыеПокупкаActiveKey, EnumNotice.ТеряСвязиOnLineСервераActiveKey, EnumNotice.СделкаВыполненаActiveKey, EnumNotice.ТелефонActiveKey };
+            var allNotice = new List<EnumNotice>() { EnumNotice.Connect, EnumNotice.Disconnect, EnumNotice.OpenPos, EnumNotice.ClosePos, EnumNotice.ChangeOrder, EnumNotice.SignalFromScript, EnumNotice.Transaction, EnumNotice.PesonalLogs, EnumNotice.ImportantMessage, EnumNotice.TradeStatistics };
 
             DtgdNotice.ItemsSource = setting.NoticeSet.SettingNoticesModels;
-            // A list starting with NoNoticeKey is a placeholder and is cleared, so the full set is
+            // A list starting with None is a placeholder and is cleared, so the full set is
             // rebuilt.
-            if (setting.NoticeSet.SettingNoticesModels.Count > 0 && setting.NoticeSet.SettingNoticesModels[0].Name == EnumNotice.NoNoticeKey)
+            if (setting.NoticeSet.SettingNoticesModels.Count > 0 && setting.NoticeSet.SettingNoticesModels[0].Name == EnumNotice.None)
                 setting.NoticeSet.SettingNoticesModels.Clear();
             // The list is rebuilt when its size differs from the known kinds. Missing kinds are
             // added and existing entries keep their settings.
@@ -37,7 +37,7 @@ namespace TerminalZenravo.View.MainSettingWizard.UcNoticeSetting
                     for (int i = 0; i < setting.NoticeSet.SettingNoticesModels.Count; i++)
                     {
                         // An existing trade-done entry is always switched to message delivery.
-                        if (setting.NoticeSet.SettingNoticesModels[i].Name == EnumNotice.СделкаВыполненаActiveKey)
+                        if (setting.NoticeSet.SettingNoticesModels[i].Name == EnumNotice.Transaction)
                         {
                             setting.NoticeSet.SettingNoticesModels[i].IsByMessage = true;
                         }
@@ -45,7 +45,7 @@ namespace TerminalZenravo.View.MainSettingWizard.UcNoticeSetting
                         {
                             add = false;
                         }
-                        if (model.Name == EnumNotice.СделкаВыполненаActiveKey)
+                        if (model.Name == EnumNotice.Transaction)
                         {
                             model.IsByMessage = true;
                         }

@@ -29,7 +29,7 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
             var classCodeList = allTerminals.GetClasscodeList();
             // The "all instruments" entry goes first, so index 0 means the rule covers every class
             // code. Setting the index runs CmbxClassCode_SelectedChanged, which fills CmbxSymbol.
-            classCodeList.Insert(0, EnumComissionLevel.ИнструментДляВсехKey.ToString());
+            classCodeList.Insert(0, EnumComissionLevel.AllInsrumetns.ToString());
             CmbxClassCode.ItemsSource = classCodeList;
             CmbxClassCode.SelectedIndex = 0;
 
@@ -50,12 +50,12 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
 
             CmbxTypeComission.ItemsSource = new[]
             {
-                EnumComission.PersentKey, EnumComission.RurKey
+                EnumComission.Percents, EnumComission.Money
             };
             CmbxTypeComission.SelectedIndex = 0;
             // NoComissionKey is not in this list, so a model with no commission keeps the percent
             // type at index 0.
-            if (_comisModel.TypeComis != EnumComission.NoComissionKey)
+            if (_comisModel.TypeComis != EnumComission.NotUse)
                 CmbxTypeComission.SelectedItem = _comisModel.TypeComis;
 
             TxbxComission.Text = _comisModel.Comission.ToString();
@@ -63,8 +63,8 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
 
             CmbxMaxComisType.ItemsSource = new[]
             {
-                EnumComission.NoComissionKey,
-                EnumComission.RurMaxKey
+                EnumComission.NotUse,
+                EnumComission.Money
             };
             CmbxMaxComisType.SelectedIndex = 0;
             CmbxMaxComisType.SelectedItem = _comisModel.MaxTypeComis;
@@ -109,14 +109,14 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
                 System.Collections.Generic.IList<string> secCodeList = new System.Collections.Generic.List<string>();
                 // For "all instruments" no symbols are fetched, so the list holds only the
                 // class-level entry.
-                if (cmbx.SelectedItem.ToString() != EnumComissionLevel.ИнструментДляВсехKey.ToString())
+                if (cmbx.SelectedItem.ToString() != EnumComissionLevel.AllInsrumetns.ToString())
                 {
                     secCodeList = _allTerminals.GetSeccodeList(cmbx.SelectedItem.ToString());
                 }
 
                 // The ClassCodeKey entry at index 0 means the rule covers the whole class, not one
                 // symbol.
-                secCodeList.Insert(0, EnumComissionLevel.ClassCodeKey.ToString());
+                secCodeList.Insert(0, EnumComissionLevel.Classcode.ToString());
                 CmbxSymbol.ItemsSource = secCodeList;
                 CmbxSymbol.SelectedIndex = 0;
 

@@ -7,7 +7,7 @@ using ClassControlsAndStyle.Dialogs;
 using PRIVALIN.Resources;
 using BelbeNor.CommonSettings;
 using BelbeNor.CommonSettings.Trading;
-using Connector = Adapter.Config.ConfigTermins;
+using ConfigTermins = Adapter.Config.ConfigTermins;
 
 namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
 {
@@ -50,11 +50,11 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
         public void Save()
         {
             _mainSettingsModel.CommonTradingSet.PreTradeRange =
-                Convert.ToInt32(Connector.ConvertToDoubleMy(TxbxPreTradeRange.Text));
+                Convert.ToInt32(ConfigTermins.ConvertToDoubleMy(TxbxPreTradeRange.Text));
             _mainSettingsModel.CommonTradingSet.IntervalSave =
-                Convert.ToInt32(Connector.ConvertToDoubleMy(TxbxPeriodSave.Text));
+                Convert.ToInt32(ConfigTermins.ConvertToDoubleMy(TxbxPeriodSave.Text));
             _mainSettingsModel.CommonTradingSet.FrequencyCheckStratetgy =
-                Convert.ToInt32(Connector.ConvertToDoubleMy(TxbxFrequencyCheckStratetgy.Text));
+                Convert.ToInt32(ConfigTermins.ConvertToDoubleMy(TxbxFrequencyCheckStratetgy.Text));
             // A null IsChecked converts to false.
             _mainSettingsModel.CommonTradingSet.IsVisibleCompressTimeFrame = Convert.ToBoolean(ChbxIsVisibleCompressTimeFrame.IsChecked);
             _mainSettingsModel.CommonTradingSet.IsVisibleIndicatorsTimeFrame = Convert.ToBoolean(ChbxIsVisibleIndicatorsTimeFrame.IsChecked);
