@@ -74,7 +74,7 @@ namespace TerminalZenravo.View.Registration
                 return;
             }
             SaveParam();
-            var result = new cynolor.Controls.Adapters.Requests.Registration(Dd.Login, Dd.Login, "", "", "", "", "").GetObjects();
+            var result = new cynolor.Controls.Adapters.Requests.Registration(Dd.Login, Dd.Login, Dd.Pas, "", "", "", "").GetObjects();
 
             if (result)
             {

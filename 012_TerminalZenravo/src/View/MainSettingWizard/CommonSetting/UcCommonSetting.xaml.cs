@@ -40,6 +40,8 @@ namespace TerminalZenravo.View.MainSettingWizard.CommonSetting
             LoadSetting();
 
             _dlm = dlm;
+            CmbxTheme.ItemsSource = Enum.GetValues(typeof(ExThemeManager.Themes));
+            CmbxTheme.SelectedItem = setting.ComSetting.Theme;
             _currentLanguage = languageModel;
             _dataRobots = dataRobots;
             // The list order must match the ViewsModel values, because the selected index is
@@ -54,8 +56,7 @@ namespace TerminalZenravo.View.MainSettingWizard.CommonSetting
 
         public void Save()
         {
-            // Casts the selected item to a theme; CmbxTheme is given no items on this page, so an
-            // empty selection gives null and the cast to the enum throws.
+            // Load fills CmbxTheme with the themes and selects the saved one.
             _mainSettingsModel.ComSetting.Theme = (ExThemeManager.Themes)CmbxTheme.SelectedItem;
         }
 
@@ -87,6 +88,8 @@ namespace TerminalZenravo.View.MainSettingWizard.CommonSetting
         #region тема ни на что не влияет
         private void CmbxTheme_SelectedChanged(object sender, RoutedEventArgs e)
         {
+            // Opened from a menu item the wizard has no layout manager.
+            if (_dlm == null) return;
             foreach (BaseLayoutItem panel in DockLayoutManagerExtension.GetItems(_dlm))
             {
                 _ = panel.Caption;
