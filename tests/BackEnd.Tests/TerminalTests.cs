@@ -1,0 +1,62 @@
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using Archive;
+using DraroLia.Model;
+using Ionic.Zip;
+using TerminalZenravo.Config;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    public class TerminalTests
+    {
+        private static string NewFolder()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "tz-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        [Fact]
+        public void XmlHistory_SavesAndLoadsLanguageAndTabs_MissingFileGivesDefault()
+        {
+            Cfg.PathSaveSetting = NewFolder();
+
+            Assert.Equal(0, ((CurrentLanguageModel)XmlHistory.GetXmlData(XmlHistory.FilenameLanguage)).Language);
+            Assert.Empty((List<string>)XmlHistory.GetXmlData(XmlHistory.FilenameWindow));
+
+            XmlHistory.SetXmlData(XmlHistory.FilenameLanguage, new CurrentLanguageModel { Language = 1 });
+            XmlHistory.SetXmlData(XmlHistory.FilenameWindow, new List<string> { "TableQuotes", "TableDeals" });
+
+            Assert.Equal(1, ((CurrentLanguageModel)XmlHistory.GetXmlData(XmlHistory.FilenameLanguage)).Language);
+            Assert.Equal(new[] { "TableQuotes", "TableDeals" }, (List<string>)XmlHistory.GetXmlData(XmlHistory.FilenameWindow));
+        }
+
+        [Fact]
+        public void ArchiveSetting_ZipsTheSettingsFolder_UnderAnyDateFormat()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US"); // short date 12/13/2026
+            try
+            {
+                var root = NewFolder();
+                Directory.CreateDirectory(Path.Combine(root, "Robots"));
+                File.WriteAllText(Path.Combine(root, "Robots", "robot.xml"), "<robot/>");
+                // The code joins its folders with '\' (Windows), so the history folder is named the same way.
+                Directory.CreateDirectory(root + @"\StorageHistory");
+
+                var result = new ArchiveSetting(root).Archive();
+
+                Assert.True(result.Success, result.MessageException);
+                var zipName = root + $@"\ArchiveSetting\{DateTime.UtcNow:dd.MM.yyyy} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip";
+                using var zip = ZipFile.Read(zipName);
+                Assert.Contains(zip.Entries, e => e.FileName.EndsWith("Robots/robot.xml"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+    }
+}
