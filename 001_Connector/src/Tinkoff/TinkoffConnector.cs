@@ -1,3 +1,4 @@
+using Adapter.Model;
 using Connector.Logger;
 using Connector.Tinkoff.Models;
 using Connector.Tinkoff.Enums;
@@ -631,17 +632,17 @@ namespace Connector.Tinkoff
         {
             return new()
             {
-                EnumTimeFrameDownLoad.TimeFrame1Min,
-                EnumTimeFrameDownLoad.TimeFrame2Min,
-                EnumTimeFrameDownLoad.TimeFrame3Min,
-                EnumTimeFrameDownLoad.TimeFrame10Min,
-                EnumTimeFrameDownLoad.TimeFrame15Min,
-                EnumTimeFrameDownLoad.TimeFrame30Min,
-                EnumTimeFrameDownLoad.TimeFrameHour,
-                EnumTimeFrameDownLoad.TimeFrameHour2,
-                EnumTimeFrameDownLoad.TimeFrameHour4,
-                EnumTimeFrameDownLoad.TimeFrameDay,
-                EnumTimeFrameDownLoad.TimeFrameMonth
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes2,
+                EnumTimeFrameDownLoad.Minutes3,
+                EnumTimeFrameDownLoad.Minutes10,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour2,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Month
             };
         }
 
@@ -660,7 +661,7 @@ namespace Connector.Tinkoff
                     // the asynchronous request finishes, so the return value does not confirm
                     // acceptance.
                     string numberGuid = Guid.NewGuid().ToString();
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.ORDER)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         if (!paramOfTransaction.IsMarketOrder)
                         {
@@ -676,7 +677,7 @@ namespace Connector.Tinkoff
                     }
                     // A kill request still returns a fresh GUID, not the number of the order being
                     // cancelled.
-                    if (paramOfTransaction.TypeOrder==EnumTypeTransaction.KILL_ORDER)
+                    if (paramOfTransaction.TypeOrder==EnumTypeTransaction.KillOrder)
                     {
                         item.Value.CancelOrderAsync(paramOfTransaction.OrderNumberForKill);
                     }

@@ -32,7 +32,6 @@ using Account = BelbeNor.Table.Account;
 namespace Connector.CryptoExchanges.Bitfinex;
 
 using Adapter;
-using Adapter.Interfaces;
 using Adapter.Logic;
 using Adapter.Model;
 
@@ -468,7 +467,7 @@ public class BitfinexConnector : AbstractTerminal
                 SendMes = false;
 
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.AlertMessageConnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Connect);
             }
 
         }
@@ -500,7 +499,7 @@ public class BitfinexConnector : AbstractTerminal
                     }
                 }
                 BaseMon.Raise_ConnectionResultEvent();
-                CommonLogic._commonFunction.Alert(EnumNotice.AlertMessageDisconnected);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
                 IsConnect = false;
             }
             SendMes = true;
@@ -528,7 +527,7 @@ public class BitfinexConnector : AbstractTerminal
             }
         }
         BaseMon.Raise_ConnectionResultEvent();
-        if (_isSend) CommonLogic._commonFunction.Alert(EnumNotice.AlertMessageDisconnected);
+        if (_isSend) CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
         IsConnect = false;
         IsLoad = false;
         SendMes = false;
@@ -547,7 +546,7 @@ public class BitfinexConnector : AbstractTerminal
         {
             if (item.Key.IsPrivateConnect)
             {
-                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.OpenOrder)
+                if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                 {
                     // The client order number is the first four bytes of a new GUID read as an
                     // Int32, made non-negative by Math.Abs. Note that Math.Abs throws
@@ -594,7 +593,7 @@ public class BitfinexConnector : AbstractTerminal
                     return orderNumber.ToString();
 
                 }
-                else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.DeleteOrder)
+                else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                 {
                     // OrderNumberForKill must parse as Int64; Convert throws on text that is not
                     // numeric. Cancel requests fall through and return "0".
@@ -623,10 +622,10 @@ public class BitfinexConnector : AbstractTerminal
     {
         return new List<EnumTimeFrameDownLoad>
         {
-                EnumTimeFrameDownLoad.Minute1,
-                EnumTimeFrameDownLoad.Minute5,
-                EnumTimeFrameDownLoad.Minute15,
-                EnumTimeFrameDownLoad.Minute30,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
                 EnumTimeFrameDownLoad.Hour1,
                 EnumTimeFrameDownLoad.Hour4,
                 EnumTimeFrameDownLoad.Day,

@@ -300,7 +300,7 @@ namespace Connector.CryptoExchanges.Bybit
             BaseMon.Raise_ConnectionResultEvent();
             // The disconnect alert is raised only if some terminal in use was actually connected.
             if (update)
-                CommonLogic._commonFunction.Alert(EnumNotice.TerminalDisconnection);
+                CommonLogic._commonFunction.Alert(EnumNotice.Disconnect);
 
             IsConnect = false;
             IsLoad = false;
@@ -500,7 +500,7 @@ namespace Connector.CryptoExchanges.Bybit
             {
                 if (connector.Key.IsPrivateConnect)
                 {
-                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.TransactionNew)
+                    if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
                         // The GUID is sent as the client order id and returned to the caller. It
                         // is registered in BybitTransaction before placing, so exchange updates
@@ -514,9 +514,9 @@ namespace Connector.CryptoExchanges.Bybit
                         // Otherwise the default one-way index is kept.
                         if (paramOfTransaction.IsCryptoHedging)
                         {
-                            if (paramOfTransaction.Direction == EnumDirectionPosition.Long || paramOfTransaction.Direction == EnumDirectionPosition.AllLong)
+                            if (paramOfTransaction.Direction == EnumDirectionPosition.OpenLong || paramOfTransaction.Direction == EnumDirectionPosition.CloseLong)
                                 positionIdxV5 = PositionIdxV5.HedgeModeBuy;
-                            else if (paramOfTransaction.Direction == EnumDirectionPosition.Short || paramOfTransaction.Direction == EnumDirectionPosition.AllShort)
+                            else if (paramOfTransaction.Direction == EnumDirectionPosition.OpenShort || paramOfTransaction.Direction == EnumDirectionPosition.CloseShort)
                                 positionIdxV5 = PositionIdxV5.HedgeModeSell;
                         }
 
@@ -596,7 +596,7 @@ namespace Connector.CryptoExchanges.Bybit
                         return message;
                     }
                     //Заявка на удаление
-                    else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.TransactionKill)
+                    else if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
                     {
                         connector.Value.CancelOrderAsync(paramOfTransaction.Symbol, paramOfTransaction.OrderNumberForKill);
                     }
@@ -631,15 +631,15 @@ namespace Connector.CryptoExchanges.Bybit
         {
             return new List<EnumTimeFrameDownLoad>()
             {
-                EnumTimeFrameDownLoad.Minute1,
-                EnumTimeFrameDownLoad.Minute3,
-                EnumTimeFrameDownLoad.Minute15,
-                EnumTimeFrameDownLoad.Minute30,
-                EnumTimeFrameDownLoad.Minute45,
+                EnumTimeFrameDownLoad.Minutes1,
+                EnumTimeFrameDownLoad.Minutes3,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Minutes45,
                 EnumTimeFrameDownLoad.Hour1,
                 EnumTimeFrameDownLoad.Hour2,
                 EnumTimeFrameDownLoad.Hour4,
-                EnumTimeFrameDownLoad.MN1,
+                EnumTimeFrameDownLoad.Month,
             };
         }
 

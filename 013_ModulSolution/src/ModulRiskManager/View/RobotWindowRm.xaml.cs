@@ -171,6 +171,7 @@ namespace ModulRiskManager.View
             // which walks BaseRobotModelList, sees every row of the table.
             TableItems = robotItem.BaseRobotModelList;
             absTerminal = term;
+            Caption = robotItem.Stratetgy.NameStratetgy;
             _path = path;
             DtgdRobot.ItemsSource = TableItems;
             // Saves on application exit through CloseAppliaction. The handler holds a reference to
@@ -283,7 +284,7 @@ namespace ModulRiskManager.View
 
             _logicModuls.AddEvenForRobots(robotModel, _robotsItem.Stratetgy, false, false);
 
-            var wind = new AddNewRobot(robotModel, absTerminal, _robotsItem.Stratetgy, scriptRobot);
+            var wind = new ModulSolution.Rm.AddNewRobot(robotModel, absTerminal, _robotsItem.Stratetgy, scriptRobot);
             wind.ShowDialog();
 
             if (robotModel.ClientCode != null)
@@ -488,7 +489,7 @@ namespace ModulRiskManager.View
                 {
                     ScriptSolution.Script scriptRobot;
                     scriptRobot = new LogicRm();
-                    var wind = new AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
+                    var wind = new ModulSolution.Rm.AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
                     wind.ShowDialog();
                     if (Convert.ToBoolean(wind.DialogResult))
                     {
@@ -619,7 +620,7 @@ namespace ModulRiskManager.View
                 {
                     ScriptSolution.Script scriptRobot;
                     scriptRobot = new LogicRm();
-                    var wind = new AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
+                    var wind = new ModulSolution.Rm.AddNewRobot(brm, absTerminal, _robotsItem.Stratetgy, scriptRobot);
                     wind.ShowDialog();
                     if (Convert.ToBoolean(wind.DialogResult))
                     {
