@@ -2,7 +2,6 @@ using Adapter;
 using Adapter.Model.Tables;
 using Adapter.Quik;
 using ClassControlsAndStyle.Dialogs;
-using Ets.Model;
 using PRIVALIN.Resources;
 using ModulSolution.Model;
 using BelbeNor;
@@ -1599,7 +1598,7 @@ namespace TerminalZenravo.Logik
                     }
                 }
 
-            if (!isOk && nameSignal == EnumNotice.Important)
+            if (!isOk && nameSignal == EnumNotice.ImportantMessage)
                 {
                 if (_allTerminals.MainDispatcher.CheckAccess())
                     {
@@ -1754,17 +1753,17 @@ namespace TerminalZenravo.Logik
                 return _allTerminals.MainSettings.NoticeSet.MusicNoticeSet.DisconnectPath;
                 }
 
-            if (signalName == EnumNotice.OpenDeal)
+            if (signalName == EnumNotice.OpenPos)
                 {
                 return _allTerminals.MainSettings.NoticeSet.MusicNoticeSet.OpenPosPath;
                 }
 
-            if (signalName == EnumNotice.CloseDeal)
+            if (signalName == EnumNotice.ClosePos)
                 {
                 return _allTerminals.MainSettings.NoticeSet.MusicNoticeSet.ClosePosPath;
                 }
 
-            if (signalName == EnumNotice.Change)
+            if (signalName == EnumNotice.ChangeOrder)
                 {
                 return _allTerminals.MainSettings.NoticeSet.MusicNoticeSet.ChangePath;
                 }
@@ -1805,13 +1804,13 @@ namespace TerminalZenravo.Logik
                 {
                 string type = model.IsOpen ? "Open" : "Close";
 
-                if (signalName == EnumNotice.OpenDeal)
+                if (signalName == EnumNotice.OpenPos)
                     {
                     return model.Time.ToLongTimeString() + " Cчет: " + model.Account + "; Стратегия: " + model.NameStrategy
                         + "; Робот: " + model.NameRobot + " " + model.Symbol + " " + type + " " + model.Operation.ToString() + " " + model.Price;
                     }
 
-                if (signalName == EnumNotice.CloseDeal)
+                if (signalName == EnumNotice.ClosePos)
                     {
                     return model.Time.ToLongTimeString() + " Cчет: " + model.Account + "; Стратегия: " + model.NameStrategy
                         + "; Робот: " + model.NameRobot + " " + model.Symbol + " " + type + " " + model.Operation.ToString() + " " + model.Price;
@@ -1830,12 +1829,12 @@ namespace TerminalZenravo.Logik
                     return model.Time.ToLongTimeString() + " " + model.Comment;
                     }
 
-                if (signalName == EnumNotice.Journal)
+                if (signalName == EnumNotice.PesonalLogs)
                     {
                     return "Журнал: " + model.Comment;
                     }
 
-                if (signalName == EnumNotice.Important)
+                if (signalName == EnumNotice.ImportantMessage)
                     {
                     return "Важно: " + model.Comment;
                     }

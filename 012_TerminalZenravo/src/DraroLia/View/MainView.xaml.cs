@@ -1,5 +1,6 @@
 using Adapter.Config;
 using ClassControlsAndStyle.Dialogs;
+using ClassControlsAndStyle.ExTools;
 using Connector;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
@@ -195,6 +196,7 @@ namespace DraroLia.View
                 // DataRobots and JobAtTable must exist before CreatAllTerminals, because SetEvents
                 // subscribes JobAtTable handlers on every adapter monitor.
                 _dataRobots = new DataRobots();
+                _dataRobots.LoadStrategyParam(Cfg.PathSaveSetting);
                 JobAtTable = new JobAtTable(AllTerminal, _dataRobots, NoticeModelList);
 
                 CreatAllTerminals();
@@ -204,6 +206,7 @@ namespace DraroLia.View
                 // cast relies on XmlHistory returning the collection type.
                 _dataRobots.StratetgyFolderList = (ObservableCollection<StratetgyListFolder>)XmlHistory.GetXmlData(XmlHistory.FilenameStrategyParam);
                 _dataRobots.SetRobotStratetgies(_dataRobots.StratetgyFolderList, Cfg.PathSaveSetting);
+                _dataRobots.LoadTestStrategy(Cfg.PathSaveSetting);
                 // Logic must be created before SetMainSetting, which copies Logic.MainSettingProp
                 // into every adapter.
                 _dataRobots.Logic = new ModulSolution.Logic.LogicModuls(_dataRobots, AllTerminal, Cfg.PathSaveSetting, dispatcher);
@@ -465,6 +468,11 @@ namespace DraroLia.View
                 AllTerminal.TrCon.BaseMon.OnConnectionResultEvent += SetEnableConnctBtn;
                 SetEvents(AllTerminal.TrCon);
 
+                AllTerminal.IbTws = new Adapter.IbTws.IbTwsClass(Cfg.PathSaveSetting);
+                AllTerminal.IbTws.PathSave = Cfg.PathSaveSetting;
+                AllTerminal.IbTws.BaseMon.OnConnectionResultEvent += SetEnableConnctBtn;
+                SetEvents(AllTerminal.IbTws);
+
                 foreach (var item in AllTerminal.CryptoAdapters)
                 {
                     item.BaseMon.OnConnectionResultEvent += SetEnableConnctBtn;
@@ -549,6 +557,7 @@ namespace DraroLia.View
             // through any of them is seen by all.
             AllTerminal.Quik.MainSettings = _dataRobots.Logic.MainSettingProp;
             AllTerminal.TrCon.MainSettings = _dataRobots.Logic.MainSettingProp;
+            AllTerminal.IbTws.MainSettings = _dataRobots.Logic.MainSettingProp;
             AllTerminal.MainSettings = _dataRobots.Logic.MainSettingProp;
 
             foreach (var item in AllTerminal.CryptoAdapters)
@@ -732,10 +741,10 @@ namespace DraroLia.View
             // One file per day, named with the short date of the current culture; SetTime compares
             // against this exact form to roll over at midnight.
             tarInfo.FileName = Cfg.PathSaveSetting + "\\Logs\\Info " +
-                               System.DateTime.Now.ToShortDateString() + ".log";
+                               System.DateTime.Now.ToString("dd.MM.yyyy") + ".log";
 
             tar.FileName = Cfg.PathSaveSetting + "\\Logs\\Application " +
-                           System.DateTime.Now.ToShortDateString() + ".log";
+                           System.DateTime.Now.ToString("dd.MM.yyyy") + ".log";
 
             Log.Info(LanguageModel.GetString(LanguageCommonKeys.TurningOffTheApplicationKey) + " " + CfgBelbeNor.NameApplication + Assembly.GetExecutingAssembly().GetName().Version?.ToString());
         }
@@ -940,6 +949,7 @@ namespace DraroLia.View
             if (baseDocTitle == LanguageModel.GetString(LanguageMenuKeys.Terminals))
             {
                 TerminalSettingNew terminalView = new TerminalSettingNew(AllTerminal, _dataRobots);
+                terminalView.Caption = baseDocTitle;
                 AddDockPanelModuls(terminalView);
                 return;
             }
@@ -947,36 +957,42 @@ namespace DraroLia.View
             if (baseDocTitle == LanguageModel.GetString(LanguageMenuKeys.TableQuotes))
             {
                 TableCurretnParam table = new TableCurretnParam(AllTerminal);
+                table.Caption = baseDocTitle;
                 AddDockPanelModuls(table);
             }
 
             if (baseDocTitle == LanguageModel.GetString(LanguageMenuKeys.TablePositions))
             {
                 TablePositions table = new TablePositions(AllTerminal);
+                table.Caption = baseDocTitle;
                 AddDockPanelModuls(table);
             }
 
             if (baseDocTitle == LanguageModel.GetString(LanguageMenuKeys.TableBalances))
             {
                 TableBalances table = new TableBalances(AllTerminal);
+                table.Caption = baseDocTitle;
                 AddDockPanelModuls(table);
             }
 
             if (baseDocTitle == LanguageModel.GetString(LanguageMenuKeys.TableDeals))
             {
                 TableDeals table = new TableDeals(AllTerminal);
+                table.Caption = baseDocTitle;
                 AddDockPanelModuls(table);
             }
 
             if (baseDocTitle == LanguageModel.GetString(LanguageMenuKeys.TableOrders))
             {
                 TableOrders table = new TableOrders(AllTerminal);
+                table.Caption = baseDocTitle;
                 AddDockPanelModuls(table);
             }
 
             if (baseDocTitle == LanguageModel.GetString(LanguageMenuKeys.TableStopOrders))
             {
                 TableStopOrders table = new TableStopOrders(AllTerminal);
+                table.Caption = baseDocTitle;
                 AddDockPanelModuls(table);
             }
         }
@@ -1578,12 +1594,12 @@ namespace DraroLia.View
             // date changes, both targets move to a new daily file.
             var fileLog = tarInfo.FileName.ToString().Replace("'", "");
             if (fileLog != Cfg.PathSaveSetting + "\\Logs\\Info " +
-                DateTime.Now.ToShortDateString() + ".log")
+                DateTime.Now.ToString("dd.MM.yyyy") + ".log")
             {
                 tarInfo.FileName = Cfg.PathSaveSetting + "\\Logs\\Info " +
-                                   DateTime.Now.ToShortDateString() + ".log";
+                                   DateTime.Now.ToString("dd.MM.yyyy") + ".log";
                 tar.FileName = Cfg.PathSaveSetting + "\\Logs\\Application " +
-                               DateTime.Now.ToShortDateString() + ".log";
+                               DateTime.Now.ToString("dd.MM.yyyy") + ".log";
             }
 
             // A Year of 1 means DateTime's default value, set on the first tick so no nightly save
@@ -1703,62 +1719,62 @@ namespace DraroLia.View
                     {
                         IsUse = true,
                         TimeFramePeriod = 1,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
 
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 5,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
 
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 10,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
 
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 15,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
 
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 30,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
 
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 60,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 120,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
 
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 240,
-                        TimeFrameType = EnumTimeFrame.Minutes
+                        TimeFrameType = EnumTimeFrame.Minute
                     });
 
                     timeFrames.Add(new BelbeNor.CommonSettings.Testing.OptimizationPro.TimeFrameOptPro()
                     {
                         IsUse = true,
                         TimeFramePeriod = 1,
-                        TimeFrameType = EnumTimeFrame.Days
+                        TimeFrameType = EnumTimeFrame.Day
                     });
                 }
             }
@@ -2108,15 +2124,15 @@ namespace DraroLia.View
         /// </summary>
         public void ChangeLanguage()
         {
-            if (_currentLanguage.Language == ELanguage.Ru)
+            if (_currentLanguage.Language == (int)ViewsModel.Russian)
             {
-                LanguageModel.SwitchLanguage(ELanguage.En);
-                _currentLanguage.Language = ELanguage.En;
+                LanguageModel.SwitchLanguage(ViewsModel.English);
+                _currentLanguage.Language = (int)ViewsModel.English;
             }
             else
             {
-                LanguageModel.SwitchLanguage(ELanguage.Ru);
-                _currentLanguage.Language = ELanguage.Ru;
+                LanguageModel.SwitchLanguage(ViewsModel.Russian);
+                _currentLanguage.Language = (int)ViewsModel.Russian;
             }
 
             XmlHistory.SetXmlData(XmlHistory.FilenameLanguage, _currentLanguage);

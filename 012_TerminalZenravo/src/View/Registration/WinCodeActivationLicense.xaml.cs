@@ -6,7 +6,6 @@ using ClassControlsAndStyle.Dialogs;
 using Ex.UI.Kit;
 using PRIVALIN.Resources;
 using ModulSolution.Model;
-using BelbeNor.Event;
 using DraroLia.Logik;
 using DraroLia.Model;
 using TerminalZenravo.Model;
