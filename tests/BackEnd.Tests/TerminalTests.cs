@@ -2,6 +2,11 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 using Archive;
+using BelbeNor;
+using cynolor.Controls.sourse;
+using DraroLia.Logik;
+using LicenseServer;
+using TerminalZenravo.Model;
 using DraroLia.Model;
 using Ionic.Zip;
 using TerminalZenravo.Config;
@@ -56,6 +61,36 @@ namespace BackEnd.Tests
             finally
             {
                 Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+    
+        [Fact]
+        public void CheckTypeLicenceAndCount_ServerRefuses_NoLoginAndNoLicence()
+        {
+            using var server = new LicenseServerStandIn();
+            var url = Constants.Url;
+            Constants.Url = server.Url;
+            try
+            {
+                RegInfoModel.Login = "user@example.com";
+                RegInfoModel.PassWord = "secret";
+                RegInfoModel.IsAuth = true;
+                RegInfoModel.Plan = EnumPlans.Standard;
+                RegInfoModel.DateExpire = DateTime.Now.AddDays(30);
+                var check = new CheckTypeLicenceAndCount(null, null, null);
+
+                check.Authorization();
+                Assert.False(RegInfoModel.IsAuth);
+
+                // Even a session that counts as logged in gets no licence from the server.
+                RegInfoModel.IsAuth = true;
+                check.CheckLicence(false);
+                Assert.Equal(EnumPlans.NoLicence, RegInfoModel.Plan);
+                Assert.Null(RegInfoModel.DateExpire);
+            }
+            finally
+            {
+                Constants.Url = url;
             }
         }
     }
