@@ -13,6 +13,7 @@ namespace TerminalZenravo
         {
             InitializeComponent();
             Title = CfgBelbeNor.NameApplication;
+            View._panelClass.OnUpdateTitile += title => Title = CfgBelbeNor.NameApplication + title;
         }
 
         protected override void OnClosing(CancelEventArgs e)
