@@ -371,7 +371,7 @@ namespace Kucoin.Net.Interfaces.Clients.FuturesApi
                 var u = new KucoinStreamFuturesOrderUpdate
                 {
                     OrderId = b.OrderId, ClientOrderId = o.ClientOrderId, Symbol = b.Symbol, Side = b.Side, OrderType = b.OrderType, Price = b.Price, Quantity = b.Quantity,
-                    QuantityFilled = b.QuantityFilled, Status = b.Status, UpdateType = b.UpdateType, OrderTime = b.OrderTime, Timestamp = b.Timestamp
+                    QuantityFilled = b.QuantityFilled, Status = b.Status, UpdateType = b.UpdateType, OrderTime = o.CreateTime, Timestamp = b.Timestamp
                 };
                 if (o.State == OrderState.Filled || o.State == OrderState.PartiallyFilled)
                 {

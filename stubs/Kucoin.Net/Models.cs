@@ -65,19 +65,7 @@ namespace Kucoin.Net.Objects.Models
         public IEnumerable<T> Items { get; set; }
     }
 
-    public class KucoinOrderBookEntry
-    {
-        public decimal Price { get; set; }
-        public decimal Quantity { get; set; }
-    }
 
-    public class KucoinOrderBook
-    {
-        public long Sequence { get; set; }
-        public DateTime Timestamp { get; set; }
-        public IEnumerable<KucoinOrderBookEntry> Bids { get; set; } = new List<KucoinOrderBookEntry>();
-        public IEnumerable<KucoinOrderBookEntry> Asks { get; set; } = new List<KucoinOrderBookEntry>();
-    }
 
     public class KucoinNewOrder
     {
@@ -100,6 +88,24 @@ namespace Kucoin.Net.Objects.Models
         public decimal Volume { get; set; }
     }
 
+}
+
+namespace Kucoin.Net.Objects.Models.Spot
+{
+    using Kucoin.Net.Objects.Models;
+
+    public class KucoinOrderBookEntry
+    {
+        public decimal Price { get; set; }
+        public decimal Quantity { get; set; }
+    }
+    public class KucoinOrderBook
+    {
+        public long Sequence { get; set; }
+        public DateTime Timestamp { get; set; }
+        public IEnumerable<KucoinOrderBookEntry> Bids { get; set; } = new List<KucoinOrderBookEntry>();
+        public IEnumerable<KucoinOrderBookEntry> Asks { get; set; } = new List<KucoinOrderBookEntry>();
+    }
     public class KucoinStreamOrderBookChanged
     {
         public string Symbol { get; set; }
@@ -109,11 +115,6 @@ namespace Kucoin.Net.Objects.Models
         public IEnumerable<KucoinOrderBookEntry> Bids { get; set; }
         public IEnumerable<KucoinOrderBookEntry> Asks { get; set; }
     }
-}
-
-namespace Kucoin.Net.Objects.Models.Spot
-{
-    using Kucoin.Net.Objects.Models;
 
     public class KucoinSymbol
     {
@@ -340,7 +341,7 @@ namespace Kucoin.Net.Objects.Models.Futures.Socket
         public decimal? QuantityFilled { get; set; }
         public ExtendedOrderStatus Status { get; set; }
         public MatchUpdateType UpdateType { get; set; }
-        public DateTime? OrderTime { get; set; }
+        public DateTime OrderTime { get; set; }
         public DateTime Timestamp { get; set; }
         public string TradeId { get; set; }
         public decimal? MatchPrice { get; set; }

@@ -16,7 +16,6 @@ using BelbeNor;
 using BelbeNor.CommonSettings.Notice;
 using BelbeNor.Models;
 using BelbeNor.Models.TimeFrameTransformModel;
-using BelbeNor.StandardTimeFrames;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
 using BelbeNor.Terminals;
@@ -28,7 +27,7 @@ namespace Connector.CryptoExchanges.Kucoin
     {
         public TypeMarket TypeMarket { get; set; }
 
-        private QueueMessage _queueMessage;
+        private QueueMessage _queueMessage = new();
         private KucoinWrapper PublicKucoinWrapper { get; set; }
 
         private bool unSubscribe;
@@ -330,6 +329,7 @@ namespace Connector.CryptoExchanges.Kucoin
             int second = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(second);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
             return true;
         }
@@ -713,12 +713,13 @@ namespace Connector.CryptoExchanges.Kucoin
             return new List<EnumTimeFrameDownLoad>
             {
                 EnumTimeFrameDownLoad.Minutes1,
-                EnumTimeFrameDownLoad.Minutes2,
-                EnumTimeFrameDownLoad.Minutes4,
-                EnumTimeFrameDownLoad.Minutes6,
-                EnumTimeFrameDownLoad.Minutes8,
-                EnumTimeFrameDownLoad.Minutes9,
-                EnumTimeFrameDownLoad.Minutes10
+                EnumTimeFrameDownLoad.Minutes5,
+                EnumTimeFrameDownLoad.Minutes15,
+                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Week
             };
         }
 

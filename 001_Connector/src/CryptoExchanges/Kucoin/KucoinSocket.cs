@@ -141,7 +141,7 @@ namespace Connector.CryptoExchanges.Kucoin
             // These class code strings must match the literal "Kucoin (Futures)" that
             // SubscribeToFutureOrdersUpdatesAsync and SubscribeToFuturesPositionUpdatesAsync
             // filter on.
-            _classCode = _typeMarket == TypeMarket.Normal ? "Kucoin (Spot)" : "Kucoin (Futures)";
+            _classCode = _typeMarket == TypeMarket.Spot ? "Kucoin (Spot)" : "Kucoin (Futures)";
             _kucoinWrapper = kucoinWrapper;
             _queueMessage = queueMessage;
             // On the test server, both spot and futures streams are pointed at the test network
@@ -591,7 +591,7 @@ namespace Connector.CryptoExchanges.Kucoin
         /// </summary>
         public async Task SubscribeToAccountUpdateAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
         {
-            if(_typeMarket == TypeMarket.Normal)
+            if(_typeMarket == TypeMarket.Spot)
             {
                 var tasks = new List<Task>
                 {

@@ -2,7 +2,6 @@ using PRIVALIN.Resources;
 using CryptoCon.Kucoin.Enums;
 using Kucoin.Net.Objects.Models.Spot.Socket;
 using System.Threading.Tasks.Dataflow;
-using ETS.Transaq;
 using Adapter;
 using BelbeNor;
 using BelbeNor.Table;
@@ -14,7 +13,6 @@ using Kucoin.Net.Objects.Models.Spot;
 using Kucoin.Net.Objects.Models.Futures;
 using BelbeNor.Models.TimeFrameTransformModel;
 using Connector.CryptoExchanges.Bybit.Models;
-using Connector.CryptoExchanges.Bybit.Models.Request;
 using Kucoin.Net.Objects.Models.Futures.Socket;
 using BelbeNor.Models;
 using Connector.CryptoExchanges.Kucoin.Models;
@@ -1736,22 +1734,18 @@ public class KucoinWrapper
         });
     }
 
-    /// <summary>
-    /// Compares the class code with the bare strings "Spot" and "Futures". These are not the
-    /// SPOT/FUTURES constants used elsewhere in this class.
-    /// </summary>
     public static bool IsMarketTypeMatches(AvalibleInstrumentsModel model, MarketType marketType)
     {
         if (marketType == MarketType.Spot)
         {
-            if (model.ClassCode == "Spot")
+            if (model.ClassCode == SPOT)
             {
                 return true;
             }
         }
         else if (marketType == MarketType.Futures)
         {
-            if (model.ClassCode == "Futures")
+            if (model.ClassCode == FUTURES)
             {
                 return true;
             }
@@ -1779,12 +1773,12 @@ public class KucoinWrapper
     /// </summary>
     KlineInterval ConvertSpotTimeFrame(EnumTimeFrameDownLoad timeFrame)
     {
-        if (timeFrame == EnumTimeFrameDownLoad.Ticks) return KlineInterval.OneMinute;
-        if (timeFrame == EnumTimeFrameDownLoad.Seconds15) return KlineInterval.FiveMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return KlineInterval.FifteenMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return KlineInterval.ThirtyMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes15) return KlineInterval.OneHour;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes30) return KlineInterval.FourHours;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return KlineInterval.OneMinute;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return KlineInterval.FiveMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes15) return KlineInterval.FifteenMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes30) return KlineInterval.ThirtyMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Hour1) return KlineInterval.OneHour;
+        if (timeFrame == EnumTimeFrameDownLoad.Hour4) return KlineInterval.FourHours;
         if (timeFrame == EnumTimeFrameDownLoad.Day) return KlineInterval.OneDay;
         if (timeFrame == EnumTimeFrameDownLoad.Week) return KlineInterval.OneWeek;
 
@@ -1796,12 +1790,12 @@ public class KucoinWrapper
     /// </summary>
     FuturesKlineInterval ConvertFuturesTimeFrame(EnumTimeFrameDownLoad timeFrame)
     {
-        if (timeFrame == EnumTimeFrameDownLoad.Ticks) return FuturesKlineInterval.OneMinute;
-        if (timeFrame == EnumTimeFrameDownLoad.Seconds15) return FuturesKlineInterval.FiveMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return FuturesKlineInterval.FifteenMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return FuturesKlineInterval.ThirtyMinutes;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes15) return FuturesKlineInterval.OneHour;
-        if (timeFrame == EnumTimeFrameDownLoad.Minutes30) return FuturesKlineInterval.FourHours;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes1) return FuturesKlineInterval.OneMinute;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes5) return FuturesKlineInterval.FiveMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes15) return FuturesKlineInterval.FifteenMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Minutes30) return FuturesKlineInterval.ThirtyMinutes;
+        if (timeFrame == EnumTimeFrameDownLoad.Hour1) return FuturesKlineInterval.OneHour;
+        if (timeFrame == EnumTimeFrameDownLoad.Hour4) return FuturesKlineInterval.FourHours;
         if (timeFrame == EnumTimeFrameDownLoad.Day) return FuturesKlineInterval.OneDay;
         if (timeFrame == EnumTimeFrameDownLoad.Week) return FuturesKlineInterval.OneWeek;
 

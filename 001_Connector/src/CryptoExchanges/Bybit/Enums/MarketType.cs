@@ -1,0 +1,8 @@
+namespace CryptoCon.Bybit.Enums
+{
+    public enum MarketType
+    {
+        Spot,
+        Futures
+    }
+}

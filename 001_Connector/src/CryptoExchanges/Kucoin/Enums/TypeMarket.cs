@@ -1,0 +1,8 @@
+namespace CryptoCon.Kucoin.Enums
+{
+    public enum TypeMarket
+    {
+        Spot,
+        Futures
+    }
+}
