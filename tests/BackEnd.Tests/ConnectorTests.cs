@@ -4,6 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Adapter.TransaqConnector;
+using BelbeNor;
+using Connector.CryptoExchanges.Kucoin;
+using CryptoCon.Kucoin.Enums;
+using Kucoin.Net.Enums;
 using BelbeNor.Table.TableClass;
 using Connector;
 using Connector.Json;
@@ -56,6 +60,24 @@ namespace BackEnd.Tests
             var missing = json.ReadFromFile<IEnumerable<Securities>>(path + ".none");
             Assert.False(missing.IsSuccess);
             Assert.Null(missing.Data);
+        }
+
+        [Fact]
+        public void Kucoin_SpotTickerStream_ReachesTheTerminalsSecurities()
+        {
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "p001kc" + Guid.NewGuid().ToString("N")));
+            var socket = new KucoinSocket(TypeMarket.Spot, new QueueMessage(), terminal, null, false, "p001kc" + Guid.NewGuid().ToString("N"), "secret", "pass");
+            socket.SubscribeToInstrumentsAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { ShortName = "ETH-USDT", ClassCode = KucoinWrapper.SPOT } }).Wait();
+
+            var trader = new Kucoin.Net.Clients.KucoinClient(new Kucoin.Net.Objects.KucoinClientOptions { ApiCredentials = new Kucoin.Net.Objects.KucoinApiCredentials("p001kc-trader", "s", "p") });
+            Assert.True(trader.SpotApi.Trading.PlaceOrderAsync("ETH-USDT", OrderSide.Buy, NewOrderType.Market, 0.1m).Result.Success);
+
+            Securities sec = null;
+            for (var i = 0; i < 50 && sec == null; i++)
+                if (!terminal.QueueSecurities.TryDequeue(out var s)) Thread.Sleep(100); else sec = (Securities)s;
+            Assert.NotNull(sec);
+            Assert.Equal(("ETHUSDT", KucoinWrapper.SPOT), (sec.Symbol, sec.ClassCode));
+            Assert.True(sec.LastPrice > 0 && sec.Bid > 0 && sec.Offer > sec.Bid);
         }
     }
 }
