@@ -1,0 +1,10 @@
+namespace CryptoCon.Binance.Enums
+{
+    public enum TypeMarket
+    {
+        Spot,
+        Margin,
+        Futures,
+        CoinM
+    }
+}
