@@ -29,7 +29,7 @@ public class OkexConnector : AbstractTerminal
 	public string Error = "";
 	private static readonly DataStorage dataStorage = DataStorage.Instance;
 	public double _difTime = 0;
-	private QueueMessage _queueMessage;
+	private QueueMessage _queueMessage = new();
 	private OkexWrapper _publickOkex { get; set; }
 	private bool unSubscribe = false;
 	private bool _connected;
@@ -274,9 +274,9 @@ public class OkexConnector : AbstractTerminal
 		woker = new BackgroundWorker();
 		woker.DoWork += Work;
 		int second = 2000;
-		// The Tick handler is attached on every Connect call.
 		_dsTimer.Interval = TimeSpan.FromMilliseconds(second);
 		_dsTimer.Start();
+		_dsTimer.Tick -= _dsTimer_Tick;
 		_dsTimer.Tick += _dsTimer_Tick;
 		return true;
 	}
@@ -534,11 +534,11 @@ public class OkexConnector : AbstractTerminal
 						{
 							if (w.Key.Market.Equals(CryptoCon.Okex.Enums.TypeMarket.Spot))
 							{
-								w.Value.PlaceOrderAsync(instrument: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cash, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), px: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
+								w.Value.PlaceOrderAsync(symbol: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cash, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), price: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
 							}
 							else if (w.Key.Market.Equals(CryptoCon.Okex.Enums.TypeMarket.Margin))
 							{
-								w.Value.PlaceOrderAsync(instrument: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cross, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), px: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
+								w.Value.PlaceOrderAsync(symbol: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cross, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), price: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
 							}
 							else if (w.Key.Market.Equals(CryptoCon.Okex.Enums.TypeMarket.Futures))
 							{
@@ -549,7 +549,7 @@ public class OkexConnector : AbstractTerminal
 									// CouponValue, as for market-style futures orders. That is why
 									// the instrument row must be found first; without it nothing
 									// is sent and only a log line is written.
-									w.Value.PlaceOrderAsync(instrument: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Isolated, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity / security.CouponValue), px: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId);
+									w.Value.PlaceOrderAsync(symbol: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Isolated, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity / security.CouponValue), price: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId);
 								}
 								else
 								{
@@ -561,18 +561,18 @@ public class OkexConnector : AbstractTerminal
 						{
 							if (w.Key.Market.Equals(CryptoCon.Okex.Enums.TypeMarket.Spot))
 							{
-								w.Value.PlaceOrderAsync(instrument: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cash, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.PostOnly, size: Convert.ToDecimal(paramOfTransaction.Quantity), px: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
+								w.Value.PlaceOrderAsync(symbol: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cash, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.PostOnly, size: Convert.ToDecimal(paramOfTransaction.Quantity), price: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
 							}
 							else if (w.Key.Market.Equals(CryptoCon.Okex.Enums.TypeMarket.Margin))
 							{
-								w.Value.PlaceOrderAsync(instrument: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cross, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.PostOnly, size: Convert.ToDecimal(paramOfTransaction.Quantity), px: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
+								w.Value.PlaceOrderAsync(symbol: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cross, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.PostOnly, size: Convert.ToDecimal(paramOfTransaction.Quantity), price: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
 							}
 							else if (w.Key.Market.Equals(CryptoCon.Okex.Enums.TypeMarket.Futures))
 							{
 								var security = BaseTable.CurrentParamModelList.Find(x => x.Symbol == paramOfTransaction.Symbol && x.ClassCode == paramOfTransaction.ClassCode);
 								if (security != null)
 								{
-									w.Value.PlaceOrderAsync(instrument: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Isolated, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.PostOnly, size: Convert.ToDecimal(paramOfTransaction.Quantity / security.CouponValue), px: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId);
+									w.Value.PlaceOrderAsync(symbol: symbol, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Isolated, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.PostOnly, size: Convert.ToDecimal(paramOfTransaction.Quantity / security.CouponValue), price: Convert.ToDecimal(paramOfTransaction.Price), clientOrderId: clientOrderId);
 								}
 								else
 								{
@@ -598,7 +598,7 @@ public class OkexConnector : AbstractTerminal
 								// LastPrice 100 and Accuracy 2, a buy goes at 102.00 and a sell at
 								// 98.04 (100 / 1.02, rounded). Margin uses the same 2% band below.
 								var price = paramOfTransaction.Operation == EnumOperation.Sell ? Math.Round((security.LastPrice / 1.02), security.Accuracy) : Math.Round((security.LastPrice * 1.02), security.Accuracy);
-								w.Value.PlaceOrderAsync(instrument: security.ShortName, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cash, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), px: Convert.ToDecimal(price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
+								w.Value.PlaceOrderAsync(symbol: security.ShortName, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cash, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), price: Convert.ToDecimal(price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
 							}
 							else
 							{
@@ -611,7 +611,7 @@ public class OkexConnector : AbstractTerminal
 							if (security != null)
 							{
 								var price = paramOfTransaction.Operation == EnumOperation.Sell ? Math.Round((security.LastPrice / 1.02), security.Accuracy) : Math.Round((security.LastPrice * 1.02), security.Accuracy);
-								w.Value.PlaceOrderAsync(instrument: security.ShortName, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cross, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), px: Convert.ToDecimal(price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
+								w.Value.PlaceOrderAsync(symbol: security.ShortName, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Cross, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity), price: Convert.ToDecimal(price), clientOrderId: clientOrderId, quantityType: global::Okex.Net.Enums.OkexQuantityType.BaseCurrency);
 							}
 							else
 							{
@@ -630,7 +630,7 @@ public class OkexConnector : AbstractTerminal
 								// divided by CouponValue. For example, a quantity of 10 with
 								// CouponValue 0.1 gives 100 contracts. Spot and margin send the
 								// quantity as is, in base currency.
-								w.Value.PlaceOrderAsync(instrument: security.ShortName, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Isolated, side: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, type: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity / security.CouponValue), px: Convert.ToDecimal(price), clientOrderId: clientOrderId);
+								w.Value.PlaceOrderAsync(symbol: security.ShortName, tradeMode: global::Okex.Net.Enums.OkexTradeMode.Isolated, orderSide: paramOfTransaction.Operation == EnumOperation.Sell ? global::Okex.Net.Enums.OkexOrderSide.Sell : global::Okex.Net.Enums.OkexOrderSide.Buy, positionSide: global::Okex.Net.Enums.OkexPositionSide.Net, orderType: global::Okex.Net.Enums.OkexOrderType.Limit, size: Convert.ToDecimal(paramOfTransaction.Quantity / security.CouponValue), price: Convert.ToDecimal(price), clientOrderId: clientOrderId);
 							}
 							else
 							{

@@ -244,6 +244,11 @@ public class OkexRestApi
         {
             timeframe = OkexPeriod.OneHour;
         }
+        // 2часа
+        else if (interval.Equals(EnumTimeFrameDownLoad.Hour2))
+        {
+            timeframe = OkexPeriod.TwoHours;
+        }
         // 4часа
         else if (interval.Equals(EnumTimeFrameDownLoad.Hour4))
         {

@@ -266,7 +266,7 @@ namespace Connector.CryptoExchanges.Okex
         /// Funding rates go here as instrument and rate pairs. This is created only by the public
         /// constructor.
         /// </summary>
-        public BufferBlock<Connector.CryptoExchanges.Okex.Models.OkexFunding> BufferFunding { get; set; }
+        public BufferBlock<global::Connector.CryptoExchanges.Okex.Models.OkexFunding> BufferFunding { get; set; }
 
         /// <summary>
         /// Буфер блок информации обезличенных сделок
@@ -368,7 +368,7 @@ namespace Connector.CryptoExchanges.Okex
             // buffers and their id dictionaries stay null, so account streams belong on an
             // instance built with the keyed constructor.
             BufferTickers = new BufferBlock<OkexTickerETS>();
-            BufferFunding = new BufferBlock<Connector.CryptoExchanges.Okex.Models.OkexFunding>();
+            BufferFunding = new BufferBlock<global::Connector.CryptoExchanges.Okex.Models.OkexFunding>();
             BufferTrades = new BufferBlock<OkexTradeETS>();
             BufferGlass = new BufferBlock<OkexOrderBookETS>();
             InitSafeThreadCollections();
@@ -656,7 +656,7 @@ namespace Connector.CryptoExchanges.Okex
             {
                 // GetValueOrDefault turns a missing rate into 0 before the conversion. Example: a
                 // null rate is posted as 0.0, and a rate of 0.0001m is posted as 0.0001.
-                BufferFunding.Post(new Connector.CryptoExchanges.Okex.Models.OkexFunding()
+                BufferFunding.Post(new global::Connector.CryptoExchanges.Okex.Models.OkexFunding()
                 {
                     FundingRate = Convert.ToDouble(data.FundingRate.GetValueOrDefault()),
                     Symbol = data.Instrument,

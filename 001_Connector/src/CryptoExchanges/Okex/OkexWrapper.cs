@@ -138,7 +138,7 @@ public class OkexWrapper
         {
             var sec = new Securities();
             sec.Symbol = data.Symbol;
-            sec.ClassCode = $"Okx ({TypeMarket.Swap})";
+            sec.ClassCode = $"Okx ({TypeMarket.Futures})";
         });
 
         // The blocks are linked only after the subscription call has completed. The links do not
@@ -350,7 +350,7 @@ public class OkexWrapper
                         // The lookup matches on the raw exchange instrument name (ShortName). When
                         // no security is found, the quantities stay in contracts.
                         var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                         if (security is not null)
                         {
@@ -389,7 +389,7 @@ public class OkexWrapper
                         order.InstrumentType == OkexInstrumentType.Swap)
                     {
                         var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                         if (security is not null)
                         {
@@ -419,7 +419,7 @@ public class OkexWrapper
                         order.InstrumentType == OkexInstrumentType.Swap)
                     {
                         var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                         if (security is not null)
                         {
@@ -456,7 +456,7 @@ public class OkexWrapper
                     order.InstrumentType == OkexInstrumentType.Swap)
                 {
                     var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                     if (security is not null)
                     {
@@ -487,7 +487,7 @@ public class OkexWrapper
                     order.InstrumentType == OkexInstrumentType.Swap)
                 {
                     var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                     if (security is not null)
                     {
@@ -518,7 +518,7 @@ public class OkexWrapper
                     order.InstrumentType == OkexInstrumentType.Swap)
                 {
                     var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                     if (security is not null)
                     {
@@ -567,7 +567,7 @@ public class OkexWrapper
                         order.InstrumentType == OkexInstrumentType.Swap)
                     {
                         var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                            x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                         if (security is not null)
                         {
@@ -613,7 +613,7 @@ public class OkexWrapper
                     order.InstrumentType == OkexInstrumentType.Swap)
                 {
                     var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                        x.ShortName == order.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                     if (security is not null)
                     {
@@ -651,7 +651,7 @@ public class OkexWrapper
                 position.InstrumentType == OkexInstrumentType.Swap)
             {
                 var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                    x.ShortName == position.Instrument && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                    x.ShortName == position.Instrument && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                 if (security is not null)
                 {
@@ -810,7 +810,7 @@ public class OkexWrapper
     private void CheckFutureDelistingSymbols(List<AvalibleInstrumentsModel> avalibleInstrumentsModels,
         IEnumerable<string> symbols)
     {
-        var futuresSymbols = avalibleInstrumentsModels.Where(x => x.ClassCode == $"Okx ({TypeMarket.Swap})")
+        var futuresSymbols = avalibleInstrumentsModels.Where(x => x.ClassCode == $"Okx ({TypeMarket.Futures})")
             .Select(x => x.ShortName).ToList();
 
         if (!futuresSymbols.Any()) return;
@@ -819,13 +819,13 @@ public class OkexWrapper
         {
             ActionName = "Added symbols",
             ActionTime = DateTime.UtcNow,
-            ExchangeName = $"Okx ({TypeMarket.Swap})",
+            ExchangeName = $"Okx ({TypeMarket.Futures})",
             Message = $"Symbols ({futuresSymbols.Count}): {string.Join(',', futuresSymbols)}",
         });
         var delistingFuturesSymbol = futuresSymbols.Except(symbols).ToList();
 
         if (delistingFuturesSymbol.Any())
-            RemoveSymbol(avalibleInstrumentsModels, delistingFuturesSymbol, $"Okx ({TypeMarket.Swap})");
+            RemoveSymbol(avalibleInstrumentsModels, delistingFuturesSymbol, $"Okx ({TypeMarket.Futures})");
     }
 
     // Получить список доступных инструментов
@@ -891,7 +891,7 @@ public class OkexWrapper
                 var sec = new Securities
                 {
                     Symbol = x.Instrument.ToSameFormatSymbol(),
-                    ClassCode = $"Okx ({TypeMarket.Swap})",
+                    ClassCode = $"Okx ({TypeMarket.Futures})",
                     IsCrypto = true,
                     BaseActive = x.SettlementCurrency,
                     ShortName = x.Instrument,
@@ -1100,7 +1100,7 @@ public class OkexWrapper
                          Account = Key,
                          ClientCode = SecretKey,
                          ClassCode = pos.InstrumentType is OkexInstrumentType.Futures or OkexInstrumentType.Swap
-                             ? $"Okx ({TypeMarket.Swap})"
+                             ? $"Okx ({TypeMarket.Futures})"
                              : pos.InstrumentType is OkexInstrumentType.Spot
                                  ? $"Okx ({TypeMarket.Spot})"
                                  : $"Okx ({TypeMarket.Margin})",
@@ -1137,8 +1137,8 @@ public class OkexWrapper
                 Symbol = x.Instrument.ToSameFormatSymbol(),
                 ClassCode = x.InstrumentType switch
                 {
-                    OkexInstrumentType.Futures => $"Okx ({TypeMarket.Swap})",
-                    OkexInstrumentType.Swap => $"Okx ({TypeMarket.Swap})",
+                    OkexInstrumentType.Futures => $"Okx ({TypeMarket.Futures})",
+                    OkexInstrumentType.Swap => $"Okx ({TypeMarket.Futures})",
                     OkexInstrumentType.Spot => $"Okx ({TypeMarket.Spot})",
                     OkexInstrumentType.Margin => $"Okx ({TypeMarket.Margin})",
                     _ => string.Empty
@@ -1175,7 +1175,7 @@ public class OkexWrapper
                // REST results are matched on the formatted Symbol, whereas socket updates match on
                // ShortName.
                var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                    x.Symbol == deal.Symbol && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                    x.Symbol == deal.Symbol && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                 if (security is not null)
                 {
@@ -1191,7 +1191,7 @@ public class OkexWrapper
             foreach (var order in ordersList)
             {
                 var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                    x.Symbol == order.Symbol && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                    x.Symbol == order.Symbol && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                 if (security is not null)
                 {
@@ -1232,7 +1232,7 @@ public class OkexWrapper
             foreach (var order in openOrders)
             {
                 var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
-                    x.Symbol == order.Symbol && x.ClassCode == $"Okx ({TypeMarket.Swap})");
+                    x.Symbol == order.Symbol && x.ClassCode == $"Okx ({TypeMarket.Futures})");
 
                 if (security is not null)
                 {
@@ -1246,7 +1246,8 @@ public class OkexWrapper
 
     /// <summary>
     /// Steps back from endTime by one request window of 100 candles of the given frame: 1M is 100
-    /// minutes, 5M is 500 minutes, 15M is 1500 minutes, 1H is 100 hours, 4H is 400 hours, 1D is 100
+    /// minutes, 5M is 500 minutes, 15M is 1500 minutes, 30M is 3000 minutes, 1H is 100 hours, 2H is 200
+    /// hours, 4H is 400 hours, 1D is 100
     /// days, 1W is 700 days and 1MON is 100 months. A frame not listed here yields
     /// default(DateTime), DateTime.MinValue.
     /// </summary>
@@ -1261,8 +1262,14 @@ public class OkexWrapper
         if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes15))
             return endTime.AddMinutes(-1500);
 
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Minutes30))
+            return endTime.AddMinutes(-3000);
+
         if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour1))
             return endTime.AddHours(-100);
+
+        if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour2))
+            return endTime.AddHours(-200);
 
         if (timeFrame.Equals(EnumTimeFrameDownLoad.Hour4))
             return endTime.AddHours(-400);

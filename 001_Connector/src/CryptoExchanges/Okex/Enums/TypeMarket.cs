@@ -1,0 +1,9 @@
+namespace CryptoCon.Okex.Enums
+{
+    public enum TypeMarket
+    {
+        Spot,
+        Margin,
+        Futures
+    }
+}
