@@ -180,7 +180,7 @@ namespace Connector.CryptoExchanges.BingX.Services
                         Quantity = Convert.ToDouble(x.Volume),
                         Symbol = BingXHelpers.CommonFormatSymbol(x.Symbol),
                         Timestamp = x.FilledTime,
-                        Side = x.ClientOrderID.StartsWith("s-") == true ? BingXDirection.Sell : BingXDirection.Buy
+                        Side = x.ClientOrderID.StartsWith("s_") == true ? BingXDirection.Sell : BingXDirection.Buy
                     }).ToList()
                 };
             }

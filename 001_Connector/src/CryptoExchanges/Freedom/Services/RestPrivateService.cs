@@ -182,7 +182,7 @@ namespace Connector.CryptoExchanges.Freedom.Services
                 quantity,
                 price,
                 clientOrderId,
-                timeInForce == FreedomTimeInForceAlgo.Day ? FreedomTimeInforce.Day : FreedomTimeInforce.ImmediateOrCancel,
+                timeInForce == FreedomTimeInForceAlgo.Day ? FreedomTimeInforce.Day : timeInForce == FreedomTimeInForceAlgo.GTC ? FreedomTimeInforce.GoodTillCancel : FreedomTimeInforce.ImmediateOrCancel,
                 token);
             
             if (result.Success)
