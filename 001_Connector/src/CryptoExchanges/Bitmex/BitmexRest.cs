@@ -169,7 +169,7 @@ namespace Connector.CryptoExchanges.Bitmex
 
             // The delisting checks run before the new list is built. They prune the caller's list
             // in place, whatever is built and returned below.
-            CheckSpotDelistingSymbols(avalibleInstrumentsModels, result.Data.Where(x => x.SymbolType == BitmexSymbolType.Spot).Select(x => x.Symbol).ToList());
+            CheckSpotDelistingSymbols(avalibleInstrumentsModels, result.Data.Where(x => x.SymbolType == BitmexSymbolType.Spot).Select(x => x.Symbol.Replace("_", string.Empty)).ToList());
             CheckFutureDelistingSymbols(avalibleInstrumentsModels, result.Data.Where(x => x.SymbolType == BitmexSymbolType.Future).Select(x => x.Symbol));
 
             // A spot symbol is stored with underscores removed ("A_B" becomes "AB"), while
