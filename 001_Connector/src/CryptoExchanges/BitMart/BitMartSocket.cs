@@ -219,8 +219,8 @@ namespace Connector.CryptoExchanges.BitMart
                             ClassCode = $"BitMart ({BitMartTypeMarket.Spot})",
                             IsBuy = t.Side == BitMartSideTrade.Buy,
                             Price = Convert.ToDouble(t.Price),
-                            Volume = Convert.ToDouble(t.Size),
-                            Qty = Convert.ToDouble(t.Price * t.Size),
+                            Volume = Convert.ToDouble(t.Price * t.Size),
+                            Qty = Convert.ToDouble(t.Size),
                             // для BitMart сделка не имеет id, только deal
                             TradeNum = -1,
                             TradeTime = trade.Timestamp,

@@ -441,13 +441,10 @@ namespace Connector.CryptoExchanges.BitMart
 
         foreach (var item in x.Asks)
         {
-          // Asks are marked IsBuy = true while bids keep the default. That flag value is what the
-          // terminal receives for the sell side.
           asks.Add(new GlassQuotation
           {
             Price = Convert.ToDouble(item.Price),
             Qty = Convert.ToDouble(item.SellQuantity),
-            IsBuy = true,
           });
         }
 
@@ -457,6 +454,7 @@ namespace Connector.CryptoExchanges.BitMart
           {
             Price = Convert.ToDouble(item.Price),
             Qty = Convert.ToDouble(item.BuyQuantity),
+            IsBuy = true,
           });
         }
 
