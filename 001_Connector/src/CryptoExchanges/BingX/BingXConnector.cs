@@ -74,10 +74,10 @@ namespace Connector.CryptoExchanges.BingX
 
             // The connector's default public socket is created without order-book subscription.
             // Work recreates it with the chosen order-book setting after a disconnect.
+            _queueMessage = new QueueMessage();
             _bingXSocket = new BingXSocket(new SocketPublicService(), _queueMessage, this, false);
             _bingXRest = new BingXRest(new RestPublicService());
             _dictionaryConnectors = new Dictionary<string, BingXWrapper>();
-            _queueMessage = new QueueMessage();
             BaseMon.OnChangeSymbols += BaseMon_OnChangeSymbols;
         }
 

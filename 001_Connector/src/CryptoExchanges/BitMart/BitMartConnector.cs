@@ -79,7 +79,7 @@ namespace Connector.CryptoExchanges.BitMart
             });
             IsSupplyData = true;
 
-            // The public wrapper is built while _queueMessage is still unassigned in this class.
+            _queueMessage = new QueueMessage();
             _publicBitMartWrapper = new BitMartWrapper(_queueMessage, this);
             _dictionaryConnectors = new Dictionary<BitMartConnectorSetting, BitMartWrapper>();
             // Symbol additions and removals are only queued here. Work applies them on its next

@@ -61,6 +61,7 @@ public class BitgetConnector : AbstractTerminal
             IsUseInstrumentSort = true,
         });
         IsSupplyData = true;
+        _queueMessage = new QueueMessage();
         _publicBitgetWrapper = new BitgetWrapper(_queueMessage, this);
         _dictionaryConnectors = new();
 

@@ -68,6 +68,7 @@ namespace Connector.CryptoExchanges.Bitmex
             UserConSetting = CreateUserConSetting();
             CommonConSetting.Add(new SettingUserCon { NameParam = "SortInstr", NameControl = "SortInstr", IsUseInstrumentSort = true });
             IsSupplyData = true;
+            _queueMessage = new QueueMessage();
             _BitmexSocket = new BitmexSocket(new SocketPublicService(), _queueMessage, this);
             _BitmexRest = new BitmexRest(new RestPublicService());
             _dictionaryConnectors = new Dictionary<string, BitmexWrapper>();

@@ -87,6 +87,7 @@ namespace Connector.CryptoExchanges.Commex
             IsSupplyData = true;
 
 
+            _queueMessage = new QueueMessage();
             _commexSocket = new CommexSocket(new SocketPublicService(), _queueMessage, this, false);
 
             _commexRest = new CommexRest(new RestPublicService());

@@ -55,6 +55,7 @@ namespace Connector.CryptoExchanges.Freedom
         public FreedomConnector()
         {
             _dsTimer = new DispatcherTimer();
+            _queueMessage = new QueueMessage();
             NameUserAdapter = nameof(Connector.Enums.ExchangeName.Freedom);
 
             UserConSetting = CreateUserConSetting();

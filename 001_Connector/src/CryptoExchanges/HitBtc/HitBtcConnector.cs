@@ -69,6 +69,7 @@ namespace Connector.CryptoExchanges.HitBtc
 
             IsSupplyData = true; // требуется подкачка данных 
 
+            _queueMessage = new QueueMessage();
             _HitBtcSocket = new HitBtcSocket(new Services.SocketPublicService(), _queueMessage, this);
             _HitBtcRest = new HitBtcRest(new Services.RestPublicService());
             _dictionaryConnectors = new Dictionary<string, HitBtcWrapper>();

@@ -85,9 +85,7 @@ namespace Connector.CryptoExchanges.Phemex
             UserConSetting = CreateUserConSetting();
             CommonConSetting.Add(new SettingUserCon { NameParam = "SortInstr", NameControl = "SortInstr", IsUseInstrumentSort = true });
             IsSupplyData = true;
-            // _queueMessage is still null at this point, so this public socket and the ones built
-            // later in Connect all receive a null queue unless it is assigned elsewhere before
-            // use.
+            _queueMessage = new QueueMessage();
             _PhemexSocket = new(new SocketPublicService(), _queueMessage, this, false);
             _PhemexRest = new(new RestPublicService());
             _dictionaryConnectors = new Dictionary<string, PhemexWrapper>();
