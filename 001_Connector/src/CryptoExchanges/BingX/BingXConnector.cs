@@ -416,12 +416,12 @@ namespace Connector.CryptoExchanges.BingX
                 }
             }
             // A new worker is created on each Connect. The Tick handler is attached after Start.
-            // Each Connect call attaches one more handler to the same timer.
             _worker = new BackgroundWorker();
             _worker.DoWork += Work;
             var interval = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
             return true;
         }

@@ -457,6 +457,7 @@ namespace Connector.CryptoExchanges.BitMart
             var variabl = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(variabl);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
             return true;
         }

@@ -387,10 +387,9 @@ public class BitgetConnector : AbstractTerminal
         _worker.DoWork += Work;
         var timeSpan = 2000;
 
-        // The Tick handler is attached on each Connect call, while the timer is shared across
-        // calls, so repeated connects add further handlers to the same timer.
         _dsTimer.Interval = TimeSpan.FromMilliseconds(timeSpan);
         _dsTimer.Start();
+        _dsTimer.Tick -= _dsTimer_Tick;
         _dsTimer.Tick += _dsTimer_Tick;
 
         return true;

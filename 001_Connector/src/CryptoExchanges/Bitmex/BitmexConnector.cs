@@ -392,6 +392,7 @@ namespace Connector.CryptoExchanges.Bitmex
 
             _dsTimer.Interval = TimeSpan.FromMilliseconds(dsTime);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;

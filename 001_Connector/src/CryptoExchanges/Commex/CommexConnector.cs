@@ -450,6 +450,7 @@ namespace Connector.CryptoExchanges.Commex
 
             _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
             #endregion
 

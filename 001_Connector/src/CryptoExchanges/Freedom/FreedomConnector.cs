@@ -377,6 +377,7 @@ namespace Connector.CryptoExchanges.Freedom
             var timeout = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(timeout);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;

@@ -393,13 +393,12 @@ namespace Connector.CryptoExchanges.HitBtc
                 }
             }
 
-            // A new worker is made on each Connect while the timer keeps its old Tick handlers, so
-            // repeated Connect calls add handlers.
             _worker = new BackgroundWorker();
             _worker.DoWork += Work;
             int interval = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;

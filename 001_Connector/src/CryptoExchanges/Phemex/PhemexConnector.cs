@@ -529,6 +529,7 @@ namespace Connector.CryptoExchanges.Phemex
             _dsTimer.Start();
             // The handler is attached after Start and on every Connect call, so repeated connects
             // add more Tick handlers to the same timer.
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;
