@@ -61,7 +61,7 @@ namespace Connector.CryptoExchanges.Commex.Services
         /// </summary>
         public async Task SubscribeToFutureOrderBookAsync(string symbol, Action<CommexOrderBook> handleOrderBook, Action<ResultInfo> handleResultSubscribe, CancellationToken token = default)
         {
-            _subscribedToFutureOrderBook = await _socketClient.SpotStreams.SubscribeToPartialOrderBookUpdatesAsync(symbol, 20, 100, data =>
+            _subscribedToFutureOrderBook = await _socketClient.FutureStreams.SubscribeToPartialOrderBookUpdatesAsync(symbol, 20, 100, data =>
             {
                 // The symbol is upper-cased so consumers can match it whatever case the stream
                 // uses. Decimal to double conversion can lose precision on long prices.
