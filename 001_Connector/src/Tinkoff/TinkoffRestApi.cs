@@ -122,9 +122,9 @@ namespace Connector.Tinkoff
                             Price = x.Price.Units + (x.Price.Nano / Math.Pow(10, 9)),
                             OrderId = x.Id,
                             Time = x.Date.ToDateTime(),
-                            Side = x.Type == OperationType.Buy ? TinkoffDirectionRalleTia.BUY : TinkoffDirectionRalleTia.SELL,
-                            Status = x.State == OperationState.Executed && x.QuantityDone == x.Quantity ? TinkoffOrderStatus.FILLED :
-                            x.State == OperationState.Canceled ? TinkoffOrderStatus.PARTIALLY_FILLED : TinkoffOrderStatus.REJECTED,
+                            Side = x.Type == OperationType.Buy ? TinkoffDirectionRalleTia.Buy : TinkoffDirectionRalleTia.Sell,
+                            Status = x.State == OperationState.Executed && x.QuantityDone == x.Quantity ? TinkoffOrderStatus.Filled :
+                            x.State == OperationState.Canceled ? TinkoffOrderStatus.PartiallyFilled : TinkoffOrderStatus.Rejected,
                             Trades = x.TradesInfo is null ? Array.Empty<TinkoffUserTrade>() : x.TradesInfo.Trades.Select(s => new TinkoffUserTrade()
                             {
                                 Price = s.Price.Units + (s.Price.Nano / Math.Pow(10, 9)),
@@ -161,7 +161,7 @@ namespace Connector.Tinkoff
                     Price = x.InitialSecurityPrice.Units + (x.InitialSecurityPrice.Nano / Math.Pow(10, 9)),
                     OrderId = x.OrderId,
                     Time = x.OrderDate.ToDateTime(),
-                    Side = x.Direction == OrderDirection.Buy ? TinkoffDirectionRalleTia.BUY : TinkoffDirectionRalleTia.SELL,
+                    Side = x.Direction == OrderDirection.Buy ? TinkoffDirectionRalleTia.Buy : TinkoffDirectionRalleTia.Sell,
                     Status = TinkoffHelper.GetOrderStatus(x.ExecutionReportStatus),
                     Trades = x.Stages.Select(a => new TinkoffUserTrade()
                     {
@@ -228,8 +228,8 @@ namespace Connector.Tinkoff
                 {
                     AccountId = accountId,
                     InstrumentId = instrumentUid,
-                    Direction = orderSide == TinkoffDirectionRalleTia.BUY ? OrderDirection.Buy : OrderDirection.Sell,
-                    OrderType = orderType == TinkoffOrderType.LIMIT ? global::Tinkoff.InvestApi.V1.OrderType.Limit : global::Tinkoff.InvestApi.V1.OrderType.Market,
+                    Direction = orderSide == TinkoffDirectionRalleTia.Buy ? OrderDirection.Buy : OrderDirection.Sell,
+                    OrderType = orderType == TinkoffOrderType.Limit ? global::Tinkoff.InvestApi.V1.OrderType.Limit : global::Tinkoff.InvestApi.V1.OrderType.Market,
                     Quantity = quantity,
                     Price = new()
                     {
@@ -302,7 +302,7 @@ namespace Connector.Tinkoff
                     Symbol = resp.Currency,
                     InstrumentUid = resp.InstrumentUid,
                     AveragePrice = resp.AveragePositionPrice.Units,
-                    Direction = resp.Direction == OrderDirection.Buy ? TinkoffDirectionRalleTia.BUY : TinkoffDirectionRalleTia.SELL,
+                    Direction = resp.Direction == OrderDirection.Buy ? TinkoffDirectionRalleTia.Buy : TinkoffDirectionRalleTia.Sell,
                     ExcecutedOrderPrice = resp.ExecutedOrderPrice.Units,
                     FilledQuantity = resp.LotsExecuted,
                     Quantity = resp.LotsRequested,

@@ -163,7 +163,7 @@ namespace Connector.Tinkoff
                         UserId = item.ClientOrderId,
                         Symbol = symbol.Symbol,
                         Time = item.Time,
-                        Operation = item.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = item.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     });
                 }
             }
@@ -189,7 +189,7 @@ namespace Connector.Tinkoff
                         UserId = item.ClientOrderId,
                         Symbol = GetSymbolByUid(item.IntrumentUid).Symbol,
                         Time = item.Time,
-                        Operation = item.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = item.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     });
                 }
             }
@@ -468,7 +468,7 @@ namespace Connector.Tinkoff
                         ClientCode = _accountId,
                         ClassCode = order.ClassCode,
                         Symbol = order.Symbol,
-                        Operation = order.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = order.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         Price = item.Price,
                         TradeId = item.TradeId,
                         OrderId = order.OrderId,
@@ -489,7 +489,7 @@ namespace Connector.Tinkoff
                         Symbol = order.Symbol,
                         Time = order.Time,
                         Status = TinkoffHelper.GetOrderStatusAlgo(order.Status),
-                        Operation = order.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = order.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         UserId = order.ClientOrderId
                     });
             }, token);
@@ -510,7 +510,7 @@ namespace Connector.Tinkoff
                         ClientCode = _accountId,
                         ClassCode = TinkoffDataTickersModel.Tickers[trade.Symbol].ClassCode,
                         Symbol = trade.Symbol,
-                        Operation = trade.OrderDirection == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = trade.OrderDirection == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         Price = item.Price
                     });
                 }

@@ -14,8 +14,6 @@ namespace Connector.Tinkoff.Helpers
         {
             switch (status)
             {
-                // A full fill maps to Filled; the algo layer then reads that as Active in
-                // GetOrderStatusAlgo.
                 case OrderExecutionReportStatus.ExecutionReportStatusFill:
                     return TinkoffOrderStatus.Filled;
                 case OrderExecutionReportStatus.ExecutionReportStatusRejected:
@@ -60,9 +58,8 @@ namespace Connector.Tinkoff.Helpers
         {
             switch (orderStatus)
             {
-                // A filled order is reported as Active, not as a finished state.
                 case TinkoffOrderStatus.Filled:
-                    return EnumOrderStatus.Active;
+                    return EnumOrderStatus.Performed;
                 case TinkoffOrderStatus.Canceled:
                     return EnumOrderStatus.Cancel;
                 case TinkoffOrderStatus.New:

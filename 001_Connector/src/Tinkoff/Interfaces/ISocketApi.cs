@@ -1,0 +1,6 @@
+namespace Connector.Tinkoff.Interfaces
+{
+    public interface ISocketApi
+    {
+    }
+}
