@@ -665,10 +665,9 @@ namespace Connector.Tinkoff
                     {
                         if (!paramOfTransaction.IsMarketOrder)
                         {
-                            // Quantity and price are converted with Convert.ToInt64, which rounds
-                            // to the nearest integer, halves to even. For example, 101.5 becomes
-                            // 102 and 102.5 becomes 102.
-                            item.Value.PlaceOrderAsync(paramOfTransaction.Symbol,numberGuid,paramOfTransaction.Operation==EnumOperation.Buy?TinkoffDirectionRalleTia.Buy:TinkoffDirectionRalleTia.Sell,TinkoffOrderType.Limit,Convert.ToInt64(paramOfTransaction.Quantity),Convert.ToInt64(paramOfTransaction.Price));
+                            // Quantity is converted with Convert.ToInt64, which rounds to the
+                            // nearest integer, halves to even.
+                            item.Value.PlaceOrderAsync(paramOfTransaction.Symbol,numberGuid,paramOfTransaction.Operation==EnumOperation.Buy?TinkoffDirectionRalleTia.Buy:TinkoffDirectionRalleTia.Sell,TinkoffOrderType.Limit,Convert.ToInt64(paramOfTransaction.Quantity),Convert.ToDecimal(paramOfTransaction.Price));
                         }
                         else
                         {

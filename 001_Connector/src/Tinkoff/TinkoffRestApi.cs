@@ -215,12 +215,12 @@ namespace Connector.Tinkoff
         }
 
         /// <summary>
-        /// Quantity is passed to the order request as given. Only the whole-unit part of the price
-        /// is sent. When price is null, Units is 0. Orders are day orders, so they expire at the
+        /// Quantity is passed to the order request as given. The price is sent as Units plus Nano.
+        /// When price is null, it is 0. Orders are day orders, so they expire at the
         /// end of the trading session.
         /// </summary>
         public async Task<TinkoffResultRequest<TinkoffOrderRalleTiaModel>> PlaceOrderAsync(string accountId, string instrumentUid,
-            TinkoffDirectionRalleTia orderSide, TinkoffOrderType orderType, long quantity, long? price = null, string? clientOrderId = null)
+            TinkoffDirectionRalleTia orderSide, TinkoffOrderType orderType, long quantity, decimal? price = null, string? clientOrderId = null)
         {
             try
             {
@@ -233,7 +233,8 @@ namespace Connector.Tinkoff
                     Quantity = quantity,
                     Price = new()
                     {
-                        Units = price.GetValueOrDefault()
+                        Units = (long)price.GetValueOrDefault(),
+                        Nano = (int)((price.GetValueOrDefault() - (long)price.GetValueOrDefault()) * 1000000000m)
                     },
                     TimeInForce = TimeInForceType.Day,
                     OrderId = clientOrderId

@@ -686,7 +686,7 @@ namespace Connector.Tinkoff
         /// Places an order for a ticker. An unknown symbol resolves to an empty UID, and the server
         /// is left to reject it. Failures are only reported as messages and are not thrown.
         /// </summary>
-        public async Task PlaceOrderAsync(string symbol, string clientOrderId, TinkoffDirectionRalleTia side, TinkoffOrderType orderType, long quantity, long? price = null)
+        public async Task PlaceOrderAsync(string symbol, string clientOrderId, TinkoffDirectionRalleTia side, TinkoffOrderType orderType, long quantity, decimal? price = null)
         {
             var response = await _restApi.PlaceOrderAsync
                 (_accountId,
@@ -699,7 +699,7 @@ namespace Connector.Tinkoff
 
             if (!response.IsSuccess)
             {
-                _queueMessage.PostMessage($"Alor: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} [{LanguageModel.GetString(LanguageBinanceKeys.ErrorSymbolNameKey)} {symbol}]: {response.TinkoffError?.Message}");
+                _queueMessage.PostMessage($"Tinkoff: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} [{LanguageModel.GetString(LanguageBinanceKeys.ErrorSymbolNameKey)} {symbol}]: {response.TinkoffError?.Message}");
             }
         }
 
@@ -710,7 +710,7 @@ namespace Connector.Tinkoff
 
             if (!response.IsSuccess)
             {
-                _queueMessage.PostMessage($"Alor: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} {orderId}]: {response.TinkoffError?.Message}");
+                _queueMessage.PostMessage($"Tinkoff: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} {orderId}]: {response.TinkoffError?.Message}");
             }
         }
         #endregion
