@@ -15,7 +15,6 @@ using Connector.Models;
 using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.Models.TimeFrameTransformModel;
-using BelbeNor.Properties;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
 using Deal = BelbeNor.Table.TableClass.Deal;
@@ -153,7 +152,7 @@ namespace Connector.Alor
                 {
                     var result = await _restService.GetCandlesAsync(avalibleInstrument.Symbol, exchange,
                         currentInterval, timeStart, timeEnd,
-                        token: token);
+                        ct: token);
 
                     // Candles with zero volume are dropped. Times are shifted by three hours,
                     // matching the shift applied to order, trade and position times below.
@@ -189,7 +188,7 @@ namespace Connector.Alor
             {
                 var result = await _restService.GetCandlesAsync(avalibleInstrument.Symbol, exchange,
                     currentInterval, timeStart, timeEnd,
-                    token: token);
+                    ct: token);
 
                 // Candles stamped at midnight are kept as they are, so day-level bars are not
                 // pushed into the following morning; all other candles get the three-hour shift.

@@ -243,7 +243,7 @@ public class AlorSocketAlgo
 					DateTrade = deal.Timestamp.AddHours(3),
 					ClassCode = deal.Board,
 					Symbol = deal.Symbol,
-					Operation = deal.Side == global::Alor.Net.Enums.AlorSide.Buy ? EnumOperation.Buy : EnumOperation.Sell
+					Operation = deal.Side == Enums.AlorDirection.Buy ? EnumOperation.Buy : EnumOperation.Sell
 				});
 			}, result =>
 			{
