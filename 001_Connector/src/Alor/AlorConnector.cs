@@ -37,7 +37,17 @@ public class AlorConnector : AbstractTerminal
 	private List<AvalibleInstrumentsModel> _deletedSymbols { get; set; }
 	private QueueMessage _queueMessage;
 	private BackgroundWorker _worker;
-	private System.Windows.Threading.DispatcherTimer _dsTimer;
+	private System.Windows.Threading.DispatcherTimer _dsTimer = new();
+
+	public AlorConnector()
+	{
+		NameUserAdapter = Connector.Enums.ExchangeName.Alor.ToString();
+		UserConSetting = CreateUserConSetting();
+		_queueMessage = new QueueMessage();
+		_addedSymbols = new List<AvalibleInstrumentsModel>();
+		_deletedSymbols = new List<AvalibleInstrumentsModel>();
+		BaseMon.OnChangeSymbols += BaseMon_OnChangeSymbols;
+	}
 
 	public override List<SettingUserCon> GetUserConSetting()
 	{
@@ -72,7 +82,7 @@ public class AlorConnector : AbstractTerminal
 				NameControl = "ConnectorMode",
 				IsListString = true,
 				ValueListString = Enum.GetValues<Connector.Enums.ConnectionType>().Select(x => x.ToString()).ToList(),
-				ValueString = "Публичный",
+				ValueString = Connector.Enums.ConnectionType.Public.ToString(),
 				IsChangeAfterConnect = false
 			},
 			new()
@@ -346,8 +356,8 @@ public class AlorConnector : AbstractTerminal
 					if(publicKey == null)
 						publicKey = $"TEST   {Guid.NewGuid()}";
 					
-					// Only the exact string "Private" turns on private mode; any other value,
-					// including the default "Публичный", acts as public.
+					// Only the exact string "Private" turns on private mode; any other value acts
+					// as public.
 					var jwtS = new JwtService(publicKey, secretKey, connectorMode == "Private");
 					_dictionaryConnectors.Add(Guid.NewGuid().ToString(), new AlorWrapper(new AlorRestAlgo(new RestService(jwtS),this, _queueMessage,connectorMode == "Private"), new AlorSocketAlgo(new SocketService(jwtS),this, _queueMessage,(bool)_isOrderBookConnect),connectorMode == "Private"));
 
@@ -376,8 +386,6 @@ public class AlorConnector : AbstractTerminal
 
 		var interval = 2000;
 
-		// _dsTimer is never created in this class and must be set before Connect runs, or this
-		// line throws.
 		_dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
 		_dsTimer.Start();
 		// The handler is added on each Connect, so repeated connects add one more handler per
@@ -595,7 +603,7 @@ public class AlorConnector : AbstractTerminal
 		return orderIdInEts;
 	}
 	
-	List<Glass> _glasses;
+	List<Glass> _glasses = new();
 	public void UpdateGlass(Glass glass)
 	{
 		// Deep is picked from the buy-side count only: up to 12 levels gives 10, 13–42 gives 20,

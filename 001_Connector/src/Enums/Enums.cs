@@ -22,7 +22,9 @@ namespace Connector.Enums
         Bitmex,
         Commex,
         Freedom,
-        Tinkoff
+        Tinkoff,
+        Alor,
+        Invia
     }
 
     /// <summary>
