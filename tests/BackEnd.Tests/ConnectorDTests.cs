@@ -1,3 +1,6 @@
+using Alor.Net.Enums;
+using Alor.Net.Objects.Models.Rest;
+using Connector.Alor.Services;
 using Connector.Tinkoff;
 using Connector.Tinkoff.Enums;
 using Xunit;
@@ -6,6 +9,25 @@ namespace BackEnd.Tests
 {
     public class ConnectorDTests
     {
+        [Fact]
+        public async Task Alor_RefreshesTheJwtThenPlacesAndCancelsALimitOrder()
+        {
+            var jwt = new JwtService("alor-refresh-token", "D39004", true);
+            for (int i = 0; i < 50 && string.IsNullOrEmpty(jwt.GetJwtToken()); i++)
+                await Task.Delay(100);
+            var rest = new RestService(jwt);
+
+            string clientId = Guid.NewGuid().ToString();
+            var placed = await rest.PlaceOrderAsync("SBER", "TQBR", AlorSide.Buy, AlorOrderType.Limit, 3, AlorTimeInForce.goodtillcancelled, 250.5m, clientId);
+            Assert.True(placed.IsSuccess, placed.Message);
+            var order = (await rest.GetOrdersAsync(AlorExchange.MOEX)).Data.Single(x => x.ClientOrderId == clientId);
+            Assert.Equal(AlorOrderStatus.Working, order.Status);
+            Assert.Equal(250.5, order.Price);
+
+            Assert.True((await rest.CancelOrderAsync(AlorExchange.MOEX, long.Parse(order.OrderId))).IsSuccess);
+            Assert.Equal(AlorOrderStatus.Canceled, (await rest.GetOrdersAsync(AlorExchange.MOEX)).Data.Single(x => x.ClientOrderId == clientId).Status);
+        }
+
         [Fact]
         public async Task Tinkoff_PlacesALimitOrderAtAFractionalPriceAndCancelsIt()
         {
