@@ -175,7 +175,26 @@ namespace Connector.Tinkoff
                     NameControl = "ConnectorMode",
                     IsListString = true,
                     ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x => x.ToString())),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
+                    IsChangeAfterConnect = false
+                },
+                new()
+                {
+                    Description = LanguageModel.GetString(LanguageTerminalKeys.TypeAccountDescriptionKey),
+                    NameParam = LanguageModel.GetString(LanguageTerminalKeys.TypeAccountKey),
+                    NameControl = "TypeAccount",
+                    IsListString = true,
+                    ValueListString = new() { CryptoMarketType.Spot.ToString(), CryptoMarketType.Futures.ToString(), CryptoMarketType.Option.ToString() },
+                    ValueString = CryptoMarketType.Spot.ToString(),
+                    IsChangeAfterConnect = false
+                },
+                new()
+                {
+                    Description = LanguageModel.GetString(LanguageTerminalKeys.IsGetOrderBookKey),
+                    NameParam = LanguageModel.GetString(LanguageTerminalKeys.IsGetOrderBookKey),
+                    NameControl = "IsOrderBook",
+                    IsBool = true,
+                    ValueBool = false,
                     IsChangeAfterConnect = false
                 }
             };

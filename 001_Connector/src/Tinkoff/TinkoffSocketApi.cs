@@ -541,7 +541,7 @@ namespace Connector.Tinkoff
                         FuturesMoney = item.Position.Futures.Select(x => new TinkoffFuturesMoney() { Available = x.Balance, Blocked = x.Blocked, InstrumentUid = x.InstrumentUid }),
                         SecuritiesMoney = item.Position.Securities.Select(x => new TinkoffSecuritiesMoney() { Available = x.Balance, Blocked = x.Blocked, InstrumentUid = x.InstrumentUid }),
                         OptionsMoney = item.Position.Options.Select(x => new TinkoffOptionsMoney() { Available = x.Balance, Blocked = x.Blocked, InstrumentUid = x.InstrumentUid }),
-                        PositionMoney = item.Position.Futures.Select(x => new TinkoffPositionMoney() { Available = x.Balance, Blocked = x.Blocked })
+                        PositionMoney = item.Position.Money.Select(x => new TinkoffPositionMoney() { Available = (double)(decimal)x.AvailableValue, Blocked = (double)(decimal)x.BlockedValue })
 
                     });
                 }

@@ -214,18 +214,16 @@ namespace Connector.Tinkoff
             var realEndTime = dateEnd;
             var candles = new Candles();
 
-            // The loop is bounded only by the break conditions below: cancellation, or the chunk
-            // end reaching dateEnd.
+            // The loop ends on cancellation, a start at or past dateEnd, or the chunk end
+            // reaching dateEnd.
             for (int i = 0; i < int.MaxValue; i++)
             {
-                if (avalibleInstruments.IsCancelLoad)
+                if (avalibleInstruments.IsCancelLoad || stTime >= dateEnd)
                 {
                     break;
                 }
 
-                // A weekend start skips a whole chunk without a request. Because the clamp to
-                // dateEnd below is bypassed, edTime can run past dateEnd, and then the equality
-                // test that ends the loop never matches.
+                // A weekend start skips a whole chunk without a request.
                 if (stTime.DayOfWeek == DayOfWeek.Saturday || stTime.DayOfWeek == DayOfWeek.Sunday)
                 {
                     edTime = edTime.AddDays(TinkoffHelper.GetMaxDaysRequestCandle(currentInterval));
