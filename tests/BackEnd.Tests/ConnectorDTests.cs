@@ -3,6 +3,8 @@ using Alor.Net.Objects.Models.Rest;
 using Connector.Alor.Services;
 using Connector.Tinkoff;
 using Connector.Tinkoff.Enums;
+using Connector.Tinkoff.Helpers;
+using BelbeNor;
 using Xunit;
 
 namespace BackEnd.Tests
@@ -43,6 +45,13 @@ namespace BackEnd.Tests
 
             Assert.True((await rest.CancelOrderAsync(accountId, order.OrderId)).IsSuccess);
             Assert.Empty(await rest.GetOpenOrdersAsync());
+        }
+
+        [Fact]
+        public void Tinkoff_FilledOrderIsPerformedNotActive()
+        {
+            Assert.Equal(EnumOrderStatus.Performed, TinkoffHelper.GetOrderStatusAlgo(Tinkoff.InvestApi.V1.OrderExecutionReportStatus.ExecutionReportStatusFill.GetOrderStatus()));
+            Assert.Equal(EnumOrderStatus.Pending, TinkoffOrderStatus.PartiallyFilled.GetOrderStatusAlgo());
         }
     }
 }
