@@ -163,7 +163,7 @@ namespace Connector.Tinkoff
                         UserId = item.ClientOrderId,
                         Symbol = symbol.Symbol,
                         Time = item.Time,
-                        Operation = item.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = item.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     });
                 }
             }
@@ -189,7 +189,7 @@ namespace Connector.Tinkoff
                         UserId = item.ClientOrderId,
                         Symbol = GetSymbolByUid(item.IntrumentUid).Symbol,
                         Time = item.Time,
-                        Operation = item.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = item.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     });
                 }
             }
@@ -214,18 +214,16 @@ namespace Connector.Tinkoff
             var realEndTime = dateEnd;
             var candles = new Candles();
 
-            // The loop is bounded only by the break conditions below: cancellation, or the chunk
-            // end reaching dateEnd.
+            // The loop ends on cancellation, a start at or past dateEnd, or the chunk end
+            // reaching dateEnd.
             for (int i = 0; i < int.MaxValue; i++)
             {
-                if (avalibleInstruments.IsCancelLoad)
+                if (avalibleInstruments.IsCancelLoad || stTime >= dateEnd)
                 {
                     break;
                 }
 
-                // A weekend start skips a whole chunk without a request. Because the clamp to
-                // dateEnd below is bypassed, edTime can run past dateEnd, and then the equality
-                // test that ends the loop never matches.
+                // A weekend start skips a whole chunk without a request.
                 if (stTime.DayOfWeek == DayOfWeek.Saturday || stTime.DayOfWeek == DayOfWeek.Sunday)
                 {
                     edTime = edTime.AddDays(TinkoffHelper.GetMaxDaysRequestCandle(currentInterval));
@@ -468,7 +466,7 @@ namespace Connector.Tinkoff
                         ClientCode = _accountId,
                         ClassCode = order.ClassCode,
                         Symbol = order.Symbol,
-                        Operation = order.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = order.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         Price = item.Price,
                         TradeId = item.TradeId,
                         OrderId = order.OrderId,
@@ -489,7 +487,7 @@ namespace Connector.Tinkoff
                         Symbol = order.Symbol,
                         Time = order.Time,
                         Status = TinkoffHelper.GetOrderStatusAlgo(order.Status),
-                        Operation = order.Side == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = order.Side == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         UserId = order.ClientOrderId
                     });
             }, token);
@@ -510,7 +508,7 @@ namespace Connector.Tinkoff
                         ClientCode = _accountId,
                         ClassCode = TinkoffDataTickersModel.Tickers[trade.Symbol].ClassCode,
                         Symbol = trade.Symbol,
-                        Operation = trade.OrderDirection == TinkoffDirectionOrder.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = trade.OrderDirection == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         Price = item.Price
                     });
                 }
@@ -686,7 +684,7 @@ namespace Connector.Tinkoff
         /// Places an order for a ticker. An unknown symbol resolves to an empty UID, and the server
         /// is left to reject it. Failures are only reported as messages and are not thrown.
         /// </summary>
-        public async Task PlaceOrderAsync(string symbol, string clientOrderId, TinkoffDirectionRalleTia side, TinkoffOrderType orderType, long quantity, long? price = null)
+        public async Task PlaceOrderAsync(string symbol, string clientOrderId, TinkoffDirectionRalleTia side, TinkoffOrderType orderType, long quantity, decimal? price = null)
         {
             var response = await _restApi.PlaceOrderAsync
                 (_accountId,
@@ -699,7 +697,7 @@ namespace Connector.Tinkoff
 
             if (!response.IsSuccess)
             {
-                _queueMessage.PostMessage($"Alor: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} [{LanguageModel.GetString(LanguageBinanceKeys.ErrorSymbolNameKey)} {symbol}]: {response.TinkoffError?.Message}");
+                _queueMessage.PostMessage($"Tinkoff: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} [{LanguageModel.GetString(LanguageBinanceKeys.ErrorSymbolNameKey)} {symbol}]: {response.TinkoffError?.Message}");
             }
         }
 
@@ -710,7 +708,7 @@ namespace Connector.Tinkoff
 
             if (!response.IsSuccess)
             {
-                _queueMessage.PostMessage($"Alor: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} {orderId}]: {response.TinkoffError?.Message}");
+                _queueMessage.PostMessage($"Tinkoff: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)} {orderId}]: {response.TinkoffError?.Message}");
             }
         }
         #endregion
