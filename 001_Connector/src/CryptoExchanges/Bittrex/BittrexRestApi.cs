@@ -9,7 +9,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
-using System.Reflection.PortableExecutable;
 using Bittrex.Net.Enums;
 using BelbeNor.Models.TimeFrameTransformModel;
 using Connector.Models;

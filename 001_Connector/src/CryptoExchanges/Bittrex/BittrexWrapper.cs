@@ -5,6 +5,7 @@ using CryptoCon.Bittrex.Enums;
 using CryptoCon.Bittrex.Models;
 using BelbeNor;
 using BelbeNor.Table.TableClass;
+using BelbeNor.Table;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -306,7 +307,7 @@ namespace Connector.CryptoExchanges.Bittrex
                             TradeNum = -1,
                             ClassCode = SPOT,
                         };
-                        _abstractTerminal.QueueTicks.Equals(trade);
+                        _abstractTerminal.QueueTicks.Enqueue(trade);
                     }
                 });
                 bittrexSocket.BufferStreamTrade[symbol.ShortName].LinkTo(tradeUpdate);
