@@ -37,7 +37,7 @@ public class BittrexConnector : AbstractTerminal
     /// <summary>
     ///     Очередь сообщений на печать в лог
     /// </summary>
-    private QueueMessage _queueMessage;
+    private QueueMessage _queueMessage = new QueueMessage();
 
     private bool unSubscribe;
 
@@ -320,12 +320,12 @@ public class BittrexConnector : AbstractTerminal
         woker.DoWork += Work;
         var s = Convert.ToInt32(2000);
 
-        // The timer is reused across reconnects, but Tick is subscribed again on every Connect, so
-        // repeated connects add handlers. The worker's IsBusy check keeps the runs from
-        // overlapping.
+        // The timer is reused across reconnects; Tick is unsubscribed first so a reconnect keeps one
+        // handler. The worker's IsBusy check keeps the runs from overlapping.
         _dsTimer ??= new DispatcherTimer();
         _dsTimer.Interval = TimeSpan.FromMilliseconds(s);
         _dsTimer.Start(); //start timer
+        _dsTimer.Tick -= _dsTimer_Tick;
         _dsTimer.Tick += _dsTimer_Tick;
         return true;
     }
