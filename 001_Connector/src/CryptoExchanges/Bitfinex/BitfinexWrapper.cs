@@ -707,11 +707,11 @@ namespace Connector.CryptoExchanges.Bitfinex
         {
             if (SymbolType(symbol) == SPOT)
             {
-                await bitfinexRestApi.PlaceOrderAsync(symbol: symbol, orderSide: orderside, orderType: orderType, quantityInCurrency: quantity, clientId: clientId, limitPrice: price, postOnly: postOnly);
+                await bitfinexRestApi.PlaceOrderAsync(symbol: symbol, orderside: orderside, orderType: orderType, quantity: quantity, clientId: clientId, price: price, postOnly: postOnly);
             }
             else if (SymbolType(symbol) == FUTURES)
             {
-                await bitfinexRestApi.PlaceOrderAsync(symbol: symbol, orderSide: orderside, orderType: orderType, quantityInCurrency: quantity, clientId: clientId, limitPrice: price, leverage: leverage, postOnly: postOnly);
+                await bitfinexRestApi.PlaceOrderAsync(symbol: symbol, orderside: orderside, orderType: orderType, quantity: quantity, clientId: clientId, price: price, leverage: leverage, postOnly: postOnly);
             }
         }
 

@@ -184,8 +184,8 @@ public class GateioWrapper
         symbols.AddRange(tickersUsdt.Select(x => x.Symbol));
 
         CheckFutureDelistingSymbols(avalibleInstrumentsModels, symbols);
-        // Appends to the shared static list without clearing it, so calling this again adds
-        // duplicates. Find then returns the first, oldest entry.
+        // Each refresh replaces the shared static list, so Find returns the latest entry.
+        GateioConnector.futureTickers.Clear();
         GateioConnector.futureTickers.AddRange(tickersBtc);
         GateioConnector.futureTickers.AddRange(tickersUsdt);
 

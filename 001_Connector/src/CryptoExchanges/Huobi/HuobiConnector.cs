@@ -593,7 +593,7 @@ namespace Connector.CryptoExchanges.Huobi
 						#region Снимаем заявку
 						// Cancellation needs a numeric order number; Convert.ToInt64 throws if
 						// OrderNumberForKill is not numeric.
-						dataCon.Value.CancelOrderAsynс(AvalibleInstruments, paramOfTransaction.Symbol, Convert.ToInt64(paramOfTransaction.OrderNumberForKill));
+						dataCon.Value.CancelOrderAsync(AvalibleInstruments, paramOfTransaction.Symbol, Convert.ToInt64(paramOfTransaction.OrderNumberForKill));
 						#endregion
 					}
 				}

@@ -1127,7 +1127,7 @@ namespace Connector.CryptoExchanges.Huobi
 			}
 		}
 
-		public async Task CancelOrderAsynс(List<AvalibleInstrumentsModel> avalibleInstruments, string symbol, long orderId)
+		public async Task CancelOrderAsync(List<AvalibleInstrumentsModel> avalibleInstruments, string symbol, long orderId)
 		{
 			string resymbol = "";
 			if (_typeMarket.Equals(TypeMarket.Swap) || _typeMarket.Equals(TypeMarket.Futures))

@@ -319,10 +319,8 @@ namespace Connector.CryptoExchanges.Mexc
 
                 if (tasksPrivateReconnected.Any())
                 {
-                    // Only tasks1 is waited on here, and it is never filled. The reconnect and
-                    // keep-alive tasks in tasksPrivateReconnected are not awaited before the list
-                    // is dropped, so this tick does not block on them.
-                    Task.WaitAll(tasks1.ToArray());
+                    // The reconnect and keep-alive tasks are awaited before the list is dropped.
+                    Task.WaitAll(tasksPrivateReconnected.ToArray());
                     tasksPrivateReconnected = new List<Task>();
                 }
 
@@ -841,11 +839,10 @@ namespace Connector.CryptoExchanges.Mexc
                     // reach this return value.
                     var id = Guid.NewGuid().ToString().Replace("-", "");
 
-                    // Post-only limit orders match neither branch here, so nothing is sent for
-                    // them, but an ID is still returned.
-                    if (!paramOfTransaction.IsMarketOrder && !paramOfTransaction.IsPostOnly)
+                    // Post-only limit orders go as the exchange's maker-only limit type.
+                    if (!paramOfTransaction.IsMarketOrder)
                     {
-                        con.Value.PlaceOrderAsync(paramOfTransaction.Symbol, paramOfTransaction.Operation, global::Mexc.Mexc.Net.Enums.MexcOrderType.Limit,
+                        con.Value.PlaceOrderAsync(paramOfTransaction.Symbol, paramOfTransaction.Operation, paramOfTransaction.IsPostOnly ? global::Mexc.Mexc.Net.Enums.MexcOrderType.LimitMaker : global::Mexc.Mexc.Net.Enums.MexcOrderType.Limit,
                             Convert.ToDecimal(paramOfTransaction.Quantity), Convert.ToDecimal(paramOfTransaction.Price), id);
                     }
 
