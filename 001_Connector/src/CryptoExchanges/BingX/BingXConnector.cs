@@ -74,10 +74,10 @@ namespace Connector.CryptoExchanges.BingX
 
             // The connector's default public socket is created without order-book subscription.
             // Work recreates it with the chosen order-book setting after a disconnect.
+            _queueMessage = new QueueMessage();
             _bingXSocket = new BingXSocket(new SocketPublicService(), _queueMessage, this, false);
             _bingXRest = new BingXRest(new RestPublicService());
             _dictionaryConnectors = new Dictionary<string, BingXWrapper>();
-            _queueMessage = new QueueMessage();
             BaseMon.OnChangeSymbols += BaseMon_OnChangeSymbols;
         }
 
@@ -416,12 +416,12 @@ namespace Connector.CryptoExchanges.BingX
                 }
             }
             // A new worker is created on each Connect. The Tick handler is attached after Start.
-            // Each Connect call attaches one more handler to the same timer.
             _worker = new BackgroundWorker();
             _worker.DoWork += Work;
             var interval = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
             return true;
         }

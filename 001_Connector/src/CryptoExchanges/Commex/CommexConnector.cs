@@ -87,6 +87,7 @@ namespace Connector.CryptoExchanges.Commex
             IsSupplyData = true;
 
 
+            _queueMessage = new QueueMessage();
             _commexSocket = new CommexSocket(new SocketPublicService(), _queueMessage, this, false);
 
             _commexRest = new CommexRest(new RestPublicService());
@@ -449,6 +450,7 @@ namespace Connector.CryptoExchanges.Commex
 
             _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
             #endregion
 

@@ -69,6 +69,7 @@ namespace Connector.CryptoExchanges.HitBtc
 
             IsSupplyData = true; // требуется подкачка данных 
 
+            _queueMessage = new QueueMessage();
             _HitBtcSocket = new HitBtcSocket(new Services.SocketPublicService(), _queueMessage, this);
             _HitBtcRest = new HitBtcRest(new Services.RestPublicService());
             _dictionaryConnectors = new Dictionary<string, HitBtcWrapper>();
@@ -392,13 +393,12 @@ namespace Connector.CryptoExchanges.HitBtc
                 }
             }
 
-            // A new worker is made on each Connect while the timer keeps its old Tick handlers, so
-            // repeated Connect calls add handlers.
             _worker = new BackgroundWorker();
             _worker.DoWork += Work;
             int interval = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;
