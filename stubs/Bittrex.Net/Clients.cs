@@ -116,8 +116,8 @@ namespace Bittrex.Net.Interfaces.Clients.SpotApi
                 return new BittrexOrderBook
                 {
                     Sequence = b.Sequence,
-                    Bid = b.Bids.Select(l => new BittrexOrderBookEntry { Price = l.Price, Quantity = l.Quantity }).ToList(),
-                    Ask = b.Asks.Select(l => new BittrexOrderBookEntry { Price = l.Price, Quantity = l.Quantity }).ToList()
+                    Bids = b.Bids.Select(l => new BittrexOrderBookEntry { Price = l.Price, Quantity = l.Quantity }).ToList(),
+                    Asks = b.Asks.Select(l => new BittrexOrderBookEntry { Price = l.Price, Quantity = l.Quantity }).ToList()
                 };
             });
 

@@ -73,8 +73,8 @@ namespace Bittrex.Net.Objects.Models
     public class BittrexOrderBook
     {
         public long Sequence { get; set; }
-        public IEnumerable<BittrexOrderBookEntry> Bid { get; set; }
-        public IEnumerable<BittrexOrderBookEntry> Ask { get; set; }
+        public IEnumerable<BittrexOrderBookEntry> Bids { get; set; } = new List<BittrexOrderBookEntry>();
+        public IEnumerable<BittrexOrderBookEntry> Asks { get; set; } = new List<BittrexOrderBookEntry>();
     }
 
     public class BittrexSymbol

@@ -175,7 +175,26 @@ namespace Connector.Tinkoff
                     NameControl = "ConnectorMode",
                     IsListString = true,
                     ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x => x.ToString())),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
+                    IsChangeAfterConnect = false
+                },
+                new()
+                {
+                    Description = LanguageModel.GetString(LanguageTerminalKeys.TypeAccountDescriptionKey),
+                    NameParam = LanguageModel.GetString(LanguageTerminalKeys.TypeAccountKey),
+                    NameControl = "TypeAccount",
+                    IsListString = true,
+                    ValueListString = new() { CryptoMarketType.Spot.ToString(), CryptoMarketType.Futures.ToString(), CryptoMarketType.Option.ToString() },
+                    ValueString = CryptoMarketType.Spot.ToString(),
+                    IsChangeAfterConnect = false
+                },
+                new()
+                {
+                    Description = LanguageModel.GetString(LanguageTerminalKeys.IsGetOrderBookKey),
+                    NameParam = LanguageModel.GetString(LanguageTerminalKeys.IsGetOrderBookKey),
+                    NameControl = "IsOrderBook",
+                    IsBool = true,
+                    ValueBool = false,
                     IsChangeAfterConnect = false
                 }
             };
@@ -665,10 +684,9 @@ namespace Connector.Tinkoff
                     {
                         if (!paramOfTransaction.IsMarketOrder)
                         {
-                            // Quantity and price are converted with Convert.ToInt64, which rounds
-                            // to the nearest integer, halves to even. For example, 101.5 becomes
-                            // 102 and 102.5 becomes 102.
-                            item.Value.PlaceOrderAsync(paramOfTransaction.Symbol,numberGuid,paramOfTransaction.Operation==EnumOperation.Buy?TinkoffDirectionRalleTia.Buy:TinkoffDirectionRalleTia.Sell,TinkoffOrderType.Limit,Convert.ToInt64(paramOfTransaction.Quantity),Convert.ToInt64(paramOfTransaction.Price));
+                            // Quantity is converted with Convert.ToInt64, which rounds to the
+                            // nearest integer, halves to even.
+                            item.Value.PlaceOrderAsync(paramOfTransaction.Symbol,numberGuid,paramOfTransaction.Operation==EnumOperation.Buy?TinkoffDirectionRalleTia.Buy:TinkoffDirectionRalleTia.Sell,TinkoffOrderType.Limit,Convert.ToInt64(paramOfTransaction.Quantity),Convert.ToDecimal(paramOfTransaction.Price));
                         }
                         else
                         {

@@ -1,0 +1,57 @@
+using Alor.Net.Enums;
+using Alor.Net.Objects.Models.Rest;
+using Connector.Alor.Services;
+using Connector.Tinkoff;
+using Connector.Tinkoff.Enums;
+using Connector.Tinkoff.Helpers;
+using BelbeNor;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    public class ConnectorDTests
+    {
+        [Fact]
+        public async Task Alor_RefreshesTheJwtThenPlacesAndCancelsALimitOrder()
+        {
+            var jwt = new JwtService("alor-refresh-token", "D39004", true);
+            for (int i = 0; i < 50 && string.IsNullOrEmpty(jwt.GetJwtToken()); i++)
+                await Task.Delay(100);
+            var rest = new RestService(jwt);
+
+            string clientId = Guid.NewGuid().ToString();
+            var placed = await rest.PlaceOrderAsync("SBER", "TQBR", AlorSide.Buy, AlorOrderType.Limit, 3, AlorTimeInForce.goodtillcancelled, 250.5m, clientId);
+            Assert.True(placed.IsSuccess, placed.Message);
+            var order = (await rest.GetOrdersAsync(AlorExchange.MOEX)).Data.Single(x => x.ClientOrderId == clientId);
+            Assert.Equal(AlorOrderStatus.Working, order.Status);
+            Assert.Equal(250.5, order.Price);
+
+            Assert.True((await rest.CancelOrderAsync(AlorExchange.MOEX, long.Parse(order.OrderId))).IsSuccess);
+            Assert.Equal(AlorOrderStatus.Canceled, (await rest.GetOrdersAsync(AlorExchange.MOEX)).Data.Single(x => x.ClientOrderId == clientId).Status);
+        }
+
+        [Fact]
+        public async Task Tinkoff_PlacesALimitOrderAtAFractionalPriceAndCancelsIt()
+        {
+            var rest = new TinkoffRestApi("pconD-token");
+            string accountId = await rest.GetAccountId();
+            var sber = (await rest.GetShares()).First(x => x.Symbol == "SBER");
+
+            var placed = await rest.PlaceOrderAsync(accountId, sber.InstrumentUid, TinkoffDirectionRalleTia.Buy, TinkoffOrderType.Limit, 2, 1.37m, Guid.NewGuid().ToString());
+            Assert.True(placed.IsSuccess, placed.TinkoffError?.Message);
+            var order = Assert.Single(await rest.GetOpenOrdersAsync());
+            Assert.Equal(1.37, order.Price, 6);
+            Assert.Equal(TinkoffDirectionRalleTia.Buy, order.Side);
+
+            Assert.True((await rest.CancelOrderAsync(accountId, order.OrderId)).IsSuccess);
+            Assert.Empty(await rest.GetOpenOrdersAsync());
+        }
+
+        [Fact]
+        public void Tinkoff_FilledOrderIsPerformedNotActive()
+        {
+            Assert.Equal(EnumOrderStatus.Performed, TinkoffHelper.GetOrderStatusAlgo(Tinkoff.InvestApi.V1.OrderExecutionReportStatus.ExecutionReportStatusFill.GetOrderStatus()));
+            Assert.Equal(EnumOrderStatus.Pending, TinkoffOrderStatus.PartiallyFilled.GetOrderStatusAlgo());
+        }
+    }
+}
