@@ -3,7 +3,6 @@
 using System.Collections.Concurrent;
 using Connector.CryptoExchanges.Binance.SnapShotOrderBook;
 using Connector.Enums;
-using Connector.Settings;
 using CryptoCon.Binance.Enums;
 using PRIVALIN.Resources;
 using BelbeNor;
@@ -11,7 +10,6 @@ using BelbeNor.Table;
 using BelbeNor.Models;
 using BelbeNor.Terminals;
 using BelbeNor.UserConnector;
-using ETS.Command;
 using BelbeNor.Table.TableClass;
 using Adapter.Model;
 using System;
@@ -29,9 +27,9 @@ namespace Connector.CryptoExchanges.Binance;
 
 public class BinanceConnector : Adapter.AbstractTerminal
 {
-    private QueueMessage _queueMessage;
+    private QueueMessage _queueMessage = new();
 
-    private BinanceOrderBook _snapShotOrderBook;
+    private BinanceOrderBook _snapShotOrderBook = new();
     public bool SendMes = false;
     private bool unSubscribe = false;
     public string Error;
@@ -204,8 +202,8 @@ public class BinanceConnector : Adapter.AbstractTerminal
                                 ? $"{ticker.BaseActive} ({TypeMarket.Spot})"
                                 : ticker.ClassCode == $"{NameUserAdapter} ({TypeMarket.Futures})"
                                     ? $"{ticker.BaseActive} ({TypeMarket.Futures})"
-                                    : ticker.ClassCode == $"{NameUserAdapter} ({TypeMarket.CoinMFutures})"
-                                        ? $"{ticker.BaseActive} ({TypeMarket.CoinMFutures})"
+                                    : ticker.ClassCode == $"{NameUserAdapter} ({TypeMarket.CoinM})"
+                                        ? $"{ticker.BaseActive} ({TypeMarket.CoinM})"
                                         : $"{ticker.BaseActive} ({TypeMarket.Margin})",
                             true);
             }
@@ -305,7 +303,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                         }
                         else if (typeAccount == CryptoMarketType.CoinM.ToString())
                         {
-                            market = TypeMarket.CoinMFutures;
+                            market = TypeMarket.CoinM;
                         }
 
                         // The connector record is the dictionary key; TransactionOrder later finds
@@ -345,6 +343,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
         _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
         _dsTimer.Start();
 
+        _dsTimer.Tick -= _dsTimer_Tick;
         _dsTimer.Tick += _dsTimer_Tick;
 
         return true;
@@ -688,7 +687,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                             // Post-only limit orders use GoodTillCrossing on USDT and
                             // coin-margined futures; on margin and spot they go out as StopLimit
                             // with GoodTillCanceled.
-                            if (connector.Key.Market == TypeMarket.Futures || connector.Key.Market == TypeMarket.CoinMFutures)
+                            if (connector.Key.Market == TypeMarket.Futures || connector.Key.Market == TypeMarket.CoinM)
                             {
                                 connector.Value.PlaceOrderAsync(paramOfTransaction.Symbol,
                                     paramOfTransaction.Operation == EnumOperation.Sell ? global::Binance.Net.Enums.OrderSide.Sell : global::Binance.Net.Enums.OrderSide.Buy,
