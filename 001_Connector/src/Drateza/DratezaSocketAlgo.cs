@@ -5,13 +5,11 @@ namespace Connector.Drateza;
 using Adapter;
 
 using Connector.Drateza.Enums;
-using Connector.Drateza.Extensions;
 using Connector.Drateza.Interfaces;
 using Connector.Drateza.Models;
-using Connector.Drateza.Services.Impros;
 
 using global::Drateza.Net;
-using global::Drateza.Net.Enums;
+using global::Invia.Net.Enums;
 using global::Drateza.Net.Objects.Models.Rest;
 
 using BelbeNor;
@@ -29,7 +27,7 @@ using System.Threading.Tasks;
 /// into a terminal table row and enqueues it or passes it to the terminal, and the connection
 /// events set the lost and restored flags shown below.
 /// </summary>
-public class DratezaSocketAlgo
+public class InviaSocketAlgo
 {
     /// <summary>
     /// Events are attached in the constructor and never detached, so a socket service that outlives
@@ -42,7 +40,7 @@ public class DratezaSocketAlgo
     /// <summary>
     /// Created in the constructor but never read or written anywhere else in this class.
     /// </summary>
-    private Queue<DratezaStatusModel> _queueStatuses;
+    private Queue<InviaStatusModel> _queueStatuses;
 
     private bool _isOrderBookConnect;
 
@@ -60,13 +58,13 @@ public class DratezaSocketAlgo
     /// isOrderBookConnect is only a default: SubscribeToPublicAsync and UnsubscribeFromPublicAsync
     /// overwrite it with their own argument.
     /// </summary>
-    public DratezaSocketAlgo(ISocketService socketService, AbstractTerminal abstractTerminal, QueueMessage queueMessage, bool isOrderBookConnect = false)
+    public InviaSocketAlgo(ISocketService socketService, AbstractTerminal abstractTerminal, QueueMessage queueMessage, bool isOrderBookConnect = false)
     {
         _socketService = socketService;
         _abstractTerminal = abstractTerminal;
         _queueMessage = queueMessage;
         _isOrderBookConnect = isOrderBookConnect;
-        _queueStatuses = new Queue<DratezaStatusModel>();
+        _queueStatuses = new Queue<InviaStatusModel>();
 
         _socketService.LostTradeConnection += LostPublicConnection;
         _socketService.RestoredTradeConnection += RestoredPublicConnection;
@@ -200,9 +198,9 @@ public class DratezaSocketAlgo
     {
         // Orders in Placed, Filled, Cancelled or PartiallyFilled are forwarded to the terminal.
         // Any other status is dropped.
-        await _socketService.SubscribeToUserOrdersAsync(DratezaExchange.Default, false, ((userOrder) =>
+        await _socketService.SubscribeToUserOrdersAsync(InviaExchange.Default, false, ((userOrder) =>
         {
-            if (userOrder.Status == DratezaOrderStatus.Placed)
+            if (userOrder.Status == InviaOrderStatus.New)
             {
                 // The token goes into Account and the account goes into ClientCode. The same
                 // mapping is used in every user row below.
@@ -219,18 +217,18 @@ public class DratezaSocketAlgo
                     Symbol = userOrder.Symbol,
                     ClassCode = userOrder.Board,
                     Quantity = userOrder.Quantity,
-                    Operation = userOrder.Side == DratezaSide.Buy ? EnumOperation.Buy : EnumOperation.Sell
+                    Operation = userOrder.Side == InviaSide.Buy ? EnumOperation.Buy : EnumOperation.Sell
                 });
                 return;
             }
 
             // For a fully filled order QuantityRemaining comes from the service as it stands, so
             // the terminal receives whatever remaining quantity the service reports.
-            if (userOrder.Status is DratezaOrderStatus.Filled or DratezaOrderStatus.Cancelled)
+            if (userOrder.Status is InviaOrderStatus.Filled or InviaOrderStatus.Cancelled)
             {
                 _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                 {
-                    Status = userOrder.Status == DratezaOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Cancel,
+                    Status = userOrder.Status == InviaOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Cancel,
                     Account = _socketService.GetToken(),
                     ClientCode = _socketService.GetAccount(),
                     UserId = userOrder.ClientOrderId ?? string.Empty,
@@ -241,25 +239,25 @@ public class DratezaSocketAlgo
                     QuantityRemaining = userOrder.QuantityRemaining,
                     Price = userOrder.Price,
                     Quantity = userOrder.Quantity,
-                    Operation = userOrder.Side == DratezaSide.Buy ? EnumOperation.Buy : EnumOperation.Sell
+                    Operation = userOrder.Side == InviaSide.Buy ? EnumOperation.Buy : EnumOperation.Sell
                 });
                 return;
             }
 
-            // A partially filled order is passed on with status Rejected. The null ClientOrderId
+            // A partially filled order is passed on with status PartMatched. The null ClientOrderId
             // is not replaced here, unlike the branches above.
-            if (userOrder.Status == DratezaOrderStatus.PartiallyFilled)
+            if (userOrder.Status == InviaOrderStatus.PartiallyFilled)
             {
                 _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                 {
-                    Status = EnumOrderStatus.Rejected,
+                    Status = EnumOrderStatus.PartMatched,
                     Account = _socketService.GetToken(),
                     ClientCode = _socketService.GetAccount(),
                     Quantity = userOrder.Quantity,
                     UserId = userOrder.ClientOrderId,
                     QuantityRemaining = userOrder.QuantityRemaining,
                     OrderId = userOrder.OrderId,
-                    Operation = userOrder.Side == DratezaSide.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                    Operation = userOrder.Side == InviaSide.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     Price = userOrder.Price,
                     Time = userOrder.CreatedTime.AddHours(3),
                     Symbol = userOrder.Symbol,
@@ -274,7 +272,7 @@ public class DratezaSocketAlgo
 
     private async Task SubscribeToUserTradesAsync(CancellationToken token = default)
     {
-        await _socketService.SubscribeToUserTradesAsync(DratezaExchange.Default, false, ((userTrade) =>
+        await _socketService.SubscribeToUserTradesAsync(InviaExchange.Default, false, ((userTrade) =>
         {
             _abstractTerminal.QueueDeals.Enqueue(new BelbeNor.Table.TableClass.Deal()
             {
@@ -288,7 +286,7 @@ public class DratezaSocketAlgo
                 DateTrade = userTrade.Timestamp.AddHours(3),
                 ClassCode = userTrade.Board,
                 Symbol = userTrade.Symbol,
-                Operation = userTrade.Side == DratezaSide.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                Operation = userTrade.Side == InviaDirection.Buy ? EnumOperation.Buy : EnumOperation.Sell,
             });
         }), ((result) =>
         {
@@ -297,7 +295,7 @@ public class DratezaSocketAlgo
 
     private async Task SubscribeToUserBalanceAsync(CancellationToken token = default)
     {
-        await _socketService.SubscribeToBalanceAsync(DratezaExchange.Default, false, ((balance) =>
+        await _socketService.SubscribeToBalanceAsync(InviaExchange.Default, false, ((balance) =>
         {
             // Adds one money limit row per currency on each balance message. An empty Currencies
             // list adds nothing.
@@ -308,7 +306,7 @@ public class DratezaSocketAlgo
                     ClientCode = _socketService.GetAccount(),
                     Currency = b.Asset,
                     FreeMoney = b.Available,
-                    Exchange = DratezaExchange.Default.ToString()
+                    Exchange = InviaExchange.Default.ToString()
                 });
         }), ((result) =>
         {
@@ -317,13 +315,13 @@ public class DratezaSocketAlgo
 
     private async Task SubscribeToUserPositionAsync(CancellationToken token = default)
     {
-        await _socketService.SubscribeToPositionsAsync(DratezaExchange.Default, false, ((position) =>
+        await _socketService.SubscribeToPositionsAsync(InviaExchange.Default, false, ((position) =>
         {
             _abstractTerminal.AddPosition(new BelbeNor.Table.TableClass.PositionSymbol
             {
                 Account = _socketService.GetToken(),
                 ClientCode = _socketService.GetAccount(),
-                ClassCode = DratezaExchange.Default.ToString(),
+                ClassCode = InviaExchange.Default.ToString(),
                 Symbol = position.Symbol,
                 NameSymbol = position.Symbol,
                 Balance = position.Quantity
@@ -338,7 +336,7 @@ public class DratezaSocketAlgo
                     ClientCode = _socketService.GetAccount(),
                     Currency = position.Symbol,
                     FreeMoney = position.Quantity,
-                    Exchange = DratezaExchange.Default.ToString()
+                    Exchange = InviaExchange.Default.ToString()
                 });
         }), ((result) =>
         {
@@ -357,9 +355,9 @@ public class DratezaSocketAlgo
                 MaxPrice = trade.MaxPrice,
                 GoBuy = trade.MarginBuy,
                 GoSell = trade.MarginSell,
-                IsTrade = trade.TradingStatus == DratezaTradingStatus.Open,
-                TradingStatus = trade.TradingStatus == DratezaTradingStatus.Open ? PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.TradingStatusKey) : PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.NotTradingStatusKey),
-                Status = trade.TradingStatus == DratezaTradingStatus.Open ? PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.OpenStatusKey) : PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.CloseStatusKey),
+                IsTrade = trade.TradingStatus == InviaTradingStatus.Enabled,
+                TradingStatus = trade.TradingStatus == InviaTradingStatus.Enabled ? PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.TradingStatusKey) : PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.NotTradingStatusKey),
+                Status = trade.TradingStatus == InviaTradingStatus.Enabled ? PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.OpenStatusKey) : PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.CloseStatusKey),
             });
 
             _queueMessage.PostMessage($"Drateza (Status): [{trade.Symbol}] - {trade.TradingStatus}");
@@ -381,7 +379,7 @@ public class DratezaSocketAlgo
                 Qty = trade.Amount,
                 TradeDateTime = trade.TradeTime.AddHours(3),
                 Price =  trade.Price,
-                IsBuy = trade.Side == DratezaDirection.Buy,
+                IsBuy = trade.Side == InviaDirection.Buy,
                 Symbol = trade.Symbol,
                 TradeNum = -1,
                 ClassCode = trade.Board,
@@ -449,7 +447,7 @@ public class DratezaSocketAlgo
                 Qty = x.Quantity,
             }));
 
-            ((DratezaConnector)_abstractTerminal).UpdateGlass(glass);
+            ((InviaConnector)_abstractTerminal).UpdateGlass(glass);
         }), ((result) =>
         {
             if (!string.IsNullOrEmpty(result.Message))

@@ -9,13 +9,13 @@ using global::Drateza.Net.Clients;
 /// Holds the REST and socket parts of one connection together, with a flag saying whether it is
 /// private.
 /// </summary>
-public class DratezaWrapper
+public class InviaWrapper
 {
-    public DratezaRestAlgo Rest { get; set; }
-    public DratezaSocketAlgo Socket { get; set; }
+    public InviaRestAlgo Rest { get; set; }
+    public InviaSocketAlgo Socket { get; set; }
     public bool IsPrivate { get; set; }
 
-    public DratezaWrapper(DratezaRestAlgo rest, DratezaSocketAlgo socket, bool isPrivate)
+    public InviaWrapper(InviaRestAlgo rest, InviaSocketAlgo socket, bool isPrivate)
     {
         Rest = rest;
         Socket = socket;

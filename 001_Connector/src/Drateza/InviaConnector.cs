@@ -43,6 +43,17 @@ namespace Connector.Drateza
         List<AvalibleInstrumentsModel> _addedSymbols { get; set; }
         List<AvalibleInstrumentsModel> _deletedSymbols { get; set; }
 
+        public InviaConnector()
+        {
+            NameUserAdapter = Connector.Enums.ExchangeName.Invia.ToString();
+            UserConSetting = CreateUserConSetting();
+            _queueMessage = new QueueMessage();
+            _dsTimer = new DispatcherTimer();
+            _glasses = new List<Glass>();
+            _addedSymbols = new List<AvalibleInstrumentsModel>();
+            _deletedSymbols = new List<AvalibleInstrumentsModel>();
+            BaseMon.OnChangeSymbols += BaseMon_OnChangeSymbols;
+        }
 
         #region Override AbstractTerminal
         public override List<SettingUserCon> GetUserConSetting()
@@ -77,8 +88,8 @@ namespace Connector.Drateza
                     NameParam = LanguageModel.GetString(LanguageTerminalKeys.ConnectorModeKey),
                     NameControl = "ConnectorMode",
                     IsListString = true,
-                    ValueListString = Enum.GetValues<Enums.ConnectionType>().Select(x => x.ToString()).ToList(),
-                    ValueString = "Публичный",
+                    ValueListString = Enum.GetValues<Connector.Enums.ConnectionType>().Select(x => x.ToString()).ToList(),
+                    ValueString = Connector.Enums.ConnectionType.Public.ToString(),
                     IsChangeAfterConnect = false
                 },
                 new SettingUserCon
@@ -327,7 +338,7 @@ namespace Connector.Drateza
 
                             // Missing settings fall back to public mode and no order book, so a
                             // wrapper is still created.
-                            connectorMode ??= Enums.ConnectionType.Public.ToString();
+                            connectorMode ??= Connector.Enums.ConnectionType.Public.ToString();
                             _isOrderBookConnect ??= false;
 
                             // When a key is null a random placeholder value is used so that the
@@ -336,15 +347,14 @@ namespace Connector.Drateza
                             secretApiKey ??= $"TEST   {Guid.NewGuid()}";
 
                             // Private mode is chosen only when the setting text equals the Private
-                            // enum name exactly; any other text, including the default shown in
-                            // settings, gives a public connector.
-                            var jwtService = new JwtService(publicApiKey, secretApiKey, connectorMode == Enums.ConnectionType.Private.ToString());
+                            // enum name exactly; any other text gives a public connector.
+                            var jwtService = new JwtService(publicApiKey, secretApiKey, connectorMode == Connector.Enums.ConnectionType.Private.ToString());
                             _dictionaryConnectors.Add(Guid.NewGuid().ToString(),
                                 new InviaWrapper(new InviaRestAlgo(new RestService(jwtService), this,
-                                        _queueMessage, connectorMode == Enums.ConnectionType.Private.ToString()),
+                                        _queueMessage, connectorMode == Connector.Enums.ConnectionType.Private.ToString()),
                                     new InviaSocketAlgo(new SocketService(jwtService), this,
                                         _queueMessage, _isOrderBookConnect.Value),
-                                    connectorMode == Enums.ConnectionType.Private.ToString()));
+                                    connectorMode == Connector.Enums.ConnectionType.Private.ToString()));
                             // Account and ClientCode hold the keys; TransactionOrder matches a
                             // wrapper by comparing these two values with GetToken and GetAccount.
                             terminalInfo.AccountsPairs.Add(new AccountsPair
@@ -366,6 +376,7 @@ namespace Connector.Drateza
             int interval = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
             return true;
         }

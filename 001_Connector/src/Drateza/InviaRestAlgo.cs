@@ -322,7 +322,7 @@ namespace Connector.Drateza
                     Account = _restService.GetToken(),
                     ClientCode = _restService.GetAccount(),
                     ClassCode = trade.Board,
-                    Operation = (int)trade.Side == 0 ? EnumOperation.Sell : EnumOperation.Buy,
+                    Operation = trade.Side == Enums.InviaDirection.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                     Symbol = trade.Symbol,
                     Price = trade.Price,
                     Quantity = trade.Quantity,

@@ -14,7 +14,7 @@ public static class InviaHelper
         return timeFrame switch
         {
             EnumTimeFrameDownLoad.Minutes1 => InviaKlineInterval.OneMinute,
-            EnumTimeFrameDownLoad.tfHour1 => InviaKlineInterval.OneHour,
+            EnumTimeFrameDownLoad.Hour1 => InviaKlineInterval.OneHour,
             EnumTimeFrameDownLoad.Day => InviaKlineInterval.OneDay,
             EnumTimeFrameDownLoad.Week => InviaKlineInterval.OneWeek,
             EnumTimeFrameDownLoad.Month => InviaKlineInterval.OneMonth,

@@ -13,7 +13,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Connector.Drateza.Models;
 using Invia.Net.Objects.Models.Rest;
-using Connector.Drateza.Helpers;
 using System.Linq;
 using Connector.Drateza.Interfaces;
 
@@ -256,7 +255,7 @@ namespace Connector.Drateza.Services
                         Price = (double)data.Data.Data.Price,
                         TradeTime = data.Data.Data.Timestamp,
                         Board = data.Data.Data.Board,
-                        Side = data.Data.Data.Side == InviaSide.Buy ? InviaDirection.BUY : InviaDirection.SELL
+                        Side = data.Data.Data.Side == InviaSide.Buy ? InviaDirection.Buy : InviaDirection.Sell
                     });
                 },
                 token);
@@ -494,7 +493,7 @@ namespace Connector.Drateza.Services
                         Symbol = userTrades.Data.Data.Symbol,
                         Price = (double)userTrades.Data.Data.Price,
                         Quantity = (double)userTrades.Data.Data.Quantity,
-                        Side = userTrades.Data.Data.Side == InviaSide.Buy ? InviaDirection.BUY : InviaDirection.SELL,
+                        Side = userTrades.Data.Data.Side == InviaSide.Buy ? InviaDirection.Buy : InviaDirection.Sell,
                         OrderId = userTrades.Data.Data.OrderId,
                         TradeId = userTrades.Data.Data.Id,
                         Timestamp = userTrades.Data.Data.Date,

@@ -1,0 +1,28 @@
+using Connector.Drateza.Services;
+using Invia.Net.Enums;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    public class ConnectorInviaTests
+    {
+        [Fact]
+        public async Task Invia_RefreshesTheJwtThenPlacesAndCancelsALimitOrder()
+        {
+            var jwt = new JwtService("invia-refresh-token", "D51002", true);
+            for (int i = 0; i < 50 && string.IsNullOrEmpty(jwt.GetJwtToken()); i++)
+                await Task.Delay(100);
+            var rest = new RestService(jwt);
+
+            string clientId = Guid.NewGuid().ToString();
+            var placed = await rest.PlaceOrderAsync("SBER", "ITS", InviaSide.Buy, InviaOrderType.Limit, 3, InviaTimeInForce.GoodTillCancelled, 250.5m, clientId);
+            Assert.True(placed.IsSuccess, placed.Message);
+            var order = (await rest.GetOrdersAsync(InviaExchange.Default)).Data.Single(x => x.ClientOrderId == clientId);
+            Assert.Equal(InviaOrderStatus.New, order.Status);
+            Assert.Equal(250.5, order.Price);
+
+            Assert.True((await rest.CancelOrderAsync(InviaExchange.Default, long.Parse(order.OrderId))).IsSuccess);
+            Assert.Equal(InviaOrderStatus.Cancelled, (await rest.GetOrdersAsync(InviaExchange.Default)).Data.Single(x => x.ClientOrderId == clientId).Status);
+        }
+    }
+}
