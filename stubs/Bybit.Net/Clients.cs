@@ -183,6 +183,10 @@ namespace Bybit.Net.Clients
                 }).ToList()
             });
 
+        // the stand-in exchange takes no deposits: an account's deposit list stays empty
+        public Task<WebCallResult<BybitResponse<BybitDeposit>>> GetDepositsAsync(string asset = null, CancellationToken ct = default) =>
+            Rest.Call(() => { Y.Account(_key); return new BybitResponse<BybitDeposit> { List = new List<BybitDeposit>() }; });
+
         public Task<WebCallResult<IEnumerable<BybitUserAssetInfo>>> GetAssetInfoAsync(string asset = null, CancellationToken ct = default) =>
             Rest.Call(() =>
             {

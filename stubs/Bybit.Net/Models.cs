@@ -69,8 +69,8 @@ namespace Bybit.Net.Objects.Models
     public class BybitUserAssetNetwork
     {
         public string Network { get; set; }
-        public bool NetworkDeposit { get; set; }
-        public bool NetworkWithdraw { get; set; }
+        public bool? NetworkDeposit { get; set; }
+        public bool? NetworkWithdraw { get; set; }
         public decimal? MinDeposit { get; set; }
         public decimal? MinWithdraw { get; set; }
         public decimal? WithdrawFee { get; set; }
@@ -232,6 +232,12 @@ namespace Bybit.Net.Objects.Models.V5
     {
         public string Asset { get; set; }
         public IEnumerable<BybitDepositAddressNetwork> Networks { get; set; }
+    }
+
+    public class BybitDeposit
+    {
+        public string Asset { get; set; }
+        public decimal Quantity { get; set; }
     }
 
     public class BybitWithdrawal

@@ -203,14 +203,14 @@ namespace Connector.CryptoExchanges.Bybit
                                 _isConnectorPrivate = false;
 
                             
-                            // Spot maps to TypeMarket.USDS and Futures to TypeMarket.COIN. Any
-                            // other value keeps USDS, and the order code relies on this mapping to
+                            // Spot maps to TypeMarket.Spot and Futures to TypeMarket.Futures. Any
+                            // other value keeps Spot, and the order code relies on this mapping to
                             // choose spot or futures pricing.
-                            TypeMarket typeMarket = TypeMarket.USDS;
+                            TypeMarket typeMarket = TypeMarket.Spot;
                             if (typeAccount == CryptoMarketType.Spot.ToString())
-                                typeMarket = TypeMarket.USDS;
+                                typeMarket = TypeMarket.Spot;
                             else if (typeAccount == CryptoMarketType.Futures.ToString())
-                                typeMarket = TypeMarket.COIN;
+                                typeMarket = TypeMarket.Futures;
 
                             // Dictionary.Add throws on a duplicate key. Calling Connect again
                             // without going through Disconnect keeps the earlier entries until the
@@ -249,6 +249,7 @@ namespace Connector.CryptoExchanges.Bybit
             var time = 2000;
             _dsTimer.Interval = TimeSpan.FromMilliseconds(time);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;
@@ -533,7 +534,7 @@ namespace Connector.CryptoExchanges.Bybit
                             else
                             {
                                 //фьючерс
-                                if (connector.Key.Market.Equals(TypeMarket.COIN))
+                                if (connector.Key.Market.Equals(TypeMarket.Futures))
                                     connector.Value.PlaceOrderAsync(paramOfTransaction.Symbol, paramOfTransaction.Operation == EnumOperation.Sell ? OrderSideV5.Sell : OrderSideV5.Buy, NewOrderTypeV5.Limit,
                                    Convert.ToDecimal(paramOfTransaction.Quantity), Convert.ToDecimal(paramOfTransaction.Price), global::Bybit.Net.Enums.TimeInForce.PostOnly, message, positionIdxV5);
                                 //спот
@@ -547,7 +548,7 @@ namespace Connector.CryptoExchanges.Bybit
                         if (paramOfTransaction.IsMarketOrder)
                         {
                             //спот
-                            if (connector.Key.Market.Equals(TypeMarket.USDS))
+                            if (connector.Key.Market.Equals(TypeMarket.Spot))
                             {
                                 // The last price comes from the terminal's own table. If the
                                 // symbol is not listed under this ClassCode, no order is sent and
@@ -566,11 +567,11 @@ namespace Connector.CryptoExchanges.Bybit
                                 }
                                 else
                                 {
-                                    ConnectorLogger.WriteLog(new MessageModel { ActionName = "Bybit (TransactionOrder)", ActionTime = DateTime.UtcNow, ExchangeName = $"Bybit ({TypeMarket.USDS})", Message = "Не найден ISecurity: " + paramOfTransaction.Symbol });
+                                    ConnectorLogger.WriteLog(new MessageModel { ActionName = "Bybit (TransactionOrder)", ActionTime = DateTime.UtcNow, ExchangeName = $"Bybit ({TypeMarket.Spot})", Message = "Не найден ISecurity: " + paramOfTransaction.Symbol });
                                 }
                             }
                             //фьючерс
-                            else if (connector.Key.Market.Equals(TypeMarket.COIN))
+                            else if (connector.Key.Market.Equals(TypeMarket.Futures))
                             {
                                 ISecurity securities = BaseTable.CurrentParamModelList.Find(x => (x.Symbol.Equals(paramOfTransaction.Symbol)) && x.ClassCode == "Bybit (Futures)");
                                 if (securities != null)
@@ -585,7 +586,7 @@ namespace Connector.CryptoExchanges.Bybit
                                 }
                                 else
                                 {
-                                    ConnectorLogger.WriteLog(new MessageModel { ActionName = "Bybit (TransactionOrder)", ActionTime = DateTime.UtcNow, ExchangeName = $"Bybit ({TypeMarket.COIN})", Message = "Не найден ISecurity: " + paramOfTransaction.Symbol });
+                                    ConnectorLogger.WriteLog(new MessageModel { ActionName = "Bybit (TransactionOrder)", ActionTime = DateTime.UtcNow, ExchangeName = $"Bybit ({TypeMarket.Futures})", Message = "Не найден ISecurity: " + paramOfTransaction.Symbol });
                                 }
                             }
                         }

@@ -9,7 +9,6 @@ using Connector.CryptoExchanges.Bybit.Helpers;
 using Connector.CryptoExchanges.Bybit.Models;
 using Connector.Enums;
 using Connector.Logger;
-using CryptoCon.Bybit.Bybit.Net.Objects.Models.V5;
 using CryptoCon.Bybit.Models;
 using CryptoExchange.Net.Authentication;
 using CryptoExchange.Net.Objects;
@@ -34,7 +33,6 @@ using System.Threading.Tasks.Dataflow;
 using Candle = BelbeNor.Models.TimeFrameTransformModel.CandleModel;
 using CryptoCon.Bybit.Enums;
 using Connector.Logger.Models;
-using CryptoCon.Bybit.Models.FuturesAccount;
 using Bybit.Net.Objects.Internal;
 
 namespace Connector.CryptoExchanges.Bybit

@@ -1,5 +1,3 @@
-using Connector.Codes.API.Client;
-using Connector.Generator;
 using Connector.Logger;
 using CryptoCon.Binance.Enums;
 using CryptoCon.Bybit;

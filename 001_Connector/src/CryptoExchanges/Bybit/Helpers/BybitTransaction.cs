@@ -1,6 +1,7 @@
 using Connector.CryptoExchanges.Bybit.Models;
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -37,7 +38,7 @@ namespace Connector.CryptoExchanges.Bybit.Helpers
                         {
                             // Removes only if the value is unchanged, so an entry replaced during
                             // the scan survives.
-                            _ = _transactions.TryRemove(e);
+                            _ = ((ICollection<KeyValuePair<string, BybitTransactionModel>>)_transactions).Remove(e);
                         }
                     }
                 }
