@@ -248,8 +248,24 @@ namespace Bybit.Net.Clients
                 new BybitTradeV5 { TradeId = t.Id.ToString(), Symbol = t.Symbol, Price = t.Price, Quantity = t.Quantity, Side = Y.Side(t.TakerSide), Timestamp = t.Time }
             }, "publicTrade." + symbol)));
 
-        public Task<CallResult<UpdateSubscription>> SubscribeToOrderbookUpdatesAsync(string symbol, int depth, Action<DataEvent<BybitOrderbook>> handler, CancellationToken ct = default) =>
-            Public<StandInExchange.OrderBook>(symbol, Topics.Book, "orderbook", b => handler(new DataEvent<BybitOrderbook>(Book(b, depth), $"orderbook.{depth}.{symbol}", false)));
+        /// <summary>First a snapshot of the top depth, then the changed levels (size 0 = level gone).</summary>
+        public Task<CallResult<UpdateSubscription>> SubscribeToOrderbookUpdatesAsync(string symbol, int depth, Action<DataEvent<BybitOrderbook>> handler, CancellationToken ct = default)
+        {
+            var diff = new BookDiff();
+            var first = true;
+            return Public<StandInExchange.OrderBook>(symbol, Topics.Book, "orderbook", b =>
+            {
+                var (bids, asks) = diff.Next(b, depth);
+                var book = new BybitOrderbook
+                {
+                    Symbol = b.Symbol, UpdateId = b.Sequence, Timestamp = b.Time,
+                    Bids = bids.Select(l => new BybitOrderbookEntry { Price = l.Price, Quantity = l.Quantity }).ToList(),
+                    Asks = asks.Select(l => new BybitOrderbookEntry { Price = l.Price, Quantity = l.Quantity }).ToList()
+                };
+                handler(new DataEvent<BybitOrderbook>(book, $"orderbook.{depth}.{symbol}", !first));
+                first = false;
+            });
+        }
 
         private Task<CallResult<UpdateSubscription>> Private<T>(Func<string, string> topic, Action<T> handler) =>
             Streams.Subscribe(_client, Y.Venue, () => topic(Y.Account(_key)), handler);
