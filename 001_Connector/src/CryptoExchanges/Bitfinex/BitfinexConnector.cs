@@ -1,7 +1,6 @@
 using Bitfinex.Net.Enums;
 
 using Connector.Enums;
-using Connector.Helpers;
 using Connector.Logger;
 
 using CryptoCon.Bitfinex;
@@ -10,9 +9,7 @@ using CryptoCon.Bitfinex.Enums;
 using PRIVALIN.Resources;
 
 using BelbeNor;
-using BelbeNor.CandleSeries;
 using BelbeNor.CommonSettings.Notice;
-using BelbeNor.EnumerationTypes;
 using BelbeNor.Models;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
@@ -26,8 +23,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-
-using Account = BelbeNor.Table.Account;
 
 namespace Connector.CryptoExchanges.Bitfinex;
 
@@ -632,7 +627,7 @@ public class BitfinexConnector : AbstractTerminal
                 EnumTimeFrameDownLoad.Week
         };
     }
-    public override TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel symbol, EnumTimeFrameDownLoad timeFrame,
+    public override BelbeNor.Models.TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel symbol, EnumTimeFrameDownLoad timeFrame,
     DateTime dateStart, DateTime dateEnd, int deep, ForeignInstrumentModel instr = null) => PublicBitfinexWrapper.GetHistoryKlinesAsync(symbol, timeFrame, dateStart, dateEnd, deep).GetAwaiter().GetResult();
 
 

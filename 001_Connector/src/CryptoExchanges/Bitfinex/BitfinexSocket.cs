@@ -737,7 +737,7 @@ namespace Connector.CryptoExchanges.Bitfinex
                 var tik = symbols.Find(x => x.Symbol == instrument.ShortName);
                 if (tik != null)
                 {
-                    var security = new TableClass.Securities()
+                    var security = new BelbeNor.Table.TableClass.Securities()
                     {
                         ClassCode = instrument.ClassCode,
                         ClosePrice = Convert.ToDouble(tik.LastPrice),
@@ -757,7 +757,7 @@ namespace Connector.CryptoExchanges.Bitfinex
                 // enqueueing off the socket thread, one tick at a time per symbol.
                 var updates = new ActionBlock<StreamTick>(data =>
                 {
-                    var security = new TableClass.Securities()
+                    var security = new BelbeNor.Table.TableClass.Securities()
                     {
                         ClassCode = symbol.ClassCode,
                         ClosePrice = Convert.ToDouble(data.LastPrice),

@@ -9,7 +9,6 @@ using CryptoCon.Bybit.Enums;
 using PRIVALIN.Resources;
 using Newtonsoft.Json;
 using BelbeNor;
-using BelbeNor.Csv;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
@@ -901,7 +900,7 @@ namespace Connector.CryptoExchanges.Bitfinex
         /// becomes "BTCUST" and "tLINK:USD" becomes "LINKUSD". Because every lowercase 't' is
         /// dropped, not only a leading one, any other lowercase 't' in a name is removed too.
         /// </summary>
-        private string FormatSymbol(string symbol)
+        internal static string FormatSymbol(string symbol)
         {
             string finelString = string.Empty;
 
