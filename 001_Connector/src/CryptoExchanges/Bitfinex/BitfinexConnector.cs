@@ -32,7 +32,7 @@ using Adapter.Model;
 
 public class BitfinexConnector : AbstractTerminal
 {
-	private QueueMessage _queueMessage;
+	private QueueMessage _queueMessage = new();
 	private bool unSubscribe = false;
 	private bool _connected;
 	private BackgroundWorker woker;
@@ -286,9 +286,9 @@ public class BitfinexConnector : AbstractTerminal
         _dsTimer ??= new DispatcherTimer();
         _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
         _dsTimer.Start();
-        // Tick is subscribed on every Connect while the timer is reused, so after repeated Connect
-        // calls the handler runs several times per tick; the IsBusy check below keeps that to one
-        // Work run at a time.
+        // The timer is reused across reconnects; Tick is unsubscribed first so a reconnect keeps one
+        // handler. The IsBusy check below keeps Work runs from overlapping.
+        _dsTimer.Tick -= _dsTimer_Tick;
         _dsTimer.Tick += _dsTimer_Tick;
         return true;
     }
@@ -622,7 +622,6 @@ public class BitfinexConnector : AbstractTerminal
                 EnumTimeFrameDownLoad.Minutes15,
                 EnumTimeFrameDownLoad.Minutes30,
                 EnumTimeFrameDownLoad.Hour1,
-                EnumTimeFrameDownLoad.Hour4,
                 EnumTimeFrameDownLoad.Day,
                 EnumTimeFrameDownLoad.Week
         };
