@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks.Dataflow;
+using Adapter;
+using Adapter.Model;
+using BelbeNor;
+using BelbeNor.Table.TableClass;
+using Bitfinex.Net.Enums;
+using Connector;
+using Connector.CryptoExchanges.Bitfinex;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    // BitfinexConnector's constructor reads LanguageModel (WPF), so the jobs run here through its REST, socket and wrapper classes against the stand-in exchange.
+    public class ConnectorBitfinexTests
+    {
+        private class Terminal : AbstractTerminal
+        {
+            public override bool Connect() => true;
+            public override void Disconnect() { }
+            public override string TransactionOrder(ParamOfTransactionModel p) => "0";
+            public override void ExecuteUserConnector(string path) { }
+            public override void GetSymbolsSupplyData() { }
+            public override List<EnumTimeFrameDownLoad> GetTimeFramesSupplyData() => new();
+            public override BelbeNor.Models.TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel s, EnumTimeFrameDownLoad t, DateTime a, DateTime b, int d, ForeignInstrumentModel i = null) => null;
+        }
+
+        private static BitfinexRestApi Rest(string key) => new(key, "secret", CryptoCon.Bitfinex.Enums.TypeMarket.Spot, new QueueMessage(), false);
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_InstrumentsAreNamedFromTickersAndDetails()
+        {
+            var symbols = await new BitfinexRestApi(new QueueMessage()).GetTickersAsync();
+
+            var spot = symbols.Single(x => x.ShortName == "tBTCUSD");
+            Assert.Equal(("BTCUSD", "USD", "Bitfinex (Spot)"), (spot.SecCode, spot.BaseAsset, spot.ClassCode));
+            var future = symbols.Single(x => x.ShortName == "tBTCF0:USTF0");
+            Assert.Equal(("BTCUSDT", "USDT", "Bitfinex (Futures)"), (future.SecCode, future.BaseAsset, future.ClassCode));
+            Assert.Equal(0.0002m, future.Details.MinimumOrderQuantity);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_SpotLimitOrderIsPlacedListedAndCancelled()
+        {
+            var rest = Rest("bitfinex-order-key");
+            await rest.PlaceOrderAsync("tETHUSD", OrderSide.Buy, OrderType.ExchangeLimit, 0.01m, 77, 1000m);
+            var open = (await rest.GetOpenOrdersAsync()).Single(x => x.ClientOrderId == 77);
+            Assert.Equal(1000m, open.Price);
+
+            await rest.CancelOrderAsync(open.Id);
+            Assert.DoesNotContain(await rest.GetOpenOrdersAsync(), x => x.ClientOrderId == 77);
+            Assert.Equal(OrderStatus.Cancelled, (await rest.GetClosedOrdersAsync()).Single(x => x.Id == open.Id).Status);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_PublicTradeReachesTheTerminalAsTickAndCandle()
+        {
+            var terminal = new Terminal();
+            var wrapper = new BitfinexWrapper(new QueueMessage(), terminal);
+            var model = new AvalibleInstrumentsModel { Symbol = "BTCUSD", ShortName = "tBTCUSD", ClassCode = BitfinexWrapper.SPOT };
+            wrapper.SubscribeToPublicChannels(new List<AvalibleInstrumentsModel> { model }, false);
+            Assert.Contains(terminal.QueueSecurities, x => x.Symbol == "BTCUSD" && x.LastPrice > 0);
+
+            await Rest("bitfinex-seller-key").PlaceOrderAsync("tBTCUSD", OrderSide.Sell, OrderType.ExchangeMarket, 0.001m, 78, 0, postOnly: false);
+            Tick tick = null;
+            for (int i = 0; i < 50 && tick == null; i++, Thread.Sleep(100))
+                tick = terminal.QueueTicks.OfType<Tick>().FirstOrDefault(x => x.Symbol == "BTCUSD");
+            Assert.NotNull(tick);
+            Assert.False(tick.IsBuy);
+            Assert.Equal(0.001, tick.Qty, 6);
+
+            var candles = await wrapper.GetHistoryKlinesAsync(model, EnumTimeFrameDownLoad.Minutes1, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddMinutes(1), 0);
+            Assert.Equal(tick.Price, candles.Candle.Last().Close);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_BookChangeReachesTheSocketBuffer()
+        {
+            var wrapper = new BitfinexWrapper(new QueueMessage(), new Terminal());
+            var model = new AvalibleInstrumentsModel { Symbol = "ETHUSD", ShortName = "tETHUSD", ClassCode = BitfinexWrapper.SPOT };
+            await wrapper.bitfinexSocket.SubscribeToOrderBookUpdates(new List<AvalibleInstrumentsModel> { model });
+
+            await Rest("bitfinex-book-key").PlaceOrderAsync("tETHUSD", OrderSide.Buy, OrderType.ExchangeLimit, 0.01m, 79, 3190m, postOnly: false);
+            var changes = await wrapper.bitfinexSocket.BufferOrderBookUpdate[model].ReceiveAsync(TimeSpan.FromSeconds(5));
+            var level = changes.Single(x => x.Price == 3190m);
+            Assert.True(level.Count > 0 && level.Quantity > 0);
+            await wrapper.UnsubscribeAll();
+        }
+    }
+}
