@@ -1,4 +1,3 @@
-using Connector.CryptoExchanges.Bitfinex_v1;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -33,7 +32,7 @@ namespace Connector.CryptoExchanges.Huobi
 	public class HuobiConnector : AbstractTerminal
 	{
 		private static readonly DataStorage dataStorage = DataStorage.Instance;
-		private QueueMessage _queueMessage;
+		private QueueMessage _queueMessage = new();
 		private HuobiWrapper HuobiWrapper { get; set; }
 		private bool unSubscribe = false;
 
@@ -164,10 +163,10 @@ namespace Connector.CryptoExchanges.Huobi
 			var list = HuobiWrapper.GetAllTickers(avalibleInstrumentsModels).GetAwaiter().GetResult();
 			if (list.Any())
 			{
-				// The sort group is the base asset plus market: Spot, OtherDerivatives, or, for
+				// The sort group is the base asset plus market: Spot, Futures, or, for
 				// any other class code, SpotDerivatives.
 				foreach (var t in list)
-					AddSortInst(t, t.ClassCode == $"Huobi ({TypeMarket.Spot})" ? t.BaseActive + $" ({TypeMarket.Spot})" : t.ClassCode == $"Huobi ({TypeMarket.OtherDerivatives})" ? t.BaseActive + $" ({TypeMarket.OtherDerivatives})" : t.BaseActive + $" ({TypeMarket.SpotDerivatives})", true);
+					AddSortInst(t, t.ClassCode == $"Huobi ({TypeMarket.Spot})" ? t.BaseActive + $" ({TypeMarket.Spot})" : t.ClassCode == $"Huobi ({TypeMarket.Futures})" ? t.BaseActive + $" ({TypeMarket.Futures})" : t.BaseActive + $" ({TypeMarket.SpotDerivatives})", true);
 			}
 			else
 			{
@@ -219,7 +218,7 @@ namespace Connector.CryptoExchanges.Huobi
 								}
 								else if (TypeAccount == CryptoMarketType.Futures.ToString())
 								{
-									type = TypeMarket.OtherDerivatives;
+									type = TypeMarket.Futures;
 								}
 								// Accounts with no key still get a unique placeholder key, because
 								// the key and secret are used as the dictionary and account
@@ -265,8 +264,7 @@ namespace Connector.CryptoExchanges.Huobi
 				_dsTimer = new DispatcherTimer();
 			_dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
 			_dsTimer.Start();
-			// The Tick handler is attached on every Connect, so after reconnecting the same timer
-			// may have several handlers; IsBusy still stops Work from running twice at once.
+			_dsTimer.Tick -= _dsTimer_Tick;
 			_dsTimer.Tick += _dsTimer_Tick;
 			return true;
 		}
@@ -505,7 +503,7 @@ namespace Connector.CryptoExchanges.Huobi
 
 						var security = BaseTable.CurrentParamModelList.Find(x => x.Symbol.Equals(paramOfTransaction.Symbol) && x.ClassCode == $"Huobi ({dataCon.Key.Market})");
                         double qty = 0;
-                        if (dataCon.Key.Market.Equals(TypeMarket.SpotDerivatives) || dataCon.Key.Market.Equals(TypeMarket.OtherDerivatives))
+                        if (dataCon.Key.Market.Equals(TypeMarket.SpotDerivatives) || dataCon.Key.Market.Equals(TypeMarket.Futures))
 						{
 							// Derivative quantities are turned into contracts. With
 							// LotSizeAccuracy 0, the quantity is divided by LotSize (10 with lot
@@ -530,7 +528,7 @@ namespace Connector.CryptoExchanges.Huobi
                                 paramOfTransaction.Operation == EnumOperation.Sell ? HuobiOrderSide.Sell : HuobiOrderSide.Buy,
 								HuobiOrderType.Limit, Convert.ToDecimal(qty), Convert.ToDecimal(paramOfTransaction.Price), dataCon.Key.Leverage,
                                 HuobiTimeInForce.GoodTillCanceled, strCode, transId);
-                            else if (dataCon.Key.Market == TypeMarket.OtherDerivatives || dataCon.Key.Market == TypeMarket.SpotDerivatives)
+                            else if (dataCon.Key.Market == TypeMarket.Futures || dataCon.Key.Market == TypeMarket.SpotDerivatives)
 								dataCon.Value.PlaceOrderAsync(AvalibleInstruments, paramOfTransaction.Symbol,
 								paramOfTransaction.Operation == EnumOperation.Sell ? HuobiOrderSide.Sell : HuobiOrderSide.Buy,
 								HuobiOrderType.PostOnly, Convert.ToDecimal(qty), Convert.ToDecimal(paramOfTransaction.Price), dataCon.Key.Leverage,
@@ -556,7 +554,7 @@ namespace Connector.CryptoExchanges.Huobi
 								HuobiOrderType.Limit, Convert.ToDecimal(qty), Convert.ToDecimal(price), 2,
 								null, strCode, transId);
 							}
-                            else if(dataCon.Key.Market == TypeMarket.OtherDerivatives)
+                            else if(dataCon.Key.Market == TypeMarket.Futures)
 							{
 								double price = paramOfTransaction.Operation == EnumOperation.Sell ? Math.Round(security.LastPrice / 1.02, security.Accuracy) : Math.Round(security.LastPrice * 1.02, security.Accuracy);
                                 dataCon.Value.PlaceOrderAsync(AvalibleInstruments, paramOfTransaction.Symbol,

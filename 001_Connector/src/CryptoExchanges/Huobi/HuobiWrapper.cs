@@ -10,7 +10,6 @@ using CryptoCon.Huobi;
 using CryptoCon.Huobi.Enums;
 using CryptoCon.Huobi.Models;
 
-using TransaqConnector.Models;
 
 using Huobi.Net.Enums;
 using Huobi.Net.Objects.Models;
@@ -529,7 +528,7 @@ namespace Connector.CryptoExchanges.Huobi
 								};
 								_abstractTerminal.QueueDeals.Enqueue(deal);
 
-								MessageModel message = new()
+								MessageModel messageTrade = new()
 								{
 									ActionName = $"Socket (User trade)",
 									ActionTime = DateTimeOffset.FromUnixTimeMilliseconds(x.ts).DateTime,
@@ -540,7 +539,7 @@ namespace Connector.CryptoExchanges.Huobi
 									$"Volume: {trade.trade_volume * trade.trade_price}, Quantity: {x.trade_volume}, Operation: {x.direction}"
 								};
 
-								ConnectorLogger.WriteLog(message);
+								ConnectorLogger.WriteLog(messageTrade);
 							}
 
 							Orders orders = new()
@@ -986,7 +985,7 @@ namespace Connector.CryptoExchanges.Huobi
 
 			// The first request fetches monthly candles only to learn the earliest open time the
 			// exchange holds for this instrument. First() throws if the response is empty.
-			var firstRequestCandle = await _huobiRestAPI.GetKlinesAsync(avalibleInstruments, EnumTimeFrameDownLoad.Month, limit: 2000);
+			var firstRequestCandle = await _huobiRestAPI.GetKlinesAsync(avalibleInstruments, EnumTimeFrameDownLoad.Month, size: 2000);
 			var availableDate = firstRequestCandle.First().OpenTime;
 			// A start earlier than the first available candle is moved forward, so the loop does
 			// not walk through years of empty windows.
