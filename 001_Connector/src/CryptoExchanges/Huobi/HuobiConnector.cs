@@ -619,13 +619,13 @@ namespace Connector.CryptoExchanges.Huobi
 			return new List<EnumTimeFrameDownLoad>()
             {
                 EnumTimeFrameDownLoad.Minutes1,
-                EnumTimeFrameDownLoad.Minutes2,
-                EnumTimeFrameDownLoad.Minutes4,
-                EnumTimeFrameDownLoad.Minutes6,
-                EnumTimeFrameDownLoad.Minutes8,
-                EnumTimeFrameDownLoad.Minutes10,
+                EnumTimeFrameDownLoad.Minutes5,
                 EnumTimeFrameDownLoad.Minutes15,
-                EnumTimeFrameDownLoad.Minutes30,
+                EnumTimeFrameDownLoad.Hour1,
+                EnumTimeFrameDownLoad.Hour4,
+                EnumTimeFrameDownLoad.Day,
+                EnumTimeFrameDownLoad.Week,
+                EnumTimeFrameDownLoad.Month,
             };
 		}
 
