@@ -34,17 +34,29 @@ namespace Binance.Net.Clients
 
     public class BinanceRestApi
     {
-        public BinanceRestApi(string market, string key) { Account = new BinanceAccountApi(key); ExchangeData = new BinanceExchangeDataApi(market); }
+        public BinanceRestApi(string market, string key) { Account = new BinanceAccountApi(key, market); ExchangeData = new BinanceExchangeDataApi(market); Trading = new BinanceTradingApi(market, key); }
         public BinanceAccountApi Account { get; }
         public BinanceExchangeDataApi ExchangeData { get; }
+        public BinanceTradingApi Trading { get; }
     }
 
     /// <summary>User data streams: a listen key names the account whose updates a socket subscription receives.</summary>
     public class BinanceAccountApi
     {
-        private readonly string _key;
-        public BinanceAccountApi(string key) { _key = key; }
+        private readonly string _key, _market;
+        public BinanceAccountApi(string key, string market) { _key = key; _market = market; }
         private static Venue V => BinanceClient.Venue;
+
+        /// <summary>The account's wallet: one balance per asset.</summary>
+        public Task<WebCallResult<BinanceAccountInfo>> GetAccountInfoAsync(CancellationToken ct = default) => Rest.Call(() => new BinanceAccountInfo
+        {
+            Balances = V.GetBalances(_key).Select(b => new BinanceBalance { Asset = b.Asset, Available = b.Available, Locked = b.Locked }).ToList()
+        });
+
+        /// <summary>The account's contract positions in this market; quantity is signed (short below zero).</summary>
+        public Task<WebCallResult<IEnumerable<BinancePosition>>> GetPositionInformationAsync(string symbol = null, CancellationToken ct = default) => Rest.Call(() =>
+            V.GetPositions(_key, _market).Where(p => symbol == null || p.Symbol == symbol)
+                .Select(p => new BinancePosition { Symbol = p.Symbol, Quantity = p.Quantity, EntryPrice = p.EntryPrice, UpdateTime = p.UpdateTime }));
 
         public Task<WebCallResult<string>> StartUserStreamAsync(CancellationToken ct = default) => Rest.Call(() => V.StartUserStream(_key));
         public Task<WebCallResult<object>> KeepAliveUserStreamAsync(string listenKey, CancellationToken ct = default) => Rest.Call(() => Alive(listenKey));
@@ -70,6 +82,62 @@ namespace Binance.Net.Clients
 
         public Task<WebCallResult<BinanceOrderBook>> GetOrderBookAsync(string symbol, int? limit = null, CancellationToken ct = default) =>
             Rest.Call(() => BinanceSocketStreams.ToBook(BinanceClient.Venue.GetOrderBook(_market, symbol, limit ?? 100), null, null));
+
+        public Task<WebCallResult<BinanceExchangeInfo>> GetExchangeInfoAsync(CancellationToken ct = default) => Rest.Call(() => new BinanceExchangeInfo
+        {
+            ServerTime = BinanceClient.Venue.ServerTime,
+            Symbols = BinanceClient.Venue.GetInstruments(_market).Select(i => new BinanceSymbol
+            {
+                Name = i.Symbol, BaseAsset = i.Base, QuoteAsset = i.Quote, ContractSize = i.ContractValue,
+                PriceFilter = new BinanceSymbolPriceFilter { TickSize = i.TickSize },
+                LotSizeFilter = new BinanceSymbolLotSizeFilter { StepSize = i.LotSize, MinQuantity = i.MinQuantity, MaxQuantity = i.MaxQuantity }
+            }).ToList()
+        });
+
+        /// <summary>Candles of the venue's trades; the interval's value is its length in seconds.</summary>
+        public Task<WebCallResult<IEnumerable<BinanceKline>>> GetKlinesAsync(string symbol, KlineInterval interval, DateTime? startTime = null, DateTime? endTime = null, int? limit = null, CancellationToken ct = default) =>
+            Rest.Call(() => BinanceClient.Venue.GetKlines(_market, symbol, TimeSpan.FromSeconds((int)interval), startTime, endTime, Math.Min(limit ?? 500, 1000))
+                .Select(k => new BinanceKline { OpenTime = k.OpenTime, OpenPrice = k.Open, HighPrice = k.High, LowPrice = k.Low, ClosePrice = k.Close, Volume = k.Volume }));
+    }
+
+    /// <summary>Orders and own trades of the key's account in one market (Spot, UsdFutures or CoinFutures).</summary>
+    public class BinanceTradingApi
+    {
+        private readonly string _market, _key;
+        public BinanceTradingApi(string market, string key) { _market = market; _key = key; }
+        private static Venue V => BinanceClient.Venue;
+
+        /// <summary>LimitMaker and GoodTillCrossing are post-only; a stop order needs a stop price, which no caller sends.</summary>
+        public Task<WebCallResult<BinanceOrder>> PlaceOrderAsync(string symbol, OrderSide side, OrderType type, decimal? quantity = null, decimal? price = null,
+            TimeInForce? timeInForce = null, string newClientOrderId = null, CancellationToken ct = default) => Rest.Call(() =>
+        {
+            if (type == OrderType.StopLimit) throw new ExchangeException(-1102, "Mandatory parameter 'stopPrice' was not sent, was empty/null, or malformed.");
+            return ToOrder(V.PlaceOrder(_key, _market, symbol, (Side)side, type == OrderType.Market ? OrderKind.Market : OrderKind.Limit, quantity ?? 0,
+                type == OrderType.Market ? null : price, newClientOrderId, type == OrderType.LimitMaker || timeInForce == TimeInForce.GoodTillCrossing));
+        });
+
+        public Task<WebCallResult<BinanceOrder>> CancelOrderAsync(string symbol, long? orderId = null, string origClientOrderId = null, CancellationToken ct = default) =>
+            Rest.Call(() => ToOrder(V.CancelOrder(_key, _market, orderId, origClientOrderId)));
+
+        public Task<WebCallResult<IEnumerable<BinanceOrder>>> GetOpenOrdersAsync(string symbol = null, CancellationToken ct = default) =>
+            Rest.Call(() => V.GetOrders(_key, _market, symbol, true).Select(ToOrder));
+
+        public Task<WebCallResult<IEnumerable<BinanceOrder>>> GetOrdersAsync(string symbol, int? limit = null, CancellationToken ct = default) =>
+            Rest.Call(() => V.GetOrders(_key, _market, symbol).OrderByDescending(o => o.Id).Take(limit ?? 500).Select(ToOrder));
+
+        public Task<WebCallResult<IEnumerable<BinanceTrade>>> GetUserTradesAsync(string symbol, int? limit = null, CancellationToken ct = default) =>
+            Rest.Call(() => V.GetFills(_key, _market, symbol).OrderByDescending(f => f.TradeId).Take(limit ?? 500).Select(f => new BinanceTrade
+            {
+                Id = f.TradeId, OrderId = f.OrderId, Symbol = f.Symbol, Price = f.Price, Quantity = f.Quantity, QuoteQuantity = f.Price * f.Quantity,
+                IsBuyer = f.Side == Side.Buy, IsMaker = f.IsMaker, Timestamp = f.Time
+            }));
+
+        private static BinanceOrder ToOrder(Order o) => new()
+        {
+            Id = o.Id, ClientOrderId = o.ClientOrderId, Symbol = o.Symbol, Side = (OrderSide)o.Side, Type = o.Kind == OrderKind.Limit ? OrderType.Limit : OrderType.Market,
+            Status = BinanceSocketStreams.Status(o.State), Price = o.Price, Quantity = o.Quantity, QuantityFilled = o.QuantityFilled,
+            AveragePrice = o.AveragePrice, CreateTime = o.CreateTime, UpdateTime = o.UpdateTime
+        };
     }
 
     public class BinanceSocketClient : BaseSocketClient
@@ -176,7 +244,7 @@ namespace Binance.Net.Clients
                         Id = o.Id, ClientOrderId = o.ClientOrderId, Symbol = o.Symbol, Side = (OrderSide)o.Side, Type = o.Kind == OrderKind.Limit ? OrderType.Limit : OrderType.Market,
                         Status = Status(o.State), ExecutionType = o.State == OrderState.Canceled ? ExecutionType.Canceled : o.QuantityFilled > 0 ? ExecutionType.Trade : ExecutionType.New,
                         Price = o.Price, Quantity = o.Quantity, QuantityFilled = o.QuantityFilled, QuoteQuantityFilled = o.QuoteQuantityFilled,
-                        LastPriceFilled = o.LastFillPrice, LastQuantityFilled = o.LastFillQuantity, TradeId = o.LastTradeId,
+                        LastPriceFilled = o.LastFillPrice, LastQuantityFilled = o.LastFillQuantity, TradeId = o.LastTradeId, BuyerIsMaker = o.LastFillIsMaker,
                         CreateTime = o.CreateTime, UpdateTime = o.UpdateTime, EventTime = o.UpdateTime
                     }, topic));
                 else if (data is Balance b)
@@ -203,7 +271,7 @@ namespace Binance.Net.Clients
                             Type = o.Kind == OrderKind.Limit ? OrderType.Limit : OrderType.Market, Status = Status(o.State),
                             ExecutionType = o.State == OrderState.Canceled ? ExecutionType.Canceled : o.QuantityFilled > 0 ? ExecutionType.Trade : ExecutionType.New,
                             Price = o.Price, AveragePrice = o.AveragePrice, Quantity = o.Quantity, AccumulatedQuantityOfFilledTrades = o.QuantityFilled,
-                            PriceLastFilledTrade = o.LastFillPrice, QuantityOfLastFilledTrade = o.LastFillQuantity, TradeId = o.LastTradeId, UpdateTime = o.UpdateTime
+                            PriceLastFilledTrade = o.LastFillPrice, QuantityOfLastFilledTrade = o.LastFillQuantity, TradeId = o.LastTradeId, BuyerIsMaker = o.LastFillIsMaker, UpdateTime = o.UpdateTime
                         }
                     }, topic));
                 else if (data is Balance b)
@@ -224,7 +292,7 @@ namespace Binance.Net.Clients
                     }, topic));
             });
 
-        private static OrderStatus Status(OrderState s) => s switch
+        internal static OrderStatus Status(OrderState s) => s switch
         {
             OrderState.PartiallyFilled => OrderStatus.PartiallyFilled,
             OrderState.Filled => OrderStatus.Filled,

@@ -11,6 +11,8 @@ namespace Binance.Net.Enums
     public enum OrderStatus { New, PartiallyFilled, Filled, Canceled, Rejected }
     public enum ExecutionType { New, Canceled, Rejected, Trade }
     public enum PositionSide { Both, Long, Short }
+    /// <summary>Value = length in seconds.</summary>
+    public enum KlineInterval { OneSecond = 1, OneMinute = 60, FiveMinutes = 300, FifteenMinutes = 900, ThirtyMinutes = 1800, OneHour = 3600, TwoHour = 7200 }
 }
 
 namespace Binance.Net.Objects
@@ -57,6 +59,89 @@ namespace Binance.Net.Objects.Models.Spot
 namespace Binance.Net.Objects.Models
 {
     using Binance.Net.Objects.Models.Spot;
+
+    public class BinanceSymbolPriceFilter { public decimal TickSize { get; set; } }
+    public class BinanceSymbolLotSizeFilter
+    {
+        public decimal StepSize { get; set; }
+        public decimal MinQuantity { get; set; }
+        public decimal MaxQuantity { get; set; }
+    }
+
+    public class BinanceSymbol
+    {
+        public string Name { get; set; }
+        public string BaseAsset { get; set; }
+        public string QuoteAsset { get; set; }
+        public decimal ContractSize { get; set; }
+        public BinanceSymbolPriceFilter PriceFilter { get; set; }
+        public BinanceSymbolLotSizeFilter LotSizeFilter { get; set; }
+    }
+
+    public class BinanceExchangeInfo
+    {
+        public DateTime ServerTime { get; set; }
+        public IEnumerable<BinanceSymbol> Symbols { get; set; }
+    }
+
+    public class BinanceKline
+    {
+        public DateTime OpenTime { get; set; }
+        public decimal OpenPrice { get; set; }
+        public decimal HighPrice { get; set; }
+        public decimal LowPrice { get; set; }
+        public decimal ClosePrice { get; set; }
+        public decimal Volume { get; set; }
+    }
+
+    public class BinanceOrder
+    {
+        public long Id { get; set; }
+        public string ClientOrderId { get; set; }
+        public string Symbol { get; set; }
+        public OrderSide Side { get; set; }
+        public OrderType Type { get; set; }
+        public OrderStatus Status { get; set; }
+        public decimal Price { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal QuantityFilled { get; set; }
+        public decimal AveragePrice { get; set; }
+        public DateTime CreateTime { get; set; }
+        public DateTime UpdateTime { get; set; }
+    }
+
+    public class BinanceTrade
+    {
+        public long Id { get; set; }
+        public long OrderId { get; set; }
+        public string Symbol { get; set; }
+        public decimal Price { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal QuoteQuantity { get; set; }
+        public bool IsBuyer { get; set; }
+        public bool IsMaker { get; set; }
+        public DateTime Timestamp { get; set; }
+    }
+
+    public class BinanceBalance
+    {
+        public string Asset { get; set; }
+        public decimal Available { get; set; }
+        public decimal Locked { get; set; }
+        public decimal Total => Available + Locked;
+    }
+
+    public class BinanceAccountInfo { public IEnumerable<BinanceBalance> Balances { get; set; } }
+
+    public class BinancePosition
+    {
+        public string Symbol { get; set; }
+        /// <summary>Signed: short below zero.</summary>
+        public decimal Quantity { get; set; }
+        public decimal EntryPrice { get; set; }
+        public DateTime UpdateTime { get; set; }
+    }
+
 
     public class BinanceOrderBook : IBinanceFuturesEventOrderBook
     {

@@ -12,6 +12,7 @@ using BelbeNor.Terminals;
 using BelbeNor.UserConnector;
 using BelbeNor.Table.TableClass;
 using Adapter.Model;
+using Binance.Net.Enums;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -463,7 +464,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
 
             if (addedSymbols.Any())
             {
-                PublicBinanceWrapper.SubscribeToPublicChannels(addedSymbols, _isSnapShotOrderBook, _isOrderBookConnect.Value,
+                PublicBinanceWrapper.SubscribeToPublicChannels(addedSymbols, _isSnapShotOrderBook, _isOrderBookConnect,
                                                                _snapShotOrderBook);
                 addedSymbols = new List<AvalibleInstrumentsModel>();
             }
@@ -685,7 +686,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                         else
                         {
                             // Post-only limit orders use GoodTillCrossing on USDT and
-                            // coin-margined futures; on margin and spot they go out as StopLimit
+                            // coin-margined futures; on margin and spot they go out as LimitMaker
                             // with GoodTillCanceled.
                             if (connector.Key.Market == TypeMarket.Futures || connector.Key.Market == TypeMarket.CoinM)
                             {
@@ -701,7 +702,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                             {
                                 connector.Value.PlaceOrderAsync(paramOfTransaction.Symbol,
                                     paramOfTransaction.Operation == EnumOperation.Sell ? global::Binance.Net.Enums.OrderSide.Sell : global::Binance.Net.Enums.OrderSide.Buy,
-                                    OrderType.StopLimit,
+                                    OrderType.LimitMaker,
                                     Convert.ToDecimal(paramOfTransaction.Quantity),
                                     clientOrderId,
                                     global::Binance.Net.Enums.TimeInForce.GoodTillCanceled,
@@ -711,7 +712,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                             {
                                 connector.Value.PlaceOrderAsync(paramOfTransaction.Symbol,
                                     paramOfTransaction.Operation == EnumOperation.Sell ? global::Binance.Net.Enums.OrderSide.Sell : global::Binance.Net.Enums.OrderSide.Buy,
-                                    OrderType.StopLimit,
+                                    OrderType.LimitMaker,
                                     Convert.ToDecimal(paramOfTransaction.Quantity),
                                     clientOrderId,
                                     global::Binance.Net.Enums.TimeInForce.GoodTillCanceled,
