@@ -107,11 +107,12 @@ namespace Binance.Net.Clients
         public BinanceTradingApi(string market, string key) { _market = market; _key = key; }
         private static Venue V => BinanceClient.Venue;
 
-        /// <summary>LimitMaker and GoodTillCrossing are post-only; a stop order needs a stop price, which no caller sends.</summary>
+        /// <summary>LimitMaker (no time in force) and GoodTillCrossing are post-only; a stop order needs a stop price, which no caller sends.</summary>
         public Task<WebCallResult<BinanceOrder>> PlaceOrderAsync(string symbol, OrderSide side, OrderType type, decimal? quantity = null, decimal? price = null,
             TimeInForce? timeInForce = null, string newClientOrderId = null, CancellationToken ct = default) => Rest.Call(() =>
         {
             if (type == OrderType.StopLimit) throw new ExchangeException(-1102, "Mandatory parameter 'stopPrice' was not sent, was empty/null, or malformed.");
+            if (type == OrderType.LimitMaker && timeInForce != null) throw new ExchangeException(-1106, "Parameter 'timeInForce' sent when not required.");
             return ToOrder(V.PlaceOrder(_key, _market, symbol, (Side)side, type == OrderType.Market ? OrderKind.Market : OrderKind.Limit, quantity ?? 0,
                 type == OrderType.Market ? null : price, newClientOrderId, type == OrderType.LimitMaker || timeInForce == TimeInForce.GoodTillCrossing));
         });

@@ -686,8 +686,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
                         else
                         {
                             // Post-only limit orders use GoodTillCrossing on USDT and
-                            // coin-margined futures; on margin and spot they go out as LimitMaker
-                            // with GoodTillCanceled.
+                            // coin-margined futures; on margin and spot they go out as LimitMaker.
                             if (connector.Key.Market == TypeMarket.Futures || connector.Key.Market == TypeMarket.CoinM)
                             {
                                 connector.Value.PlaceOrderAsync(paramOfTransaction.Symbol,

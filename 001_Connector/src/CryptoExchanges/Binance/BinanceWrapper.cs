@@ -514,13 +514,15 @@ public class BinanceWrapper
     #region Orders
 
     /// <summary>
-    /// A limit order carries its time in force and price; a market order neither. A refusal is
-    /// posted with the client id, so the terminal can mark the transaction failed.
+    /// A limit order carries its time in force and price; a market order neither, and a post-only
+    /// (LimitMaker) order takes no time in force. A refusal is posted with the client id, so the
+    /// terminal can mark the transaction failed.
     /// </summary>
     public async Task PlaceOrderAsync(string symbol, OrderSide orderSide, OrderType orderType, decimal quantity, string clientOrderId,
                                       TimeInForce? timeInForce = null, decimal? price = null)
     {
-        var result = await GetApi(_typeMarket).Trading.PlaceOrderAsync(symbol, orderSide, orderType, quantity, price, timeInForce, clientOrderId);
+        var result = await GetApi(_typeMarket).Trading.PlaceOrderAsync(symbol, orderSide, orderType, quantity, price,
+                                                                       orderType == OrderType.LimitMaker ? null : timeInForce, clientOrderId);
         if (!result.Success)
         {
             var message = $"{GetClassCode(_typeMarket)}: {LanguageModel.GetString(LanguageBaseKeys.ErrorPlaceOrderKey)}, {result.Error?.Message}";
