@@ -15,10 +15,7 @@ using System.Collections.ObjectModel;
 using Adapter.Model;
 using ETS.Util;
 using BelbeNor.Models.CryptoWallet;
-using Mexc.Mexc.Models;
-using Mexc.Mexc.Models.Spot;
 using Mexc.Net.Objects.Models.Spot;
-using ETS.WSClient;
 using BelbeNor.UserConnector;
 using BelbeNor.Terminals;
 using BelbeNor.Table;
@@ -28,7 +25,7 @@ namespace Connector.CryptoExchanges.Mexc
 {
     public class MexcConnector : AbstractTerminal
     {
-        private QueueMessage _queueMessage;
+        private QueueMessage _queueMessage = new();
         private static readonly DataStorage dataStorage = DataStorage.Instance;
 
         private List<AvalibleInstrumentsModel> _addedSymbols { get; set; } = new List<AvalibleInstrumentsModel>();
@@ -475,9 +472,7 @@ namespace Connector.CryptoExchanges.Mexc
                 }
             }
 
-            // A new worker is created on every Connect, and a timer Tick handler is added each
-            // time as well. Repeated connects therefore attach more than one handler to the same
-            // timer.
+            // A new worker is created on every Connect; the timer keeps one Tick handler.
             _worker = new BackgroundWorker();
 
             _worker.DoWork += Work;
@@ -487,6 +482,7 @@ namespace Connector.CryptoExchanges.Mexc
             _dsTimer.Interval = TimeSpan.FromMilliseconds(msec);
             _dsTimer.Start();
 
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;

@@ -13,6 +13,11 @@ namespace Connector.CryptoExchanges.Mexc.Enums
         /// <summary>
         /// Фьючерсный рынок.
         /// </summary>
-        Future
+        Future,
+
+        /// <summary>
+        /// Рынок не выбран (публичный клиент).
+        /// </summary>
+        Empty
     }
 }
