@@ -163,7 +163,7 @@ namespace Mexc.Mexc.Net.Interfaces.Clients.SpotApi
             Rest.Call(() => new MexcListenKey { ListenKey = M.Venue.StartUserStream(M.Account(_key)) });
 
         public Task<WebCallResult<MexcListenKey>> KeepAliveUserStreamAsync(string listenKey, CancellationToken ct = default) =>
-            Rest.Call(() => { M.Venue.AccountOfListenKey(listenKey); M.Venue.KeepAliveUserStream(listenKey); return new MexcListenKey { ListenKey = listenKey }; });
+            Rest.Call(() => M.Venue.KeepAliveUserStream(listenKey) ? new MexcListenKey { ListenKey = listenKey } : throw new ExchangeException(-1125, "This listenKey does not exist"));
 
         public Task<WebCallResult<MexcListenKey>> StopUserStreamAsync(string listenKey, CancellationToken ct = default) =>
             Rest.Call(() => M.Venue.StopUserStream(listenKey) ? new MexcListenKey { ListenKey = listenKey } : throw new ExchangeException(-1125, "This listenKey does not exist"));

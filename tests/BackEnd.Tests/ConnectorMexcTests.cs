@@ -19,15 +19,17 @@ namespace BackEnd.Tests
     // the REST, socket and wrapper classes without their constructors, hand them the client, and run the jobs against the stand-in exchange.
     public class ConnectorMexcTests
     {
-        private static T Bare<T>(string member, object value)
+        private static T Bare<T>(params (string Member, object Value)[] members)
         {
             var o = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            typeof(T).GetProperty(member, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+            foreach (var (member, value) in members) typeof(T).GetProperty(member, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
             return o;
         }
 
+        private static MexcClient Client(string key) => new(new MexcClientOptions { ApiCredentials = new ApiCredentials(key, "secret") });
+
         private static MexcRestApi Rest(string key) =>
-            Bare<MexcRestApi>("_mexcClient", new MexcClient(new MexcClientOptions { ApiCredentials = new ApiCredentials(key, "secret") }));
+            Bare<MexcRestApi>(("_mexcClient", Client(key)));
 
         [Fact]
         public async Task Mexc_SpotLimitOrderIsPlacedListedAndCancelledByItsClientId()
@@ -45,7 +47,7 @@ namespace BackEnd.Tests
         [Fact]
         public async Task Mexc_SpotTradeAndBookReachTheSocketBuffers()
         {
-            var socket = Bare<MexcSocket>("_mexcSocketClient", new MexcSocketClient(new MexcSocketClientOptions()));
+            var socket = Bare<MexcSocket>(("_mexcSocketClient", new MexcSocketClient(new MexcSocketClientOptions())));
             socket.InitSafeThreadCollections();
             socket.BufferTrades = new BufferBlock<MexcTradeAlgo>();
             socket.BufferOrderBook = new BufferBlock<MexcOrderBookAlgo>();
@@ -61,6 +63,21 @@ namespace BackEnd.Tests
             Assert.Equal("ETHUSDT", book.Symbol);
             Assert.NotEmpty(book.Asks);
             Assert.NotEmpty(book.Bids);
+        }
+
+        [Fact]
+        public async Task Mexc_OwnOrderReachesTheSocketBufferThroughTheListenKey()
+        {
+            var socket = Bare<MexcSocket>(("_mexcSocketClient", new MexcSocketClient(new MexcSocketClientOptions())), ("_mexcClient", Client("mexc-stream-key")));
+            socket.InitSafeThreadCollections();
+            Assert.True(await socket.GetListenKeyAsync());
+            await socket.SubscribeToSpotOrdersUpdateAsync();
+
+            await Rest("mexc-stream-key").PlaceOrderAsync("ETHUSDT", MexcDirection.Sell, MexcOrderType.LimitMaker, 0.01m, 5000m, "cid-4");
+
+            var update = await socket.BufferSpotOrders.ReceiveAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal("cid-4", update.OrderUpdate.ClientOrderId);
+            Assert.Equal(MexcOrderStatus.New, update.OrderUpdate.OrderStatus);
         }
 
         [Fact]
