@@ -1,7 +1,6 @@
 using Bitfinex.Net.Enums;
 
 using Connector.Enums;
-using Connector.Helpers;
 using Connector.Logger;
 
 using CryptoCon.Bitfinex;
@@ -10,9 +9,7 @@ using CryptoCon.Bitfinex.Enums;
 using PRIVALIN.Resources;
 
 using BelbeNor;
-using BelbeNor.CandleSeries;
 using BelbeNor.CommonSettings.Notice;
-using BelbeNor.EnumerationTypes;
 using BelbeNor.Models;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
@@ -27,8 +24,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 
-using Account = BelbeNor.Table.Account;
-
 namespace Connector.CryptoExchanges.Bitfinex;
 
 using Adapter;
@@ -37,7 +32,7 @@ using Adapter.Model;
 
 public class BitfinexConnector : AbstractTerminal
 {
-	private QueueMessage _queueMessage;
+	private QueueMessage _queueMessage = new();
 	private bool unSubscribe = false;
 	private bool _connected;
 	private BackgroundWorker woker;
@@ -291,9 +286,9 @@ public class BitfinexConnector : AbstractTerminal
         _dsTimer ??= new DispatcherTimer();
         _dsTimer.Interval = TimeSpan.FromMilliseconds(interval);
         _dsTimer.Start();
-        // Tick is subscribed on every Connect while the timer is reused, so after repeated Connect
-        // calls the handler runs several times per tick; the IsBusy check below keeps that to one
-        // Work run at a time.
+        // The timer is reused across reconnects; Tick is unsubscribed first so a reconnect keeps one
+        // handler. The IsBusy check below keeps Work runs from overlapping.
+        _dsTimer.Tick -= _dsTimer_Tick;
         _dsTimer.Tick += _dsTimer_Tick;
         return true;
     }
@@ -627,12 +622,11 @@ public class BitfinexConnector : AbstractTerminal
                 EnumTimeFrameDownLoad.Minutes15,
                 EnumTimeFrameDownLoad.Minutes30,
                 EnumTimeFrameDownLoad.Hour1,
-                EnumTimeFrameDownLoad.Hour4,
                 EnumTimeFrameDownLoad.Day,
                 EnumTimeFrameDownLoad.Week
         };
     }
-    public override TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel symbol, EnumTimeFrameDownLoad timeFrame,
+    public override BelbeNor.Models.TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel symbol, EnumTimeFrameDownLoad timeFrame,
     DateTime dateStart, DateTime dateEnd, int deep, ForeignInstrumentModel instr = null) => PublicBitfinexWrapper.GetHistoryKlinesAsync(symbol, timeFrame, dateStart, dateEnd, deep).GetAwaiter().GetResult();
 
 
