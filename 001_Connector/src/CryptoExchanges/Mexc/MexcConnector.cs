@@ -707,13 +707,11 @@ namespace Connector.CryptoExchanges.Mexc
             var timeFrames = new List<EnumTimeFrameDownLoad>()
             {
                 EnumTimeFrameDownLoad.Minutes1,
-                EnumTimeFrameDownLoad.Minutes3,
                 EnumTimeFrameDownLoad.Minutes30,
                 EnumTimeFrameDownLoad.Hour1,
                 EnumTimeFrameDownLoad.Hour4,
                 EnumTimeFrameDownLoad.Day,
                 EnumTimeFrameDownLoad.Month,
-                EnumTimeFrameDownLoad.Year
             };
 
             return timeFrames;
