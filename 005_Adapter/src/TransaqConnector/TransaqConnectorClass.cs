@@ -28,7 +28,7 @@ namespace Adapter.TransaqConnector
     /// <summary>
     /// Класс отвечающий за подключение адаптера к торговому терминалу TransaqConnector и работу с ним через API
     /// </summary>
-    public class TransaqConnectorClass : AbstractTerminal
+    public class TransaqConnectorClass : AbstractTerminal, ITerminal
     {
         /// <summary>
         /// Поставщик данных

@@ -213,7 +213,10 @@ namespace Adapter.View
                     var paramOfTransactionModel = model.CommonFunction.GetParamOfTranscationModelOrder(
                         model.Brm, order, model.TradeModel, EnumTypeTransaction.NewOrder,
                         (EnumTypeOrder)CmbxTypeOrder.SelectedItem == EnumTypeOrder.Limit, model.ClientCode,
-                        model.Account);
+                        model.Account,
+                        model.Direction == EnumDirectionNoticeBox.Open
+                            ? (sign > 0 ? EnumDirectionPosition.OpenLong : EnumDirectionPosition.OpenShort)
+                            : (sign > 0 ? EnumDirectionPosition.CloseShort : EnumDirectionPosition.CloseLong), false);
                     model.CommonFunction.SendTransactionRobSov(model.Brm, paramOfTransactionModel, comment);
                     // The signal leaves the list only after the transaction has been sent, and
                     // then the last remaining row is selected.
