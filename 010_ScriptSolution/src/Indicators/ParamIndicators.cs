@@ -16,7 +16,10 @@ namespace ScriptSolution.Indicators
 			Exponential,
 			Smoothed,
 			LinearWeighted,
-			VolumeWeighted
+			VolumeWeighted,
+			Average,
+			Decimal,
+			Log
 		}
 
 		public static List<EnumMethodCalcultaion> EnumMethodCalcultaionList = new List<EnumMethodCalcultaion>

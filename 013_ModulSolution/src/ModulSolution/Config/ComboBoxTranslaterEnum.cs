@@ -59,8 +59,8 @@ public class ComboBoxTranslaterEnum
     {
         // The checks run in order. If two keys ever translate to the same text, the first match
         // wins.
-        if (tradingType == LanguageModel.GetString("LETTKLongKey")) return EnumTradingType.OnlyLong;
-        else if (tradingType == LanguageModel.GetString("LETTKShortKey")) return EnumTradingType.OnlyShort;
+        if (tradingType == LanguageModel.GetString("LETTKLongKey")) return EnumTradingType.Long;
+        else if (tradingType == LanguageModel.GetString("LETTKShortKey")) return EnumTradingType.Short;
         return EnumTradingType.LongAndShort;
     }
     /// <summary>
@@ -68,8 +68,8 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public string GetEnumTradingTypeString(EnumTradingType tradingType)
     {
-        if (tradingType == EnumTradingType.OnlyLong) return LanguageModel.GetString("LETTKLongKey");
-        else if (tradingType == EnumTradingType.OnlyShort) return LanguageModel.GetString("LETTKShortKey");
+        if (tradingType == EnumTradingType.Long) return LanguageModel.GetString("LETTKLongKey");
+        else if (tradingType == EnumTradingType.Short) return LanguageModel.GetString("LETTKShortKey");
         return LanguageModel.GetString("LETTKLongAndShortKey");
     }
     /// <summary>
@@ -88,14 +88,14 @@ public class ComboBoxTranslaterEnum
     public EnumTimeFrame GetEnumTimeFrameEnum(string tradingType)
     {
         if (tradingType == LanguageModel.GetString("LETFKNotUseKey")) return EnumTimeFrame.NotUse;
-        else if (tradingType == LanguageModel.GetString("LETFKTickKey")) return EnumTimeFrame.Ticks;
+        else if (tradingType == LanguageModel.GetString("LETFKTickKey")) return EnumTimeFrame.Tick;
         else if (tradingType == LanguageModel.GetString("LETFKSecondKey")) return EnumTimeFrame.Second;
-        else if (tradingType == LanguageModel.GetString("LETFKMinuteKey")) return EnumTimeFrame.Min;
+        else if (tradingType == LanguageModel.GetString("LETFKMinuteKey")) return EnumTimeFrame.Minute;
         else if (tradingType == LanguageModel.GetString("LETFKDayKey")) return EnumTimeFrame.Day;
         else if (tradingType == LanguageModel.GetString("LETFKWeekKey")) return EnumTimeFrame.Week;
         else if (tradingType == LanguageModel.GetString("LETFKMonthKey")) return EnumTimeFrame.Month;
         else if (tradingType == LanguageModel.GetString("LETFKDomQshKey")) return EnumTimeFrame.Darvas;
-        return EnumTimeFrame.All;
+        return EnumTimeFrame.AllTimeFrame;
     }
     /// <summary>
     /// Every value without its own branch gets the All-timeframes label. If a new value is added to
@@ -104,9 +104,9 @@ public class ComboBoxTranslaterEnum
     public string GetEnumTimeFrameString(EnumTimeFrame tradingType)
     {
         if (tradingType == EnumTimeFrame.NotUse) return LanguageModel.GetString("LETFKNotUseKey");
-        else if (tradingType == EnumTimeFrame.Ticks) return LanguageModel.GetString("LETFKTickKey");
+        else if (tradingType == EnumTimeFrame.Tick) return LanguageModel.GetString("LETFKTickKey");
         else if (tradingType == EnumTimeFrame.Second) return LanguageModel.GetString("LETFKSecondKey");
-        else if (tradingType == EnumTimeFrame.Min) return LanguageModel.GetString("LETFKMinuteKey");
+        else if (tradingType == EnumTimeFrame.Minute) return LanguageModel.GetString("LETFKMinuteKey");
         else if (tradingType == EnumTimeFrame.Day) return LanguageModel.GetString("LETFKDayKey");
         else if (tradingType == EnumTimeFrame.Week) return LanguageModel.GetString("LETFKWeekKey");
         else if (tradingType == EnumTimeFrame.Month) return LanguageModel.GetString("LETFKMonthKey");
@@ -133,7 +133,7 @@ public class ComboBoxTranslaterEnum
         else if (tradingType == LanguageModel.GetString("LETDKMinutes10Key")) return EnumTimeFrameDownLoad.Minutes10;
         else if (tradingType == LanguageModel.GetString("LETDKMinutes15Key")) return EnumTimeFrameDownLoad.Minutes15;
         else if (tradingType == LanguageModel.GetString("LETDKMinutes30Key")) return EnumTimeFrameDownLoad.Minutes30;
-        else if (tradingType == LanguageModel.GetString("LETDKHour1Key")) return EnumTimeFrameDownLoad.Hour;
+        else if (tradingType == LanguageModel.GetString("LETDKHour1Key")) return EnumTimeFrameDownLoad.Hour1;
         else if (tradingType == LanguageModel.GetString("LETDKHour2Key")) return EnumTimeFrameDownLoad.Hour2;
         else if (tradingType == LanguageModel.GetString("LETDKHour4Key")) return EnumTimeFrameDownLoad.Hour4;
         else if (tradingType == LanguageModel.GetString("LETDKDayKey")) return EnumTimeFrameDownLoad.Day;
@@ -151,7 +151,7 @@ public class ComboBoxTranslaterEnum
         else if (tradingType == EnumTimeFrameDownLoad.Minutes10) return LanguageModel.GetString("LETDKMinutes10Key");
         else if (tradingType == EnumTimeFrameDownLoad.Minutes15) return LanguageModel.GetString("LETDKMinutes15Key");
         else if (tradingType == EnumTimeFrameDownLoad.Minutes30) return LanguageModel.GetString("LETDKMinutes30Key");
-        else if (tradingType == EnumTimeFrameDownLoad.Hour) return LanguageModel.GetString("LETDKHour1Key");
+        else if (tradingType == EnumTimeFrameDownLoad.Hour1) return LanguageModel.GetString("LETDKHour1Key");
         else if (tradingType == EnumTimeFrameDownLoad.Hour2) return LanguageModel.GetString("LETDKHour2Key");
         else if (tradingType == EnumTimeFrameDownLoad.Hour4) return LanguageModel.GetString("LETDKHour4Key");
         else if (tradingType == EnumTimeFrameDownLoad.Day) return LanguageModel.GetString("LETDKDayKey");
@@ -171,17 +171,17 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public EnumTypeChange GetEnumTypeChangeEnum(string tradingType)
     {
-        if (tradingType == LanguageModel.GetString("LETCKPricePointsKey")) return EnumTypeChange.Point;
-        else if (tradingType == LanguageModel.GetString("LETCKPriceCurrencyKey")) return EnumTypeChange.Currency;
-        return EnumTypeChange.Percent;
+        if (tradingType == LanguageModel.GetString("LETCKPricePointsKey")) return EnumTypeChange.PricePoints;
+        else if (tradingType == LanguageModel.GetString("LETCKPriceCurrencyKey")) return EnumTypeChange.PriceCurrency;
+        return EnumTypeChange.Percents;
     }
     /// <summary>
     /// Every value other than Point and Currency gets the Percents label.
     /// </summary>
     public string GetEnumTypeChangeString(EnumTypeChange tradingType)
     {
-        if (tradingType == EnumTypeChange.Point) return LanguageModel.GetString("LETCKPricePointsKey");
-        else if (tradingType == EnumTypeChange.Currency) return LanguageModel.GetString("LETCKPriceCurrencyKey");
+        if (tradingType == EnumTypeChange.PricePoints) return LanguageModel.GetString("LETCKPricePointsKey");
+        else if (tradingType == EnumTypeChange.PriceCurrency) return LanguageModel.GetString("LETCKPriceCurrencyKey");
         return LanguageModel.GetString("LETCKPercentsKey");
     }
     public IList<EnumSymbolTest> GetEnumSymbolTest(params EnumSymbolTest[] excludeValues)
@@ -193,16 +193,16 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public EnumSymbolTest GetEnumSymbolTestEnum(string tradingType)
     {
-        if (tradingType == LanguageModel.GetString("LESTKUnknownKey")) return EnumSymbolTest.NULL;
+        if (tradingType == LanguageModel.GetString("LESTKUnknownKey")) return EnumSymbolTest.Unknown;
         else if (tradingType == LanguageModel.GetString("LESTKStockKey")) return EnumSymbolTest.Stock;
-        return EnumSymbolTest.Future;
+        return EnumSymbolTest.Futures;
     }
     /// <summary>
     /// Every value other than NULL and Stock gets the Futures label.
     /// </summary>
     public string GetEnumSymbolTestString(EnumSymbolTest tradingType)
     {
-        if (tradingType == EnumSymbolTest.NULL) return LanguageModel.GetString("LESTKUnknownKey");
+        if (tradingType == EnumSymbolTest.Unknown) return LanguageModel.GetString("LESTKUnknownKey");
         else if (tradingType == EnumSymbolTest.Stock) return LanguageModel.GetString("LESTKStockKey");
         return LanguageModel.GetString("LESTKFuturesKey");
     }
@@ -219,10 +219,10 @@ public class ComboBoxTranslaterEnum
         // round trip holds.
         if (tradingType == LanguageModel.GetString("LERTCKMoneyKey")) return EnumRiskTypeChange.Money;
         else if (tradingType == LanguageModel.GetString("LERTCKMoneyRealKey")) return EnumRiskTypeChange.PersentMoney;
-        else if (tradingType == LanguageModel.GetString("LERTCKRublesKey")) return EnumRiskTypeChange.Ruble;
-        else if (tradingType == LanguageModel.GetString("LERTCKPercentsKey")) return EnumRiskTypeChange.Percent;
-        else if (tradingType == LanguageModel.GetString("LERTCKStepsKey")) return EnumRiskTypeChange.PriceSteps;
-        return EnumRiskTypeChange.CountRisk;
+        else if (tradingType == LanguageModel.GetString("LERTCKRublesKey")) return EnumRiskTypeChange.Rubles;
+        else if (tradingType == LanguageModel.GetString("LERTCKPercentsKey")) return EnumRiskTypeChange.Percents;
+        else if (tradingType == LanguageModel.GetString("LERTCKStepsKey")) return EnumRiskTypeChange.Steps;
+        return EnumRiskTypeChange.Count;
     }
     /// <summary>
     /// Every value without its own branch gets the Count label.
@@ -231,9 +231,9 @@ public class ComboBoxTranslaterEnum
     {
         if (tradingType == EnumRiskTypeChange.Money) return LanguageModel.GetString("LERTCKMoneyKey");
         else if (tradingType == EnumRiskTypeChange.PersentMoney) return LanguageModel.GetString("LERTCKMoneyRealKey");
-        else if (tradingType == EnumRiskTypeChange.Ruble) return LanguageModel.GetString("LERTCKRublesKey");
-        else if (tradingType == EnumRiskTypeChange.Percent) return LanguageModel.GetString("LERTCKPercentsKey");
-        else if (tradingType == EnumRiskTypeChange.PriceSteps) return LanguageModel.GetString("LERTCKStepsKey");
+        else if (tradingType == EnumRiskTypeChange.Rubles) return LanguageModel.GetString("LERTCKRublesKey");
+        else if (tradingType == EnumRiskTypeChange.Percents) return LanguageModel.GetString("LERTCKPercentsKey");
+        else if (tradingType == EnumRiskTypeChange.Steps) return LanguageModel.GetString("LERTCKStepsKey");
         return LanguageModel.GetString("LERTCKCountKey");
     }
     public IList<EnumStopsTypePriceStrartCalculationMiddle> GetEnumStopsTypePriceStrartCalculationMiddle(params EnumStopsTypePriceStrartCalculationMiddle[] excludeValues)
@@ -245,17 +245,17 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public EnumStopsTypePriceStrartCalculationMiddle GetEnumStopsTypePriceStrartCalculationMiddleEnum(string tradingType)
     {
-        if (tradingType == LanguageModel.GetString("LESTPSCMKSignalPriceKey")) return EnumStopsTypePriceStrartCalculationMiddle.Signal;
-        else if (tradingType == LanguageModel.GetString("LESTPSCMKTradePriceKey")) return EnumStopsTypePriceStrartCalculationMiddle.Trade;
-        return EnumStopsTypePriceStrartCalculationMiddle.Middle;
+        if (tradingType == LanguageModel.GetString("LESTPSCMKSignalPriceKey")) return EnumStopsTypePriceStrartCalculationMiddle.SingalPrice;
+        else if (tradingType == LanguageModel.GetString("LESTPSCMKTradePriceKey")) return EnumStopsTypePriceStrartCalculationMiddle.TradePrice;
+        return EnumStopsTypePriceStrartCalculationMiddle.MiddlePrice;
     }
     /// <summary>
     /// Every value other than Signal and Trade gets the Middle-price label.
     /// </summary>
     public string GetEnumStopsTypePriceStrartCalculationMiddleString(EnumStopsTypePriceStrartCalculationMiddle tradingType)
     {
-        if (tradingType == EnumStopsTypePriceStrartCalculationMiddle.Signal) return LanguageModel.GetString("LESTPSCMKSignalPriceKey");
-        else if (tradingType == EnumStopsTypePriceStrartCalculationMiddle.Trade) return LanguageModel.GetString("LESTPSCMKTradePriceKey");
+        if (tradingType == EnumStopsTypePriceStrartCalculationMiddle.SingalPrice) return LanguageModel.GetString("LESTPSCMKSignalPriceKey");
+        else if (tradingType == EnumStopsTypePriceStrartCalculationMiddle.TradePrice) return LanguageModel.GetString("LESTPSCMKTradePriceKey");
         return LanguageModel.GetString("LESTPSCMKMiddlePriceKey");
     }
     public IList<EnumStopOrders> GetEnumStopOrders(params EnumStopOrders[] excludeValues)
@@ -267,25 +267,25 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public EnumStopOrders GetEnumStopOrdersEnum(string tradingType)
     {
-        // The LinkedOrder key maps to HandleStops. The reverse method uses the same pairing, so
+        // The LinkedOrder key maps to StopAndProfit. The reverse method uses the same pairing, so
         // the round trip holds.
-        if (tradingType == LanguageModel.GetString("LESOKStopOrderNotUseKey")) return EnumStopOrders.StopNotUse;
+        if (tradingType == LanguageModel.GetString("LESOKStopOrderNotUseKey")) return EnumStopOrders.NotUse;
         else if (tradingType == LanguageModel.GetString("LESOKStopLimitKey")) return EnumStopOrders.StopLimit;
         else if (tradingType == LanguageModel.GetString("LESOKTakeProfitLimitOrderKey")) return EnumStopOrders.TakeProfitLimitOrder;
-        else if (tradingType == LanguageModel.GetString("LESOKLinkedOrderKey")) return EnumStopOrders.HandleStops;
-        else if (tradingType == LanguageModel.GetString("LESOKTrallingProfitKey")) return EnumStopOrders.Trailing;
-        return EnumStopOrders.StopAndTrailing;
+        else if (tradingType == LanguageModel.GetString("LESOKLinkedOrderKey")) return EnumStopOrders.StopAndProfit;
+        else if (tradingType == LanguageModel.GetString("LESOKTrallingProfitKey")) return EnumStopOrders.TrallingProfit;
+        return EnumStopOrders.StopAndTrallinProfit;
     }
     /// <summary>
     /// Every value without its own branch gets the Stop-and-trailing label.
     /// </summary>
     public string GetEnumStopOrdersString(EnumStopOrders tradingType)
     {
-        if (tradingType == EnumStopOrders.StopNotUse) return LanguageModel.GetString("LESOKStopOrderNotUseKey");
+        if (tradingType == EnumStopOrders.NotUse) return LanguageModel.GetString("LESOKStopOrderNotUseKey");
         else if (tradingType == EnumStopOrders.StopLimit) return LanguageModel.GetString("LESOKStopLimitKey");
         else if (tradingType == EnumStopOrders.TakeProfitLimitOrder) return LanguageModel.GetString("LESOKTakeProfitLimitOrderKey");
-        else if (tradingType == EnumStopOrders.HandleStops) return LanguageModel.GetString("LESOKLinkedOrderKey");
-        else if (tradingType == EnumStopOrders.Trailing) return LanguageModel.GetString("LESOKTrallingProfitKey");
+        else if (tradingType == EnumStopOrders.StopAndProfit) return LanguageModel.GetString("LESOKLinkedOrderKey");
+        else if (tradingType == EnumStopOrders.TrallingProfit) return LanguageModel.GetString("LESOKTrallingProfitKey");
         return LanguageModel.GetString("LESOKStopAndTrallinProfitKey");
     }
     public IList<EnumRiskAction> GetEnumRiskAction(params EnumRiskAction[] excludeValues)
@@ -297,8 +297,8 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public EnumRiskAction GetEnumRiskActionEnum(string tradingType)
     {
-        if (tradingType == LanguageModel.GetString("LERAPauseBarsKey")) return EnumRiskAction.PauseBars;
-        else if (tradingType == LanguageModel.GetString("LERAPauseSecondsKey")) return EnumRiskAction.PauseSeconds;
+        if (tradingType == LanguageModel.GetString("LERAPauseBarsKey")) return EnumRiskAction.PausaBars;
+        else if (tradingType == LanguageModel.GetString("LERAPauseSecondsKey")) return EnumRiskAction.PausaSeconds;
         else if (tradingType == LanguageModel.GetString("LERAStopToEndDayKey")) return EnumRiskAction.StopToEndDay;
         return EnumRiskAction.StopToEndTimeRisk;
     }
@@ -307,8 +307,8 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public string GetEnumRiskActionString(EnumRiskAction tradingType)
     {
-        if (tradingType == EnumRiskAction.PauseBars) return LanguageModel.GetString("LERAPauseBarsKey");
-        else if (tradingType == EnumRiskAction.PauseSeconds) return LanguageModel.GetString("LERAPauseSecondsKey");
+        if (tradingType == EnumRiskAction.PausaBars) return LanguageModel.GetString("LERAPauseBarsKey");
+        else if (tradingType == EnumRiskAction.PausaSeconds) return LanguageModel.GetString("LERAPauseSecondsKey");
         else if (tradingType == EnumRiskAction.StopToEndDay) return LanguageModel.GetString("LERAStopToEndDayKey");
         return LanguageModel.GetString("LERAStopToEndTimeRiskKey");
     }
@@ -325,28 +325,28 @@ public class ComboBoxTranslaterEnum
         // The branches must stay paired with GetEnumRiskString. If a key is used here but not
         // there, or the other way round, the value stops surviving a round trip through the combo
         // box.
-        if (tradingType == LanguageModel.GetString("LERKChangeByAccountKey")) return EnumRisk.ChangeValueByAccount;
-        else if (tradingType == LanguageModel.GetString("LERKDrowDawnByAccountKey")) return EnumRisk.DrawDownByAccount;
-        else if (tradingType == LanguageModel.GetString("LERKDrowDawnKey")) return EnumRisk.DrawDown;
-        else if (tradingType == LanguageModel.GetString("LERKDrowDawnFixKey")) return EnumRisk.DrawDownFix;
-        else if (tradingType == LanguageModel.GetString("LERKDrowDawnRealKey")) return EnumRisk.DrawDownReal;
+        if (tradingType == LanguageModel.GetString("LERKChangeByAccountKey")) return EnumRisk.ChangeByAccount;
+        else if (tradingType == LanguageModel.GetString("LERKDrowDawnByAccountKey")) return EnumRisk.DrowDawnByAccount;
+        else if (tradingType == LanguageModel.GetString("LERKDrowDawnKey")) return EnumRisk.DrowDawn;
+        else if (tradingType == LanguageModel.GetString("LERKDrowDawnFixKey")) return EnumRisk.DrowDawnFix;
+        else if (tradingType == LanguageModel.GetString("LERKDrowDawnRealKey")) return EnumRisk.DrowDawnReal;
         else if (tradingType == LanguageModel.GetString("LERKProfitKey")) return EnumRisk.Profit;
         else if (tradingType == LanguageModel.GetString("LERKProfitFixKey")) return EnumRisk.ProfitFix;
         else if (tradingType == LanguageModel.GetString("LERKProfitRealKey")) return EnumRisk.ProfitReal;
-        else if (tradingType == LanguageModel.GetString("LERKTrallingProfitKey")) return EnumRisk.TrallProfit;
+        else if (tradingType == LanguageModel.GetString("LERKTrallingProfitKey")) return EnumRisk.TrallingProfit;
         else if (tradingType == LanguageModel.GetString("LERKDefenseProfitKey")) return EnumRisk.DefenseProfit;
-        else if (tradingType == LanguageModel.GetString("LERKTrallingProfitRealKey")) return EnumRisk.TrallProfitReal;
-        else if (tradingType == LanguageModel.GetString("LERKDefenseProfitFactKey")) return EnumRisk.DefenseProfitReal;
-        else if (tradingType == LanguageModel.GetString("LERKTrallingProfitFixKey")) return EnumRisk.TrallProfitFix;
+        else if (tradingType == LanguageModel.GetString("LERKTrallingProfitRealKey")) return EnumRisk.TrallingProfitReal;
+        else if (tradingType == LanguageModel.GetString("LERKDefenseProfitFactKey")) return EnumRisk.DefenseProfitFact;
+        else if (tradingType == LanguageModel.GetString("LERKTrallingProfitFixKey")) return EnumRisk.TrallingProfitFix;
         else if (tradingType == LanguageModel.GetString("LERKDefenseProfitFixKey")) return EnumRisk.DefenseProfitFix;
         else if (tradingType == LanguageModel.GetString("LERKCountTradesKey")) return EnumRisk.CountTrades;
-        else if (tradingType == LanguageModel.GetString("LERKCountLossTradesKey")) return EnumRisk.Loss;
-        else if (tradingType == LanguageModel.GetString("LERKCountLossTradesSeriesKey")) return EnumRisk.SeriesLoss;
-        else if (tradingType == LanguageModel.GetString("LERKCountProfitTradesSeriesKey")) return EnumRisk.SeriesProfit;
-        else if (tradingType == LanguageModel.GetString("LERKLossByPeriodKey")) return EnumRisk.LossPeriod;
-        else if (tradingType == LanguageModel.GetString("LERKCountTradesSeriesByPeriodKey")) return EnumRisk.CountTradesPeriod;
-        else if (tradingType == LanguageModel.GetString("LERKProfitByPeriodKey")) return EnumRisk.ProfitPeriod;
-        return EnumRisk.ProfitTradePeriod;
+        else if (tradingType == LanguageModel.GetString("LERKCountLossTradesKey")) return EnumRisk.CountLossTrades;
+        else if (tradingType == LanguageModel.GetString("LERKCountLossTradesSeriesKey")) return EnumRisk.CountLossTradesSeries;
+        else if (tradingType == LanguageModel.GetString("LERKCountProfitTradesSeriesKey")) return EnumRisk.CountProfitTradesSeries;
+        else if (tradingType == LanguageModel.GetString("LERKLossByPeriodKey")) return EnumRisk.LossByPeriod;
+        else if (tradingType == LanguageModel.GetString("LERKCountTradesSeriesByPeriodKey")) return EnumRisk.CountTradesSeriesByPeriod;
+        else if (tradingType == LanguageModel.GetString("LERKProfitByPeriodKey")) return EnumRisk.ProfitByPeriod;
+        return EnumRisk.CounProfitTradesByPeriod;
     }
 
 
@@ -355,27 +355,27 @@ public class ComboBoxTranslaterEnum
     /// </summary>
     public string GetEnumRiskString(EnumRisk tradingType)
     {
-        if (tradingType == EnumRisk.ChangeValueByAccount) return LanguageModel.GetString("LERKChangeByAccountKey");
-        else if (tradingType == EnumRisk.DrawDownByAccount) return LanguageModel.GetString("LERKDrowDawnByAccountKey");
-        else if (tradingType == EnumRisk.DrawDown) return LanguageModel.GetString("LERKDrowDawnKey");
-        else if (tradingType == EnumRisk.DrawDownFix) return LanguageModel.GetString("LERKDrowDawnFixKey");
-        else if (tradingType == EnumRisk.DrawDownReal) return LanguageModel.GetString("LERKDrowDawnRealKey");
+        if (tradingType == EnumRisk.ChangeByAccount) return LanguageModel.GetString("LERKChangeByAccountKey");
+        else if (tradingType == EnumRisk.DrowDawnByAccount) return LanguageModel.GetString("LERKDrowDawnByAccountKey");
+        else if (tradingType == EnumRisk.DrowDawn) return LanguageModel.GetString("LERKDrowDawnKey");
+        else if (tradingType == EnumRisk.DrowDawnFix) return LanguageModel.GetString("LERKDrowDawnFixKey");
+        else if (tradingType == EnumRisk.DrowDawnReal) return LanguageModel.GetString("LERKDrowDawnRealKey");
         else if (tradingType == EnumRisk.Profit) return LanguageModel.GetString("LERKProfitKey");
         else if (tradingType == EnumRisk.ProfitFix) return LanguageModel.GetString("LERKProfitFixKey");
         else if (tradingType == EnumRisk.ProfitReal) return LanguageModel.GetString("LERKProfitRealKey");
-        else if (tradingType == EnumRisk.TrallProfit) return LanguageModel.GetString("LERKTrallingProfitKey");
+        else if (tradingType == EnumRisk.TrallingProfit) return LanguageModel.GetString("LERKTrallingProfitKey");
         else if (tradingType == EnumRisk.DefenseProfit) return LanguageModel.GetString("LERKDefenseProfitKey");
-        else if (tradingType == EnumRisk.TrallProfitReal) return LanguageModel.GetString("LERKTrallingProfitRealKey");
-        else if (tradingType == EnumRisk.DefenseProfitReal) return LanguageModel.GetString("LERKDefenseProfitFactKey");
-        else if (tradingType == EnumRisk.TrallProfitFix) return LanguageModel.GetString("LERKTrallingProfitFixKey");
+        else if (tradingType == EnumRisk.TrallingProfitReal) return LanguageModel.GetString("LERKTrallingProfitRealKey");
+        else if (tradingType == EnumRisk.DefenseProfitFact) return LanguageModel.GetString("LERKDefenseProfitFactKey");
+        else if (tradingType == EnumRisk.TrallingProfitFix) return LanguageModel.GetString("LERKTrallingProfitFixKey");
         else if (tradingType == EnumRisk.DefenseProfitFix) return LanguageModel.GetString("LERKDefenseProfitFixKey");
         else if (tradingType == EnumRisk.CountTrades) return LanguageModel.GetString("LERKCountTradesKey");
-        else if (tradingType == EnumRisk.Loss) return LanguageModel.GetString("LERKCountLossTradesKey");
-        else if (tradingType == EnumRisk.SeriesLoss) return LanguageModel.GetString("LERKCountLossTradesSeriesKey");
-        else if (tradingType == EnumRisk.SeriesProfit) return LanguageModel.GetString("LERKCountProfitTradesSeriesKey");
-        else if (tradingType == EnumRisk.LossPeriod) return LanguageModel.GetString("LERKLossByPeriodKey");
-        else if (tradingType == EnumRisk.CountTradesPeriod) return LanguageModel.GetString("LERKCountTradesSeriesByPeriodKey");
-        else if (tradingType == EnumRisk.ProfitPeriod) return LanguageModel.GetString("LERKProfitByPeriodKey");
+        else if (tradingType == EnumRisk.CountLossTrades) return LanguageModel.GetString("LERKCountLossTradesKey");
+        else if (tradingType == EnumRisk.CountLossTradesSeries) return LanguageModel.GetString("LERKCountLossTradesSeriesKey");
+        else if (tradingType == EnumRisk.CountProfitTradesSeries) return LanguageModel.GetString("LERKCountProfitTradesSeriesKey");
+        else if (tradingType == EnumRisk.LossByPeriod) return LanguageModel.GetString("LERKLossByPeriodKey");
+        else if (tradingType == EnumRisk.CountTradesSeriesByPeriod) return LanguageModel.GetString("LERKCountTradesSeriesByPeriodKey");
+        else if (tradingType == EnumRisk.ProfitByPeriod) return LanguageModel.GetString("LERKProfitByPeriodKey");
         return LanguageModel.GetString("LERKCounProfitTradesByPeriodKey");
     }
     public IList<EnumComission> GetEnumComission(params EnumComission[] excludeValues)
@@ -390,7 +390,7 @@ public class ComboBoxTranslaterEnum
         if (tradingType == LanguageModel.GetString("LECKNotUseKey")) return EnumComission.NotUse;
         else if (tradingType == LanguageModel.GetString("LECKFixKey")) return EnumComission.Fix;
         else if (tradingType == LanguageModel.GetString("LECKMoneyKey")) return EnumComission.Money;
-        else if (tradingType == LanguageModel.GetString("LECKPercentKey")) return EnumComission.Percent;
+        else if (tradingType == LanguageModel.GetString("LECKPercentKey")) return EnumComission.Percents;
         return EnumComission.FromVolume;
     }
     /// <summary>
@@ -401,7 +401,7 @@ public class ComboBoxTranslaterEnum
         if (tradingType == EnumComission.NotUse) return LanguageModel.GetString("LECKNotUseKey");
         else if (tradingType == EnumComission.Fix) return LanguageModel.GetString("LECKFixKey");
         else if (tradingType == EnumComission.Money) return LanguageModel.GetString("LECKMoneyKey");
-        else if (tradingType == EnumComission.Percent) return LanguageModel.GetString("LECKPercentKey");
+        else if (tradingType == EnumComission.Percents) return LanguageModel.GetString("LECKPercentKey");
         return LanguageModel.GetString("LECKFromVolume");
     }
     public IList<EnumCandle> GetEnumCandle(params EnumCandle[] excludeValues)
@@ -415,7 +415,7 @@ public class ComboBoxTranslaterEnum
     {
         if (tradingType == LanguageModel.GetString("LECKCandle")) return EnumCandle.Candle;
         else if (tradingType == LanguageModel.GetString("LECKQsh")) return EnumCandle.Qsh;
-        return EnumCandle.Custer;
+        return EnumCandle.ClasterTime;
     }
     /// <summary>
     /// Every value other than Candle and Qsh gets the label from the LECKClasterTime key.
@@ -510,8 +510,8 @@ public class ComboBoxTranslaterEnum
     {
         if (tradingType == LanguageModel.GetString("LETAKOpenKey")) return EnumTimeAction.Open;
         else if (tradingType == LanguageModel.GetString("LETAKCloseKey")) return EnumTimeAction.Close;
-        else if (tradingType == LanguageModel.GetString("LETAKOpenAndCloseKey")) return EnumTimeAction.All;
-        return EnumTimeAction.Kill;
+        else if (tradingType == LanguageModel.GetString("LETAKOpenAndCloseKey")) return EnumTimeAction.OpenAndClose;
+        return EnumTimeAction.KillAndClose;
     }
     /// <summary>
     /// Every value without its own branch gets the label from the LETAKKillAndClose key.
@@ -520,7 +520,7 @@ public class ComboBoxTranslaterEnum
     {
         if (tradingType == EnumTimeAction.Open) return LanguageModel.GetString("LETAKOpenKey");
         else if (tradingType == EnumTimeAction.Close) return LanguageModel.GetString("LETAKCloseKey");
-        else if (tradingType == EnumTimeAction.All) return LanguageModel.GetString("LETAKOpenAndCloseKey");
+        else if (tradingType == EnumTimeAction.OpenAndClose) return LanguageModel.GetString("LETAKOpenAndCloseKey");
         return LanguageModel.GetString("LETAKKillAndClose");
     }
 }

@@ -32,7 +32,7 @@ namespace ModulSolution.View.UC
         AllTerminals _absTerminal;
         ObservableCollection<EnumTimeFrame> _avalibleTimeFrame = new ObservableCollection<EnumTimeFrame>();
         string _currentTimeFrame = "1";
-        EnumTimeFrame _currentTypeTimeFrame = EnumTimeFrame.Minutes;
+        EnumTimeFrame _currentTypeTimeFrame = EnumTimeFrame.Minute;
         DataRobots _dataRobots;
 
         public UcIndiView()
@@ -208,7 +208,7 @@ namespace ModulSolution.View.UC
                 // Unknown and is replaced otherwise.
                 iBVi.CmbxTypeIntervalSelectedIndex = 2;
 
-                if (itemInd.TimeFrameType != EnumTimeFrame.Unknown)
+                if (itemInd.TimeFrameType != EnumTimeFrame.None)
                     iBVi.CmbxTypeIntervalSelectedItem = itemInd.TimeFrameType;
 
                 // Line names are refreshed before the line views are built, because the headers
@@ -283,7 +283,7 @@ namespace ModulSolution.View.UC
                         if (item.IsMethodCalculation)
                         {
                             ItemStplCmbx iStpl = new ItemStplCmbx();
-                            iStpl.Name = Cfg.LineParamIndiEnum.MethodCalculation.ToString();
+                            iStpl.Name = Cfg.LineParamIndiEnum.Method.ToString();
                             iStpl.TxblText = LanguageModel.GetString(LanguageIndiKeys.Method);
                             iStpl.CmbxSource = ParamIndicators.EnumMethodCalcultaionList;
                             iStpl.SelectedInex = 0;
@@ -294,7 +294,7 @@ namespace ModulSolution.View.UC
                         if (item.IsTypePriceSeries)
                         {
                             ItemStplCmbx iStpl = new ItemStplCmbx();
-                            iStpl.Name = Cfg.LineParamIndiEnum.TypePriceSeries.ToString();
+                            iStpl.Name = Cfg.LineParamIndiEnum.TypePrice.ToString();
                             iStpl.TxblText = LanguageModel.GetString(LanguageIndiKeys.TypePrice);
                             iStpl.CmbxSource = ParamIndicators.EnumPriceSeriesList;
                             iStpl.SelectedInex = 0;
@@ -530,10 +530,10 @@ namespace ModulSolution.View.UC
                                                             ResetStratetgy(itemLines.TypePriceSeries.ToString(), value);
                                                             itemLines.TypePriceSeries = ParamIndicators.EnumPriceSeries.Low;
                                                         }
-                                                        if (value == ParamIndicators.EnumPriceSeries.Medium.ToString())
+                                                        if (value == ParamIndicators.EnumPriceSeries.Median.ToString())
                                                         {
                                                             ResetStratetgy(itemLines.TypePriceSeries.ToString(), value);
-                                                            itemLines.TypePriceSeries = ParamIndicators.EnumPriceSeries.Medium;
+                                                            itemLines.TypePriceSeries = ParamIndicators.EnumPriceSeries.Median;
                                                         }
                                                         if (value == ParamIndicators.EnumPriceSeries.Open.ToString())
                                                         {
@@ -801,15 +801,15 @@ namespace ModulSolution.View.UC
         public void SetAvalibleTimeFrame(EnumTimeFrame source, string timeFrame)
         {
             _avalibleTimeFrame.Clear();
-            _avalibleTimeFrame.Add(EnumTimeFrame.Minutes);
+            _avalibleTimeFrame.Add(EnumTimeFrame.Minute);
 
-            if (source != EnumTimeFrame.Minutes)
+            if (source != EnumTimeFrame.Minute)
             {
-                _avalibleTimeFrame.Insert(0, EnumTimeFrame.Seconds);
-                if (source != EnumTimeFrame.Seconds)
+                _avalibleTimeFrame.Insert(0, EnumTimeFrame.Second);
+                if (source != EnumTimeFrame.Second)
                 {
-                    _avalibleTimeFrame.Insert(0, EnumTimeFrame.Ticks);
-                    if (source != EnumTimeFrame.Ticks)
+                    _avalibleTimeFrame.Insert(0, EnumTimeFrame.Tick);
+                    if (source != EnumTimeFrame.Tick)
                     {
                         _avalibleTimeFrame.Insert(0, EnumTimeFrame.Volume);
                         if (source != EnumTimeFrame.Volume)
@@ -850,7 +850,7 @@ namespace ModulSolution.View.UC
                             // type is Unknown or not in the allowed list.
                             iBVi.CmbxTypeIntervalSelectedIndex = 0;
 
-                            if (_currentTypeTimeFrame != EnumTimeFrame.Unknown)
+                            if (_currentTypeTimeFrame != EnumTimeFrame.None)
                                 iBVi.CmbxTypeIntervalSelectedItem = _currentTypeTimeFrame;
 
                             iBVi.TxbxIntervalText = _currentTimeFrame;
@@ -921,12 +921,12 @@ namespace ModulSolution.View.UC
                                                                 ((ItemStplCmbx)itemChlid).TxblText = setng.Name;
                                                             }
 
-                                                            if (((ItemStplCmbx)itemChlid).Name == Cfg.LineParamIndiEnum.TypePriceSeries.ToString())
+                                                            if (((ItemStplCmbx)itemChlid).Name == Cfg.LineParamIndiEnum.TypePrice.ToString())
                                                             {
                                                                 ((ItemStplCmbx)itemChlid).TxblText = LanguageModel.GetString(LanguageIndiKeys.TypePrice);
                                                             }
 
-                                                            if (((ItemStplCmbx)itemChlid).Name == Cfg.LineParamIndiEnum.MethodCalculation.ToString())
+                                                            if (((ItemStplCmbx)itemChlid).Name == Cfg.LineParamIndiEnum.Method.ToString())
                                                             {
                                                                 ((ItemStplCmbx)itemChlid).TxblText = LanguageModel.GetString(LanguageIndiKeys.Method);
                                                             }

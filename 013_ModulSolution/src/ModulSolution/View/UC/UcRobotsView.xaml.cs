@@ -434,7 +434,7 @@ namespace ModulSolution.View.UC
             {
                 if (_robot.ParamOptimizationsRobot[i].IsVisibleOnlyModulControl == false)
                 {
-                    if (_robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.ComboBox.ToString())
+                    if (_robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.Combobox.ToString())
                     {
 
                         list.Add(new ItemLbxCmbx()
@@ -450,7 +450,7 @@ namespace ModulSolution.View.UC
                     }
                     // A parameter with no TypeControl matches this branch, the Path branch and the
                     // DateTime branch. It therefore gets three controls sharing one Name.
-                    if (string.IsNullOrEmpty(_robot.ParamOptimizationsRobot[i].TypeControl) || _robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.TextBoxDouble.ToString())
+                    if (string.IsNullOrEmpty(_robot.ParamOptimizationsRobot[i].TypeControl) || _robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.TextBox.ToString())
                     {
                         if(_robot.ParamOptimizationsRobot[i].IsStirng == false)
                         {
@@ -486,7 +486,7 @@ namespace ModulSolution.View.UC
                             TxblToolTipText = _robot.ParamOptimizationsRobot[i].Description
                         });
                     }
-                    if (string.IsNullOrEmpty(_robot.ParamOptimizationsRobot[i].TypeControl) || _robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.TextBoxDateTime.ToString())
+                    if (string.IsNullOrEmpty(_robot.ParamOptimizationsRobot[i].TypeControl) || _robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.TimeSpan.ToString())
                     {
                         list.Add(new ItemLbxTxbxDateTime()
                         {
@@ -496,7 +496,7 @@ namespace ModulSolution.View.UC
                             TxblToolTipText = _robot.ParamOptimizationsRobot[i].Description
                         });
                     }
-                    if (_robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.CheckBox.ToString())
+                    if (_robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.Checkbox.ToString())
                     {
                         list.Add(new ItemLbxChbx()
                         {

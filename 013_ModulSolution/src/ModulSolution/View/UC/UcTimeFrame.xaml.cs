@@ -63,8 +63,8 @@ namespace ModulSolution.View.UC
             }
             else
             {
-                // In test mode a stored Quote type is not restored and falls back to the default.
-                if (brm.TimeframeType != EnumTimeFrame.None && brm.TimeframeType != EnumTimeFrame.Quote)
+                // In test mode a stored DomQsh (quote) type is not restored and falls back to the default.
+                if (brm.TimeframeType != EnumTimeFrame.None && brm.TimeframeType != EnumTimeFrame.DomQsh)
                 {
                     CmbxTypeTimeframe.SelectedItem = brm.TimeframeType;
                 }
@@ -98,45 +98,45 @@ namespace ModulSolution.View.UC
         {
             // Seconds and millisecond sources are both shown as Tick, since the source list offers
             // no finer step.
-            if ((source == EnumTimeFrame.Tick) || (source == EnumTimeFrame.Sec) || (source == EnumTimeFrame.InMillisecond))
+            if ((source == EnumTimeFrame.Tick) || (source == EnumTimeFrame.Second) || (source == EnumTimeFrame.InMillisecond))
             {
-                CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Tick;
+                CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Ticks;
             }
 
-            if (source == EnumTimeFrame.Min)
+            if (source == EnumTimeFrame.Minute)
             {
                 // Minute periods not listed here leave the current source selection unchanged.
                 if (timeFrame == 1)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.M1;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Minutes1;
                 }
                 if (timeFrame == 5)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.M5;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Minutes5;
                 }
                 if (timeFrame == 10)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.M10;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Minutes10;
                 }
                 if (timeFrame == 15)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.M15;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Minutes15;
                 }
                 if (timeFrame == 30)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.M30;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Minutes30;
                 }
                 if (timeFrame == 60)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.H1;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Hour1;
                 }
                 if (timeFrame == 120)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.H2;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Hour2;
                 }
                 if (timeFrame == 240)
                 {
-                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.H4;
+                    CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Hour4;
                 }
             }
 
@@ -150,7 +150,7 @@ namespace ModulSolution.View.UC
                 CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Week;
             }
 
-            if (source == EnumTimeFrame.Mon)
+            if (source == EnumTimeFrame.Month)
             {
                 CmbxTimeframeCompress.SelectedItem = EnumTimeFrameDownLoad.Month;
             }
@@ -176,7 +176,7 @@ namespace ModulSolution.View.UC
             var cpcf = 0;
 
             //Обработка поля выбора Tick
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Tick)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Ticks)
             {
                 // The period is stored as a number of units of the type. H1 becomes Min with 60,
                 // and Tick, Day, Week and Month become 1 of their own type.
@@ -184,52 +184,52 @@ namespace ModulSolution.View.UC
                 cpif = EnumTimeFrame.Tick;
             }
             //Обработка поля выбора M1
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.M1)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Minutes1)
             {
                 cpcf = 1;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора M5
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.M5)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Minutes5)
             {
                 cpcf = 5;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора M10
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.M10)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Minutes10)
             {
                 cpcf = 10;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора M15
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.M15)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Minutes15)
             {
                 cpcf = 15;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора M30
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.M30)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Minutes30)
             {
                 cpcf = 30;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора H1
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.H1)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Hour1)
             {
                 cpcf = 60;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора H2
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.H2)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Hour2)
             {
                 cpcf = 120;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора H4
-            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.H4)
+            if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Hour4)
             {
                 cpcf = 240;
-                cpif = EnumTimeFrame.Min;
+                cpif = EnumTimeFrame.Minute;
             }
             //Обработка поля выбора Day
             if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Day)
@@ -247,7 +247,7 @@ namespace ModulSolution.View.UC
             if ((EnumTimeFrameDownLoad)CmbxTimeframeCompress.SelectedItem == EnumTimeFrameDownLoad.Month)
             {
                 cpcf = 1;
-                cpif = EnumTimeFrame.Mon;
+                cpif = EnumTimeFrame.Month;
             }
 
 
@@ -348,8 +348,8 @@ namespace ModulSolution.View.UC
                 }
             }
 
-            // None and Quote have no period or history source, so both inputs are disabled.
-            if ((EnumTimeFrame)((ExComboBox)sender).SelectedItem == EnumTimeFrame.None || (EnumTimeFrame)((ExComboBox)sender).SelectedItem == EnumTimeFrame.Quote)
+            // None and DomQsh (quotes) have no period or history source, so both inputs are disabled.
+            if ((EnumTimeFrame)((ExComboBox)sender).SelectedItem == EnumTimeFrame.None || (EnumTimeFrame)((ExComboBox)sender).SelectedItem == EnumTimeFrame.DomQsh)
             {
                 GridCompressSource.IsEnabled = false;
                 TxbxTimeframe.IsEnabled = false;
@@ -399,9 +399,9 @@ namespace ModulSolution.View.UC
             if (((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Tick && Convert.ToInt32(TxbxTimeframe.Text) != 1)
                 || ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Day && Convert.ToInt32(TxbxTimeframe.Text) != 1)
                 || ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Week && Convert.ToInt32(TxbxTimeframe.Text) != 1)
-                || ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Mon && Convert.ToInt32(TxbxTimeframe.Text) != 1)
-                || (EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Sec
-                || ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Min && Convert.ToInt32(TxbxTimeframe.Text) != 1 && Convert.ToInt32(TxbxTimeframe.Text) != 5 && Convert.ToInt32(TxbxTimeframe.Text) != 10 && Convert.ToInt32(TxbxTimeframe.Text) != 15 && Convert.ToInt32(TxbxTimeframe.Text) != 30 && Convert.ToInt32(TxbxTimeframe.Text) != 60 && Convert.ToInt32(TxbxTimeframe.Text) != 120 && Convert.ToInt32(TxbxTimeframe.Text) != 240)
+                || ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Month && Convert.ToInt32(TxbxTimeframe.Text) != 1)
+                || (EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Second
+                || ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Minute && Convert.ToInt32(TxbxTimeframe.Text) != 1 && Convert.ToInt32(TxbxTimeframe.Text) != 5 && Convert.ToInt32(TxbxTimeframe.Text) != 10 && Convert.ToInt32(TxbxTimeframe.Text) != 15 && Convert.ToInt32(TxbxTimeframe.Text) != 30 && Convert.ToInt32(TxbxTimeframe.Text) != 60 && Convert.ToInt32(TxbxTimeframe.Text) != 120 && Convert.ToInt32(TxbxTimeframe.Text) != 240)
                 )
             {
 
@@ -424,54 +424,54 @@ namespace ModulSolution.View.UC
             // from that stored source, whatever the user picks.
             if (_sourceTimeFrame == 0)
             {
-                if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Tick || (EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Sec || (EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Min)
+                if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Tick || (EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Second || (EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Minute)
                 {
-                    compressList.Add(EnumTimeFrameDownLoad.Tick);
+                    compressList.Add(EnumTimeFrameDownLoad.Ticks);
                 }
 
-                if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Min)
+                if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Minute)
                 {
                     var ptime = Convert.ToInt32(TxbxTimeframe.Text);
 
                     // Any integer is divisible by 1, so a minute period always offers M1.
                     if (ptime % 1 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M1);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes1);
                     }
 
                     if (ptime % 5 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M5);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes5);
                     }
 
                     if (ptime % 10 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M10);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes10);
                     }
 
                     if (ptime % 15 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M15);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes15);
                     }
 
                     if (ptime % 30 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M30);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes30);
                     }
 
                     if (ptime % 60 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.H1);
+                        compressList.Add(EnumTimeFrameDownLoad.Hour1);
                     }
 
                     if (ptime % 120 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.H2);
+                        compressList.Add(EnumTimeFrameDownLoad.Hour2);
                     }
 
                     if (ptime % 240 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.H4);
+                        compressList.Add(EnumTimeFrameDownLoad.Hour4);
                     }
                 }
 
@@ -479,94 +479,94 @@ namespace ModulSolution.View.UC
                 {
                     // Day, Week and Mon bars can be built from any intraday source or from a
                     // coarser one up to their own step.
-                    compressList.Add(EnumTimeFrameDownLoad.Tick);
-                    compressList.Add(EnumTimeFrameDownLoad.M1);
-                    compressList.Add(EnumTimeFrameDownLoad.M5);
-                    compressList.Add(EnumTimeFrameDownLoad.M10);
-                    compressList.Add(EnumTimeFrameDownLoad.M15);
-                    compressList.Add(EnumTimeFrameDownLoad.H1);
-                    compressList.Add(EnumTimeFrameDownLoad.H2);
-                    compressList.Add(EnumTimeFrameDownLoad.H4);
+                    compressList.Add(EnumTimeFrameDownLoad.Ticks);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes1);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes5);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes10);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes15);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour1);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour2);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour4);
                     compressList.Add(EnumTimeFrameDownLoad.Day);
                 }
 
                 if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Week)
                 {
-                    compressList.Add(EnumTimeFrameDownLoad.Tick);
-                    compressList.Add(EnumTimeFrameDownLoad.M1);
-                    compressList.Add(EnumTimeFrameDownLoad.M5);
-                    compressList.Add(EnumTimeFrameDownLoad.M10);
-                    compressList.Add(EnumTimeFrameDownLoad.M15);
-                    compressList.Add(EnumTimeFrameDownLoad.H1);
-                    compressList.Add(EnumTimeFrameDownLoad.H2);
-                    compressList.Add(EnumTimeFrameDownLoad.H4);
+                    compressList.Add(EnumTimeFrameDownLoad.Ticks);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes1);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes5);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes10);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes15);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour1);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour2);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour4);
                     compressList.Add(EnumTimeFrameDownLoad.Day);
                     compressList.Add(EnumTimeFrameDownLoad.Week);
                 }
 
-                if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Mon)
+                if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem == EnumTimeFrame.Month)
                 {
-                    compressList.Add(EnumTimeFrameDownLoad.Tick);
-                    compressList.Add(EnumTimeFrameDownLoad.M1);
-                    compressList.Add(EnumTimeFrameDownLoad.M5);
-                    compressList.Add(EnumTimeFrameDownLoad.M10);
-                    compressList.Add(EnumTimeFrameDownLoad.M15);
-                    compressList.Add(EnumTimeFrameDownLoad.H1);
-                    compressList.Add(EnumTimeFrameDownLoad.H2);
-                    compressList.Add(EnumTimeFrameDownLoad.H4);
+                    compressList.Add(EnumTimeFrameDownLoad.Ticks);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes1);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes5);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes10);
+                    compressList.Add(EnumTimeFrameDownLoad.Minutes15);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour1);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour2);
+                    compressList.Add(EnumTimeFrameDownLoad.Hour4);
                     compressList.Add(EnumTimeFrameDownLoad.Day);
                     compressList.Add(EnumTimeFrameDownLoad.Month);
                 }
             }
             else
             {
-                if ((_sourceTypeTimeFrame == EnumTimeFrame.Tick || _sourceTypeTimeFrame == EnumTimeFrame.Sec || _sourceTypeTimeFrame == EnumTimeFrame.Min))
+                if ((_sourceTypeTimeFrame == EnumTimeFrame.Tick || _sourceTypeTimeFrame == EnumTimeFrame.Second || _sourceTypeTimeFrame == EnumTimeFrame.Minute))
                 {
-                    compressList.Add(EnumTimeFrameDownLoad.Tick);
+                    compressList.Add(EnumTimeFrameDownLoad.Ticks);
                 }
 
-                if (_sourceTypeTimeFrame == EnumTimeFrame.Min)
+                if (_sourceTypeTimeFrame == EnumTimeFrame.Minute)
                 {
                     var ptime = _sourceTimeFrame;
 
                     if (ptime % 1 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M1);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes1);
                     }
 
                     if (ptime % 5 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M5);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes5);
                     }
 
                     if (ptime % 10 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M10);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes10);
                     }
 
                     if (ptime % 15 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M15);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes15);
                     }
 
                     if (ptime % 30 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.M30);
+                        compressList.Add(EnumTimeFrameDownLoad.Minutes30);
                     }
 
                     if (ptime % 60 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.H1);
+                        compressList.Add(EnumTimeFrameDownLoad.Hour1);
                     }
 
                     if (ptime % 120 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.H2);
+                        compressList.Add(EnumTimeFrameDownLoad.Hour2);
                     }
 
                     if (ptime % 240 == 0)
                     {
-                        compressList.Add(EnumTimeFrameDownLoad.H4);
+                        compressList.Add(EnumTimeFrameDownLoad.Hour4);
                     }
                 }
 
@@ -581,7 +581,7 @@ namespace ModulSolution.View.UC
                     compressList.Add(EnumTimeFrameDownLoad.Week);
                 }
 
-                if (_sourceTypeTimeFrame == EnumTimeFrame.Mon)
+                if (_sourceTypeTimeFrame == EnumTimeFrame.Month)
                 {
                     compressList.Add(EnumTimeFrameDownLoad.Month);
                 }
