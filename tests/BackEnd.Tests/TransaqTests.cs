@@ -33,9 +33,11 @@ namespace BackEnd.Tests
 
         private static void Wait(Func<bool> done)
         {
-            for (int i = 0; i < 100 && !done(); i++)
+            // the tables change on the connector's thread while the test reads them
+            bool Done() { try { return done(); } catch (InvalidOperationException) { return false; } }
+            for (int i = 0; i < 100 && !Done(); i++)
                 Thread.Sleep(50);
-            Assert.True(done());
+            Assert.True(Done());
         }
 
         [Fact]
