@@ -342,10 +342,11 @@ namespace Connector.CryptoExchanges.Bitfinex
                             _abstractTerminal.QueueOrders.Enqueue(qOrders);
                             break;
 
+                        case OrderStatus.Executed:
                         case OrderStatus.Cancelled:
                             qOrders = new Orders
                             {
-                                Status = EnumOrderStatus.Cancel,
+                                Status = order.Status == OrderStatus.Executed ? EnumOrderStatus.Performed : EnumOrderStatus.Cancel,
                                 Account = _key,
                                 ClientCode = _secret,
                                 OrderId = order.Id.ToString(),
@@ -623,6 +624,7 @@ namespace Connector.CryptoExchanges.Bitfinex
                     {
                         Status = order.Status == OrderStatus.Active ? EnumOrderStatus.Active :
                         order.Status == OrderStatus.PartiallyFilled ? EnumOrderStatus.PartMatched :
+                        order.Status == OrderStatus.Executed ? EnumOrderStatus.Performed :
                         order.Status == OrderStatus.Cancelled ? EnumOrderStatus.Cancel : EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
