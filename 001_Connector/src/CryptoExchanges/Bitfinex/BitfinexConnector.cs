@@ -575,10 +575,10 @@ public class BitfinexConnector : AbstractTerminal
 
                     }
 
-                    // Market orders are sent with price 0 and the post-only argument set to true.
+                    // Market orders are sent with price 0 and without the post-only flag, which would keep them from matching.
                     if (paramOfTransaction.IsMarketOrder)
                     {
-                        item.Value.PlaceOrderAsync(symbolName, paramOfTransaction.Operation == EnumOperation.Sell ? OrderSide.Sell : OrderSide.Buy, GetOrderType(symbolName, false), Convert.ToDecimal(paramOfTransaction.Quantity), orderNumber, 0, item.Key.Leverage, true);
+                        item.Value.PlaceOrderAsync(symbolName, paramOfTransaction.Operation == EnumOperation.Sell ? OrderSide.Sell : OrderSide.Buy, GetOrderType(symbolName, false), Convert.ToDecimal(paramOfTransaction.Quantity), orderNumber, 0, item.Key.Leverage, false);
                     }
 
                     // PlaceOrderAsync is not awaited, so the returned number only means the
