@@ -37,12 +37,10 @@ namespace Bitfinex.Net.Clients
 
         public static BitfinexOrder Order(Order o)
         {
-            var spot = Ins(o.Symbol).IsSpot;
             return new BitfinexOrder
             {
                 Id = o.Id, ClientOrderId = long.TryParse(o.ClientOrderId, out var cid) ? cid : null, Symbol = o.Symbol,
                 Side = o.Side == Side.Buy ? OrderSide.Buy : OrderSide.Sell,
-                Type = o.Kind == OrderKind.Limit ? (spot ? OrderType.ExchangeLimit : OrderType.Limit) : (spot ? OrderType.ExchangeMarket : OrderType.Market),
                 Price = o.Kind == OrderKind.Limit ? o.Price : o.AveragePrice, Quantity = Signed(o.Side, o.Quantity), QuantityRemaining = Signed(o.Side, o.Remaining),
                 Status = o.State switch
                 {
@@ -67,7 +65,7 @@ namespace Bitfinex.Net.Clients
 
         public static BitfinexPosition Position(Position p, PositionStatus status) => new()
         {
-            Symbol = p.Symbol, Quantity = p.Quantity, BasePrice = p.EntryPrice, Status = p.Quantity == 0 ? PositionStatus.Closed : status
+            Symbol = p.Symbol, Quantity = p.Quantity, Status = p.Quantity == 0 ? PositionStatus.Closed : status
         };
 
         public static TimeSpan Span(KlineInterval interval) => interval switch
@@ -155,15 +153,15 @@ namespace Bitfinex.Net.Clients
         private readonly string _key;
         public BitfinexClientSpotApiTrading(string key) { _key = key; }
 
-        public Task<WebCallResult<IEnumerable<BitfinexOrder>>> GetOpenOrdersAsync(string symbol = null, CancellationToken ct = default) =>
-            Rest.Call(() => (IEnumerable<BitfinexOrder>)F.Venue.GetOrders(F.Account(_key), null, symbol, true).Select(F.Order).ToList());
+        public Task<WebCallResult<IEnumerable<BitfinexOrder>>> GetOpenOrdersAsync(CancellationToken ct = default) =>
+            Rest.Call(() => (IEnumerable<BitfinexOrder>)F.Venue.GetOrders(F.Account(_key), null, null, true).Select(F.Order).ToList());
 
-        public Task<WebCallResult<IEnumerable<BitfinexOrder>>> GetClosedOrdersAsync(string symbol = null, CancellationToken ct = default) =>
-            Rest.Call(() => (IEnumerable<BitfinexOrder>)F.Venue.GetOrders(F.Account(_key), null, symbol).Where(o => !o.IsOpen)
+        public Task<WebCallResult<IEnumerable<BitfinexOrder>>> GetClosedOrdersAsync(CancellationToken ct = default) =>
+            Rest.Call(() => (IEnumerable<BitfinexOrder>)F.Venue.GetOrders(F.Account(_key)).Where(o => !o.IsOpen)
                 .OrderByDescending(o => o.UpdateTime).Select(F.Order).ToList());
 
-        public Task<WebCallResult<IEnumerable<BitfinexTradeDetails>>> GetUserTradesAsync(string symbol = null, CancellationToken ct = default) =>
-            Rest.Call(() => (IEnumerable<BitfinexTradeDetails>)F.Venue.GetFills(F.Account(_key), null, symbol).OrderByDescending(f => f.Time).Select(F.Trade).ToList());
+        public Task<WebCallResult<IEnumerable<BitfinexTradeDetails>>> GetUserTradesAsync(CancellationToken ct = default) =>
+            Rest.Call(() => (IEnumerable<BitfinexTradeDetails>)F.Venue.GetFills(F.Account(_key)).OrderByDescending(f => f.Time).Select(F.Trade).ToList());
 
         public Task<WebCallResult<IEnumerable<BitfinexPosition>>> GetActivePositionsAsync(CancellationToken ct = default) =>
             Rest.Call(() => (IEnumerable<BitfinexPosition>)F.Venue.GetPositions(F.Account(_key)).Where(p => p.Quantity != 0)
@@ -183,8 +181,8 @@ namespace Bitfinex.Net.Clients
                     flags.HasValue && ((OrderFlags)flags.Value).HasFlag(OrderFlags.PostOnly)));
             });
 
-        public Task<WebCallResult<BitfinexOrder>> CancelOrderAsync(long? orderId = null, long? clientOrderId = null, DateTime? clientOrderIdDate = null, CancellationToken ct = default) =>
-            Rest.Call(() => F.Order(F.Venue.CancelOrder(F.Account(_key), null, orderId, clientOrderId?.ToString())));
+        public Task<WebCallResult<BitfinexOrder>> CancelOrderAsync(long? orderId = null, CancellationToken ct = default) =>
+            Rest.Call(() => F.Order(F.Venue.CancelOrder(F.Account(_key), null, orderId)));
     }
 
     public class BitfinexSocketClientSpotStreams

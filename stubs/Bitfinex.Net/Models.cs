@@ -70,7 +70,6 @@ namespace Bitfinex.Net.Objects.Models
         public long? ClientOrderId { get; set; }
         public string Symbol { get; set; }
         public OrderSide Side { get; set; }
-        public OrderType Type { get; set; }
         public decimal Price { get; set; }
         public decimal Quantity { get; set; }
         public decimal QuantityRemaining { get; set; }
@@ -95,7 +94,6 @@ namespace Bitfinex.Net.Objects.Models
         public string Symbol { get; set; }
         public PositionStatus Status { get; set; }
         public decimal Quantity { get; set; }
-        public decimal BasePrice { get; set; }
     }
 
     public class BitfinexAsset
