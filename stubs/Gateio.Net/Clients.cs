@@ -11,7 +11,6 @@ using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot;
-using GateIoConnector.Gateio.Net.Queryparams;
 using StandInExchange;
 
 namespace GateIoConnector.Gateio.Net.Clients

@@ -16,6 +16,8 @@ namespace GateIoConnector.Gateio.Net.Enums
     /// <summary>How a futures order stands: BBO while it rests untouched, Succeeded after a partial fill, then Filled or Cancelled.</summary>
     public enum PerpetualFuturesOrderFinishedAs { BBO, Succeeded, Filled, Cancelled }
     public enum SpotOrderEvent { Put, Update, Finish }
+    /// <summary>Which wallet the total-balance request values: everything, staking, or spot.</summary>
+    public enum BalanceCurrencies { Spot, Stacking, Total }
 }
 
 namespace CryptoCon.Gateio.Gateio.Net.Enums
@@ -23,13 +25,15 @@ namespace CryptoCon.Gateio.Gateio.Net.Enums
     public enum TypeMarket { Spot, Margin, Futures }
 }
 
-namespace GateIoConnector.Gateio.Net.Queryparams
-{
-    /// <summary>Which wallet the total-balance request values: everything, staking, or spot.</summary>
-    public enum BalanceCurrencies { Spot, Stacking, Total }
-}
 
 namespace GateIoConnector.Gateio.Net.Objects.Core
+{
+    using CryptoExchange.Net.Objects;
+
+    public class GateioSocketClientOptions : BaseSocketClientOptions { }
+}
+
+namespace GateIoConnector.Gateio.Net.Clients
 {
     using CryptoExchange.Net.Objects;
 
@@ -38,8 +42,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Core
         public RestApiClientOptions SpotApiOptions { get; set; } = new();
         public RestApiClientOptions PerpetualFuturesApiOptions { get; set; } = new();
     }
-
-    public class GateioSocketClientOptions : BaseSocketClientOptions { }
 }
 
 namespace CryptoCon.Gateio.Gateio.Net.Objects.Models

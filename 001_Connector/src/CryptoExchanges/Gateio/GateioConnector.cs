@@ -1,7 +1,6 @@
 using Adapter;
 using Adapter.Model;
 using Connector.Enums;
-using ETS.Properties;
 using PRIVALIN.Resources;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using BelbeNor;
 using BelbeNor.Models;
-using BelbeNor.Models.DataTransferModels;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
 using BelbeNor.Terminals;
@@ -22,7 +20,6 @@ using GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
 using EnumNotice = BelbeNor.EnumNotice;
 using GateIoConnector.Gateio.Net.Enums;
 using TypeMarket = CryptoCon.Gateio.Gateio.Net.Enums.TypeMarket;
-using Connectors.Utilities;
 
 namespace Connector.CryptoExchanges.Gateio
 {
@@ -30,7 +27,7 @@ namespace Connector.CryptoExchanges.Gateio
     {
         private static readonly DataStorage dataStorage = DataStorage.Instance;
 
-        private QueueMessage _queueMessage;
+        private QueueMessage _queueMessage = new();
 
         private bool unSubscribe;
         private bool _connected;
@@ -320,9 +317,10 @@ namespace Connector.CryptoExchanges.Gateio
             _connected = false;
             woker = new BackgroundWorker();
             woker.DoWork += Work;
-            _dsTimer = new DispatcherTimer();
+            _dsTimer ??= new DispatcherTimer();
             _dsTimer.Interval = TimeSpan.FromSeconds(2);
             _dsTimer.Start();
+            _dsTimer.Tick -= _dsTimer_Tick;
             _dsTimer.Tick += _dsTimer_Tick;
 
             return true;
@@ -720,7 +718,7 @@ namespace Connector.CryptoExchanges.Gateio
                                     paramOfTransaction.Operation == EnumOperation.Sell
                                         ? OrderSide.Sell
                                         : OrderSide.Buy, OrderType.Limit,
-                                    TimeInForce.GoodTillCancel, Convert.ToDecimal(paramOfTransaction.Quantity),
+                                    TimeInForce.PendingOrCancelled, Convert.ToDecimal(paramOfTransaction.Quantity),
                                     getGateId, Convert.ToDecimal(paramOfTransaction.Price));
                             }
                         }

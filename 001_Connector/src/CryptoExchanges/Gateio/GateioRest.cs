@@ -8,7 +8,6 @@ using Connector.CryptoExchanges.Gateio.Models;
 using Connector.Logger;
 using Connector.Logger.Models;
 using Connector.Models;
-using Connector.Services;
 using CryptoExchange.Net.Authentication;
 using CryptoExchange.Net.Interfaces;
 using CryptoExchange.Net.Objects;
@@ -19,9 +18,6 @@ using GateIoConnector.Gateio.Net.Objects.Models.Rest;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
 using CryptoCon.Gateio.Gateio.Net.Enums;
-using CryptoCon.Gateio.Gateio.Net.Objects.Core;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Rest.Spot;
 
 #endregion
 

@@ -9,8 +9,6 @@ using BelbeNor.Table.TableClass;
 using Connector.Logger;
 using Connector.CryptoExchanges.Gateio.Models;
 using CryptoCon.Gateio.Gateio.Net.Enums;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Socket.PerpetualFutures;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Socket.Spot;
 using CryptoExchange.Net.Objects;
 using CryptoExchange.Net.Sockets;
 using PRIVALIN.Resources;
@@ -21,7 +19,6 @@ using GateIoConnector.Gateio.Net.Objects.Models.Socket;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot;
 using BelbeNor;
-using PerpetualFuturesBidAsk = CryptoCon.Gateio.Gateio.Net.Objects.Models.Socket.PerpetualFutures.PerpetualFuturesBidAsk;
 
 namespace Connector.CryptoExchanges.Gateio
 {
@@ -150,7 +147,7 @@ namespace Connector.CryptoExchanges.Gateio
         {
             // The error map starts empty, so whatever CheckError finds in it for a library message
             // is used; otherwise the raw message is posted.
-            _errors = new Dictionary<string, string>(new List<KeyValuePair<string, string>>());
+            _errors = new List<KeyValuePair<string, string>>().ToDictionary(x => x.Key, x => x.Value);
         }
 
         private void Init()

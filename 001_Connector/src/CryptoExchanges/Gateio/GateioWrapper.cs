@@ -3,7 +3,6 @@ using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot;
 using global::Connector.CryptoExchanges.Gateio.Models;
 using BelbeNor;
-using BelbeNor.Extensions;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
@@ -20,14 +19,10 @@ using Adapter.Model;
 using CryptoCon.Gateio.Gateio.Net.Enums;
 using CryptoCon.Gateio.Gateio.Net.Objects.Models;
 using System.Net.NetworkInformation;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
-using GateIoConnector.Gateio.Net.Queryparams;
 using GateIoConnector.Gateio.Net.Enums;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Socket.PerpetualFutures;
 using Connector.Logger;
 using Connector.Logger.Models;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
@@ -1473,8 +1468,8 @@ public class GateioWrapper
         // Caps a request range at 1998 intervals once it would span more than 2000. For example,
         // one-minute candles over 3000 minutes are cut to 1998 minutes. A zero divider from an
         // unmapped interval would make the division fail.
-        if ((to - from) / GetDivider(interval) > 2000)
-            return (from, from.Add(GetDivider(interval) * 1998));
+        if ((to - from).Ticks / GetDivider(interval).Ticks > 2000)
+            return (from, from.Add(TimeSpan.FromTicks(GetDivider(interval).Ticks * 1998)));
 
         return (from, to);
     }
