@@ -39,8 +39,8 @@ namespace GateIoConnector.Gateio.Net.Clients
 
         public static GateioSpotOrder SpotOrder(Order o) => new()
         {
-            Id = o.Id.ToString(), Text = o.ClientOrderId, CurrencyPair = o.Symbol, Side = Side(o.Side), Type = o.Kind == OrderKind.Limit ? OrderType.Limit : OrderType.Market,
-            Price = o.Price, Amount = o.Quantity, Left = o.Remaining, FilledTotal = o.QuoteQuantityFilled,
+            Id = o.Id.ToString(), Text = o.ClientOrderId, Side = Side(o.Side),
+            Price = o.Price, Amount = o.Quantity, Left = o.Remaining, FilledTotal = o.QuantityFilled,
             Status = o.IsOpen ? OrderResultStatus.Open : o.State == OrderState.Filled ? OrderResultStatus.Closed : OrderResultStatus.Cancelled,
             CreateTime = o.CreateTime, UpdateTime = o.UpdateTime
         };
@@ -57,7 +57,7 @@ namespace GateIoConnector.Gateio.Net.Clients
 
         public static PerpetualFuturesOrder FuturesOrder(Order o) => new()
         {
-            Id = o.Id, Text = o.ClientOrderId, Contract = o.Symbol, Size = Signed(o.Side, o.Quantity), Left = Signed(o.Side, o.Remaining), Price = o.Price,
+            Id = o.Id, Text = o.ClientOrderId, Size = Signed(o.Side, o.Quantity), Left = Signed(o.Side, o.Remaining), Price = o.Price,
             Status = o.IsOpen ? OrderStatus.Open : OrderStatus.Finished, FinishAs = FinishedAs(o), CreateTime = o.CreateTime
         };
 
@@ -112,7 +112,7 @@ namespace GateIoConnector.Gateio.Net.Clients
             Rest.Call(() =>
             {
                 var b = G.Venue.GetOrderBook(G.Spot, symbol, limit);
-                return new GateioOrderBookSpot { Id = b.Sequence, Time = b.Time, Bids = G.Levels(b.Bids), Asks = G.Levels(b.Asks) };
+                return new GateioOrderBookSpot { Bids = G.Levels(b.Bids), Asks = G.Levels(b.Asks) };
             });
 
         public Task<WebCallResult<IEnumerable<GateioKline>>> GetKlinesAsync(string symbol, KlineInterval interval, int? limit = null, DateTime? from = null, DateTime? to = null,
@@ -133,7 +133,7 @@ namespace GateIoConnector.Gateio.Net.Clients
         public Task<WebCallResult<IEnumerable<UserTrade>>> GetUserTradesAsync(string symbol = null, CancellationToken ct = default) =>
             Rest.Call(() => (IEnumerable<UserTrade>)G.Venue.GetFills(G.Account(_key), G.Spot, symbol).Select(f => new UserTrade
             {
-                Id = f.TradeId.ToString(), OrderId = f.OrderId.ToString(), CurrencyPair = f.Symbol, Side = G.Side(f.Side), Role = f.IsMaker ? Role.Maker : Role.Taker,
+                Id = f.TradeId.ToString(), OrderId = f.OrderId.ToString(), Side = G.Side(f.Side), Role = f.IsMaker ? Role.Maker : Role.Taker,
                 Price = f.Price, Amount = f.Quantity, CreateTime = f.Time
             }).ToList());
 
@@ -159,7 +159,7 @@ namespace GateIoConnector.Gateio.Net.Clients
                 var worth = currencies == BalanceCurrencies.Stacking ? 0 : G.Venue.GetBalances(G.Account(_key)).Sum(b =>
                     b.Asset == "USDT" ? b.Total : pairs.FirstOrDefault(i => i.Base == b.Asset) is { } i ? b.Total * G.Venue.GetTicker(G.Spot, i.Symbol).LastPrice : 0);
                 var amount = new BalanceAmount { Currency = "USDT", Amount = worth };
-                return new SpotBalance { Total = amount, Details = new SpotBalanceDetails { Spot = amount } };
+                return new SpotBalance { Details = new SpotBalanceDetails { Spot = amount } };
             });
     }
 
@@ -184,7 +184,7 @@ namespace GateIoConnector.Gateio.Net.Clients
             Rest.Call(() =>
             {
                 var b = G.Venue.GetOrderBook(G.Market(settle), contract, level == OrderBookLevel.All ? int.MaxValue : 50);
-                return new PerpetualFuturesOrderBook { Id = b.Sequence, Current = b.Time, Bids = G.Levels(b.Bids), Asks = G.Levels(b.Asks) };
+                return new PerpetualFuturesOrderBook { Bids = G.Levels(b.Bids), Asks = G.Levels(b.Asks) };
             });
 
         public Task<WebCallResult<IEnumerable<PerpetualFuturesKline>>> GetPerpetualFuturesCandlesticksAsync(string contract, Settle settle, DateTime? from = null, DateTime? to = null,
@@ -205,13 +205,13 @@ namespace GateIoConnector.Gateio.Net.Clients
         public Task<WebCallResult<IEnumerable<PerpetualFuturesUserTrade>>> GetUserTradesHistoryAsync(Settle settle, string contract = null, CancellationToken ct = default) =>
             Rest.Call(() => (IEnumerable<PerpetualFuturesUserTrade>)G.Venue.GetFills(G.Account(_key), G.Market(settle), contract).Select(f => new PerpetualFuturesUserTrade
             {
-                Id = f.TradeId, OrderId = f.OrderId.ToString(), Contract = f.Symbol, Size = G.Signed(f.Side, f.Quantity), Price = f.Price,
+                Id = f.TradeId, OrderId = f.OrderId.ToString(), Size = G.Signed(f.Side, f.Quantity), Price = f.Price,
                 Role = f.IsMaker ? Role.Maker : Role.Taker, CreateTime = f.Time
             }).ToList());
 
         public Task<WebCallResult<IEnumerable<PerpetualFuturesPosition>>> GetListAllUserPositionsAsync(Settle settle, CancellationToken ct = default) =>
             Rest.Call(() => (IEnumerable<PerpetualFuturesPosition>)G.Venue.GetPositions(G.Account(_key), G.Market(settle))
-                .Select(p => new PerpetualFuturesPosition { Contract = p.Symbol, Size = (long)p.Quantity, EntryPrice = p.EntryPrice }).ToList());
+                .Select(p => new PerpetualFuturesPosition { Contract = p.Symbol, Size = (long)p.Quantity }).ToList());
 
         /// <summary>The side gives the direction, size the number of contracts; price 0 (or none) with ImmediateOrCancel is a market order.</summary>
         public Task<WebCallResult<PerpetualFuturesOrder>> PlaceOrderAsync(string contract, OrderSide side, long size, Settle settle, long? iceberg = null, decimal? price = null,
@@ -258,7 +258,7 @@ namespace GateIoConnector.Gateio.Net.Clients
         public GateioFuturesStreams PerpetualFuturesStreams { get; }
 
         internal static DataEvent<GateioSocketEvent<T>> Event<T>(string channel, T data, DateTime? time = null) =>
-            new(new GateioSocketEvent<T> { Channel = channel, Event = "update", Time = time ?? DateTime.UtcNow, Data = data }, channel);
+            new(new GateioSocketEvent<T> { Time = time ?? DateTime.UtcNow, Data = data }, channel);
 
         internal static Task<CallResult<UpdateSubscription>> Public<T>(BaseSocketClient client, string market, string symbol, Func<string, string, string> topic, Action<T> handler) =>
             Streams.Subscribe(client, G.Venue, () => { G.Venue.Find(market, symbol); return topic(market, symbol); }, handler);
@@ -276,13 +276,13 @@ namespace GateIoConnector.Gateio.Net.Clients
         public Task<CallResult<UpdateSubscription>> SubscribeToTradeUpdatesAsync(string symbol, Action<DataEvent<GateioSocketEvent<TradeUpdate>>> onMessage, CancellationToken ct = default) =>
             GateioSocketClient.Public<PublicTrade>(_client, G.Spot, symbol, Topics.Trades, t => onMessage(GateioSocketClient.Event("spot.trades", new TradeUpdate
             {
-                Id = t.Id, Symbol = t.Symbol, Side = G.Side(t.TakerSide), Price = t.Price, Amount = t.Quantity, CreateTime = t.Time
+                Symbol = t.Symbol, Side = G.Side(t.TakerSide), Price = t.Price, Amount = t.Quantity, CreateTime = t.Time
             }, t.Time)));
 
         public Task<CallResult<UpdateSubscription>> SubscribeToTickerUpdatesAsync(string symbol, Action<DataEvent<GateioSocketEvent<TickerUpdate>>> onMessage, CancellationToken ct = default) =>
             GateioSocketClient.Public<Ticker>(_client, G.Spot, symbol, Topics.Ticker, t => onMessage(GateioSocketClient.Event("spot.tickers", new TickerUpdate
             {
-                CurrencyPair = t.Symbol, Last = t.LastPrice, HighestBid = t.BestBidPrice, LowestAsk = t.BestAskPrice
+                Last = t.LastPrice, HighestBid = t.BestBidPrice, LowestAsk = t.BestAskPrice
             }, t.Time)));
 
         /// <summary>The book's changed levels (amount 0 = level gone), the first message holding all of them.</summary>
@@ -292,7 +292,7 @@ namespace GateIoConnector.Gateio.Net.Clients
             return GateioSocketClient.Public<StandInExchange.OrderBook>(_client, G.Spot, symbol, Topics.Book, b =>
             {
                 var (bids, asks) = diff.Next(b, 100);
-                onMessage(GateioSocketClient.Event("spot.order_book_update", new OrderBookUpdate { Symbol = b.Symbol, LastUpdateId = b.Sequence, Time = b.Time, Bids = G.Levels(bids), Asks = G.Levels(asks) }, b.Time));
+                onMessage(GateioSocketClient.Event("spot.order_book_update", new OrderBookUpdate { Bids = G.Levels(bids), Asks = G.Levels(asks) }, b.Time));
             });
         }
 
@@ -345,18 +345,18 @@ namespace GateIoConnector.Gateio.Net.Clients
             GateioSocketClient.Public<PublicTrade>(_client, MarketOf(contract), contract, Topics.Trades, t => onMessage(GateioSocketClient.Event("futures.trades",
                 (IEnumerable<PerpetualFuturesTickUpdate>)new[]
                 {
-                    new PerpetualFuturesTickUpdate { Id = t.Id, Contract = t.Symbol, Size = G.Signed(t.TakerSide, t.Quantity), Price = t.Price, CreateTime = t.Time }
+                    new PerpetualFuturesTickUpdate { Contract = t.Symbol, Size = G.Signed(t.TakerSide, t.Quantity), Price = t.Price, CreateTime = t.Time }
                 }, t.Time)));
 
         public Task<CallResult<UpdateSubscription>> SubscribeTickerUpdatesAsync(string contract, Action<DataEvent<GateioSocketEvent<IEnumerable<PerpetualFuturesTickerUpdate>>>> onMessage,
             CancellationToken ct = default) =>
             GateioSocketClient.Public<Ticker>(_client, MarketOf(contract), contract, Topics.Ticker, t => onMessage(GateioSocketClient.Event("futures.tickers",
-                (IEnumerable<PerpetualFuturesTickerUpdate>)new[] { new PerpetualFuturesTickerUpdate { Contract = t.Symbol, Last = t.LastPrice, FundingRate = t.FundingRate } }, t.Time)));
+                (IEnumerable<PerpetualFuturesTickerUpdate>)new[] { new PerpetualFuturesTickerUpdate { Last = t.LastPrice } }, t.Time)));
 
         public Task<CallResult<UpdateSubscription>> SubscribeBidAskUpdatesAsync(string contract, Action<DataEvent<GateioSocketEvent<PerpetualFuturesBidAsk>>> onMessage,
             CancellationToken ct = default) =>
             GateioSocketClient.Public<Ticker>(_client, MarketOf(contract), contract, Topics.Ticker, t => onMessage(GateioSocketClient.Event("futures.book_ticker",
-                new PerpetualFuturesBidAsk { Contract = t.Symbol, BidPrice = t.BestBidPrice, AskPrice = t.BestAskPrice, Time = t.Time }, t.Time)));
+                new PerpetualFuturesBidAsk { BidPrice = t.BestBidPrice, AskPrice = t.BestAskPrice, Time = t.Time }, t.Time)));
 
         public Task<CallResult<UpdateSubscription>> SubscribeOrderBookUpdatesAsync(string contract, OrderBookLevel level,
             Action<DataEvent<GateioSocketEvent<PerpetualFuturesOrderBookUpdate>>> onMessage, CancellationToken ct = default)
@@ -366,7 +366,7 @@ namespace GateIoConnector.Gateio.Net.Clients
             {
                 var (bids, asks) = diff.Next(b, level == OrderBookLevel.All ? int.MaxValue : 50);
                 onMessage(GateioSocketClient.Event("futures.order_book_update",
-                    new PerpetualFuturesOrderBookUpdate { Contract = b.Symbol, LastUpdateId = b.Sequence, Time = b.Time, Bids = G.Levels(bids), Asks = G.Levels(asks) }, b.Time));
+                    new PerpetualFuturesOrderBookUpdate { Bids = G.Levels(bids), Asks = G.Levels(asks) }, b.Time));
             });
         }
 
@@ -385,7 +385,7 @@ namespace GateIoConnector.Gateio.Net.Clients
                 if (b.Asset != "USDT") return;
                 var change = b.Total - last.GetValueOrDefault();
                 last = b.Total;
-                onMessage(GateioSocketClient.Event("futures.balances", (IEnumerable<PerpetualFuturesBalance>)new[] { new PerpetualFuturesBalance { Balance = b.Total, Change = change, Time = DateTime.UtcNow } }));
+                onMessage(GateioSocketClient.Event("futures.balances", (IEnumerable<PerpetualFuturesBalance>)new[] { new PerpetualFuturesBalance { Balance = b.Total, Change = change } }));
             });
         }
 
@@ -399,7 +399,7 @@ namespace GateIoConnector.Gateio.Net.Clients
                 {
                     new PerpetualFuturesOrderUpdate
                     {
-                        Id = r.Id, Text = r.Text, Contract = r.Contract, Size = r.Size, Left = r.Left, Price = r.Price, Status = r.Status, OrderOperationFinishedAs = r.FinishAs, CreateTime = r.CreateTime
+                        Id = r.Id, Text = r.Text, Contract = o.Symbol, Size = r.Size, Left = r.Left, Price = r.Price, Status = r.Status, OrderOperationFinishedAs = r.FinishAs, CreateTime = r.CreateTime
                     }
                 }, o.UpdateTime));
             });
@@ -421,7 +421,7 @@ namespace GateIoConnector.Gateio.Net.Clients
         public Task<CallResult<UpdateSubscription>> SubscribeToUserPositionsUpdatesAsync(long userId, Action<DataEvent<GateioSocketEvent<IEnumerable<PerpetualFuturesPositionUpdate>>>> onMessage,
             CancellationToken ct = default) =>
             GateioSocketClient.Private<Position>(_client, _key, _ => Topics.Positions(Account(userId)), p => onMessage(GateioSocketClient.Event("futures.positions",
-                (IEnumerable<PerpetualFuturesPositionUpdate>)new[] { new PerpetualFuturesPositionUpdate { Contract = p.Symbol, Size = (long)p.Quantity, EntryPrice = p.EntryPrice } },
+                (IEnumerable<PerpetualFuturesPositionUpdate>)new[] { new PerpetualFuturesPositionUpdate { Contract = p.Symbol, Size = (long)p.Quantity } },
                 p.UpdateTime)));
     }
 }

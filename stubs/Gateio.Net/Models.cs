@@ -85,8 +85,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot
 
     public class GateioOrderBookSpot
     {
-        public long Id { get; set; }
-        public DateTime? Time { get; set; }
         public List<OrderBookEntry> Bids { get; set; } = new();
         public List<OrderBookEntry> Asks { get; set; } = new();
     }
@@ -95,13 +93,11 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot
     {
         public string Id { get; set; }
         public string Text { get; set; }
-        public string CurrencyPair { get; set; }
         public OrderSide Side { get; set; }
-        public OrderType Type { get; set; }
         public decimal Price { get; set; }
         public decimal Amount { get; set; }
         public decimal Left { get; set; }
-        /// <summary>Filled value in the quote currency.</summary>
+        /// <summary>Amount filled so far.</summary>
         public decimal FilledTotal { get; set; }
         public OrderResultStatus Status { get; set; }
         public DateTime? CreateTime { get; set; }
@@ -112,7 +108,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot
     {
         public string Id { get; set; }
         public string OrderId { get; set; }
-        public string CurrencyPair { get; set; }
         public OrderSide Side { get; set; }
         public Role Role { get; set; }
         public decimal Price { get; set; }
@@ -133,7 +128,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot
 
     public class SpotBalance
     {
-        public BalanceAmount Total { get; set; }
         public SpotBalanceDetails Details { get; set; }
     }
 }
@@ -154,8 +148,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures
 
     public class PerpetualFuturesOrderBook
     {
-        public long Id { get; set; }
-        public DateTime? Current { get; set; }
         public List<OrderBookEntry> Bids { get; set; } = new();
         public List<OrderBookEntry> Asks { get; set; } = new();
     }
@@ -164,7 +156,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures
     {
         public long? Id { get; set; }
         public string Text { get; set; }
-        public string Contract { get; set; }
         /// <summary>Contracts, below zero for a sell.</summary>
         public long? Size { get; set; }
         public decimal? Left { get; set; }
@@ -178,7 +169,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures
     {
         public long? Id { get; set; }
         public string OrderId { get; set; }
-        public string Contract { get; set; }
         public decimal? Size { get; set; }
         public decimal? Price { get; set; }
         public Role Role { get; set; }
@@ -196,7 +186,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures
     {
         public string Contract { get; set; }
         public long? Size { get; set; }
-        public decimal EntryPrice { get; set; }
     }
 
     public class PersonalTradingFee
@@ -217,11 +206,9 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures
 
 namespace GateIoConnector.Gateio.Net.Objects.Models.Socket
 {
-    /// <summary>One pushed message: its channel, time and payload.</summary>
+    /// <summary>One pushed message: its time and payload.</summary>
     public class GateioSocketEvent<T>
     {
-        public string Channel { get; set; }
-        public string Event { get; set; }
         public DateTime? Time { get; set; }
         public T Data { get; set; }
     }
@@ -234,7 +221,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot
 
     public class TradeUpdate
     {
-        public long Id { get; set; }
         public string Symbol { get; set; }
         public OrderSide? Side { get; set; }
         public decimal Price { get; set; }
@@ -244,7 +230,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot
 
     public class TickerUpdate
     {
-        public string CurrencyPair { get; set; }
         public decimal Last { get; set; }
         public decimal? HighestBid { get; set; }
         public decimal? LowestAsk { get; set; }
@@ -253,9 +238,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot
     /// <summary>Changed levels of the book (amount 0 = level gone).</summary>
     public class OrderBookUpdate
     {
-        public string Symbol { get; set; }
-        public long LastUpdateId { get; set; }
-        public DateTime? Time { get; set; }
         public List<OrderBookEntry> Bids { get; set; } = new();
         public List<OrderBookEntry> Asks { get; set; } = new();
     }
@@ -310,7 +292,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures
 
     public class PerpetualFuturesTickUpdate
     {
-        public long Id { get; set; }
         public string Contract { get; set; }
         /// <summary>Contracts, below zero when the taker sold.</summary>
         public decimal Size { get; set; }
@@ -320,9 +301,7 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures
 
     public class PerpetualFuturesTickerUpdate
     {
-        public string Contract { get; set; }
         public decimal Last { get; set; }
-        public decimal FundingRate { get; set; }
     }
 
     public class PerpetualFuturesTickerEntity
@@ -333,7 +312,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures
 
     public class PerpetualFuturesBidAsk
     {
-        public string Contract { get; set; }
         public decimal? BidPrice { get; set; }
         public decimal? AskPrice { get; set; }
         public DateTime? Time { get; set; }
@@ -341,9 +319,6 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures
 
     public class PerpetualFuturesOrderBookUpdate
     {
-        public string Contract { get; set; }
-        public long LastUpdateId { get; set; }
-        public DateTime? Time { get; set; }
         public List<OrderBookEntry> Bids { get; set; } = new();
         public List<OrderBookEntry> Asks { get; set; } = new();
     }
@@ -377,14 +352,12 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures
         public decimal Balance { get; set; }
         /// <summary>How much the balance moved with this update.</summary>
         public decimal Change { get; set; }
-        public DateTime? Time { get; set; }
     }
 
     public class PerpetualFuturesPositionUpdate
     {
         public string Contract { get; set; }
         public long? Size { get; set; }
-        public decimal EntryPrice { get; set; }
     }
 
     public class PerpetualFuturesKlineUpdate { }
