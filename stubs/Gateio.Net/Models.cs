@@ -46,7 +46,14 @@ namespace GateIoConnector.Gateio.Net.Clients
 
 namespace CryptoCon.Gateio.Gateio.Net.Objects.Models
 {
-    public interface IOrderBook { }
+    using GateIoConnector.Gateio.Net.Objects.Models.Rest;
+
+    /// <summary>A book snapshot: bids from the highest price, asks from the lowest.</summary>
+    public interface IOrderBook
+    {
+        List<OrderBookEntry> Bids { get; }
+        List<OrderBookEntry> Asks { get; }
+    }
 }
 
 namespace GateIoConnector.Gateio.Net.Objects.Models.Rest
@@ -83,7 +90,7 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot
         public decimal? MinBaseAmount { get; set; }
     }
 
-    public class GateioOrderBookSpot
+    public class GateioOrderBookSpot : CryptoCon.Gateio.Gateio.Net.Objects.Models.IOrderBook
     {
         public List<OrderBookEntry> Bids { get; set; } = new();
         public List<OrderBookEntry> Asks { get; set; } = new();
@@ -146,7 +153,7 @@ namespace GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures
         public decimal? OrderSizeMax { get; set; }
     }
 
-    public class PerpetualFuturesOrderBook
+    public class PerpetualFuturesOrderBook : CryptoCon.Gateio.Gateio.Net.Objects.Models.IOrderBook
     {
         public List<OrderBookEntry> Bids { get; set; } = new();
         public List<OrderBookEntry> Asks { get; set; } = new();

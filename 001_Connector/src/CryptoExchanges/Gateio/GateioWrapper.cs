@@ -1,6 +1,7 @@
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot;
+using GateIoConnector.Gateio.Net.Objects.Models.Rest;
 using global::Connector.CryptoExchanges.Gateio.Models;
 using BelbeNor;
 using BelbeNor.Models.TimeFrameTransformModel;
@@ -775,8 +776,9 @@ public class GateioWrapper
     }
 
     /// <summary>
-    /// Only spot instruments get order book subscriptions, and they are made one after another. The
-    /// levels parameter is not passed on.
+    /// Only spot instruments get order book subscriptions, and they are made one after another.
+    /// The stream's changed levels are applied to the REST snapshot, and the top levels of each
+    /// side go to the connector's glass.
     /// </summary>
     public async Task SubscribeToGlass(List<AvalibleInstrumentsModel> avalibleInstrumentsModels, int levels = 50)
     {
@@ -789,9 +791,38 @@ public class GateioWrapper
                 if (symbol.ClassCode == SPOT)
                 {
                     await gateioSocket.SubscribeToOrderBookUpdates(symbol, false);
+                    _orderBooks[symbol] = await gateioRest.SpotOrderBookSnapshot(symbol);
+
+                    var glassBlock = new ActionBlock<OrderBookUpdate>(x =>
+                    {
+                        if (!_orderBooks.TryGetValue(symbol, out var book)) return;
+                        ApplyLevels(book.Bids, x.Bids, true);
+                        ApplyLevels(book.Asks, x.Asks, false);
+
+                        var glass = new Glass { Symbol = symbol.Symbol, ClassCode = symbol.ClassCode };
+                        glass.QuotationsBuy.AddRange(book.Bids.Take(levels).Select(l => new GlassQuotation { Price = Convert.ToDouble(l.Price), Qty = Convert.ToDouble(l.Quantity), IsBuy = true }));
+                        glass.QuotationsSell.AddRange(book.Asks.Take(levels).Select(l => new GlassQuotation { Price = Convert.ToDouble(l.Price), Qty = Convert.ToDouble(l.Quantity) }));
+                        ((GateioConnector)_abstractTerminal).UpdateGlass(glass);
+                    });
+                    gateioSocket.BufferSpotStreamOrderBook[symbol.ShortName].LinkTo(glassBlock);
                 }
             }
         });
+    }
+
+    /// <summary>
+    /// Puts the changed levels into one side of a book (quantity 0 removes the level) and keeps it
+    /// sorted from the best price.
+    /// </summary>
+    private static void ApplyLevels(List<OrderBookEntry> side, List<OrderBookEntry> changes, bool isBid)
+    {
+        foreach (var change in changes)
+        {
+            side.RemoveAll(l => l.Price == change.Price);
+            if (change.Quantity > 0)
+                side.Add(change);
+        }
+        side.Sort((a, b) => isBid ? b.Price.CompareTo(a.Price) : a.Price.CompareTo(b.Price));
     }
 
     public async Task SubcribeToInstrumentsAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
