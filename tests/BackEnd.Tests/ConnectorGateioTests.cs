@@ -52,6 +52,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Gateio_FuturesOrderQuantityIsSentAsContracts()
+        {
+            var rest = new GateioRest("gate-contracts-key", "secret", TypeMarket.Futures, new QueueMessage());
+            var contracts = await rest.GetPerpetualFuturesTickersAsync(Settle.Usdt);
+            GateioConnector.futureTickers.Clear();
+            GateioConnector.futureTickers.AddRange(contracts);
+            var wrapper = new GateioWrapper("gate-contracts-key", "secret", TypeMarket.Futures, new QueueMessage(), null);
+
+            // ETH_USDT: one contract is 0.01 ETH, so 0.05 ETH is 5 contracts
+            await wrapper.PlaceOrderAsync(new Adapter.Model.ParamOfTransactionModel { ClassCode = GateioWrapper.FUTURES }, "ETH_USDT", OrderSide.Buy, OrderType.Limit,
+                TimeInForce.GoodTillCancel, 0.05m, "t-4", 3000m);
+
+            var order = (await rest.GetFuturesOrdersAsync("ETH_USDT", Settle.Usdt, OrderStatus.Open)).Single(x => x.Text == "t-4");
+            Assert.Equal(5, order.Size);
+        }
+
+        [Fact]
         public async Task Gateio_FuturesMarketOrderReachesTheAccountStreamsByUserId()
         {
             var rest = new GateioRest("gate-futures-key", "secret", TypeMarket.Futures, new QueueMessage());
