@@ -820,7 +820,6 @@ namespace Connector.CryptoExchanges.Gateio
                 EnumTimeFrameDownLoad.Minutes15,
                 EnumTimeFrameDownLoad.Minutes30,
                 EnumTimeFrameDownLoad.Hour1,
-                EnumTimeFrameDownLoad.Hour2,
                 EnumTimeFrameDownLoad.Hour4
             };
         }
