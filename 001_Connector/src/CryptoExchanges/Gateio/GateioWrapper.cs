@@ -1,9 +1,9 @@
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.Spot;
+using GateIoConnector.Gateio.Net.Objects.Models.Rest;
 using global::Connector.CryptoExchanges.Gateio.Models;
 using BelbeNor;
-using BelbeNor.Extensions;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
@@ -20,14 +20,10 @@ using Adapter.Model;
 using CryptoCon.Gateio.Gateio.Net.Enums;
 using CryptoCon.Gateio.Gateio.Net.Objects.Models;
 using System.Net.NetworkInformation;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Rest.PerpetualFutures;
-using GateIoConnector.Gateio.Net.Queryparams;
 using GateIoConnector.Gateio.Net.Enums;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
 using GateIoConnector.Gateio.Net.Objects.Models.Socket.PerpetualFutures;
-using CryptoCon.Gateio.Gateio.Net.Objects.Models.Socket.PerpetualFutures;
 using Connector.Logger;
 using Connector.Logger.Models;
 using GateIoConnector.Gateio.Net.Objects.Models.Rest.Spot;
@@ -780,8 +776,9 @@ public class GateioWrapper
     }
 
     /// <summary>
-    /// Only spot instruments get order book subscriptions, and they are made one after another. The
-    /// levels parameter is not passed on.
+    /// Only spot instruments get order book subscriptions, and they are made one after another.
+    /// The stream's changed levels are applied to the REST snapshot, and the top levels of each
+    /// side go to the connector's glass.
     /// </summary>
     public async Task SubscribeToGlass(List<AvalibleInstrumentsModel> avalibleInstrumentsModels, int levels = 50)
     {
@@ -794,9 +791,38 @@ public class GateioWrapper
                 if (symbol.ClassCode == SPOT)
                 {
                     await gateioSocket.SubscribeToOrderBookUpdates(symbol, false);
+                    _orderBooks[symbol] = await gateioRest.SpotOrderBookSnapshot(symbol);
+
+                    var glassBlock = new ActionBlock<OrderBookUpdate>(x =>
+                    {
+                        if (!_orderBooks.TryGetValue(symbol, out var book)) return;
+                        ApplyLevels(book.Bids, x.Bids, true);
+                        ApplyLevels(book.Asks, x.Asks, false);
+
+                        var glass = new Glass { Symbol = symbol.Symbol, ClassCode = symbol.ClassCode };
+                        glass.QuotationsBuy.AddRange(book.Bids.Take(levels).Select(l => new GlassQuotation { Price = Convert.ToDouble(l.Price), Qty = Convert.ToDouble(l.Quantity), IsBuy = true }));
+                        glass.QuotationsSell.AddRange(book.Asks.Take(levels).Select(l => new GlassQuotation { Price = Convert.ToDouble(l.Price), Qty = Convert.ToDouble(l.Quantity) }));
+                        ((GateioConnector)_abstractTerminal).UpdateGlass(glass);
+                    });
+                    gateioSocket.BufferSpotStreamOrderBook[symbol.ShortName].LinkTo(glassBlock);
                 }
             }
         });
+    }
+
+    /// <summary>
+    /// Puts the changed levels into one side of a book (quantity 0 removes the level) and keeps it
+    /// sorted from the best price.
+    /// </summary>
+    private static void ApplyLevels(List<OrderBookEntry> side, List<OrderBookEntry> changes, bool isBid)
+    {
+        foreach (var change in changes)
+        {
+            side.RemoveAll(l => l.Price == change.Price);
+            if (change.Quantity > 0)
+                side.Add(change);
+        }
+        side.Sort((a, b) => isBid ? b.Price.CompareTo(a.Price) : a.Price.CompareTo(b.Price));
     }
 
     public async Task SubcribeToInstrumentsAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
@@ -1473,8 +1499,8 @@ public class GateioWrapper
         // Caps a request range at 1998 intervals once it would span more than 2000. For example,
         // one-minute candles over 3000 minutes are cut to 1998 minutes. A zero divider from an
         // unmapped interval would make the division fail.
-        if ((to - from) / GetDivider(interval) > 2000)
-            return (from, from.Add(GetDivider(interval) * 1998));
+        if ((to - from).Ticks / GetDivider(interval).Ticks > 2000)
+            return (from, from.Add(TimeSpan.FromTicks(GetDivider(interval).Ticks * 1998)));
 
         return (from, to);
     }
