@@ -50,6 +50,7 @@ namespace StandInExchange
         }
 
         public string Name { get; }
+        public IReadOnlyList<(string Asset, decimal Amount)> StartBalances => _startBalances;
         public DateTime ServerTime => DateTime.UtcNow;
 
         private static decimal D(string s) => decimal.Parse(s, CultureInfo.InvariantCulture);

@@ -14,6 +14,7 @@ namespace Connector.Enums
         Bittrex,
         Gateio,
         Mexc,
+        Deribit,
         BitMart,
         Bitget,
         BingX,

@@ -224,7 +224,7 @@ namespace Connector.CryptoExchanges.Derebit
             int? valid_until = null)
         {
             // Any direction other than Buy is sent as a sell order.
-            if (direction.Equals(DeribitDirection.Buy))
+            if (direction.Equals(DeribitDirection.buy))
             {
                 WebCallResult<DeribitPlaceOrder> placeBuyOrderRequest = await _deribitClient.PlaceBuyOrderAsync(
                     instrument_name,

@@ -4,7 +4,6 @@ using Connector.Logger;
 using Connector.Logger.Models;
 using CryptoCon.Deribit.Enum;
 using CryptoCon.Deribit.Models;
-using CryptoCon.Deribit.Models.RestReponse;
 using Deribit.Deribit.Net.Enums;
 using Deribit.Deribit.Net.Ojects.Market;
 using Deribit.Deribit.Net.Ojects.SocketReponses.Private;
@@ -127,7 +126,7 @@ public class DeribitWrapper
     private void CheckOptionsDelistingSymbols(List<AvalibleInstrumentsModel> avalibleInstrumentsModels, IEnumerable<string> symbols)
     {
         // Same as the futures check, but for the options class code.
-        var converToETS = avalibleInstrumentsModels.Where(x => x.ClassCode == $"Deribit ({DeribitTypeMarket.Options})").Select(x => x.ShortName).ToList();
+        var converToETS = avalibleInstrumentsModels.Where(x => x.ClassCode == $"Deribit ({DeribitTypeMarket.Option})").Select(x => x.ShortName).ToList();
         if (!converToETS.Any())
             return;
 
@@ -135,7 +134,7 @@ public class DeribitWrapper
         {
             ActionName = "Added symbols",
             ActionTime = DateTime.UtcNow,
-            ExchangeName = $"Deribit ({DeribitTypeMarket.Options})",
+            ExchangeName = $"Deribit ({DeribitTypeMarket.Option})",
             Message = $"Symbols ({converToETS.Count}): {string.Join(',', converToETS)}"
         });
 
@@ -143,7 +142,7 @@ public class DeribitWrapper
         var exceptedSymbols = converToETS.Except(symbols).ToList();
 
         if (exceptedSymbols.Any())
-            RemoveSymbol(avalibleInstrumentsModels, exceptedSymbols, $"Deribit ({DeribitTypeMarket.Options})");
+            RemoveSymbol(avalibleInstrumentsModels, exceptedSymbols, $"Deribit ({DeribitTypeMarket.Option})");
     }
     #endregion
 
@@ -228,7 +227,7 @@ public class DeribitWrapper
             var security = new Securities
             {
                 Symbol = x.InstrumentName.FormatSpotSymbol(),
-                ClassCode = $"Deribit ({DeribitTypeMarket.Options})",
+                ClassCode = $"Deribit ({DeribitTypeMarket.Option})",
                 IsCrypto = true,
                 BaseActive = x.QuoteCurrency,
                 ShortName = x.InstrumentName,
@@ -260,7 +259,7 @@ public class DeribitWrapper
             security.DateExpire = x.ExpirationTimestamp ?? new DateTime();
             // Kind decides SecType even inside the options list, so a future kind in that list is
             // still marked "FUT".
-            security.SecType = x.Kind.Equals(DeribitInstrumentType.future) ? "FUT" : "OPT";
+            security.SecType = x.Kind.Equals(DeribitInstrumentType.Future) ? "FUT" : "OPT";
             // Any name without "-C" is treated as a Put. That includes a name that matches neither
             // suffix.
             security.TypeOption = x.InstrumentName.Contains("-C") ? EnumTypeOption.Call : EnumTypeOption.Put;
