@@ -1,5 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using Adapter;
+using Adapter.TransaqConnector;
 using Bitmex.Net.Enums;
+using BelbeNor.Table.TableClass;
+using Connector;
 using Connector.CryptoExchanges.Freedom.Models;
 using Freedom.Net.Enums;
 using BelbeNor;
@@ -24,6 +32,42 @@ namespace BackEnd.Tests
         {
             Assert.Equal(FreedomKlineInterval.OneHour, EnumTimeFrameDownLoad.Hour1.ConvertToFreedomInterval());
             Assert.Equal(FreedomKlineInterval.OneDay, EnumTimeFrameDownLoad.Day.ConvertToFreedomInterval());
+        }
+
+        private static AbstractTerminal NewTerminal() => new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "p001c" + Guid.NewGuid().ToString("N")));
+
+        private static T Dequeue<T>(System.Collections.Concurrent.ConcurrentQueue<T> queue, Func<T, bool> match) where T : class
+        {
+            for (var i = 0; i < 50; i++)
+            {
+                while (queue.TryDequeue(out var item))
+                    if (match(item)) return item;
+                Thread.Sleep(100);
+            }
+            return null;
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task HitBtc_private_side_places_lists_and_cancels_an_order_with_balances()
+        {
+            // HitBtcConnector's constructor reads LanguageModel (WPF), so its private side runs through its REST and socket classes.
+            var terminal = NewTerminal();
+            var queue = new QueueMessage();
+            var setting = new Connector.CryptoExchanges.HitBtc.Models.HitBtcSetting("p001c-hitbtc-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.HitBtc.Enums.HitBtcTypeMarket.Spot);
+            var rest = new Connector.CryptoExchanges.HitBtc.HitBtcRest(new Connector.CryptoExchanges.HitBtc.Services.RestPrivateService(setting), queue, terminal, true);
+            var socket = new Connector.CryptoExchanges.HitBtc.HitBtcSocket(new Connector.CryptoExchanges.HitBtc.Services.SocketPrivateService(setting), queue, terminal);
+            await socket.SubscribeToUserDataAsync();
+
+            await rest.PlaceOrderAsync("ETHUSDT", HitBtc.Net.Enums.HitBtcSide.Buy, Connector.CryptoExchanges.HitBtc.Enums.HitBtcAlgoOrderType.Limit, 1, 3000, "cid-hit");
+            var placed = (Orders)Dequeue(terminal.QueueOrders, o => o.UserId == "cid-hit");
+            Assert.Equal((EnumOrderStatus.Active, "HitBtc (Spot)", 3000d), (placed.Status, placed.ClassCode, placed.Price));
+
+            await rest.GetUserDataAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETHUSDT", ClassCode = "HitBtc (Spot)" } }, true);
+            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == placed.OrderId && o.Status == EnumOrderStatus.Active));
+            Assert.Contains(terminal.BaseTable.MoneyLimits, m => m.Currency == "USDT" && m.Balance - m.FreeMoney == 3000);
+
+            await rest.CancelOrderAsync("ETHUSDT", placed.OrderId);
+            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == placed.OrderId && o.Status == EnumOrderStatus.Cancel));
         }
     }
 }

@@ -6,6 +6,7 @@ using Connector.Enums;
 using Connector.Logger;
 using Connector.Logger.Models;
 using Connector.CryptoExchanges.HitBtc.Enums;
+using Connector.CryptoExchanges.HitBtc.Models;
 using PRIVALIN.Resources;
 using HitBtc.Net.Enums;
 using BelbeNor;
@@ -220,9 +221,12 @@ namespace Connector.CryptoExchanges.HitBtc
                     var tasksPrivate = new List<Task>();
                     foreach (var item in _dictionaryConnectors)
                     {
-                        item.Value.Socket.IsPrivate();
+                        if (item.Value.Socket.IsPrivate())
+                        {
+                            tasksPrivate.Add(item.Value.Socket.SubscribeToUserDataAsync());
+                            tasksPrivate.Add(item.Value.Rest.GetUserDataAsync(AvalibleInstruments, item.Value.Rest.IsGetDealOder()));
+                        }
                     }
-                    // The list is always empty here, so this wait returns at once.
                     Task.WaitAll(tasksPrivate.ToArray());
 
                 }
@@ -375,7 +379,12 @@ namespace Connector.CryptoExchanges.HitBtc
 
                             bool isFutures = typeAccount == CryptoMarketType.Futures.ToString();
 
-                            if (!_isConnectorPrivate)
+                            if (_isConnectorPrivate)
+                            {
+                                var setting = new HitBtcSetting(pubKey, secKey, isFutures ? HitBtcTypeMarket.Futures : HitBtcTypeMarket.Spot);
+                                _dictionaryConnectors.Add(Guid.NewGuid().ToString(), new(new HitBtcRest(new Services.RestPrivateService(setting), _queueMessage, this, (bool)_isGetDealOrder), new HitBtcSocket(new Services.SocketPrivateService(setting), _queueMessage, this)));
+                            }
+                            else
                             {
                                 // Each public account gets its own REST and socket pair under a
                                 // new random key.
@@ -597,6 +606,38 @@ namespace Connector.CryptoExchanges.HitBtc
 
             var client = _dictionaryConnectors.FirstOrDefault(x => x.Value.Rest.GetKey() == paramOfTransaction.Account
                                                                    && x.Value.Rest.GetSecretKey() == paramOfTransaction.ClientCode).Value;
+
+            if (client == null) return "0";
+
+            if (!client.Rest.IsPrivate())
+            {
+                _queueMessage.PostMessage($"HitBtc: {LanguageModel.GetString(LanguageBaseKeys.SendOnlyUsePrivateModeKey)}");
+                return "0";
+            }
+
+            // Spot orders go out with the symbol as listed, futures with the exchange symbol kept
+            // in ShortName.
+            var futures = client.Rest.GetTypeMarket() == HitBtcTypeMarket.Futures;
+            var sec = BaseTable.CurrentParamModelList.FirstOrDefault(x => x.Symbol.Equals(paramOfTransaction.Symbol) && x.ClassCode == (futures ? "HitBtc (Futures)" : "HitBtc (Spot)"));
+            if (sec == null)
+                return "";
+
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
+            {
+                var id = Guid.NewGuid().ToString();
+                var side = paramOfTransaction.Operation == EnumOperation.Sell ? HitBtcSide.Sell : HitBtcSide.Buy;
+
+                if (paramOfTransaction.IsMarketOrder)
+                    _ = client.Rest.PlaceOrderAsync(sec.ShortName, side, HitBtcAlgoOrderType.Market, paramOfTransaction.Quantity, null, id);
+                else
+                    _ = client.Rest.PlaceOrderAsync(sec.ShortName, side, HitBtcAlgoOrderType.Limit, paramOfTransaction.Quantity, paramOfTransaction.Price,
+                        id, HitBtcTimeInForce.GoodTillCancel, paramOfTransaction.IsPostOnly);
+
+                return id;
+            }
+
+            if (paramOfTransaction.TypeOrder == EnumTypeTransaction.KillOrder)
+                _ = client.Rest.CancelOrderAsync(sec.ShortName, paramOfTransaction.OrderNumberForKill);
 
             return "0";
         }

@@ -1,6 +1,7 @@
 using Connector.CryptoExchanges.HitBtc.Enums;
 using Connector.CryptoExchanges.HitBtc.Interfaces;
 using Connector.CryptoExchanges.HitBtc.Models;
+using Connector.Models;
 using PRIVALIN.Resources;
 using HitBtc.Net.Enums;
 using HitBtc.Net.Objects.CommonModels;
@@ -462,13 +463,193 @@ namespace Connector.CryptoExchanges.HitBtc
         public async Task GetUserDataAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModels,
             bool isGetDealOrder, CancellationToken token = default)
         {
+            IsGetDealOrder = isGetDealOrder;
+
+            // Only the configured market is loaded; requests go out with the exchange symbol.
+            var classCode = GetTypeMarket() == HitBtcTypeMarket.Futures ? _futures : _spot;
+            var symbols = avalibleInstrumentsModels.Where(x => x.ClassCode == classCode).Select(x => x.ShortName).ToList();
+
+            if (IsGetDealOrder)
+            {
+                foreach (var symbol in symbols)
+                {
+                    await Task.WhenAll(GetOpenOrdersAsync(symbol, token), GetUserTradesAsync(symbol, token), GetHistoryOrdersAsync(symbol, token));
+                }
+            }
+
+            // Balances are fetched even when deal and order loading is switched off.
+            await GetBalancesAsync(token);
+
+            if (GetTypeMarket() == HitBtcTypeMarket.Futures)
+                await GetOpenPositionsAsync(token);
         }
 
         /// <summary>
         /// Метод для получения открытых позиций по торгуемым инструментам
         /// </summary>
         private async Task GetOpenPositionsAsync(CancellationToken token = default)
-        {            
+        {
+            var response = await _restPrivateService.GetOpenPositions(token);
+            if (IsFailed(response, () => $"{_futures} {LanguageModel.GetString(LanguageBaseKeys.ErrorReceivePositionsKey)}"))
+                return;
+
+            foreach (var position in response.Data.Where(x => x.Quantity != 0))
+            {
+                _abstractTerminal.AddPosition(new PositionSymbol
+                {
+                    Account = GetKey(),
+                    ClientCode = GetSecretKey(),
+                    ClassCode = _futures,
+                    Symbol = HitBtcHelpers.CommonFormatSymbol(position.Symbol),
+                    NameSymbol = HitBtcHelpers.CommonFormatSymbol(position.Symbol),
+                    Balance = position.Quantity,
+                    EnterBalance = position.Quantity
+                });
+            }
+        }
+
+        /// <summary>
+        /// Posts the failure of a request (translated where the code is known); true when there
+        /// is no data to take.
+        /// </summary>
+        private bool IsFailed<T>(HitBtcResultRequest<T> response, Func<string> text, string clientOrderId = null)
+        {
+            if (response.IsSuccess && response.Data != null)
+                return false;
+
+            var message = $"{text()}: {(_errorsRestApiTranslate.ContainsKey(response.Code.GetValueOrDefault()) ? _errorsRestApiTranslate[response.Code.GetValueOrDefault()] : response.Message)}";
+            _queueMessage.PostMessage(message);
+
+            if (clientOrderId != null)
+                _queueMessage.PostErrorOrderMessage(new TransactionOrderResultModel { Message = message, Id = clientOrderId });
+
+            return true;
+        }
+
+        private string SymbolText(string classCode, string key, string symbol) =>
+            $"{classCode} {LanguageModel.GetString(key)} [{LanguageModel.GetString(LanguageBinanceKeys.ErrorSymbolNameKey)}: {symbol}]";
+
+        private Orders ToOrders(HitBtcOrder order, string classCode, EnumOrderStatus status) => new Orders
+        {
+            Status = status,
+            Account = GetKey(),
+            ClientCode = GetSecretKey(),
+            QuantityRemaining = status == EnumOrderStatus.Performed ? 0 : order.QuantityRemaining,
+            Quantity = order.Quantity,
+            Price = order.Price,
+            OrderId = order.OrderId,
+            UserId = order.ClientOrderId ?? string.Empty,
+            Time = order.CreatedTime,
+            Accepttime = order.CreatedTime,
+            Symbol = classCode == _futures ? HitBtcHelpers.CommonFormatSymbol(order.Symbol) : order.Symbol,
+            ClassCode = classCode,
+            Operation = order.Side == HitBtcSide.Buy ? EnumOperation.Buy : EnumOperation.Sell
+        };
+
+        private async Task GetOpenOrdersAsync(string symbol, CancellationToken token = default)
+        {
+            var futures = GetTypeMarket() == HitBtcTypeMarket.Futures;
+            var classCode = futures ? _futures : _spot;
+            var response = futures ? await _restPrivateService.GetFutureOpenOrders(symbol, token) : await _restPrivateService.GetSpotOpenOrders(symbol, token);
+            if (IsFailed(response, () => SymbolText(classCode, LanguageBaseKeys.ErrorReceiveOpenOrdersKey, symbol)))
+                return;
+
+            foreach (var order in response.Data)
+                _abstractTerminal.QueueOrders.Enqueue(ToOrders(order, classCode, EnumOrderStatus.Active));
+        }
+
+        private async Task GetHistoryOrdersAsync(string symbol, CancellationToken token = default)
+        {
+            var futures = GetTypeMarket() == HitBtcTypeMarket.Futures;
+            var classCode = futures ? _futures : _spot;
+            var response = futures ? await _restPrivateService.GetFutureHistoryOrders(symbol, token) : await _restPrivateService.GetSpotHistoryOrders(symbol, token);
+            if (IsFailed(response, () => SymbolText(classCode, LanguageBaseKeys.ErrorReceiveHistoricalOrdersKey, symbol)))
+                return;
+
+            foreach (var order in response.Data)
+            {
+                var status = order.Status == HitBtcOrderStatus.Filled ? EnumOrderStatus.Performed
+                    : order.Status == HitBtcOrderStatus.Canceled || order.Status == HitBtcOrderStatus.Expired ? EnumOrderStatus.Cancel
+                    : EnumOrderStatus.Active;
+                _abstractTerminal.QueueOrders.Enqueue(ToOrders(order, classCode, status));
+            }
+        }
+
+        private async Task GetUserTradesAsync(string symbol, CancellationToken token = default)
+        {
+            var futures = GetTypeMarket() == HitBtcTypeMarket.Futures;
+            var classCode = futures ? _futures : _spot;
+            var response = futures ? await _restPrivateService.GetFutureUserTrades(symbol, token) : await _restPrivateService.GetSpotUserTrades(symbol, token);
+            if (IsFailed(response, () => SymbolText(classCode, LanguageBaseKeys.ErrorReceiveDealsKey, symbol)))
+                return;
+
+            foreach (var trade in response.Data)
+            {
+                _abstractTerminal.QueueDeals.Enqueue(new Deal
+                {
+                    Account = GetKey(),
+                    ClientCode = GetSecretKey(),
+                    ClassCode = classCode,
+                    Operation = trade.Side == HitBtcDirection.Sell ? EnumOperation.Sell : EnumOperation.Buy,
+                    Price = trade.Price,
+                    Symbol = futures ? HitBtcHelpers.CommonFormatSymbol(trade.Symbol) : trade.Symbol,
+                    OrderId = trade.OrderId,
+                    TradeId = trade.TradeId,
+                    DateTrade = trade.Timestamp,
+                    Quantity = trade.Quantity,
+                    Volume = trade.Quantity * trade.Price,
+                    IsMaker = trade.IsMaker
+                });
+            }
+        }
+
+        private async Task GetBalancesAsync(CancellationToken token = default)
+        {
+            var futures = GetTypeMarket() == HitBtcTypeMarket.Futures;
+            var classCode = futures ? _futures : _spot;
+            var response = futures ? await _restPrivateService.GetFutureBalance(token) : await _restPrivateService.GetSpotBalance(token);
+            if (IsFailed(response, () => $"{classCode} {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveBalanceKey)}"))
+                return;
+
+            // Assets with a zero total are skipped so empty currencies do not appear as money
+            // limits.
+            foreach (var balance in response.Data.Where(x => x.Total != 0))
+            {
+                _abstractTerminal.AddMoneyLimit(new MoneyLimit
+                {
+                    Account = GetKey(),
+                    ClientCode = GetSecretKey(),
+                    Currency = balance.Asset,
+                    Balance = balance.Total,
+                    EnterBalance = balance.Total,
+                    FreeMoney = balance.Available,
+                    Exchange = classCode
+                });
+            }
+        }
+
+        /// <summary>
+        /// Only failures are reported; the order itself arrives through the private stream.
+        /// </summary>
+        public async Task PlaceOrderAsync(string symbol, HitBtcSide side, HitBtcAlgoOrderType typeOrder, double quantity, double? price,
+            string clientOrderId, HitBtcTimeInForce? timeInForce = null, bool isPostOnly = false, CancellationToken token = default)
+        {
+            var futures = GetTypeMarket() == HitBtcTypeMarket.Futures;
+            var type = typeOrder == HitBtcAlgoOrderType.Limit ? HitBtcOrderType.Limit : HitBtcOrderType.Market;
+            var orderPrice = price.HasValue ? Convert.ToDecimal(price.Value) : (decimal?)null;
+            var result = futures
+                ? await _restPrivateService.PlaceFutureOrderAsync(symbol, side, type, Convert.ToDecimal(quantity), clientOrderId, orderPrice, timeInForce, isPostOnly, token)
+                : await _restPrivateService.PlaceSpotOrderAsync(symbol, side, type, Convert.ToDecimal(quantity), clientOrderId, orderPrice, timeInForce, isPostOnly, token);
+
+            IsFailed(result, () => SymbolText(futures ? _futures : _spot, LanguageBaseKeys.ErrorPlaceOrderKey, symbol), clientOrderId ?? string.Empty);
+        }
+
+        public async Task CancelOrderAsync(string symbol, string orderId, string clientOrderId = null, CancellationToken token = default)
+        {
+            var futures = GetTypeMarket() == HitBtcTypeMarket.Futures;
+            var result = futures ? await _restPrivateService.CancelFutureOrderAsync(orderId, token) : await _restPrivateService.CancelSpotOrderAsync(orderId, token);
+
+            IsFailed(result, () => SymbolText(futures ? _futures : _spot, LanguageBaseKeys.ErrorCancelOrderKey, symbol), clientOrderId ?? string.Empty);
         }
 
         #endregion

@@ -12,6 +12,7 @@ using PRIVALIN.Resources;
 using BelbeNor;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
+using HitBtc.Net.Enums;
 
 namespace Connector.CryptoExchanges.HitBtc
 {
@@ -383,17 +384,113 @@ namespace Connector.CryptoExchanges.HitBtc
                 await SubscribeToFutureUserDataAsync(token);
         }
 
+        /// <summary>
+        /// A filled order goes out as Performed, a cancelled or expired one as Cancel, anything
+        /// else as Active.
+        /// </summary>
+        private void EnqueueOrder(HitBtcOrderStream order, string classCode)
+        {
+            var status = order.Status == HitBtcOrderStatus.Filled ? EnumOrderStatus.Performed
+                : order.Status == HitBtcOrderStatus.Canceled || order.Status == HitBtcOrderStatus.Expired ? EnumOrderStatus.Cancel
+                : EnumOrderStatus.Active;
+
+            _abstractTerminal.QueueOrders.Enqueue(new Orders
+            {
+                Status = status,
+                Account = _socketPrivateService.HitBtcSetting.Key,
+                ClientCode = _socketPrivateService.HitBtcSetting.SecretKey,
+                UserId = order.ClientOrderId ?? string.Empty,
+                OrderId = order.OrderId,
+                Symbol = classCode == _futures ? HitBtcHelpers.CommonFormatSymbol(order.Symbol) : order.Symbol,
+                ClassCode = classCode,
+                Price = order.Price,
+                Quantity = order.Quantity,
+                QuantityRemaining = order.Quantity - order.QuantityFilled,
+                Time = order.UpdateTime,
+                CancelOrderTime = status == EnumOrderStatus.Cancel ? order.UpdateTime : default,
+                Operation = order.Side == HitBtcSide.Buy ? EnumOperation.Buy : EnumOperation.Sell
+            });
+        }
+
+        private void EnqueueDeal(HitBtcUserTrade trade, string classCode)
+        {
+            _abstractTerminal.QueueDeals.Enqueue(new Deal
+            {
+                Account = _socketPrivateService.HitBtcSetting.Key,
+                ClientCode = _socketPrivateService.HitBtcSetting.SecretKey,
+                ClassCode = classCode,
+                Symbol = classCode == _futures ? HitBtcHelpers.CommonFormatSymbol(trade.Symbol) : trade.Symbol,
+                OrderId = trade.OrderId,
+                TradeId = trade.TradeId,
+                Price = trade.Price,
+                Quantity = trade.Quantity,
+                Volume = trade.Quantity * trade.Price,
+                DateTrade = trade.Timestamp,
+                IsMaker = trade.IsMaker,
+                Operation = trade.Side == HitBtcDirection.Buy ? EnumOperation.Buy : EnumOperation.Sell
+            });
+        }
+
+        private void AddMoneyLimit(HitBtcBalanceStream balance, string classCode)
+        {
+            _abstractTerminal.AddMoneyLimit(new MoneyLimit
+            {
+                Account = _socketPrivateService.HitBtcSetting.Key,
+                ClientCode = _socketPrivateService.HitBtcSetting.SecretKey,
+                Currency = balance.Asset,
+                Balance = balance.AllBalance,
+                FreeMoney = balance.AvailableBalance,
+                Exchange = classCode
+            });
+        }
+
         // Подписка на пользовательские данные спот
         private async Task SubscribeToSpotUserDataAsync(CancellationToken token = default)
         {
-
+            await _socketPrivateService.SubscribeToSpotUserDataUpdatesAsync(
+                closedOrder => EnqueueOrder(closedOrder, _spot),
+                openOrder => EnqueueOrder(openOrder, _spot),
+                userTrade => EnqueueDeal(userTrade, _spot),
+                balance => AddMoneyLimit(balance, _spot),
+                token);
         }
 
 
         // Подписка на пользовательские данные фьючерсы
         private async Task SubscribeToFutureUserDataAsync(CancellationToken token = default)
         {
+            await _socketPrivateService.SubscribeToFutureUserDataUpdatesAsync(
+                orderUpdate =>
+                {
+                    // An update sent for a fill also books the deal.
+                    if (orderUpdate.TradeId != null)
+                    {
+                        EnqueueDeal(new HitBtcUserTrade
+                        {
+                            Symbol = orderUpdate.Symbol,
+                            OrderId = orderUpdate.OrderId,
+                            TradeId = orderUpdate.TradeId,
+                            Price = orderUpdate.TradePrice,
+                            Quantity = orderUpdate.TradeQuantity,
+                            Side = orderUpdate.Side == HitBtcSide.Buy ? HitBtcDirection.Buy : HitBtcDirection.Sell,
+                            Timestamp = orderUpdate.UpdateTime,
+                            IsMaker = orderUpdate.IsMaker
+                        }, _futures);
+                    }
 
+                    EnqueueOrder(orderUpdate, _futures);
+                },
+                balance => AddMoneyLimit(balance, _futures),
+                position => _abstractTerminal.AddPosition(new PositionSymbol
+                {
+                    Account = _socketPrivateService.HitBtcSetting.Key,
+                    ClientCode = _socketPrivateService.HitBtcSetting.SecretKey,
+                    ClassCode = _futures,
+                    Symbol = HitBtcHelpers.CommonFormatSymbol(position.Symbol),
+                    NameSymbol = HitBtcHelpers.CommonFormatSymbol(position.Symbol),
+                    Balance = position.Quantity
+                }),
+                token);
         }
     }
 }

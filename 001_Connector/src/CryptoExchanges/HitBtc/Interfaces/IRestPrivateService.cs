@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Connector.CryptoExchanges.HitBtc.Models;
+using HitBtc.Net.Enums;
 
 namespace Connector.CryptoExchanges.HitBtc.Interfaces
 {
@@ -104,5 +105,44 @@ namespace Connector.CryptoExchanges.HitBtc.Interfaces
         /// </returns>
         Task<HitBtcResultRequest<IEnumerable<HitBtcOrder>>> GetFutureHistoryOrders(string symbol,
             CancellationToken token = default);
+
+        /// <summary>
+        /// Получить балансы аккаунта спотового рынка.
+        /// </summary>
+        Task<HitBtcResultRequest<IEnumerable<Models.HitBtc>>> GetSpotBalance(CancellationToken token = default);
+
+        /// <summary>
+        /// Получить балансы аккаунта фьючерсного рынка.
+        /// </summary>
+        Task<HitBtcResultRequest<IEnumerable<Models.HitBtc>>> GetFutureBalance(CancellationToken token = default);
+
+        /// <summary>
+        /// Получить открытые позиции аккаунта фьючерсного рынка.
+        /// </summary>
+        Task<HitBtcResultRequest<IEnumerable<HitBtcPosition>>> GetOpenPositions(CancellationToken token = default);
+
+        /// <summary>
+        /// Выставить ордер на спотовом рынке.
+        /// </summary>
+        Task<HitBtcResultRequest<bool>> PlaceSpotOrderAsync(string symbol, HitBtcSide side, HitBtcOrderType typeOrder,
+            decimal quantity, string clientOrderId, decimal? price = null, HitBtcTimeInForce? timeInForce = null,
+            bool isPostOnly = false, CancellationToken token = default);
+
+        /// <summary>
+        /// Выставить ордер на фьючерсном рынке.
+        /// </summary>
+        Task<HitBtcResultRequest<bool>> PlaceFutureOrderAsync(string symbol, HitBtcSide side, HitBtcOrderType typeOrder,
+            decimal quantity, string clientOrderId, decimal? price = null, HitBtcTimeInForce? timeInForce = null,
+            bool isPostOnly = false, CancellationToken token = default);
+
+        /// <summary>
+        /// Отменить ордер на спотовом рынке.
+        /// </summary>
+        Task<HitBtcResultRequest<bool>> CancelSpotOrderAsync(string orderId, CancellationToken token = default);
+
+        /// <summary>
+        /// Отменить ордер на фьючерсном рынке.
+        /// </summary>
+        Task<HitBtcResultRequest<bool>> CancelFutureOrderAsync(string orderId, CancellationToken token = default);
     }
 }
