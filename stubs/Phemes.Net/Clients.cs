@@ -75,9 +75,20 @@ namespace Phemes.Net.Clients
 
     public class PhemexFutureApi
     {
-        public PhemexFutureApi(string key) { ExchangeData = new("Futures"); Trading = new(key); }
+        public PhemexFutureApi(string key) { ExchangeData = new("Futures"); Trading = new(key); Account = new(key); }
         public PhemexExchangeData ExchangeData { get; }
         public PhemexFuturesTrading Trading { get; }
+        public PhemexFuturesAccount Account { get; }
+    }
+
+    public class PhemexFuturesAccount
+    {
+        private readonly string _key;
+        public PhemexFuturesAccount(string key) { _key = key; }
+        public Task<WebCallResult<PhemexResponse<PhemexFuturesPositions>>> GetPositionsAsync(CancellationToken ct = default) => Map.Env(() => new PhemexFuturesPositions
+        {
+            Positions = Map.V.GetPositions(_key, "Futures").Select(p => new PhemexFuturesPosition { Symbol = p.Symbol, Side = p.Quantity < 0 ? PhemexSide.Sell : PhemexSide.Buy, Size = Math.Abs(p.Quantity) }).ToList()
+        });
     }
 
     public class PhemexExchangeData

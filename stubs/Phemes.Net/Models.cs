@@ -119,6 +119,8 @@ namespace Phemes.Net.Objects.Models
         public PhemexSide Side { get; set; }
     }
     public class PhemexFuturesUserTrades { public List<PhemexFuturesUserTrade> UserTrades { get; set; } }
+    public class PhemexFuturesPosition { public string Symbol { get; set; } public PhemexSide Side { get; set; } public decimal Size { get; set; } }
+    public class PhemexFuturesPositions { public List<PhemexFuturesPosition> Positions { get; set; } }
 
     public class PhemexPlacedOrder { public string OrderId { get; set; } public string ClientOrderId { get; set; } }
 

@@ -69,5 +69,19 @@ namespace BackEnd.Tests
             await rest.CancelOrderAsync("ETHUSDT", placed.OrderId);
             Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == placed.OrderId && o.Status == EnumOrderStatus.Cancel));
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Phemex_user_data_load_brings_the_open_futures_position()
+        {
+            var terminal = NewTerminal();
+            var setting = new Connector.CryptoExchanges.Phemex.Models.PhemexSetting("p001c-phemex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Futures);
+            var rest = new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(setting), new QueueMessage(), terminal, true);
+            await rest.PlaceOrderAsync("BTCUSDT", Phemes.Net.Enums.PhemexSide.Sell, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Market, 0.01, null, "cid-phx");
+
+            await rest.GetUserDataAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "BTCUSDT", ShortName = "BTCUSDT", ClassCode = "Phemex (Futures)" } }, true);
+
+            var position = terminal.BaseTable.Positions.Single(p => p.Symbol == "BTCUSDT");
+            Assert.Equal(("Phemex (Futures)", -0.01), (position.ClassCode, position.Balance));
+        }
     }
 }

@@ -335,11 +335,14 @@ namespace Connector.CryptoExchanges.Phemex
                     foreach (var curConnector in _dictionaryConnectors)
                     {
                         if (curConnector.Value.Socket.IsPrivate())
+                        {
                             _tasks.Add(curConnector.Value.Socket.SubscribeToUserDataAsync());
+                            _tasks.Add(curConnector.Value.Rest.GetUserDataAsync(AvalibleInstruments, curConnector.Value.Rest.IsGetDealOder()));
+                        }
                     }
 
-                    // Blocks the worker until every private account's user-data subscription has
-                    // finished; a single failure throws into the outer catch.
+                    // Blocks the worker until every private account's user-data subscription and
+                    // initial load have finished; a single failure throws into the outer catch.
                     Task.WaitAll(_tasks.ToArray());
 
                 }

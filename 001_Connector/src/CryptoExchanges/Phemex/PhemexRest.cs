@@ -403,6 +403,29 @@ namespace Connector.CryptoExchanges.Phemex
 
         private async Task GetOpenPositionsAsync(CancellationToken token = default)
         {
+            var response = await _restPrivateService.GetFuturePositions(token);
+            if (response.Data == null && !response.IsSuccess)
+            {
+                if (_errorsRestApiTranslate.ContainsKey(response.Code.GetValueOrDefault()))
+                    _queueMessage.PostMessage($"{_futures} {LanguageModel.GetString(LanguageBaseKeys.ErrorReceivePositionsKey)}: {_errorsRestApiTranslate[response.Code.GetValueOrDefault()]}");
+                else
+                    _queueMessage.PostMessage($"{_futures} {LanguageModel.GetString(LanguageBaseKeys.ErrorReceivePositionsKey)}: {response.Message}");
+                return;
+            }
+
+            foreach (var position in response.Data.Where(x => x.Quantity != 0))
+            {
+                _abstractTerminal.AddPosition(new PositionSymbol
+                {
+                    Account = GetKey(),
+                    ClientCode = GetSecretKey(),
+                    ClassCode = _futures,
+                    Symbol = PhemexHelpers.CommonFormatSymbol(position.Symbol),
+                    NameSymbol = PhemexHelpers.CommonFormatSymbol(position.Symbol),
+                    Balance = position.Quantity,
+                    EnterBalance = position.Quantity
+                });
+            }
         }
 
 

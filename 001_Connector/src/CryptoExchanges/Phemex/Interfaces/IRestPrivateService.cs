@@ -71,6 +71,11 @@ namespace Connector.CryptoExchanges.Phemex.Interfaces
         /// Результат запроса.
         /// </returns>
         Task<PhemexResultRequest<IEnumerable<PhemexBalance>>> GetSpotBalance(CancellationToken token = default);
+
+        /// <summary>
+        /// Получить открытые позиции аккаунта фьючерсного рынка.
+        /// </summary>
+        Task<PhemexResultRequest<IEnumerable<PhemexPosition>>> GetFuturePositions(CancellationToken token = default);
         
         
         /// <summary>

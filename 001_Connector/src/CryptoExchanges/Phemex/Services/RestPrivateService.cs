@@ -224,6 +224,33 @@ namespace Connector.CryptoExchanges.Phemex.Services
             };
         }
 
+        /// <summary>
+        /// Short positions come with a negative quantity.
+        /// </summary>
+        public async Task<PhemexResultRequest<IEnumerable<PhemexPosition>>> GetFuturePositions(CancellationToken token = default)
+        {
+            var resp = await _restClient.FutureApi.Account.GetPositionsAsync(token);
+            if (resp.Data != null && resp.Data.Data != null)
+            {
+                return new PhemexResultRequest<IEnumerable<PhemexPosition>>()
+                {
+                    IsSuccess = true,
+                    Data = resp.Data.Data.Positions.Select(x => new PhemexPosition()
+                    {
+                        Symbol = x.Symbol,
+                        Quantity = Convert.ToDouble(x.Side == PhemexSide.Sell ? -x.Size : x.Size)
+                    }).ToList()
+                };
+            }
+
+            return new PhemexResultRequest<IEnumerable<PhemexPosition>>()
+            {
+                IsSuccess = false,
+                Message = resp.Data != null ? !string.IsNullOrEmpty(resp.Data.Message) ? resp.Data.Message : string.Empty : string.Empty,
+                Code = resp.Data != null ? resp.Data.Code : 0
+            };
+        }
+
         public async Task<PhemexResultRequest<IEnumerable<PhemexOrder>>> GetSpotHistoryOrders(string symbol, CancellationToken token = default)
         {
             var response = await _restClient.SpotApi.Trading.GetOrdersAsync(symbol, ct: token);
