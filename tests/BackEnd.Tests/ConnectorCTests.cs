@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using Adapter;
 using Adapter.TransaqConnector;
@@ -82,6 +84,23 @@ namespace BackEnd.Tests
 
             var position = terminal.BaseTable.Positions.Single(p => p.Symbol == "BTCUSDT");
             Assert.Equal(("Phemex (Futures)", -0.01), (position.ClassCode, position.Balance));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitget_user_data_load_brings_the_spot_balances()
+        {
+            // The keyed BitgetRestApi/BitgetWrapper constructors read LanguageModel (WPF): the wrapper is put together from its parts.
+            var rest = new Connector.CryptoExchanges.Bitget.BitgetRestApi();
+            typeof(Connector.CryptoExchanges.Bitget.BitgetRestApi).GetProperty("_bitgetRest", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(rest, new Bitget.Net.Clients.BitgetRestClient(new Bitget.Net.Objects.Options.BitgetRestOptions { ApiCredentials = new Bitget.Net.Objects.BitgetApiCredentials("p001c-bitget-" + Guid.NewGuid().ToString("N"), "secret", "pass") }));
+            var wrapper = (Connector.CryptoExchanges.Bitget.BitgetWrapper)FormatterServices.GetUninitializedObject(typeof(Connector.CryptoExchanges.Bitget.BitgetWrapper));
+            typeof(Connector.CryptoExchanges.Bitget.BitgetWrapper).GetField("_restApi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wrapper, rest);
+            var terminal = NewTerminal();
+            wrapper._abstractTerminal = terminal;
+
+            await wrapper.GetUserData(new List<AvalibleInstrumentsModel>(), false);
+
+            Assert.Contains(terminal.BaseTable.MoneyLimits, m => m.Currency == "USDT" && m.Balance == 100000);
         }
     }
 }

@@ -975,12 +975,12 @@ namespace Connector.CryptoExchanges.Bitget
         }
 
         /// <summary>
-        /// Private snapshot load. When isGetDealOrder is false the task list is empty and this
-        /// completes at once. The three loads run concurrently, and balances are not loaded here.
+        /// Private snapshot load. Balances are always loaded; with isGetDealOrder the three order
+        /// and trade loads run concurrently with them.
         /// </summary>
         public async Task GetUserData(List<AvalibleInstrumentsModel> avalibleInstrumentsModels, bool isGetDealOrder)
         {
-            var tasks = new List<Task>();
+            var tasks = new List<Task> { GetBalanceAsync(avalibleInstrumentsModels) };
             if (isGetDealOrder)
                 tasks.AddRange(new List<Task>
                 {
