@@ -102,5 +102,26 @@ namespace BackEnd.Tests
 
             Assert.Contains(terminal.BaseTable.MoneyLimits, m => m.Currency == "USDT" && m.Balance == 100000);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Freedom_order_book_reaches_the_connectors_glass_with_both_sides()
+        {
+            // FreedomConnector's constructor reads LanguageModel (WPF): the socket publishes into an instance made without it.
+            var connector = (Connector.CryptoExchanges.Freedom.FreedomConnector)FormatterServices.GetUninitializedObject(typeof(Connector.CryptoExchanges.Freedom.FreedomConnector));
+            var glasses = new List<BelbeNor.Table.Glass>();
+            typeof(Connector.CryptoExchanges.Freedom.FreedomConnector).GetField("_glasses", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connector, glasses);
+            connector.MainDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            var setting = new Connector.CryptoExchanges.Freedom.Models.FreedomUserSetting { Login = "p001c-freedom", Password = "pass", PublicKey = "p001c-freedom-" + Guid.NewGuid().ToString("N"), SecretKey = "secret" };
+            var wrapper = new Connector.CryptoExchanges.Freedom.FreedomWrapper(setting, new QueueMessage(), connector);
+            await wrapper.Socket.SubscribeToPublicAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "MSFT.US", ClassCode = "Freedom" } }, true);
+
+            await wrapper.Rest.PlaceOrderAsync("MSFT.US", Connector.CryptoExchanges.Freedom.Enums.FreedomSideAlgo.Buy, Connector.CryptoExchanges.Freedom.Enums.FreedomOrderTypeAlgo.Limit, 1, 400m, "cid-fr",
+                Connector.CryptoExchanges.Freedom.Enums.FreedomTimeInForceAlgo.GTC);
+
+            for (var i = 0; i < 50 && glasses.Count == 0; i++) Thread.Sleep(100);
+            var glass = glasses.Single(g => g.Symbol == "MSFT.US" && g.ClassCode == "Freedom");
+            Assert.Contains(glass.QuotationsBuy, q => q.Price == 400 && q.Qty == 1);
+            Assert.True(glass.QuotationsSell[0].Price > glass.QuotationsBuy[0].Price);
+        }
     }
 }

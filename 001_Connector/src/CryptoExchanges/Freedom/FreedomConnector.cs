@@ -145,9 +145,9 @@ namespace Connector.CryptoExchanges.Freedom
                     _unSubscribe = false;
                     _queueMessage.StopHandlingQueue();
 
-                    var first = _dictionaryConnectors.First();
+                    var first = _dictionaryConnectors.FirstOrDefault();
 
-                    first.Value.Socket.UnsubscribeFromPublicAsync(true).Wait();
+                    first.Value?.Socket.UnsubscribeFromPublicAsync(true).Wait();
                  
                     _dictionaryConnectors = new Dictionary<string, FreedomWrapper>();
 
@@ -162,9 +162,9 @@ namespace Connector.CryptoExchanges.Freedom
 
                     _queueMessage.StartHandlingQueueAsync(this);
 
-                    var first = _dictionaryConnectors.First();
+                    var first = _dictionaryConnectors.FirstOrDefault();
 
-                    first.Value.Socket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
+                    first.Value?.Socket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
 
                     // private
                     var tasks = new List<Task>();
@@ -201,22 +201,22 @@ namespace Connector.CryptoExchanges.Freedom
                 // with the current AvalibleInstruments. After that both pending lists are emptied.
                 if (_deletedSymbols.Any() || _addedSymbols.Any())
                 {
-                    var first = _dictionaryConnectors.First();
+                    var first = _dictionaryConnectors.FirstOrDefault();
 
-                    first.Value.Socket.UnsubscribeFromPublicAsync(true).Wait();
+                    first.Value?.Socket.UnsubscribeFromPublicAsync(true).Wait();
 
-                    first = _dictionaryConnectors.First();
+                    first = _dictionaryConnectors.FirstOrDefault();
 
-                    first.Value.Socket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
+                    first.Value?.Socket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
 
                     _deletedSymbols = new List<AvalibleInstrumentsModel>();
                     _addedSymbols = new List<AvalibleInstrumentsModel>();
                 }
-                var firstPublic = _dictionaryConnectors.First();
+                var firstPublic = _dictionaryConnectors.FirstOrDefault();
 
                 // After the public socket reconnects, the flags are cleared and history requests
                 // are repeated to fill the gap.
-                if (firstPublic.Value.Socket.ReconnectEndPublic)
+                if (firstPublic.Value?.Socket.ReconnectEndPublic == true)
                 {
                     firstPublic = _dictionaryConnectors.First();
 
@@ -259,9 +259,9 @@ namespace Connector.CryptoExchanges.Freedom
                     ConnectError(ex);
                 }
 
-                var firstPublic2 = _dictionaryConnectors.First();
+                var firstPublic2 = _dictionaryConnectors.FirstOrDefault();
 
-                if (firstPublic2.Value.Socket.LostConnectionPublic)
+                if (firstPublic2.Value?.Socket.LostConnectionPublic == true)
                 {
                     IsConnect = false;
                 }
@@ -270,9 +270,9 @@ namespace Connector.CryptoExchanges.Freedom
                 // lost. This also sends the load-completed message and the connect alert.
                 if (!IsConnect)
                 {
-                    var firstPublic3 = _dictionaryConnectors.First();
+                    var firstPublic3 = _dictionaryConnectors.FirstOrDefault();
 
-                    if (!firstPublic3.Value.Socket.LostConnectionPublic)
+                    if (firstPublic3.Value?.Socket.LostConnectionPublic != true)
                     {
                         IsConnect = true;
                         IsLoad = true;

@@ -409,6 +409,13 @@ namespace Connector.CryptoExchanges.Freedom
                         }
                     }
                 }
+
+                // The merged book goes out best bid and best ask first.
+                var book = _dictionaryOrderBookSymbols[orderBook.Symbol];
+                var glass = new BelbeNor.Table.Glass { ClassCode = _freedom, Symbol = orderBook.Symbol, Deep = 100 };
+                glass.QuotationsBuy.AddRange(book.DictionaryBidGlass.OrderByDescending(x => x.Key).Select(x => new BelbeNor.Table.GlassQuotation { Qty = x.Value, Price = x.Key, IsBuy = true }));
+                glass.QuotationsSell.AddRange(book.DictionaryAskGlass.Select(x => new BelbeNor.Table.GlassQuotation { Qty = x.Value, Price = x.Key }));
+                ((FreedomConnector)_abstractTerminal).UpdateGlass(glass);
             }, (result) =>
             {
                 // Status callbacks with an empty message are not posted.

@@ -3,8 +3,7 @@ using Connector.CryptoExchanges.Freedom.Enums;
 namespace Connector.CryptoExchanges.Freedom.Models
 {
     /// <summary>
-    /// In a Deleted list Quantity is 0. The socket service never sets Side, so it keeps its
-    /// default.
+    /// In a Deleted list Quantity is 0 and Side is not set.
     /// </summary>
     public class FreedomOrderBookEntry
     {

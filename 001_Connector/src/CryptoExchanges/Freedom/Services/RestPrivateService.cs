@@ -108,11 +108,11 @@ namespace Connector.CryptoExchanges.Freedom.Services
            DateTime startTime, DateTime endTime,
            CancellationToken token = default)
         {
-            // Logs in by login and password only while _sid is empty. Nothing here assigns _sid,
-            // so this login runs before every history request.
+            // Logs in by login and password only while _sid is empty; the sid of a successful
+            // login is kept for later requests.
             if (string.IsNullOrEmpty(_sid))
             {
-                await _restClient.Api.Account.AuthByLoginAsync(_setting.Login, _setting.Password,  token);
+                _sid = (await _restClient.Api.Account.AuthByLoginAsync(_setting.Login, _setting.Password,  token)).Data?.Sid;
             }
             var result = await _restClient.Api.Account.GetHistoryOrdersAsync(startTime, endTime, token);
 

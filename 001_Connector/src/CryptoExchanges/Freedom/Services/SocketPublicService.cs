@@ -73,6 +73,7 @@ namespace Connector.CryptoExchanges.Freedom.Services
                     {
                         Price = x.Price,
                         Quantity = x.Quantity,
+                        Side = x.Side == global::Freedom.Net.Enums.FreedomOperation.Buy ? FreedomSideAlgo.Buy : FreedomSideAlgo.Sell,
                     }),
                     Deleted = data.Data.Deleted.Select(x => new FreedomOrderBookEntry()
                     {
@@ -83,6 +84,7 @@ namespace Connector.CryptoExchanges.Freedom.Services
                     {
                         Price = x.Price,
                         Quantity = x.Quantity,
+                        Side = x.Side == global::Freedom.Net.Enums.FreedomOperation.Buy ? FreedomSideAlgo.Buy : FreedomSideAlgo.Sell,
                     })
                 });
             }, token);
