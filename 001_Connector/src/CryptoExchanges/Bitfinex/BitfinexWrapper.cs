@@ -9,7 +9,6 @@ using CryptoCon.Bybit.Enums;
 using PRIVALIN.Resources;
 using Newtonsoft.Json;
 using BelbeNor;
-using BelbeNor.Csv;
 using BelbeNor.Models.TimeFrameTransformModel;
 using BelbeNor.Table;
 using BelbeNor.Table.TableClass;
@@ -343,10 +342,11 @@ namespace Connector.CryptoExchanges.Bitfinex
                             _abstractTerminal.QueueOrders.Enqueue(qOrders);
                             break;
 
+                        case OrderStatus.Executed:
                         case OrderStatus.Cancelled:
                             qOrders = new Orders
                             {
-                                Status = EnumOrderStatus.Cancel,
+                                Status = order.Status == OrderStatus.Executed ? EnumOrderStatus.Performed : EnumOrderStatus.Cancel,
                                 Account = _key,
                                 ClientCode = _secret,
                                 OrderId = order.Id.ToString(),
@@ -624,6 +624,7 @@ namespace Connector.CryptoExchanges.Bitfinex
                     {
                         Status = order.Status == OrderStatus.Active ? EnumOrderStatus.Active :
                         order.Status == OrderStatus.PartiallyFilled ? EnumOrderStatus.PartMatched :
+                        order.Status == OrderStatus.Executed ? EnumOrderStatus.Performed :
                         order.Status == OrderStatus.Cancelled ? EnumOrderStatus.Cancel : EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
@@ -901,7 +902,7 @@ namespace Connector.CryptoExchanges.Bitfinex
         /// becomes "BTCUST" and "tLINK:USD" becomes "LINKUSD". Because every lowercase 't' is
         /// dropped, not only a leading one, any other lowercase 't' in a name is removed too.
         /// </summary>
-        private string FormatSymbol(string symbol)
+        internal static string FormatSymbol(string symbol)
         {
             string finelString = string.Empty;
 
