@@ -1,5 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using Adapter;
+using Adapter.TransaqConnector;
 using Bitmex.Net.Enums;
+using BelbeNor.Table.TableClass;
+using Connector;
 using Connector.CryptoExchanges.Freedom.Models;
 using Freedom.Net.Enums;
 using BelbeNor;
@@ -24,6 +34,94 @@ namespace BackEnd.Tests
         {
             Assert.Equal(FreedomKlineInterval.OneHour, EnumTimeFrameDownLoad.Hour1.ConvertToFreedomInterval());
             Assert.Equal(FreedomKlineInterval.OneDay, EnumTimeFrameDownLoad.Day.ConvertToFreedomInterval());
+        }
+
+        private static AbstractTerminal NewTerminal() => new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "p001c" + Guid.NewGuid().ToString("N")));
+
+        private static T Dequeue<T>(System.Collections.Concurrent.ConcurrentQueue<T> queue, Func<T, bool> match) where T : class
+        {
+            for (var i = 0; i < 50; i++)
+            {
+                while (queue.TryDequeue(out var item))
+                    if (match(item)) return item;
+                Thread.Sleep(100);
+            }
+            return null;
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task HitBtc_private_side_places_lists_and_cancels_an_order_with_balances()
+        {
+            // HitBtcConnector's constructor reads LanguageModel (WPF), so its private side runs through its REST and socket classes.
+            var terminal = NewTerminal();
+            var queue = new QueueMessage();
+            var setting = new Connector.CryptoExchanges.HitBtc.Models.HitBtcSetting("p001c-hitbtc-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.HitBtc.Enums.HitBtcTypeMarket.Spot);
+            var rest = new Connector.CryptoExchanges.HitBtc.HitBtcRest(new Connector.CryptoExchanges.HitBtc.Services.RestPrivateService(setting), queue, terminal, true);
+            var socket = new Connector.CryptoExchanges.HitBtc.HitBtcSocket(new Connector.CryptoExchanges.HitBtc.Services.SocketPrivateService(setting), queue, terminal);
+            await socket.SubscribeToUserDataAsync();
+
+            await rest.PlaceOrderAsync("ETHUSDT", HitBtc.Net.Enums.HitBtcSide.Buy, Connector.CryptoExchanges.HitBtc.Enums.HitBtcAlgoOrderType.Limit, 1, 3000, "cid-hit");
+            var placed = (Orders)Dequeue(terminal.QueueOrders, o => o.UserId == "cid-hit");
+            Assert.Equal((EnumOrderStatus.Active, "HitBtc (Spot)", 3000d), (placed.Status, placed.ClassCode, placed.Price));
+
+            await rest.GetUserDataAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETHUSDT", ClassCode = "HitBtc (Spot)" } }, true);
+            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == placed.OrderId && o.Status == EnumOrderStatus.Active));
+            Assert.Contains(terminal.BaseTable.MoneyLimits, m => m.Currency == "USDT" && m.Balance - m.FreeMoney == 3000);
+
+            await rest.CancelOrderAsync("ETHUSDT", placed.OrderId);
+            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == placed.OrderId && o.Status == EnumOrderStatus.Cancel));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Phemex_user_data_load_brings_the_open_futures_position()
+        {
+            var terminal = NewTerminal();
+            var setting = new Connector.CryptoExchanges.Phemex.Models.PhemexSetting("p001c-phemex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Futures);
+            var rest = new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(setting), new QueueMessage(), terminal, true);
+            await rest.PlaceOrderAsync("BTCUSDT", Phemes.Net.Enums.PhemexSide.Sell, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Market, 0.01, null, "cid-phx");
+
+            await rest.GetUserDataAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "BTCUSDT", ShortName = "BTCUSDT", ClassCode = "Phemex (Futures)" } }, true);
+
+            var position = terminal.BaseTable.Positions.Single(p => p.Symbol == "BTCUSDT");
+            Assert.Equal(("Phemex (Futures)", -0.01), (position.ClassCode, position.Balance));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitget_user_data_load_brings_the_spot_balances()
+        {
+            // The keyed BitgetRestApi/BitgetWrapper constructors read LanguageModel (WPF): the wrapper is put together from its parts.
+            var rest = new Connector.CryptoExchanges.Bitget.BitgetRestApi();
+            typeof(Connector.CryptoExchanges.Bitget.BitgetRestApi).GetProperty("_bitgetRest", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(rest, new Bitget.Net.Clients.BitgetRestClient(new Bitget.Net.Objects.Options.BitgetRestOptions { ApiCredentials = new Bitget.Net.Objects.BitgetApiCredentials("p001c-bitget-" + Guid.NewGuid().ToString("N"), "secret", "pass") }));
+            var wrapper = (Connector.CryptoExchanges.Bitget.BitgetWrapper)FormatterServices.GetUninitializedObject(typeof(Connector.CryptoExchanges.Bitget.BitgetWrapper));
+            typeof(Connector.CryptoExchanges.Bitget.BitgetWrapper).GetField("_restApi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wrapper, rest);
+            var terminal = NewTerminal();
+            wrapper._abstractTerminal = terminal;
+
+            await wrapper.GetUserData(new List<AvalibleInstrumentsModel>(), false);
+
+            Assert.Contains(terminal.BaseTable.MoneyLimits, m => m.Currency == "USDT" && m.Balance == 100000);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Freedom_order_book_reaches_the_connectors_glass_with_both_sides()
+        {
+            // FreedomConnector's constructor reads LanguageModel (WPF): the socket publishes into an instance made without it.
+            var connector = (Connector.CryptoExchanges.Freedom.FreedomConnector)FormatterServices.GetUninitializedObject(typeof(Connector.CryptoExchanges.Freedom.FreedomConnector));
+            var glasses = new List<BelbeNor.Table.Glass>();
+            typeof(Connector.CryptoExchanges.Freedom.FreedomConnector).GetField("_glasses", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connector, glasses);
+            connector.MainDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            var setting = new Connector.CryptoExchanges.Freedom.Models.FreedomUserSetting { Login = "p001c-freedom", Password = "pass", PublicKey = "p001c-freedom-" + Guid.NewGuid().ToString("N"), SecretKey = "secret" };
+            var wrapper = new Connector.CryptoExchanges.Freedom.FreedomWrapper(setting, new QueueMessage(), connector);
+            await wrapper.Socket.SubscribeToPublicAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "MSFT.US", ClassCode = "Freedom" } }, true);
+
+            await wrapper.Rest.PlaceOrderAsync("MSFT.US", Connector.CryptoExchanges.Freedom.Enums.FreedomSideAlgo.Buy, Connector.CryptoExchanges.Freedom.Enums.FreedomOrderTypeAlgo.Limit, 1, 400m, "cid-fr",
+                Connector.CryptoExchanges.Freedom.Enums.FreedomTimeInForceAlgo.GTC);
+
+            for (var i = 0; i < 50 && glasses.Count == 0; i++) Thread.Sleep(100);
+            var glass = glasses.Single(g => g.Symbol == "MSFT.US" && g.ClassCode == "Freedom");
+            Assert.Contains(glass.QuotationsBuy, q => q.Price == 400 && q.Qty == 1);
+            Assert.True(glass.QuotationsSell[0].Price > glass.QuotationsBuy[0].Price);
         }
     }
 }
