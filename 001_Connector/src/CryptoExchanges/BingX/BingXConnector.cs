@@ -118,7 +118,7 @@ namespace Connector.CryptoExchanges.BingX
                     NameControl = "ConnectorMode",
                     IsListString = true,
                     ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x => x.ToString())),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
                     IsChangeAfterConnect = false,
                 },
                 new SettingUserCon()

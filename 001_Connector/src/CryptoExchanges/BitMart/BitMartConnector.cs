@@ -127,7 +127,7 @@ namespace Connector.CryptoExchanges.BitMart
                     NameControl = nameof(TerminalInfo.ConnectorMode),
                     IsListString = true,
                     ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x => x.ToString())),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
                     IsChangeAfterConnect = false
                 },
                 new SettingUserCon

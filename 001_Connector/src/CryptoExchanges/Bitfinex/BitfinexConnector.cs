@@ -109,7 +109,7 @@ public class BitfinexConnector : AbstractTerminal
                 NameControl = "ConnectorMode",
                 IsListString = true,
                 ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x => x.ToString())),
-                ValueString = "Публичный",
+                ValueString = ConnectionType.Public.ToString(),
                 IsChangeAfterConnect = false
             },
             new SettingUserCon

@@ -87,7 +87,7 @@ public class BitgetConnector : AbstractTerminal
                 NameControl = "ConnectorMode",
                 IsListString = true,
                 ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x => x.ToString())),
-                ValueString = "Публичный",
+                ValueString = ConnectionType.Public.ToString(),
                 IsChangeAfterConnect = false,
             },
             new SettingUserCon

@@ -144,7 +144,7 @@ public class BittrexConnector : AbstractTerminal
                 NameControl = "ConnectorMode",
                 IsListString = true,
                 ValueListString = Enum.GetValues<ConnectionType>().Select(x => x.ToString()).ToList(),
-                ValueString = "Публичный",
+                ValueString = ConnectionType.Public.ToString(),
                 //Нельзя менять пока коннект запущен
                 IsChangeAfterConnect = false
             },

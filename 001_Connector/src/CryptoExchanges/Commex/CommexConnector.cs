@@ -130,7 +130,7 @@ namespace Connector.CryptoExchanges.Commex
                     NameControl = "ConnectorMode",
                     IsListString = true,
                     ValueListString = Enum.GetValues<ConnectionType>().Select(x => x.ToString()).ToList(),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
                     IsChangeAfterConnect = false
                 },
                 new SettingUserCon

@@ -118,7 +118,7 @@ namespace Connector.CryptoExchanges.HitBtc
                     NameControl = "ConnectorMode",
                     IsListString = true,
                     ValueListString = Enum.GetValues<ConnectionType>().Select(x => x.ToString()).ToList(),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
                     IsChangeAfterConnect = false
                 },
                 new SettingUserCon

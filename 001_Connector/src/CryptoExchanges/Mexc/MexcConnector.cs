@@ -113,7 +113,7 @@ namespace Connector.CryptoExchanges.Mexc
                     NameControl = "ConnectorMode",
                     IsListString = true,
                     ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x=> x.ToString())),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
                     IsChangeAfterConnect = false
                 },    
                 new SettingUserCon

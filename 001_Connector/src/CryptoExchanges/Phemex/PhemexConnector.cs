@@ -126,7 +126,7 @@ namespace Connector.CryptoExchanges.Phemex
                     NameControl = "ConnectorMode",
                     IsListString = true,
                     ValueListString = new List<string>(Enum.GetValues<ConnectionType>().Select(x => x.ToString())),
-                    ValueString = "Публичный",
+                    ValueString = ConnectionType.Public.ToString(),
                     IsChangeAfterConnect = false
 
                 },
