@@ -605,7 +605,7 @@ public class PhemexSocket
                     _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                     {
                         Status = closedOrder.Status.Equals(PhemexOrderStatus.Rejected)
-                             ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
+                             ? EnumOrderStatus.Rejected : EnumOrderStatus.Cancel,
                         Account = _socketPrivateService.PhemexSetting.Key,
                         ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
                         Quantity = closedOrder.Quantity,
@@ -624,7 +624,7 @@ public class PhemexSocket
                         ActionTime = closedOrder.UpdateTime,
                         ExchangeName = "Phemex (Spot)",
                         Message = $"Symbol: {closedOrder.Symbol}, " +
-                                     $"Status: {(closedOrder.Status.Equals(PhemexOrderStatus.Rejected) ? EnumOrderStatus.Rejected : EnumOrderStatus.Active)}, " +
+                                     $"Status: {(closedOrder.Status.Equals(PhemexOrderStatus.Rejected) ? EnumOrderStatus.Rejected : EnumOrderStatus.Cancel)}, " +
                                      $"Number: {closedOrder.OrderId}, " +
                                      $"Id: {closedOrder.ClientOrderId}, " +
                                      $"Balance: {closedOrder.Quantity}, Quantity: {closedOrder.Quantity - closedOrder.QuantityFilled}, Operation: {closedOrder.Side}"
@@ -752,7 +752,7 @@ public class PhemexSocket
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                     {
-                        Status = orderUpdate.Status != PhemexOrderStatus.PartialFilled ||
+                        Status = orderUpdate.Status != PhemexOrderStatus.PartialFilled &&
                                  orderUpdate.Status != PhemexOrderStatus.Replaced
                             ? EnumOrderStatus.Performed
                             : EnumOrderStatus.Pending,
