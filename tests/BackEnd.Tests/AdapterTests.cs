@@ -172,16 +172,9 @@ namespace BackEnd.Tests
         public void RobotCommand_OpenPositionAtMarket_GoesToTheTerminalAsAMarketOrderAndFills()
         {
             // CommonLogic.Execute on the Transaq adapter over its txmlconnector stand-in (built by .ci/run)
-            var dir = Path.Combine(Path.GetTempPath(), "p005exec" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var trCon = new TransaqConnectorClass(dir);
-            trCon.LoadSettings();
-            var item = new TrConItem { Login = "demo", Password = "demo", IpAdress = "127.0.0.1", Port = "3900", IsUse = true };
-            trCon.AddTerminalSetting(item);
-            trCon.Connect();
+            var trCon = TransaqTests.Connected("demo", out _);
             try
             {
-                Wait(() => item.IsConnect && trCon.AllSymbols.Any(a => a.Symbol == "SBER"));
                 var inner = new InnerClassForTranslateParam
                 {
                     TypeCommand = ScriptSolution.Config.Cfg.EnumTypeCommand.OpenPosition, TypeOrders = CfgBelbeNor.EnumTypeOrders.Market,
@@ -201,16 +194,9 @@ namespace BackEnd.Tests
         [Fact]
         public void RiskManagerCancel_GoesOutAsAKillOfThatOrder_AndTheOrderEndsCancelled()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "p005kill" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var trCon = new TransaqConnectorClass(dir);
-            trCon.LoadSettings();
-            var item = new TrConItem { Login = "demo", Password = "demo", IpAdress = "127.0.0.1", Port = "3900", IsUse = true };
-            trCon.AddTerminalSetting(item);
-            trCon.Connect();
+            var trCon = TransaqTests.Connected("demo", out _);
             try
             {
-                Wait(() => item.IsConnect && trCon.AllSymbols.Any(a => a.Symbol == "SBER"));
                 trCon.TransactionOrder(new ParamOfTransactionModel
                 {
                     TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR",
@@ -229,13 +215,6 @@ namespace BackEnd.Tests
             }
         }
 
-        private static void Wait(Func<bool> done)
-        {
-            // the tables change on the connector's thread while the test reads them
-            bool Done() { try { return done(); } catch (InvalidOperationException) { return false; } }
-            for (int i = 0; i < 100 && !Done(); i++)
-                Thread.Sleep(50);
-            Assert.True(Done());
-        }
+        private static void Wait(Func<bool> done) => TransaqTests.Wait(done);
     }
 }

@@ -17,7 +17,7 @@ namespace BackEnd.Tests
     /// </summary>
     public class TransaqTests
     {
-        private static TransaqConnectorClass Connected(string login, out TrConItem item)
+        internal static TransaqConnectorClass Connected(string login, out TrConItem item)
         {
             var dir = Path.Combine(Path.GetTempPath(), "trcon-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -31,7 +31,7 @@ namespace BackEnd.Tests
             return trCon;
         }
 
-        private static void Wait(Func<bool> done)
+        internal static void Wait(Func<bool> done)
         {
             // the tables change on the connector's thread while the test reads them
             bool Done() { try { return done(); } catch (InvalidOperationException) { return false; } }
