@@ -8,6 +8,7 @@ using PRIVALIN.Resources;
 using Ex.UI.Kit;
 using ModulSolution.Model;
 using ModulSolution.View;
+using ModulRiskManager.View;
 using ScriptSolution.Model;
 using BelbeNor;
 using BelbeNor.CommonSettings.Notice;
@@ -230,6 +231,8 @@ namespace DraroLia.View
                     Telegram = new TelegramMethod(_dataRobots.Logic.MainSettingProp.NoticeSet.TelegramNoticeSet.Token);
                     JobAtTable.CreateTelegramm(Telegram);
                 }
+
+                SetForeignInstr();
 
                 _dataRobots.Logic.MainSettingProp.PathSave = Cfg.PathSaveSetting;
 
@@ -650,6 +653,12 @@ namespace DraroLia.View
             }
         }
 
+        private void SetForeignInstr()
+        {
+            if (_dataRobots != null && _dataRobots.ForeignInstrumentModelList != null)
+                AllTerminal.IbTws.SetForeignInstruments(_dataRobots.ForeignInstrumentModelList);
+        }
+
         /// <summary>
         /// Writes to the file log only; Log is null until CreatLog has run.
         /// </summary>
@@ -951,6 +960,15 @@ namespace DraroLia.View
                 TerminalSettingNew terminalView = new TerminalSettingNew(AllTerminal, _dataRobots);
                 terminalView.Caption = baseDocTitle;
                 AddDockPanelModuls(terminalView);
+                return;
+            }
+
+            // The risk manager's caption is its strategy's fixed name, so the title is a fixed
+            // string, not a localized one.
+            if (baseDocTitle == "Риск менеджер")
+            {
+                RobotWindowRm rm = new RobotWindowRm(_dataRobots.Logic.RobotsItemList[0], AllTerminal, Cfg.PathSaveSetting, _dataRobots.Logic, dispatcher);
+                AddDockPanelModuls(rm);
                 return;
             }
 
