@@ -1,5 +1,7 @@
 using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Archive;
 using BelbeNor;
@@ -36,6 +38,24 @@ namespace BackEnd.Tests
 
             Assert.Equal(1, ((CurrentLanguageModel)XmlHistory.GetXmlData(XmlHistory.FilenameLanguage)).Language);
             Assert.Equal(new[] { "TableQuotes", "TableDeals" }, (List<string>)XmlHistory.GetXmlData(XmlHistory.FilenameWindow));
+        }
+
+        [Fact]
+        public void MainViewMenu_EveryClickHasItsHandler_AndEveryCommandIsReached()
+        {
+            // WPF can't run here: the menu is checked by reading MainView.xaml against its code-behind.
+            static string Here([CallerFilePath] string path = "") => path;
+            var view = Path.Combine(Path.GetDirectoryName(Here()), "..", "..", "012_TerminalZenravo", "src", "DraroLia", "View", "MainView.xaml");
+            var clicks = Regex.Matches(File.ReadAllText(view), "Click=\"(\\w+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            var code = File.ReadAllText(view + ".cs");
+
+            Assert.All(clicks, h => Assert.Matches($@"void {h}\(object sender, RoutedEventArgs e\)", code));
+            Assert.Superset(new HashSet<string> { "MenuMainSettingClick_OnClick", "MnitNotice_OnClick", "MenuItem_About",
+                "MenuItem_CheckUpdate", "MenuItem_SaveSettings_Click", "MenuItem_LogFolder_Click", "MenuItemsOpenFolderSetting_Click", "OpenDOM",
+                "MenuItemHelpOnline_OnClick", "MenuItemHelpVideo_OnClick", "MenuItemLicenseNew_OnClick", "MenuItemWinAutoReg_OnClick", "MenuExitClick" },
+                new HashSet<string>(clicks));
+            // One item per title PublishNewDocument opens: terminals, six tables and the risk manager.
+            Assert.Equal(8, clicks.Count(h => h == "OpenModuleView"));
         }
 
         [Fact]
