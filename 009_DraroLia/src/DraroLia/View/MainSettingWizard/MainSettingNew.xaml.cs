@@ -91,6 +91,8 @@ namespace DraroLia.View.MainSettingWizard
 
             UcTelegramm.Load(_settings);
 
+            UcMail.Load(_settings);
+
             UcMusic.Load(_settings);
 
             UcTrading.Load(_settings, _allTerminals);
@@ -114,6 +116,8 @@ namespace DraroLia.View.MainSettingWizard
             UcBase.Save();
 
             UcTelegramm.Save();
+
+            UcMail.Save();
 
             UcMusic.Save();
 
@@ -156,8 +160,8 @@ namespace DraroLia.View.MainSettingWizard
         }
 
         /// <summary>
-        /// StplNotice wraps the notice, Telegram and sound sections, so collapsing it hides all
-        /// three whatever their own state.
+        /// StplNotice wraps the notice, Telegram, e-mail and sound sections, so collapsing it hides
+        /// all four whatever their own state.
         /// </summary>
         private void ExpandNotice_Click(object sender, RoutedEventArgs e)
         {
@@ -192,6 +196,16 @@ namespace DraroLia.View.MainSettingWizard
 
         private void ExpandMail_Click(object sender, RoutedEventArgs e)
         {
+            if (UcMail.Height == 0)
+            {
+                ExpandMail.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(ExThemeManager.AllThemes[ExThemeManager.Instance.CurentTheme]["Ex-Spoiler-Foreground-Expanded"].ToString()));
+                UcMail.Height = double.NaN;
+            }
+            else
+            {
+                ExpandMail.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(ExThemeManager.AllThemes[ExThemeManager.Instance.CurentTheme]["Foreground-Default"].ToString()));
+                UcMail.Height = 0;
+            }
         }
 
         private void ExpandMusic_Click(object sender, RoutedEventArgs e)
