@@ -1,5 +1,7 @@
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using System.Windows.Threading;
 using System.Xml.Serialization;
 using BelbeNor;
@@ -136,6 +138,24 @@ namespace BackEnd.Tests
             target.Comission = 0.05 + 1e-9;
             Assert.Empty(changed);
             Assert.Equal(0.05, target.Comission);
+        }
+
+        private static string ThisFile([CallerFilePath] string path = null) => path;
+
+        /// <summary>
+        /// The wizard's AddNewComission is a WPF window, so its source is read: the entry at index 0 of its class-code list
+        /// saves a whole-market rule, the one at index 0 of its symbol list a whole-class rule. Both must be the names the
+        /// default rules carry (and the commission lookup reads).
+        /// </summary>
+        [Fact]
+        public void Commission_WizardSavesWholeMarketAndWholeClassRulesUnderTheDefaultsNames()
+        {
+            var wizard = File.ReadAllText(Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..",
+                "012_TerminalZenravo", "src", "View", "MainSettingWizard", "UcTradingSetting", "AddNewComission.xaml.cs"));
+            var saved = Regex.Matches(wizard, @"Insert\(0, EnumComissionLevel\.(\w+)").Cast<Match>().Select(m => m.Groups[1].Value);
+
+            var defaults = new CommonTradingSetting().ComissionCommon.ComisModelList;   // [0] whole market, [1] whole SPBFUT
+            Assert.Equal(new[] { defaults[0].ClassCode, defaults[1].Symbol }, saved);
         }
 
         private static Glass NewBook(string symbol, int deep)

@@ -27,9 +27,9 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
 
             //Загружаем ClassCodes доступные для классов
             var classCodeList = allTerminals.GetClasscodeList();
-            // The "all instruments" entry goes first, so index 0 means the rule covers every class
+            // The "all markets" entry goes first, so index 0 means the rule covers every class
             // code. Setting the index runs CmbxClassCode_SelectedChanged, which fills CmbxSymbol.
-            classCodeList.Insert(0, EnumComissionLevel.AllInsrumetns.ToString());
+            classCodeList.Insert(0, EnumComissionLevel.AllMarkets.ToString());
             CmbxClassCode.ItemsSource = classCodeList;
             CmbxClassCode.SelectedIndex = 0;
 
@@ -107,16 +107,16 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
             if (sender is Ex.UI.Kit.ExComboBox cmbx && cmbx.SelectedItem != null)
             {
                 System.Collections.Generic.IList<string> secCodeList = new System.Collections.Generic.List<string>();
-                // For "all instruments" no symbols are fetched, so the list holds only the
+                // For "all markets" no symbols are fetched, so the list holds only the
                 // class-level entry.
-                if (cmbx.SelectedItem.ToString() != EnumComissionLevel.AllInsrumetns.ToString())
+                if (cmbx.SelectedItem.ToString() != EnumComissionLevel.AllMarkets.ToString())
                 {
                     secCodeList = _allTerminals.GetSeccodeList(cmbx.SelectedItem.ToString());
                 }
 
-                // The ClassCodeKey entry at index 0 means the rule covers the whole class, not one
+                // The "all instruments" entry at index 0 means the rule covers the whole class, not one
                 // symbol.
-                secCodeList.Insert(0, EnumComissionLevel.Classcode.ToString());
+                secCodeList.Insert(0, EnumComissionLevel.AllInsrumetns.ToString());
                 CmbxSymbol.ItemsSource = secCodeList;
                 CmbxSymbol.SelectedIndex = 0;
 
