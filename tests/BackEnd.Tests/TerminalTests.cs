@@ -63,6 +63,17 @@ namespace BackEnd.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void ArchiveSetting_WithoutStorageHistory_StillZips()
+        {
+            var root = NewFolder();
+            Directory.CreateDirectory(Path.Combine(root, "Robots"));
+
+            var result = new ArchiveSetting(root).Archive();
+
+            Assert.True(result.Success, result.MessageException);
+        }
     
         [Fact]
         public void CheckTypeLicenceAndCount_ServerRefuses_NoLoginAndNoLicence()

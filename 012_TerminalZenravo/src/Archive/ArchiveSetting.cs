@@ -72,7 +72,7 @@ namespace Archive
                     }
                     // StorageHistory is excluded as a folder above, so its files are added here
                     // one by one, leaving out CategoryHistory.xml.
-                    string[] storageHistoryFiles = Directory.GetFiles(Path + @"\StorageHistory");
+                    string[] storageHistoryFiles = Directory.Exists(Path + @"\StorageHistory") ? Directory.GetFiles(Path + @"\StorageHistory") : Array.Empty<string>();
                     foreach (var storageHistoryFile in storageHistoryFiles)
                     {
                         if (storageHistoryFile.Split(@"\").Last() != "CategoryHistory.xml")

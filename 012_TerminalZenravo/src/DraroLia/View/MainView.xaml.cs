@@ -2036,9 +2036,9 @@ namespace DraroLia.View
 
         /// <summary>
         /// Does nothing after a startup failure. Tab-list errors are logged and saving continues;
-        /// later errors are not caught here. The archive call starts asynchronously, with a limit
-        /// of 10 passed to ArchiveSetting; on exit the process may end before it finishes, and its
-        /// failures are not caught by this try.
+        /// later errors are not caught here. The archive call starts asynchronously (on exit it runs
+        /// to the end first, before Environment.Exit), with a limit of 10 passed to ArchiveSetting;
+        /// its failures are not caught by this try.
         /// </summary>
         public void SaveAll(bool isExit)
         {
@@ -2069,7 +2069,10 @@ namespace DraroLia.View
             try
             {
                 Archive.ArchiveSetting archiveSetting = new Archive.ArchiveSetting(Cfg.PathSaveSetting, 10);
-                archiveSetting.ArchiveAsync();
+                if (isExit)
+                    archiveSetting.Archive();
+                else
+                    archiveSetting.ArchiveAsync();
             }
             catch (Exception e)
             {
