@@ -1,6 +1,8 @@
 using System;
+using System.Reflection;
 using BelbeNor;
 using ModulSolution.Config;
+using ModulSolution.Logic;
 using ModulSolution.Robots;
 using ScriptSolution.Config;
 using ScriptSolution.Logic;
@@ -50,6 +52,22 @@ namespace BackEnd.Tests
 
             window.IsUse = false;                                          // a window turned off limits nothing
             Assert.True(rm.TradeIsAllow(brm));
+        }
+
+        [Fact]
+        public void Plan_limit_allows_no_robot_once_the_plan_falls_back_to_no_licence()
+        {
+            var logic = new LogicModuls();
+            var check = typeof(LogicModuls).GetMethod("CheckEtsLicense", BindingFlags.NonPublic | BindingFlags.Instance);
+            var max = typeof(LogicModuls).GetField("_сountMaxRunsRobot", BindingFlags.NonPublic | BindingFlags.Instance); // Cyrillic 'с', as in the code
+
+            logic.DefSystem.SetDef(EnumPlans.MonthComplete);               // the plan of a valid licence
+            check.Invoke(logic, null);
+            Assert.Equal(50, max.GetValue(logic));
+
+            logic.DefSystem.SetDef(EnumPlans.NoLicence);
+            check.Invoke(logic, null);
+            Assert.Equal(0, max.GetValue(logic));
         }
     }
 }

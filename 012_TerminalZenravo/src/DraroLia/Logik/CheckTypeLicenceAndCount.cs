@@ -100,7 +100,7 @@ namespace DraroLia.Logik
             if (license != null && DateTime.TryParseExact(license.EndDateString, "dd-MM-yyyy HH:mm:ss",
                     CultureInfo.InvariantCulture, DateTimeStyles.None, out end) && end > DateTime.Now)
             {
-                SetPlan(EnumPlans.Standard, end);
+                SetPlan(EnumPlans.MonthComplete, end);
                 return;
             }
 

@@ -957,6 +957,7 @@ namespace ModulSolution.Logic
         /// </summary>
         private void CheckEtsLicense() {
             _curDef = DefSystem.GetDef();
+            _сountMaxRunsRobot = 0;
             if (_curDef == EnumPlans.Trial) {
                 _сountMaxRunsRobot = 0;
             }
