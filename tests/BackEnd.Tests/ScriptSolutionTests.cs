@@ -55,6 +55,7 @@ namespace BackEnd.Tests
         [Theory]
         [InlineData(EnumMethodCalcultaion.Simple, 15.333333)]      // (15 + 16 + 15) / 3
         [InlineData(EnumMethodCalcultaion.Exponential, 15.001953)] // seeded with 10, k = 0.5
+        [InlineData(EnumMethodCalcultaion.Smoothed, 14.786008)]    // (13 + 15 + 16 - 14.641975 + 15) / 3
         public void MovingAvarage_Period3(EnumMethodCalcultaion method, double expected)
         {
             var line = Line("Ma", method, EnumPriceSeries.Close, Period(3));

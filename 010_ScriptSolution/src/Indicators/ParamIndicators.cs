@@ -361,11 +361,11 @@ namespace ScriptSolution.Indicators
 							queue.Dequeue();
 						}
 
-						// After warm-up the previous output replaces one input in the window sum
-						// before dividing by period.
+						// After warm-up: (sum of the previous period inputs - previous output + price)
+						// / period; the window sum already holds the price, so the input that left is added back.
 						if (i > period - 1)
 						{
-							value = (sum - currentSeries[i + shift - 1] + array[i]) / period;
+							value = (sum - currentSeries[i + shift - 1] + array[i - period]) / period;
 						}
 
 						if (SetValue(array, currentSeries, shift, i, value))
