@@ -204,8 +204,8 @@ public class Script
     /// </summary>
     public double PriceForOrders(int bar, string symbol, string classCode, bool isMarket, bool isOpen)
     {
-        FinInfoInstrument finInfo = FinInfo;
-        if (Brm != null && (finInfo == null || finInfo.Symbol != symbol || finInfo.ClassCode != classCode))
+        FinInfoInstrument finInfo = FinInfo != null && FinInfo.Symbol == symbol && FinInfo.ClassCode == classCode ? FinInfo : null;
+        if (Brm != null && finInfo == null)
         {
             foreach (var item in Brm.FinInfoBaseInstruments.ColFinInfoFromScript)
             {

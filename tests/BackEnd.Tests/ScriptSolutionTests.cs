@@ -414,6 +414,14 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void BuyAtMarket_SymbolTheScriptDoesNotHold_GetsNoPrice()
+        {
+            var (script, sent, _) = NewScript();
+            script.BuyAtMarket(1, 1, "enter", "C1", "A1", new FinInfoInstrument { Symbol = "NOPE", ClassCode = "TQBR" });
+            Assert.Equal(0, Assert.Single(sent).OrderPrice);
+        }
+
+        [Fact]
         public void CloseCommands_SendNothingForThePositionOfTheOtherSide()
         {
             var (script, sent, _) = NewScript();
