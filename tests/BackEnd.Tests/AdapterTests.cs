@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
+using Adapter;
+using Adapter.IbTws;
 using Adapter.TransaqConnector;
 using Adapter.Model;
 using Adapter.TransaqConnector.Model;
@@ -9,6 +14,7 @@ using Adapter.Logic;
 using Adapter.Logic.LogicServerHistory;
 using BelbeNor;
 using BelbeNor.Config;
+using BelbeNor.UserConnector;
 using ScriptSolution;
 using ScriptSolution.Logic;
 using ScriptSolution.Model;
@@ -213,6 +219,24 @@ namespace BackEnd.Tests
             {
                 trCon.Disconnect();
             }
+        }
+
+        [Fact]
+        public void IbTwsOrder_WhoseCommentIsARobotSignalName_IsSentNotRefused()
+        {
+            // IbTwsClass without its constructor (which reads LanguageModel): its order path, on a client socket not connected
+            var ib = (IbTwsClass)FormatterServices.GetUninitializedObject(typeof(IbTwsClass));
+            void Set(Type type, string field, object value) => type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ib, value);
+            Set(typeof(AbstractTerminal), "<BaseMon>k__BackingField", new BaseMonitor());
+            Set(typeof(AbstractTerminal), "<BaseTable>k__BackingField", new BaseTableTerminal());
+            Set(typeof(IbTwsClass), "_listDateTimes", new List<DateTime>());
+            Set(typeof(IbTwsClass), "_eWrapper", Activator.CreateInstance(typeof(IbTwsClass).Assembly.GetType("Adapter.IbTws.EWrapperImpl"), ib));
+            ib._ibTwsItem = new TerminalInfo();
+
+            Assert.Equal("1", ib.PreTransactionOrder(new ParamOfTransactionModel
+            {
+                TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "AAPL", Price = 150, Quantity = 1, Comment = "LE1"
+            }));
         }
 
         private static void Wait(Func<bool> done) => TransaqTests.Wait(done);

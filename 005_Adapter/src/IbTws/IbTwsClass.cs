@@ -688,10 +688,11 @@ namespace Adapter.IbTws
                     order.OrderType = "STP LMT";
                 }
 
-                // A non-empty Comment links the order to a parent, in the form "parentId" or
-                // "parentId;orderId". Convert.ToInt32 throws on text that is not a number. A
-                // linked stop is sent as a plain STP.
-                if (!string.IsNullOrEmpty(paramOfTransaction.Comment))
+                // A Comment of numbers, "parentId" or "parentId;orderId", links the order to a
+                // parent; any other Comment (a robot's signal name) links nothing. A linked stop
+                // is sent as a plain STP.
+                var isParentLink = paramOfTransaction.Comment?.Split(';').All(s => int.TryParse(s, out _)) == true;
+                if (isParentLink)
                 {
                     if (!string.IsNullOrEmpty(paramOfTransaction.Comment) &&
                         paramOfTransaction.Comment.Split(';').Length > 1)
@@ -782,7 +783,7 @@ namespace Adapter.IbTws
                 // The counter is advanced even when Comment supplies an explicit order id, which
                 // is then used instead.
                 var parentOrderId = ++_eWrapper.NextOrderId;
-                if (!string.IsNullOrEmpty(paramOfTransaction.Comment) &&
+                if (isParentLink &&
                     paramOfTransaction.Comment.Split(';').Length > 1)
                 {
                     parentOrderId = Convert.ToInt32(paramOfTransaction.Comment.Split(';')[1]);
