@@ -134,5 +134,25 @@ namespace BackEnd.Tests
             Assert.Equal((0, EnumOrderStatus.Performed), ((int)orders.ElementAt(1).QuantityRemaining, orders.ElementAt(1).Status));
             Assert.Equal(EnumOrderStatus.Cancel, orders.Last().Status);
         }
+
+        [Fact]
+        public void OrderBookChannelsOfTheAdapterAreRegisteredOnConnect()
+        {
+            var quik = new QuikClass(NewDir());
+            // the list QuikClass loads from QuikDdeGlass.xml
+            quik.GetDdeGlassChannelList().Add(new DdeGlass { NameDdeChannelGlass = "glass_SBER" });
+            try
+            {
+                quik.Connect();
+                using (var export = new QuikDdeExport())
+                    Assert.True(export.Export("glass_SBER", new[] { "SELL_VOLUME", "PRICE", "BUY_VOLUME" },
+                        new[] { new object[] { 5.0, 270.2, null }, new object[] { null, 270.1, 7.0 } }));
+                Assert.Contains(DataStorage.Instance.Glasses, g => g.Symbol == "SBER" && g.QuotationsBuy[0].Price == 270.1);
+            }
+            finally
+            {
+                quik.UnregistatedServer();
+            }
+        }
     }
 }

@@ -51,16 +51,13 @@ namespace Adapter.Quik.Providers
 		/// </summary>
 		public void ConnectDdeGlass(QuikClass staticQuik)
 		{
-			if (staticQuik.MainSettings != null)
+			for (int i = 0; i < DdeGlassChannelList.Count; i++)
 			{
-				for (int i = 0; i < staticQuik.MainSettings.TerminalSettng.QuikSetting.DdeGalssCol.Count; i++)
+				if (_ddeChannelGlass.Count(a => a == DdeGlassChannelList[i].NameDdeChannelGlass) == 0)
 				{
-					if (_ddeChannelGlass.Count(a => a == staticQuik.MainSettings.TerminalSettng.QuikSetting.DdeGalssCol[i].NameDdeChannelGlass) == 0)
-					{
-						_server.AddChannel(staticQuik.MainSettings.TerminalSettng.QuikSetting.DdeGalssCol[i].NameDdeChannelGlass,
-							new DdeGlassChannel(staticQuik));
-					    _ddeChannelGlass.Add(staticQuik.MainSettings.TerminalSettng.QuikSetting.DdeGalssCol[i].NameDdeChannelGlass);
-					}
+					_server.AddChannel(DdeGlassChannelList[i].NameDdeChannelGlass,
+						new DdeGlassChannel(staticQuik));
+				    _ddeChannelGlass.Add(DdeGlassChannelList[i].NameDdeChannelGlass);
 				}
 			}
 		}
