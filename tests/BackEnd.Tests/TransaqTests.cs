@@ -118,5 +118,24 @@ namespace BackEnd.Tests
                 trCon.Disconnect();
             }
         }
+
+        [Fact]
+        public void RefusedOrderComesBackAsZero()
+        {
+            var trCon = Connected("demo", out _);
+            try
+            {
+                // the stand-in refuses a price off the security's step (0.01)
+                Assert.Equal("0", trCon.TransactionOrder(new ParamOfTransactionModel
+                {
+                    TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR",
+                    ClientCode = "C00001", Account = "C00001", Price = 270.205, Quantity = 1
+                }));
+            }
+            finally
+            {
+                trCon.Disconnect();
+            }
+        }
     }
 }

@@ -616,8 +616,9 @@ namespace Adapter.TransaqConnector
                 // Вывод ответа в лог
                 StaticTrCon.BaseMon.Raise_OnSomething(messageReal, false);
                 // The last attribute of the reply root is returned as the transaction result. A
-                // reply that does not parse gives "0".
-                return System.Xml.Linq.XElement.Parse(messageReal).LastAttribute.Value;
+                // refused reply (success="false") or one that does not parse gives "0".
+                var reply = System.Xml.Linq.XElement.Parse(messageReal);
+                return (string)reply.Attribute("success") == "false" ? "0" : reply.LastAttribute.Value;
             }
             catch
             {
