@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks.Dataflow;
+using Adapter.TransaqConnector;
 using BelbeNor;
+using BelbeNor.Table.TableClass;
 using Connector;
 using Connector.CryptoExchanges.Huobi;
 using CryptoCon.Huobi.Enums;
@@ -15,10 +20,54 @@ using Xunit;
 namespace BackEnd.Tests
 {
     // HuobiConnector's constructor and HuobiRestAPI's read LanguageModel (WPF), so the jobs run here through HuobiSocket against the
-    // stand-in exchange; the Huobi.Net stand-in client only makes the market move.
+    // stand-in exchange, and HuobiWrapper's over a HuobiRestAPI made without its constructor; the Huobi.Net stand-in client only makes the market move.
     public class ConnectorHuobiTests
     {
         private static HuobiClient Client(string key) => new(new HuobiClientOptions { ApiCredentials = new ApiCredentials(key, "secret") });
+
+        private static T Bare<T>(params (string Name, object Value)[] members)
+        {
+            var o = (T)FormatterServices.GetUninitializedObject(typeof(T));
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var (name, value) in members)
+            {
+                var property = typeof(T).GetProperty(name, all);
+                if (property != null) property.SetValue(o, value);
+                else typeof(T).GetField(name, all).SetValue(o, value);
+            }
+            return o;
+        }
+
+        private static HuobiWrapper Wrapper(string key, TypeMarket market, Adapter.AbstractTerminal terminal) => Bare<HuobiWrapper>(
+            ("_huobiRestAPI", Bare<HuobiRestAPI>(("_huobiClient", Client(key)), ("_typeMarket", market), ("_queueMessage", new QueueMessage()))),
+            ("_typeMarket", market), ("_abstractTerminal", terminal), ("Key", key), ("_queueMessage", new QueueMessage()));
+
+        private static TransaqConnectorClass NewTerminal() => new(Path.Combine(Path.GetTempPath(), "p001hb" + Guid.NewGuid().ToString("N")));
+
+        [Fact]
+        public async System.Threading.Tasks.Task Huobi_OpenSpotOrderIsLoadedWithItsQuantityAndRemainder()
+        {
+            var terminal = NewTerminal();
+            var client = Client("huobi-open-key");
+            var account = (await client.SpotApi.Account.GetAccountsAsync()).Data.First().Id;
+            await client.SpotApi.Trading.PlaceOrderAsync(account, "ETHUSDT", OrderSide.Buy, OrderType.Limit, 0.5m, 1000m);
+
+            await Wrapper("huobi-open-key", TypeMarket.Spot, terminal).GetOpenOrdersAsync(new List<AvalibleInstrumentsModel>());
+            var order = (Orders)Assert.Single(terminal.QueueOrders);
+            Assert.Equal((0.5, 0.5), (order.Quantity, order.QuantityRemaining));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Huobi_FuturesPositionOpenAtConnectIsLoadedWithTheUserData()
+        {
+            var terminal = NewTerminal();
+            await Client("huobi-position-key").UsdFuturesApi.Trading.PlaceOrderAsync(2, OrderSide.Buy, "open", 2, "market", contractCode: "BTC-USDT");
+            var model = new AvalibleInstrumentsModel { Symbol = "BTCUSDT", ShortName = "BTC-USDT", ClassCode = "Huobi (Futures)", Security = new Securities { ShortName = "BTC-USDT", ClassCode = "Huobi (Futures)" } };
+
+            Wrapper("huobi-position-key", TypeMarket.Futures, terminal).GetUserData(new List<AvalibleInstrumentsModel> { model }, false);
+            var position = Assert.Single(terminal.BaseTable.Positions);
+            Assert.Equal(("BTCUSDT", 2.0), (position.Symbol, position.Balance));
+        }
 
         [Fact]
         public async System.Threading.Tasks.Task Huobi_FuturesBookAndTradesReachTheSocketBuffersUnderTheTerminalSymbol()

@@ -474,8 +474,8 @@ namespace Connector.CryptoExchanges.Huobi
                                         {
                                             Price = parame.price,
                                             QuantityFilled = tick.Security.LotSizeAccuracy != 0
-                                                ? ((parame.volume - parame.trade_volume) / Convert.ToDecimal(Math.Pow(10, avgTick.Security.LotSizeAccuracy)))  // возможна проблема с округленеием
-                                                : (parame.volume - parame.trade_volume) * Convert.ToDecimal(tick.Security.LotSize),
+                                                ? (parame.trade_volume / Convert.ToDecimal(Math.Pow(10, avgTick.Security.LotSizeAccuracy)))  // возможна проблема с округленеием
+                                                : parame.trade_volume * Convert.ToDecimal(tick.Security.LotSize),
 
                                             Quantity = tick.Security.LotSizeAccuracy != 0
                                                 ? (parame.volume / Convert.ToDecimal(Math.Pow(10, avgTick.Security.LotSizeAccuracy)))   // возможна проблема с округленеием

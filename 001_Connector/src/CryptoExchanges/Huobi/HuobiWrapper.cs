@@ -1157,6 +1157,11 @@ namespace Connector.CryptoExchanges.Huobi
 					GetBalancesAsync()
 				};
 
+				if (!_typeMarket.Equals(TypeMarket.Spot))
+				{
+					allTasks.Add(GetOpenPositions(avalibleInstrumentsModels));
+				}
+
 				if (isGetDealOrder)
 				{
 					allTasks.AddRange(new List<Task>
@@ -1199,13 +1204,13 @@ namespace Connector.CryptoExchanges.Huobi
 						Account = Key,
 						ClientCode = SecretKey,
 						UserId = x.ClientOrderId == null ? string.Empty : x.ClientOrderId,
-						QuantityRemaining = Convert.ToDouble(x.Quantity),
+						QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
 						OrderId = x.Id.ToString(),
 						Time = x.CreateTime,
 						Price = Convert.ToDouble(x.Price),
 						Symbol = x.Symbol.ToUpper(),
 						ClassCode = $"Huobi ({_typeMarket})",
-						Quantity = Convert.ToDouble(x.QuantityFilled),
+						Quantity = Convert.ToDouble(x.Quantity),
 						Operation = x.Side.Equals(OrderSide.Sell) ? BelbeNor.EnumOperation.Sell : BelbeNor.EnumOperation.Buy
 					}))
 					{
