@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
@@ -14,7 +17,8 @@ using Xunit;
 namespace BackEnd.Tests
 {
     // BinanceConnector's constructor, BinanceSocket and so BinanceWrapper read LanguageModel (WPF): the book job runs here
-    // through the order-book pipeline (REST snapshot + diff stream) against the stand-in exchange.
+    // through the order-book pipeline (REST snapshot + diff stream) against the stand-in exchange, the unsubscribe through a socket
+    // and wrapper made without their constructors.
     public class ConnectorBinanceTests
     {
         [Fact]
@@ -41,6 +45,26 @@ namespace BackEnd.Tests
             Assert.False(output.Bids.ContainsKey(0.04m));
             await socket.UnsubscribeAllAsync();
             cts.Cancel();
+        }
+
+        [Fact]
+        public async Task Binance_RemovedMarginInstrumentStopsItsTickerTradeAndBookStreams()
+        {
+            var client = new BinanceSocketClient();
+            var socket = (BinanceSocket)FormatterServices.GetUninitializedObject(typeof(BinanceSocket));
+            typeof(BinanceSocket).GetProperty("_binanceSocketClient", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(socket, client);
+            (socket.BufferTickers, socket.BufferTrades, socket.BufferGlass) = (new(), new(), new());
+            socket.InitSafeThreadCollections();
+            var margin = new List<AvalibleInstrumentsModel> { new() { Symbol = "ETHBTC", ClassCode = "Binance (Margin)" } };
+            await socket.SubscribeToTickerUpdatesAsync(margin);
+            await socket.SubscribeToTradesAsync(margin);
+            await socket.SubcribeToOrderBookAsync(margin);
+            Assert.Equal(3, client.CurrentSubscriptions);
+
+            var wrapper = (BinanceWrapper)FormatterServices.GetUninitializedObject(typeof(BinanceWrapper));
+            wrapper._binanceSocket = socket;
+            wrapper.UnSubscribePublicChannel(margin);
+            Assert.Equal(0, client.CurrentSubscriptions);
         }
 
         [Fact]

@@ -823,13 +823,11 @@ namespace Connector.CryptoExchanges.Binance
             }
         }
         /// <summary>
-        /// Unsubscribes tickers only for symbols that have a stored id. Margin shares the spot
-        /// dictionary filter here. Note that the margin ClassCode string is written without the
-        /// space that SubscribeToTickerUpdatesAsync uses.
+        /// Unsubscribes tickers only for symbols that have a stored id.
         /// </summary>
         public async Task UnSubcribeToTickerAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
         {
-            var spotSubTickers = avalibleInstrumentsModel.Where(x => (x.ClassCode == $"Binance ({TypeMarket.Spot})") || (x.ClassCode == $"Binance({TypeMarket.Margin})")).ToList();
+            var spotSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Spot})").ToList();
             var futuresSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Futures})").ToList();
             var coinMSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.CoinM})").ToList();
             if (spotSubTickers.Any())
@@ -841,6 +839,13 @@ namespace Connector.CryptoExchanges.Binance
                         await _binanceSocketClient.UnsubscribeAsync(_dictionarySpotTickerUpdated[symbol.Symbol]);
                         _dictionarySpotTickerUpdated.TryRemove(symbol.Symbol, out _);
                     }
+                }
+            }
+            foreach (var symbol in avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Margin})"))
+            {
+                if (_dictionaryMarginTickerUpdated.TryRemove(symbol.Symbol, out var id))
+                {
+                    await _binanceSocketClient.UnsubscribeAsync(id);
                 }
             }
             if (futuresSubTickers.Any())
@@ -872,7 +877,7 @@ namespace Connector.CryptoExchanges.Binance
         /// </summary>
         public async Task UnSubcribeToTradesTickerAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
         {
-            var spotSubTickers = avalibleInstrumentsModel.Where(x => (x.ClassCode == $"Binance ({TypeMarket.Spot})") || (x.ClassCode == $"Binance({TypeMarket.Margin})")).ToList();
+            var spotSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Spot})").ToList();
             var futuresSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Futures})").ToList();
             var coinMSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.CoinM})").ToList();
             if (spotSubTickers.Any())
@@ -881,6 +886,13 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     await _binanceSocketClient.UnsubscribeAsync(_dictionarySpotTradesUpdated[symbol.Symbol]);
                     _dictionarySpotTradesUpdated.TryRemove(symbol.Symbol, out _);
+                }
+            }
+            foreach (var symbol in avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Margin})"))
+            {
+                if (_dictionaryMarginTradesUpdated.TryRemove(symbol.Symbol, out var id))
+                {
+                    await _binanceSocketClient.UnsubscribeAsync(id);
                 }
             }
             if (futuresSubTickers.Any())
@@ -902,7 +914,7 @@ namespace Connector.CryptoExchanges.Binance
         }
         public async Task UnSubcribeToOrderBookAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
         {
-            var spotSubTickers = avalibleInstrumentsModel.Where(x => (x.ClassCode == $"Binance ({TypeMarket.Spot})") || (x.ClassCode == $"Binance({TypeMarket.Margin})")).ToList();
+            var spotSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Spot})").ToList();
             var futuresSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Futures})").ToList();
             var coinMSubTickers = avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.CoinM})").ToList();
             if (spotSubTickers.Any())
@@ -914,6 +926,13 @@ namespace Connector.CryptoExchanges.Binance
                         await _binanceSocketClient.UnsubscribeAsync(_dictionarySpotOrderBookUpdated[symbol.Symbol]);
                         _dictionarySpotOrderBookUpdated.TryRemove(symbol.Symbol, out _);
                     }
+                }
+            }
+            foreach (var symbol in avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Margin})"))
+            {
+                if (_dictionaryMarginOrderBookUpdated.TryRemove(symbol.Symbol, out var id))
+                {
+                    await _binanceSocketClient.UnsubscribeAsync(id);
                 }
             }
             if (futuresSubTickers.Any())
