@@ -202,29 +202,38 @@ namespace Kucoin.Net.Interfaces.Clients.SpotApi
             Streams.Subscribe<Order>(_client, K.Venue, () => Topics.Orders(K.Account(_key)), o =>
             {
                 if (o.Market != "Spot") return;
-                if (o.State == OrderState.Filled || o.State == OrderState.PartiallyFilled)
-                {
-                    var match = Fill(o, new KucoinStreamOrderMatchUpdate());
-                    match.TradeId = o.LastTradeId.ToString(); match.MatchPrice = o.LastFillPrice; match.MatchQuantity = o.LastFillQuantity;
-                    match.Liquidity = o.LastFillIsMaker ? LiquidityType.Maker : LiquidityType.Taker;
-                    onTradeData?.Invoke(new DataEvent<KucoinStreamOrderMatchUpdate>(match, "/spotMarket/tradeOrders"));
-                }
-                onOrderData?.Invoke(new DataEvent<KucoinStreamOrderBaseUpdate>(Fill(o, new KucoinStreamOrderBaseUpdate()), "/spotMarket/tradeOrders"));
+                foreach (var m in Messages(o))
+                    if (m is KucoinStreamOrderMatchUpdate match) onTradeData?.Invoke(new DataEvent<KucoinStreamOrderMatchUpdate>(match, "/spotMarket/tradeOrders"));
+                    else onOrderData?.Invoke(new DataEvent<KucoinStreamOrderBaseUpdate>(m, "/spotMarket/tradeOrders"));
             });
 
-        internal static T Fill<T>(Order o, T u) where T : KucoinStreamOrderBaseUpdate
+        /// <summary>
+        /// The messages the exchange sends for one change of an order: "received" (status new), and "open" for a limit order, when placed;
+        /// "match" (status match) for each fill; "filled" or "canceled" (status done) when it is done.
+        /// </summary>
+        internal static IEnumerable<KucoinStreamOrderBaseUpdate> Messages(Order o)
+        {
+            if (o.State == OrderState.New)
+            {
+                yield return Fill(o, new KucoinStreamOrderBaseUpdate(), ExtendedOrderStatus.New, MatchUpdateType.Received);
+                if (o.Kind == OrderKind.Limit) yield return Fill(o, new KucoinStreamOrderBaseUpdate(), ExtendedOrderStatus.Open, MatchUpdateType.Open);
+                yield break;
+            }
+            if (o.State == OrderState.Filled || o.State == OrderState.PartiallyFilled)
+            {
+                var match = Fill(o, new KucoinStreamOrderMatchUpdate(), ExtendedOrderStatus.Match, MatchUpdateType.Match);
+                match.TradeId = o.LastTradeId.ToString(); match.MatchPrice = o.LastFillPrice; match.MatchQuantity = o.LastFillQuantity;
+                match.Liquidity = o.LastFillIsMaker ? LiquidityType.Maker : LiquidityType.Taker;
+                yield return match;
+            }
+            if (!o.IsOpen) yield return Fill(o, new KucoinStreamOrderBaseUpdate(), ExtendedOrderStatus.Done, o.State == OrderState.Filled ? MatchUpdateType.Filled : MatchUpdateType.Canceled);
+        }
+
+        private static T Fill<T>(Order o, T u, ExtendedOrderStatus status, MatchUpdateType type) where T : KucoinStreamOrderBaseUpdate
         {
             u.OrderId = o.Id.ToString(); u.ClientOrderid = o.ClientOrderId; u.Symbol = o.Symbol; u.Side = o.Side == Side.Buy ? OrderSide.Buy : OrderSide.Sell;
             u.OrderType = o.Kind == OrderKind.Limit ? OrderType.Limit : OrderType.Market; u.Price = o.Price; u.Quantity = o.Quantity; u.QuantityFilled = o.QuantityFilled;
-            u.Status = o.IsOpen ? (o.QuantityFilled > 0 ? ExtendedOrderStatus.Match : ExtendedOrderStatus.Open) : ExtendedOrderStatus.Done;
-            u.UpdateType = o.State switch
-            {
-                OrderState.Canceled => MatchUpdateType.Canceled,
-                OrderState.Filled => MatchUpdateType.Filled,
-                OrderState.PartiallyFilled => MatchUpdateType.Match,
-                _ => MatchUpdateType.Open
-            };
-            u.OrderTime = o.CreateTime; u.Timestamp = o.UpdateTime;
+            u.Status = status; u.UpdateType = type; u.OrderTime = o.CreateTime; u.Timestamp = o.UpdateTime;
             return u;
         }
 
@@ -367,18 +376,19 @@ namespace Kucoin.Net.Interfaces.Clients.FuturesApi
             Streams.Subscribe<Order>(_client, K.Venue, () => Topics.Orders(K.Account(_key)), o =>
             {
                 if (o.Market != "Futures" || (symbol != null && o.Symbol != symbol)) return;
-                var b = Kucoin.Net.Interfaces.Clients.SpotApi.KucoinSocketClientSpotStreams.Fill(o, new KucoinStreamOrderBaseUpdate());
-                var u = new KucoinStreamFuturesOrderUpdate
+                foreach (var b in Kucoin.Net.Interfaces.Clients.SpotApi.KucoinSocketClientSpotStreams.Messages(o))
                 {
-                    OrderId = b.OrderId, ClientOrderId = o.ClientOrderId, Symbol = b.Symbol, Side = b.Side, OrderType = b.OrderType, Price = b.Price, Quantity = b.Quantity,
-                    QuantityFilled = b.QuantityFilled, Status = b.Status, UpdateType = b.UpdateType, OrderTime = o.CreateTime, Timestamp = b.Timestamp
-                };
-                if (o.State == OrderState.Filled || o.State == OrderState.PartiallyFilled)
-                {
-                    u.TradeId = o.LastTradeId.ToString(); u.MatchPrice = o.LastFillPrice; u.MatchQuantity = o.LastFillQuantity;
-                    u.Liquidity = o.LastFillIsMaker ? LiquidityType.Maker : LiquidityType.Taker;
+                    var u = new KucoinStreamFuturesOrderUpdate
+                    {
+                        OrderId = b.OrderId, ClientOrderId = o.ClientOrderId, Symbol = b.Symbol, Side = b.Side, OrderType = b.OrderType, Price = b.Price, Quantity = b.Quantity,
+                        QuantityFilled = b.QuantityFilled, Status = b.Status, UpdateType = b.UpdateType, OrderTime = o.CreateTime, Timestamp = b.Timestamp
+                    };
+                    if (b is KucoinStreamOrderMatchUpdate m)
+                    {
+                        u.TradeId = m.TradeId; u.MatchPrice = m.MatchPrice; u.MatchQuantity = m.MatchQuantity; u.Liquidity = m.Liquidity;
+                    }
+                    onData(new DataEvent<KucoinStreamFuturesOrderUpdate>(u, "/contractMarket/tradeOrders"));
                 }
-                onData(new DataEvent<KucoinStreamFuturesOrderUpdate>(u, "/contractMarket/tradeOrders"));
             });
 
         public Task<CallResult<UpdateSubscription>> SubscribeToBalanceUpdatesAsync(Action<DataEvent<KucoinStreamOrderMarginUpdate>> onOrderMarginUpdate,

@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using Adapter.TransaqConnector;
 using BelbeNor;
 using Connector.CryptoExchanges.Kucoin;
 using CryptoCon.Kucoin.Enums;
+using Kucoin.Net.Clients;
 using Kucoin.Net.Enums;
+using Kucoin.Net.Objects;
 using BelbeNor.Table.TableClass;
 using Connector;
 using Connector.Json;
@@ -78,6 +83,75 @@ namespace BackEnd.Tests
             Assert.NotNull(sec);
             Assert.Equal(("ETHUSDT", KucoinWrapper.SPOT), (sec.Symbol, sec.ClassCode));
             Assert.True(sec.LastPrice > 0 && sec.Bid > 0 && sec.Offer > sec.Bid);
+        }
+
+        private static KucoinClient KucoinClientFor(string key) => new(new KucoinClientOptions { ApiCredentials = new KucoinApiCredentials(key, "s", "p") });
+
+        // KucoinWrapper's keyed constructor makes a KucoinRestApi, whose constructor reads LanguageModel (WPF): the wrapper and its REST
+        // class are made without their constructors and handed the socket and client.
+        private static KucoinWrapper KucoinWrapperFor(TypeMarket market, Adapter.AbstractTerminal terminal, string key)
+        {
+            var wrapper = (KucoinWrapper)FormatterServices.GetUninitializedObject(typeof(KucoinWrapper));
+            var rest = (KucoinRestApi)FormatterServices.GetUninitializedObject(typeof(KucoinRestApi));
+            foreach (var (o, name, value) in new (object, string, object)[] { (rest, "_kucoinClient", KucoinClientFor(key)), (rest, "_typeMarket", market),
+                (rest, "_queueMessage", new QueueMessage()), (wrapper, "_key", key), (wrapper, "_typeMarket", market) })
+                o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+            (wrapper.kucoinRestApi, wrapper._abstractTerminal, wrapper._queueMessage) = (rest, terminal, new QueueMessage());
+            wrapper.kucoinSocket = new KucoinSocket(market, new QueueMessage(), terminal, wrapper, false, key, "s", "p");
+            return wrapper;
+        }
+
+        private static T Dequeue<T>(ConcurrentQueue<T> queue, Func<T, bool> match) where T : class
+        {
+            for (var i = 0; i < 50; i++, Thread.Sleep(100))
+                while (queue.TryDequeue(out var item))
+                    if (match(item)) return item;
+            return null;
+        }
+
+        [Fact]
+        public void Kucoin_SpotOrderStreamBringsTheNewOrderAndItsFill()
+        {
+            var key = "p001kc" + Guid.NewGuid().ToString("N");
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), key));
+            KucoinWrapperFor(TypeMarket.Spot, terminal, key).SubscribeToAccountUpdateAsync(new List<AvalibleInstrumentsModel>()).Wait();
+
+            var id = KucoinClientFor(key).SpotApi.Trading.PlaceOrderAsync("ETH-USDT", OrderSide.Buy, NewOrderType.Limit, 0.1m, 4000m).Result.Data.Id;
+            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Active));
+            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Performed));
+        }
+
+        [Fact]
+        public void Kucoin_FuturesPartFillBooksADealAndTheCancelReachesTheTableWithoutOne()
+        {
+            var key = "p001kc" + Guid.NewGuid().ToString("N");
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), key));
+            terminal.BaseTable.CurrentParamModelList.Add(new Securities { Symbol = "ETHUSDTM", ClassCode = KucoinWrapper.FUTURES, LotSize = 1 });
+            KucoinWrapperFor(TypeMarket.Futures, terminal, key).SubscribeToAccountUpdateAsync(new List<AvalibleInstrumentsModel>
+                { new AvalibleInstrumentsModel { Symbol = "ETHUSDTM", ShortName = "ETHUSDTM", ClassCode = KucoinWrapper.FUTURES } }).Wait();
+
+            var own = KucoinClientFor(key).FuturesApi.Trading;
+            var id = own.PlaceOrderAsync("ETHUSDTM", OrderSide.Sell, NewOrderType.Limit, 1m, 3m, 3201m).Result.Data.Id;
+            KucoinClientFor(key + "-taker").FuturesApi.Trading.PlaceOrderAsync("ETHUSDTM", OrderSide.Buy, NewOrderType.Market, 1m, 1m).Wait();
+            own.CancelOrderAsync(id).Wait();
+
+            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Cancel));
+            var deal = Assert.Single(terminal.QueueDeals);
+            Assert.Equal((id, 1.0, 3201.0), (deal.OrderId, deal.Quantity, deal.Price));
+        }
+
+        [Fact]
+        public void Kucoin_CancelledFuturesOrderIsReloadedAsCancelled()
+        {
+            var key = "p001kc" + Guid.NewGuid().ToString("N");
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), key));
+            Connector.CryptoExchanges.Kucoin.Models.FutureAccuracyLot.Futures["XBTUSDTM"] = 0.001m;
+            var own = KucoinClientFor(key).FuturesApi.Trading;
+            own.CancelOrderAsync(own.PlaceOrderAsync("XBTUSDTM", OrderSide.Buy, NewOrderType.Limit, 1m, 1m, 60000m).Result.Data.Id).Wait();
+
+            KucoinWrapperFor(TypeMarket.Futures, terminal, key).GetUserData(new List<AvalibleInstrumentsModel>
+                { new AvalibleInstrumentsModel { Symbol = "XBTUSDTM", ShortName = "XBTUSDTM", ClassCode = KucoinWrapper.FUTURES } }, true);
+            Assert.Equal(EnumOrderStatus.Cancel, Assert.Single(terminal.QueueOrders).Status);
         }
     }
 }

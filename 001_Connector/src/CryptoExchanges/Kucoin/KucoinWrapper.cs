@@ -385,7 +385,7 @@ public class KucoinWrapper
             {
                 Orders order = null;
                 // Spot order events are checked in a fixed order: New, then Update, then Filled
-                // while open, then Canceled while open. Each branch returns, and any other
+                // when done, then Canceled when done. Each branch returns, and any other
                 // combination is ignored without output.
                 if (x.Status == ExtendedOrderStatus.New)
                 {
@@ -455,7 +455,7 @@ public class KucoinWrapper
                     return;
                 }
 
-                if (x.Status == ExtendedOrderStatus.Open && x.UpdateType == MatchUpdateType.Filled)
+                if (x.Status == ExtendedOrderStatus.Done && x.UpdateType == MatchUpdateType.Filled)
                 {
                     order = new Orders
                     {
@@ -489,7 +489,7 @@ public class KucoinWrapper
                     return;
                 }
 
-                if (x.Status == ExtendedOrderStatus.Open && x.UpdateType == MatchUpdateType.Canceled)
+                if (x.Status == ExtendedOrderStatus.Done && x.UpdateType == MatchUpdateType.Canceled)
                 {
                     order = new Orders
                     {
@@ -651,7 +651,7 @@ public class KucoinWrapper
 
                 // A fill marks the order Filled only when the filled quantity equals the full
                 // quantity. Any partial fill keeps it Active, with the remaining quantity reduced.
-                if (x.Status == ExtendedOrderStatus.Open && x.UpdateType == MatchUpdateType.Filled)
+                if (x.Status == ExtendedOrderStatus.Done && x.UpdateType == MatchUpdateType.Filled)
                 {
                     order = new Orders
                     {
@@ -685,7 +685,7 @@ public class KucoinWrapper
                     return;
                 }
 
-                if (x.Status == ExtendedOrderStatus.Open && x.UpdateType == MatchUpdateType.Canceled)
+                if (x.Status == ExtendedOrderStatus.Done && x.UpdateType == MatchUpdateType.Canceled)
                 {
                     order = new Orders
                     {
@@ -718,10 +718,9 @@ public class KucoinWrapper
                     return;
                 }
 
-                // Done events are turned into a Deal rather than an order update. Because the
-                // earlier branches return first, a Done event reaches this point only if it was
-                // not New, Update, Filled-open or Canceled-open.
-                if (x.Status.Equals(ExtendedOrderStatus.Done))
+                // Match events (each fill, partial or last) are turned into a Deal rather than an
+                // order update.
+                if (x.UpdateType == MatchUpdateType.Match)
                 {
                     Deal deal = new Deal
                     {
@@ -1132,7 +1131,7 @@ public class KucoinWrapper
     }
 
     /// <summary>
-    /// Spot orders count as cancelled when the exchange marks a cancel and as filled otherwise.
+    /// Orders count as cancelled when the exchange marks a cancel and as filled otherwise.
     /// Returns the exchange id, or an empty string when the client id is not among the last 300.
     /// </summary>
     private async Task<string> GetRepeatAllHistoryOrdersAsync(string symbol, string clientId)
@@ -1174,9 +1173,7 @@ public class KucoinWrapper
 
             if (order is not null)
             {
-                // A futures order is Cancel only when its remark contains "Order Cancel". A null
-                // or any other remark counts as Filled.
-                EnumOrderStatus status = order.Remark != null ? order.Remark.Contains("Order Cancel") ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed : EnumOrderStatus.Performed;
+                EnumOrderStatus status = order.CancelExist ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed;
 
                 _abstractTerminal.QueueOrders.Enqueue(new Orders()
                 {
@@ -1345,7 +1342,7 @@ public class KucoinWrapper
     }
 
     /// <summary>
-    /// Spot status comes from the cancel flag and futures status from the remark. Nothing is ever
+    /// Spot and futures status come from the cancel flag. Nothing is ever
     /// left Active.
     /// </summary>
     private async Task GetAllHistoryOrdersAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModels, int? limit = 300)
@@ -1391,7 +1388,7 @@ public class KucoinWrapper
             EnumOrderStatus status = EnumOrderStatus.Active;
             foreach (var item in futuresOrders)
             {
-                status = item.Remark != null ? item.Remark.Contains("Order Cancel") ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed : EnumOrderStatus.Performed;
+                status = item.CancelExist ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed;
 
                 _abstractTerminal.QueueOrders.Enqueue(new Orders()
                 {
