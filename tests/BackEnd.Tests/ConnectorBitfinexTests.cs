@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks.Dataflow;
 using Adapter;
@@ -74,6 +76,23 @@ namespace BackEnd.Tests
 
             var candles = await wrapper.GetHistoryKlinesAsync(model, EnumTimeFrameDownLoad.Minutes1, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddMinutes(1), 0);
             Assert.Equal(tick.Price, candles.Candle.Last().Close);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_FuturesOrderDealAndPositionMeetTheirInstrument()
+        {
+            // The wrapper names rows through the terminal's instruments, which it reads from a BitfinexConnector: one is made without its constructor.
+            var terminal = (BitfinexConnector)FormatterServices.GetUninitializedObject(typeof(BitfinexConnector));
+            typeof(AbstractTerminal).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(terminal, null);
+            terminal.AvalibleInstruments.Add(new AvalibleInstrumentsModel { Symbol = "BTCUSDT", ShortName = "tBTCF0:USTF0", ClassCode = BitfinexWrapper.FUTURES });
+            var wrapper = new BitfinexWrapper("bitfinex-futures-key", "secret", CryptoCon.Bitfinex.Enums.TypeMarket.Futures, new QueueMessage(), terminal, false);
+            await wrapper.SubscribeToAccountUpdateAsync();
+
+            await wrapper.bitfinexRestApi.PlaceOrderAsync("tBTCF0:USTF0", OrderSide.Buy, OrderType.Market, 0.001m, 80, 0, postOnly: false);
+            for (int i = 0; i < 50 && (terminal.QueueOrders.Count < 2 || terminal.QueueDeals.IsEmpty || terminal.BaseTable.Positions.Count == 0); i++) Thread.Sleep(100);
+            Assert.Equal("BTCUSDT", Assert.Single(terminal.QueueDeals).Symbol);
+            Assert.Equal("BTCUSDT", Assert.Single(terminal.BaseTable.Positions).Symbol);
+            Assert.All(terminal.QueueOrders, o => Assert.Equal("BTCUSDT", o.Symbol));
         }
 
         [Fact]
