@@ -1,11 +1,24 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using Adapter.TransaqConnector;
+using BelbeNor;
+using Bittrex.Net.Clients;
+using Bittrex.Net.Enums;
+using Bittrex.Net.Objects;
+using Bittrex.Net.Objects.Models.Socket;
 using Connector.CryptoExchanges.Bittrex;
 using CryptoCon.Bittrex.Enums;
+using CryptoExchange.Net.Authentication;
 using Xunit;
 
 namespace BackEnd.Tests
 {
-    // The connectors' constructors (and their REST/socket classes) read LanguageModel (WPF), so their jobs are
-    // built and joined here, not run; these tests cover the helpers on the way to the exchange.
+    // The connectors' constructors (and their REST/socket classes) read LanguageModel (WPF), so these tests cover the helpers
+    // on the way to the exchange, and run jobs through REST and wrapper classes made without their constructors.
     public class ConnectorBTests
     {
         [Fact]
@@ -14,6 +27,26 @@ namespace BackEnd.Tests
             Assert.Equal("BTCUSDT", "BTC-USDT".FormatSymbolName());
             Assert.Equal("ABCUSD", "A-BC-USD".FormatSymbolName());
             Assert.Equal("Bittrex (Spot)", TypeMarket.Spot.GetClassCode());
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bittrex_ReloadedOrderCancelledWithNothingFilledIsCancel()
+        {
+            // BittrexRestApi's and BittrexWrapper's constructors read LanguageModel (WPF): they are made without them and handed the client.
+            const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+            var rest = (BittrexRestApi)FormatterServices.GetUninitializedObject(typeof(BittrexRestApi));
+            typeof(BittrexRestApi).GetField("_bittrexClient", own).SetValue(rest, new BittrexClient(new BittrexClientOptions { ApiCredentials = new ApiCredentials("bittrex-reload-key", "secret") }));
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "p001bx" + Guid.NewGuid().ToString("N")));
+            var wrapper = (BittrexWrapper)FormatterServices.GetUninitializedObject(typeof(BittrexWrapper));
+            wrapper.bittrexRestApi = rest;
+            typeof(BittrexWrapper).GetField("_abstractTerminal", own).SetValue(wrapper, terminal);
+            typeof(BittrexWrapper).GetField("_activeOrders", own).SetValue(wrapper, new List<BittrexOrderUpdate>());
+
+            await rest.PlaceOrderAsync("ETH-USDT", OrderSide.Buy, OrderType.Limit, TimeInForce.GoodTillCancelled, 0.01m, "cid-bx", 1000m);
+            await rest.CancelOrderAsync((await rest.GetOpenOrdersAsync("ETH-USDT")).Single().Id);
+
+            wrapper.GetUserData(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETH-USDT", ClassCode = BittrexWrapper.SPOT } });
+            Assert.Equal(EnumOrderStatus.Cancel, Assert.Single(terminal.QueueOrders).Status);
         }
     }
 }

@@ -448,8 +448,8 @@ namespace Connector.CryptoExchanges.Bittrex
             {
                 var closedOrders = await bittrexRestApi.GetClosedOrdersAsync(item.ShortName);
                 var openOrders = await bittrexRestApi.GetOpenOrdersAsync(item.ShortName);
-                // Closed orders come first, then open ones. An Open status maps to Placed, and
-                // every other status maps to Matched.
+                // Closed orders come first, then open ones. An Open status maps to Placed, a closed
+                // order with nothing filled to Cancelled, and any other to Matched.
                 var list = new List<BittrexOrder>(closedOrders.Concat(openOrders));
                 if (list.Any())
                 {
@@ -457,7 +457,7 @@ namespace Connector.CryptoExchanges.Bittrex
                     {
                         var tmp = new Orders()
                         {
-                            Status = o.Status == OrderStatus.Open ? EnumOrderStatus.Active : EnumOrderStatus.Performed,
+                            Status = o.Status == OrderStatus.Open ? EnumOrderStatus.Active : o.QuantityFilled == 0 ? EnumOrderStatus.Cancel : EnumOrderStatus.Performed,
                             Account = _key,
                             ClientCode = _secret,
                             QuantityRemaining = Convert.ToDouble(Math.Abs(o.Quantity.GetValueOrDefault() - o.QuantityFilled)),
