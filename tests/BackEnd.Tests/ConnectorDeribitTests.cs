@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -5,7 +6,9 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
+using Adapter.TransaqConnector;
 using BelbeNor;
+using BelbeNor.Table;
 using Connector;
 using Connector.CryptoExchanges.Derebit;
 using CryptoCon.Deribit.Enum;
@@ -13,6 +16,7 @@ using CryptoCon.Deribit.Models;
 using Deribit.Deribit.Net;
 using Deribit.Deribit.Net.Enums;
 using Deribit.Deribit.Net.Ojects.Core;
+using Deribit.Deribit.Net.Ojects.SocketReponses.Private;
 using Xunit;
 
 namespace BackEnd.Tests
@@ -70,6 +74,27 @@ namespace BackEnd.Tests
             Assert.Contains(1000m, glass.DictionaryUpdateBidGlass.Keys);
             Assert.NotEmpty(glass.DictionaryUpdateAskGlass);
             await socket.UnSubcribeAllAsync();
+        }
+        [Fact]
+        public async Task Deribit_PartFillOfAnOpenSellIsADealLeavesTheRestAndAShortPosition()
+        {
+            var terminal = new TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p001deribit" + Guid.NewGuid().ToString("N")));
+            var key = "deribit-part-" + Guid.NewGuid().ToString("N");
+            var socket = Bare<DeribitSocket>(
+                ("_deribitSocketClient", new DeribitSocketClient(new DeribitSocketClientOptions { ApiCredentials = new DeribitApiCredentials(key, "secret") })), ("_queueMessage", new QueueMessage()),
+                ("_errorsSocketTranslate", new ConcurrentDictionary<string, string>()), ("BufferUserChanges", new BufferBlock<ChangeData>()), ("BufferAccountBalance", new BufferBlock<DeribitSocketUserPortfolio>()));
+            Bare<DeribitWrapper>(("Key", key), ("SecretKey", "secret"), ("_typeMarket", DeribitTypeMarket.Futures), ("_abstractTerminal", terminal), ("DeribitSocket", socket)).SubscribePrivate();
+
+            // 30 offered inside the market maker's spread, 10 of it taken by another account: the order stays open.
+            await Rest(key).PlaceOrderAsync(DeribitDirection.sell, "BTC-25DEC26", 30m, "limit", "part-1", 64500m);
+            await Rest("deribit-part-taker").PlaceOrderAsync(DeribitDirection.buy, "BTC-25DEC26", 10m, "limit", "part-2", 64500m);
+
+            IDeals deal = null;
+            for (var i = 0; i < 50 && !terminal.QueueDeals.TryDequeue(out deal); i++) await Task.Delay(100);
+            Assert.NotNull(deal);
+            Assert.Equal((10d, 64500d, EnumOperation.Sell), (deal.Quantity, deal.Price, deal.Operation));
+            Assert.Equal(20d, terminal.QueueOrders.Last().QuantityRemaining);
+            Assert.Equal(-10d, terminal.BaseTable.Positions.Single(p => p.Symbol == "BTC25DEC26").Balance);
         }
     }
 }

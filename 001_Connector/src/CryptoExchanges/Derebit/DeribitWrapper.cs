@@ -774,7 +774,6 @@ public class DeribitWrapper
             foreach (var order in changes.Orders)
             {
 
-                // Open orders report the full Amount as remaining, whatever FilledAmount is.
                 if(order.OrderState.Equals(DeribitOrderState.open))
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
@@ -783,7 +782,7 @@ public class DeribitWrapper
                         Account = Key,
                         ClientCode = SecretKey,
                         Symbol = order.InstrumentName.FormatSpotSymbol(),
-                        QuantityRemaining = Convert.ToDouble(order.Amount),
+                        QuantityRemaining = Convert.ToDouble(order.Amount - order.FilledAmount),
                         Quantity = Convert.ToDouble(order.Amount),
                         Price = Convert.ToDouble(order.Price),
                         UserId = order.Label,
@@ -835,25 +834,21 @@ public class DeribitWrapper
 
             foreach (var item in changes.Trades)
             {
-                // Only trades in the filled state become deals.
-                if (item.State.Equals(DeribitOrderState.filled))
+                _abstractTerminal.QueueDeals.Enqueue(new Deal()
                 {
-                    _abstractTerminal.QueueDeals.Enqueue(new Deal()
-                    {
-                        Account = Key,
-                        ClientCode = SecretKey,
-                        ClassCode = $"Deribit ({_typeMarket})",
-                        Operation = item.Direction.Equals(DeribitDirection.buy) ? EnumOperation.Buy : EnumOperation.Sell,
-                        Price = Convert.ToDouble(item.Price),
-                        Symbol = item.InstrumentName.FormatSpotSymbol(),
-                        OrderId = item.OrderId,
-                        TradeId = item.TradeId.ToString(),
-                        DateTrade = item.Timestamp,
-                        Quantity = Convert.ToDouble(item.Amount),
-                        Volume = Convert.ToDouble(item.Amount * item.Price),
-                        IsMaker = item.Liquidity.Equals(DeribitLiquidity.M) ? true : false
-                    });
-                }
+                    Account = Key,
+                    ClientCode = SecretKey,
+                    ClassCode = $"Deribit ({_typeMarket})",
+                    Operation = item.Direction.Equals(DeribitDirection.buy) ? EnumOperation.Buy : EnumOperation.Sell,
+                    Price = Convert.ToDouble(item.Price),
+                    Symbol = item.InstrumentName.FormatSpotSymbol(),
+                    OrderId = item.OrderId,
+                    TradeId = item.TradeId.ToString(),
+                    DateTrade = item.Timestamp,
+                    Quantity = Convert.ToDouble(item.Amount),
+                    Volume = Convert.ToDouble(item.Amount * item.Price),
+                    IsMaker = item.Liquidity.Equals(DeribitLiquidity.M) ? true : false
+                });
             }
 
             foreach (var position in changes.Positions)
@@ -862,7 +857,7 @@ public class DeribitWrapper
                 {
                     ClientCode = SecretKey,
                     Account = Key,
-                    Balance = Math.Abs(Convert.ToDouble(position.Size)),
+                    Balance = Convert.ToDouble(position.Size),
                     ClassCode = $"Deribit ({_typeMarket})",
                     Symbol = position.InstrumentName.FormatSpotSymbol(),
                     NameSymbol = position.InstrumentName.FormatSpotSymbol(),
