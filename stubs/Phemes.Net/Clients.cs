@@ -297,11 +297,13 @@ namespace Phemes.Net.Clients
                 var update = new PhemexFuturesUserUpdate();
                 switch (d)
                 {
+                    // An order update carries its execution (quantity 0 when it is no fill) and the quantity filled so far.
                     case Order o when o.Market == Market:
                         update.OrderStreams.Add(new PhemexFuturesStreamOrder
                         {
                             Symbol = o.Symbol, OrderId = o.Id.ToString(), ClientOrderId = o.ClientOrderId, TradeId = o.LastTradeId.ToString(), Price = o.Price, ExecutedPrice = o.LastFillPrice,
-                            OrderQuantity = o.Quantity, ExecutedQuantity = o.QuantityFilled, Side = Map.Side(o.Side), Status = Map.Status(o.State), TransactionTime = o.UpdateTime
+                            OrderQuantity = o.Quantity, ExecutedQuantity = o.State is OrderState.PartiallyFilled or OrderState.Filled ? o.LastFillQuantity : 0,
+                            CumulativeQuantity = o.QuantityFilled, Side = Map.Side(o.Side), Status = Map.Status(o.State), TransactionTime = o.UpdateTime
                         });
                         break;
                     case Position p when p.Market == Market:

@@ -144,6 +144,7 @@ namespace Phemes.Net.Objects.Models
         public decimal ExecutedPrice { get; set; }
         public decimal OrderQuantity { get; set; }
         public decimal ExecutedQuantity { get; set; }
+        public decimal CumulativeQuantity { get; set; }
         public PhemexSide Side { get; set; }
         public PhemexOrderStatus Status { get; set; }
         public DateTime TransactionTime { get; set; }

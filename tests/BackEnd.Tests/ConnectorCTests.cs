@@ -87,6 +87,30 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Phemex_futures_part_fill_is_a_deal_and_the_cancel_of_the_rest_a_cancel_with_no_deal()
+        {
+            var terminal = NewTerminal();
+            var setting = new Connector.CryptoExchanges.Phemex.Models.PhemexSetting("p001c-phemex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Futures);
+            var socket = new Connector.CryptoExchanges.Phemex.PhemexSocket(new Connector.CryptoExchanges.Phemex.Services.SocketPrivateService(setting), new QueueMessage(), terminal);
+            await socket.SubscribeToUserDataAsync();
+            var rest = new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(setting), new QueueMessage(), terminal, true);
+            var taker = new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(new Connector.CryptoExchanges.Phemex.Models.PhemexSetting("p001c-phemex-taker", "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Futures)), new QueueMessage(), NewTerminal(), true);
+
+            // 3 offered inside the market maker's spread, 1 of it taken by another account, the rest cancelled.
+            await rest.PlaceOrderAsync("ETHUSDT", Phemes.Net.Enums.PhemexSide.Sell, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Limit, 3, 3201, "cid-phx-part");
+            await taker.PlaceOrderAsync("ETHUSDT", Phemes.Net.Enums.PhemexSide.Buy, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Limit, 1, 3201, "cid-phx-taker");
+            var part = (Orders)Dequeue(terminal.QueueOrders, o => o.Status == EnumOrderStatus.Pending);
+            Assert.Equal(2d, part.QuantityRemaining);
+            var deal = Dequeue(terminal.QueueDeals, d => true);
+            Assert.Equal((1d, 3201d), (deal.Quantity, deal.Price));
+
+            await rest.CancelOrderAsync("ETHUSDT", part.OrderId);
+            var cancelled = (Orders)Dequeue(terminal.QueueOrders, o => o.OrderId == part.OrderId && o.Status != EnumOrderStatus.Pending);
+            Assert.Equal((EnumOrderStatus.Cancel, EnumOperation.Sell, 3201d, 2d), (cancelled.Status, cancelled.Operation, cancelled.Price, cancelled.QuantityRemaining));
+            Assert.Empty(terminal.QueueDeals);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bitget_user_data_load_brings_the_spot_balances()
         {
             // The keyed BitgetRestApi/BitgetWrapper constructors read LanguageModel (WPF): the wrapper is put together from its parts.

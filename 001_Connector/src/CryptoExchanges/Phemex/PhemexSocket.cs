@@ -763,12 +763,42 @@ public class PhemexSocket
                         ClassCode = _futures,
                         Time = orderUpdate.UpdateTime,
                         OrderId = orderUpdate.OrderId.ToString(),
-                        QuantityRemaining = Convert.ToDouble(orderUpdate.QuantityFilled),
+                        QuantityRemaining = Convert.ToDouble(orderUpdate.Quantity - orderUpdate.QuantityFilled),
                         CancelOrderTime = orderUpdate.UpdateTime,
                         Price = Convert.ToDouble(orderUpdate.Price),
                         Quantity = Convert.ToDouble(orderUpdate.Quantity),
                         Operation = orderUpdate.Side.Equals(PhemexSide.Buy) ? EnumOperation.Buy : EnumOperation.Sell
                     });
+                    // A fill books the deal of this execution: its quantity at its price.
+                    if (!orderUpdate.Status.Equals(PhemexOrderStatus.Replaced))
+                    {
+                        _abstractTerminal.QueueDeals.Enqueue(new BelbeNor.Table.TableClass.Deal
+                        {
+                            Account = _socketPrivateService.PhemexSetting.Key,
+                            ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
+                            ClassCode = _futures,
+                            Operation = orderUpdate.Side.Equals(PhemexSide.Buy)
+                                    ? EnumOperation.Buy : EnumOperation.Sell,
+                            Price = orderUpdate.TradePrice,
+                            Symbol = PhemexHelpers.CommonFormatSymbol(orderUpdate.Symbol),
+                            OrderId = orderUpdate.OrderId.ToString(),
+                            TradeId = orderUpdate.TradeId.ToString(),
+                            DateTrade = orderUpdate.UpdateTime,
+                            Quantity = orderUpdate.TradeQuantity,
+                            Volume = orderUpdate.TradeQuantity * orderUpdate.TradePrice,
+                            IsMaker = orderUpdate.BuyerIsMaker,
+                        });
+                        ConnectorLogger.WriteLog(new MessageModel
+                        {
+                            ActionName = "Socket (User trade)",
+                            ActionTime = orderUpdate.UpdateTime,
+                            ExchangeName = "Phemex (Futures)",
+                            Message = $"Symbol: {orderUpdate.Symbol}, " +
+                                         $"Order: {orderUpdate.OrderId}, " +
+                                         $"NumberTrade: {orderUpdate.TradeId}, " +
+                                         $"Volume: {orderUpdate.TradePrice * orderUpdate.TradeQuantity}, Quantity: {orderUpdate.TradeQuantity}, Operation: {orderUpdate.Side}"
+                        });
+                    }
                     ConnectorLogger.WriteLog(new MessageModel
                     {
                         ActionName = "Socket (User order)",
@@ -785,36 +815,17 @@ public class PhemexSocket
                           orderUpdate.Status.Equals(PhemexOrderStatus.Rejected) ||
                           orderUpdate.Status.Equals(PhemexOrderStatus.Expired))
                 {
-                    // For Canceled, Rejected and Expired, a deal is built from the filled quantity
-                    // and trade price before the order row is sent. Volume is filled times trade
-                    // price. For example, 3 filled at 200 gives 600.
-                    _abstractTerminal.QueueDeals.Enqueue(new BelbeNor.Table.TableClass.Deal
-                    {
-                            Account = _socketPrivateService.PhemexSetting.Key,
-                            ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
-                            ClassCode = _futures,
-                            Operation = orderUpdate.Side.Equals(PhemexSide.Buy)
-                                    ? EnumOperation.Buy : EnumOperation.Sell,
-                            Price = orderUpdate.TradePrice,
-                            Symbol = PhemexHelpers.CommonFormatSymbol(orderUpdate.Symbol),
-                            OrderId = orderUpdate.OrderId.ToString(),
-                            TradeId = orderUpdate.TradeId.ToString(),
-                            DateTrade = orderUpdate.UpdateTime,
-                            Quantity = orderUpdate.QuantityFilled,
-                            Volume = orderUpdate.QuantityFilled * orderUpdate.TradePrice,
-                            IsMaker = orderUpdate.BuyerIsMaker,
-                    });
-
                     _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                     {
-                        Status = orderUpdate.Status.Equals(PhemexOrderStatus.Rejected) ||
-                                 orderUpdate.Status.Equals(PhemexOrderStatus.Canceled)
-                            ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
+                        Status = orderUpdate.Status.Equals(PhemexOrderStatus.Rejected)
+                            ? EnumOrderStatus.Rejected : EnumOrderStatus.Cancel,
                         Account = _socketPrivateService.PhemexSetting.Key,
                         ClientCode = _socketPrivateService.PhemexSetting.SecretKey,
                         QuantityRemaining = orderUpdate.Quantity - orderUpdate.QuantityFilled,
                         UserId = orderUpdate.ClientOrderId,
                         Quantity = orderUpdate.Quantity,
+                        Price = orderUpdate.Price,
+                        Operation = orderUpdate.Side.Equals(PhemexSide.Buy) ? EnumOperation.Buy : EnumOperation.Sell,
                         OrderId = orderUpdate.OrderId.ToString(),
                         Time = orderUpdate.UpdateTime,
                         Symbol = PhemexHelpers.CommonFormatSymbol(orderUpdate.Symbol),
@@ -831,18 +842,6 @@ public class PhemexSocket
                                      $"Number: {orderUpdate.OrderId}, " +
                                      $"Id: {orderUpdate.ClientOrderId}, " +
                                      $"Balance: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Quantity: {orderUpdate.Quantity}, Operation: {orderUpdate.Side}"
-                    });
-
-                    // A second log entry records the trade side of the same update.
-                    ConnectorLogger.WriteLog(new MessageModel
-                    {
-                        ActionName = "Socket (User trade)",
-                        ActionTime = orderUpdate.UpdateTime,
-                        ExchangeName = "Phemex (Futures)",
-                        Message = $"Symbol: {orderUpdate.Symbol}, " +
-                                     $"Order: {orderUpdate.OrderId}, " +
-                                     $"NumberTrade: {orderUpdate.TradeId}, " +
-                                     $"Volume: {orderUpdate.TradePrice * orderUpdate.QuantityFilled}, Quantity: {orderUpdate.QuantityFilled}, Operation: {orderUpdate.Side}"
                     });
                 }
             }, balanceUpdate =>

@@ -3,7 +3,7 @@ using Phemes.Net.Enums;
 namespace Connector.CryptoExchanges.Phemex.Models;
 
 /// <summary>
-/// An order update from a private stream; futures updates also carry the fill's price and id.
+/// An order update from a private stream; futures updates also carry the fill's price, quantity and id.
 /// </summary>
 public class PhemexOrderStream
 {
@@ -12,6 +12,7 @@ public class PhemexOrderStream
     public string ClientOrderId { get; set; }
     public double Price { get; set; }
     public double TradePrice { get; set; }
+    public double TradeQuantity { get; set; }
     public double Quantity { get; set; }
     public double QuantityFilled { get; set; }
     public string TradeId { get; set; }
