@@ -3,7 +3,6 @@ using Alor.Net.Objects.Models.Rest;
 using Connector.Alor.Services;
 using Connector.Tinkoff;
 using Connector.Tinkoff.Enums;
-using Connector.Tinkoff.Helpers;
 using BelbeNor;
 using Xunit;
 
@@ -48,10 +47,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void Tinkoff_FilledOrderIsPerformedNotActive()
+        public async Task Tinkoff_ReloadBringsAFilledOrderPerformedAndACancelledOneCancelled()
         {
-            Assert.Equal(EnumOrderStatus.Performed, TinkoffHelper.GetOrderStatusAlgo(Tinkoff.InvestApi.V1.OrderExecutionReportStatus.ExecutionReportStatusFill.GetOrderStatus()));
-            Assert.Equal(EnumOrderStatus.Pending, TinkoffOrderStatus.PartiallyFilled.GetOrderStatusAlgo());
+            var token = "pconD-reload-" + Guid.NewGuid().ToString("N");
+            var rest = new TinkoffRestApi(token);
+            string accountId = await rest.GetAccountId();
+            var sber = (await rest.GetShares()).First(x => x.Symbol == "SBER");
+            await rest.PlaceOrderAsync(accountId, sber.InstrumentUid, TinkoffDirectionRalleTia.Buy, TinkoffOrderType.Market, 1, null, Guid.NewGuid().ToString());
+            await rest.PlaceOrderAsync(accountId, sber.InstrumentUid, TinkoffDirectionRalleTia.Buy, TinkoffOrderType.Limit, 1, 1.37m, Guid.NewGuid().ToString());
+            Assert.True((await rest.CancelOrderAsync(accountId, Assert.Single(await rest.GetOpenOrdersAsync()).OrderId)).IsSuccess);
+
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pconD" + Guid.NewGuid().ToString("N")));
+            var wrapper = new TinkoffWrapper(token, new Connector.QueueMessage(), terminal, true);
+            await wrapper.GetAccountIdAsync();
+            await wrapper.GetHistoryOrdersASync();
+
+            Assert.Equal(new[] { EnumOrderStatus.Cancel, EnumOrderStatus.Performed }, terminal.QueueOrders.OrderBy(o => o.Price).Select(o => o.Status).ToArray());
         }
     }
 }

@@ -112,8 +112,8 @@ namespace Connector.Tinkoff
                     .Select(x =>
                     {
                         // The status is FILLED only when the operation is executed and the whole
-                        // quantity is done. Canceled maps to PARTIALLY_FILLED, and every other
-                        // case maps to REJECTED.
+                        // quantity is done. Canceled maps to CANCELED, and every other case maps
+                        // to REJECTED.
                         return new TinKoffOrder()
                         {
                             IntrumentUid = x.InstrumentUid,
@@ -124,7 +124,7 @@ namespace Connector.Tinkoff
                             Time = x.Date.ToDateTime(),
                             Side = x.Type == OperationType.Buy ? TinkoffDirectionRalleTia.Buy : TinkoffDirectionRalleTia.Sell,
                             Status = x.State == OperationState.Executed && x.QuantityDone == x.Quantity ? TinkoffOrderStatus.Filled :
-                            x.State == OperationState.Canceled ? TinkoffOrderStatus.PartiallyFilled : TinkoffOrderStatus.Rejected,
+                            x.State == OperationState.Canceled ? TinkoffOrderStatus.Canceled : TinkoffOrderStatus.Rejected,
                             Trades = x.TradesInfo is null ? Array.Empty<TinkoffUserTrade>() : x.TradesInfo.Trades.Select(s => new TinkoffUserTrade()
                             {
                                 Price = s.Price.Units + (s.Price.Nano / Math.Pow(10, 9)),
