@@ -110,6 +110,70 @@ namespace BackEnd.Tests
             Assert.Empty(terminal.QueueDeals);
         }
 
+        // CommexRest's and BingXRest's private constructors read LanguageModel (WPF): they are made without it, errors untranslated.
+        private static T Bare<T>(params (string Name, object Value)[] members)
+        {
+            var o = (T)FormatterServices.GetUninitializedObject(typeof(T));
+            foreach (var (name, value) in members.Append(("_queueMessage", new QueueMessage())).Append(("_errorsRestApiTranslate", new Dictionary<int, string>())))
+            {
+                var property = typeof(T).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (property != null) property.SetValue(o, value);
+                else typeof(T).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+            }
+            return o;
+        }
+
+        public static IEnumerable<object[]> PrivateSides()
+        {
+            string Key() => "p001c-reload-" + Guid.NewGuid().ToString("N");
+            Func<AbstractTerminal, object[]> hitBtc = t => { var s = new Connector.CryptoExchanges.HitBtc.Models.HitBtcSetting(Key(), "secret", Connector.CryptoExchanges.HitBtc.Enums.HitBtcTypeMarket.Spot);
+                return new object[] { new Connector.CryptoExchanges.HitBtc.HitBtcRest(new Connector.CryptoExchanges.HitBtc.Services.RestPrivateService(s), new QueueMessage(), t, false), new Connector.CryptoExchanges.HitBtc.HitBtcSocket(new Connector.CryptoExchanges.HitBtc.Services.SocketPrivateService(s), new QueueMessage(), t) }; };
+            Func<AbstractTerminal, object[]> phemex = t => { var s = new Connector.CryptoExchanges.Phemex.Models.PhemexSetting(Key(), "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Spot);
+                return new object[] { new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(s), new QueueMessage(), t, false), new Connector.CryptoExchanges.Phemex.PhemexSocket(new Connector.CryptoExchanges.Phemex.Services.SocketPrivateService(s), new QueueMessage(), t) }; };
+            Func<AbstractTerminal, object[]> bitmex = t => { var s = new Connector.CryptoExchanges.Bitmex.Models.BitmexSetting(Key(), "secret", Connector.CryptoExchanges.Bitmex.Enums.BitmexTypeMarket.Spot);
+                return new object[] { new Connector.CryptoExchanges.Bitmex.BitmexRest(new Connector.CryptoExchanges.Bitmex.Services.RestPrivateService(s), new QueueMessage(), t, false), new Connector.CryptoExchanges.Bitmex.BitmexSocket(new Connector.CryptoExchanges.Bitmex.Services.SocketPrivateService(s), new QueueMessage(), t) }; };
+            Func<AbstractTerminal, object[]> commex = t => { var s = new Connector.CryptoExchanges.Commex.Models.CommexSetting(Key(), "secret", Connector.CryptoExchanges.Commex.Enums.CommexTypeMarket.Spot);
+                return new object[] { Bare<Connector.CryptoExchanges.Commex.CommexRest>(("_restPrivateService", new Connector.CryptoExchanges.Commex.Services.RestPrivateService(s)), ("_abstractTerminal", t), ("_spot", "Commex (Spot)")),
+                    new Connector.CryptoExchanges.Commex.CommexSocket(new Connector.CryptoExchanges.Commex.Services.SocketPrivateService(s), new QueueMessage(), t) }; };
+            Func<AbstractTerminal, object[]> bingX = t => { var s = new Connector.CryptoExchanges.BingX.Models.BingXSetting(Key(), "secret", Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket.Spot);
+                return new object[] { Bare<Connector.CryptoExchanges.BingX.BingXRest>(("_restPrivateService", new Connector.CryptoExchanges.BingX.Services.RestPrivateService(s)), ("_abstractTerminal", t), ("_spot", "BingX (Spot)")),
+                    new Connector.CryptoExchanges.BingX.BingXSocket(new Connector.CryptoExchanges.BingX.Services.SocketPrivateService(s), new QueueMessage(), t) }; };
+            yield return new object[] { typeof(Connector.CryptoExchanges.HitBtc.HitBtcConnector), hitBtc };
+            yield return new object[] { typeof(Connector.CryptoExchanges.Phemex.PhemexConnector), phemex };
+            yield return new object[] { typeof(Connector.CryptoExchanges.Bitmex.BitmexConnector), bitmex };
+            yield return new object[] { typeof(Connector.CryptoExchanges.Commex.CommexConnector), commex };
+            yield return new object[] { typeof(Connector.CryptoExchanges.BingX.BingXConnector), bingX };
+        }
+
+        [Theory]
+        [MemberData(nameof(PrivateSides))]
+        public void Private_reconnect_reloads_the_accounts_user_data_in_the_connectors_work_pass(Type connectorType, Func<AbstractTerminal, object[]> privateSide)
+        {
+            // The connectors' constructors read LanguageModel (WPF): Work runs on an instance made without one, holding one private account.
+            var terminal = NewTerminal();
+            var restAndSocket = privateSide(terminal);
+            var socket = restAndSocket[1];
+            var connector = (AbstractTerminal)FormatterServices.GetUninitializedObject(connectorType);
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (var type = connectorType; type != null; type = type.BaseType)
+                foreach (var field in type.GetFields(all))
+                    if (field.FieldType == socket.GetType()) field.SetValue(connector, FormatterServices.GetUninitializedObject(field.FieldType));
+                    else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(connector, Activator.CreateInstance(field.FieldType));
+            connectorType.GetField("_connected", all).SetValue(connector, true);
+            connectorType.GetField("_lastTime", all).SetValue(connector, DateTime.MaxValue);
+            connectorType.GetField("SendMes").SetValue(connector, true);
+            connector.IsConnect = true;
+            var accounts = (System.Collections.IDictionary)Activator.CreateInstance(connectorType.GetProperty("_dictionaryConnectors", all).PropertyType);
+            accounts.Add("account", Activator.CreateInstance(accounts.GetType().GetGenericArguments()[1], restAndSocket));
+            connectorType.GetProperty("_dictionaryConnectors", all).SetValue(connector, accounts);
+
+            socket.GetType().GetProperty("ReconnectEnd").SetValue(socket, true);
+            connectorType.GetMethod("Work", all).Invoke(connector, new object[] { null, null });
+
+            Assert.NotEmpty(terminal.BaseTable.MoneyLimits);
+            Assert.False((bool)socket.GetType().GetProperty("ReconnectEnd").GetValue(socket));
+        }
+
         [Fact]
         public async System.Threading.Tasks.Task Bitget_user_data_load_brings_the_spot_balances()
         {

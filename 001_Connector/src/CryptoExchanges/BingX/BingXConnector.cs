@@ -272,6 +272,27 @@ namespace Connector.CryptoExchanges.BingX
                     IsConnect = true;
                 }
 
+                // After a private reconnect, that account's user data is reloaded to fill the gap;
+                // its flags are cleared once the reload is done.
+                foreach (var connector in _dictionaryConnectors)
+                {
+                    if (connector.Value.Socket.ReconnectEnd)
+                    {
+                        tasksPrivateReconnected.Add(Task.Run(() =>
+                        {
+                            connector.Value.Rest.GetUserDataAsync(AvalibleInstruments).Wait();
+                            connector.Value.Socket.LostConnection = false;
+                            connector.Value.Socket.ReconnectEnd = false;
+                        }));
+                    }
+                }
+
+                if (tasksPrivateReconnected.Any())
+                {
+                    Task.WaitAll(tasksPrivateReconnected.ToArray());
+                    tasksPrivateReconnected = new List<Task>();
+                }
+
                 // A failure in checking robot candles is logged and reported, but it does not end
                 // the current Work pass.
                 try

@@ -46,7 +46,7 @@ namespace Connector.CryptoExchanges.Bitmex
         private bool _unSubscribe;
         private bool _connected;
         private bool? _isGetDealOrder;
-        private List<Task> tasksPrivateReconnected;
+        private List<Task> tasksPrivateReconnected = new List<Task>();
         private Dictionary<string, BitmexWrapper> _dictionaryConnectors { get; set; }
         private BitmexSocket _BitmexSocket;
         private BitmexRest _BitmexRest;
@@ -219,6 +219,27 @@ namespace Connector.CryptoExchanges.Bitmex
                     _BitmexSocket.LostConnectionPublic = false;
                     RepeatRequestHistory();
                     IsConnect = true;
+                }
+
+                // After a private reconnect, that account's user data is reloaded to fill the gap;
+                // its flags are cleared once the reload is done.
+                foreach (var connector in _dictionaryConnectors)
+                {
+                    if (connector.Value.Socket.ReconnectEnd)
+                    {
+                        tasksPrivateReconnected.Add(Task.Run(() =>
+                        {
+                            connector.Value.Rest.GetUserDataAsync(AvalibleInstruments, true).Wait();
+                            connector.Value.Socket.LostConnection = false;
+                            connector.Value.Socket.ReconnectEnd = false;
+                        }));
+                    }
+                }
+
+                if (tasksPrivateReconnected.Any())
+                {
+                    Task.WaitAll(tasksPrivateReconnected.ToArray());
+                    tasksPrivateReconnected = new List<Task>();
                 }
 
                 //загрузка данных для кэндл

@@ -43,7 +43,7 @@ namespace Connector.CryptoExchanges.Commex
 
         private bool? _isGetDealOrder;
 
-        private List<Task> tasksPrivateReconnected;
+        private List<Task> tasksPrivateReconnected = new();
 
         private Dictionary<string, CommexWrapper> _dictionaryConnectors { get; set; }
 
@@ -282,6 +282,27 @@ namespace Connector.CryptoExchanges.Commex
                     RepeatRequestHistory();
 
                     IsConnect = true;
+                }
+
+                // After a private reconnect, that account's user data is reloaded to fill the gap;
+                // its flags are cleared once the reload is done.
+                foreach (var connector in _dictionaryConnectors)
+                {
+                    if (connector.Value.Socket.ReconnectEnd)
+                    {
+                        tasksPrivateReconnected.Add(Task.Run(() =>
+                        {
+                            connector.Value.Rest.GetUserDataAsync(AvalibleInstruments, true).Wait();
+                            connector.Value.Socket.LostConnection = false;
+                            connector.Value.Socket.ReconnectEnd = false;
+                        }));
+                    }
+                }
+
+                if (tasksPrivateReconnected.Any())
+                {
+                    Task.WaitAll(tasksPrivateReconnected.ToArray());
+                    tasksPrivateReconnected = new List<Task>();
                 }
                 #endregion
 

@@ -37,7 +37,7 @@ namespace Connector.CryptoExchanges.HitBtc
         private bool _connected = false;
         private bool? _isGetDealOrder;
 
-        private List<Task> tasksPrivateReconnected;
+        private List<Task> tasksPrivateReconnected = new List<Task>();
         private HitBtcSocket _HitBtcSocket;
         private HitBtcRest _HitBtcRest;
         private Dictionary<string, HitBtcWrapper> _dictionaryConnectors { get; set; }
@@ -278,6 +278,27 @@ namespace Connector.CryptoExchanges.HitBtc
                     _HitBtcSocket.LostConnectionPublic = false;
                     RepeatRequestHistory();
                     IsConnect = true;
+                }
+
+                // After a private reconnect, that account's user data is reloaded to fill the gap;
+                // its flags are cleared once the reload is done.
+                foreach (var connector in _dictionaryConnectors)
+                {
+                    if (connector.Value.Socket.ReconnectEnd)
+                    {
+                        tasksPrivateReconnected.Add(Task.Run(() =>
+                        {
+                            connector.Value.Rest.GetUserDataAsync(AvalibleInstruments, true).Wait();
+                            connector.Value.Socket.LostConnection = false;
+                            connector.Value.Socket.ReconnectEnd = false;
+                        }));
+                    }
+                }
+
+                if (tasksPrivateReconnected.Any())
+                {
+                    Task.WaitAll(tasksPrivateReconnected.ToArray());
+                    tasksPrivateReconnected = new List<Task>();
                 }
 
                 #endregion

@@ -51,7 +51,7 @@ namespace Connector.CryptoExchanges.Phemex
 
         private List<AvalibleInstrumentsModel> _addedSymbols = new();
         private List<AvalibleInstrumentsModel> _deletedSymbols = new();
-        private List<Task> tasksPrivateReconnected;
+        private List<Task> tasksPrivateReconnected = new();
         private PhemexSocket _PhemexSocket;
         private PhemexRest _PhemexRest;
         private DateTime _lastTime;
@@ -384,6 +384,27 @@ namespace Connector.CryptoExchanges.Phemex
                     RepeatRequestHistory();
                     //Если был разрыв - подключиться.
                     IsConnect = true;
+                }
+
+                // After a private reconnect, that account's user data is reloaded to fill the gap;
+                // its flags are cleared once the reload is done.
+                foreach (var connector in _dictionaryConnectors)
+                {
+                    if (connector.Value.Socket.ReconnectEnd)
+                    {
+                        tasksPrivateReconnected.Add(Task.Run(() =>
+                        {
+                            connector.Value.Rest.GetUserDataAsync(AvalibleInstruments, true).Wait();
+                            connector.Value.Socket.LostConnection = false;
+                            connector.Value.Socket.ReconnectEnd = false;
+                        }));
+                    }
+                }
+
+                if (tasksPrivateReconnected.Any())
+                {
+                    Task.WaitAll(tasksPrivateReconnected.ToArray());
+                    tasksPrivateReconnected = new();
                 }
 
                 // A failure while checking robot candles is logged and reported, but the rest of
