@@ -211,5 +211,25 @@ namespace BackEnd.Tests
             Assert.Contains(glass.QuotationsBuy, q => q.Price == 400 && q.Qty == 1);
             Assert.True(glass.QuotationsSell[0].Price > glass.QuotationsBuy[0].Price);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Freedom_ticks_come_only_from_messages_that_carry_a_trade()
+        {
+            var terminal = NewTerminal();
+            var setting = new Connector.CryptoExchanges.Freedom.Models.FreedomUserSetting { Login = "p001c-freedom", Password = "pass", PublicKey = "p001c-freedom-" + Guid.NewGuid().ToString("N"), SecretKey = "secret" };
+            var wrapper = new Connector.CryptoExchanges.Freedom.FreedomWrapper(setting, new QueueMessage(), terminal);
+            await wrapper.Socket.SubscribeToPublicAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "AAPL.US", ClassCode = "Freedom" } });
+
+            // A resting order changes only the quotes; the market order then trades 1 against the book.
+            await wrapper.Rest.PlaceOrderAsync("AAPL.US", Connector.CryptoExchanges.Freedom.Enums.FreedomSideAlgo.Buy, Connector.CryptoExchanges.Freedom.Enums.FreedomOrderTypeAlgo.Limit, 1, 150m, "cid-fr-quote",
+                Connector.CryptoExchanges.Freedom.Enums.FreedomTimeInForceAlgo.GTC);
+            await wrapper.Rest.PlaceOrderAsync("AAPL.US", Connector.CryptoExchanges.Freedom.Enums.FreedomSideAlgo.Buy, Connector.CryptoExchanges.Freedom.Enums.FreedomOrderTypeAlgo.Market, 1, null, "cid-fr-trade",
+                Connector.CryptoExchanges.Freedom.Enums.FreedomTimeInForceAlgo.GTC);
+
+            // The quote after the trade carries the best ask and the last price: every tick is in by then.
+            Assert.NotNull(Dequeue(terminal.QueueSecurities, s => s.LastPrice > 0 && s.Offer > 0));
+            var tick = Assert.Single(terminal.QueueTicks);
+            Assert.Equal((1d, true), (tick.Qty, tick.Price > 190));
+        }
     }
 }

@@ -428,17 +428,19 @@ namespace Connector.CryptoExchanges.Freedom
         {
             await _socketPublicService.SubscribeToTradeAsync(symbols, sid, (trade) =>
             {
-                _abstractTerminal.QueueTicks.Enqueue(new BelbeNor.Table.TableClass.Tick()
-                {
-                    Volume = trade.Amount * trade.Price,
-                    Qty = trade.Amount,
-                    TradeDateTime = trade.TradeTime,
-                    Price = trade.Price,
-                    IsBuy = trade.Side == Enums.FreedomSideAlgo.Buy,
-                    Symbol = trade.Symbol,
-                    TradeNum = -1,
-                    ClassCode = _freedom,
-                });
+                // Only a message that carries a trade is a tick; a quote change only updates the instrument row.
+                if (trade.Amount != 0)
+                    _abstractTerminal.QueueTicks.Enqueue(new BelbeNor.Table.TableClass.Tick()
+                    {
+                        Volume = trade.Amount * trade.Price,
+                        Qty = trade.Amount,
+                        TradeDateTime = trade.TradeTime,
+                        Price = trade.Price,
+                        IsBuy = trade.Side == Enums.FreedomSideAlgo.Buy,
+                        Symbol = trade.Symbol,
+                        TradeNum = -1,
+                        ClassCode = _freedom,
+                    });
                 // Each trade also updates the instrument row. The last trade price is written as
                 // both close and last price, and the best bid and ask travel with the trade.
                 _abstractTerminal.QueueSecurities.Enqueue(new BelbeNor.Table.TableClass.Securities()

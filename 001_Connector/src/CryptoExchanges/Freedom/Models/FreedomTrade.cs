@@ -3,8 +3,8 @@ using Connector.CryptoExchanges.Freedom.Enums;
 namespace Connector.CryptoExchanges.Freedom.Models
 {
     /// <summary>
-    /// The socket service never sets Side, so it keeps its default. Price, Amount and TradeTime may
-    /// come from the last-trade cache.
+    /// The socket service never sets Side, so it keeps its default. Price and TradeTime may come
+    /// from the last-trade cache; Amount is 0 when the message carries no trade.
     /// </summary>
     public class FreedomTrade
     {

@@ -144,7 +144,7 @@ namespace Connector.CryptoExchanges.Freedom.Services
                 {
                     Symbol = data.Data.Symbol,
                     Price = data.Data.TradePride == 0 ? _lastTrades[data.Data.Symbol].Price : Convert.ToDouble(data.Data.TradePride),
-                    Amount = data.Data.QuantityTrade == 0 ? _lastTrades[data.Data.Symbol].Volume : Convert.ToDouble(data.Data.QuantityTrade),
+                    Amount = Convert.ToDouble(data.Data.QuantityTrade),
                     TradeTime = data.Data.TradeTime == DateTime.MinValue ? _lastTrades[data.Data.Symbol].TimeTrade : data.Data.TradeTime,
                     BestAsk = Convert.ToDouble(data.Data.BestAsk),
                     BestBid = Convert.ToDouble(data.Data.BestBid),
