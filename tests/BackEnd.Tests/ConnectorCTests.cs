@@ -102,6 +102,7 @@ namespace BackEnd.Tests
             var part = (Orders)Dequeue(terminal.QueueOrders, o => o.Status == EnumOrderStatus.Pending);
             Assert.Equal(2d, part.QuantityRemaining);
             var deal = Dequeue(terminal.QueueDeals, d => true);
+            Assert.NotNull(deal);
             Assert.Equal((1d, 3201d), (deal.Quantity, deal.Price));
 
             await rest.CancelOrderAsync("ETHUSDT", part.OrderId);
