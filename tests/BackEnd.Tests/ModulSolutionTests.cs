@@ -1,5 +1,6 @@
 using System;
 using BelbeNor;
+using BelbeNor.Table.TableClass;
 using ModulSolution.Config;
 using ModulSolution.Robots;
 using ScriptSolution.Config;
@@ -50,6 +51,31 @@ namespace BackEnd.Tests
 
             window.IsUse = false;                                          // a window turned off limits nothing
             Assert.True(rm.TradeIsAllow(brm));
+        }
+
+        [Fact]
+        public void Risk_manager_cuts_a_position_over_its_symbol_limit_by_the_excess()
+        {
+            var service = new ServicePropertiesModel { ServerTime = new DateTime(2026, 12, 11, 12, 0, 0) };
+            var brm = new BaseRobotModel { Account = "A1", ClientCode = "C1" };
+            brm.SymbolLimits.Add(new SymbolLimitModel { Symbol = "SBER", MoneyLimit = 20000 });
+            var sec = new Securities { Symbol = "SBER", ClassCode = "TQBR", LotSize = 10, LastPrice = 250, IsTrade = true };
+            brm.TableDataForModul.Securuties.Add(sec);
+            brm.TableDataForModul.Positions.Add(new PositionSymbol
+            {
+                Account = "A1", ClientCode = "C1", Symbol = "SBER", ClassCode = "TQBR", Balance = 100, BalanceMoney = 25000, Security = sec
+            });
+            var sent = new List<InnerClassForTranslateParam>();
+            brm.EventBaseScript.OnSomething += (c, r) => sent.Add(c);
+            var rm = new LogicRm { Service = service, Brm = brm, AllTables = brm.TableDataForModul };   // as MainLogikSetting sets it
+            brm.ScriptRobot = rm;
+            for (int i = 0; i < 10; i++, service.ServerTime = service.ServerTime.AddSeconds(2))
+                rm.Execute();                                              // synchronizes, then checks
+
+            var cut = Assert.Single(sent, c => c.TypeCommand == Cfg.EnumTypeCommand.OpenPosition);
+            Assert.Equal(EnumOperation.Sell, cut.Operation);
+            Assert.Equal(2, cut.Lot);                                      // 5000 over the limit at 250 = 20 shares = 2 lots
+            Assert.Equal("SBER", cut.Symbol);
         }
     }
 }

@@ -432,6 +432,7 @@ namespace ModulSolution.Robots
           _positionsAccounts.Add(posAcc);
           Status = "";
         }
+        _limitInstRm = Brm.SymbolLimits.Select(l => new LimitInst { Symbol = l.Symbol, PosAcc = GetPositionAccount(l.Symbol) }).ToList();
 
         // Trades and statistics are cleared so that deal processing after synchronization builds
         // them again without duplicates.
@@ -471,6 +472,7 @@ namespace ModulSolution.Robots
           ClosePosition(Brm, this, _positionsAccounts);
           
           CheckTimeWork();
+          CheckLimit();
 
           // Runs once per synchronization: every open position whose symbol has no limit entry is
           // queued in _alertInstr.
@@ -1367,6 +1369,7 @@ namespace ModulSolution.Robots
 
     private double GetVolPosClose(IPositionSymbol pos)
     {
+      double close = 0;
       try
       {
         for (int i = Brm.SymbolLimits.Count - 1; i >= 0; i--)
@@ -1377,15 +1380,19 @@ namespace ModulSolution.Robots
             if (limit.LastTimeSend.AddSeconds(300) < DateTime.Now)
             {
               limit.LastTimeSend = DateTime.Now;
-              var checkLimit = limit.MoneyLimit - pos.BalanceMoney;
+              var checkLimit = limit.MoneyLimit - Math.Abs(pos.BalanceMoney);
+              if (checkLimit < 0) close = -checkLimit;
             }
           }
         }
      
         if (Brm.LimitMoneyAll > 10)
         {
-          var checkLimit = Brm.LimitMoneyAll - pos.BalanceMoney;
+          var checkLimit = Brm.LimitMoneyAll - Math.Abs(pos.BalanceMoney);
+          if (checkLimit < 0) close = Math.Max(close, -checkLimit);
         }
+        // The excess money turned into lots as the balances are (Balance is already in lots when SizeLot).
+        if (close > 0) return CfgBelbeNor.GetLotAccuracy(close / pos.Security.LastPrice / (SizeLot ? 1 : pos.Security.LotSize), pos.Security.LotSize);
       }
       catch (Exception)
       {
@@ -1407,6 +1414,10 @@ namespace ModulSolution.Robots
           if (_poses[i].Balance < 0)
           {
             AddLogAndAlert($"{_poses[i].Symbol} превышен лимит в шорт по активу на {close}");
+          }
+          if (Brm.TypeRobot != EnumTradingMode.Sovetnic)
+          {
+            SendOrder(new SimpleOrderModel { Account = _poses[i].Account, ClientCode = _poses[i].ClientCode, Symbol = _poses[i].Symbol, ClassCode = _poses[i].ClassCode, IsBuy = _poses[i].Balance < 0, Qty = close, IsMarket = true, UserParam = "РМ превышен лимит" });
           }
         }
       }
