@@ -386,6 +386,20 @@ namespace BackEnd.Tests
             Assert.Contains("EntryPrice", names);
         }
 
+        [Fact]
+        public void CopiedRobot_KeepsItsRiskSettings()
+        {
+            var brm = new BaseRobotModel { LimitMoneyAll = 500000, IsSizeLot = true };
+            brm.RiskRobotModel.Conditions.Add(new ScriptSolution.Model.ModelsForRobots.RiskModel { Name = "loss" });
+            brm.SymbolLimits.Add(new SymbolLimitModel { Symbol = "SBER", MoneyLimit = 20000 });
+            var copy = (BaseRobotModel)Adapter.Config.ConfigTermins.DeepClone(brm);   // as RobotsBaseView copies a robot
+            Assert.Equal("loss", Assert.Single(copy.RiskRobotModel.Conditions).Name);
+            var limit = Assert.Single(copy.SymbolLimits);
+            Assert.Equal(("SBER", 20000.0), (limit.Symbol, limit.MoneyLimit));
+            Assert.Equal(500000, copy.LimitMoneyAll);
+            Assert.True(copy.IsSizeLot);
+        }
+
         static (ModulScriptModel script, List<InnerClassForTranslateParam> sent, FinInfoInstrument fin) NewScript()
         {
             var brm = new BaseRobotModel();

@@ -1401,6 +1401,10 @@ namespace ScriptSolution.Model
             // The saved indicators replace the collection instance, so any binding to the old
             // instance must pick up the IndicatorsRobot change notification.
             IndicatorsRobot = (ObservableCollection<AbstractIndicators>)info.GetValue("IndicatorsRobot", typeof(ObservableCollection<AbstractIndicators>));
+            RiskRobotModel = (RiskRobotModel)info.GetValue("RiskRobotModel", typeof(RiskRobotModel));
+            SymbolLimits = (List<SymbolLimitModel>)info.GetValue("SymbolLimits", typeof(List<SymbolLimitModel>));
+            LimitMoneyAll = info.GetDouble("LimitMoneyAll");
+            IsSizeLot = info.GetBoolean("IsSizeLot");
         }
 
         /// <summary>
@@ -1448,6 +1452,10 @@ namespace ScriptSolution.Model
             info.AddValue("TradeDealsList", TradeDealsList);
             info.AddValue("ParamOptimizationsRobot", ParamOptimizationsRobot);
             info.AddValue("IndicatorsRobot", IndicatorsRobot);
+            info.AddValue("RiskRobotModel", RiskRobotModel);
+            info.AddValue("SymbolLimits", SymbolLimits);
+            info.AddValue("LimitMoneyAll", LimitMoneyAll);
+            info.AddValue("IsSizeLot", IsSizeLot);
         }
 
 

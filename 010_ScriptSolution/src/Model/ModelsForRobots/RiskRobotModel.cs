@@ -8,6 +8,7 @@ namespace ScriptSolution.Model.ModelsForRobots
     /// Risk state of one robot: its risk rules, the stop the rules set (until a time or a bar) and
     /// the day's values copied from the robot's statistics for the rule checks.
     /// </summary>
+    [Serializable]
     public class RiskRobotModel : ViewModelBase
     {
         private ObservableCollection<RiskModel> _conditions;
