@@ -72,15 +72,20 @@ namespace BackEnd.Tests
                 typeof(TerminalSettngModel), typeof(BelbeNor.CommonSettings.Proxy.ProxySettingModel),
                 typeof(BelbeNor.CommonSettings.DataSource.DataSourceSettingModel)
             };
+            var values = new Dictionary<Type, object> { [typeof(string)] = "set", [typeof(bool)] = true, [typeof(int)] = 7, [typeof(double)] = 7.5 };
             foreach (var type in groups)
             {
                 var group = Activator.CreateInstance(type);
-                Assert.IsType(type, BinaryRoundTrip(group));
+                // Every plain member gets a set value; NoticeSetting leaves this one flag out of its binary data.
+                var members = type.GetProperties().Where(p => p.CanWrite && values.ContainsKey(p.PropertyType) && !p.IsDefined(typeof(XmlIgnoreAttribute), true)
+                                                             && p.Name != nameof(NoticeSetting.IsOpenMessageNoticeNewWindow)).ToList();
+                members.ForEach(p => p.SetValue(group, values[p.PropertyType]));
 
                 var serializer = new XmlSerializer(type);
                 var writer = new StringWriter();
                 serializer.Serialize(writer, group);
-                Assert.IsType(type, serializer.Deserialize(new StringReader(writer.ToString())));
+                foreach (var loaded in new[] { BinaryRoundTrip(group), serializer.Deserialize(new StringReader(writer.ToString())) })
+                    members.ForEach(p => Assert.True(Equals(p.GetValue(group), p.GetValue(loaded)), type.Name + "." + p.Name));
             }
         }
 
