@@ -65,6 +65,13 @@ namespace BackEnd.Tests
             {
                 Account = "A1", ClientCode = "C1", Symbol = "SBER", ClassCode = "TQBR", Balance = 100, BalanceMoney = 25000, Security = sec
             });
+            // The deal of the position waits for its order, so it is not booked as a trade: that path hands
+            // SetComissionOnConatract the WPF-held MainSettingsModel, which Mono cannot load.
+            brm.TableDataForModul.Deals.Add(new Deal
+            {
+                Account = "A1", ClientCode = "C1", Symbol = "SBER", Operation = EnumOperation.Buy, Quantity = 10, Price = 250,
+                OrderId = "7", TradeId = "7", DateTrade = service.ServerTime.AddMinutes(1)
+            });
             var sent = new List<InnerClassForTranslateParam>();
             brm.EventBaseScript.OnSomething += (c, r) => sent.Add(c);
             var rm = new LogicRm { Service = service, Brm = brm, AllTables = brm.TableDataForModul };   // as MainLogikSetting sets it
