@@ -38,7 +38,7 @@ namespace BackEnd.Tests
 
         private static AbstractTerminal NewTerminal() => new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "p001c" + Guid.NewGuid().ToString("N")));
 
-        private static T Dequeue<T>(System.Collections.Concurrent.ConcurrentQueue<T> queue, Func<T, bool> match) where T : class
+        internal static T Dequeue<T>(System.Collections.Concurrent.ConcurrentQueue<T> queue, Func<T, bool> match) where T : class
         {
             for (var i = 0; i < 50; i++)
             {
@@ -112,17 +112,8 @@ namespace BackEnd.Tests
         }
 
         // CommexRest's and BingXRest's private constructors read LanguageModel (WPF): they are made without it, errors untranslated.
-        private static T Bare<T>(params (string Name, object Value)[] members)
-        {
-            var o = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            foreach (var (name, value) in members.Append(("_queueMessage", new QueueMessage())).Append(("_errorsRestApiTranslate", new Dictionary<int, string>())))
-            {
-                var property = typeof(T).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (property != null) property.SetValue(o, value);
-                else typeof(T).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-            }
-            return o;
-        }
+        private static T Bare<T>(params (string Name, object Value)[] members) =>
+            ConnectorDeribitTests.Bare<T>(members.Append(("_queueMessage", new QueueMessage())).Append(("_errorsRestApiTranslate", new Dictionary<int, string>())).ToArray());
 
         public static IEnumerable<object[]> PrivateSides()
         {

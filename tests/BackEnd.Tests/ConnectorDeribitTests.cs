@@ -25,7 +25,7 @@ namespace BackEnd.Tests
     // tests make them without the constructor and hand them the stand-in client; the jobs then run the product's own code.
     public class ConnectorDeribitTests
     {
-        private static T Bare<T>(params (string Name, object Value)[] members)
+        internal static T Bare<T>(params (string Name, object Value)[] members)
         {
             var o = (T)FormatterServices.GetUninitializedObject(typeof(T));
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

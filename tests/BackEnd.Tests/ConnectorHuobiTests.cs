@@ -25,21 +25,8 @@ namespace BackEnd.Tests
     {
         private static HuobiClient Client(string key) => new(new HuobiClientOptions { ApiCredentials = new ApiCredentials(key, "secret") });
 
-        private static T Bare<T>(params (string Name, object Value)[] members)
-        {
-            var o = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            foreach (var (name, value) in members)
-            {
-                var property = typeof(T).GetProperty(name, all);
-                if (property != null) property.SetValue(o, value);
-                else typeof(T).GetField(name, all).SetValue(o, value);
-            }
-            return o;
-        }
-
-        private static HuobiWrapper Wrapper(string key, TypeMarket market, Adapter.AbstractTerminal terminal) => Bare<HuobiWrapper>(
-            ("_huobiRestAPI", Bare<HuobiRestAPI>(("_huobiClient", Client(key)), ("_typeMarket", market), ("_queueMessage", new QueueMessage()))),
+        private static HuobiWrapper Wrapper(string key, TypeMarket market, Adapter.AbstractTerminal terminal) => ConnectorDeribitTests.Bare<HuobiWrapper>(
+            ("_huobiRestAPI", ConnectorDeribitTests.Bare<HuobiRestAPI>(("_huobiClient", Client(key)), ("_typeMarket", market), ("_queueMessage", new QueueMessage()))),
             ("_typeMarket", market), ("_abstractTerminal", terminal), ("Key", key), ("_queueMessage", new QueueMessage()));
 
         private static TransaqConnectorClass NewTerminal() => new(Path.Combine(Path.GetTempPath(), "p001hb" + Guid.NewGuid().ToString("N")));

@@ -19,17 +19,10 @@ namespace BackEnd.Tests
     // the REST, socket and wrapper classes without their constructors, hand them the client, and run the jobs against the stand-in exchange.
     public class ConnectorMexcTests
     {
-        private static T Bare<T>(params (string Member, object Value)[] members)
-        {
-            var o = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            foreach (var (member, value) in members) typeof(T).GetProperty(member, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
-            return o;
-        }
-
         private static MexcClient Client(string key) => new(new MexcClientOptions { ApiCredentials = new ApiCredentials(key, "secret") });
 
         private static MexcRestApi Rest(string key) =>
-            Bare<MexcRestApi>(("_mexcClient", Client(key)));
+            ConnectorDeribitTests.Bare<MexcRestApi>(("_mexcClient", Client(key)));
 
         [Fact]
         public async Task Mexc_SpotLimitOrderIsPlacedListedAndCancelledByItsClientId()
@@ -47,7 +40,7 @@ namespace BackEnd.Tests
         [Fact]
         public async Task Mexc_SpotTradeAndBookReachTheSocketBuffers()
         {
-            var socket = Bare<MexcSocket>(("_mexcSocketClient", new MexcSocketClient(new MexcSocketClientOptions())));
+            var socket = ConnectorDeribitTests.Bare<MexcSocket>(("_mexcSocketClient", new MexcSocketClient(new MexcSocketClientOptions())));
             socket.InitSafeThreadCollections();
             socket.BufferTrades = new BufferBlock<MexcTradeAlgo>();
             socket.BufferOrderBook = new BufferBlock<MexcOrderBookAlgo>();
@@ -68,7 +61,7 @@ namespace BackEnd.Tests
         [Fact]
         public async Task Mexc_OwnOrderReachesTheSocketBufferThroughTheListenKey()
         {
-            var socket = Bare<MexcSocket>(("_mexcSocketClient", new MexcSocketClient(new MexcSocketClientOptions())), ("_mexcClient", Client("mexc-stream-key")));
+            var socket = ConnectorDeribitTests.Bare<MexcSocket>(("_mexcSocketClient", new MexcSocketClient(new MexcSocketClientOptions())), ("_mexcClient", Client("mexc-stream-key")));
             socket.InitSafeThreadCollections();
             Assert.True(await socket.GetListenKeyAsync());
             await socket.SubscribeToSpotOrdersUpdateAsync();

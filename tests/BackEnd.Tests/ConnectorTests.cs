@@ -101,14 +101,6 @@ namespace BackEnd.Tests
             return wrapper;
         }
 
-        private static T Dequeue<T>(ConcurrentQueue<T> queue, Func<T, bool> match) where T : class
-        {
-            for (var i = 0; i < 50; i++, Thread.Sleep(100))
-                while (queue.TryDequeue(out var item))
-                    if (match(item)) return item;
-            return null;
-        }
-
         [Fact]
         public void Kucoin_SpotOrderStreamBringsTheNewOrderAndItsFill()
         {
@@ -117,8 +109,8 @@ namespace BackEnd.Tests
             KucoinWrapperFor(TypeMarket.Spot, terminal, key).SubscribeToAccountUpdateAsync(new List<AvalibleInstrumentsModel>()).Wait();
 
             var id = KucoinClientFor(key).SpotApi.Trading.PlaceOrderAsync("ETH-USDT", OrderSide.Buy, NewOrderType.Limit, 0.1m, 4000m).Result.Data.Id;
-            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Active));
-            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Performed));
+            Assert.NotNull(ConnectorCTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Active));
+            Assert.NotNull(ConnectorCTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Performed));
         }
 
         [Fact]
@@ -135,7 +127,7 @@ namespace BackEnd.Tests
             KucoinClientFor(key + "-taker").FuturesApi.Trading.PlaceOrderAsync("ETHUSDTM", OrderSide.Buy, NewOrderType.Market, 1m, 1m).Wait();
             own.CancelOrderAsync(id).Wait();
 
-            Assert.NotNull(Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Cancel));
+            Assert.NotNull(ConnectorCTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Cancel));
             var deal = Assert.Single(terminal.QueueDeals);
             Assert.Equal((id, 1.0, 3201.0), (deal.OrderId, deal.Quantity, deal.Price));
         }
