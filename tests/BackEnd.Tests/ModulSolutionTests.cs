@@ -75,7 +75,7 @@ namespace BackEnd.Tests
         public void Risk_manager_cuts_a_position_over_its_symbol_limit_by_the_excess()
         {
             var service = new ServicePropertiesModel { ServerTime = new DateTime(2026, 12, 11, 12, 0, 0) };
-            var brm = new BaseRobotModel { Account = "A1", ClientCode = "C1" };
+            var brm = new BaseRobotModel { Account = "A1", ClientCode = "C1", LimitMoneyAll = 22000 };   // both limits: one cut, not one a pass
             brm.SymbolLimits.Add(new SymbolLimitModel { Symbol = "SBER", MoneyLimit = 20000 });
             var sec = new Securities { Symbol = "SBER", ClassCode = "TQBR", LotSize = 10, LastPrice = 250, IsTrade = true };
             brm.TableDataForModul.Securuties.Add(sec);

@@ -61,6 +61,8 @@ namespace ModulSolution.Robots
     /// Список контроля лимитов
     /// </summary>
     private List<LimitInst> _limitInstRm = new List<LimitInst>();
+    // The money limit of all instruments is checked per symbol at most every 300 s, as a symbol limit is.
+    private Dictionary<string, DateTime> _lastTimeSendMoneyAll = new Dictionary<string, DateTime>();
     /// <summary>
     /// Список инструментов, не входящих в перечень разрешенных для торговли инструментов
     /// </summary>
@@ -1386,8 +1388,9 @@ namespace ModulSolution.Robots
           }
         }
      
-        if (Brm.LimitMoneyAll > 10)
+        if (Brm.LimitMoneyAll > 10 && _lastTimeSendMoneyAll.GetValueOrDefault(pos.Symbol).AddSeconds(300) < DateTime.Now)
         {
+          _lastTimeSendMoneyAll[pos.Symbol] = DateTime.Now;
           var checkLimit = Brm.LimitMoneyAll - Math.Abs(pos.BalanceMoney);
           if (checkLimit < 0) close = Math.Max(close, -checkLimit);
         }
