@@ -161,6 +161,12 @@ namespace BackEnd.Tests
 
             var defaults = new CommonTradingSetting().ComissionCommon.ComisModelList;   // [0] whole market, [1] whole SPBFUT
             Assert.Equal(new[] { defaults[0].ClassCode, defaults[1].Symbol }, saved);
+
+            // FinInfoInstrument.SetComissionOnConatract (a robot's P/L commission) takes a MainSettingsModel, which needs WPF:
+            // the names it reads are compared the same way.
+            var robot = File.ReadAllText(Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "010_ScriptSolution", "src", "Data", "FinInfoInstrument.cs"));
+            var read = Regex.Matches(robot, @"tmpComiss\.(?:ClassCode|Symbol) == EnumComissionLevel\.(\w+)").Cast<Match>().Select(m => m.Groups[1].Value);
+            Assert.Equal(new[] { defaults[0].ClassCode, defaults[1].Symbol }, read);
         }
 
         private static Glass NewBook(string symbol, int deep)

@@ -56,6 +56,15 @@ namespace BackEnd.Tests
                 new HashSet<string>(clicks));
             // One item per title PublishNewDocument opens: terminals, six tables and the risk manager.
             Assert.Equal(8, clicks.Count(h => h == "OpenModuleView"));
+            // Every item shows a header; a dictionary header's key is held by both languages.
+            var items = Regex.Matches(File.ReadAllText(view), "<kit:ExMainMenuItem [^>]*>").Cast<Match>().Select(m => m.Value).ToList();
+            Assert.All(items, i => Assert.Contains("Header=", i));
+            foreach (var lang in new[] { "ru-RU", "en-US" })
+            {
+                var dictionary = File.ReadAllText(Path.Combine(Path.GetDirectoryName(view), "..", "..", "..", "..", "002_Localization", "Lang", $"Lang.{lang}.xaml"));
+                Assert.All(items.Select(i => Regex.Match(i, "DynamicResource (\\w+)").Groups[1].Value).Where(k => k != ""),
+                    k => Assert.Contains($"x:Key=\"{k}\"", dictionary));
+            }
         }
 
         [Fact]

@@ -769,7 +769,7 @@ namespace ScriptSolution.Data
                 {
                     ComissionSettingModel tmpComiss = mainSettings.CommonTradingSet.ComissionCommon.ComisModelList[i];
                     // Устанавливаем комиссию для всех инструментов на бирже
-                    if (tmpComiss.ClassCode == EnumComissionLevel.Classcode.ToString()
+                    if (tmpComiss.ClassCode == EnumComissionLevel.AllMarkets.ToString()
                         && resNameComis == "allMarket")
                     {
                         Comission = tmpComiss;
@@ -782,7 +782,7 @@ namespace ScriptSolution.Data
                     if (tmpComiss.ClassCode == ClassCode
                         && (resNameComis == "allMarket"
                             || resNameComis == "Classcode")
-                        && tmpComiss.Symbol == EnumComissionLevel.Symbol.ToString()
+                        && tmpComiss.Symbol == EnumComissionLevel.AllInsrumetns.ToString()
                         && resNameComis != "Symbol")
                     {
                         resNameComis = "Classcode";
