@@ -167,6 +167,41 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void HitBtc_connect_right_after_disconnect_keeps_the_new_account_and_timer_through_the_next_work_pass()
+        {
+            // HitBtcConnector's constructor reads LanguageModel (WPF): the instance is made without it and given what it sets.
+            var type = typeof(Connector.CryptoExchanges.HitBtc.HitBtcConnector);
+            var connector = (AbstractTerminal)FormatterServices.GetUninitializedObject(type);
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (var t = type; t != null; t = t.BaseType)
+                foreach (var field in t.GetFields(all))
+                    if (field.FieldType == typeof(BaseMonitor) || field.FieldType == typeof(Adapter.Logic.LogicServerHistory.QouteSubscribe) || field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                        field.SetValue(connector, Activator.CreateInstance(field.FieldType));
+            void Set(string name, object value) => type.GetField(name, all).SetValue(connector, value);
+            // The connection was up: its message queue runs.
+            var queue = new QueueMessage();
+            _ = queue.StartHandlingQueueAsync(connector);
+            Set("_queueMessage", queue);
+            Set("_HitBtcSocket", new Connector.CryptoExchanges.HitBtc.HitBtcSocket(new Connector.CryptoExchanges.HitBtc.Services.SocketPublicService(), new QueueMessage(), connector));
+            var timer = new System.Windows.Threading.DispatcherTimer();
+            Set("_dsTimer", timer);
+            var accounts = type.GetProperty("_dictionaryConnectors", all);
+            accounts.SetValue(connector, Activator.CreateInstance(accounts.PropertyType));
+            connector.ListTerminalInfo.Add(new BelbeNor.UserConnector.TerminalInfo { IsUse = true, UserConSettings = { new BelbeNor.UserConnector.SettingUserCon { NameControl = "PublicKey", ValueString = "p001c-hitbtc" } } });
+
+            connector.Disconnect();
+            connector.Connect();
+            // The pass then finds the connection up and subscribed: only a teardown still pending would change anything.
+            Set("_connected", true);
+            Set("_lastTime", DateTime.MaxValue);
+            connector.IsConnect = true;
+            type.GetMethod("Work", all).Invoke(connector, new object[] { null, null });
+
+            Assert.Single((System.Collections.IDictionary)accounts.GetValue(connector));
+            Assert.True(timer.IsEnabled);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bitget_user_data_load_brings_the_spot_balances()
         {
             // The keyed BitgetRestApi/BitgetWrapper constructors read LanguageModel (WPF): the wrapper is put together from its parts.

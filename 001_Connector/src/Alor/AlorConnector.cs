@@ -32,6 +32,7 @@ public class AlorConnector : AbstractTerminal
 	private bool? _isOrderBookConnect;
 	private bool _unSubscribe = false;
 	private bool _connected = false;
+	private bool _loadFromServer = false;
 	private Dictionary<string, AlorWrapper> _dictionaryConnectors { get; set; }
 	private List<AvalibleInstrumentsModel> _addedSymbols { get; set; }
 	private List<AvalibleInstrumentsModel> _deletedSymbols { get; set; }
@@ -112,7 +113,7 @@ public class AlorConnector : AbstractTerminal
 		{
 			foreach (AvalibleInstrumentsModel add in addSymbols)
 			{
-				_addedSymbols.Add(add);
+				lock (_addedSymbols) _addedSymbols.Add(add);
 			}
 		}
 
@@ -120,7 +121,7 @@ public class AlorConnector : AbstractTerminal
 		{
 			foreach (var del in delSymbols)
 			{
-				_deletedSymbols.Add(del);
+				lock (_deletedSymbols) _deletedSymbols.Add(del);
 			}
 		}
 	}
@@ -159,15 +160,14 @@ public class AlorConnector : AbstractTerminal
 
 			if (!_connected)
 			{
-				// Set before subscribing so a failure here is not retried on the next tick; the
-				// subscriptions run only once per Connect.
-				_connected = true;
 				_queueMessage.StartHandlingQueueAsync(this);
 				var privateConn = _dictionaryConnectors.FirstOrDefault(x => x.Value.IsPrivate);
+				if (privateConn.Value == null)
+					privateConn = _dictionaryConnectors.FirstOrDefault();
 				if (privateConn.Value != null )
 				{
-					// Public market data is subscribed only through a private-mode connector, so
-					// in public mode this pass makes no public subscription.
+					// Public market data is subscribed through a private-mode connector when there
+					// is one, otherwise through the first connector.
 					privateConn.Value.Socket.SubscribeToPublicAsync(AvalibleInstruments,_isOrderBookConnect ?? false).Wait();
 				}
 				
@@ -179,6 +179,9 @@ public class AlorConnector : AbstractTerminal
 				}
 
 				Task.WaitAll(tasks.ToArray());
+				// Set after subscribing, so a failure here is retried on the next tick; the
+				// subscriptions complete once per Connect.
+				_connected = true;
 			}
 
 
@@ -188,10 +191,13 @@ public class AlorConnector : AbstractTerminal
 				// The next refresh is scheduled five minutes ahead before the task starts, so
 				// ticks every two seconds do not start overlapping refreshes.
 				_lastTime = DateTime.UtcNow.AddMinutes(5);
-				Task.Run(() => { SetTicker(AvalibleInstruments); }).ContinueWith(task =>
+				var fromServer = _loadFromServer;
+				_loadFromServer = false;
+				Task.Run(() => { SetTicker(AvalibleInstruments, fromServer); }).ContinueWith(task =>
 				{
 					if (task.IsCanceled || task.IsFaulted)
 					{
+						_loadFromServer |= fromServer;
 						// A failed or cancelled refresh resets the due time to MinValue, so the
 						// next tick retries at once.
 						_lastTime = DateTime.MinValue;
@@ -200,20 +206,25 @@ public class AlorConnector : AbstractTerminal
 			}
 			
 
-			if (_deletedSymbols.Any())
+			// A copy of each list is applied and only its entries are removed afterwards, so
+			// symbols queued meanwhile wait for the next pass.
+			List<AvalibleInstrumentsModel> deleted, added;
+			lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+			if (deleted.Any())
 			{
 				var connector = _dictionaryConnectors.First();
-				connector.Value.Socket.UnsubscribeFromPublicAsync(_deletedSymbols,_isOrderBookConnect ?? false).Wait();
-				_deletedSymbols = new List<AvalibleInstrumentsModel>();
+				connector.Value.Socket.UnsubscribeFromPublicAsync(deleted,_isOrderBookConnect ?? false).Wait();
+				lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
 			}
 
-			if (_addedSymbols.Any())
+			lock (_addedSymbols) added = _addedSymbols.ToList();
+			if (added.Any())
 			{
 				var connector = _dictionaryConnectors.First();
 				// Added symbols always subscribe with the order-book flag true, whatever the
 				// IsOrderBook setting says.
-				connector.Value.Socket.SubscribeToPublicAsync(_addedSymbols,true).Wait();
-				_addedSymbols = new List<AvalibleInstrumentsModel>();
+				connector.Value.Socket.SubscribeToPublicAsync(added,true).Wait();
+				lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
 			}
 			
 			
@@ -307,6 +318,18 @@ public class AlorConnector : AbstractTerminal
 
 	public override bool Connect()
 	{
+		// A disconnect the worker has not handled yet is finished here, so its pass cannot
+		// stop the timer or empty the map built below.
+		if (_unSubscribe)
+		{
+			_unSubscribe = false;
+			_queueMessage.StopHandlingQueue();
+			var oldConnectors = _dictionaryConnectors;
+			var oldOrderBook = _isOrderBookConnect ?? false;
+			if (oldConnectors != null && oldConnectors.Any())
+				Task.Run(() => oldConnectors.First().Value.Socket.UnsubscribeFromPublicAsync(AvalibleInstruments, oldOrderBook));
+		}
+
 		// Every Connect builds a new connector map; only settings with a non-empty token add an
 		// entry.
 		_dictionaryConnectors = new Dictionary<string, AlorWrapper>();
@@ -510,8 +533,13 @@ public class AlorConnector : AbstractTerminal
 	public override void ExecuteUserConnector(string path)
 	{
 		// Starts the ticker load from the server without waiting, so instruments may still be
-		// loading when Connect is called.
+		// loading when Connect is called; with no connector yet, the first worker pass loads it.
 		CommonLogic = new CommonLogic(this);
+		if (_dictionaryConnectors == null || !_dictionaryConnectors.Any())
+		{
+			_loadFromServer = true;
+			return;
+		}
 		Task.Run(() =>
 		{
 			SetTicker(AvalibleInstruments,true);

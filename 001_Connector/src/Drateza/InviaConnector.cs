@@ -33,6 +33,7 @@ namespace Connector.Drateza
         bool? _isOrderBookConnect;
         bool _unSubscribe;
         bool _connected;
+        bool _loadFromServer;
 
 
         private QueueMessage _queueMessage;
@@ -188,16 +189,19 @@ namespace Connector.Drateza
                 if (DateTime.UtcNow >= _lastTime)
                 {
                     _lastTime = DateTime.UtcNow.AddMinutes(5);
+                    var fromServer = _loadFromServer;
+                    _loadFromServer = false;
 
                     Task.Run(() =>
                     {
-                        SetTicker(AvalibleInstruments);
+                        SetTicker(AvalibleInstruments, fromServer);
                     }).ContinueWith(task =>
                     {
                         // On failure the deadline is reset to MinValue, so the next tick, about
                         // two seconds later, retries instead of waiting the full five minutes.
                         if (task.IsCanceled || task.IsFaulted)
                         {
+                            _loadFromServer |= fromServer;
                             _lastTime = DateTime.MinValue;
                         }
                     });
@@ -307,6 +311,18 @@ namespace Connector.Drateza
 
         public override bool Connect()
         {
+            // A disconnect the worker has not handled yet is finished here, so its pass cannot
+            // stop the timer or empty the dictionary built below.
+            if (_unSubscribe)
+            {
+                _unSubscribe = false;
+                _queueMessage.StopHandlingQueue();
+                var oldConnectors = _dictionaryConnectors;
+                var oldOrderBook = _isOrderBookConnect.GetValueOrDefault();
+                if (oldConnectors != null && oldConnectors.Any())
+                    Task.Run(() => oldConnectors.First().Value.Socket.UnsubscribeFromPublicAsync(AvalibleInstruments, oldOrderBook));
+            }
+
             // Every Connect rebuilds the wrappers from the current settings; the dictionary keys
             // are random GUIDs, so lookups go by wrapper properties rather than by key.
             _dictionaryConnectors = new Dictionary<string, InviaWrapper>();
@@ -488,6 +504,12 @@ namespace Connector.Drateza
         public override void ExecuteUserConnector(string                                                             path)
         {
             this.CommonLogic = new CommonLogic(this);
+            // With no wrapper yet, the first worker pass loads the tickers from the server.
+            if (_dictionaryConnectors == null || !_dictionaryConnectors.Any())
+            {
+                _loadFromServer = true;
+                return;
+            }
 
             Task.Run(() => { SetTicker(AvalibleInstruments, true); });
         }

@@ -207,6 +207,9 @@ namespace Connector.Tinkoff
         /// </summary>
         public override bool Connect()
         {
+            // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+            // neither wipes them nor stops the restarted timer.
+            if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
             IsConnect = false;
             TinkoffTypeMarket typeMarket = TinkoffTypeMarket.Share;
             foreach (var item in ListTerminalInfo)
@@ -300,8 +303,8 @@ namespace Connector.Tinkoff
             try
             {
                 // Disconnect only raises this flag. The teardown happens here on the next worker
-                // run: the timer stops, the message queue stops, and all wrappers are dropped, so
-                // a new Connect must rebuild them.
+                // run, or at the next Connect if that comes first: the timer stops, the message
+                // queue stops, and all wrappers are dropped, so a new Connect must rebuild them.
                 if (_unSubscribe)
                 {
                     _dsTimer.Stop();

@@ -226,6 +226,9 @@ public class BinanceConnector : Adapter.AbstractTerminal
     /// </summary>
     public override bool Connect()
     {
+        // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+        // neither wipes them nor stops the restarted timer.
+        if (unSubscribe) Task.Run(() => Work(null, null)).Wait();
         _isConnectorPrivate = false;
         IsConnect = false;
 

@@ -349,6 +349,9 @@ namespace Connector.CryptoExchanges.BingX
 
         public override bool Connect()
         {
+            // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+            // neither wipes them nor stops the restarted timer.
+            if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
             _isConnectorPrivate = false;
             IsConnect = false;
             BingXTypeMarket typeMarket = BingXTypeMarket.Spot;

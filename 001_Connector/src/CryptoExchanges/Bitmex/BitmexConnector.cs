@@ -305,6 +305,9 @@ namespace Connector.CryptoExchanges.Bitmex
         /// </summary>
         public override bool Connect()
         {
+            // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+            // neither wipes them nor stops the restarted timer.
+            if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
             _isConnectorPrivate = false;
             IsConnect = false;
             var bitmexTypeMarket = BitmexTypeMarket.Spot;
@@ -420,7 +423,8 @@ namespace Connector.CryptoExchanges.Bitmex
         }
 
         /// <summary>
-        /// Only flags the teardown. The actual unsubscribe happens on the next Work pass. Each step
+        /// Only flags the teardown. The actual unsubscribe happens on the next Work pass, or at the
+        /// next Connect if that comes first. Each step
         /// has its own try block so a failure in one does not skip the others.
         /// </summary>
         public override void Disconnect()

@@ -230,6 +230,9 @@ public class BittrexConnector : AbstractTerminal
 
     public override bool Connect()
     {
+        // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+        // neither wipes them nor stops the restarted timer.
+        if (unSubscribe) Task.Run(() => Work(null, null)).Wait();
         //Публичный (по умолчанию) / Приватный
         _isConnectorPrivate = false;
 
@@ -342,7 +345,7 @@ public class BittrexConnector : AbstractTerminal
         try
         {
             // Disconnect only sets this flag; the actual unsubscribe happens here on the worker
-            // thread at the next timer tick.
+            // thread at the next timer tick, or at the next Connect if that comes first.
             if (unSubscribe)
             {
                 _dsTimer.Stop();

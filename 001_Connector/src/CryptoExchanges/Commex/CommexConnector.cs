@@ -192,7 +192,8 @@ namespace Connector.CryptoExchanges.Commex
             try
             {
                 #region Отключение
-                // Shutdown runs on the next worker pass after Disconnect sets the flag. The timer
+                // Shutdown runs on the next worker pass after Disconnect sets the flag, or at the
+                // next Connect if that comes first. The timer
                 // stops first so no further pass starts. The public socket is then rebuilt and the
                 // private connections dropped, so a later Connect starts from an empty set.
                 if (_unSubscribe)
@@ -367,6 +368,9 @@ namespace Connector.CryptoExchanges.Commex
         /// </summary>
         public override bool Connect()
         {
+            // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+            // neither wipes them nor stops the restarted timer.
+            if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
             _isConnectorPrivate = false;
             IsConnect = false;
             CommexTypeMarket commexTypeMarket = CommexTypeMarket.Spot;
@@ -503,7 +507,8 @@ namespace Connector.CryptoExchanges.Commex
 
                         itf.IsConnect = false;
                         SetColor(itf);
-                        // The actual unsubscribe happens later on the worker pass. This method
+                        // The actual unsubscribe happens later on the worker pass, or at the next
+                        // Connect if that comes first. This method
                         // only flags it and resets the state.
                         _unSubscribe = true;
                     }

@@ -357,6 +357,9 @@ namespace Connector.CryptoExchanges.HitBtc
         /// </summary>
         public override bool Connect()
         {
+            // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+            // neither wipes them nor stops the restarted timer.
+            if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
             _isConnectorPrivate = false;
             IsConnect = false;
 
@@ -436,7 +439,7 @@ namespace Connector.CryptoExchanges.HitBtc
 
         /// <summary>
         /// Only flags teardown; unsubscribing is done by the next Work pass, which needs the timer
-        /// still running.
+        /// still running, or at the next Connect if that comes first.
         /// </summary>
         public override void Disconnect()
         {

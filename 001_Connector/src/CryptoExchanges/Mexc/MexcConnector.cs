@@ -373,6 +373,9 @@ namespace Connector.CryptoExchanges.Mexc
         /// <returns></returns>
         public override bool Connect()
         {
+            // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+            // neither wipes them nor stops the restarted timer.
+            if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
             // The mode of the last used terminal with a public key decides _isConnectorPrivate.
             // Each wrapper, however, keeps its own IsPrivateConnect in its settings key.
             _isConnectorPrivate = false;
@@ -505,7 +508,8 @@ namespace Connector.CryptoExchanges.Mexc
 
                     SetColor(info);
 
-                    // Teardown is deferred to the next Work pass. Work skips everything else while
+                    // Teardown is deferred to the next Work pass, or to the next Connect if that
+                    // comes first. Work skips everything else while
                     // this flag is set.
                     _unSubscribe = true;
                 }
