@@ -1,5 +1,6 @@
 using Alor.Net.Enums;
 using Alor.Net.Objects.Models.Rest;
+using Connector.Alor;
 using Connector.Alor.Services;
 using Connector.Tinkoff;
 using Connector.Tinkoff.Enums;
@@ -27,6 +28,25 @@ namespace BackEnd.Tests
 
             Assert.True((await rest.CancelOrderAsync(AlorExchange.MOEX, long.Parse(order.OrderId))).IsSuccess);
             Assert.Equal(AlorOrderStatus.Canceled, (await rest.GetOrdersAsync(AlorExchange.MOEX)).Data.Single(x => x.ClientOrderId == clientId).Status);
+        }
+
+        [Fact]
+        public async Task Alor_AWorkingOrderPartlyFilledReportsWhatIsLeft()
+        {
+            var seller = new JwtService("alor-refresh-token", "D39011", true);
+            var buyer = new JwtService("alor-refresh-token", "D39012", true);
+            for (int i = 0; i < 50 && (string.IsNullOrEmpty(seller.GetJwtToken()) || string.IsNullOrEmpty(buyer.GetJwtToken())); i++)
+                await Task.Delay(100);
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pconD" + Guid.NewGuid().ToString("N")));
+            await new AlorSocketAlgo(new SocketService(seller), terminal, new Connector.QueueMessage()).SubscribeToUserDataAsync();
+
+            string clientId = Guid.NewGuid().ToString();
+            Assert.True((await new RestService(seller).PlaceOrderAsync("SBER", "TQBR", AlorSide.Sell, AlorOrderType.Limit, 3, AlorTimeInForce.goodtillcancelled, 300.05m, clientId)).IsSuccess);
+            Assert.True((await new RestService(buyer).PlaceOrderAsync("SBER", "TQBR", AlorSide.Buy, AlorOrderType.Limit, 1, AlorTimeInForce.goodtillcancelled, 300.05m, Guid.NewGuid().ToString())).IsSuccess);
+
+            for (int i = 0; i < 50 && terminal.QueueOrders.Count(o => o.UserId == clientId) < 2; i++)
+                await Task.Delay(100);
+            Assert.Equal(new[] { 3.0, 2.0 }, terminal.QueueOrders.Where(o => o.UserId == clientId).Select(o => o.QuantityRemaining).ToArray());
         }
 
         [Fact]

@@ -161,9 +161,8 @@ public class AlorSocketAlgo
 		await _socketService.SubscribeToUserOrdersAsync(global::Alor.Net.Enums.AlorExchange.MOEX, false,
 				(userOrder) =>
 				{
-					// Working orders report the full quantity as remaining; cancelled, denied and
-					// filled orders carry the remaining quantity from the update. Other statuses
-					// are dropped.
+					// Working, cancelled, denied and filled orders carry the remaining quantity
+					// from the update. Other statuses are dropped.
 					if (userOrder.Status == global::Alor.Net.Objects.Models.Rest.AlorOrderStatus.Working)
 					{
 						_abstractTerminal.QueueOrders.Enqueue(new Orders()
@@ -171,7 +170,7 @@ public class AlorSocketAlgo
 							Status = EnumOrderStatus.Active,
 							Account = _socketService.GetToken(),
 							ClientCode =  _socketService.GetAccount(),
-							QuantityRemaining = userOrder.Quantity,
+							QuantityRemaining = userOrder.QuantityRemaining,
 							Price = userOrder.Price,
 							UserId = userOrder.ClientOrderId ?? string.Empty,
 							OrderId = userOrder.OrderId,
