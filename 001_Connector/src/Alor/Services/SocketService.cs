@@ -127,7 +127,7 @@ public class SocketService : ISocketService
 
     /// <summary>
     /// This method can be called again for a symbol that is already tracked. The new subscription's
-    /// id then replaces the stored one.
+    /// id then replaces the stored one, and the earlier stream is closed.
     /// </summary>
     public async Task SubscribeToInstrumentsUpdatesAsync(string symbol, string exchange, string instrumentGroup, Action<AlorAlgoInstrument>? handleTrade, Action<AlorAlgoResultInfo>? handleResultSubscribe, CancellationToken token = default)
     {
@@ -157,7 +157,11 @@ public class SocketService : ISocketService
             if (!_instrumnetInstrumentSocketId.ContainsKey(symbol))
                 _instrumnetInstrumentSocketId.TryAdd(symbol, _subscribedToInstrument.Data.Id);
             else
+            {
+                var previousId = _instrumnetInstrumentSocketId[symbol];
                 _instrumnetInstrumentSocketId[symbol] = _subscribedToInstrument.Data.Id;
+                await _socketClient.UnsubscribeAsync(previousId);
+            }
         }
         else
             handleResultSubscribe?.Invoke(new() { IsSuccess = false, Message = _subscribedToInstrument.Error != null ? _subscribedToInstrument.Error.Message : string.Empty });

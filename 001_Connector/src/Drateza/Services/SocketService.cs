@@ -172,7 +172,8 @@ namespace Connector.Drateza.Services
 
         /// <summary>
         /// Unlike the other market-data methods, this has no early return for an already subscribed
-        /// symbol, so each call makes a new subscription and the map keeps only the newest id.
+        /// symbol, so each call makes a new subscription, the map keeps only the newest id and the
+        /// earlier stream is closed.
         /// </summary>
         public async Task SubscribeToInstrumentsUpdatesAsync(
             string symbol,
@@ -214,7 +215,11 @@ namespace Connector.Drateza.Services
                 if (!_instrumnetInstrumentSocketId.ContainsKey(symbol))
                     _instrumnetInstrumentSocketId.TryAdd(symbol, _subscribedToInstrument.Data.Id);
                 else
+                {
+                    var previousId = _instrumnetInstrumentSocketId[symbol];
                     _instrumnetInstrumentSocketId[symbol] = _subscribedToInstrument.Data.Id;
+                    await _socketClient.UnsubscribeAsync(previousId);
+                }
             }
             else
             {
