@@ -204,8 +204,8 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
                         else
                         {
                             // The two flags keep a symbol from being queued again while a request
-                            // is waiting or in flight. They are cleared only when a snapshot
-                            // arrives, or on a failed spot request that still returned data.
+                            // is waiting or in flight. They are cleared when a snapshot arrives
+                            // or when a request fails.
                             if ((!OrderBookData.InformationOrderBook[orderBook.FullSymbol].IsGettingSnapShot) 
                                 && (!OrderBookData.InformationOrderBook[orderBook.FullSymbol].IsSendToGetSnapShotQueue))
                             {
@@ -334,8 +334,7 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
                 {
                     // The entry is replaced rather than updated. Any buffered events and flags of
                     // the old entry are discarded with it.
-                    OrderBookData.InformationOrderBook.Remove(fullSymbol, out _);
-                    OrderBookData.InformationOrderBook.TryAdd(fullSymbol, Orderbook);
+                    OrderBookData.InformationOrderBook[fullSymbol] = Orderbook;
                 }
                 else
                     OrderBookData.InformationOrderBook.TryAdd(fullSymbol, Orderbook);
@@ -347,11 +346,11 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
             }
             else
             {
-                // On failure the flags change only when the response still carries data and an
-                // entry exists. In every other case they keep their current values.
-                if ((responseOrderBook.Data != null) && (OrderBookData.InformationOrderBook.ContainsKey(fullSymbol)))
+                // On failure the flags are cleared when an entry exists, so the symbol can be
+                // queued again.
+                if (OrderBookData.InformationOrderBook.ContainsKey(fullSymbol))
                 {
-                    OrderBookData.InformationOrderBook[fullSymbol].IsSendToGetSnapShotQueue = true;
+                    OrderBookData.InformationOrderBook[fullSymbol].IsSendToGetSnapShotQueue = false;
                     OrderBookData.InformationOrderBook[fullSymbol].IsGettingSnapShot = false;
                 }
             }
@@ -391,8 +390,7 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
 
                 if (OrderBookData.InformationOrderBook.ContainsKey(fullSymbol))
                 {
-                    OrderBookData.InformationOrderBook.Remove(fullSymbol, out _);
-                    OrderBookData.InformationOrderBook.TryAdd(fullSymbol, Orderbook);
+                    OrderBookData.InformationOrderBook[fullSymbol] = Orderbook;
                 }
                 else
                     OrderBookData.InformationOrderBook.TryAdd(fullSymbol, Orderbook);
@@ -402,7 +400,7 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
             }
             else
             {
-                if ((responseOrderBook.Data != null) && (OrderBookData.InformationOrderBook.ContainsKey(fullSymbol)))
+                if (OrderBookData.InformationOrderBook.ContainsKey(fullSymbol))
                 {
                     OrderBookData.InformationOrderBook[fullSymbol].IsGettingSnapShot = false;
                     OrderBookData.InformationOrderBook[fullSymbol].IsSendToGetSnapShotQueue = false;
