@@ -378,7 +378,7 @@ namespace Connector.CryptoExchanges.BingX.Services
         }
         public async Task<BingXResultRequest<bool>> PlaceSpotOrderAsync(string symbol, BingXOrderSide side, BingXOrderType typeOrder, decimal? quantity = null, decimal? price = null, string? clientOrderId = null, BingXTimeInForce? timeInForce = null, CancellationToken token = default)
         {
-            var resultRequest = await this._restClient.SpotApi.Trading.PlaceOrderAsync(symbol, side, typeOrder, quantity, price, clientOrderId: clientOrderId, token: token);
+            var resultRequest = await this._restClient.SpotApi.Trading.PlaceOrderAsync(symbol, side, typeOrder, quantity, price, clientOrderId: clientOrderId, timeInForce: timeInForce, token: token);
             if (resultRequest.Success && resultRequest.Data != null)
             {
                 return new BingXResultRequest<bool>()
