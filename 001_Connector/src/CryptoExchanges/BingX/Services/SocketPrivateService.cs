@@ -116,9 +116,10 @@ namespace Connector.CryptoExchanges.BingX.Services
         public async Task SubscribeToFutureUserDataUpdatesAsync(Action<BingXOrderStream> handleOrderStream, Action<BingXBalanceStream> handleBalance, Action<BingXPositionStream> handlePosition, CancellationToken token = default)
         {
             // Spot and futures share this field, so a later subscription of the other market
-            // overwrites the key stored here.
-            _listenKey = await _restPrivateService.StartFutureUserStreamAsync(token);
-            _subscribedToUserFutureAccount = await _socketClient.FuturesStreams.SubscribeToUserDataUpdatesAsync(_listenKey, accountUpdate =>
+            // overwrites the key stored here; this call keeps using its own key.
+            var futureListenKey = await _restPrivateService.StartFutureUserStreamAsync(token);
+            _listenKey = futureListenKey;
+            _subscribedToUserFutureAccount = await _socketClient.FuturesStreams.SubscribeToUserDataUpdatesAsync(futureListenKey, accountUpdate =>
             {
                 foreach (var balance in accountUpdate.Data.Balances)
                     handleBalance?.Invoke(new BingXBalanceStream() { Asset = balance.Asset, AllBalance = Convert.ToDouble(balance.WalletBalance), AvailableBalance = Convert.ToDouble(balance.Available) });
@@ -141,7 +142,7 @@ namespace Connector.CryptoExchanges.BingX.Services
                 // Started without awaiting so the subscribe call returns at once. The loop renews
                 // the listen key until the token is cancelled, and ends by throwing
                 // TaskCanceledException from the delay.
-                _ = KeepAliveFutureStreamAsync(_listenKey, token);
+                _ = KeepAliveFutureStreamAsync(futureListenKey, token);
             }
         }
 
@@ -150,14 +151,15 @@ namespace Connector.CryptoExchanges.BingX.Services
         {
             // No keep-alive loop is started for spot, so KeepAliveSpotStreamAsync has to be run by
             // the caller to hold this key open.
-            _listenKey = await _restPrivateService.StartSpotUserStreamAsync(token);
-            _subscribedToUserSpotOrderUpdate = await _socketClient.SpotStreams.SubscribeToUserDataOrderUpdatesAsync(_listenKey, orderUpdate =>
+            var spotListenKey = await _restPrivateService.StartSpotUserStreamAsync(token);
+            _listenKey = spotListenKey;
+            _subscribedToUserSpotOrderUpdate = await _socketClient.SpotStreams.SubscribeToUserDataOrderUpdatesAsync(spotListenKey, orderUpdate =>
             {
                 handleOrderStream?.Invoke(new BingXOrderStream()
                 {
                     Symbol = orderUpdate.Data.Data.Symbol,
                     Price = Convert.ToDouble(orderUpdate.Data.Data.LastTradePrice),
-                    TradePrice = Convert.ToDouble(orderUpdate.Data.Data.TradeId),
+                    TradePrice = Convert.ToDouble(orderUpdate.Data.Data.LastTradePrice),
                     Quantity = Convert.ToDouble(orderUpdate.Data.Data.Quantity),
                     LastQuantityFilled = Convert.ToDouble(orderUpdate.Data.Data.LastQuantityTrade),
                     LastPriceFilled = Convert.ToDouble(orderUpdate.Data.Data.LastTradePrice),
@@ -170,7 +172,7 @@ namespace Connector.CryptoExchanges.BingX.Services
                     UpdateTime = DateTime.UtcNow
                 });
             }, token);
-            _subscribedToUserSpotAccountUpdate = await _socketClient.SpotStreams.SubscribeToUserDataAccountUpdatesAsync(_listenKey, orderUpdate =>
+            _subscribedToUserSpotAccountUpdate = await _socketClient.SpotStreams.SubscribeToUserDataAccountUpdatesAsync(spotListenKey, orderUpdate =>
              {
                  // The account update payload is not read; each update only raises an empty
                  // balance object as a signal.
