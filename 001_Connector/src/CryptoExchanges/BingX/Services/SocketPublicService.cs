@@ -388,13 +388,13 @@ public class SocketPublicService : ISocketPublicService
     /// </summary>
     public void SubscribeToPublicEvents()
     {
-        // Only the most recent spot and futures trade subscriptions get handlers, and only if they
+        // Only the most recent spot and futures subscriptions of each kind get handlers, and only if they
         // exist at call time, so this must run after subscribing. Calling it again on the same
         // subscription adds the handlers a second time, and each event then fires twice.
         if (_subscribedToSpotTrade != null && _subscribedToSpotTrade.Data != null)
         {
-            // Order book subscriptions are not wired here, so the order book lost and restored
-            // events are never raised by this class.
+            // Order book subscriptions are wired below and raise the order book lost and restored
+            // events.
             _subscribedToSpotTrade.Data.ConnectionLost += SubscribedToSpotTrade_ConnectionLost;
             _subscribedToSpotTrade.Data.ConnectionRestored += SubscribedToSpotTrade_ConnectionRestored;
         }
@@ -403,6 +403,18 @@ public class SocketPublicService : ISocketPublicService
         {
             _subscribedToFutureTrade.Data.ConnectionLost += SubscribedToFutureTrade_ConnectionLost;
             _subscribedToFutureTrade.Data.ConnectionRestored += SubscribedToFutureTrade_ConnectionRestored;
+        }
+
+        if (_subscribedToSpotOrderBook != null && _subscribedToSpotOrderBook.Data != null)
+        {
+            _subscribedToSpotOrderBook.Data.ConnectionLost += SubscribedToOrderBook_ConnectionLost;
+            _subscribedToSpotOrderBook.Data.ConnectionRestored += SubscribedToOrderBook_ConnectionRestored;
+        }
+
+        if (_subscribedToFutureOrderBook != null && _subscribedToFutureOrderBook.Data != null)
+        {
+            _subscribedToFutureOrderBook.Data.ConnectionLost += SubscribedToOrderBook_ConnectionLost;
+            _subscribedToFutureOrderBook.Data.ConnectionRestored += SubscribedToOrderBook_ConnectionRestored;
         }
     }
 
@@ -441,5 +453,22 @@ public class SocketPublicService : ISocketPublicService
     private void SubscribedToSpotTrade_ConnectionRestored(TimeSpan obj)
     {
         RestoredTradeConnection?.Invoke(obj);
+    }
+
+    /// <summary>
+    /// Метод-обработчик события при потере коннекта по стакану.
+    /// </summary>
+    private void SubscribedToOrderBook_ConnectionLost()
+    {
+        LostOrderBookConnection?.Invoke(true);
+    }
+
+    /// <summary>
+    /// Метод-обработчик события после восстановления коннекта по стакану.
+    /// </summary>
+    /// <param name="obj">Объект, содержащий в себе информацию о времени, потребовавшемся для восстановления соединения.</param>
+    private void SubscribedToOrderBook_ConnectionRestored(TimeSpan obj)
+    {
+        RestoredOrderBookConnection?.Invoke(obj);
     }
 }
