@@ -138,7 +138,7 @@ namespace Connector.CryptoExchanges.BitMart
                             Accuracy = x.PriceMaxPrecision,
                             MinStep = 1 / Math.Pow(10, x.PriceMaxPrecision),
                             PointCost = 1 / Math.Pow(10, x.PriceMaxPrecision),
-                            LotSizeAccuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.BaseMinSize))),
+                            LotSizeAccuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x.BaseMinSize)),
                             LotSize = Convert.ToDouble(x.BaseMinSize),
                             IsCrypto = true,
                             IsTrade = true,

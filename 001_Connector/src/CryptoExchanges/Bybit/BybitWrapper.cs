@@ -839,14 +839,14 @@ namespace Connector.CryptoExchanges.Bybit
                         QuotesBasis = x.BaseAsset,
                         TradingStatus = LanguageModel.GetString(LanguageBaseKeys.TradingStatusKey),
                         Status = LanguageModel.GetString(LanguageBaseKeys.OpenStatusKey),
-                        Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.PriceFilter.TickSize))),
+                        Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x.PriceFilter.TickSize)),
                         LotSize = Convert.ToDouble(x.LotSizeFilter.BasePrecision),
                         MinStep = Convert.ToDouble(x.PriceFilter.TickSize),
                         PointCost = Convert.ToDouble(x?.PriceFilter.TickSize),
                         MinAmount = Convert.ToDouble(x?.LotSizeFilter.MinOrderQuantity),
                         MaxAmount = Convert.ToDouble(x?.LotSizeFilter.MaxOrderQuantity),
                         IsTrade = true,
-                        LotSizeAccuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.LotSizeFilter.BasePrecision))),
+                        LotSizeAccuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x.LotSizeFilter.BasePrecision)),
                     }).ToList().ForEach(x =>
                     {
                         result.Add(x);
@@ -867,14 +867,14 @@ namespace Connector.CryptoExchanges.Bybit
                         QuotesBasis = item.BaseAsset,
                         TradingStatus = LanguageModel.GetString(LanguageBaseKeys.TradingStatusKey),
                         Status = LanguageModel.GetString(LanguageBaseKeys.OpenStatusKey),
-                        Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(item.PriceFilter.TickSize))),
+                        Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(item.PriceFilter.TickSize)),
                         LotSize = Convert.ToDouble(item.LotSizeFilter.QuantityStep),
                         MinStep = Convert.ToDouble(item.PriceFilter.TickSize),
                         PointCost = Convert.ToDouble(item.PriceFilter.TickSize),
                         IsTrade = true,
                         MinAmount = Convert.ToDouble(item.LotSizeFilter.MinOrderQuantity),
                         MaxAmount = Convert.ToDouble(item.LotSizeFilter.MaxOrderQuantity),
-                        LotSizeAccuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(item.LotSizeFilter.QuantityStep))),
+                        LotSizeAccuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(item.LotSizeFilter.QuantityStep)),
                     }).ToList().ForEach(x =>
                     {
                         result.Add(x);

@@ -202,14 +202,13 @@ public class DeribitWrapper
                 ? 0.00000001
                 : x.InstrumentName.Contains("SOL") ? 0.01 : Convert.ToDouble(x.MinTradeAmount);
 
-            // Decimal places of the lot size. Example: MinTradeAmount 0.001 gives log10 = -3, so 3
-            // places. An amount of 1 or 10 gives 0 or 1, and a zero amount makes Log10 return
-            // -Infinity, so the int cast has no meaningful result.
+            // Decimal places of the lot size. Example: MinTradeAmount 0.001 gives 3 places, 0.5
+            // gives 1, and a whole or zero amount gives 0.
             security.LotSizeAccuracy = x.InstrumentName.Contains("BTC")
                 ? 8
                 : x.InstrumentName.Contains("SOL")
                     ? 2
-                    : (int)(Math.Abs(Math.Log10(Convert.ToDouble(x.MinTradeAmount))));
+                    : StepHelper.GetDecimalCount(Convert.ToDecimal(x.MinTradeAmount));
 
             // CreationTimestamp.Value throws if the exchange omits the creation time.
             security.TimeLastChange = x.CreationTimestamp.Value;
@@ -248,12 +247,12 @@ public class DeribitWrapper
                 : x.InstrumentName.Contains("SOL") ? 0.01 : Convert.ToDouble(x.MinTradeAmount);
 
             // Same lot-size digit rule as for futures. BTC and SOL are fixed, and the rest come
-            // from log10 of MinTradeAmount.
+            // from the decimal places of MinTradeAmount.
             security.LotSizeAccuracy = x.InstrumentName.Contains("BTC")
                 ? 8
                 : x.InstrumentName.Contains("SOL")
                     ? 2
-                    : (int)(Math.Abs(Math.Log10(Convert.ToDouble(x.MinTradeAmount))));
+                    : StepHelper.GetDecimalCount(Convert.ToDecimal(x.MinTradeAmount));
 
 
             security.DateExpire = x.ExpirationTimestamp ?? new DateTime();

@@ -959,7 +959,7 @@ namespace Connector.CryptoExchanges.Huobi
 					QuotesBasis = x.BaseAsset.ToUpper(),
 					TradingStatus = LanguageModel.GetString(LanguageBaseKeys.TradingStatusKey),
 					Status = LanguageModel.GetString(LanguageBaseKeys.OpenStatusKey),
-					Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x?.TickSize))),
+					Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x?.TickSize)),
 					LotSize = Convert.ToDouble(x?.MinAmount),
 					MinStep = Convert.ToDouble(x?.TickSize),
 					PointCost = Convert.ToDouble(x?.TickSize),

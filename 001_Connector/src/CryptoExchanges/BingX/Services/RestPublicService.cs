@@ -51,8 +51,8 @@ namespace Connector.CryptoExchanges.BingX.Services
                 Symbol = x.Symbol,
                 LotSize = Convert.ToDouble(x.StepSize),
                 PriceStep = Convert.ToDouble(x.TickSize),
-                AccuracyPrice = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.TickSize))),
-                AccuracyLostSize = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.StepSize))),
+                AccuracyPrice = StepHelper.GetDecimalCount(Convert.ToDecimal(x.TickSize)),
+                AccuracyLostSize = StepHelper.GetDecimalCount(Convert.ToDecimal(x.StepSize)),
                 MinAmount = Convert.ToDouble(x.MinQty)
             }).ToList();
         }
