@@ -258,5 +258,22 @@ namespace BackEnd.Tests
             var tick = Assert.Single(terminal.QueueTicks);
             Assert.Equal((1d, true), (tick.Qty, tick.Price > 190));
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task BitMart_trade_stream_subscribed_again_after_unsubscribe_all_can_be_unsubscribed()
+        {
+            // BitMartSocket's constructors read LanguageModel (WPF): it is made without one and handed its socket client.
+            var client = new BitMart.BitMart.Net.Clients.BitMartSocketClient();
+            var socket = (Connector.CryptoExchanges.BitMart.BitMartSocket)FormatterServices.GetUninitializedObject(typeof(Connector.CryptoExchanges.BitMart.BitMartSocket));
+            typeof(Connector.CryptoExchanges.BitMart.BitMartSocket).GetProperty("_bitMartSocketClient", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(socket, client);
+            socket.InitSafeThreadCollections();
+            var symbols = new[] { "ETH_USDT" };
+            await socket.SubscribeSpotToTradeUpdatesAsync(symbols);
+            await socket.UnsubscribeAllAsync();
+
+            await socket.SubscribeSpotToTradeUpdatesAsync(symbols);
+            await socket.UnSubscribeToSpotTradeAsync(symbols);
+            Assert.Equal(0, client.CurrentSubscriptions);
+        }
     }
 }

@@ -106,9 +106,9 @@ namespace Connector.CryptoExchanges.BitMart
 
         /// <summary>
         /// The private subscriptions are unsubscribed synchronously with Wait, which blocks the
-        /// calling thread until both finish. Afterwards all buffers and id maps are replaced by new
-        /// instances. Consumers that still hold the old BufferBlock objects receive nothing more,
-        /// and the public trade and order book ids are dropped without unsubscribing.
+        /// calling thread until both finish. Afterwards all buffers and the user order id map are
+        /// replaced by new instances. Consumers that still hold the old BufferBlock objects receive
+        /// nothing more, while the public trade and order book ids are kept for the live streams.
         /// </summary>
         public void ClearAllSubscriptions(IEnumerable<string> symbols)
         {
@@ -119,7 +119,13 @@ namespace Connector.CryptoExchanges.BitMart
             subscribeToUserOrderUpdate = null;
             subscribeToBalanceUpdate = null;
 
+            var tradeIds = _dictionarySpotTradeUpdated;
+            var orderBookIds = _dictionarySpotOrderBookUpdated;
+
             InitSafeThreadCollections();
+
+            _dictionarySpotTradeUpdated = tradeIds;
+            _dictionarySpotOrderBookUpdated = orderBookIds;
 
             InitErrorsDictionary();
         }
@@ -646,10 +652,11 @@ namespace Connector.CryptoExchanges.BitMart
         /// </summary>
         public async Task UnsubscribeAllAsync()
         {
-            // The id maps are not cleared here. Later calls to the per-symbol unsubscribe methods
-            // will still try the old ids, and a new subscribe for a symbol still in a map will not
-            // record the new id.
+            // The id maps are cleared here, so a new subscribe for a symbol records its new id.
             await _bitMartSocketClient.UnsubscribeAllAsync();
+            _dictionarySpotTradeUpdated.Clear();
+            _dictionarySpotOrderBookUpdated.Clear();
+            _dictionarySpotUserOrderUpdated.Clear();
             isSubscribedPublic = false;
         }
     }
