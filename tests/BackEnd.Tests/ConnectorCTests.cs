@@ -275,5 +275,23 @@ namespace BackEnd.Tests
             await socket.UnSubscribeToSpotTradeAsync(symbols);
             Assert.Equal(0, client.CurrentSubscriptions);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task BitMart_candle_history_two_full_windows_long_brings_the_last_window()
+        {
+            var now = DateTime.UtcNow;
+            var minute = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0, DateTimeKind.Utc);
+            var options = new BitMart.BitMart.Net.Objects.BitMartClientOptions { ApiCredentials = new BitMart.BitMart.Net.Objects.BitMartApiCredentials("p001c-bitmart-" + Guid.NewGuid().ToString("N"), "secret", "memo") };
+            var placed = await new BitMart.BitMart.Net.Clients.BitMartRestClient(options).SpotApi.Trading.PlaceOrderAsync("ETH_USDT", BitMart.BitMart.Net.Enums.BitMartSide.Buy, BitMart.BitMart.Net.Enums.BitMartTypeOrder.MARKET, 0.01m);
+            Assert.True(placed.Success);
+
+            // The wrapper's and REST class's constructors read LanguageModel (WPF): they are made without them. One-minute
+            // candles come 200 to a window: the range is two windows, the trade in the second.
+            var rest = ConnectorDeribitTests.Bare<Connector.CryptoExchanges.BitMart.BitMartRestApi>(("_bitMartClient", new BitMart.BitMart.Net.Clients.BitMartRestClient()), ("_queueMessage", new QueueMessage()));
+            var wrapper = ConnectorDeribitTests.Bare<Connector.CryptoExchanges.BitMart.BitMartWrapper>(("_bitMartRestApi", rest));
+            var model = new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETH_USDT", ClassCode = "BitMart (Spot)" };
+            var candles = await wrapper.GetHistoryKlinesAsync(model, EnumTimeFrameDownLoad.Minutes1, minute.AddMinutes(-300), minute.AddMinutes(100));
+            Assert.Contains(candles.Candle, c => c.TradeDateTime >= minute);
+        }
     }
 }

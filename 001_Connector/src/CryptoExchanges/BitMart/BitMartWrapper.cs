@@ -207,7 +207,7 @@ namespace Connector.CryptoExchanges.BitMart
       edTime = BitMartHelper.AddTimeToEndTime(timeFrame, edTime, limit);
 
       // The loop has no fixed count. It stops on cancellation, when a window collapses to a single
-      // point, or when the window end reaches dateEnd.
+      // point, when a request fails, or when the window start reaches dateEnd.
       for (var i = 0; i < int.MaxValue; i++)
       {
         if (avalibleInstruments.IsCancelLoad)
@@ -216,7 +216,7 @@ namespace Connector.CryptoExchanges.BitMart
         }
 
         // Clamping the window end to dateEnd is what lets the check at the bottom of the loop see
-        // dateEnd == edTime and leave the loop.
+        // dateEnd == stTime and leave the loop.
         if (edTime > dateEnd)
         {
           edTime = dateEnd;
@@ -259,12 +259,11 @@ namespace Connector.CryptoExchanges.BitMart
         }
         else if (!result.Success)
         {
-          // A failed request retries the same window with no delay and no retry limit. Only
-          // IsCancelLoad or a later success gets out of the loop.
-          continue;
+          // A failed request ends the download; the candles received so far are kept.
+          break;
         }
 
-        if (dateEnd == edTime)
+        if (dateEnd == stTime)
         {
           break;
         }
