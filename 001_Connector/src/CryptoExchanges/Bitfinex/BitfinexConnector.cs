@@ -148,7 +148,7 @@ public class BitfinexConnector : AbstractTerminal
         {
             foreach (AvalibleInstrumentsModel security in addSymbols)
             {
-                addedSymbols.Add(security);
+                lock (addedSymbols) addedSymbols.Add(security);
             }
         }
 
@@ -156,7 +156,7 @@ public class BitfinexConnector : AbstractTerminal
         {
             foreach (AvalibleInstrumentsModel security in delSymbols)
             {
-                deletedSymbols.Add(security);
+                lock (deletedSymbols) deletedSymbols.Add(security);
             }
         }
     }
@@ -193,6 +193,9 @@ public class BitfinexConnector : AbstractTerminal
     }
     public override bool Connect()
     {
+        // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+        // neither wipes them nor stops the restarted timer.
+        if (unSubscribe) Task.Run(() => Work(null, null)).Wait();
         _isConnectorPrivate = false;
         IsConnect = false;
 
@@ -306,12 +309,13 @@ public class BitfinexConnector : AbstractTerminal
     {
         try
         {
-            // Disconnect only sets this flag; the actual teardown runs here on the worker thread
-            // so blocking unsubscribe and stream close calls never run on the dispatcher thread.
-            // The timer is stopped first so no further Work pass starts mid-teardown.
+            // Disconnect only sets this flag; the actual teardown runs here off the dispatcher
+            // thread, on the worker or, if Connect comes first, on a task Connect waits for.
+            // The timer (absent before the first Connect) is stopped first so no further Work
+            // pass starts mid-teardown.
             if (unSubscribe)
             {
-                _dsTimer.Stop();
+                _dsTimer?.Stop();
                 unSubscribe = false;
                 _queueMessage.StopHandlingQueue();
                 List<Task> tasks = new List<Task>();
@@ -340,7 +344,6 @@ public class BitfinexConnector : AbstractTerminal
             // so later steps see loaded accounts.
             if (!_connected)
             {
-                _connected = true;
                 _queueMessage.StartHandlingQueueAsync(this);
 
                 List<Task> taskConnects = new List<Task>();
@@ -362,6 +365,7 @@ public class BitfinexConnector : AbstractTerminal
                     }
                 }
                 Task.WaitAll(taskConnects.ToArray());
+                _connected = true;
 
             }
             // Tickers are refreshed at most every five minutes. If the refresh fails or is
@@ -381,19 +385,21 @@ public class BitfinexConnector : AbstractTerminal
             // Symbol changes arrive through BaseMon_OnChangeSymbols and are only buffered there;
             // they are applied here, removals before additions, so a symbol removed and re-added
             // in the same interval ends up subscribed.
-            if (deletedSymbols.Any())
+            List<AvalibleInstrumentsModel> deleted, added;
+            lock (deletedSymbols) deleted = deletedSymbols.ToList();
+            if (deleted.Any())
             {
-                PublicBitfinexWrapper.UnSubscribePublicChannel(deletedSymbols);
-                // A fresh list is assigned instead of calling Clear, so the event handler keeps
-                // adding to whichever list is current; items added between the subscribe call and
-                // this assignment are lost.
-                deletedSymbols = new List<AvalibleInstrumentsModel>();
+                PublicBitfinexWrapper.UnSubscribePublicChannel(deleted);
+                // Only the applied entries are removed, under the lock the event handler also
+                // takes, so items added between the subscribe call and this removal are kept.
+                lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
             }
 
-            if (addedSymbols.Any())
+            lock (addedSymbols) added = addedSymbols.ToList();
+            if (added.Any())
             {
-                PublicBitfinexWrapper.SubscribeToPublicChannels(addedSymbols, _isOrderBookConnect);
-                addedSymbols = new List<AvalibleInstrumentsModel>();
+                PublicBitfinexWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect);
+                lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
             }
 
             // After the public socket reconnects, candle history is requested again so gaps from
@@ -426,8 +432,9 @@ public class BitfinexConnector : AbstractTerminal
 
             if (tasksPrivateReconnected.Any())
             {
-                Task.WaitAll(tasksPrivateReconnected.ToArray());
+                Task[] pendingReconnected = tasksPrivateReconnected.ToArray();
                 tasksPrivateReconnected = new List<Task>();
+                Task.WaitAll(pendingReconnected);
             }
 
             CheckLoadCandleForRobot();
@@ -502,8 +509,8 @@ public class BitfinexConnector : AbstractTerminal
     }
 
     /// <summary>
-    /// unSubscribe is set only when at least one terminal is in use; without that, Work never tears
-    /// down streams. Clearing _connected makes the next Connect resubscribe.
+    /// unSubscribe is set only when at least one terminal is in use; without that, neither Work nor
+    /// the next Connect tears down streams. Clearing _connected makes the next Connect resubscribe.
     /// </summary>
     public override void Disconnect()
     {
