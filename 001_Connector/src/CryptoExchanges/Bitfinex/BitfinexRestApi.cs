@@ -226,7 +226,8 @@ namespace Connector.CryptoExchanges.Bitfinex
             CryptoExchange.Net.Objects.WebCallResult<IEnumerable<CryptoExchange.Net.CommonObjects.Ticker>> getTickers = null;
 
             // Retries the ticker request up to 20 times, 500 ms apart, which is about 10 s at
-            // most. If all attempts fail, getTickers.Data is not checked before use below.
+            // most. If all attempts fail, the failure is posted and thrown: an empty list would
+            // delist every instrument, while the throw lets the connector retry on its next pass.
             for (var i = 0; i < 20; i++)
             {
                 getTickers = await _bitfinexClient.SpotApi.CommonSpotClient.GetTickersAsync();
@@ -235,11 +236,22 @@ namespace Connector.CryptoExchanges.Bitfinex
                 await Task.Delay(500);
             }
 
+            if (!getTickers.Success)
+            {
+                _queueMessage.PostMessage($"{_typeMarket.GetClassCode()} {PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.ErrorReceiveSymbolsKey)}, {getTickers.Error?.Message}");
+                throw new InvalidOperationException(getTickers.Error?.Message);
+            }
+
             // Spot is any symbol containing 't' with no "F0" in it. Symbols containing "F0" are
             // handled in the futures loop.
             var spots = getTickers.Data.Where(x => x.Symbol.Contains('t') && !x.Symbol.Contains("F0")).ToList();
 
             var symbolDetails = await _bitfinexClient.SpotApi.ExchangeData.GetSymbolDetailsAsync();
+            if (!symbolDetails.Success)
+            {
+                _queueMessage.PostMessage($"{_typeMarket.GetClassCode()} {PRIVALIN.Resources.LanguageModel.GetString(PRIVALIN.Resources.LanguageBaseKeys.ErrorReceiveSymbolsKey)}, {symbolDetails.Error?.Message}");
+                throw new InvalidOperationException(symbolDetails.Error?.Message);
+            }
 
             // Must run before GetShortName, because GetAsset reads _assets.
             await GetAssetsAsync();
