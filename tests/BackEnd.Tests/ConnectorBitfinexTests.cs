@@ -108,5 +108,38 @@ namespace BackEnd.Tests
             Assert.True(level.Count > 0 && level.Quantity > 0);
             await wrapper.UnsubscribeAll();
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_TickerSubscribedAgainAfterItsUnsubscribeStreams()
+        {
+            var terminal = new Terminal();
+            var wrapper = new BitfinexWrapper(new QueueMessage(), terminal);
+            var models = new List<AvalibleInstrumentsModel> { new() { Symbol = "ETHUSD", ShortName = "tETHUSD", ClassCode = BitfinexWrapper.SPOT } };
+            await wrapper.bitfinexSocket.SubscribeToInstrumentsAsync(models);
+            await wrapper.bitfinexSocket.UnSubcribeToTickerAsync(models);
+
+            await wrapper.bitfinexSocket.SubscribeToInstrumentsAsync(models);
+            await Rest("bitfinex-ticker-key").PlaceOrderAsync("tETHUSD", OrderSide.Sell, OrderType.ExchangeMarket, 0.01m, 82, 0, postOnly: false);
+            Securities streamed = null;
+            for (int i = 0; i < 50 && streamed == null; i++, Thread.Sleep(100))
+                streamed = terminal.QueueSecurities.OfType<Securities>().FirstOrDefault(x => x.Symbol == "ETHUSD" && x.TimeLastChange != default);
+            Assert.NotNull(streamed);
+            await wrapper.UnsubscribeAll();
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_WalletWhoseFundsAllGoIntoAnOrderShowsNothingFree()
+        {
+            var terminal = new Terminal();
+            var wrapper = new BitfinexWrapper("bitfinex-locked-key", "secret", CryptoCon.Bitfinex.Enums.TypeMarket.Spot, new QueueMessage(), terminal, false);
+            await wrapper.SubscribeToAccountUpdateAsync();
+
+            await wrapper.bitfinexRestApi.PlaceOrderAsync("tBTCUSD", OrderSide.Sell, OrderType.ExchangeLimit, 2m, 81, 90000m, postOnly: false);
+            MoneyLimit btc = null;
+            for (int i = 0; i < 50 && btc == null; i++, Thread.Sleep(100))
+                btc = terminal.BaseTable.MoneyLimits.OfType<MoneyLimit>().FirstOrDefault(x => x.Currency == "BTC");
+            Assert.NotNull(btc);
+            Assert.Equal((2d, 0d), (btc.Balance, btc.FreeMoney));
+        }
     }
 }

@@ -189,9 +189,10 @@ namespace Connector.CryptoExchanges.Bitfinex
                 if (_dictionarySpotTickerUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _bitfinexSocket.UnsubscribeAsync(_dictionarySpotTickerUpdated[symbol.ShortName]);
-                    // The BufferStreamTick entry stays, so calling SubscribeToInstrumentsAsync
-                    // again for this symbol throws on Add.
+                    // The tick buffer is removed so a later SubscribeToInstrumentsAsync for the
+                    // same ShortName can Add it again.
                     _dictionarySpotTickerUpdated.TryRemove(symbol.ShortName, out _);
+                    BufferStreamTick.Remove(symbol.ShortName);
                 }
             }
         }
@@ -206,8 +207,8 @@ namespace Connector.CryptoExchanges.Bitfinex
                 if (_dictionarySpotOrderBookUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _bitfinexSocket.UnsubscribeAsync(_dictionarySpotOrderBookUpdated[symbol.ShortName]);
-                    // The snapshot in _orderBooks and the buffer are kept, so a later resubscribe
-                    // reuses the old book, since TryAdd does not replace it.
+                    // The snapshot in _orderBooks and the buffer are kept; a later resubscribe
+                    // replaces the snapshot with a fresh one.
                     _dictionarySpotOrderBookUpdated.TryRemove(symbol.ShortName, out _);
                 }
             }
@@ -631,9 +632,9 @@ namespace Connector.CryptoExchanges.Bitfinex
                 // The REST snapshot is taken before the socket subscription, so later socket diffs
                 // are applied on top of it.
                 var fir = await _wrapper.bitfinexRestApi.GetOrderBookAsync(item.ShortName);
-                // TryAdd keeps an existing snapshot for the same ShortName, so a repeat call does
-                // not refresh the book.
-                _orderBooks.TryAdd(item.ShortName, CryptoCon.Bitfinex.Extansions.OrderBookFormat(fir));
+                // An existing snapshot for the same ShortName is replaced, so a repeat call
+                // refreshes the book.
+                _orderBooks[item.ShortName] = CryptoCon.Bitfinex.Extansions.OrderBookFormat(fir);
                 // Only the last call result is kept in this field, so SubscribeToPublicEvent
                 // attaches connection handlers to the most recent order book subscription only.
                 _subscribeToOrderBookUpdate = await _bitfinexSocket.SpotStreams.SubscribeToOrderBookUpdatesAsync(
