@@ -182,7 +182,7 @@ namespace Connector.CryptoExchanges.Bitfinex
                     Symbol = security.SecCode,
                     BaseActive = security.BaseAsset,
                     ShortName = security.ShortName,
-                    QuotesBasis = security.SecCode.Split(security.BaseAsset)[0],
+                    QuotesBasis = security.SecCode.EndsWith(security.BaseAsset) ? security.SecCode.Substring(0, security.SecCode.Length - security.BaseAsset.Length) : security.SecCode.Split(security.BaseAsset)[0],
                     ClassCode = security.ClassCode,
                     IsCrypto = true,
                     TradingStatus = LanguageModel.GetString(LanguageBaseKeys.TradingStatusKey),
@@ -372,8 +372,8 @@ namespace Connector.CryptoExchanges.Bitfinex
                     foreach (var moneyLimit in x)
                     {
                         // A null Available value still passes, and FreeMoney becomes 0 in that
-                        // case. Balances with zero or negative available funds are skipped.
-                        if (moneyLimit.Available == null || moneyLimit.Available > 0)
+                        // case. Balances with negative available funds are skipped.
+                        if (moneyLimit.Available == null || moneyLimit.Available >= 0)
                         {
                             MoneyLimit message = new MoneyLimit
                             {
