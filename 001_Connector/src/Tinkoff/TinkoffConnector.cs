@@ -131,13 +131,13 @@ namespace Connector.Tinkoff
             // calls between ticks are merged.
             if (addSymbols.Any())
             {
-                addedSymbols.AddRange(addSymbols);
+                lock (addedSymbols) addedSymbols.AddRange(addSymbols);
 
             }
 
             if (delSymbols.Any())
             {
-                deletedSymbols.AddRange(delSymbols);
+                lock (deletedSymbols) deletedSymbols.AddRange(delSymbols);
             }
         }
 
@@ -372,31 +372,34 @@ namespace Connector.Tinkoff
                 GetTickersOnceDay();
                 
                 // Удаление подписок на инструменты
-                if (deletedSymbols.Any() && _dictionaryConnectors.Any())
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (deletedSymbols) deleted = deletedSymbols.ToList();
+                if (deleted.Any() && _dictionaryConnectors.Any())
                 {
                     var firstConnector = _dictionaryConnectors.First();
-                    firstConnector.Value.UnsubscribeFromPublicAsync(deletedSymbols.Select(x=>new TinkoffRequestModel
+                    firstConnector.Value.UnsubscribeFromPublicAsync(deleted.Select(x=>new TinkoffRequestModel
                         {
                             InstrumentUid = x.Security.Isin,
                             Symbol = x.Symbol,
                         }),_isOrderBookConnect!.Value)
                         .Wait();
-                    // The list is replaced, not cleared. ChangesSymbols may add to these lists
-                    // from other threads between the read and this reset.
-                    deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    // Only the entries sent are removed; symbols ChangesSymbols adds from other
+                    // threads meanwhile wait for the next pass.
+                    lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
                 }
                 
                 // Подключение добавленных инструментов без перезагрузки
-                if (addedSymbols.Any() && _dictionaryConnectors.Any())
+                lock (addedSymbols) added = addedSymbols.ToList();
+                if (added.Any() && _dictionaryConnectors.Any())
                 {
                     var firstConnector = _dictionaryConnectors.First();
-                    firstConnector.Value.SubscribeToPublicAsync(addedSymbols.Select(x=>new TinkoffRequestModel
+                    firstConnector.Value.SubscribeToPublicAsync(added.Select(x=>new TinkoffRequestModel
                         {
                             InstrumentUid = x.Security.Isin,
                             Symbol = x.Symbol,
                         }),_isOrderBookConnect!.Value)
                         .Wait();
-                    addedSymbols = new List<AvalibleInstrumentsModel>();
+                    lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
                 }
                 
                 CheckLoadCandleForRobot();

@@ -163,7 +163,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
         {
             foreach (var symbol in addSymbols)
             {
-                addedSymbols.Add(symbol);
+                lock (addedSymbols) addedSymbols.Add(symbol);
             }
         }
 
@@ -171,7 +171,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
         {
             foreach (var symbol in delSymbols)
             {
-                deletedSymbols.Add(symbol);
+                lock (deletedSymbols) deletedSymbols.Add(symbol);
             }
         }
     }
@@ -457,19 +457,22 @@ public class BinanceConnector : Adapter.AbstractTerminal
 
 
             // Symbol changes gathered from BaseMon are applied here, removals before additions, so
-            // a symbol removed and re-added in the same interval ends up subscribed. Each list is
-            // replaced rather than cleared once it has been handled.
-            if (deletedSymbols.Any())
+            // a symbol removed and re-added in the same interval ends up subscribed. A copy of each
+            // list is handled, and only its entries are removed afterwards.
+            List<AvalibleInstrumentsModel> deleted, added;
+            lock (deletedSymbols) deleted = deletedSymbols.ToList();
+            if (deleted.Any())
             {
-                PublicBinanceWrapper.UnSubscribePublicChannel(deletedSymbols);
-                deletedSymbols = new List<AvalibleInstrumentsModel>();
+                PublicBinanceWrapper.UnSubscribePublicChannel(deleted);
+                lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
             }
 
-            if (addedSymbols.Any())
+            lock (addedSymbols) added = addedSymbols.ToList();
+            if (added.Any())
             {
-                PublicBinanceWrapper.SubscribeToPublicChannels(addedSymbols, _isSnapShotOrderBook, _isOrderBookConnect,
+                PublicBinanceWrapper.SubscribeToPublicChannels(added, _isSnapShotOrderBook, _isOrderBookConnect,
                                                                _snapShotOrderBook);
-                addedSymbols = new List<AvalibleInstrumentsModel>();
+                lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
             }
 
             // When the public socket reports the end of a reconnect, both public flags are cleared

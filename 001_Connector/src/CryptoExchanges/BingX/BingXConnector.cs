@@ -156,14 +156,14 @@ namespace Connector.CryptoExchanges.BingX
             {
                 foreach (var symbol in addSymbols)
                 {
-                    _addedSymbols.Add(symbol);
+                    lock (_addedSymbols) _addedSymbols.Add(symbol);
                 }
             }
             if (delSymbols.Any())
             {
                 foreach (var symbol in delSymbols)
                 {
-                    _deletedSymbols.Add(symbol);
+                    lock (_deletedSymbols) _deletedSymbols.Add(symbol);
                 }
             }
         }
@@ -248,18 +248,21 @@ namespace Connector.CryptoExchanges.BingX
                 }
 
                 // Symbol changes from the event are applied here. Removals are processed before
-                // additions, and each list is replaced with a new one after it is applied.
+                // additions, and only the applied entries are removed from each list afterwards.
                 // Order-book unsubscription is not requested for removed symbols.
-                if (_deletedSymbols.Any())
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _bingXSocket.UnsubscribeFromPublicAsync(_deletedSymbols, false).Wait();
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    _bingXSocket.UnsubscribeFromPublicAsync(deleted, false).Wait();
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _bingXSocket.SubscribeToPublicAsync(_addedSymbols, _isOrderBookConnect == true).Wait();
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    _bingXSocket.SubscribeToPublicAsync(added, _isOrderBookConnect == true).Wait();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 // After the public socket finishes reconnecting, both flags are cleared and

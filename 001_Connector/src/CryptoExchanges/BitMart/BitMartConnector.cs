@@ -162,7 +162,7 @@ namespace Connector.CryptoExchanges.BitMart
             {
                 foreach (var sym in addSymbols)
                 {
-                    _addedSymbols.Add(sym);
+                    lock (_addedSymbols) _addedSymbols.Add(sym);
                 }
             }
 
@@ -170,7 +170,7 @@ namespace Connector.CryptoExchanges.BitMart
             {
                 foreach (var sym in delSymbols)
                 {
-                    _deletedSymbols.Add(sym);
+                    lock (_deletedSymbols) _deletedSymbols.Add(sym);
                 }
             }
         }
@@ -241,35 +241,38 @@ namespace Connector.CryptoExchanges.BitMart
                 }
 
                 // Symbol changes are gathered by the change handler and applied here in batches.
-                // Each list is replaced rather than cleared once it has been processed.
-                if (_deletedSymbols.Any())
+                // A copy of each list is processed, and only its entries are removed afterwards.
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _publicBitMartWrapper.UnSubscribePublicChannel(_deletedSymbols);
+                    _publicBitMartWrapper.UnSubscribePublicChannel(deleted);
 
                     foreach (var connector in _dictionaryConnectors)
                     {
                         if (connector.Key.IsPrivateConnect)
                         {
-                            connector.Value.UnSubscribeToUserOrderAsync(_deletedSymbols);
+                            connector.Value.UnSubscribeToUserOrderAsync(deleted);
                         }
                     }
 
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _publicBitMartWrapper.SubscribeToPublicChannels(_addedSymbols, _isOrderBookConnect);
+                    _publicBitMartWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect);
 
                     foreach (var connector in _dictionaryConnectors)
                     {
                         if (connector.Key.IsPrivateConnect)
                         {
-                            connector.Value.SubscribeToOrderUpdateAsync(_addedSymbols).Wait();
+                            connector.Value.SubscribeToOrderUpdateAsync(added).Wait();
                         }
                     }
 
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 // After a public socket reconnect, history requests are repeated to fill the gap,

@@ -111,17 +111,23 @@ public class BitgetConnector : AbstractTerminal
     {
         if (addSymbols.Any())
         {
-            foreach (var item in addSymbols)
+            lock (_addedSymbols)
             {
-                _addedSymbols.Add(item);
+                foreach (var item in addSymbols)
+                {
+                    _addedSymbols.Add(item);
+                }
             }
         }
 
         if (delSymbols.Any())
         {
-            foreach (var symbol in delSymbols)
+            lock (_deletedSymbols)
             {
-                _deletedSymbols.Add(symbol);
+                foreach (var symbol in delSymbols)
+                {
+                    _deletedSymbols.Add(symbol);
+                }
             }
         }
     }
@@ -140,7 +146,8 @@ public class BitgetConnector : AbstractTerminal
     {
         try
         {
-            // Teardown runs on the worker thread, because Disconnect only sets the flag. Private
+            // Teardown runs on the worker thread (or from Connect if that comes first), because
+            // Disconnect only sets the flag. Private
             // streams are unsubscribed before the public one. After that, fresh wrappers and an
             // empty account map are created so the next Connect starts clean.
             if (_unSubscribe)
@@ -173,7 +180,6 @@ public class BitgetConnector : AbstractTerminal
             // awaited before the loop continues.
             if (!_connected)
             {
-                _connected = true;
                 _queueMessage.StartHandlingQueueAsync(this);
 
                 _publicBitgetWrapper.SubscribeToPublicUpdateAsync(AvalibleInstruments, _isOrderBookConnect).Wait();
@@ -189,6 +195,7 @@ public class BitgetConnector : AbstractTerminal
                     }
                 }
                 Task.WaitAll(tasks.ToArray());
+                _connected = true;
             }
 
             // The instrument list is refreshed at most every 5 minutes, in the background. If the
@@ -209,16 +216,20 @@ public class BitgetConnector : AbstractTerminal
             }
 
             // Symbol changes queued by BaseMon_OnChangeSymbols are applied here: removals first,
-            // then additions. Each list is swapped for a new one only after its call completes.
-            if (_deletedSymbols.Any())
+            // then additions. Applied entries are removed from each list only after its call completes.
+            List<AvalibleInstrumentsModel> deleted;
+            lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+            if (deleted.Any())
             {
-                _publicBitgetWrapper.UnSubscribeToPublicUpdateAsync(_deletedSymbols).Wait();
-                _deletedSymbols = new();
+                _publicBitgetWrapper.UnSubscribeToPublicUpdateAsync(deleted).Wait();
+                lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
             }
-            if (_addedSymbols.Any())
+            List<AvalibleInstrumentsModel> added;
+            lock (_addedSymbols) added = _addedSymbols.ToList();
+            if (added.Any())
             {
-                _publicBitgetWrapper.SubscribeToPublicUpdateAsync(_addedSymbols, _isOrderBookConnect).Wait();
-                _addedSymbols = new();
+                _publicBitgetWrapper.SubscribeToPublicUpdateAsync(added, _isOrderBookConnect).Wait();
+                lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
             }
 
             #region переподключения
@@ -313,6 +324,9 @@ public class BitgetConnector : AbstractTerminal
     /// </summary>
     public override bool Connect()
     {
+        // A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+        // neither wipes them nor stops the restarted timer.
+        if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
         _isConnectorPrivate = false;
         IsConnect = false;
         var market = BitgetTypeMarket.Spot;
@@ -396,8 +410,8 @@ public class BitgetConnector : AbstractTerminal
     }
 
     /// <summary>
-    /// Disconnect does not stop streams itself. It sets _unSubscribe for the worker and resets the
-    /// state flags. Each notification step is wrapped separately so that one failure does not skip
+    /// Disconnect does not stop streams itself. It sets _unSubscribe for the worker (or the next
+    /// Connect, if that comes first) and resets the state flags. Each notification step is wrapped separately so that one failure does not skip
     /// the rest.
     /// </summary>
     public override void Disconnect()

@@ -103,18 +103,20 @@ namespace Connector.CryptoExchanges.Bitmex
         {
             if (addSymbols.Any())
             {
-                foreach (var addSymbol in addSymbols)
-                {
-                    _addedSymbols.Add(addSymbol);
-                }
+                lock (_addedSymbols)
+                    foreach (var addSymbol in addSymbols)
+                    {
+                        _addedSymbols.Add(addSymbol);
+                    }
             }
 
             if (delSymbols.Any())
             {
-                foreach (var delSymbol in delSymbols)
-                {
-                    _deletedSymbols.Add(delSymbol);
-                }
+                lock (_deletedSymbols)
+                    foreach (var delSymbol in delSymbols)
+                    {
+                        _deletedSymbols.Add(delSymbol);
+                    }
             }
         }
 
@@ -196,17 +198,20 @@ namespace Connector.CryptoExchanges.Bitmex
 
                 // Deletions are applied before additions. A symbol removed and re-added between
                 // passes therefore ends up subscribed.
-                if (_deletedSymbols.Any())
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _BitmexSocket.UnsubscribeFromPublicAsync(_deletedSymbols, false).Wait();
-                    // The list is replaced rather than cleared, so the buffer starts empty for the
-                    // next pass.
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    _BitmexSocket.UnsubscribeFromPublicAsync(deleted, false).Wait();
+                    // Only the applied entries are removed, so symbols queued meanwhile wait for
+                    // the next pass.
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _BitmexSocket.SubscribeToPublicAsync(_addedSymbols, _isOrderBookConnect.GetValueOrDefault()).Wait();
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    _BitmexSocket.SubscribeToPublicAsync(added, _isOrderBookConnect.GetValueOrDefault()).Wait();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 //переподключение к публичным данным

@@ -183,13 +183,14 @@ public class BittrexConnector : AbstractTerminal
     private void BaseMon_OnChangeSymbols(List<AvalibleInstrumentsModel> addSymbols,
         List<AvalibleInstrumentsModel> delSymbols)
     {
-        // The event can fire from another thread while Work is reading these lists.
+        // The event can fire from another thread while Work is reading these lists, so both
+        // sides lock the list.
         if (addSymbols.Any())
             foreach (var add in addSymbols)
-                addedSymbols.Add(add);
+                lock (addedSymbols) addedSymbols.Add(add);
         if (delSymbols.Any())
             foreach (var del in delSymbols)
-                deletedSymbols.Add(del);
+                lock (deletedSymbols) deletedSymbols.Add(del);
     }
 
     /// <summary>
@@ -400,18 +401,21 @@ public class BittrexConnector : AbstractTerminal
                 });
             }
             //проверка на добавление инструментов:
-            if (deletedSymbols.Any())
+            List<AvalibleInstrumentsModel> deleted, added;
+            lock (deletedSymbols) deleted = deletedSymbols.ToList();
+            if (deleted.Any())
             {
-                PublicBittrexWrapper.UnSubscribePublicChannel(deletedSymbols);
-                // The lists are replaced rather than cleared. Symbols appended by the event
-                // handler during this tick can be lost in between.
-                deletedSymbols = new List<AvalibleInstrumentsModel>();
+                PublicBittrexWrapper.UnSubscribePublicChannel(deleted);
+                // Only the applied entries are removed. Symbols appended by the event handler
+                // during this tick wait for the next one.
+                lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
             }
 
-            if (addedSymbols.Any())
+            lock (addedSymbols) added = addedSymbols.ToList();
+            if (added.Any())
             {
-                PublicBittrexWrapper.SubscribeToPublicChannels(addedSymbols, _isOrderBookConnect);
-                addedSymbols = new List<AvalibleInstrumentsModel>();
+                PublicBittrexWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect);
+                lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
             }
 
             // After the public socket reconnects, the missed history is requested again and the

@@ -161,21 +161,23 @@ namespace Connector.CryptoExchanges.Commex
             List<AvalibleInstrumentsModel> delSymbols)
         {
             // Changes are only queued here. The worker applies them on its next pass and then
-            // replaces the lists.
+            // removes the applied entries.
             if (addSymbols.Any())
             {
-                foreach (var symbolAdd in addSymbols)
-                {
-                    _addedSymbols.Add(symbolAdd);
-                }
+                lock (_addedSymbols)
+                    foreach (var symbolAdd in addSymbols)
+                    {
+                        _addedSymbols.Add(symbolAdd);
+                    }
             }
 
             if (delSymbols.Any())
             {
-                foreach (var symbolDelete in delSymbols)
-                {
-                    _deletedSymbols.Add(symbolDelete);
-                }
+                lock (_deletedSymbols)
+                    foreach (var symbolDelete in delSymbols)
+                    {
+                        _deletedSymbols.Add(symbolDelete);
+                    }
             }
         }
 
@@ -259,16 +261,19 @@ namespace Connector.CryptoExchanges.Commex
                 // Removals are processed before additions, so a symbol both removed and re-added
                 // in one interval ends up subscribed. The book stream is not requested for these
                 // changes.
-                if (_deletedSymbols.Any())
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _commexSocket.UnsubscribeFromPublicAsync(_deletedSymbols,  false).Wait();
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    _commexSocket.UnsubscribeFromPublicAsync(deleted,  false).Wait();
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
                 
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _commexSocket.SubscribeToPublicAsync(_addedSymbols, false).Wait();
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    _commexSocket.SubscribeToPublicAsync(added, false).Wait();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
                 #endregion
 

@@ -154,12 +154,12 @@ namespace Connector.CryptoExchanges.Derebit
         {
             foreach (var symb in addSymbols)
             {
-                addedSymbols.Add(symb);
+                lock (addedSymbols) addedSymbols.Add(symb);
             }
 
             foreach (var symb in delSymbols)
             {
-                deletedSymbols.Add(symb);
+                lock (deletedSymbols) deletedSymbols.Add(symb);
             }
         }
 
@@ -342,16 +342,19 @@ namespace Connector.CryptoExchanges.Derebit
                         });
                 }
 
-                if (deletedSymbols.Any())
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (deletedSymbols) deleted = deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    PublicDeribitWrapper.UnSubscribePublicChannel(deletedSymbols);
-                    deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    PublicDeribitWrapper.UnSubscribePublicChannel(deleted);
+                    lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (addedSymbols.Any())
+                lock (addedSymbols) added = addedSymbols.ToList();
+                if (added.Any())
                 {
-                    PublicDeribitWrapper.SubscribeToPublicChannels(addedSymbols, _isOrderBookConnect);
-                    addedSymbols = new List<AvalibleInstrumentsModel>();
+                    PublicDeribitWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect);
+                    lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 var socket = PublicDeribitWrapper.DeribitSocket;

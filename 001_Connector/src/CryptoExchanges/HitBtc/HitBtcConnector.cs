@@ -155,7 +155,7 @@ namespace Connector.CryptoExchanges.HitBtc
             {
                 foreach (var addSymbol in addSymbols)
                 {
-                    _addedSymbols.Add(addSymbol);
+                    lock (_addedSymbols) _addedSymbols.Add(addSymbol);
                 }
             }
 
@@ -163,7 +163,7 @@ namespace Connector.CryptoExchanges.HitBtc
             {
                 foreach (var delSymbol in delSymbols)
                 {
-                    _deletedSymbols.Add(delSymbol);
+                    lock (_deletedSymbols) _deletedSymbols.Add(delSymbol);
                 }
             }
         }
@@ -251,18 +251,21 @@ namespace Connector.CryptoExchanges.HitBtc
 
                 // Removals are applied before additions, so a symbol both removed and re-added in
                 // one batch ends up subscribed.
-                if (_deletedSymbols.Any())
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _HitBtcSocket.UnsubscribeFromPublicAsync(_deletedSymbols, false).Wait();
-                    // Lists are replaced rather than cleared; items added by the change event
-                    // during the wait may be lost with the old list.
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    _HitBtcSocket.UnsubscribeFromPublicAsync(deleted, false).Wait();
+                    // Only the applied entries are removed, so items added by the change event
+                    // during the wait are kept for the next pass.
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _HitBtcSocket.SubscribeToPublicAsync(_addedSymbols, _isOrderBookConnect.GetValueOrDefault()).Wait();
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    _HitBtcSocket.SubscribeToPublicAsync(added, _isOrderBookConnect.GetValueOrDefault()).Wait();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
 

@@ -151,7 +151,7 @@ namespace Connector.CryptoExchanges.Mexc
             {
                 foreach (var addedSymbol in addSymbols)
                 {
-                    _addedSymbols.Add(addedSymbol);
+                    lock (_addedSymbols) _addedSymbols.Add(addedSymbol);
                 }
             }
 
@@ -159,7 +159,7 @@ namespace Connector.CryptoExchanges.Mexc
             {
                 foreach (var deletedSymbol in delSymbols)
                 {
-                    _deletedSymbols.Add(deletedSymbol);
+                    lock (_deletedSymbols) _deletedSymbols.Add(deletedSymbol);
                 }
             }
         }
@@ -255,17 +255,21 @@ namespace Connector.CryptoExchanges.Mexc
 
 
                 // Symbols queued by BaseMon_OnChangeSymbols are applied here, removals before
-                // additions. Each list is replaced after use, so a symbol is only sent once.
-                if (_deletedSymbols.Any())
+                // additions. A copy of each list is sent and only its entries are removed afterwards,
+                // so a symbol is only sent once and symbols queued meanwhile are kept.
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _publicMexcWrapper.UnSubscribePublicChannel(_deletedSymbols);
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    _publicMexcWrapper.UnSubscribePublicChannel(deleted);
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _publicMexcWrapper.SubscribeToPublicChannels(_addedSymbols, _isOrderBookConnect);
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    _publicMexcWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect);
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 // After the public socket reconnects, history requests are repeated, because data
