@@ -138,7 +138,7 @@ public class BitgetRestApi
                     }).ToList();
             // A message is posted on every failed try, so one call can post up to 10 messages.
             if (exchangeInfo.Error != null)
-                if (_errorsRestApiTranslate.ContainsKey(exchangeInfo.Error.Code!.Value))
+                if (exchangeInfo.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(exchangeInfo.Error.Code.Value))
                     _queueMessage.PostMessage(
                         $"{_spotClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveTickerKey)}, {_errorsRestApiTranslate[exchangeInfo.Error.Code!.Value]}");
                 else
@@ -192,7 +192,7 @@ public class BitgetRestApi
             };
             
             ConnectorLogger.WriteLog(ms);
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
             {
                 // A translation ending in "is" or "равно" expects a value after it. The last word
                 // of the exchange's own message is appended, for example a minimum amount. This
@@ -252,7 +252,7 @@ public class BitgetRestApi
             {
                 // Both channels carry the same text, and Id is the client id so the error can be
                 // matched to the order.
-                if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+                if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 {
                     _queueMessage.PostMessage(
                         $"{_spotClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorCancelOrderKey)} [{LanguageModel.GetString(LanguageBinanceKeys.ErrorSymbolNameKey)}: {symbol}], {_errorsRestApiTranslate[result.Error.Code.Value]}");
@@ -289,7 +289,7 @@ public class BitgetRestApi
         if (result.Success) return result.Data;
 
         if (result.Error != null)
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 _queueMessage.PostMessage(
                     $"{_spotClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveOpenOrdersKey)}, {_errorsRestApiTranslate[result.Error.Code.Value]}");
             else
@@ -306,7 +306,7 @@ public class BitgetRestApi
         if (result.Success) return result.Data;
 
         if (result.Error != null)
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 _queueMessage.PostMessage(
                     $"{_spotClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveDealsKey)}, {_errorsRestApiTranslate[result.Error.Code.Value]}");
             else
@@ -323,7 +323,7 @@ public class BitgetRestApi
         if (result.Success) return result.Data;
 
         if (result.Error != null)
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 _queueMessage.PostMessage(
                     $"{_spotClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveHistoricalOrdersKey)}, {_errorsRestApiTranslate[result.Error.Code.Value]}");
             else
@@ -342,7 +342,7 @@ public class BitgetRestApi
         var balances = await _bitgetRest.SpotApi.Account.GetBalancesAsync();
         if (balances.Success) return balances.Data;
         if (balances.Error != null)
-            if (_errorsRestApiTranslate.ContainsKey(balances.Error.Code!.Value))
+            if (balances.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(balances.Error.Code.Value))
                 _queueMessage.PostMessage(
                     $"{_spotClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveBalanceKey)}, {_errorsRestApiTranslate[balances.Error.Code.Value]}");
             else
@@ -379,7 +379,7 @@ public class BitgetRestApi
                         IsTrade = true
                     }).ToList();
             if (exchangeInfo.Error != null)
-                if (_errorsRestApiTranslate.ContainsKey(exchangeInfo.Error.Code!.Value))
+                if (exchangeInfo.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(exchangeInfo.Error.Code.Value))
                     _queueMessage.PostMessage(
                         $"{_futureClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveTickerKey)}, {_errorsRestApiTranslate[exchangeInfo.Error.Code!.Value]}");
                 else
@@ -471,7 +471,7 @@ public class BitgetRestApi
             };
             
             ConnectorLogger.WriteLog(ms);
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
             {
                 var errSubMessage = _errorsRestApiTranslate[result.Error.Code.Value].Split(' ').Last();
                 // Appends the exchange's trailing value the same way as the spot path; only the
@@ -527,7 +527,7 @@ public class BitgetRestApi
         {
             if (result.Error != null)
             {
-                if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+                if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 {
                     _queueMessage.PostMessage(
                         $"{_futureClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorCancelOrderKey)} [{LanguageModel.GetString(LanguageBinanceKeys.ErrorSymbolNameKey)}: {symbol}], {_errorsRestApiTranslate[result.Error.Code.Value]}");
@@ -560,7 +560,7 @@ public class BitgetRestApi
         if (result.Success) return result.Data;
 
         if (result.Error != null)
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 _queueMessage.PostMessage(
                     $"{_futureClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveOpenOrdersKey)}, {_errorsRestApiTranslate[result.Error.Code.Value]}");
             else
@@ -580,7 +580,7 @@ public class BitgetRestApi
         if (result.Success) return result.Data;
 
         if (result.Error != null)
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 _queueMessage.PostMessage(
                     $"{_futureClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveDealsKey)}, {_errorsRestApiTranslate[result.Error.Code.Value]}");
             else
@@ -603,7 +603,7 @@ public class BitgetRestApi
         if (result.Success && result.Data.Data != null) return result.Data.Data;
 
         if (result.Error != null)
-            if (_errorsRestApiTranslate.ContainsKey(result.Error.Code!.Value))
+            if (result.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(result.Error.Code.Value))
                 _queueMessage.PostMessage(
                     $"{_futureClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveHistoricalOrdersKey)}, {_errorsRestApiTranslate[result.Error.Code.Value]}");
             else
@@ -633,7 +633,7 @@ public class BitgetRestApi
             }
             else if (balance.Error != null)
             {
-                if (_errorsRestApiTranslate.ContainsKey(balance.Error.Code!.Value))
+                if (balance.Error.Code.HasValue && _errorsRestApiTranslate.ContainsKey(balance.Error.Code.Value))
                     _queueMessage.PostMessage(
                         $"{_futureClassCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveBalanceKey)} {item.Symbol}, {_errorsRestApiTranslate[balance.Error.Code.Value]}");
                 else
