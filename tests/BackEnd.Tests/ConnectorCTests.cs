@@ -219,6 +219,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bitget_futures_history_of_exactly_two_pages_holds_the_deal_in_the_second()
+        {
+            // Futures candles are paged 200 at a time; the range is two whole pages ending just after a deal.
+            var client = new Bitget.Net.Clients.BitgetRestClient(new Bitget.Net.Objects.Options.BitgetRestOptions { ApiCredentials = new Bitget.Net.Objects.BitgetApiCredentials("p001c-bitget-" + Guid.NewGuid().ToString("N"), "secret", "pass") });
+            Assert.True((await client.FuturesApi.Trading.PlaceOrderAsync("BTCUSDT_UMCBL", "USDT", Bitget.Net.Enums.BitgetFuturesOrderSide.BuySingle, Bitget.Net.Enums.BitgetOrderType.Market, 0.001m)).Success);
+            var rest = new Connector.CryptoExchanges.Bitget.BitgetRestApi();
+            typeof(Connector.CryptoExchanges.Bitget.BitgetRestApi).GetProperty("_bitgetRest", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rest, client);
+            var wrapper = (Connector.CryptoExchanges.Bitget.BitgetWrapper)FormatterServices.GetUninitializedObject(typeof(Connector.CryptoExchanges.Bitget.BitgetWrapper));
+            typeof(Connector.CryptoExchanges.Bitget.BitgetWrapper).GetField("_restApi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wrapper, rest);
+            var dateEnd = DateTime.UtcNow.AddMinutes(1);
+
+            var candles = await wrapper.DownloadKlinesAsync(new AvalibleInstrumentsModel { ShortName = "BTCUSDT_UMCBL", ClassCode = "Bitget (Future)" }, EnumTimeFrameDownLoad.Minutes1, dateEnd.AddMinutes(-400), dateEnd);
+
+            Assert.NotEmpty(candles.Candle);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Freedom_order_book_reaches_the_connectors_glass_with_both_sides()
         {
             // FreedomConnector's constructor reads LanguageModel (WPF): the socket publishes into an instance made without it.

@@ -325,7 +325,7 @@ namespace Connector.CryptoExchanges.BingX
                 }
 
                 // The last window is clamped so no request asks beyond dateEnd. This clamp also
-                // makes the dateEnd == edTime exit below reachable.
+                // makes the dateEnd == stTime exit below reachable.
                 if (edTime > dateEnd)
                 {
                     edTime = dateEnd;
@@ -374,9 +374,9 @@ namespace Connector.CryptoExchanges.BingX
                     continue;
                 }
 
-                // Reached when the last fetched window ended exactly at dateEnd. Without this
-                // check the next pass would issue a zero-width request.
-                if (dateEnd == edTime)
+                // Reached when the window just fetched ended at dateEnd, so the start is now
+                // dateEnd. Without this check the next pass would issue a zero-width request.
+                if (dateEnd == stTime)
                 {
                     break;
                 }
@@ -482,7 +482,7 @@ namespace Connector.CryptoExchanges.BingX
                     continue;
                 }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                 {
                     break;
                 }

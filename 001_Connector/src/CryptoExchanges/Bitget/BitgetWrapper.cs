@@ -917,15 +917,14 @@ namespace Connector.CryptoExchanges.Bitget
             Candles candles = new();
 
             edTime = BitgetHelper.AddFutureTime(edTime, currentInterval, limit);
-            // The loop ends on cancellation, when a window has zero length, or when the window end
-            // reaches dateEnd. A failed request repeats the same window with no delay and no retry
-            // limit.
+            // The loop ends on cancellation, when a window has zero length, or when the window start
+            // reaches dateEnd. A failed request ends the loop, and the candles loaded so far are
+            // kept.
             for (var i = 0; i < int.MaxValue; i++)
             {
                 if (avalibleInstruments.IsCancelLoad) break;
                 // Clipping to dateEnd makes the final window end exactly at dateEnd. Once the
-                // start has moved up to dateEnd, stTime == edTime, and that is what stops the
-                // loop.
+                // start has moved up to dateEnd, the check at the bottom stops the loop.
                 if (edTime > dateEnd) edTime = dateEnd;
                 var result = await _restApi.GetFutureKlinesAsync(avalibleInstruments.ShortName, currentInterval,
                     stTime, edTime, limit);
@@ -948,10 +947,10 @@ namespace Connector.CryptoExchanges.Bitget
                 }
                 else
                 {
-                    continue;
+                    break;
                 }
 
-                if (dateEnd == edTime) break;
+                if (dateEnd == stTime) break;
             }
 
             // Pages can return candles past dateEnd, so these are dropped before conversion.

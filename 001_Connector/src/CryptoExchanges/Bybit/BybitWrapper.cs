@@ -1102,8 +1102,8 @@ namespace Connector.CryptoExchanges.Bybit
             // and a limit of 1000 it spans 1000 hours.
             edTime = AddTime(edTime, currentInterval, limit);
             // The loop walks the range in windows of limit candles. It stops on cancellation, when
-            // a window collapses to zero width, or when the window end has been clamped to
-            // dateEnd. Failed requests are retried with the same window, so the loop only ends on
+            // a window collapses to zero width, or when the window ending at dateEnd has been
+            // requested. Failed requests are retried with the same window, so the loop only ends on
             // those conditions.
             for (var i = 0; i < int.MaxValue; i++)
             {
@@ -1162,9 +1162,9 @@ namespace Connector.CryptoExchanges.Bybit
                     continue;
                 }
 
-                // Once the window end has been clamped to dateEnd, that last window has already
+                // Once the start has advanced to dateEnd, the last window ending there has already
                 // been requested, so the loop ends.
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                 {
                     break;
                 }
@@ -1259,7 +1259,7 @@ namespace Connector.CryptoExchanges.Bybit
                     continue;
                 }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                 {
                     break;
                 }

@@ -1545,7 +1545,7 @@ public class KucoinWrapper
 
             // Candles are fetched in windows of 1000 intervals. For example, at OneHour one window
             // is 1000 hours, about 41.7 days. The loop stops on cancellation, when the window
-            // start meets its end, or when the window end reaches dateEnd.
+            // start meets its end, or when the window start reaches dateEnd.
             for (int i = 0; i < int.MaxValue; i++)
             {
                 if (avalibleInstruments.IsCancelLoad)
@@ -1585,7 +1585,7 @@ public class KucoinWrapper
                     continue;
                 }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                     break;
             }
 
@@ -1643,7 +1643,7 @@ public class KucoinWrapper
                     continue;
                 }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                     break;
             }
 
