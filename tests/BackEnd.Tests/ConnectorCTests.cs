@@ -30,6 +30,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bitmex_history_whose_requests_fail_ends_instead_of_retrying_forever()
+        {
+            var rest = new Connector.CryptoExchanges.Bitmex.BitmexRest(new Connector.CryptoExchanges.Bitmex.Services.RestPublicService());
+            var model = new AvalibleInstrumentsModel { Symbol = "XBTUSDTH27", ShortName = "XBTUSDTH27", ClassCode = "Bitmex (Futures)" };
+
+            var download = System.Threading.Tasks.Task.Run(() => rest.DownloadKlinesAsync(model, EnumTimeFrameDownLoad.Minutes1, DateTime.UtcNow.AddDays(-1), DateTime.UtcNow));
+            var ended = await System.Threading.Tasks.Task.WhenAny(download, System.Threading.Tasks.Task.Delay(10000)) == download;
+            model.IsCancelLoad = true;
+
+            Assert.True(ended);
+            Assert.Empty((await download).Candle);
+        }
+
+        [Fact]
         public void Freedom_candle_history_asks_for_the_chosen_timeframe()
         {
             Assert.Equal(FreedomKlineInterval.OneHour, EnumTimeFrameDownLoad.Hour1.ConvertToFreedomInterval());

@@ -199,7 +199,7 @@ namespace Connector.CryptoExchanges.Bitmex
                 ClassCode = _futures,
                 BaseActive = x.BaseAsset,
                 ShortName = x.Symbol,
-                QuotesBasis = x.BaseAsset,
+                QuotesBasis = x.QuoteAsset,
                 Accuracy = x.AccuracyPrice,
                 LotSize = x.LotSize,
                 LotSizeAccuracy = x.AccuracyLostSize,
@@ -248,14 +248,14 @@ namespace Connector.CryptoExchanges.Bitmex
             edTime = BitmexHelpers.AddTime(edTime, currentInterval, limit);
             // The date range is fetched in windows of `limit` intervals. Each window ends at
             // AddTime(start, interval, limit), clamped to dateEnd, and the next window starts
-            // where the last one ended. The loop has no count bound. It ends on cancellation, when
-            // a window reaches dateEnd exactly, or on the pass where start and end have both
-            // reached dateEnd.
+            // where the last one ended. The loop has no count bound. It ends on cancellation, on a
+            // failed request, or once the window ending at dateEnd has been fetched and the start
+            // has moved to dateEnd.
             for (var i = 0; i < int.MaxValue; i++)
             {
                 if (avalibleInstrument.IsCancelLoad) break;
-                // Clamping keeps the final request from asking past dateEnd. After it, the next
-                // pass sees start equal to end and stops.
+                // Clamping keeps the final request from asking past dateEnd. After it, the start
+                // moves to dateEnd and the check at the bottom stops the loop.
                 if (edTime > dateEnd) edTime = dateEnd;
                 var result = await _restPublicService.GetCandlesAsync(avalibleInstrument.ShortName, currentInterval, stTime, edTime, limit, token);
                 if (result.IsSuccess && result.Data.Any())
@@ -278,17 +278,15 @@ namespace Connector.CryptoExchanges.Bitmex
                 }
                 else
                 {
-                    // A failed request with a non-empty window is repeated for the same window
-                    // with no delay. Failure ends the loop only once the window has shrunk to a
-                    // single point.
+                    // A failed request ends the loop, and the candles loaded so far are kept.
                     if (!result.IsSuccess && stTime == edTime) break;
                     if (!result.IsSuccess)
-                        continue;
+                        break;
                 }
 
-                // This only holds when AddTime lands exactly on dateEnd. Otherwise the loop ends
-                // through the start-equals-end check on the next pass.
-                if (dateEnd == edTime)
+                // The start reaches dateEnd only after the window ending at dateEnd was handled,
+                // so the last window is always requested.
+                if (dateEnd == stTime)
                     break;
             }
 
@@ -328,7 +326,7 @@ namespace Connector.CryptoExchanges.Bitmex
 
             edTime = BitmexHelpers.AddTime(edTime, currentInterval, limit);
             // This loop works the same way as the futures download: windows of `limit` intervals
-            // clamped to dateEnd, with a failed request retried for the same window.
+            // clamped to dateEnd, with a failed request ending the download.
             for (var i = 0; i < int.MaxValue; i++)
             {
                 if (avalibleInstrument.IsCancelLoad) break;
@@ -354,10 +352,10 @@ namespace Connector.CryptoExchanges.Bitmex
                 {
                     if (!result.IsSuccess && stTime == edTime) break;
                     if (!result.IsSuccess)
-                        continue;
+                        break;
                 }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                     break;
             }
 
@@ -581,7 +579,7 @@ namespace Connector.CryptoExchanges.Bitmex
                         Price = item.Price,
                         Symbol = item.Symbol,
                         OrderId = item.OrderId.ToString(),
-                        TradeId = item.OrderId.ToString(),
+                        TradeId = item.TradeId.ToString(),
                         DateTrade = item.Timestamp,
                         Quantity = item.Quantity,
                         Volume = item.Quantity * item.Price,
