@@ -15,6 +15,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
     {
         private readonly BitmexRestClient _restClient;
         private RestPublicService _restPublicService;
+        private Task<BitmexResultRequest<IEnumerable<BitmexExchangeInfo>>> _tickersLoading;
 
         public BitmexSetting BitmexSetting { get; set; }
 
@@ -35,8 +36,18 @@ namespace Connector.CryptoExchanges.Bitmex.Services
             _restClient = new BitmexRestClient(options);
             _restPublicService = new RestPublicService();
             // Starts loading tickers, which the coefficient lookups below read from. The call is
-            // not awaited, so the constructor returns before loading finishes.
-            _restPublicService.GetTickersAsync();
+            // not awaited, so the constructor returns before loading finishes; lookups wait for it.
+            _tickersLoading = _restPublicService.GetTickersAsync();
+        }
+
+        private async Task EnsureTickersLoadedAsync()
+        {
+            var loading = _tickersLoading;
+            // A load that threw or came back failed is started again, so the tables fill once the
+            // exchange answers.
+            if (loading.IsFaulted || loading.IsCanceled || loading.Status == TaskStatus.RanToCompletion && !loading.Result.IsSuccess)
+                _tickersLoading = loading = _restPublicService.GetTickersAsync();
+            await loading;
         }
 
         /// <summary>
@@ -77,6 +88,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
         /// </summary>
         public async Task<BitmexResultRequest<IEnumerable<BitmexBalance>>> GetSpotBalance(CancellationToken token = new CancellationToken())
         {
+            await EnsureTickersLoadedAsync();
             var res = await _restClient.RestApi.Account.GetSpotBalanceAsync("all");
 
             if (res.Data != null)
@@ -134,6 +146,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
         /// </summary>
         public async Task<BitmexResultRequest<IEnumerable<BitmexUserTrade>>> GetSpotUserTrades(string symbol, DateTime currentDay, CancellationToken token = new CancellationToken())
         {
+            await EnsureTickersLoadedAsync();
             var res = await _restClient.RestApi.Trading.GetUserTradesAsync(symbol, currentDay, token);
 
             if (res.Data != null)
@@ -171,6 +184,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
         /// </summary>
         public async Task<BitmexResultRequest<IEnumerable<BitmexUserTrade>>> GetFutureUserTrades(string symbol, DateTime currentDay, CancellationToken token = default)
         {
+            await EnsureTickersLoadedAsync();
             var res = await _restClient.RestApi.Trading.GetUserTradesAsync(symbol, currentDay, token);
 
             if (res.Data != null)
@@ -205,6 +219,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
         /// </summary>
         public async Task<BitmexResultRequest<IEnumerable<BitmexOrder>>> GetFutureOrders(string symbol, int? limit = null, CancellationToken token = default)
         {
+            await EnsureTickersLoadedAsync();
             var res = await _restClient.RestApi.Trading.GetOrdersAsync(symbol, limit, token);
 
             if (res.Data != null)
@@ -241,6 +256,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
         /// </summary>
         public async Task<BitmexResultRequest<IEnumerable<BitmexOrder>>> GetSpotOrders(string symbol, int? limit = null, CancellationToken token = default)
         {
+            await EnsureTickersLoadedAsync();
             var res = await _restClient.RestApi.Trading.GetOrdersAsync(symbol, limit, token);
 
             if (res.Data != null)
@@ -278,6 +294,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
         /// </summary>
         public async Task<BitmexResultRequest<bool>> PlaceSpotOrderAsync(string symbol, global::Bitmex.Net.Enums.BitmexSide side, global::Bitmex.Net.Enums.BitmexOrderType typeOrder, decimal quantity, string clientOrderId, decimal? price = null, global::Bitmex.Net.Enums.BitmexTimeInforce? timeInForce = null, CancellationToken token = default)
         {
+            await EnsureTickersLoadedAsync();
             var coefficient = _restPublicService.GetCoefficient(symbol);
 
             // The quantity is multiplied by the coefficient, the inverse of the division applied
@@ -307,6 +324,7 @@ namespace Connector.CryptoExchanges.Bitmex.Services
         /// </summary>
         public async Task<BitmexResultRequest<bool>> PlaceFutureOrderAsync(string symbol, global::Bitmex.Net.Enums.BitmexSide side, global::Bitmex.Net.Enums.BitmexOrderType typeOrder, decimal quantity, string clientOrderId, decimal? price = null, global::Bitmex.Net.Enums.BitmexTimeInforce? timeInForce = null, CancellationToken token = default)
         {
+            await EnsureTickersLoadedAsync();
             var coefficient = _restPublicService.GetCoefficient(symbol);
 
             var res = await _restClient.RestApi.Trading.PlaceOrderAsync(symbol, side, coefficient != 0 ? quantity * coefficient : quantity , typeOrder, price, clientOrderId, timeInForce, token);
