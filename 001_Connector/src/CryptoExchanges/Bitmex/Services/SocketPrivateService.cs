@@ -20,6 +20,7 @@ public class SocketPrivateService : ISocketPrivateService
 
     private readonly BitmexSocketClient _socketClient;
     private RestPublicService _restPublicService;
+    private Task<BitmexResultRequest<IEnumerable<BitmexExchangeInfo>>> _tickersTask;
 
     private CallResult<UpdateSubscription> _subscribedToPositionUpdate;
     private CallResult<UpdateSubscription> _subscribedToOrderUpdate;
@@ -66,7 +67,7 @@ public class SocketPrivateService : ISocketPrivateService
         _restPublicService = new RestPublicService();
         // Not awaited, so messages that arrive before the instrument list loads find a zero
         // coefficient and pass raw quantities through unscaled.
-        _restPublicService.GetTickersAsync();
+        _tickersTask = _restPublicService.GetTickersAsync();
     }
 
     #endregion
@@ -79,6 +80,7 @@ public class SocketPrivateService : ISocketPrivateService
         // The handler runs once per message and emits one callback per position it carries.
         _subscribedToPositionUpdate = await _socketClient.Streams.SubscribeToPositionUpdatesAsync(positionStream =>
         {
+            EnsureTickers();
             foreach (var tmpPositionStream in positionStream.Data.PositionsStream)
             {
                 var coefficient = _restPublicService.GetCoefficient(tmpPositionStream.Symbol);
@@ -127,6 +129,7 @@ public class SocketPrivateService : ISocketPrivateService
     {
         _subscribedToOrderUpdate = await _socketClient.Streams.SubscribeToUserOrderUpdatesAsync(orderStream =>
         {
+            EnsureTickers();
             foreach (var tmpOrderStream in orderStream.Data.Orders)
             {
                 var coefficient = _restPublicService.GetCoefficient(tmpOrderStream.Symbol);
@@ -156,6 +159,7 @@ public class SocketPrivateService : ISocketPrivateService
     {
         _subscribedToTradeUpdate = await _socketClient.Streams.SubscribeToUserTradeUpdatesAsync(tradeStream =>
         {
+            EnsureTickers();
             foreach (var tmpUserTradeInfo in tradeStream.Data.Trades)
             {
                 // Executions with zero LastQty are skipped, so only fills reach the handler.
@@ -199,6 +203,7 @@ public class SocketPrivateService : ISocketPrivateService
     {
         _subscribedToWalletUpdate = await _socketClient.Streams.SubscribeToUserWalletUpdatesAsync(walletStream =>
         {
+            EnsureTickers();
             foreach (var tmpWalletInfo in walletStream.Data.Balances)
             {
                 // The lookup uses the currency code as the key, which usually finds nothing in the
@@ -242,6 +247,16 @@ public class SocketPrivateService : ISocketPrivateService
     private void SubscribedToWalletUpdate_ConnectionLost()
     {
         LostWalletConnection?.Invoke(true);
+    }
+
+    private void EnsureTickers()
+    {
+        // A load that threw or came back failed is started again on the next message.
+        if (_tickersTask != null && (_tickersTask.IsFaulted || _tickersTask.Status == TaskStatus.RanToCompletion && !_tickersTask.Result.IsSuccess))
+        {
+            _ = _tickersTask.Exception;
+            _tickersTask = _restPublicService.GetTickersAsync();
+        }
     }
 
     #endregion
