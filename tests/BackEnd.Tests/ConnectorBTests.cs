@@ -48,5 +48,15 @@ namespace BackEnd.Tests
             wrapper.GetUserData(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETH-USDT", ClassCode = BittrexWrapper.SPOT } });
             Assert.Equal(EnumOrderStatus.Cancel, Assert.Single(terminal.QueueOrders).Status);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bittrex_AccountStreamsNotYetSubscribedAreSkippedOnUnsubscribe()
+        {
+            // BittrexSocket's constructors read LanguageModel (WPF): it is made without them and handed the client.
+            var socket = (BittrexSocket)FormatterServices.GetUninitializedObject(typeof(BittrexSocket));
+            typeof(BittrexSocket).GetField("_bittrexSocket", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(socket, new BittrexSocketClient());
+
+            await socket.UnSubscribeToAccountUpdateAsync();
+        }
     }
 }

@@ -183,12 +183,14 @@ namespace Connector.CryptoExchanges.Bittrex
 
 		public async Task UnSubscribeToAccountUpdateAsync()
 		{
-			// All three account subscriptions must have succeeded: Data is null on a failed
-			// CallResult, and the fields are null before SubscribeToAccountUpdateAsync runs, so
-			// either case throws here.
-			await _bittrexSocket.UnsubscribeAsync(_subscribeToBalanceUpdate.Data.Id);
-			await _bittrexSocket.UnsubscribeAsync(_subscribeToOrderUpdate.Data.Id);
-			await _bittrexSocket.UnsubscribeAsync(_subscribeToUserTradeUpdate.Data.Id);
+			// Data is null on a failed CallResult, and the fields are null before
+			// SubscribeToAccountUpdateAsync runs, so such streams are skipped here.
+			if (_subscribeToBalanceUpdate?.Data != null)
+				await _bittrexSocket.UnsubscribeAsync(_subscribeToBalanceUpdate.Data.Id);
+			if (_subscribeToOrderUpdate?.Data != null)
+				await _bittrexSocket.UnsubscribeAsync(_subscribeToOrderUpdate.Data.Id);
+			if (_subscribeToUserTradeUpdate?.Data != null)
+				await _bittrexSocket.UnsubscribeAsync(_subscribeToUserTradeUpdate.Data.Id);
 		}
 
 		/// <summary>
