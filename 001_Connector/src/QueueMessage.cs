@@ -74,12 +74,11 @@ namespace Connector
         }
 
         /// <summary>
-        /// Calling this before StartHandlingQueueAsync throws, because the token source is still
-        /// null.
+        /// Calling this before StartHandlingQueueAsync does nothing, because no loop runs yet.
         /// </summary>
         public void StopHandlingQueue()
         {
-            _cancelTokenSource.Cancel();
+            _cancelTokenSource?.Cancel();
         }
     }
 }

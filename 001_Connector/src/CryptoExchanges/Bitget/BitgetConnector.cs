@@ -241,7 +241,7 @@ public class BitgetConnector : AbstractTerminal
                 _publicBitgetWrapper.SocketClient.LostConnectionPublic = false;
 
                 RepeatRequestHistory();
-                IsConnect = true;
+                IsConnect = !SendMes;
             }
 
             // Each reconnected private stream reloads account data before its flags are cleared.

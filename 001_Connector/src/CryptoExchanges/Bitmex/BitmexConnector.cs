@@ -223,7 +223,7 @@ namespace Connector.CryptoExchanges.Bitmex
                     _BitmexSocket.ReconnectEndPublic = false;
                     _BitmexSocket.LostConnectionPublic = false;
                     RepeatRequestHistory();
-                    IsConnect = true;
+                    IsConnect = !SendMes;
                 }
 
                 // After a private reconnect, that account's user data is reloaded to fill the gap;

@@ -138,22 +138,33 @@ namespace Connector.CryptoExchanges.Bybit
         {
             if (addSymbols.Any())
             {
-                foreach (AvalibleInstrumentsModel sec in addSymbols)
-                {
-                    _addedSymbols.Add(sec);
-                }
+                lock (_addedSymbols)
+                    foreach (AvalibleInstrumentsModel sec in addSymbols)
+                    {
+                        _addedSymbols.Add(sec);
+                    }
             }
 
             if (delSymbols.Any())
             {
-                foreach (AvalibleInstrumentsModel sec in delSymbols)
-                {
-                    _deletedSymbols.Add(sec);
-                }
+                lock (_deletedSymbols)
+                    foreach (AvalibleInstrumentsModel sec in delSymbols)
+                    {
+                        _deletedSymbols.Add(sec);
+                    }
             }
         }
         public override bool Connect()
         {
+            if (unSubscribe)
+            {
+                unSubscribe = false;
+                _queueMessage.StopHandlingQueue();
+                _bybitPublicWrapper.bybitSocket.UnsubscribeAllAsync().Wait();
+                foreach (BybitWrapper wrapper in _dictionaryConnectors.Values)
+                    wrapper.bybitSocket.UnsubscribeAllAsync().Wait();
+                _dictionaryConnectors = new Dictionary<Connector, BybitWrapper>();
+            }
             _isConnectorPrivate = false;
             IsConnect = false;
             foreach (ITerminalInfo terminal in ListTerminalInfo)
@@ -343,6 +354,8 @@ namespace Connector.CryptoExchanges.Bybit
                     unSubscribe = false;
                     _queueMessage.StopHandlingQueue();
                     _bybitPublicWrapper.bybitSocket.UnsubscribeAllAsync().Wait();
+                    foreach (BybitWrapper wrapper in _dictionaryConnectors.Values)
+                        wrapper.bybitSocket.UnsubscribeAllAsync().Wait();
                     _bybitPublicWrapper = new BybitWrapper(_queueMessage, this);
                     _dictionaryConnectors = new Dictionary<Connector, BybitWrapper>();
                     return;
@@ -353,8 +366,13 @@ namespace Connector.CryptoExchanges.Bybit
                 // user data together.
                 if (!_connected)
                 {
+                    // A first pass that threw is repeated whole, so what it started is dropped
+                    // first.
+                    _queueMessage.StopHandlingQueue();
+                    _bybitPublicWrapper.bybitSocket.UnsubscribeAllAsync().Wait();
+                    foreach (BybitWrapper wrapper in _dictionaryConnectors.Values)
+                        wrapper.bybitSocket.UnsubscribeAllAsync().Wait();
                     _bybitPublicWrapper = new BybitWrapper(_queueMessage, this);
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
 
                     List<Task> tasks = new List<Task>();
@@ -370,6 +388,7 @@ namespace Connector.CryptoExchanges.Bybit
                         }
                     }
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
 
                 // Instruments are refreshed every 5 minutes. The first refresh comes 5 minutes
@@ -389,17 +408,20 @@ namespace Connector.CryptoExchanges.Bybit
                 }
 
                 // Symbol changes are gathered by BaseMon_OnChangeSymbols and applied here on the
-                // worker. The lists are replaced instead of cleared, so a list being walked is
-                // never changed.
-                if (_deletedSymbols.Any())
+                // worker. A copy is applied, and only the applied entries are removed afterwards, so
+                // symbols queued meanwhile are neither lost nor changed under the walk.
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _bybitPublicWrapper.UnSubscribePublicChannel(_deletedSymbols);
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    _bybitPublicWrapper.UnSubscribePublicChannel(deleted);
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _bybitPublicWrapper.PublicSubscriptions(_addedSymbols, _isOrderBookConnect).Wait();
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    _bybitPublicWrapper.PublicSubscriptions(added, _isOrderBookConnect).Wait();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 // After the public socket reconnects, history is requested again to fill any gap,
@@ -410,7 +432,7 @@ namespace Connector.CryptoExchanges.Bybit
                     _bybitPublicWrapper.bybitSocket.LostConnectionPublic = false;
                     RepeatRequestHistory();
 
-                    IsConnect = true;
+                    IsConnect = !SendMes;
                 }
 
                 foreach (KeyValuePair<Connector, BybitWrapper> connector in _dictionaryConnectors)

@@ -287,7 +287,7 @@ namespace Connector.CryptoExchanges.Commex
 
                     RepeatRequestHistory();
 
-                    IsConnect = true;
+                    IsConnect = !SendMes;
                 }
 
                 // After a private reconnect, that account's user data is reloaded to fill the gap;
