@@ -240,14 +240,14 @@ namespace Connector.CryptoExchanges.Commex
 
             // Each pass requests one window. On success the window slides forward, so the next
             // window starts where the previous one ended. The loop stops on cancellation, when the
-            // end reaches dateEnd, or when a window has shrunk to zero length.
+            // start reaches dateEnd, when a request fails, or when a window has shrunk to zero length.
             for (var i = 0; i < int.MaxValue; i++)
             {
                 if (avalibleInstrument.IsCancelLoad) break;
 
-                // The end is clamped so that no request asks for candles after dateEnd. Once the
-                // end equals dateEnd, the check at the bottom of the loop ends the download after
-                // that pass.
+                // The end is clamped so that no request asks for candles after dateEnd. Once that
+                // window is handled and the start equals dateEnd, the check at the bottom of the
+                // loop ends the download.
                 if (edTime > dateEnd)
                 {
                     edTime = dateEnd;
@@ -289,19 +289,17 @@ namespace Connector.CryptoExchanges.Commex
                 }
                 else
                 {
-                    // A failed request on a zero-length window ends the download. Any other
-                    // failure retries the same window, because stTime and edTime are left
-                    // unchanged.
+                    // A failed request ends the download. The candles received so far are
+                    // kept.
                     if (!res.IsSuccess && stTime == edTime) break;
 
                     if (!res.IsSuccess)
-                        continue;
+                        break;
                 }
 
-                // This is the normal exit. It compares against edTime after the window was
-                // advanced, so it fires only when the advanced end lands exactly on dateEnd or
-                // after the clamp at the top of the loop.
-                if (dateEnd == edTime) break;
+                // This is the normal exit. It compares against stTime after the window was
+                // advanced, so it fires once the window ending at dateEnd has been requested.
+                if (dateEnd == stTime) break;
             }
 
             // Zero-volume candles are dropped. So is anything stamped after dateEnd that the last
@@ -393,14 +391,14 @@ namespace Connector.CryptoExchanges.Commex
                 }
                 else
                 {
-                    // A failed request retries the same window unless the window has zero length.
+                    // A failed request ends the download. The candles received so far are kept.
                     if (!res.IsSuccess && stTime == edTime) break;
 
                     if (!res.IsSuccess)
-                        continue;
+                        break;
                 }
 
-                if (dateEnd == edTime) break;
+                if (dateEnd == stTime) break;
             }
 
             // Zero-volume candles and those later than dateEnd are removed before conversion.
