@@ -327,8 +327,8 @@ public class RestPrivateService : IRestPrivateService
         CancellationToken token = default
     )
     {
-        // A null quantity or price is passed through Convert.ToDecimal, which turns null into 0
-        // rather than omitting the value.
+        // A null quantity is passed through Convert.ToDecimal, which turns null into 0
+        // rather than omitting the value. A null price is omitted.
         var result = await _restClient.SpotApi.Trading.PlaceOrderAsync
         (
             symbol,
@@ -336,7 +336,7 @@ public class RestPrivateService : IRestPrivateService
             typeOrder,
             quantity: Convert.ToDecimal(quantity),
             newClientOrderId: clientOrderId ?? default,
-            price: Convert.ToDecimal(price),
+            price: price.HasValue ? Convert.ToDecimal(price.Value) : (decimal?)null,
             timeInForce: timeInForce,
             ct: token
         );
