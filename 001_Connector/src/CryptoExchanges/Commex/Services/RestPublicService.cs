@@ -31,9 +31,14 @@ namespace Connector.CryptoExchanges.Commex.Services
         /// </summary>
         public async Task<IEnumerable<ExchangeInfo>> GetFutureTickersAsync()
         {
-            // Unlike the spot variant, the call result is not checked for success, so a failed
-            // request surfaces here rather than as an empty list.
-            return (await _restClient.FutureApi.ExchangeData.GetExchangeInfoAsync())
+            // As in the spot variant, a failed request yields an empty list.
+            var exchangeResult = await _restClient.FutureApi.ExchangeData.GetExchangeInfoAsync();
+            if (!exchangeResult.Success)
+            {
+                return Enumerable.Empty<ExchangeInfo>();
+            }
+
+            return exchangeResult
                 .Data
                 .Symbols
                 .Where(x => x.Status == SymbolStatus.Trading)
@@ -44,8 +49,8 @@ namespace Connector.CryptoExchanges.Commex.Services
                     QuoteAsset = x.QuoteAsset,
                     LotSize = x.LotSizeFilter.MinQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MinQuantity.Value),
                     PriceStep = x.PriceFilter.TickSize == null ? 0 : Convert.ToDouble(x.PriceFilter.TickSize.Value),
-                    AccuracyPrice = (int)Math.Abs(Math.Log10(x.PriceFilter.TickSize == null ? 0 : Convert.ToDouble(x.PriceFilter.TickSize.Value))),
-                    AccuracyLostSize = (int)Math.Abs(Math.Log10(x.LotSizeFilter.MinQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MinQuantity.Value))),
+                    AccuracyPrice = StepHelper.GetDecimalCount(x.PriceFilter.TickSize ?? 0),
+                    AccuracyLostSize = StepHelper.GetDecimalCount(x.LotSizeFilter.MinQuantity ?? 0),
                     MinAmount = x.LotSizeFilter.MinQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MinQuantity.Value),
                     MaxAmount = x.LotSizeFilter.MaxQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MaxQuantity.Value),
                 })
@@ -65,8 +70,7 @@ namespace Connector.CryptoExchanges.Commex.Services
             }
 
             // AccuracyPrice and AccuracyLostSize are decimal-place counts taken from the step: a
-            // tick of 0.001 gives |log10(0.001)| = 3. A missing step becomes 0, log10(0) is
-            // negative infinity, and the int cast of that is not a meaningful digit count.
+            // tick of 0.001 gives 3, 0.5 gives 1, and a whole or missing step gives 0.
             return exchangeResult
                 .Data
                 .Symbols
@@ -78,8 +82,8 @@ namespace Connector.CryptoExchanges.Commex.Services
                     QuoteAsset = x.QuoteAsset,
                     LotSize = x.LotSizeFilter.MinQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MinQuantity.Value),
                     PriceStep = x.PriceFilter.TickSize == null ? 0 : Convert.ToDouble(x.PriceFilter.TickSize.Value),
-                    AccuracyPrice = (int)Math.Abs(Math.Log10(x.PriceFilter.TickSize == null ? 0 : Convert.ToDouble(x.PriceFilter.TickSize.Value))),
-                    AccuracyLostSize = (int)Math.Abs(Math.Log10(x.LotSizeFilter.MinQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MinQuantity.Value))),
+                    AccuracyPrice = StepHelper.GetDecimalCount(x.PriceFilter.TickSize ?? 0),
+                    AccuracyLostSize = StepHelper.GetDecimalCount(x.LotSizeFilter.MinQuantity ?? 0),
                     MinAmount = x.LotSizeFilter.MinQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MinQuantity.Value),
                     MaxAmount = x.LotSizeFilter.MaxQuantity == null ? 0 : Convert.ToDouble(x.LotSizeFilter.MaxQuantity.Value),
                 })
