@@ -60,9 +60,10 @@ namespace Connector.CryptoExchanges.Commex.Services
         {
             // A listen key must be obtained over REST before the socket subscription can be opened
             // with it.
-            _listenKey = await _restPrivateService.StartFutureUserStreamAsync(token);
+            var futureListenKey = await _restPrivateService.StartFutureUserStreamAsync(token);
+            _listenKey = futureListenKey;
 
-            _subscribedToUserFutureAccount = await _socketClient.FutureStreams.SubscribeToUserDataUpdatesAsync(_listenKey, 
+            _subscribedToUserFutureAccount = await _socketClient.FutureStreams.SubscribeToUserDataUpdatesAsync(futureListenKey, 
                 accountUpdate =>
                 {
                     foreach (var x in accountUpdate.Data.UpdateData.Balances)
@@ -70,7 +71,7 @@ namespace Connector.CryptoExchanges.Commex.Services
                         handleBalance?.Invoke(new CommexBalanceStream()
                         {
                             Asset = x.Asset,
-                            AllBalance = Convert.ToDouble(x.WalletBalance + x.CrossWalletBalance),
+                            AllBalance = Convert.ToDouble(x.WalletBalance),
                             AvailableBalance = Convert.ToDouble(x.WalletBalance),
                         });
                     }
@@ -114,7 +115,7 @@ namespace Connector.CryptoExchanges.Commex.Services
 
                 // Not awaited: the keep-alive loop runs in the background until the token is
                 // cancelled, so this method returns right after subscribing.
-                KeepAliveFutureStreamAsync(_listenKey, token);
+                KeepAliveFutureStreamAsync(futureListenKey, token);
             }
         }
 
@@ -135,8 +136,9 @@ namespace Connector.CryptoExchanges.Commex.Services
 
         public async Task SubscribeToSpotUserDataUpdatesAsync(Action<CommexOrderStream> handleOrderStream, Action<CommexBalanceStream> handleBalance, CancellationToken token = default) 
         {
-            _listenKey = await _restPrivateService.StartSpotUserStreamAsync(token);
-            await _socketClient.SpotStreams.SubscribeToUserDataUpdatesAsync(_listenKey, orderUpdate =>
+            var spotListenKey = await _restPrivateService.StartSpotUserStreamAsync(token);
+            _listenKey = spotListenKey;
+            await _socketClient.SpotStreams.SubscribeToUserDataUpdatesAsync(spotListenKey, orderUpdate =>
             {
                 handleOrderStream?.Invoke(new CommexOrderStream()
                 {
@@ -169,7 +171,7 @@ namespace Connector.CryptoExchanges.Commex.Services
             token)
             .ContinueWith(x =>
             {
-                KeepAliveSpotStreamAsync(_listenKey, token);
+                KeepAliveSpotStreamAsync(spotListenKey, token);
             });
         }
 
