@@ -345,7 +345,7 @@ public class DeribitSocket
         // Every futures ticker call overwrites this one shared field, so after parallel
         // subscriptions it holds whichever result arrived last. SubscribeToPublicEvent attaches
         // connection handlers only to that last stored subscription.
-        subscribeToTickerUpdate = await _deribitSocketClient
+        var subscribeToTickerUpdate = await _deribitSocketClient
             .SubscribeToTickerAsync(symbol, IntervalUpdate.Interval100Ms, async ticker =>
             {
                 await BufferTickers.SendAsync(new DeribitTickerETS
@@ -370,6 +370,8 @@ public class DeribitSocket
                 });
             });
 
+
+        this.subscribeToTickerUpdate = subscribeToTickerUpdate;
 
         if (subscribeToTickerUpdate.Success)
         {
@@ -412,7 +414,7 @@ public class DeribitSocket
     /// </summary>
     private async Task SubscribeOptionToTickerUpdatesAsync(string symbol, bool reSubscribe = false)
     {
-        subscribeToTickerUpdate = await _deribitSocketClient
+        var subscribeToTickerUpdate = await _deribitSocketClient
             .SubscribeToTickerAsync(symbol, IntervalUpdate.Interval100Ms, async ticker =>
             {
                 await BufferTickers.SendAsync(new DeribitTickerETS
@@ -436,6 +438,8 @@ public class DeribitSocket
                     Stats = ticker.Stats
                 });
             });
+
+        this.subscribeToTickerUpdate = subscribeToTickerUpdate;
 
         if (subscribeToTickerUpdate.Success)
         {
@@ -496,10 +500,8 @@ public class DeribitSocket
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    // Select over a ConcurrentBag iterates a snapshot. Symbols added by failures
-                    // during this round are picked up in the next round. A symbol failing again is
-                    // added again, so the bag can hold duplicates, and the count may stay above
-                    // zero even after success.
+                    // Select over a ConcurrentBag iterates a snapshot. A symbol failing again
+                    // stays in the bag once, and a symbol that succeeds is removed from it.
                     Task.WaitAll(futuresTradesFailedSymbols.Select(async x => await SubcribeToTradeFuturesAsync(x, true)).ToArray());
 
                     if (futuresTradesFailedSymbols.Count == 0)
@@ -536,7 +538,7 @@ public class DeribitSocket
     {
         // This field is shared by all trade subscriptions, futures and option alike. It keeps only
         // the result of the last call to complete.
-        subscribeToTradesUpdate = await _deribitSocketClient
+        var subscribeToTradesUpdate = await _deribitSocketClient
             .SubscribeToTradesAsync(symbol, IntervalUpdate.Interval100Ms, async trades =>
             {
                 await BufferTrades.SendAsync(new DeribitTradeETS()
@@ -555,6 +557,8 @@ public class DeribitSocket
                 });
             });
 
+        this.subscribeToTradesUpdate = subscribeToTradesUpdate;
+
         if (subscribeToTradesUpdate.Success)
         {
             if (!_dictionaryFuturesTradesUpdated.ContainsKey(symbol))
@@ -562,13 +566,14 @@ public class DeribitSocket
                 _dictionaryFuturesTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
                 if (reSubscribe)
                 {
-                    futuresTradesFailedSymbols.TryTake(out symbol);
+                    RemoveFailedSymbol(futuresTradesFailedSymbols, symbol);
                 }
             }
         }
         else
         {
-            futuresTradesFailedSymbols.Add(symbol);
+            if (!reSubscribe)
+                futuresTradesFailedSymbols.Add(symbol);
             if (_errorsSocketTranslate.ContainsKey(subscribeToTradesUpdate.Error?.Message))
             {
                 _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol}, {_errorsSocketTranslate[subscribeToTradesUpdate.Error?.Message]}");
@@ -585,7 +590,7 @@ public class DeribitSocket
     /// </summary>
     private async Task SubcribeToTradeOptionAsync(string symbol, bool reSubscribe = false)
     {
-        subscribeToTradesUpdate = await _deribitSocketClient
+        var subscribeToTradesUpdate = await _deribitSocketClient
             .SubscribeToTradesAsync(symbol, IntervalUpdate.Interval100Ms, async trades =>
             {
                 await BufferTrades.SendAsync(new DeribitTradeETS()
@@ -604,6 +609,8 @@ public class DeribitSocket
                 });
             });
 
+        this.subscribeToTradesUpdate = subscribeToTradesUpdate;
+
         if (subscribeToTradesUpdate.Success)
         {
             if (!_dictionaryOptionTradesUpdated.ContainsKey(symbol))
@@ -611,13 +618,14 @@ public class DeribitSocket
                 _dictionaryOptionTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
                 if (reSubscribe)
                 {
-                    optionTradesFailedSymbols.TryTake(out symbol);
+                    RemoveFailedSymbol(optionTradesFailedSymbols, symbol);
                 }
             }
         }
         else
         {
-            optionTradesFailedSymbols.Add(symbol);
+            if (!reSubscribe)
+                optionTradesFailedSymbols.Add(symbol);
             if (_errorsSocketTranslate.ContainsKey(subscribeToTradesUpdate.Error?.Message))
             {
                 _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol}, {_errorsSocketTranslate[subscribeToTradesUpdate.Error?.Message]}");
@@ -692,7 +700,7 @@ public class DeribitSocket
     /// </summary>
     private async Task OrderBookFuturesAsync(string symbol, bool reSubscribe = false)
     {
-        subscribeToOrderBookUpdate = await _deribitSocketClient
+        var subscribeToOrderBookUpdate = await _deribitSocketClient
             .SubscribeToOrderBookAsync(symbol, IntervalUpdate.Interval100Ms,
                 updateGlass =>
                 {
@@ -727,6 +735,8 @@ public class DeribitSocket
                     BufferGlass.Post(updateGlassTyped);
                 });
 
+        this.subscribeToOrderBookUpdate = subscribeToOrderBookUpdate;
+
         if (subscribeToOrderBookUpdate.Success)
         {
             // Unlike the ticker and trade paths, there is no ContainsKey guard here. TryAdd alone
@@ -735,12 +745,13 @@ public class DeribitSocket
             
             if (reSubscribe)
             {
-                futuresOrderBookFailedSymbols.TryTake(out symbol);
+                RemoveFailedSymbol(futuresOrderBookFailedSymbols, symbol);
             }
         }
         else
         {
-            futuresOrderBookFailedSymbols.Add(symbol);
+            if (!reSubscribe)
+                futuresOrderBookFailedSymbols.Add(symbol);
             if (_errorsSocketTranslate.ContainsKey(subscribeToOrderBookUpdate.Error?.Message))
             {
                 _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrderBookKey)} {symbol}, {_errorsSocketTranslate[subscribeToOrderBookUpdate.Error?.Message]}");
@@ -757,7 +768,7 @@ public class DeribitSocket
     /// </summary>
     private async Task OrderBookOptionAsync(string symbol, bool reSubscribe = false)
     {
-        subscribeToOrderBookUpdate = await _deribitSocketClient
+        var subscribeToOrderBookUpdate = await _deribitSocketClient
             .SubscribeToOrderBookAsync(symbol, IntervalUpdate.Interval100Ms,
                 updateGlass =>
                 {
@@ -785,18 +796,21 @@ public class DeribitSocket
                     BufferGlass.Post(updateGlassTyped);
                 });
 
+        this.subscribeToOrderBookUpdate = subscribeToOrderBookUpdate;
+
         if (subscribeToOrderBookUpdate.Success)
         {
             _dictionaryOptionOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
             
             if (reSubscribe)
             {
-                optionOrderBookFailedSymbols.TryTake(out symbol);
+                RemoveFailedSymbol(optionOrderBookFailedSymbols, symbol);
             }
         }
         else
         {
-            optionOrderBookFailedSymbols.Add(symbol);
+            if (!reSubscribe)
+                optionOrderBookFailedSymbols.Add(symbol);
             if (_errorsSocketTranslate.ContainsKey(subscribeToOrderBookUpdate.Error?.Message))
             {
                 _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrderBookKey)} {symbol}, {_errorsSocketTranslate[subscribeToOrderBookUpdate.Error?.Message]}");
@@ -1027,6 +1041,29 @@ public class DeribitSocket
         _dictionaryFuturesOrderBookUpdated = new ConcurrentDictionary<string, int>();
         _dictionaryFuturesTickerUpdated = new ConcurrentDictionary<string, int>();
         _dictionaryFuturesTradesUpdated = new ConcurrentDictionary<string, int>();
+    }
+
+    /// <summary>
+    /// Убирает символ из набора неудачных подписок
+    /// </summary>
+    private static void RemoveFailedSymbol(ConcurrentBag<string> failedSymbols, string symbol)
+    {
+        lock (failedSymbols)
+        {
+            var kept = new List<string>();
+            while (failedSymbols.TryTake(out var item))
+            {
+                if (item != symbol)
+                {
+                    kept.Add(item);
+                }
+            }
+
+            foreach (var item in kept)
+            {
+                failedSymbols.Add(item);
+            }
+        }
     }
 
     #endregion
