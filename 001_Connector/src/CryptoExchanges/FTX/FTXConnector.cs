@@ -179,6 +179,13 @@ namespace Connector.CryptoExchanges.FTX
             _isConnectorPrivate = false;
             IsConnect = false;
 
+            if (unSubscribe)
+            {
+                unSubscribe = false;
+                Task.Run(() => PublicFTXWrapper.UnsubscribeAll()).GetAwaiter().GetResult();
+                _dictionaryConnectors = new Dictionary<ConnectorFTX, FTXWrapper>();
+            }
+
             var type = TypeMarket.spot;
 
             foreach (var terminalInfo in ListTerminalInfo)
@@ -222,7 +229,7 @@ namespace Connector.CryptoExchanges.FTX
 
                                 // Keys are ConnectorFTX instances without custom equality, so each
                                 // Connect adds new entries; the dictionary is only reset on
-                                // unsubscribe in Work.
+                                // unsubscribe.
                                 _dictionaryConnectors.Add(new ConnectorFTX
                                 {
                                     NameConnector = terminalInfo.Name,
@@ -475,7 +482,8 @@ namespace Connector.CryptoExchanges.FTX
 
         #region Disconnect
         /// <summary>
-        /// Only sets flags; the worker performs the unsubscribe on its next timer tick.
+        /// Only sets flags; the worker performs the unsubscribe on its next timer tick, or Connect if
+        /// that comes first.
         /// </summary>
         public override void Disconnect()
         {
