@@ -205,6 +205,18 @@ namespace Connector.CryptoExchanges.Derebit
             _isConnectorPrivate = false;
             IsConnect = false;
 
+            // A disconnect that Work has not handled yet is completed here, so it cannot clear
+            // the accounts and stop the timer of this new connection.
+            if (unSubscribe)
+            {
+                _dsTimer.Stop();
+                unSubscribe = false;
+                _queueMessage.StopHandlingQueue();
+                Task.Run(() => PublicDeribitWrapper.UnsubscribeAll()).Wait();
+                Task.Run(() => Task.WhenAll(_dictionaryConnectors.Values.Select(x => x.UnsubscribeAll()))).Wait();
+                _dictionaryConnectors = new Dictionary<Connector, DeribitWrapper>();
+            }
+
             foreach (var terminal in ListTerminalInfo)
             {
                 if (terminal.IsUse)

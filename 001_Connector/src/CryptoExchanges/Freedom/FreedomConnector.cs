@@ -98,7 +98,7 @@ namespace Connector.CryptoExchanges.Freedom
             {
                 foreach (var symbol in addSymbols)
                 {
-                    _addedSymbols.Add(symbol);
+                    lock (_addedSymbols) _addedSymbols.Add(symbol);
                 }
             }
 
@@ -106,7 +106,7 @@ namespace Connector.CryptoExchanges.Freedom
             {
                 foreach (var symbol in delSymbols)
                 {
-                    _deletedSymbols.Add(symbol);
+                    lock (_deletedSymbols) _deletedSymbols.Add(symbol);
                 }
             }
         }
@@ -158,8 +158,6 @@ namespace Connector.CryptoExchanges.Freedom
                 // socket only, and private data goes through every account.
                 if (!_connected)
                 {
-                    _connected = true;
-
                     _queueMessage.StartHandlingQueueAsync(this);
 
                     var first = _dictionaryConnectors.FirstOrDefault();
@@ -178,6 +176,7 @@ namespace Connector.CryptoExchanges.Freedom
                     }
 
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
                 // Refreshes the instrument list every 5 minutes without blocking this run.
                 if (DateTime.UtcNow >= _lastTime) // Обновление тикеров  каждые 5 минут
@@ -198,8 +197,12 @@ namespace Connector.CryptoExchanges.Freedom
                     });
                 }
                 // Any added or removed symbol causes a full public unsubscribe and resubscribe
-                // with the current AvalibleInstruments. After that both pending lists are emptied.
-                if (_deletedSymbols.Any() || _addedSymbols.Any())
+                // with the current AvalibleInstruments. After that the entries seen are removed from
+                // both pending lists; changes queued meanwhile trigger the next pass.
+                int deletedCount, addedCount;
+                lock (_deletedSymbols) deletedCount = _deletedSymbols.Count;
+                lock (_addedSymbols) addedCount = _addedSymbols.Count;
+                if (deletedCount > 0 || addedCount > 0)
                 {
                     var first = _dictionaryConnectors.FirstOrDefault();
 
@@ -209,8 +212,8 @@ namespace Connector.CryptoExchanges.Freedom
 
                     first.Value?.Socket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
 
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deletedCount);
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, addedCount);
                 }
                 var firstPublic = _dictionaryConnectors.FirstOrDefault();
 
@@ -314,6 +317,25 @@ namespace Connector.CryptoExchanges.Freedom
         {
             _isConnectorPrivate = false;
 
+            // A disconnect that Work has not handled yet is completed here, so it cannot clear
+            // the accounts and stop the timer of this new connection.
+            if (_unSubscribe)
+            {
+                _dsTimer.Stop();
+
+                _unSubscribe = false;
+                _queueMessage.StopHandlingQueue();
+
+                if (_dictionaryConnectors.Any())
+                {
+                    var first = _dictionaryConnectors.First();
+
+                    Task.Run(() => first.Value.Socket.UnsubscribeFromPublicAsync(true)).Wait();
+                }
+
+                _dictionaryConnectors = new Dictionary<string, FreedomWrapper>();
+            }
+
             IsConnect = false;
 
             foreach (var userConnectorInfo in ListTerminalInfo)
@@ -385,7 +407,8 @@ namespace Connector.CryptoExchanges.Freedom
 
         /// <summary>
         /// Each step has its own try block, so one failure does not skip the rest. The actual
-        /// unsubscribe happens in Work on the next tick, through _unSubscribe.
+        /// unsubscribe happens in Work on the next tick, or in Connect if that comes first,
+        /// through _unSubscribe.
         /// </summary>
         public override void Disconnect()
         {
