@@ -368,9 +368,9 @@ namespace Connector.CryptoExchanges.Freedom
                         foreach (var e in orderBook.Inserted)
                         {
                             if (e.Side == Enums.FreedomSideAlgo.Sell)
-                                dictionaryOrderBook.DictionaryAskGlass.Add(e.Price, e.Quantity);
+                                dictionaryOrderBook.DictionaryAskGlass[e.Price] = e.Quantity;
                             else
-                                dictionaryOrderBook.DictionaryBidGlass.Add(e.Price, e.Quantity);
+                                dictionaryOrderBook.DictionaryBidGlass[e.Price] = e.Quantity;
                         }
                     }
 
@@ -486,13 +486,20 @@ namespace Connector.CryptoExchanges.Freedom
             if (!obj)
                 return;
 
-            // The resubscribe task in ContinueWith is not awaited, so its failures are not seen
-            // here. It runs even if closing failed, and it resets the order book flag to false.
-            await CloseConnectionsAsync().ContinueWith(async (t) =>
+            // The resubscribe task in ContinueWith is awaited, and its failures are posted as a
+            // message. It runs even if closing failed, and it resets the order book flag to false.
+            try
             {
-                await SubscribeToPublicAsync(_symbols.Select(x => new BelbeNor.AvalibleInstrumentsModel() { Symbol = x, ClassCode = _freedom }).ToList());
+                await CloseConnectionsAsync().ContinueWith(async (t) =>
+                {
+                    await SubscribeToPublicAsync(_symbols.Select(x => new BelbeNor.AvalibleInstrumentsModel() { Symbol = x, ClassCode = _freedom }).ToList());
 
-            });
+                }).Unwrap();
+            }
+            catch (Exception ex)
+            {
+                _queueMessage.PostMessage($"Freedom: {ex.Message}");
+            }
         }
 
         /// <summary>
