@@ -170,9 +170,16 @@ namespace Connector.CryptoExchanges.Freedom
                     foreach (var connector in _dictionaryConnectors)
                     {
                         // User data is requested only after that account's private subscription
-                        // has completed, so no update between the two is missed.
+                        // has completed, so no update between the two is missed. A failed
+                        // subscription is posted as a message.
                         tasks.Add(connector.Value.Socket.SubscribeToUserDataAsync()
-                            .ContinueWith(x => connector.Value.Rest.GetUserDataAsync()));
+                            .ContinueWith(x =>
+                            {
+                                if (x.IsFaulted)
+                                    _queueMessage.PostMessage($"Freedom: {x.Exception.GetBaseException().Message}");
+
+                                return connector.Value.Rest.GetUserDataAsync();
+                            }));
                     }
 
                     Task.WaitAll(tasks.ToArray());

@@ -103,11 +103,15 @@ namespace Connector.CryptoExchanges.Freedom.Services
             }, token);
 
             // On failure there is no subscription object, so no connection events are attached and
-            // nothing is reported to the caller.
+            // the error is raised to the caller.
             if (_subscribedToUserOrder.Success)
             {
                 _subscribedToUserOrder.Data.ConnectionLost += SubscribedToUserOrder_ConnectionLost;
                 _subscribedToUserOrder.Data.ConnectionRestored += SubscribedToUserOrder_ConnectionRestored;
+            }
+            else
+            {
+                throw new InvalidOperationException($"Order update subscription failed: {_subscribedToUserOrder.Error}");
             }
         }
 
