@@ -157,7 +157,7 @@ namespace Connector.CryptoExchanges.Gateio
             {
                 foreach (var addSymbol in addSymbols)
                 {
-                    addedSymbols.Add(addSymbol);
+                    lock (addedSymbols) addedSymbols.Add(addSymbol);
                 }
             }
 
@@ -165,7 +165,7 @@ namespace Connector.CryptoExchanges.Gateio
             {
                 foreach (var delSymbol in delSymbols)
                 {
-                    deletedSymbols.Add(delSymbol);
+                    lock (deletedSymbols) deletedSymbols.Add(delSymbol);
                 }
             }
         }
@@ -215,6 +215,22 @@ namespace Connector.CryptoExchanges.Gateio
         {
             _isConnectorPrivate = false;
             IsConnect = false;
+
+            if (unSubscribe)
+            {
+                unSubscribe = false;
+                _dsTimer?.Stop();
+                _queueMessage?.StopHandlingQueue();
+                var oldPublicWrapper = PublicGateioWrapper;
+                var oldConnectors = _dictionaryConnectors;
+                _dictionaryConnectors = new Dictionary<Connector, GateioWrapper?>();
+                Task.Run(() =>
+                {
+                    oldPublicWrapper?.UnsubscribeAll().Wait();
+                    foreach (var connector in oldConnectors)
+                        connector.Value?.UnsubscribeAll().Wait();
+                });
+            }
 
             foreach (ITerminalInfo info in ListTerminalInfo)
             {
@@ -438,19 +454,23 @@ namespace Connector.CryptoExchanges.Gateio
                     _queueMessage.StopHandlingQueue();
                     
                     PublicGateioWrapper.UnsubscribeAll().Wait();
+                    foreach (var connector in _dictionaryConnectors)
+                        connector.Value?.UnsubscribeAll().Wait();
                     PublicGateioWrapper = new GateioWrapper(_queueMessage, this);
                     _dictionaryConnectors = new Dictionary<Connector, GateioWrapper?>();
                 }
                 else
                 {
-                    // Runs once per connection. Public channels are subscribed first. After that,
-                    // each private connector subscribes and loads user data in parallel, and the
-                    // pass blocks until all of them finish.
+                    // Runs until it succeeds once per connection. Public channels are subscribed
+                    // first. After that, each private connector subscribes and loads user data in
+                    // parallel, and the pass blocks until all of them finish.
                     if (!_connected) // зашли в первый раз 
                     {
+                        // A first pass that threw is repeated whole, so the public subscriptions it
+                        // made are dropped before the wrapper is replaced.
+                        PublicGateioWrapper?.UnsubscribeAll().Wait();
                         PublicGateioWrapper = new GateioWrapper(_queueMessage, this);
                         
-                        _connected = true;
                         _queueMessage.StartHandlingQueueAsync(this);
 
                         var tasks = new List<Task>();
@@ -476,6 +496,7 @@ namespace Connector.CryptoExchanges.Gateio
                         }
 
                         Task.WaitAll(tasks.ToArray());
+                        _connected = true;
                     }
 
                     // Refreshes the instrument list at most once every 5 minutes. If the refresh
@@ -498,11 +519,13 @@ namespace Connector.CryptoExchanges.Gateio
                     }
 
                     // Symbol changes collected by BaseMon_OnChangeSymbols are applied here. Public
-                    // and private unsubscribes run before the list is replaced. Symbols added
-                    // while this runs may be lost when the list is reassigned.
-                    if (deletedSymbols.Any())
+                    // and private unsubscribes run on a copy, and only its entries are removed
+                    // afterwards, so symbols added while this runs wait for the next pass.
+                    List<AvalibleInstrumentsModel> deleted, added;
+                    lock (deletedSymbols) deleted = deletedSymbols.ToList();
+                    if (deleted.Any())
                     {
-                        PublicGateioWrapper.UnSubscribePublicChannel(deletedSymbols);
+                        PublicGateioWrapper.UnSubscribePublicChannel(deleted);
 
                         var tasks = new List<Task>();
 
@@ -510,18 +533,19 @@ namespace Connector.CryptoExchanges.Gateio
                         {
                             if (connector.Key.IsPrivateConnect)
                             {
-                                tasks.Add(Task.Run(() => connector.Value.UnSubscribeToOrdersAndTradesAsync(deletedSymbols)));
+                                tasks.Add(Task.Run(() => connector.Value.UnSubscribeToOrdersAndTradesAsync(deleted)));
                             }
                         }
 
                         Task.WaitAll(tasks.ToArray());
 
-                        deletedSymbols = new List<AvalibleInstrumentsModel>();
+                        lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
                     }
 
-                    if (addedSymbols.Any())
+                    lock (addedSymbols) added = addedSymbols.ToList();
+                    if (added.Any())
                     {
-                        PublicGateioWrapper.SubscribeToPublicChannels(addedSymbols, _isOrderBookConnect);
+                        PublicGateioWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect);
 
                         var tasks = new List<Task>();
 
@@ -529,13 +553,13 @@ namespace Connector.CryptoExchanges.Gateio
                         {
                             if (connector.Key.IsPrivateConnect)
                             {
-                                tasks.Add(Task.Run(() => connector.Value.SubscribeToAccountUpdateAsync(addedSymbols)));
+                                tasks.Add(Task.Run(() => connector.Value.SubscribeToAccountUpdateAsync(added)));
                             }
                         }
 
                         Task.WaitAll(tasks.ToArray());
 
-                        addedSymbols = new List<AvalibleInstrumentsModel>();
+                        lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
                     }
 
                     // After the public socket reconnects, history requests are repeated and the
@@ -566,8 +590,9 @@ namespace Connector.CryptoExchanges.Gateio
 
                     if (tasksReconnected.Any())
                     {
-                        Task.WaitAll(tasksReconnected.ToArray());
+                        var reconnectTasks = tasksReconnected.ToArray();
                         tasksReconnected = new List<Task>();
+                        Task.WaitAll(reconnectTasks);
                     }
 
                     CheckLoadCandleForRobot();
@@ -644,8 +669,8 @@ namespace Connector.CryptoExchanges.Gateio
         }
 
         /// <summary>
-        /// Only sets unSubscribe; the sockets are torn down by the next Work pass. The Disconnected
-        /// alert fires only if some used terminal was connected.
+        /// Only sets unSubscribe; the sockets are torn down by the next Work pass, or by Connect if
+        /// that comes first. The Disconnected alert fires only if some used terminal was connected.
         /// </summary>
         public override void Disconnect()
         {
