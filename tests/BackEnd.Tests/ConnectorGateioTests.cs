@@ -52,6 +52,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Gateio_FuturesSellTradeReachesTheSocketBufferWithAPositiveVolume()
+        {
+            var socket = new GateioSocket(new QueueMessage(), null);
+            var eth = new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETH_USDT", ClassCode = GateioWrapper.FUTURES };
+            await socket.SubscribeToTradeUpdatesAsync(new List<AvalibleInstrumentsModel> { eth });
+
+            // price 0 with IOC is a market order: 3 contracts sold into the stand-in maker's bids
+            var rest = new GateioRest("gate-futures-trade-key", "secret", TypeMarket.Futures, new QueueMessage());
+            await rest.PlaceFuturesOrderAsync("ETH_USDT", OrderSide.Sell, 3, TimeInForce.ImmediateOrCancel, "t-5", 0);
+
+            var tick = await socket.BufferTrades.ReceiveAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal(Connector.CryptoExchanges.Gateio.Models.GateioOrderSide.Sell, tick.OrderSide);
+            Assert.Equal(3d, tick.Volume);
+            await socket.UnSubcribeAllAsync();
+        }
+
+        [Fact]
         public async Task Gateio_FuturesOrderQuantityIsSentAsContracts()
         {
             var rest = new GateioRest("gate-contracts-key", "secret", TypeMarket.Futures, new QueueMessage());

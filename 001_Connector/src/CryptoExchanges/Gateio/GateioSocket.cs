@@ -414,16 +414,19 @@ namespace Connector.CryptoExchanges.Gateio
         {
             if (_typeMarket == TypeMarket.Spot)
             {
-                // This reads Data.Id from the balance subscription result without checking it, so
-                // it expects a balance subscription for this market type to have been attempted
-                // first.
-                await _gateioSocket.UnsubscribeAsync(_subscribeToSpotBalanceUpdate.Data.Id);
+                // The balance subscription is removed only when its result holds a subscription.
+                if (_subscribeToSpotBalanceUpdate is { Data: not null })
+                    await _gateioSocket.UnsubscribeAsync(_subscribeToSpotBalanceUpdate.Data.Id);
             }
             else if (_typeMarket == TypeMarket.Futures)
             {
-                await _gateioSocket.UnsubscribeAsync(_subscribeToFuturesBalanceUpdate.Data.Id);
-                await _gateioSocket.UnsubscribeAsync(_subscribeToFuturesPositionsUpdate.Data.Id);
+                if (_subscribeToFuturesBalanceUpdate is { Data: not null })
+                    await _gateioSocket.UnsubscribeAsync(_subscribeToFuturesBalanceUpdate.Data.Id);
+                if (_subscribeToFuturesPositionsUpdate is { Data: not null })
+                    await _gateioSocket.UnsubscribeAsync(_subscribeToFuturesPositionsUpdate.Data.Id);
             }
+
+            _isBalanceSubscribed = false;
 
             // The per-symbol order and own-trade removal below is the same as in
             // UnSubscribeToOrdersAndTradesAsync. The only difference in this method is that it
@@ -499,9 +502,10 @@ namespace Connector.CryptoExchanges.Gateio
             // next subscribe.
             await _gateioSocket.UnsubscribeAllAsync();
             // The balance, position and trade BufferBlocks are not per-symbol, so they are not
-            // cleared here. _isBalanceSubscribed also stays set, which means a later
-            // SubscribeToAccountUpdateAsync will skip the balance subscription.
+            // cleared here. _isBalanceSubscribed is reset, so a later
+            // SubscribeToAccountUpdateAsync subscribes the balance again.
             ClearAllDictionaries();
+            _isBalanceSubscribed = false;
             isSubscribed = false;
             isSubscribedPrivateEvent = false;
         }
@@ -615,12 +619,13 @@ namespace Connector.CryptoExchanges.Gateio
 
         public async Task SubscribeToSpotTradeUpdatesAsync(string symbol)
         {
+            CallResult<UpdateSubscription> tradesUpdate = null;
             for (var i = 0; i < 10; i++)
             {
-                // This field is shared by spot and futures trade subscriptions and is overwritten
+                // The field assigned below is shared by spot and futures trade subscriptions and is overwritten
                 // on every call, so after several symbols it refers to whichever subscription
                 // finished last; SubscribeToPublicEvent attaches its handlers only to that one.
-                subscribeToTradesUpdate = await _gateioSocket.SpotStreams.SubscribeToTradeUpdatesAsync(symbol,
+                tradesUpdate = await _gateioSocket.SpotStreams.SubscribeToTradeUpdatesAsync(symbol,
                     tick =>
                     {
                         if (tick.Data != null)
@@ -641,41 +646,43 @@ namespace Connector.CryptoExchanges.Gateio
                                 });
                         }
                     });
-                if (subscribeToTradesUpdate.Success)
+                subscribeToTradesUpdate = tradesUpdate;
+                if (tradesUpdate.Success)
                     break;
             }
 
-            // After the loop the field holds only the last attempt's result, so success here means
+            // After the loop the local result holds only the last attempt's result, so success here means
             // some attempt within the ten succeeded and stopped the loop.
-            if (subscribeToTradesUpdate!.Success)
+            if (tradesUpdate!.Success)
             {
                 if (!_dictionarySpotTradeUpdated.ContainsKey(symbol))
                 {
                     // The ContainsKey check keeps the first subscription id for a symbol; a
                     // repeated subscribe that succeeds again leaves the earlier id in the
                     // dictionary, and the unsubscribe methods only ever use that earlier id.
-                    _dictionarySpotTradeUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
+                    _dictionarySpotTradeUpdated.TryAdd(symbol, tradesUpdate.Data.Id);
                 }
             }
             else
             {
-                var result = Extansions.CheckError(_errors, subscribeToTradesUpdate.Error?.Message);
+                var result = Extansions.CheckError(_errors, tradesUpdate.Error?.Message);
                 if (!string.IsNullOrEmpty(result))
                     _queueMessage.PostMessage(
                         $"{_spot}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol}, {result}");
                 else
                     _queueMessage.PostMessage(
-                        $"{_spot}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol} {subscribeToTradesUpdate.Error?.Message}");
+                        $"{_spot}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol} {tradesUpdate.Error?.Message}");
             }
         }
 
         public async Task SubscribeToFuturesTradeUpdatesAsync(string symbol)
         {
+            CallResult<UpdateSubscription> tradesUpdate = null;
             for (var i = 0; i < 10; i++)
             {
                 // Spot and futures trade subscriptions write to the same BufferTrades block and
                 // are told apart only by ClassCode.
-                subscribeToTradesUpdate = await _gateioSocket.PerpetualFuturesStreams.SubscribeTradesUpdatesAsync(
+                tradesUpdate = await _gateioSocket.PerpetualFuturesStreams.SubscribeTradesUpdatesAsync(
                     symbol,
                     ticks =>
                     {
@@ -686,7 +693,7 @@ namespace Connector.CryptoExchanges.Gateio
                                 BufferTrades.Post(new GateioTick
                                 {
                                     Price = Convert.ToDouble(tick.Price),
-                                    Volume = Convert.ToDouble(tick.Size),
+                                    Volume = Convert.ToDouble(Math.Abs(tick.Size)),
                                     Symbol = tick.Contract.Replace("_", string.Empty),
                                     Time = tick.CreateTime,
                                     OrderSide = tick.Size < 0 ? GateioOrderSide.Sell : GateioOrderSide.Buy,
@@ -695,26 +702,27 @@ namespace Connector.CryptoExchanges.Gateio
                             }
                         }
                     });
-                if (subscribeToTradesUpdate.Success)
+                subscribeToTradesUpdate = tradesUpdate;
+                if (tradesUpdate.Success)
                     break;
             }
 
-            if (subscribeToTradesUpdate!.Success)
+            if (tradesUpdate!.Success)
             {
                 if (!_dictionaryFuturesTradeUpdated.ContainsKey(symbol))
                 {
-                    _dictionaryFuturesTradeUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
+                    _dictionaryFuturesTradeUpdated.TryAdd(symbol, tradesUpdate.Data.Id);
                 }
             }
             else
             {
-                var result = Extansions.CheckError(_errors, subscribeToTradesUpdate.Error?.Message);
+                var result = Extansions.CheckError(_errors, tradesUpdate.Error?.Message);
                 if (!string.IsNullOrEmpty(result))
                     _queueMessage.PostMessage(
                         $"{_futures}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol}, {result}");
                 else
                     _queueMessage.PostMessage(
-                        $"{_futures}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol} {subscribeToTradesUpdate.Error?.Message}");
+                        $"{_futures}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol} {tradesUpdate.Error?.Message}");
             }
         }
 
