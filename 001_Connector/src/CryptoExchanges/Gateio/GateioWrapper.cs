@@ -135,14 +135,10 @@ public class GateioWrapper
         var tickers = gateioRest.GetSpotTickersAsync().Result;
 
         //Check delesting symbol
-        CheckSpotDelistingSymbols(avalibleInstrumentsModels, tickers.Select(x => x.Symbol));
+        if (tickers.Count > 0)
+            CheckSpotDelistingSymbols(avalibleInstrumentsModels, tickers.Select(x => x.Symbol));
 
         var securities = new List<Securities>();
-
-        if (tickers.Count <= 0)
-        {
-            return Enumerable.Empty<Securities>();
-        }
 
         foreach (var item in tickers)
         {
@@ -171,7 +167,8 @@ public class GateioWrapper
         }
 
         // BTC-settled and USDT-settled contracts are fetched separately and then checked for
-        // delisting together, so a contract missing from both lists is removed.
+        // delisting together, so a contract missing from both lists is removed; two empty lists,
+        // e.g. after failed calls, remove nothing.
         var tickersBtc = gateioRest.GetPerpetualFuturesTickersAsync(Settle.Btc).Result;
         var tickersUsdt = gateioRest.GetPerpetualFuturesTickersAsync(Settle.Usdt).Result;
 
@@ -179,7 +176,8 @@ public class GateioWrapper
         symbols.AddRange(tickersBtc.Select(x => x.Symbol));
         symbols.AddRange(tickersUsdt.Select(x => x.Symbol));
 
-        CheckFutureDelistingSymbols(avalibleInstrumentsModels, symbols);
+        if (symbols.Count > 0)
+            CheckFutureDelistingSymbols(avalibleInstrumentsModels, symbols);
         // Each refresh replaces the shared static list, so Find returns the latest entry.
         GateioConnector.futureTickers.Clear();
         GateioConnector.futureTickers.AddRange(tickersBtc);
@@ -207,7 +205,7 @@ public class GateioWrapper
                     IsTrade = true
                 };
                 //Точность цены до скольки знаков 0 или 1
-                btcFut.Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(item.OrderPriceRound)));
+                btcFut.Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(item.OrderPriceRound));
                 btcFut.MinStep = Convert.ToDouble(item.OrderPriceRound);
                 btcFut.PointCost = Convert.ToDouble(item.OrderPriceRound);
                 securities.Add(btcFut);
@@ -236,7 +234,7 @@ public class GateioWrapper
                     IsTrade = true
                 };
                 //Точность цены до скольки знаков 0 или 1
-                usdtFut.Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(item.OrderPriceRound)));
+                usdtFut.Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(item.OrderPriceRound));
                 usdtFut.MinStep = Convert.ToDouble(item.OrderPriceRound);
                 usdtFut.PointCost = Convert.ToDouble(item.OrderPriceRound);
                 securities.Add(usdtFut);
@@ -1229,8 +1227,9 @@ public class GateioWrapper
             // spot one-minute loads take many more requests than other intervals.
             edTime = AddTime(edTime, currentInterval, limit);
 
-            // Pages forward in windows of AddTime(limit) intervals until the window end reaches
-            // dateEnd or the load is cancelled. Each branch below advances stTime to edTime; the
+            // Pages forward in windows of AddTime(limit) intervals until the window start reaches
+            // dateEnd or the load is cancelled. Each branch below advances stTime to edTime, and any
+            // other failed request ends the load; the
             // stTime == edTime check stops the loop once the window has collapsed at dateEnd.
             for (var i = 0; i < int.MaxValue; i++)
             {
@@ -1284,10 +1283,14 @@ public class GateioWrapper
 
                     avalibleInstruments.SetProgress(stTime, realStartTime, realEndTime);
                 }
+                else
+                {
+                    break;
+                }
 
-                // Stops once the clamped window end equals dateEnd, so the final partial window is
-                // requested exactly once.
-                if (dateEnd == edTime)
+                // Stops once the start has advanced to dateEnd, so the final window ending at
+                // dateEnd is requested exactly once.
+                if (dateEnd == stTime)
                     break;
             }
         }
@@ -1358,8 +1361,12 @@ public class GateioWrapper
 
                     avalibleInstruments.SetProgress(stTime, realStartTime, realEndTime);
                 }
+                else
+                {
+                    break;
+                }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                     break;
             }
         }
@@ -1367,9 +1374,8 @@ public class GateioWrapper
         avalibleInstruments.ProgressUpdate = 100;
 
         // Candles outside [dateStart, dateEnd] and zero-volume candles are dropped. Windows share
-        // their boundary times, so a candle may still appear twice when both adjacent windows
-        // return it.
-        klines = klines.Where(x => x.TradeDateTime >= dateStart && x.TradeDateTime <= dateEnd).Where(x => x.Volume > 0).ToList();
+        // their boundary times, so a candle returned by both adjacent windows is kept only once.
+        klines = klines.Where(x => x.TradeDateTime >= dateStart && x.TradeDateTime <= dateEnd).Where(x => x.Volume > 0).GroupBy(x => x.TradeDateTime).Select(g => g.First()).ToList();
         candles.Candle = new List<CandleModel>(klines);
         return candles;
     }
@@ -1467,7 +1473,7 @@ public class GateioWrapper
 
     /// <summary>
     /// Converts a terminal quantity into a whole number of exchange contracts. For example,
-    /// OrderSizeMin 1 and QuantoMultiplier 0.001 give 0.5 / 0.001 = 500 contracts. Convert.ToInt64
+    /// QuantoMultiplier 0.001 gives 0.5 / 0.001 = 500 contracts. Convert.ToInt64
     /// rounds to the nearest integer, with ties going to even.
     /// </summary>
     private long CalcOrderSize(string symbol, decimal quantity)
@@ -1476,7 +1482,7 @@ public class GateioWrapper
         // unknown, Find returns null and the next line throws.
         var currentSymbol = GateioConnector.futureTickers.Find(x => x.Symbol == symbol);
 
-        var size = quantity / (currentSymbol.OrderSizeMin * currentSymbol.QuantoMultiplier);
+        var size = quantity / currentSymbol.QuantoMultiplier;
 
         return Convert.ToInt64(size);
     }
