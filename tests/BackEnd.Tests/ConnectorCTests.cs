@@ -87,6 +87,33 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task HitBtc_candle_download_over_two_full_windows_holds_the_deal_just_made()
+        {
+            var setting = new Connector.CryptoExchanges.HitBtc.Models.HitBtcSetting("p001c-hitbtc-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.HitBtc.Enums.HitBtcTypeMarket.Spot);
+            await new Connector.CryptoExchanges.HitBtc.HitBtcRest(new Connector.CryptoExchanges.HitBtc.Services.RestPrivateService(setting), new QueueMessage(), NewTerminal(), true)
+                .PlaceOrderAsync("BTCUSDT", HitBtc.Net.Enums.HitBtcSide.Buy, Connector.CryptoExchanges.HitBtc.Enums.HitBtcAlgoOrderType.Limit, 0.001, 65000, "cid-hit-candle");
+            var now = DateTime.UtcNow;
+            var minute = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerMinute, DateTimeKind.Utc);
+
+            // two windows of two one-minute candles, the second ending at dateEnd
+            var candles = await new Connector.CryptoExchanges.HitBtc.HitBtcRest(new Connector.CryptoExchanges.HitBtc.Services.RestPublicService()).DownloadKlinesAsync(
+                new AvalibleInstrumentsModel { Symbol = "BTCUSDT", ClassCode = "HitBtc (Spot)" }, EnumTimeFrameDownLoad.Minutes1, minute.AddMinutes(-3), minute.AddMinutes(1), 2);
+            Assert.Contains(candles.Candle, c => c.TradeDateTime == minute);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task HitBtc_candle_download_of_a_rejected_symbol_ends()
+        {
+            var model = new AvalibleInstrumentsModel { Symbol = "NOSUCHUSDT", ClassCode = "HitBtc (Spot)" };
+            var download = System.Threading.Tasks.Task.Run(() => new Connector.CryptoExchanges.HitBtc.HitBtcRest(new Connector.CryptoExchanges.HitBtc.Services.RestPublicService())
+                .DownloadKlinesAsync(model, EnumTimeFrameDownLoad.Minutes1, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow));
+            var ended = await System.Threading.Tasks.Task.WhenAny(download, System.Threading.Tasks.Task.Delay(5000)) == download;
+            model.IsCancelLoad = true;
+            Assert.True(ended);
+            Assert.Empty((await download).Candle);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Phemex_user_data_load_brings_the_open_futures_position()
         {
             var terminal = NewTerminal();

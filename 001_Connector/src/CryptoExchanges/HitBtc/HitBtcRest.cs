@@ -306,20 +306,18 @@ namespace Connector.CryptoExchanges.HitBtc
                 }
                 else
                 {
-                    // A failed request does not move the window, so the same window is retried on
-                    // the next pass with no delay and no retry limit, until cancellation or a
-                    // later success. It only stops here when the window has already collapsed.
+                    // A failed request ends the download; candles already received are kept.
                     if (!getCandlesResult.IsSuccess && stTime == edTime)
                     {
                         break;
                     }
 
-                    continue;
+                    break;
                 }
 
-                // Once the window end has been clamped to dateEnd and the page handled, no further
-                // window is needed.
-                if (dateEnd == edTime)
+                // Once the window ending at dateEnd has been handled, so the next start is dateEnd,
+                // no further window is needed.
+                if (dateEnd == stTime)
                 {
                     break;
                 }
@@ -328,7 +326,7 @@ namespace Connector.CryptoExchanges.HitBtc
 
             // Sorted by time because pages are appended in request order. Candles with zero volume
             // and any candle stamped after dateEnd are dropped.
-            klines = klines.OrderBy(x => x.Time).Where(x => x.Volume > decimal.Zero && x.Time <= dateEnd).ToList();
+            klines = klines.OrderBy(x => x.Time).Where(x => x.Volume > decimal.Zero && x.Time <= dateEnd).GroupBy(x => x.Time).Select(g => g.First()).ToList();
 
             // Prices and volume are converted from decimal to double for the terminal's candle
             // model, which can lose precision on very small or very large values.
@@ -413,17 +411,16 @@ namespace Connector.CryptoExchanges.HitBtc
                 }
                 else
                 {
-                    // As with futures, a failed page leaves the window unchanged and is retried on
-                    // the next pass without limit.
+                    // As with futures, a failed page ends the download and keeps what was received.
                     if (!getCandlesResult.IsSuccess && stTime == edTime)
                     {
                         break;
                     }
 
-                    continue;
+                    break;
                 }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                 {
                     break;
                 }
@@ -432,7 +429,7 @@ namespace Connector.CryptoExchanges.HitBtc
 
             // Drops zero-volume candles and anything after dateEnd, and restores chronological
             // order across pages.
-            klines = klines.OrderBy(x => x.Time).Where(x => x.Volume > decimal.Zero && x.Time <= dateEnd).ToList();
+            klines = klines.OrderBy(x => x.Time).Where(x => x.Volume > decimal.Zero && x.Time <= dateEnd).GroupBy(x => x.Time).Select(g => g.First()).ToList();
 
             candles.Candle.AddRange(klines.Select(x => new CandleModel
             {
