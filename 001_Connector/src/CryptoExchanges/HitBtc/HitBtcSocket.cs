@@ -191,9 +191,9 @@ namespace Connector.CryptoExchanges.HitBtc
             _isOrderBookConnect = isOrderBookConnect;
 
             var spotSymbols = avalibleInstruments.Where(x => x.ClassCode == _spot).Select(x => x.Symbol).ToList();
-            // Futures are unsubscribed by Symbol, while they were subscribed by ShortName. Funding
+            // Futures are unsubscribed by ShortName, as they were subscribed. Funding
             // streams are not unsubscribed here.
-            var futuresSymbols = avalibleInstruments.Where(x => x.ClassCode == _futures).Select(x => x.Symbol).ToList();
+            var futuresSymbols = avalibleInstruments.Where(x => x.ClassCode == _futures).Select(x => x.ShortName).ToList();
 
             foreach (var symbol in spotSymbols)
             {
