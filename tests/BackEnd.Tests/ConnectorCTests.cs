@@ -114,6 +114,14 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task HitBtc_instrument_load_takes_the_decimals_of_the_price_and_lot_steps()
+        {
+            var doge = (await new Connector.CryptoExchanges.HitBtc.Services.RestPublicService().GetFutureTickersAsync()).Single(x => x.Symbol == "DOGEUSDT_PERP");
+
+            Assert.Equal((5, 0), (doge.AccuracyPrice, doge.AccuracyLostSize));
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Phemex_user_data_load_brings_the_open_futures_position()
         {
             var terminal = NewTerminal();

@@ -80,8 +80,8 @@ public class RestPublicService : IRestPublicService
                 QuoteAsset = x.QuoteCurrency,
                 LotSize = Convert.ToDouble(x.QuantityIncrement),
                 PriceStep = Convert.ToDouble(x.TickSize),
-                AccuracyPrice = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.TickSize))),
-                AccuracyLostSize = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.QuantityIncrement)))
+                AccuracyPrice = StepHelper.GetDecimalCount(Convert.ToDecimal(x.TickSize)),
+                AccuracyLostSize = StepHelper.GetDecimalCount(Convert.ToDecimal(x.QuantityIncrement))
             }).ToList();
         }
         return Array.Empty<HitBtcExchangeInfo>();
@@ -103,8 +103,8 @@ public class RestPublicService : IRestPublicService
                 QuoteAsset = x.QuoteCurrency,
                 LotSize = Convert.ToDouble(x.QuantityIncrement),
                 PriceStep = Convert.ToDouble(x.TickSize),
-                AccuracyPrice = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.TickSize))),
-                AccuracyLostSize = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.QuantityIncrement)))
+                AccuracyPrice = StepHelper.GetDecimalCount(Convert.ToDecimal(x.TickSize)),
+                AccuracyLostSize = StepHelper.GetDecimalCount(Convert.ToDecimal(x.QuantityIncrement))
             }).ToList();
         }
         return Array.Empty<HitBtcExchangeInfo>();
