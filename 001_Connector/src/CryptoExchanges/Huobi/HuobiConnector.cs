@@ -139,14 +139,14 @@ namespace Connector.CryptoExchanges.Huobi
 			{
 				foreach (var symbol in addSymbols)
 				{
-                    addedSymbols.Add(symbol);
+                    lock (addedSymbols) addedSymbols.Add(symbol);
                 }
 			}
 			if (delSymbols.Any())
 			{
 				foreach (var symbol in delSymbols)
 				{
-                    deletedSymbols.Add(symbol);
+                    lock (deletedSymbols) deletedSymbols.Add(symbol);
                 }
 			} 
 		}
@@ -178,6 +178,11 @@ namespace Connector.CryptoExchanges.Huobi
 
 			IsConnect = false;
 			_isConnectorPrivate = false;
+			if (unSubscribe)
+			{
+				unSubscribe = false;
+				ReleaseSubscriptions();
+			}
 			TypeMarket type;
 			foreach (var item in ListTerminalInfo)
 			{
@@ -226,7 +231,7 @@ namespace Connector.CryptoExchanges.Huobi
 								if (key == null) { key = $"TEST   {Guid.NewGuid()}"; }
 								if (secretKey == null) { secretKey = $"TEST   {Guid.NewGuid()}"; }
 								// Connect adds to the dictionary without clearing it; only the
-								// unsubscribe path in Work replaces it with an empty one.
+								// unsubscribe path replaces it with an empty one.
 								_dictionaryConnectors.Add(new Connector
 								{
 									IsPrivateConnect = _isConnectorPrivate,
@@ -284,15 +289,13 @@ namespace Connector.CryptoExchanges.Huobi
 			try
 			{
 				// Disconnect only sets this flag; the worker itself stops the timer, the queue and
-				// the subscriptions. Teardown therefore happens on the next timer tick, never in
-				// the middle of a pass.
+				// the subscriptions. Teardown therefore happens on the next timer tick or at the
+				// next Connect, never in the middle of a pass.
 				if(unSubscribe)
 				{
 					_dsTimer.Stop();
 					unSubscribe = false;
-					_queueMessage.StopHandlingQueue();
-					HuobiWrapper.UnsubscribeAll().GetAwaiter().GetResult();
-					_dictionaryConnectors = new Dictionary<Connector, HuobiWrapper>();
+					ReleaseSubscriptions();
 					return;
 				}
 
@@ -301,7 +304,6 @@ namespace Connector.CryptoExchanges.Huobi
 
 				if (!_connected)
 				{
-					_connected = true;
 					_queueMessage.StartHandlingQueueAsync(this);
 					var tasks = new List<Task>();
 					HuobiWrapper.SubscribeToPublicChannels(AvalibleInstruments, _isOrderBookConnect);
@@ -321,6 +323,7 @@ namespace Connector.CryptoExchanges.Huobi
 					// worker waits for all of them before going on to refresh and reconnect
 					// checks.
 					Task.WaitAll(tasks.ToArray());
+					_connected = true;
 				}
 				
                 // The instrument list is refreshed every 5 minutes in the background. If the
@@ -335,26 +338,29 @@ namespace Connector.CryptoExchanges.Huobi
 					}).ContinueWith((task) => {if (task.IsCanceled || task.IsFaulted) { _lastTime = DateTime.MinValue; }});
 				}
 				// Symbol changes from BaseMon are queued in these lists and applied here on the
-				// worker thread. The lists are then replaced with new empty ones rather than
-				// cleared.
-				if (deletedSymbols.Any())
+				// worker thread. A copy of each list is applied, and only its entries are removed
+				// afterwards, so symbols queued meanwhile are kept.
+				List<AvalibleInstrumentsModel> deleted, added;
+				lock (deletedSymbols) deleted = deletedSymbols.ToList();
+				if (deleted.Any())
 				{
-					HuobiWrapper.UnSubscribePublicChannel(deletedSymbols);
-					deletedSymbols = new List<AvalibleInstrumentsModel>();
+					HuobiWrapper.UnSubscribePublicChannel(deleted);
+					lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
 				}
-				if (addedSymbols.Any())
+				lock (addedSymbols) added = addedSymbols.ToList();
+				if (added.Any())
 				{
 					// Подписка на новые инструменты
 
-					HuobiWrapper.SubscribeToPublicChannels(addedSymbols, _isOrderBookConnect);
+					HuobiWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect);
 					var tasksSubPos = new List<Task>();
 					foreach (var connector in _dictionaryConnectors)
 					{
 						if(connector.Key.IsPrivateConnect)
-							tasksSubPos.Add(Task.Run(() => connector.Value.SubscribeToPositionAsync(addedSymbols)));
+							tasksSubPos.Add(Task.Run(() => connector.Value.SubscribeToPositionAsync(added)));
 					}
 					Task.WaitAll(tasksSubPos.ToArray());
-					addedSymbols = new List<AvalibleInstrumentsModel>();
+					lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
 				}
 
 				// Проверяю переподключение публичного сокета
@@ -382,8 +388,9 @@ namespace Connector.CryptoExchanges.Huobi
 				}
 				if (tasksReconnected.Any())
 				{
-					Task.WaitAll(tasksReconnected.ToArray());
+					var reconnected = tasksReconnected.ToArray();
 					tasksReconnected = new List<Task>();
+					Task.WaitAll(reconnected);
 				}
 
 				CheckLoadCandleForRobot();
@@ -420,6 +427,15 @@ namespace Connector.CryptoExchanges.Huobi
 			{
 				ConnectError(ex);
 			}
+		}
+
+		private void ReleaseSubscriptions()
+		{
+			_queueMessage.StopHandlingQueue();
+			HuobiWrapper.UnsubscribeAll().GetAwaiter().GetResult();
+			foreach (var connector in _dictionaryConnectors)
+				connector.Value.UnsubscribeAll().GetAwaiter().GetResult();
+			_dictionaryConnectors = new Dictionary<Connector, HuobiWrapper>();
 		}
 
 		/// <summary>
