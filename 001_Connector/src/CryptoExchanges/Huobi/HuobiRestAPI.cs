@@ -189,7 +189,7 @@ namespace Connector.CryptoExchanges.Huobi
                             LostSizeAccuracy =
                                 symbol.Contract_size % value == 0
                                     ? 0
-                                    : (int)Math.Abs(Math.Log10(Convert.ToDouble(symbol.Contract_size))),
+                                    : StepHelper.GetDecimalCount(Convert.ToDecimal(symbol.Contract_size)),
                         });
                     }
 
@@ -241,7 +241,7 @@ namespace Connector.CryptoExchanges.Huobi
                         TimeLastChange = DateTime.UtcNow,
                         LostSizeAccuracy =
                             symbol.Contract_size < reylKoeficient
-                                ? (int)Math.Abs(Math.Log10(Convert.ToDouble(symbol.Contract_size)))
+                                ? StepHelper.GetDecimalCount(Convert.ToDecimal(symbol.Contract_size))
                                 : 0,
                     });
                 }
@@ -330,7 +330,7 @@ namespace Connector.CryptoExchanges.Huobi
             {
                 var accounts = await _huobiClient.SpotApi.Account.GetAccountsAsync();
                 // The first spot account's id is used. If none exists, the default 0 is sent.
-                var userId = accounts.Data.Where(x => x.Type == AccountType.Spot).Select(x => x.Id).FirstOrDefault();
+                var userId = accounts.Data?.Where(x => x.Type == AccountType.Spot).Select(x => x.Id).FirstOrDefault() ?? 0;
 
                 var webCallResult = await _huobiClient.SpotApi.Account.GetBalancesAsync(userId);
                 if (webCallResult.Success)
@@ -701,7 +701,7 @@ namespace Connector.CryptoExchanges.Huobi
 
 
                 var webCallResult = await _huobiClient.CoinFuturesApi.Trading.PlaceOrderAsync(Convert.ToInt64(quantity), orderSide, sideNew,
-                    leverage, orderType.ToString(), price: price, symbol: symbol, clientOrderIdLong: ClientOrderIdLong.Value);
+                    leverage, orderType.ToString(), price: price, symbol: symbol, clientOrderIdLong: ClientOrderIdLong);
 
                 if (!webCallResult.Success)
                 {
