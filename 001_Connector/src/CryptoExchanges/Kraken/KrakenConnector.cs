@@ -255,6 +255,12 @@ public class KrakenConnector : AbstractTerminal
 
         IsConnect = false;
 
+        if (unSubscribe)
+        {
+            unSubscribe = false;
+            Task.Run(() => UnsubscribeAllConnectors()).Wait();
+        }
+
         foreach (var item in ListTerminalInfo)
         {
             if (item.IsUse)
@@ -356,15 +362,13 @@ public class KrakenConnector : AbstractTerminal
     {
         try
         {
-            // A disconnect request stops the timer and drops all accounts on the next tick instead
-            // of doing it on the calling thread.
+            // A disconnect request stops the timer and drops all accounts on the next tick, or at
+            // the next Connect if that comes first, instead of doing it on the calling thread.
             if (unSubscribe)
             {
                 _dsTimer.Stop();
                 unSubscribe = false;
-                PublicKrakenWrapper.UnsubscribeAll().Wait();
-
-                _dictionaryConnectors = new();
+                UnsubscribeAllConnectors();
                 return;
             }
 
@@ -462,8 +466,14 @@ public class KrakenConnector : AbstractTerminal
 
             if (tasksReconnected.Any())
             {
-                Task.WaitAll(tasksReconnected.ToArray());
-                tasksReconnected = new();
+                try
+                {
+                    Task.WaitAll(tasksReconnected.ToArray());
+                }
+                finally
+                {
+                    tasksReconnected = new();
+                }
             }
 
             CheckLoadCandleForRobot();
@@ -500,6 +510,18 @@ public class KrakenConnector : AbstractTerminal
         {
             ConnectError(ex);
         }
+    }
+
+    private void UnsubscribeAllConnectors()
+    {
+        PublicKrakenWrapper.UnsubscribeAll().Wait();
+
+        foreach (var connector in _dictionaryConnectors)
+        {
+            connector.Value.UnsubscribeAll().Wait();
+        }
+
+        _dictionaryConnectors = new();
     }
 
     private void ConnectError(Exception ex)
