@@ -166,7 +166,7 @@ namespace Connector.CryptoExchanges.Kucoin
             {
                 foreach (var symb in addSymbols)
                 {
-                    addedSymbols.Add(symb);
+                    lock (addedSymbols) addedSymbols.Add(symb);
                 }
             }
 
@@ -174,7 +174,7 @@ namespace Connector.CryptoExchanges.Kucoin
             {
                 foreach (var symb in delSymbols)
                 {
-                    deletedSymbols.Add(symb);
+                    lock (deletedSymbols) deletedSymbols.Add(symb);
                 }
             }
         }
@@ -223,6 +223,11 @@ namespace Connector.CryptoExchanges.Kucoin
         {
             _isConnectorPrivate = false;
             IsConnect = false;
+            if (unSubscribe)
+            {
+                unSubscribe = false;
+                ReleaseSubscriptions();
+            }
 
             TypeMarket type = 0;
 
@@ -344,6 +349,20 @@ namespace Connector.CryptoExchanges.Kucoin
 
 
 
+        private void ReleaseSubscriptions()
+        {
+            _queueMessage.StopHandlingQueue();
+            PublicKucoinWrapper.UnsubscribeAll().Wait();
+            foreach (var connector in _dictionaryConnectors)
+            {
+                if (connector.Key.IsPrivateConnect)
+                {
+                    connector.Value.UnsubscribeAll().Wait();
+                }
+            }
+            _dictionaryConnectors = new Dictionary<Connector, KucoinWrapper>();
+        }
+
         /// <summary>
         /// Runs on the background worker every timer tick and performs one pass of the connection
         /// state machine. The order is: stop if a disconnect was requested, do the first
@@ -356,24 +375,20 @@ namespace Connector.CryptoExchanges.Kucoin
             try
             {
                 // Disconnect only sets this flag. The actual unsubscribe happens here on the
-                // worker, so it does not overlap a pass that is still subscribing. The timer is
+                // worker, or at the next Connect if that comes first, so it does not overlap a
+                // pass that is still subscribing. The timer is
                 // stopped first so no new pass starts, and the connector map is replaced, which
                 // means Connect rebuilds it from the settings.
                 if (unSubscribe)
                 {
                     _dsTimer.Stop();
                     unSubscribe = false;
-                    _queueMessage.StopHandlingQueue();
-                    PublicKucoinWrapper.UnsubscribeAll().Wait();
-                    _dictionaryConnectors = new Dictionary<Connector, KucoinWrapper>();
+                    ReleaseSubscriptions();
                     return;
                 }
 
                 if (!_connected)
                 {
-                    // The flag is set before subscribing. If a subscription throws, the pass goes
-                    // to ConnectError and the initial subscription is not repeated on later ticks.
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
 
                     var tasks = new List<Task>();
@@ -397,6 +412,9 @@ namespace Connector.CryptoExchanges.Kucoin
                     }
 
                     Task.WaitAll(tasks.ToArray());
+                    // The flag is set after subscribing. If a subscription throws, the pass goes
+                    // to ConnectError and the next tick repeats the initial subscription.
+                    _connected = true;
                 }
 
                 if (DateTime.UtcNow >= _lastTime)
@@ -420,12 +438,15 @@ namespace Connector.CryptoExchanges.Kucoin
                 }
 
                 // Removals are applied before additions, so a symbol that was removed and then
-                // re-added within the same interval ends up subscribed. Each list is replaced only
-                // after every private unsubscribe or subscribe task has finished. If one throws,
-                // the list is kept and the change is retried on the next pass.
-                if (deletedSymbols.Any())
+                // re-added within the same interval ends up subscribed. A copy of each list is
+                // applied, and its entries are removed only after every private unsubscribe or
+                // subscribe task has finished. If one throws, they are kept and the change is
+                // retried on the next pass.
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (deletedSymbols) deleted = deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    PublicKucoinWrapper.UnSubscribePublicChannel(deletedSymbols);
+                    PublicKucoinWrapper.UnSubscribePublicChannel(deleted);
 
                     var tasks = new List<Task>();
 
@@ -433,17 +454,18 @@ namespace Connector.CryptoExchanges.Kucoin
                     {
                         if (connector.Key.IsPrivateConnect)
                         {
-                            tasks.Add(connector.Value.UnsubscribeFromPrivate(deletedSymbols));
+                            tasks.Add(connector.Value.UnsubscribeFromPrivate(deleted));
                         }
                     }
 
                     Task.WaitAll(tasks.ToArray());
-                    deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (addedSymbols.Any())
+                lock (addedSymbols) added = addedSymbols.ToList();
+                if (added.Any())
                 {
-                    PublicKucoinWrapper.SubscribeToPublicChannels(addedSymbols, _isOrderBookConnect, TypeMarket);
+                    PublicKucoinWrapper.SubscribeToPublicChannels(added, _isOrderBookConnect, TypeMarket);
                     
                     var tasks = new List<Task>();
 
@@ -451,12 +473,12 @@ namespace Connector.CryptoExchanges.Kucoin
                     {
                         if (connector.Key.IsPrivateConnect)
                         {
-                            tasks.Add(connector.Value.SubscribeToFuturesNewSymbolPrivate(addedSymbols));
+                            tasks.Add(connector.Value.SubscribeToFuturesNewSymbolPrivate(added));
                         }
                     }
 
                     Task.WaitAll(tasks.ToArray());
-                    addedSymbols = new List<AvalibleInstrumentsModel>();
+                    lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 // After the public socket reconnects, history is requested again to fill any bars
@@ -489,8 +511,9 @@ namespace Connector.CryptoExchanges.Kucoin
 
                 if (tasksReconnected.Any())
                 {
-                    Task.WaitAll(tasksReconnected.ToArray());
+                    var reconnected = tasksReconnected.ToArray();
                     tasksReconnected = new List<Task>();
+                    Task.WaitAll(reconnected);
                 }
 
                 CheckLoadCandleForRobot();
