@@ -1116,9 +1116,8 @@ namespace Connector.CryptoExchanges.Kucoin
         }
 
         /// <summary>
-        /// Ids stay in _dictionaryFuturesOrdersUpdated after unsubscribing. A later subscribe for
-        /// the same symbol calls TryAdd, which does not replace an existing key, so the map keeps
-        /// the old id.
+        /// Each id is removed from _dictionaryFuturesOrdersUpdated after its unsubscribe call
+        /// returns, so a later subscribe for the same symbol records its new id.
         /// </summary>
         public async Task UnSubcribeFromFutureUserOrderAsync(IEnumerable<string> symbols)
         {
@@ -1132,6 +1131,7 @@ namespace Connector.CryptoExchanges.Kucoin
                 if (_dictionaryFuturesOrdersUpdated.ContainsKey(symbol))
                 {
                     await _kucoinSocket.UnsubscribeAsync(_dictionaryFuturesOrdersUpdated[symbol]);
+                    _dictionaryFuturesOrdersUpdated.TryRemove(symbol, out _);
                 }
             }
         }
@@ -1153,6 +1153,7 @@ namespace Connector.CryptoExchanges.Kucoin
                 if (_dictionaryFuturesPositionsUpdated.ContainsKey(symbol))
                 {
                     await _kucoinSocket.UnsubscribeAsync(_dictionaryFuturesPositionsUpdated[symbol]);
+                    _dictionaryFuturesPositionsUpdated.TryRemove(symbol, out _);
                 }
             }
         }
@@ -1160,40 +1161,40 @@ namespace Connector.CryptoExchanges.Kucoin
         /// <summary>
         /// Retries silently for up to 10 attempts with 200 ms after each failure. Only the final
         /// failure is reported. Other symbols subscribing concurrently also write
-        /// _subscribeToFuturesUserOrderUpdate, so the check after the loop reads whichever result
-        /// was stored last.
+        /// _subscribeToFuturesUserOrderUpdate, so the checks here read this call's own result.
         /// </summary>
         private async Task SubscribeToFuturesUserOrderUpdatesAsync(string symbol)
         {
+            CallResult<UpdateSubscription>? subscribeToFuturesUserOrderUpdate = null;
             for (var i = 0; i < 10; i++)
             {
-                var subscribeToFuturesUserOrderUpdate = await _kucoinSocket.FuturesStreams.SubscribeToOrderUpdatesAsync(symbol,
+                subscribeToFuturesUserOrderUpdate = await _kucoinSocket.FuturesStreams.SubscribeToOrderUpdatesAsync(symbol,
                     order =>
                     {
                         BufferUpdateOrdersFutures.Post(order.Data);
                     });
                 _subscribeToFuturesUserOrderUpdate = subscribeToFuturesUserOrderUpdate;
-                if (_subscribeToFuturesUserOrderUpdate.Success)
+                if (subscribeToFuturesUserOrderUpdate.Success)
                 {
-                    _dictionaryFuturesOrdersUpdated.TryAdd(symbol, _subscribeToFuturesUserOrderUpdate.Data.Id);
+                    _dictionaryFuturesOrdersUpdated.TryAdd(symbol, subscribeToFuturesUserOrderUpdate.Data.Id);
                     break;
                 }
                 await Task.Delay(200);
             }
 
-            if (!_subscribeToFuturesUserOrderUpdate.Success)
+            if (!subscribeToFuturesUserOrderUpdate!.Success)
             {
-                if (_errors.ContainsKey(_subscribeToFuturesUserOrderUpdate.Error.Message))
+                if (_errors.ContainsKey(subscribeToFuturesUserOrderUpdate.Error.Message))
                 {
                     _queueMessage.PostMessage($"{_typeMarket.GetClassCode()}: " +
                         $"{LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrdersKey)}" +
-                        $" {symbol}, {_errors[_subscribeToFuturesUserOrderUpdate.Error.Message]}");
+                        $" {symbol}, {_errors[subscribeToFuturesUserOrderUpdate.Error.Message]}");
                 }
                 else
                 {
                     _queueMessage.PostMessage($"{_typeMarket.GetClassCode()}: " +
                         $"{LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrdersKey)}" +
-                        $" {symbol}, {_subscribeToFuturesUserOrderUpdate.Error?.Message}");
+                        $" {symbol}, {subscribeToFuturesUserOrderUpdate.Error?.Message}");
                 }
             }
         }
@@ -1273,9 +1274,10 @@ namespace Connector.CryptoExchanges.Kucoin
         /// </summary>
         private async Task SubscribeToFuturePositionUpdateAsync(string symbol)
         {
+            CallResult<UpdateSubscription>? subscribeToFuturesUserPositionUpdate = null;
             for (var i = 0; i < 10; i++)
             {
-                var subscribeToFuturesUserPositionUpdate = await _kucoinSocket.FuturesStreams.SubscribeToPositionUpdatesAsync(symbol,
+                subscribeToFuturesUserPositionUpdate = await _kucoinSocket.FuturesStreams.SubscribeToPositionUpdatesAsync(symbol,
                     position =>
                     {
                         BufferUpdatePositionsFutures.Post(position.Data);
@@ -1293,29 +1295,29 @@ namespace Connector.CryptoExchanges.Kucoin
 
                     });
                 _subscribeToFuturesUserPositionUpdate = subscribeToFuturesUserPositionUpdate;
-                if (_subscribeToFuturesUserPositionUpdate.Success)
+                if (subscribeToFuturesUserPositionUpdate.Success)
                 {
                     // TryAdd keeps the first id recorded for a symbol; later successes for that
                     // symbol do not replace it.
-                    _dictionaryFuturesPositionsUpdated.TryAdd(symbol, _subscribeToFuturesUserPositionUpdate.Data.Id);
+                    _dictionaryFuturesPositionsUpdated.TryAdd(symbol, subscribeToFuturesUserPositionUpdate.Data.Id);
                     break;
                 }
                 await Task.Delay(200);
             }
 
-            if (!_subscribeToFuturesUserPositionUpdate.Success)
+            if (!subscribeToFuturesUserPositionUpdate!.Success)
             {
-                if (_errors.ContainsKey(_subscribeToFuturesUserPositionUpdate.Error.Message))
+                if (_errors.ContainsKey(subscribeToFuturesUserPositionUpdate.Error.Message))
                 {
                     _queueMessage.PostMessage($"{_typeMarket.GetClassCode()}: " +
                         $"{LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribePositionKey)}" +
-                        $" {symbol}, {_errors[_subscribeToFuturesUserPositionUpdate.Error.Message]}");
+                        $" {symbol}, {_errors[subscribeToFuturesUserPositionUpdate.Error.Message]}");
                 }
                 else
                 {
                     _queueMessage.PostMessage($"{_typeMarket.GetClassCode()}: " +
                         $"{LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribePositionKey)}" +
-                        $" {symbol} {_subscribeToFuturesUserPositionUpdate.Error.Message}");
+                        $" {symbol} {subscribeToFuturesUserPositionUpdate.Error.Message}");
                 }
             }
         }
