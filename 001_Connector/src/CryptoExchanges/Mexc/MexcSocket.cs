@@ -183,6 +183,7 @@ public class MexcSocket
         _dictionaryFutureFundingUpdated = new ConcurrentDictionary<string, int>();
         _dictionarySpotTradeUpdated = new ConcurrentDictionary<string, int>();
         _dictionarySpotOrderBookUpdated = new ConcurrentDictionary<string, int>();
+        _dictionaryFutureOrderBookUpdated = new ConcurrentDictionary<string, int>();
 
         BufferSpotOrders = new BufferBlock<MexcOrderUpdateStream>();
         BufferSpotDeals = new BufferBlock<MexcDealsUpdateStream>();
@@ -799,18 +800,17 @@ public class MexcSocket
             await Task.Delay(200);
         }
 
-        // The failure message reads Error.Code with the null-forgiving operator, so this branch
-        // relies on a failed result always carrying a code. A known code is shown with its
-        // translated text; any other code is shown as the bare number.
+        // The failure message reads Error.Code, which a failed result may leave empty. A known
+        // code is shown with its translated text; any other code is shown as the bare number.
         if (!subscribeSpotOrderUpdate.Success)
         {
-            if (_errorsSocketTranslate.ContainsKey(subscribeSpotOrderUpdate.Error.Code!.Value))
+            if (subscribeSpotOrderUpdate.Error?.Code is int code && _errorsSocketTranslate.ContainsKey(code))
             {
-                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrdersKey)}, {_errorsSocketTranslate[subscribeSpotOrderUpdate.Error.Code!.Value]}");
+                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrdersKey)}, {_errorsSocketTranslate[code]}");
             }
             else
             {
-                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrdersKey)}, {subscribeSpotOrderUpdate.Error.Code!.Value}");
+                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeOrdersKey)}, {subscribeSpotOrderUpdate.Error?.Code}");
             }
         }
 
@@ -849,13 +849,13 @@ public class MexcSocket
 
         if (!subscribeSpotDealUpdate.Success)
         {
-            if (_errorsSocketTranslate.ContainsKey(subscribeSpotDealUpdate.Error.Code!.Value))
+            if (subscribeSpotDealUpdate.Error?.Code is int code && _errorsSocketTranslate.ContainsKey(code))
             {
-                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeDealsKey)}, {_errorsSocketTranslate[subscribeSpotDealUpdate.Error.Code!.Value]}");
+                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeDealsKey)}, {_errorsSocketTranslate[code]}");
             }
             else
             {
-                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeDealsKey)}, {subscribeSpotDealUpdate.Error.Code!.Value}");
+                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeDealsKey)}, {subscribeSpotDealUpdate.Error?.Code}");
             }
         }
 
@@ -892,13 +892,13 @@ public class MexcSocket
 
         if (!subscribeSpotAccountUpdate.Success)
         {
-            if (_errorsSocketTranslate.ContainsKey(subscribeSpotAccountUpdate.Error.Code!.Value))
+            if (subscribeSpotAccountUpdate.Error?.Code is int code && _errorsSocketTranslate.ContainsKey(code))
             {
-                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeBalanceKey)}, {_errorsSocketTranslate[subscribeSpotAccountUpdate.Error.Code!.Value]}");
+                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeBalanceKey)}, {_errorsSocketTranslate[code]}");
             }
             else
             {
-                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeBalanceKey)}, {subscribeSpotAccountUpdate.Error.Code!.Value}");
+                _queueMessage.PostMessage($"Mexc ({MexcTypeMarket.Spot}): {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeBalanceKey)}, {subscribeSpotAccountUpdate.Error?.Code}");
             }
         }
 
