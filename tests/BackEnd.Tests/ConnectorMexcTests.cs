@@ -86,5 +86,21 @@ namespace BackEnd.Tests
                 DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddMinutes(1));
             Assert.Equal((double)deal.Price, candles.Candle.Last().Close);
         }
+
+        [Fact]
+        public async Task Mexc_CandleHistoryOverTwoFullWindowsHoldsTheDealJustMade()
+        {
+            var rest = Rest("mexc-candle-key-2");
+            await rest.PlaceOrderAsync("ETHUSDT", MexcDirection.Buy, MexcOrderType.Limit, 0.01m, 4000m, "cid-5");
+            var now = DateTime.UtcNow;
+            var minute = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerMinute, DateTimeKind.Utc);
+
+            var wrapper = (MexcWrapper)FormatterServices.GetUninitializedObject(typeof(MexcWrapper));
+            wrapper._mexcRestApi = rest;
+            // two windows of 1000 one-minute bars, the second ending at dateEnd
+            var candles = await wrapper.GetHistoryKlinesAsync(new AvalibleInstrumentsModel { Symbol = "ETHUSDT" }, EnumTimeFrameDownLoad.Minutes1,
+                minute.AddMinutes(-1999), minute.AddMinutes(1));
+            Assert.Contains(candles.Candle, c => c.TradeDateTime == minute);
+        }
     }
 }

@@ -217,8 +217,7 @@ namespace Connector.CryptoExchanges.Mexc
 
             // Pages through the range in windows of limit bars, walking from dateStart towards
             // dateEnd. With M5 and limit 1000, each request spans 5000 minutes, roughly 3.47 days.
-            // A failed request retries the same window with no delay or retry cap, so a persistent
-            // error keeps looping until IsCancelLoad is set.
+            // A failed request ends the download; the bars received so far are kept.
             for (var i = 0; i < int.MaxValue; i++)
             {
                 if (avalibleInstruments.IsCancelLoad) break;
@@ -258,12 +257,12 @@ namespace Connector.CryptoExchanges.Mexc
                     avalibleInstruments.SetProgress(stTime, realStartTime, realEndTime);
                 }
                 else if (!kl.Success)
-                    continue;
+                    break;
 
-                // Stops once the clamped end equals dateEnd, which means the window just advanced
-                // to reaches the requested end. Without this, the loop would do one more
+                // Stops once the start has advanced to dateEnd, which means the window ending at
+                // the requested end has been fetched. Without this, the loop would do one more
                 // zero-width request before the stTime == edTime exit.
-                if (dateEnd == edTime) break;
+                if (dateEnd == stTime) break;
             }
 
             // Keeps only bars with positive volume, so the candle count can be lower than the
@@ -540,9 +539,8 @@ namespace Connector.CryptoExchanges.Mexc
 
         /// <summary>
         /// Each call links a new ActionBlock to the shared buffer. Calling it again adds another
-        /// consumer, and each message then goes to whichever linked block accepts it. Both sides of
-        /// the book must be non-empty, because First() throws on an empty side and faults the
-        /// block, after which it stops taking messages.
+        /// consumer, and each message then goes to whichever linked block accepts it. Top of book
+        /// is posted only when both sides of the book are non-empty.
         /// </summary>
         private async Task SubscribeToFutureOrderBookAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModels)
         {
@@ -582,6 +580,7 @@ namespace Connector.CryptoExchanges.Mexc
                     // Top of book goes into the securities queue as bid and offer, while the full
                     // depth goes to UpdateGlass. _abstractTerminal must be a MexcConnector, or the
                     // cast throws.
+                    if (x.Bids.Any() && x.Asks.Any())
                     _abstractTerminal.QueueSecurities.Enqueue(new Securities()
                         {
                             ClassCode = x.ClassCode,
@@ -598,8 +597,8 @@ namespace Connector.CryptoExchanges.Mexc
         }
 
         /// <summary>
-        /// Same flow as the futures book, but reads from the spot buffer. Here too, an empty bid or
-        /// ask side makes First() throw and faults the block.
+        /// Same flow as the futures book, but reads from the spot buffer. Here too, top of book is
+        /// posted only when both sides are non-empty.
         /// </summary>
         private async Task SubscribeToSpotOrderBookAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModels)
         {
@@ -636,6 +635,7 @@ namespace Connector.CryptoExchanges.Mexc
                     glass.QuotationsBuy.AddRange(quotationBuy);
                     glass.QuotationsSell.AddRange(quotationsSell);
 
+                    if (x.Bids.Any() && x.Asks.Any())
                     _abstractTerminal.QueueSecurities.Enqueue(new Securities()
                         {
                             ClassCode = x.ClassCode,
