@@ -251,6 +251,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void HitBtc_first_work_pass_that_throws_is_run_again_on_the_next_pass()
+        {
+            // HitBtcConnector's constructor reads LanguageModel (WPF): the instance is made without it and has no message queue, so the first pass throws.
+            var type = typeof(Connector.CryptoExchanges.HitBtc.HitBtcConnector);
+            var connector = (AbstractTerminal)FormatterServices.GetUninitializedObject(type);
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            type.GetField("SendMes").SetValue(connector, true);
+
+            type.GetMethod("Work", all).Invoke(connector, new object[] { null, null });
+
+            Assert.False((bool)type.GetField("_connected", all).GetValue(connector));
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bitget_user_data_load_brings_the_spot_balances()
         {
             // The keyed BitgetRestApi/BitgetWrapper constructors read LanguageModel (WPF): the wrapper is put together from its parts.

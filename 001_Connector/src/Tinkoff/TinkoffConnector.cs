@@ -314,11 +314,11 @@ namespace Connector.Tinkoff
                     return;
                 }
 
-                // One-time setup per connection. _connected is cleared only by Disconnect, so
-                // reconnecting after a disconnect repeats this block.
+                // One-time setup per connection. _connected is set only when this block completes,
+                // so a pass that throws repeats it, and is cleared by Disconnect, so reconnecting
+                // after a disconnect repeats it too.
                 if (!_connected)
                 {
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
 
                     var tasks = new List<Task>();
@@ -367,6 +367,7 @@ namespace Connector.Tinkoff
                         }
                     }
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
 
                 GetTickersOnceDay();

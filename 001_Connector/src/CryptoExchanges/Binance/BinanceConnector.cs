@@ -409,8 +409,6 @@ public class BinanceConnector : Adapter.AbstractTerminal
             }
             else if (!_connected)
             {
-                _connected = true;
-
                 _queueMessage.StartHandlingQueueAsync(this);
                 _snapShotOrderBook.StartPipeLine();
                 PublicBinanceWrapper.SubscribeToPublicChannels(this.AvalibleInstruments, _isSnapShotOrderBook, _isOrderBookConnect,
@@ -436,6 +434,7 @@ public class BinanceConnector : Adapter.AbstractTerminal
 
 
                 Task.WaitAll(tasks.ToArray());
+                _connected = true;
             }
 
             // Candles and the instrument list are refreshed at most once every five minutes; a

@@ -211,8 +211,6 @@ namespace Connector.CryptoExchanges.BingX
                 //Коннект к публичным подпискам
                 if (!_connected)
                 {
-                    _connected = true;
-
                     _queueMessage.StartHandlingQueueAsync(this);
                     _bingXSocket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect == true).Wait();
 
@@ -227,6 +225,7 @@ namespace Connector.CryptoExchanges.BingX
                         }
                     }
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
 
                 // The instrument list is refreshed at most every five minutes. If the refresh task

@@ -205,7 +205,6 @@ namespace Connector.CryptoExchanges.BitMart
                 // every private account before continuing.
                 if (!_connected)
                 {
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
                     _publicBitMartWrapper.SubscribeToPublicChannels(AvalibleInstruments, _isOrderBookConnect);
                     var taskList = new List<Task>();
@@ -219,6 +218,7 @@ namespace Connector.CryptoExchanges.BitMart
                     }
 
                     Task.WaitAll(taskList.ToArray());
+                    _connected = true;
                 }
 
                 // Tickers are refreshed at most every five minutes. The next time is moved forward

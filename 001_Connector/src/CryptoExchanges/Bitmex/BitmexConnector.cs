@@ -157,11 +157,10 @@ namespace Connector.CryptoExchanges.Bitmex
                     return;
                 }
 
-                // Runs once per connection. Disconnect resets _connected to false, so the next
-                // Connect subscribes again.
+                // Runs until it succeeds once per connection. Disconnect resets _connected to
+                // false, so the next Connect subscribes again.
                 if (!_connected)
                 {
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
                     _BitmexSocket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
 
@@ -177,6 +176,7 @@ namespace Connector.CryptoExchanges.Bitmex
                     // Waits for all private subscriptions and user-data loads before the status
                     // below can report a completed load.
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
 
                 // Tickers refresh at most every 5 minutes: a refresh at 10:00 sets the next one

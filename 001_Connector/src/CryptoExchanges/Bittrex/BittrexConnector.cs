@@ -359,13 +359,11 @@ public class BittrexConnector : AbstractTerminal
                 return;
             }
 
-            // Subscriptions run only on the first tick after Connect, which resets this flag to
-            // false. Public and private channels are subscribed in parallel, and the tick blocks
-            // until all of them finish.
+            // Subscriptions run on the first tick after Connect, which resets this flag to false,
+            // and again on later ticks until one pass completes them. Public and private channels
+            // are subscribed in parallel, and the tick blocks until all of them finish.
             if (!_connected)
             {
-                _connected = true;
-
                 _queueMessage.StartHandlingQueueAsync(this);
 
                 List<Task> connectTaskList = new();
@@ -388,6 +386,7 @@ public class BittrexConnector : AbstractTerminal
                         }));
                     }
                 Task.WaitAll(connectTaskList.ToArray());
+                _connected = true;
             }
 
             //установка тикера 1 раз в сутки по UTC 

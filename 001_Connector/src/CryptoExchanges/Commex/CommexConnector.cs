@@ -213,11 +213,10 @@ namespace Connector.CryptoExchanges.Commex
                 #endregion
 
                 #region Подключение
-                // Subscriptions are made once per connection. The flag is set before the waits, so
-                // a failure inside still leaves it set until Disconnect clears it.
+                // Subscriptions are made once per connection. The flag is set after the waits, so
+                // a failure inside leaves it clear and the next pass subscribes again.
                 if (!_connected)
                 {
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
                     _commexSocket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
 
@@ -234,6 +233,7 @@ namespace Connector.CryptoExchanges.Commex
                     }
                     
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
                 #endregion
 

@@ -315,7 +315,6 @@ namespace Connector.CryptoExchanges.Derebit
 
                 if (!_connected)
                 {
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
 
                     PublicDeribitWrapper.SubscribeToPublicChannels(AvalibleInstruments, _isOrderBookConnect);
@@ -335,6 +334,7 @@ namespace Connector.CryptoExchanges.Derebit
                     }
 
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
 
                 if (DateTime.UtcNow >= _lastTime)

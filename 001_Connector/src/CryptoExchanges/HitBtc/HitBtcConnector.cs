@@ -210,10 +210,10 @@ namespace Connector.CryptoExchanges.HitBtc
                 }
 
                 // The first pass after Connect subscribes to public data for all available
-                // instruments; _connected stays true until Disconnect clears it.
+                // instruments; _connected is set once that pass completes and stays true until
+                // Disconnect clears it, so a pass that throws is repeated.
                 if (_connected == false)
                 {
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
 
                     _HitBtcSocket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
@@ -228,6 +228,7 @@ namespace Connector.CryptoExchanges.HitBtc
                         }
                     }
                     Task.WaitAll(tasksPrivate.ToArray());
+                    _connected = true;
 
                 }
 

@@ -211,13 +211,10 @@ namespace Connector.CryptoExchanges.Mexc
                     return;
                 }
 
-                // _connected is set before subscribing. If a subscription throws, the catch
-                // reports it, but the subscriptions are not attempted again until Disconnect
-                // clears the flag.
+                // _connected is set after subscribing. If a subscription throws, the catch
+                // reports it and the next pass attempts the subscriptions again.
                 if (!_connected)
                 {
-                    _connected = true;
-
                     _queueMessage.StartHandlingQueueAsync(this);
 
                     _publicMexcWrapper.SubscribeToPublicChannels(AvalibleInstruments, _isOrderBookConnect);
@@ -236,6 +233,7 @@ namespace Connector.CryptoExchanges.Mexc
                     // user-data load has finished. Only then does this pass go on to tickers and
                     // symbol changes.
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
 
                 if (DateTime.UtcNow >= _lastTime)

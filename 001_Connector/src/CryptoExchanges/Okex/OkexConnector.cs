@@ -144,11 +144,11 @@ public class OkexConnector : AbstractTerminal
 	{
 		if (addSymbols.Any())
 			foreach (var symbol in addSymbols)
-				addedSymbols.Add(symbol);
+				lock (addedSymbols) addedSymbols.Add(symbol);
 
 		if (delSymbols.Any())
 			foreach (var symbol in delSymbols)
-				deletedSymbols.Add(symbol);
+				lock (deletedSymbols) deletedSymbols.Add(symbol);
 	}
 	public override void ExecuteUserConnector(string path)
 	{
@@ -180,6 +180,9 @@ public class OkexConnector : AbstractTerminal
 
 	public override bool Connect()
 	{
+		// A teardown left pending by Disconnect runs now, before the new accounts are added, so it
+		// neither wipes them nor stops the restarted timer.
+		if (unSubscribe) Task.Run(() => Work(null, null)).Wait();
 		_isConnectorPrivate = false;
 
 		IsConnect = false;
@@ -321,7 +324,6 @@ public class OkexConnector : AbstractTerminal
 			// private account, and waits for all of them.
 			if (!_connected)
 			{
-				_connected = true;
 				_queueMessage.StartHandlingQueueAsync(this);
 				if (AvalibleInstruments.Any())
 					_publickOkex.SubscribeToPublicChannels(AvalibleInstruments, _isOrderBookConnect);
@@ -336,6 +338,7 @@ public class OkexConnector : AbstractTerminal
 					}
 				}
 				Task.WaitAll(list.ToArray());
+				_connected = true;
 			}
 			if (DateTime.UtcNow >= _lastTime)
 			{
@@ -352,36 +355,39 @@ public class OkexConnector : AbstractTerminal
 				});
 			}
 			// Symbol removals raised through OnChangeSymbols are queued and applied here on the
-			// worker. Removals run before additions. The list is replaced only after every private
-			// unsubscribe has finished.
-			if (deletedSymbols.Any())
+			// worker. Removals run before additions. A copy is applied, and its entries are removed
+			// only after every private unsubscribe has finished.
+			List<AvalibleInstrumentsModel> deleted, added;
+			lock (deletedSymbols) deleted = deletedSymbols.ToList();
+			if (deleted.Any())
 			{
-				_publickOkex.UnSubscribePublicChannel(deletedSymbols);
+				_publickOkex.UnSubscribePublicChannel(deleted);
 				var list = new List<Task>();
 
 				foreach (var connector in _dictionaryConnectors)
 				{
 					if (connector.Key.IsPrivateConnect)
 					{
-						list.Add(Task.Run(() => { connector.Value.UnSubscribePrivateChannel(deletedSymbols); }));
+						list.Add(Task.Run(() => { connector.Value.UnSubscribePrivateChannel(deleted); }));
 					}
 				}
 				Task.WaitAll(list.ToArray());
-				deletedSymbols = new List<AvalibleInstrumentsModel>();
+				lock (deletedSymbols) deletedSymbols.RemoveRange(0, deleted.Count);
 			}
-			if (addedSymbols.Any())
+			lock (addedSymbols) added = addedSymbols.ToList();
+			if (added.Any())
 			{
-				_publickOkex.SubscribeToPublicChannels(addedSymbols, _isOrderBookConnect);
+				_publickOkex.SubscribeToPublicChannels(added, _isOrderBookConnect);
 				var list = new List<Task>();
 				foreach (var connector in _dictionaryConnectors)
 				{
 					if (connector.Key.IsPrivateConnect)
 					{
-						list.Add(Task.Run(() => { connector.Value.SubscribeToOrdersAndPositions(addedSymbols); }));
+						list.Add(Task.Run(() => { connector.Value.SubscribeToOrdersAndPositions(added); }));
 					}
 				}
 				Task.WaitAll(list.ToArray());
-				addedSymbols = new List<AvalibleInstrumentsModel>();
+				lock (addedSymbols) addedSymbols.RemoveRange(0, added.Count);
 			}
 
 			// After the public socket reconnects, history requests are repeated and both flags are

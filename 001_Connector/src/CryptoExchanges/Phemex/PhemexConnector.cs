@@ -471,6 +471,9 @@ namespace Connector.CryptoExchanges.Phemex
         /// </summary>
         public override bool Connect()
         {
+            // A teardown left pending by Disconnect runs now, before the new accounts are added, so
+            // it neither wipes them nor stops the restarted timer.
+            if (_unSubscribe) Task.Run(() => Work(null, null)).Wait();
             _isConnectorPrivate = false;
             IsConnect = false;
 
