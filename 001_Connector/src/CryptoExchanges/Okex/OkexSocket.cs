@@ -402,6 +402,29 @@ namespace Connector.CryptoExchanges.Okex
 
         }
 
+        /// <summary>
+        /// Removes one occurrence of the given symbol from a failed bag and keeps the others.
+        /// </summary>
+        private static void RemoveFailedSymbol(ConcurrentBag<string> bag, string symbol)
+        {
+            lock (bag)
+            {
+                var kept = new List<string>();
+                while (bag.TryTake(out var taken))
+                {
+                    if (taken == symbol)
+                    {
+                        break;
+                    }
+                    kept.Add(taken);
+                }
+                foreach (var item in kept)
+                {
+                    bag.Add(item);
+                }
+            }
+        }
+
         #endregion
 
         #region PublicRegion
@@ -594,7 +617,7 @@ namespace Connector.CryptoExchanges.Okex
             // The field is overwritten by every symbol's call, including concurrent ones.
             // Afterwards it holds whichever result completed last, and SubscribeToPublicEvent
             // attaches its handlers to that one only.
-            subscribeToTickerUpdate = await _okexSocketClient.SubscribeToTickersAsync(symbol, async (ticker) =>
+            var tickerResult = await _okexSocketClient.SubscribeToTickersAsync(symbol, async (ticker) =>
             {
                 // SendAsync on an unbounded BufferBlock completes once the block accepts the item,
                 // so the socket callback does not wait on the consumer.
@@ -611,19 +634,20 @@ namespace Connector.CryptoExchanges.Okex
                     TypeMarket = TypeMarket.Spot
                 });
             });
-            if (subscribeToTickerUpdate.Success)
+            subscribeToTickerUpdate = tickerResult;
+            if (tickerResult.Success)
             {
                 // When a symbol is already present, the first subscription id stays in the
                 // dictionary and the new id is not recorded. Unsubscribing by symbol then reaches
                 // only that first id.
                 if (!_dictionarySpotTickerUpdated.ContainsKey(symbol))
                 {
-                    _dictionarySpotTickerUpdated.TryAdd(symbol, subscribeToTickerUpdate.Data.Id);
+                    _dictionarySpotTickerUpdated.TryAdd(symbol, tickerResult.Data.Id);
                     // The removal happens only on the retry path. On the first pass a symbol is
                     // never in the bag, because a failure is what puts it there.
                     if (reSubscribe)
                     {
-                        spotFailedSymbols.TryTake(out symbol);
+                        RemoveFailedSymbol(spotFailedSymbols, symbol);
                     }
                 }
             }
@@ -631,8 +655,11 @@ namespace Connector.CryptoExchanges.Okex
             {
                 // The symbol goes into the bag before the message is posted, so the retry loop
                 // sees it even if the message lookup below throws.
-                spotFailedSymbols.Add(symbol);
-                var errorMessage = subscribeToTickerUpdate.Error?.Message;
+                if (!reSubscribe)
+                {
+                    spotFailedSymbols.Add(symbol);
+                }
+                var errorMessage = tickerResult.Error?.Message;
                 // The exchange error text is the lookup key. When no translation exists, the raw
                 // text is shown as it came.
                 if (ErrorOkxMessage.ErrorsTranslate.ContainsKey(errorMessage))
@@ -679,7 +706,7 @@ namespace Connector.CryptoExchanges.Okex
         {
             // The futures and margin paths use the same ticker channel as spot. Only the
             // dictionary, the bag and the TypeMarket stamped on each ticker differ.
-            subscribeToTickerUpdate = await _okexSocketClient.SubscribeToTickersAsync(symbol, async (ticker) =>
+            var tickerResult = await _okexSocketClient.SubscribeToTickersAsync(symbol, async (ticker) =>
             {
                 await BufferTickers.SendAsync(new OkexTickerETS()
                 {
@@ -694,23 +721,27 @@ namespace Connector.CryptoExchanges.Okex
                     TypeMarket = TypeMarket.Futures
                 });
             });
+            subscribeToTickerUpdate = tickerResult;
             // This follows the same rules as the spot variant: the first id per symbol wins, and a
-            // successful retry takes an item out of the futures bag.
-            if (subscribeToTickerUpdate.Success)
+            // successful retry takes that symbol out of the futures bag.
+            if (tickerResult.Success)
             {
                 if (!_dictionaryFuturesTickerUpdated.ContainsKey(symbol))
                 {
-                    _dictionaryFuturesTickerUpdated.TryAdd(symbol, subscribeToTickerUpdate.Data.Id);
+                    _dictionaryFuturesTickerUpdated.TryAdd(symbol, tickerResult.Data.Id);
                     if (reSubscribe)
                     {
-                        futuresFailedSymbols.TryTake(out symbol);
+                        RemoveFailedSymbol(futuresFailedSymbols, symbol);
                     }
                 }
             }
             else
             {
-                futuresFailedSymbols.Add(symbol);
-                var errorMessage = subscribeToTickerUpdate.Error?.Message;
+                if (!reSubscribe)
+                {
+                    futuresFailedSymbols.Add(symbol);
+                }
+                var errorMessage = tickerResult.Error?.Message;
                 if (ErrorOkxMessage.ErrorsTranslate.ContainsKey(errorMessage))
                 {
                     _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeSymbolKey)} {symbol}, {ErrorOkxMessage.ErrorsTranslate[errorMessage]}");
@@ -728,7 +759,7 @@ namespace Connector.CryptoExchanges.Okex
         /// <param name="symbol">Символ</param>
         private async Task SubscribeMarginToTickerUpdatesAsync(string symbol, bool reSubscribe = false)
         {
-            subscribeToTickerUpdate = await _okexSocketClient.SubscribeToTickersAsync(symbol, async (ticker) =>
+            var tickerResult = await _okexSocketClient.SubscribeToTickersAsync(symbol, async (ticker) =>
             {
                 await BufferTickers.SendAsync(new OkexTickerETS()
                 {
@@ -743,22 +774,26 @@ namespace Connector.CryptoExchanges.Okex
                     TypeMarket = TypeMarket.Margin
                 });
             });
+            subscribeToTickerUpdate = tickerResult;
             // This follows the same rules as the spot variant, for the margin dictionary and bag.
-            if (subscribeToTickerUpdate.Success)
+            if (tickerResult.Success)
             {
                 if (!_dictionaryMarginTickerUpdated.ContainsKey(symbol))
                 {
-                    _dictionaryMarginTickerUpdated.TryAdd(symbol, subscribeToTickerUpdate.Data.Id);
+                    _dictionaryMarginTickerUpdated.TryAdd(symbol, tickerResult.Data.Id);
                     if (reSubscribe)
                     {
-                        marginFailedSymbols.TryTake(out symbol);
+                        RemoveFailedSymbol(marginFailedSymbols, symbol);
                     }
                 }
             }
             else
             {
-                marginFailedSymbols.Add(symbol);
-                var errorMessage = subscribeToTickerUpdate.Error?.Message;
+                if (!reSubscribe)
+                {
+                    marginFailedSymbols.Add(symbol);
+                }
+                var errorMessage = tickerResult.Error?.Message;
                 if (ErrorOkxMessage.ErrorsTranslate.ContainsKey(errorMessage))
                 {
                     _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeSymbolKey)} {symbol}, {ErrorOkxMessage.ErrorsTranslate[errorMessage]}");
@@ -843,7 +878,7 @@ namespace Connector.CryptoExchanges.Okex
         {
             // The field keeps the last completed trade subscription, and that is the one whose
             // connection events get hooked.
-            subscribeToTradesUpdate = await _okexSocketClient.SubscribeToTradesAsync(symbol, async (trades) =>
+            var tradesResult = await _okexSocketClient.SubscribeToTradesAsync(symbol, async (trades) =>
             {
                 await BufferTrades.SendAsync(new OkexTradeETS()
                 {
@@ -856,21 +891,25 @@ namespace Connector.CryptoExchanges.Okex
                     TypeMarket = TypeMarket.Spot
                 });
             });
-            if (subscribeToTradesUpdate.Success)
+            subscribeToTradesUpdate = tradesResult;
+            if (tradesResult.Success)
             {
                 if (!_dictionarySpotTradesUpdated.ContainsKey(symbol))
                 {
-                    _dictionarySpotTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
+                    _dictionarySpotTradesUpdated.TryAdd(symbol, tradesResult.Data.Id);
                     if (reSubscribe)
                     {
-                        spotTradesFailedSymbols.TryTake(out symbol);
+                        RemoveFailedSymbol(spotTradesFailedSymbols, symbol);
                     }
                 }
             }
             else
             {
-                spotTradesFailedSymbols.Add(symbol);
-                var errorMessage = subscribeToTradesUpdate.Error?.Message;
+                if (!reSubscribe)
+                {
+                    spotTradesFailedSymbols.Add(symbol);
+                }
+                var errorMessage = tradesResult.Error?.Message;
                 if (ErrorOkxMessage.ErrorsTranslate.ContainsKey(errorMessage))
                 {
                     // Trade failures use the ticks message key, while ticker failures use the
@@ -890,7 +929,7 @@ namespace Connector.CryptoExchanges.Okex
         /// <param name="symbol">Символ</param>
         private async Task SubcribeToTradeFuturesAsync(string symbol, bool reSubscribe = false)
         {
-            subscribeToTradesUpdate = await _okexSocketClient.SubscribeToTradesAsync(symbol, async (trades) =>
+            var tradesResult = await _okexSocketClient.SubscribeToTradesAsync(symbol, async (trades) =>
             {
                 await BufferTrades.SendAsync(new OkexTradeETS()
                 {
@@ -903,21 +942,25 @@ namespace Connector.CryptoExchanges.Okex
                     TypeMarket = TypeMarket.Futures
                 });
             });
-            if (subscribeToTradesUpdate.Success)
+            subscribeToTradesUpdate = tradesResult;
+            if (tradesResult.Success)
             {
                 if (!_dictionaryFuturesTradesUpdated.ContainsKey(symbol))
                 {
-                    _dictionaryFuturesTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
+                    _dictionaryFuturesTradesUpdated.TryAdd(symbol, tradesResult.Data.Id);
                     if (reSubscribe)
                     {
-                        futuresTradesFailedSymbols.TryTake(out symbol);
+                        RemoveFailedSymbol(futuresTradesFailedSymbols, symbol);
                     }
                 }
             }
             else
             {
-                futuresTradesFailedSymbols.Add(symbol);
-                var errorMessage = subscribeToTradesUpdate.Error?.Message;
+                if (!reSubscribe)
+                {
+                    futuresTradesFailedSymbols.Add(symbol);
+                }
+                var errorMessage = tradesResult.Error?.Message;
                 if (ErrorOkxMessage.ErrorsTranslate.ContainsKey(errorMessage))
                 {
                     _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol}, {ErrorOkxMessage.ErrorsTranslate[errorMessage]}");
@@ -931,7 +974,7 @@ namespace Connector.CryptoExchanges.Okex
 
         private async Task SubcribeToTradeMarginAsync(string symbol, bool reSubscribe = false)
         {
-            subscribeToTradesUpdate = await _okexSocketClient.SubscribeToTradesAsync(symbol, async (trades) =>
+            var tradesResult = await _okexSocketClient.SubscribeToTradesAsync(symbol, async (trades) =>
             {
                 await BufferTrades.SendAsync(new OkexTradeETS()
                 {
@@ -944,21 +987,25 @@ namespace Connector.CryptoExchanges.Okex
                     TypeMarket = TypeMarket.Margin
                 });
             });
-            if (subscribeToTradesUpdate.Success)
+            subscribeToTradesUpdate = tradesResult;
+            if (tradesResult.Success)
             {
                 if (!_dictionaryMarginTradesUpdated.ContainsKey(symbol))
                 {
-                    _dictionaryMarginTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
+                    _dictionaryMarginTradesUpdated.TryAdd(symbol, tradesResult.Data.Id);
                     if (reSubscribe)
                     {
-                        marginTradesFailedSymbols.TryTake(out symbol);
+                        RemoveFailedSymbol(marginTradesFailedSymbols, symbol);
                     }
                 }
             }
             else
             {
-                marginTradesFailedSymbols.Add(symbol);
-                var errorMessage = subscribeToTradesUpdate.Error?.Message;
+                if (!reSubscribe)
+                {
+                    marginTradesFailedSymbols.Add(symbol);
+                }
+                var errorMessage = tradesResult.Error?.Message;
                 if (ErrorOkxMessage.ErrorsTranslate.ContainsKey(errorMessage))
                 {
                     _queueMessage.PostMessage($"{_classCode}: {LanguageModel.GetString(LanguageBaseKeys.ErrorSubscribeTicksKey)} {symbol}, {ErrorOkxMessage.ErrorsTranslate[errorMessage]}");
@@ -1037,7 +1084,7 @@ namespace Connector.CryptoExchanges.Okex
 
         private async Task OrderBookSpotAsync(string symbol, bool reSubscribe = false)
         {
-            subscribeToOrderBookUpdate = await _okexSocketClient.SubscribeToOrderBookAsync(symbol, OkexOrderBookType.OrderBook, (updateGlass) =>
+            var bookResult = await _okexSocketClient.SubscribeToOrderBookAsync(symbol, OkexOrderBookType.OrderBook, (updateGlass) =>
             {
                 // The symbol comes from the subscribe argument, not from the update. Every update
                 // for this subscription is labelled with the requested symbol.
@@ -1056,27 +1103,31 @@ namespace Connector.CryptoExchanges.Okex
                 // unbounded BufferBlock accepts every item.
                 BufferGlass.Post(priceGlass);
             });
-            if (subscribeToOrderBookUpdate.Success)
+            subscribeToOrderBookUpdate = bookResult;
+            if (bookResult.Success)
             {
                 // There is no ContainsKey guard here, but TryAdd still keeps the first id when the
                 // symbol is already present.
-                _dictionarySpotOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
+                _dictionarySpotOrderBookUpdated.TryAdd(symbol, bookResult.Data.Id);
                 if (reSubscribe)
                 {
-                    spotOrderBookFailedSymbols.TryTake(out symbol);
+                    RemoveFailedSymbol(spotOrderBookFailedSymbols, symbol);
                 }
             }
             else
             {
                 // Order-book failures only enter the bag. Unlike tickers and trades, no message is
                 // posted.
-                spotOrderBookFailedSymbols.Add(symbol);
+                if (!reSubscribe)
+                {
+                    spotOrderBookFailedSymbols.Add(symbol);
+                }
             }
         }
 
         private async Task OrderBookFuturesAsync(string symbol, bool reSubscribe = false)
         {
-            subscribeToOrderBookUpdate = await _okexSocketClient.SubscribeToOrderBookAsync(symbol, OkexOrderBookType.OrderBook, (updateGlass) =>
+            var bookResult = await _okexSocketClient.SubscribeToOrderBookAsync(symbol, OkexOrderBookType.OrderBook, (updateGlass) =>
             {
                 OkexOrderBookETS priceGlass = new OkexOrderBookETS() { Symbol = symbol.ToSameFormatSymbol(), Time = updateGlass.Time, Action = updateGlass.Action, TypeMarket = TypeMarket.Futures };
                 foreach (var ask in updateGlass.Asks)
@@ -1089,23 +1140,27 @@ namespace Connector.CryptoExchanges.Okex
                 }
                 BufferGlass.Post(priceGlass);
             });
-            if (subscribeToOrderBookUpdate.Success)
+            subscribeToOrderBookUpdate = bookResult;
+            if (bookResult.Success)
             {
-                _dictionaryFuturesOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
+                _dictionaryFuturesOrderBookUpdated.TryAdd(symbol, bookResult.Data.Id);
                 if (reSubscribe)
                 {
-                    futuresOrderBookFailedSymbols.TryTake(out symbol);
+                    RemoveFailedSymbol(futuresOrderBookFailedSymbols, symbol);
                 }
             }
             else
             {
-                futuresOrderBookFailedSymbols.Add(symbol);
+                if (!reSubscribe)
+                {
+                    futuresOrderBookFailedSymbols.Add(symbol);
+                }
             }
         }
 
         private async Task OrderBookMarginAsync(string symbol, bool reSubscribe = false)
         {
-            subscribeToOrderBookUpdate = await _okexSocketClient.SubscribeToOrderBookAsync(symbol, OkexOrderBookType.OrderBook, (updateGlass) =>
+            var bookResult = await _okexSocketClient.SubscribeToOrderBookAsync(symbol, OkexOrderBookType.OrderBook, (updateGlass) =>
             {
                 OkexOrderBookETS priceGlass = new OkexOrderBookETS() { Symbol = symbol.ToSameFormatSymbol(), Time = updateGlass.Time, Action = updateGlass.Action, TypeMarket = TypeMarket.Margin };
                 foreach (var ask in updateGlass.Asks)
@@ -1118,17 +1173,21 @@ namespace Connector.CryptoExchanges.Okex
                 }
                 BufferGlass.Post(priceGlass);
             });
-            if (subscribeToOrderBookUpdate.Success)
+            subscribeToOrderBookUpdate = bookResult;
+            if (bookResult.Success)
             {
-                _dictionaryMarginOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
+                _dictionaryMarginOrderBookUpdated.TryAdd(symbol, bookResult.Data.Id);
                 if (reSubscribe)
                 {
-                    marginOrderBookFailedSymbols.TryTake(out symbol);
+                    RemoveFailedSymbol(marginOrderBookFailedSymbols, symbol);
                 }
             }
             else
             {
-                marginOrderBookFailedSymbols.Add(symbol);
+                if (!reSubscribe)
+                {
+                    marginOrderBookFailedSymbols.Add(symbol);
+                }
             }
         }
         #endregion
@@ -1380,8 +1439,8 @@ namespace Connector.CryptoExchanges.Okex
         #region UnSubs
 
         /// <summary>
-        /// This drops every subscription on the client, account streams included. Afterwards only
-        /// the market-data dictionaries are reset.
+        /// This drops every subscription on the client, account streams included. Afterwards the
+        /// market-data, order and position dictionaries are reset.
         /// </summary>
         public async Task UnSubcribeAllAsync()
         {
@@ -1392,8 +1451,8 @@ namespace Connector.CryptoExchanges.Okex
         }
 
         /// <summary>
-        /// New instances replace the old ones rather than clearing them. The order, position and
-        /// funding dictionaries and the failed bags keep their contents.
+        /// New instances replace the old ones rather than clearing them. The funding dictionary
+        /// and the failed bags keep their contents.
         /// </summary>
         private void ClearDictionaries()
         {
@@ -1406,6 +1465,12 @@ namespace Connector.CryptoExchanges.Okex
             _dictionarySpotOrderBookUpdated = new();
             _dictionarySpotTickerUpdated = new();
             _dictionarySpotTradesUpdated = new();
+            _dictionarySpotOrdersUpdated = new();
+            _dictionaryFuturesOrdersUpdated = new();
+            _dictionaryMarginOrdersUpdated = new();
+            _dictionarySpotPositionsUpdated = new();
+            _dictionaryFuturesPositionsUpdated = new();
+            _dictionaryMarginPositionsUpdated = new();
         }
 
         /// <summary>
