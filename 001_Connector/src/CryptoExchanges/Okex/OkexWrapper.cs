@@ -151,20 +151,20 @@ public class OkexWrapper
     {
         await OkexSocket.SubcribeToOrderBookAsync(avalibleInstrumentsModel);
 
-        // The order book is kept per symbol in symbolsDic. It is seeded from the first "snapshot"
+        // The order book is kept per symbol in symbolsDic. It is seeded from each "snapshot"
         // message and then patched by every later message. The ActionBlock runs one message at a
         // time by default, so the dictionaries are never touched concurrently from here.
         var glassBuffer = new ActionBlock<OkexOrderBookETS>(updateGlass =>
         {
-            // A snapshot creates the book only when the symbol is not yet known. Further snapshots
-            // for a symbol that already has a book are ignored, and they do not reset the levels.
-            if (!symbolsDic.ContainsKey(updateGlass.Symbol) && updateGlass.Action.Equals("snapshot"))
+            // A snapshot creates the book for its symbol. A later snapshot for a symbol that
+            // already has a book replaces it, so the old levels are reset.
+            if (updateGlass.Action.Equals("snapshot"))
             {
-                symbolsDic.Add(updateGlass.Symbol, new OkexOrderBookETS()
+                symbolsDic[updateGlass.Symbol] = new OkexOrderBookETS()
                 {
                     Action = updateGlass.Action,
                     Symbol = updateGlass.Symbol,
-                });
+                };
 
                 if (!symbolsDic[updateGlass.Symbol].DictionaryAskGlass.Any() &&
                     !symbolsDic[updateGlass.Symbol].DictionaryBidGlass.Any())
@@ -580,7 +580,7 @@ public class OkexWrapper
                 }
             }
 
-            if (order.OrderState.Equals(OkexOrderState.Filled))
+            if (order.OrderState.Equals(OkexOrderState.Filled) && !order.OrderSide.Equals(OkexOrderSide.Buy))
             {
                 _abstractTerminal.QueueOrders.Enqueue(new Orders
                 {
@@ -863,13 +863,13 @@ public class OkexWrapper
                 QuotesBasis = x.BaseCurrency,
                 TradingStatus = LanguageModel.GetString(LanguageBaseKeys.TradingStatusKey),
                 Status = LanguageModel.GetString(LanguageBaseKeys.OpenStatusKey),
-                Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.TickSize))),
+                Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x.TickSize)),
                 LotSize = Convert.ToDouble(x.LotSize),
                 MinStep = Convert.ToDouble(x.TickSize),
                 PointCost = Convert.ToDouble(x.TickSize),
                 MinAmount = Convert.ToDouble(x.MinimumOrderSize),
                 TimeLastChange = DateTime.UtcNow,
-                LotSizeAccuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x.LotSize))),
+                LotSizeAccuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x.LotSize)),
                 IsTrade = true,
             })
             .Where(ticker => !string.IsNullOrEmpty(ticker.Symbol) && !string.IsNullOrEmpty(ticker.BaseActive))
@@ -898,7 +898,7 @@ public class OkexWrapper
                     QuotesBasis = x.Underlying.Split("-").First(),
                     TradingStatus = LanguageModel.GetString(LanguageBaseKeys.TradingStatusKey),
                     Status = LanguageModel.GetString(LanguageBaseKeys.OpenStatusKey),
-                    Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x?.TickSize))),
+                    Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x?.TickSize)),
                     LotSize = Convert.ToDouble(x?.ContractValue),
                     MinStep = Convert.ToDouble(x?.TickSize),
                     PointCost = Convert.ToDouble(x?.TickSize),
@@ -906,7 +906,7 @@ public class OkexWrapper
                     TimeLastChange = DateTime.UtcNow,
                     LotSizeAccuracy = x?.ContractValue % countSplits == 0
                         ? 0
-                        : (int)Math.Abs(Math.Log10(Convert.ToDouble(x?.ContractValue))),
+                        : StepHelper.GetDecimalCount(Convert.ToDecimal(x?.ContractValue)),
                     IsTrade = true,
                     DateExpire = x.ExpiryTime ?? default,
                     CouponValue = Convert.ToDouble(x.ContractValue)
@@ -933,13 +933,13 @@ public class OkexWrapper
                 QuotesBasis = x.BaseCurrency,
                 TradingStatus = LanguageModel.GetString(LanguageBaseKeys.TradingStatusKey),
                 Status = LanguageModel.GetString(LanguageBaseKeys.OpenStatusKey),
-                Accuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x?.TickSize))),
+                Accuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x?.TickSize)),
                 LotSize = Convert.ToDouble(x?.LotSize),
                 MinStep = Convert.ToDouble(x?.TickSize),
                 PointCost = Convert.ToDouble(x?.TickSize),
                 MinAmount = Convert.ToDouble(x?.MinimumOrderSize),
                 TimeLastChange = DateTime.UtcNow,
-                LotSizeAccuracy = (int)Math.Abs(Math.Log10(Convert.ToDouble(x?.LotSize))),
+                LotSizeAccuracy = StepHelper.GetDecimalCount(Convert.ToDecimal(x?.LotSize)),
                 IsTrade = true,
             })
             .Where(ticker => !string.IsNullOrEmpty(ticker.Symbol) && !string.IsNullOrEmpty(ticker.BaseActive))
@@ -1104,11 +1104,19 @@ public class OkexWrapper
                              : pos.InstrumentType is OkexInstrumentType.Spot
                                  ? $"Okx ({TypeMarket.Spot})"
                                  : $"Okx ({TypeMarket.Margin})",
-                         Symbol = pos.Instrument,
-                         NameSymbol = pos.Instrument,
+                         Symbol = pos.Instrument.ToSameFormatSymbol(),
+                         NameSymbol = pos.Instrument.ToSameFormatSymbol(),
                          Balance = Math.Abs(Convert.ToDouble(pos.PositionsQuantity))
                      }))
+            {
+                var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
+                    x.Symbol == position.Symbol && x.ClassCode == $"Okx ({TypeMarket.Futures})");
+
+                if (security is not null && position.ClassCode == security.ClassCode)
+                    position.Balance *= security.CouponValue;
+
                 _abstractTerminal.AddPosition(position);
+            }
         }
     }
 
@@ -1210,9 +1218,10 @@ public class OkexWrapper
 
         if (orders.Any())
         {
-            // Only orders in the Live state are reported. They always carry this wrapper's
-            // _typeMarket as class code.
-            var openOrders = orders.Where(x => x.OrderState.Equals(OkexOrderState.Live))
+            // Only orders in the Live or PartiallyFilled state are reported. They always carry this
+            // wrapper's _typeMarket as class code.
+            var openOrders = orders.Where(x => x.OrderState.Equals(OkexOrderState.Live) ||
+                                               x.OrderState.Equals(OkexOrderState.PartiallyFilled))
                 .Select(x => new Orders
                 {
                     Status = EnumOrderStatus.Active,
