@@ -164,13 +164,13 @@ namespace Connector.CryptoExchanges.Phemex
         /// </summary>
         private void BaseMon_OnChangeSymbols(List<AvalibleInstrumentsModel> addSymbols, List<AvalibleInstrumentsModel> delSymbols)
         {
-            // Both lists are also read and replaced by Work on a worker thread, with no lock
-            // between the two.
+            // Both lists are also read and trimmed by Work on a worker thread, under the same
+            // lock.
             if (addSymbols.Any())
             {
                 foreach (var add in addSymbols)
                 {
-                    _addedSymbols.Add(add);
+                    lock (_addedSymbols) _addedSymbols.Add(add);
                 }
             }
 
@@ -178,7 +178,7 @@ namespace Connector.CryptoExchanges.Phemex
             {
                 foreach (var del in delSymbols)
                 {
-                    _deletedSymbols.Add(del);
+                    lock (_deletedSymbols) _deletedSymbols.Add(del);
                 }
             }
         }
@@ -318,11 +318,10 @@ namespace Connector.CryptoExchanges.Phemex
                     return;
                 }
 
-                // Runs once per connection; Disconnect clears _connected so the next Connect
-                // subscribes again.
+                // Runs until it succeeds once per connection; Disconnect clears _connected so the
+                // next Connect subscribes again.
                 if (!_connected)
                 {
-                    _connected = true;
                     //Запуск обработки очереди из входящих сообщений от биржи.
                     _queueMessage.StartHandlingQueueAsync(this);
 
@@ -344,6 +343,7 @@ namespace Connector.CryptoExchanges.Phemex
                     // Blocks the worker until every private account's user-data subscription and
                     // initial load have finished; a single failure throws into the outer catch.
                     Task.WaitAll(_tasks.ToArray());
+                    _connected = true;
 
                 }
 
@@ -360,18 +360,22 @@ namespace Connector.CryptoExchanges.Phemex
                    });
                 }
 
-                // The symbol lists are replaced rather than cleared, so that
-                // BaseMon_OnChangeSymbols adds to a new list after the swap.
-                if (_deletedSymbols.Any())
+                // A copy of each symbol list is taken under the lock, and only the handled items
+                // are removed afterwards, so symbols added meanwhile are kept.
+                List<AvalibleInstrumentsModel> deleted;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
-                    _PhemexSocket.UnsubscribeFromPublicAsync(_deletedSymbols, false).Wait();
-                    _deletedSymbols = new();
+                    _PhemexSocket.UnsubscribeFromPublicAsync(deleted, false).Wait();
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (_addedSymbols.Any())
+                List<AvalibleInstrumentsModel> added;
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
-                    _PhemexSocket.SubscribeToPublicAsync(_addedSymbols, _isOrderBookConnect.GetValueOrDefault()).Wait();
-                    _addedSymbols = new();
+                    _PhemexSocket.SubscribeToPublicAsync(added, _isOrderBookConnect.GetValueOrDefault()).Wait();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 //проверка на передподключение, если биржа отдала нам флаг о переподключении,
@@ -901,7 +905,7 @@ namespace Connector.CryptoExchanges.Phemex
                         var sec = BaseTable.CurrentParamModelList.FirstOrDefault(x => x.Symbol.Equals(paramOfTransaction.Symbol) && x.ClassCode == "Phemex (Futures)");
                         if (sec == null)
                             return "";
-                        _ = curCon.Value.Rest.CancelOrderAsync(sec.ShortName, paramOfTransaction.OrderNumberForKill);
+                        _ = curCon.Value.Rest.CancelOrderAsync(sec.Symbol, paramOfTransaction.OrderNumberForKill);
                     }
                     else
                     { 
