@@ -287,7 +287,7 @@ namespace Connector.CryptoExchanges.BingX
 
         /// <summary>
         /// Pages through [dateStart, dateEnd] in windows, one request per window, until the window
-        /// reaches dateEnd, the load is cancelled, or a request fails on an empty window.
+        /// reaches dateEnd, the load is cancelled, or a request fails.
         /// </summary>
         private async Task<Candles> DownloadFutureCandlesAsync(
       AvalibleInstrumentsModel avalibleInstrument,
@@ -370,8 +370,7 @@ namespace Connector.CryptoExchanges.BingX
                 }
                 else if (!responce.IsSuccess)
                 {
-                    i++;
-                    continue;
+                    break;
                 }
 
                 // Reached when the window just fetched ended at dateEnd, so the start is now
@@ -478,8 +477,7 @@ namespace Connector.CryptoExchanges.BingX
                 }
                 else if (!responce.IsSuccess)
                 {
-                    i++;
-                    continue;
+                    break;
                 }
 
                 if (dateEnd == stTime)

@@ -1103,8 +1103,7 @@ namespace Connector.CryptoExchanges.Bybit
             edTime = AddTime(edTime, currentInterval, limit);
             // The loop walks the range in windows of limit candles. It stops on cancellation, when
             // a window collapses to zero width, or when the window ending at dateEnd has been
-            // requested. Failed requests are retried with the same window, so the loop only ends on
-            // those conditions.
+            // requested, or when a request fails.
             for (var i = 0; i < int.MaxValue; i++)
             {
                 if (avalibleInstruments.IsCancelLoad)
@@ -1156,10 +1155,8 @@ namespace Connector.CryptoExchanges.Bybit
                 }
                 else if (!result.Success)
                 {
-                    // A failed request leaves stTime and edTime unchanged and retries the same
-                    // window at once. Nothing counts or limits the retries here, so a request that
-                    // keeps failing keeps this loop running until IsCancelLoad is set.
-                    continue;
+                    // A failed request ends the download with the candles loaded so far.
+                    break;
                 }
 
                 // Once the start has advanced to dateEnd, the last window ending there has already
@@ -1254,9 +1251,8 @@ namespace Connector.CryptoExchanges.Bybit
                 }
                 else if (!result.Success)
                 {
-                    // As in the futures loader, a failed request repeats the same window with no
-                    // retry limit until IsCancelLoad is set.
-                    continue;
+                    // As in the futures loader, a failed request ends the download.
+                    break;
                 }
 
                 if (dateEnd == stTime)

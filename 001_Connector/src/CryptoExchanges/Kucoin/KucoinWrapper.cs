@@ -1582,7 +1582,7 @@ public class KucoinWrapper
                 }
                 else if (!kline.Success)
                 {
-                    continue;
+                    break;
                 }
 
                 if (dateEnd == stTime)
@@ -1640,7 +1640,7 @@ public class KucoinWrapper
                 }
                 else if (!kline.Success)
                 {
-                    continue;
+                    break;
                 }
 
                 if (dateEnd == stTime)

@@ -238,13 +238,14 @@ namespace Connector.CryptoExchanges.Phemex
                 {
                     if (stTime == edTime)
                         break;
-                    continue;
+                    break;
                 }
 
-                // The loop also stops when the clamped end has just been requested. The
+                // The loop also stops once the window ending at dateEnd has been requested and the
+                // start has moved to dateEnd. The
                 // int.MaxValue bound on the counter is effectively unlimited, so these breaks and
                 // IsCancelLoad are what end the loop.
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                     break;
             }
             // Zero-volume candles are dropped, and so is anything past dateEnd that the exchange
@@ -321,10 +322,10 @@ namespace Connector.CryptoExchanges.Phemex
                 {
                     if (stTime == edTime)
                         break;
-                    continue;
+                    break;
                 }
 
-                if (dateEnd == edTime)
+                if (dateEnd == stTime)
                     break;
             }
             klines = klines.Where(x => x.Volume > 0 && x.Time <= dateEnd).ToList();
