@@ -136,6 +136,14 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Phemex_spot_lot_size_and_max_amount_keep_their_fractions()
+        {
+            var info = (await new Connector.CryptoExchanges.Phemex.Services.RestPublicService().GetSpotTickersAsync()).Single(x => x.Symbol == "sETHUSDT");
+
+            Assert.Equal((0.00001, 1000d), (info.LotSize, info.MaxAmount));
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Phemex_futures_part_fill_is_a_deal_and_the_cancel_of_the_rest_a_cancel_with_no_deal()
         {
             var terminal = NewTerminal();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Connector.CryptoExchanges.Phemex.Interfaces;
 using Connector.CryptoExchanges.Phemex.Models;
 using Phemes.Net.Clients;
@@ -100,17 +101,16 @@ namespace Connector.CryptoExchanges.Phemex.Services
                         _infoCurrencies.Add(x.BaseCurrency, new PhemexSpotInfoSymbol()
                         { PriceCoefficient = x.PriceScale, VolumeCoefficient = x.RatioScale });
 
-                    // Tick and max quantity strings are cut at the first space and the dot is
-                    // turned into a comma, so TryParse depends on the current culture; if parsing
-                    // fails the value becomes 0.
+                    // Tick and max quantity strings are cut at the first space and parsed with
+                    // the invariant culture; if parsing fails the value becomes 0.
                     lst.Add(new PhemexExchangeInfo
                     {
                         Symbol = x.Symbol,
-                        LotSize = Double.TryParse(x.BaseTickSize.Split(' ').FirstOrDefault()?.Replace(".", ","), out var lotSize) ? lotSize : 0,
+                        LotSize = Double.TryParse(x.BaseTickSize.Split(' ').FirstOrDefault(), NumberStyles.Float, CultureInfo.InvariantCulture, out var lotSize) ? lotSize : 0,
                         PriceStep = Convert.ToDouble(1 / Math.Pow(10, x.PricePrecision)),
                         AccuracyPrice = x.PricePrecision,
                         AccuracyLostSize = x.BaseQuantityPrecision,
-                        MaxAmount = Double.TryParse(x.MaxQuantity.Split(' ').FirstOrDefault()?.Replace(".", ","), out var maxAmount) ? maxAmount : 0,
+                        MaxAmount = Double.TryParse(x.MaxQuantity.Split(' ').FirstOrDefault(), NumberStyles.Float, CultureInfo.InvariantCulture, out var maxAmount) ? maxAmount : 0,
                         BaseAsset = x.BaseCurrency,
                         QuoteAsset = x.QuoteCurrency
                     });
