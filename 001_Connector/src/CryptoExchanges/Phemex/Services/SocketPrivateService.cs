@@ -19,6 +19,7 @@ namespace Connector.CryptoExchanges.Phemex.Services
         private RestPublicService _restPublicService;
         private CallResult<UpdateSubscription> _subscribedToUserFutureAccount;
         private CallResult<UpdateSubscription> _subscribedToUserSpotOrderUpdate;
+        private readonly Task _spotTickersTask;
         public event Action<bool> LostUserAccountConnection;
         public event Action<TimeSpan> RestoredUserAccountConnection;
         public event Action<bool> LostUserSpotAccountConnection;
@@ -37,9 +38,9 @@ namespace Connector.CryptoExchanges.Phemex.Services
 
             _socketClient = new PhemexSocketClient(optionsDef);
             _restPublicService = new RestPublicService();
-            // This call is not awaited, so spot updates that arrive before it finishes are scaled
-            // with default coefficients.
-            _restPublicService.GetSpotTickersAsync();
+            // The ticker load is awaited before the spot stream is subscribed, so spot updates
+            // are scaled with loaded coefficients.
+            _spotTickersTask = _restPublicService.GetSpotTickersAsync();
         }
 
         public async Task SubscribeToFutureUserDataUpdatesAsync(Action<PhemexOrderStream> handleOrderStream,
@@ -114,6 +115,7 @@ namespace Connector.CryptoExchanges.Phemex.Services
             Action<PhemexOrderStream> handleOpenOrderStream, Action<PhemexUserTrade> handleUserTradesStream,
             Action<PhemexBalanceStream> handleBalance, CancellationToken token = default)
         {
+            await _spotTickersTask;
             _subscribedToUserSpotOrderUpdate = await _socketClient.SpotStreams.SubscribeToUserDataUpdatesAsync(accountUpdate =>
             {
                 // The order section can be absent, so it is checked for null before the open,
@@ -131,7 +133,7 @@ namespace Connector.CryptoExchanges.Phemex.Services
                                     ClientOrderId=o.ClientOrderId,
                                     Price = Convert.ToDouble(o.Price / Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).PriceCoefficient)),
                                     Quantity=Convert.ToDouble(o.BaseQuantity / Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).VolumeCoefficient)),
-                                    QuantityFilled= Convert.ToDouble((o.BaseQuantity - o.CumulativeQuoteQuantity)/ Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).PriceCoefficient)),
+                                    QuantityFilled= Convert.ToDouble(o.CumulativeBaseQuantity / Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).VolumeCoefficient)),
                                     Side=o.Side,
                                     Status=o.OrderStatus,                                   
                                     OrderId=o.OrderId,
@@ -151,7 +153,7 @@ namespace Connector.CryptoExchanges.Phemex.Services
                                     ClientOrderId = o.ClientOrderId,
                                     Price = Convert.ToDouble(o.Price / Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).PriceCoefficient)),
                                     Quantity = Convert.ToDouble(o.BaseQuantity / Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).VolumeCoefficient)),
-                                    QuantityFilled = Convert.ToDouble(o.CumulativeBaseQuantity / Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).PriceCoefficient)),
+                                    QuantityFilled = Convert.ToDouble(o.CumulativeBaseQuantity / Math.Pow(10, _restPublicService.GetInfoSymbol(o.Symbol).VolumeCoefficient)),
                                     Side = o.Side,
                                     Status = o.OrderStatus,                                    
                                     OrderId = o.OrderId,

@@ -41,6 +41,7 @@ public class SocketPublicService : Interfaces.ISocketPublicService
     private ConcurrentDictionary<string, int> _instrumnetFutureOrderBookSocketId = new();
 
     private RestPublicService _restPublicService;
+    private readonly Task _spotTickersTask;
     public event Action<bool> LostTradeConnection;
     public event Action<TimeSpan> RestoredTradeConnection;
     public event Action<bool> LostOrderBookConnection;
@@ -55,9 +56,9 @@ public class SocketPublicService : Interfaces.ISocketPublicService
             AutoReconnect = true
         });
         _restPublicService = new RestPublicService();
-        // Not awaited, so symbol info may still be loading when the first updates arrive; those
-        // updates are dropped until it is ready.
-        _restPublicService.GetSpotTickersAsync();
+        // The ticker load is awaited before a spot stream is subscribed, so spot updates are
+        // scaled with loaded coefficients.
+        _spotTickersTask = _restPublicService.GetSpotTickersAsync();
 
     }
     
@@ -68,6 +69,7 @@ public class SocketPublicService : Interfaces.ISocketPublicService
     {
         // Spot prices and quantities arrive as scaled integers and are divided by 10 to the
         // symbol's coefficient, e.g. 2500000 with PriceCoefficient 4 gives 250.0.
+        await _spotTickersTask;
         _subscribedToSpotOrderBook = await _socketClient.SpotStreams.SubscribeToOrderBookUpdatesAsync(symbol,
             test =>
             {
@@ -127,6 +129,7 @@ public class SocketPublicService : Interfaces.ISocketPublicService
         CancellationToken token = default(CancellationToken))
     {
         // Trade updates are scaled the same way as the spot order book.
+        await _spotTickersTask;
         _subscribedToSpotTrade = await _socketClient.SpotStreams.SubscribeToTradeUpdatesAsync(symbol,
             test =>
             {
