@@ -111,14 +111,14 @@ namespace Connector.Drateza
             {
                 foreach (var e in addSymbols)
                 {
-                    _addedSymbols.Add(e);
+                    lock (_addedSymbols) _addedSymbols.Add(e);
                 }
             }
             if (delSymbols.Any())
             {
                 foreach (var s in delSymbols)
                 {
-                    _deletedSymbols.Add(s);
+                    lock (_deletedSymbols) _deletedSymbols.Add(s);
                 }
             }
         }
@@ -155,16 +155,14 @@ namespace Connector.Drateza
 
                 #region Run
 
-                // One-time start after Connect: the flag is set before the subscriptions so a
-                // later tick does not repeat them even if one of the waits below throws.
+                // One-time start after Connect: the flag is set after the subscriptions, so a
+                // later tick repeats them if one of the waits below throws.
                 if (!_connected)
                 {
-                    _connected = true;
                     _queueMessage.StartHandlingQueueAsync(this);
-                    // Public market data is subscribed through a private-mode wrapper only; with
-                    // no private wrapper this step is skipped and public symbols arrive later only
-                    // through the added-symbols path.
-                    var conn = _dictionaryConnectors.FirstOrDefault(x => x.Value.IsPrivate);
+                    // Public market data is subscribed through the first wrapper, whatever its
+                    // mode; with no wrapper at all this step is skipped.
+                    var conn = _dictionaryConnectors.FirstOrDefault();
                     if (conn.Value != null)
                     {
                         conn.Value.Socket.SubscribeToPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
@@ -182,6 +180,7 @@ namespace Connector.Drateza
                     // data and fetched its initial account state; a failure in any task surfaces
                     // as an AggregateException caught below.
                     Task.WaitAll(tasks.ToArray());
+                    _connected = true;
                 }
 
                 // Ticker list refresh runs at most every five minutes; the deadline is moved
@@ -209,22 +208,25 @@ namespace Connector.Drateza
 
                 // Symbol removals are applied before additions, so a symbol that appears in both
                 // lists in the same pass ends up subscribed.
-                if (_deletedSymbols.Any())
+                List<AvalibleInstrumentsModel> deleted, added;
+                lock (_deletedSymbols) deleted = _deletedSymbols.ToList();
+                if (deleted.Any())
                 {
                     var connector = _dictionaryConnectors.First();
-                    connector.Value.Socket.UnsubscribeFromPublicAsync(_deletedSymbols, _isOrderBookConnect.GetValueOrDefault()).Wait();
-                    // The list is replaced rather than cleared; items that BaseMon_OnChangeSymbols
-                    // adds to the old list while the unsubscribe is running are dropped.
-                    _deletedSymbols = new List<AvalibleInstrumentsModel>();
+                    connector.Value.Socket.UnsubscribeFromPublicAsync(deleted, _isOrderBookConnect.GetValueOrDefault()).Wait();
+                    // Only the applied entries are removed; items that BaseMon_OnChangeSymbols
+                    // adds while the unsubscribe is running wait for the next pass.
+                    lock (_deletedSymbols) _deletedSymbols.RemoveRange(0, deleted.Count);
                 }
 
-                if (_addedSymbols.Any())
+                lock (_addedSymbols) added = _addedSymbols.ToList();
+                if (added.Any())
                 {
                     var connector = _dictionaryConnectors.First();
                     // Added symbols always request order-book data here, regardless of the
                     // IsOrderBook setting used for the initial subscription.
-                    connector.Value.Socket.SubscribeToPublicAsync(_addedSymbols, true).Wait();
-                    _addedSymbols = new List<AvalibleInstrumentsModel>();
+                    connector.Value.Socket.SubscribeToPublicAsync(added, true).Wait();
+                    lock (_addedSymbols) _addedSymbols.RemoveRange(0, added.Count);
                 }
 
                 var tempConnector = _dictionaryConnectors.First();
