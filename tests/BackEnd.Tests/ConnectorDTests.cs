@@ -50,6 +50,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Alor_MinuteCandlesStopAtTheRequestedEnd()
+        {
+            var jwt = new JwtService("alor-refresh-token", "D39013", true);
+            for (int i = 0; i < 50 && string.IsNullOrEmpty(jwt.GetJwtToken()); i++)
+                await Task.Delay(100);
+            var rest = new RestService(jwt);
+            Assert.True((await rest.PlaceOrderAsync("SBER", "TQBR", AlorSide.Buy, AlorOrderType.Limit, 1, AlorTimeInForce.goodtillcancelled, 310m, Guid.NewGuid().ToString())).IsSuccess);
+
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pconD" + Guid.NewGuid().ToString("N")));
+            var candles = await new AlorRestAlgo(rest, terminal, new Connector.QueueMessage(), true).DownloadKlinesAsync(new AvalibleInstrumentsModel { Symbol = "SBER", ClassCode = "TQBR" },
+                AlorExchange.MOEX, EnumTimeFrameDownLoad.Minutes1, DateTime.UtcNow.AddDays(-2), DateTime.UtcNow.AddDays(-1));
+
+            Assert.Empty(candles.Candle);
+        }
+
+        [Fact]
         public async Task Tinkoff_PlacesALimitOrderAtAFractionalPriceAndCancelsIt()
         {
             var rest = new TinkoffRestApi("pconD-token");

@@ -1,3 +1,5 @@
+using BelbeNor;
+using Connector.Drateza;
 using Connector.Drateza.Services;
 using Invia.Net.Enums;
 using Xunit;
@@ -23,6 +25,22 @@ namespace BackEnd.Tests
 
             Assert.True((await rest.CancelOrderAsync(InviaExchange.Default, long.Parse(order.OrderId))).IsSuccess);
             Assert.Equal(InviaOrderStatus.Cancelled, (await rest.GetOrdersAsync(InviaExchange.Default)).Data.Single(x => x.ClientOrderId == clientId).Status);
+        }
+
+        [Fact]
+        public async Task Invia_MinuteCandlesStopAtTheRequestedEnd()
+        {
+            var jwt = new JwtService("invia-refresh-token", "D51003", true);
+            for (int i = 0; i < 50 && string.IsNullOrEmpty(jwt.GetJwtToken()); i++)
+                await Task.Delay(100);
+            var rest = new RestService(jwt);
+            Assert.True((await rest.PlaceOrderAsync("SBER", "ITS", InviaSide.Buy, InviaOrderType.Limit, 1, InviaTimeInForce.GoodTillCancelled, 310m, Guid.NewGuid().ToString())).IsSuccess);
+
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pconI" + Guid.NewGuid().ToString("N")));
+            var candles = await new InviaRestAlgo(rest, terminal, new Connector.QueueMessage(), true).DownloadKlinesAsync(new AvalibleInstrumentsModel { Symbol = "SBER", ClassCode = "ITS" },
+                InviaExchange.Default, EnumTimeFrameDownLoad.Minutes1, DateTime.UtcNow.AddDays(-2), DateTime.UtcNow.AddDays(-1));
+
+            Assert.Empty(candles.Candle);
         }
     }
 }

@@ -141,9 +141,10 @@ namespace Connector.Alor
             // fetched in a single request covering the whole range.
             if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
             {
-                // The first window always spans three months, even when dateEnd is earlier, so the
-                // first request can reach past the requested end.
+                // The first window spans at most three months and never reaches past dateEnd.
                 timeEnd = timeStart.AddMonths(3);
+                if (timeEnd > dateEnd)
+                    timeEnd = dateEnd;
 
                 // With dateStart 1 Jan and dateEnd 15 Aug, the windows are Jan-Apr, Apr-Jul, then
                 // Jul-15 Aug, after which timeStart equals dateEnd and the loop ends. If dateStart
@@ -300,6 +301,9 @@ namespace Connector.Alor
 
                 return;
             }
+
+            if (responseTrades.Data == null)
+                return;
             
                 foreach (var userTrade in responseTrades.Data)
                 {
@@ -336,6 +340,9 @@ namespace Connector.Alor
 
                 return;
             }
+
+            if (responseBalance.Data == null)
+                return;
             
                 // Each currency entry receives the account-wide total, Data.All, as both Balance
                 // and EnterBalance; only FreeMoney differs per currency.

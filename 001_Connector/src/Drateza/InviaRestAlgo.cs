@@ -143,10 +143,12 @@ namespace Connector.Drateza
 
             if (timeFrame == EnumTimeFrameDownLoad.Minutes1)
             {
-                // The first window is always three months long, even when dateEnd is earlier.
-                // Inside the loop the end is clamped to dateEnd only after the first request, so
-                // that first request can reach past dateEnd.
+                // The first window is at most three months long and never reaches past dateEnd.
                 end = start.AddMonths(3);
+                if (end > dateEnd)
+                {
+                    end = dateEnd;
+                }
 
                 // Each pass asks for the window [start, end), then moves both bounds forward by
                 // three months. For example, a request from 1 Jan to 15 Aug is fetched as 1 Jan–1
@@ -297,7 +299,7 @@ namespace Connector.Drateza
 
             // The method bails out only when both conditions hold: no data and not successful. A
             // failed response that still carries Data is processed, and a successful response with
-            // null Data throws in the foreach below.
+            // null Data returns without processing.
             if (trades.Data == null && !trades.IsSuccess)
             {
                 // The translation table is empty when the object is built and nothing in this
@@ -312,6 +314,11 @@ namespace Connector.Drateza
                     _queueMessage.PostMessage($"{nameof(Invia)}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveDealsKey)} {trades.Message}");
                 }
 
+                return;
+            }
+
+            if (trades.Data == null)
+            {
                 return;
             }
 
@@ -349,6 +356,11 @@ namespace Connector.Drateza
                     _queueMessage.PostMessage($"{nameof(Invia)}: {LanguageModel.GetString(LanguageBaseKeys.ErrorReceiveBalanceKey)} {result.Message}");
                 }
 
+                return;
+            }
+
+            if (result.Data == null)
+            {
                 return;
             }
 
