@@ -384,7 +384,7 @@ public class SocketService : ISocketService
     {
         // Every Subscribe call here opens a new stream; nothing tracks an earlier one. The
         // callback receives the library's raw update.
-        var subscribedToUserTrade = await _socketClient.Streams.SubscribeToUserTradesAsync(exchange, _jwtService.GetJwtToken(), _jwtService.Account, false, userTrades =>
+        var subscribedToUserTrade = await _socketClient.Streams.SubscribeToUserTradesAsync(exchange, _jwtService.GetJwtToken(), _jwtService.Account, skipHistory, userTrades =>
         {
             if (userTrades.Data.Data == null) return;
             handleTrade?.Invoke(new  AlorAlgoUserTrade
@@ -409,7 +409,7 @@ public class SocketService : ISocketService
     }
     public async Task SubscribeToUserOrdersAsync(AlorExchange exchange, bool skipHistory, Action<AlorAlgoOrder>? handleOrder, Action<AlorAlgoResultInfo>? handleResultSubscribe, CancellationToken token = default)
     {
-        var subscribedToUserOrder = await _socketClient.Streams.SubscribeToUserOrdersAsync(exchange, _jwtService.GetJwtToken(), _jwtService.Account, false, userOrder =>
+        var subscribedToUserOrder = await _socketClient.Streams.SubscribeToUserOrdersAsync(exchange, _jwtService.GetJwtToken(), _jwtService.Account, skipHistory, userOrder =>
         {
             if (userOrder.Data.Data == null) return;
 
@@ -467,7 +467,7 @@ public class SocketService : ISocketService
     }
     public async Task SubscribeToPositionsAsync(AlorExchange exchange, bool skipHistory, Action<AlorAlgoPosition>? handlePosition, Action<AlorAlgoResultInfo>? handleResultSubscribe, CancellationToken token = default)
     {
-        // Only this private stream passes skipHistory through to the library.
+        // Like user trades and orders, this stream passes skipHistory through to the library.
         _subscribedToUserPosition = await _socketClient.Streams.SubscribeToUserPositionAsync(exchange, _jwtService.GetJwtToken(), _jwtService.Account, skipHistory, position =>
         {
             if (position.Data.Data == null) return;

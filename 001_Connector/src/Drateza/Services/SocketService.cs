@@ -473,8 +473,7 @@ namespace Connector.Drateza.Services
         }
 
         /// <summary>
-        /// skipHistory is ignored here and false is passed; the token is not passed either (default
-        /// is used).
+        /// The token is not passed (default is used).
         /// </summary>
         public async Task SubscribeToUserTradesAsync(
             InviaExchange exchange,
@@ -487,7 +486,7 @@ namespace Connector.Drateza.Services
                 exchange,
                 _jwtService.GetJwtToken(),
                 _jwtService.Account,
-                false,
+                skipHistory,
                 (userTrades) =>
                 {
                     if (userTrades.Data.Data == null)
@@ -525,8 +524,7 @@ namespace Connector.Drateza.Services
         }
 
         /// <summary>
-        /// As with user trades, skipHistory is ignored and the cancellation token is replaced by
-        /// default.
+        /// As with user trades, the cancellation token is replaced by default.
         /// </summary>
         public async Task SubscribeToUserOrdersAsync(
             InviaExchange exchange,
@@ -539,7 +537,7 @@ namespace Connector.Drateza.Services
                 exchange,
                 _jwtService.GetJwtToken(),
                 _jwtService.Account,
-                false,
+                skipHistory,
                 (userOrder) =>
                 {
                     if (userOrder.Data.Data == null)
