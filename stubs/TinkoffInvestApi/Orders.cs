@@ -67,8 +67,9 @@ public sealed class CancelOrderResponse : StubMessage<CancelOrderResponse>
 public sealed class GetOrderStateRequest : StubMessage<GetOrderStateRequest>
 {
     public string OrderId { get; set; } = "";
+    public string AccountId { get; set; } = "";
     protected override Field[] Fields => F;
-    private static readonly Field[] F = { Str(2, m => m.OrderId, (m, v) => m.OrderId = v) };
+    private static readonly Field[] F = { Str(1, m => m.AccountId, (m, v) => m.AccountId = v), Str(2, m => m.OrderId, (m, v) => m.OrderId = v) };
 }
 
 public sealed class GetOrdersRequest : StubMessage<GetOrdersRequest>

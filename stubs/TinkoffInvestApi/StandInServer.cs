@@ -149,6 +149,7 @@ public sealed class StandInServer
                     return new GetOrdersResponse { Orders = { _orders.Where(o => o.Account == own && o.Open).Select(State) } };
                 case "GetOrderState":
                     var id = ((GetOrderStateRequest)request).OrderId;
+                    Owned(account, ((GetOrderStateRequest)request).AccountId);
                     return State(_orders.FirstOrDefault(o => o.Account == account && o.Id == id) ?? throw Error(StatusCode.NotFound, $"order {id} not found"));
                 case "PostOrder":
                     return Post(account, (PostOrderRequest)request);

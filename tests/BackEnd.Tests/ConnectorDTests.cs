@@ -83,6 +83,32 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Tinkoff_PlacesAnOrderWithoutAClientOrderId()
+        {
+            var rest = new TinkoffRestApi("pconD-noid-" + Guid.NewGuid().ToString("N"));
+            string accountId = await rest.GetAccountId();
+            var sber = (await rest.GetShares()).First(x => x.Symbol == "SBER");
+
+            var placed = await rest.PlaceOrderAsync(accountId, sber.InstrumentUid, TinkoffDirectionRalleTia.Buy, TinkoffOrderType.Limit, 1, 1.37m);
+            Assert.True(placed.IsSuccess, placed.TinkoffError?.Message);
+            Assert.Single(await rest.GetOpenOrdersAsync());
+        }
+
+        [Fact]
+        public async Task Tinkoff_OrderStateKeepsTheFractionalPricesOfAFill()
+        {
+            var maker = new TinkoffRestApi("pconD-maker-" + Guid.NewGuid().ToString("N"));
+            var sber = (await maker.GetShares()).First(x => x.Symbol == "SBER");
+            Assert.True((await maker.PlaceOrderAsync(await maker.GetAccountId(), sber.InstrumentUid, TinkoffDirectionRalleTia.Sell, TinkoffOrderType.Limit, 1, 300.05m, Guid.NewGuid().ToString())).IsSuccess);
+            var rest = new TinkoffRestApi("pconD-state-" + Guid.NewGuid().ToString("N"));
+            Assert.True((await rest.PlaceOrderAsync(await rest.GetAccountId(), sber.InstrumentUid, TinkoffDirectionRalleTia.Buy, TinkoffOrderType.Limit, 2, 300.05m, Guid.NewGuid().ToString())).IsSuccess);
+
+            var state = await rest.GetOrderStateAsync(Assert.Single(await rest.GetOpenOrdersAsync()).OrderId);
+            Assert.Equal(300.05, state.AveragePrice, 6);
+            Assert.Equal(3000.5, state.ExcecutedOrderPrice, 6);
+        }
+
+        [Fact]
         public async Task Tinkoff_ReloadBringsAFilledOrderPerformedAndACancelledOneCancelled()
         {
             var token = "pconD-reload-" + Guid.NewGuid().ToString("N");

@@ -237,7 +237,7 @@ namespace Connector.Tinkoff
                         Nano = (int)((price.GetValueOrDefault() - (long)price.GetValueOrDefault()) * 1000000000m)
                     },
                     TimeInForce = TimeInForceType.Day,
-                    OrderId = clientOrderId
+                    OrderId = clientOrderId ?? Guid.NewGuid().ToString()
                 });
                 if (resp is not null)
                 {
@@ -294,6 +294,7 @@ namespace Connector.Tinkoff
         {
             var resp = await _apiClient.Orders.GetOrderStateAsync(new()
             {
+                AccountId = AccountId,
                 OrderId = orderId,
             });
             if (resp is not null)
@@ -302,9 +303,9 @@ namespace Connector.Tinkoff
                 {
                     Symbol = resp.Currency,
                     InstrumentUid = resp.InstrumentUid,
-                    AveragePrice = resp.AveragePositionPrice.Units,
+                    AveragePrice = resp.AveragePositionPrice.Units + (resp.AveragePositionPrice.Nano / Math.Pow(10, 9)),
                     Direction = resp.Direction == OrderDirection.Buy ? TinkoffDirectionRalleTia.Buy : TinkoffDirectionRalleTia.Sell,
-                    ExcecutedOrderPrice = resp.ExecutedOrderPrice.Units,
+                    ExcecutedOrderPrice = resp.ExecutedOrderPrice.Units + (resp.ExecutedOrderPrice.Nano / Math.Pow(10, 9)),
                     FilledQuantity = resp.LotsExecuted,
                     Quantity = resp.LotsRequested,
                     OrderId = resp.OrderId,
@@ -382,8 +383,8 @@ namespace Connector.Tinkoff
                     InstrumentUid = x.Uid,
                     Lot = x.Lot,
                     AccuracyLot = (int)Math.Ceiling(Math.Log10(x.Lot)),
-                    PriceIncrement = x.MinPriceIncrement.Nano / Math.Pow(10, 9),
-                    AccuracyPrice = (x.MinPriceIncrement.Nano / Math.Pow(10, 9)).ToString().SkipWhile(t => t != ',' && t != '.').Count() - 1 > 0 ? (x.MinPriceIncrement.Nano / Math.Pow(10, 9)).ToString().SkipWhile(y => y != ',' && y != '.').Count() - 1 : 0,
+                    PriceIncrement = x.MinPriceIncrement is not null ? x.MinPriceIncrement.Units + (x.MinPriceIncrement.Nano / Math.Pow(10, 9)) : 0,
+                    AccuracyPrice = x.MinPriceIncrement is null ? 0 : (x.MinPriceIncrement.Nano / Math.Pow(10, 9)).ToString().SkipWhile(t => t != ',' && t != '.').Count() - 1 > 0 ? (x.MinPriceIncrement.Nano / Math.Pow(10, 9)).ToString().SkipWhile(y => y != ',' && y != '.').Count() - 1 : 0,
                     Symbol = x.Ticker
                 }).ToList();
         }
