@@ -109,6 +109,25 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Tinkoff_UserTradeStreamGoesOnForAnInstrumentOutsideTheSymbolMap()
+        {
+            var token = "pconD-trades-" + Guid.NewGuid().ToString("N");
+            var rest = new TinkoffRestApi(token);
+            string accountId = await rest.GetAccountId();
+            var sber = (await rest.GetShares()).First(x => x.Symbol == "SBER");
+            var socket = new TinkoffSocketApi(token);
+            socket.SubscribeToUserTradeAsync(accountId);
+            var got = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            _ = socket.ReadDataUserTradesStreamAsync(trade => got.Enqueue(trade.OrderId));
+
+            for (int i = 0; i < 2; i++)
+                Assert.True((await rest.PlaceOrderAsync(accountId, sber.InstrumentUid, TinkoffDirectionRalleTia.Buy, TinkoffOrderType.Market, 1, null, Guid.NewGuid().ToString())).IsSuccess);
+            for (int i = 0; i < 50 && got.Count < 2; i++)
+                await Task.Delay(100);
+            Assert.Equal(2, got.Count);
+        }
+
+        [Fact]
         public async Task Tinkoff_ReloadBringsAFilledOrderPerformedAndACancelledOneCancelled()
         {
             var token = "pconD-reload-" + Guid.NewGuid().ToString("N");

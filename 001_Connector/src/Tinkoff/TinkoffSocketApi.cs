@@ -150,12 +150,6 @@ namespace Connector.Tinkoff
                     }
                 }, token);
 
-                // TryRemove alone already returns false for an absent key, so this check only
-                // avoids a needless call.
-                if (_tradesInstrumentsUid.ContainsKey(instrument.InstrumentUid))
-                {
-                    _tradesInstrumentsUid.TryRemove(instrument.InstrumentUid, out _);
-                }
             }
         }
 
@@ -442,9 +436,8 @@ namespace Connector.Tinkoff
         }
 
         /// <summary>
-        /// Reads executions for the account given to SubscribeToUserTradeAsync. The instrument uid
-        /// must already be in the map, because the symbol lookup uses the indexer. An unknown uid
-        /// throws, and that ends this loop through the empty catch.
+        /// Reads executions for the account given to SubscribeToUserTradeAsync. The symbol is taken
+        /// from the map; an instrument uid not in the map gives an empty symbol.
         /// </summary>
         public async Task ReadDataUserTradesStreamAsync(Action<TinkoffUserTradeRalleTiaModel> handleOrder, CancellationToken token = default)
         {
@@ -456,7 +449,7 @@ namespace Connector.Tinkoff
                     {
                         handleOrder?.Invoke(new TinkoffUserTradeRalleTiaModel()
                         {
-                            Symbol = _tradesInstrumentsUid[item.OrderTrades.InstrumentUid].Symbol,
+                            Symbol = _tradesInstrumentsUid.TryGetValue(item.OrderTrades.InstrumentUid, out var symbolStatus) ? symbolStatus.Symbol : string.Empty,
                             AccountId = item.OrderTrades.AccountId,
                             CreatedTime = item.OrderTrades.CreatedAt.ToDateTime(),
                             InstrumentUid = item.OrderTrades.InstrumentUid,
@@ -473,8 +466,15 @@ namespace Connector.Tinkoff
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ConnectorLogger.WriteLog(new()
+                {
+                    ActionName = "Error (ReadDataUserTradesStreamAsync)",
+                    ActionTime = DateTime.UtcNow,
+                    ExchangeName = "Tinkoff",
+                    Message = $"{ex.Message}"
+                });
             }
         }
 

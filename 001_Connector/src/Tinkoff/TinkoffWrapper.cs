@@ -506,7 +506,7 @@ namespace Connector.Tinkoff
                     {
                         Account = _token,
                         ClientCode = _accountId,
-                        ClassCode = TinkoffDataTickersModel.Tickers[trade.Symbol].ClassCode,
+                        ClassCode = TinkoffDataTickersModel.Tickers.TryGetValue(trade.Symbol, out var ticker) ? ticker.ClassCode : string.Empty,
                         Symbol = trade.Symbol,
                         Operation = trade.OrderDirection == TinkoffDirectionRalleTia.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         Price = item.Price
