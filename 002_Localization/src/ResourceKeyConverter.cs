@@ -45,7 +45,7 @@ namespace PRIVALIN.Resources
         private ResourceKeyValuePair ProcessValue(object value)
         {
             var attribute = ResourceKeyAttribute.GetAttribute(value);
-            return new ResourceKeyValuePair(attribute?.ResourceId, value);
+            return new ResourceKeyValuePair(attribute?.ResourceId ?? string.Empty, value);
         }
 
         private class ResourceKeyValuePair : ComponentResourceKey
