@@ -13,9 +13,8 @@ namespace Adapter.Convertors
             var s = System.Convert.ToDouble(value).ToString("F8").TrimEnd('0');
 
             // After the zeros are cut, zero in any culture leaves "0." or "0,", not "0", so those
-            // forms fall through to the next step. They end up shown as "0" rather than as an
-            // empty string.
-            if (s == "0" || s == "0.0" || s == "0,0")
+            // forms are checked here as well. They end up shown as an empty string.
+            if (s == "0" || s == "0.0" || s == "0,0" || s == "0." || s == "0,")
                 return "";
 
             // This removes the separator left behind by a whole number. For example, "2." becomes
