@@ -106,7 +106,7 @@ namespace Adapter.IbTws
             {
                 if (_moneyLimits == value) return;
                 _moneyLimits = value;
-                RaisePropertyChanged("LimitMoneySharesList");
+                RaisePropertyChanged("MoneyLimits");
 
             }
         }
