@@ -162,6 +162,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void MarketPrice_OnTheSecondFuturesClass_IsTheInstrumentsLimitPrice()
+        {
+            var robot = new BaseRobotModel();
+            var fin = robot.FinInfoBaseInstruments.FinInfo;
+            fin.Symbol = "SiH6";
+            fin.ClassCode = CfgBelbeNor.ClasscodeAlorFut;
+            fin.Security = new BelbeNor.Table.TableClass.Securities { Symbol = "SiH6", ClassCode = CfgBelbeNor.ClasscodeAlorFut, MaxPrice = 95000, MinPrice = 85000 };
+
+            var common = new CommonFunction();
+            Assert.Equal(95000, common.GetmarketPrice(robot, EnumOperation.Buy, "SiH6", CfgBelbeNor.ClasscodeAlorFut, true));
+            Assert.Equal(85000, common.GetmarketPrice(robot, EnumOperation.Sell, "SiH6", CfgBelbeNor.ClasscodeAlorFut, true));
+        }
+
+        [Fact]
         public void QouteSubscribe_RegistersOnce_AndMapsTimeFrames()
         {
             var subscribe = new QouteSubscribe();

@@ -448,7 +448,7 @@ namespace Adapter.Logic
                     price = oper == EnumOperation.Buy ? finInfo.Security.MaxPrice : finInfo.Security.MinPrice;
                 // Every class code that is not a futures class and not the options class gets
                 // price 0, so only futures classes keep the limit price set above.
-                if (!classcode.ToUpper().Contains(CfgBelbeNor.ClasscodeFut) && classcode != CfgBelbeNor.ClassCodeSpbopt) price = 0;// биржевикам ставим 0 для уверенного закрытия
+                if (!classcode.ToUpper().Contains(CfgBelbeNor.ClasscodeFut) && !classcode.ToUpper().Contains(CfgBelbeNor.ClasscodeAlorFut) && classcode != CfgBelbeNor.ClassCodeSpbopt) price = 0;// биржевикам ставим 0 для уверенного закрытия
             }
 
             return price;

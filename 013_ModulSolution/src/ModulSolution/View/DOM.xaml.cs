@@ -223,9 +223,9 @@ namespace ModulSolution.View
                 {
                     mPrice = oper == EnumOperation.Buy ? sec.MaxPrice : sec.MinPrice;
                 }
-                // This check only excludes ClasscodeFut, so a ClasscodeAlorFut class code not
-                // containing ClasscodeFut is overwritten here with the last-price offset.
-                if (!sec.ClassCode.ToUpper().Contains(BelbeNor.Config.CfgBelbeNor.ClasscodeFut) && sec.ClassCode != BelbeNor.Config.CfgBelbeNor.ClassCodeSpbopt)
+                // Every class that is not a futures class (ClasscodeFut or ClasscodeAlorFut) and
+                // not the options class gets the last-price offset, so futures keep the limit price.
+                if (!sec.ClassCode.ToUpper().Contains(BelbeNor.Config.CfgBelbeNor.ClasscodeFut) && !sec.ClassCode.ToUpper().Contains(BelbeNor.Config.CfgBelbeNor.ClasscodeAlorFut) && sec.ClassCode != BelbeNor.Config.CfgBelbeNor.ClassCodeSpbopt)
                 {
                     mPrice = oper == EnumOperation.Buy ? sec.LastPrice + sec.MinStep * 20 : sec.LastPrice - sec.MinStep * 20;
                 }
