@@ -3387,7 +3387,7 @@ namespace Adapter.Logic
                     {
                         trade.CloseTradeModel.Id = AbsTerm.PreTransactionOrder(_commonFunction.GetParamOfTranscationModelOrder(brm,
                             brm.OrderOpenCloseType.CloseManagmentOrders, trade.CloseTradeModel, EnumTypeTransaction.NewOrder, brm.OrderOpenCloseType.CloseManagmentOrders.OrderType == EnumTypeOrder.Market,
-                            inn.ClientCode, inn.Account, _inn.Direction, _inn.IsCryptoHedge));
+                            inn.ClientCode, inn.Account, dirInt, inn.IsCryptoHedge));
 
                         // добавить в лог персональный и общий 
                         _commonFunction.AddNewPersonalAndCommonLog(brm, AbsTerm, "Закрытие позиции из меню. Id Транзакции = " + trade.CloseTradeModel.Id);
