@@ -104,6 +104,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void RiskManager_ChangeByAccount_NegativeLimit_BlocksOnlyAtThatLoss()
+        {
+            var now = new DateTime(2026, 3, 2, 11, 0, 0);
+            var (robot, script, rule) = RobotWithRule(EnumRisk.ChangeByAccount, EnumRiskAction.PausaSeconds, -500, now, 30);
+            var rm = new LogicRiskManager();
+
+            rule.StatisticInterval.CurProfitLossDay = 100;
+            rm.CheckProfitLoss(robot, script);
+            Assert.True(string.IsNullOrEmpty(rule.ActivatedMessage));
+
+            rule.StatisticInterval.CurProfitLossDay = -500;
+            rm.CheckProfitLoss(robot, script);
+            Assert.Equal(now.AddSeconds(30), robot.RiskRobotModel.StopRobotDateTime);
+        }
+
+        [Fact]
         public void RiskManager_NewServerDay_ClearsLatch_SoTheRuleFiresAgain()
         {
             var day1 = new DateTime(2026, 3, 2, 12, 0, 0);

@@ -378,10 +378,10 @@ namespace Adapter.Logic
         {
             var change = GetChange(brm, risk);
             // The sign of Change selects the direction. A negative limit blocks when the change
-            // falls to -Change or lower; note that it compares against the negated value. A
+            // falls to Change or lower. A
             // positive limit blocks when the change reaches Change. Example: Change=-500 blocks at
-            // change ≤ 500, not ≤ -500. Change=0 never triggers.
-            if ((-risk.Change >= change && risk.Change < 0 || risk.Change <= change && risk.Change > 0)
+            // change ≤ -500. Change=0 never triggers.
+            if ((risk.Change >= change && risk.Change < 0 || risk.Change <= change && risk.Change > 0)
                 && string.IsNullOrEmpty(risk.ActivatedMessage))
             {
                 string msg = "Изменение по счету=" + change.ToString();
