@@ -553,7 +553,7 @@ namespace Adapter.Logic
 										if (item.Comission.MaxTypeComis == EnumComission.Percents
 											&& item.Comission.MaxComis > CfgBelbeNor.MyEpsilon)
 										{
-											double comCloseMax = (baseLastPriceExitBalance * (Math.Round(((deal.PriceExitQoutation) / 100) * item.Comission.Comission, accuracyComiss)));
+											double comCloseMax = (baseLastPriceExitBalance * (Math.Round(((deal.PriceExitQoutation) / 100) * item.Comission.MaxComis, accuracyComiss)));
 											if (comCloseMax > item.Comission.MinComis && comCloseMax < comClose)
 												comClose = comCloseMax;
 										}
