@@ -34,12 +34,11 @@ namespace Adapter.Model.Tables
         public Dictionary<string, object> DicValue
         {
             get => _dicValue ?? (_dicValue = new Dictionary<string, object>());
-            // Replaces the dictionary only when one already exists. If DicValue has never been
-            // read, an assignment is ignored. Assigning null after creation clears the field, and
+            // Replaces the stored dictionary with the assigned one. Assigning null clears the field, and
             // the next read creates a new empty dictionary.
             set
             {
-                if (_dicValue != null && _dicValue != value)
+                if (_dicValue != value)
                 {
                     _dicValue = value;
                 }

@@ -222,9 +222,9 @@ public class CurrentParamModelTrCon : ViewModelBase, ISecurity
         get => _dicValue ?? (_dicValue = new Dictionary<string, object>());
         set
         {
-            // A new dictionary is stored only when one already exists and the incoming reference
-            // differs. Assigning the same instance does nothing.
-            if (_dicValue != null && _dicValue != value)
+            // The assigned dictionary replaces the stored one. Assigning the same instance does
+            // nothing.
+            if (_dicValue != value)
             {
                 _dicValue = value;
             }
