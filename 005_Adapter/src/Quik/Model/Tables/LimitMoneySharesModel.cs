@@ -173,7 +173,7 @@ namespace Adapter.Quik.Model.Tables
                     return;
 
                 _openBalance = value;
-                RaisePropertyChanged("OpenBalance");
+                RaisePropertyChanged(nameof(EnterBalance));
             }
         }
 
