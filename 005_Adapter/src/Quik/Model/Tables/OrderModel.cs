@@ -121,7 +121,7 @@ namespace Adapter.Quik.Model.Tables
                 if (_number != value)
                 {
                     _number = value;
-                    RaisePropertyChanged("Number");
+                    RaisePropertyChanged(nameof(OrderId));
                 }
             }
         }
@@ -160,7 +160,7 @@ namespace Adapter.Quik.Model.Tables
                     return;
 
                 _balance = value;
-                RaisePropertyChanged("Balance");
+                RaisePropertyChanged(nameof(QuantityRemaining));
             }
         }
 
@@ -277,7 +277,7 @@ namespace Adapter.Quik.Model.Tables
                 if (_id != value)
                 {
                     _id = value;
-                    RaisePropertyChanged("Id");
+                    RaisePropertyChanged(nameof(UserId));
                 }
             }
         }
