@@ -104,6 +104,38 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void AnOrderTheLibraryRefusesAtOnceComesBackAsItsReply()
+        {
+            QuikItem q32 = Terminal("q32", false, "L01-00000F00", "C32");
+            var terminals = Terminals(q32);
+            var replies = new BlockingCollection<Tuple<string, int, string>>();
+            terminals.OnTerminalsTransaction += (result, tid, order, msg) => replies.Add(Tuple.Create(result.ToString(), tid, msg));
+            Call(terminals, "Connects");
+            q32.IsConnTerminalToSever = true;
+            // the link to the terminal drops before the order goes out
+            Call(terminals.GetType().GetField("TransQuikItems0", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(terminals), "Disconnect");
+
+            Assert.Equal("31", Call(terminals, "SendOrder", Order("L01-00000F00", "C32", "31", 100.5)));
+            Assert.True(replies.TryTake(out var reply, 5000), "no reply to the refused order");
+            Assert.Equal(("DLL_NOT_CONNECTED", 31), (reply.Item1, reply.Item2));
+            Call(terminals, "Disconnect");
+        }
+
+        [Fact]
+        public void ABondsCouponValueKeepsItsFraction()
+        {
+            var quik = new QuikClass(NewDir());
+            var securities = new ConcurrentQueue<ISecurity>();
+            quik.BaseMon.OnAddCurrentTable += (sec, terminal) => securities.Enqueue(sec);
+            using (var export = new QuikDdeExport())
+                Assert.True(export.Export(Cfg.DdeChannelCurrentList, new[] { "CLASS_CODE", "CODE", "COUPONVALUE" },
+                    new[] { new object[] { "TQOB", "SU26238RMFS4", 35.4 } }));
+            quik.UnregistatedServer();
+
+            Assert.Equal(35.4, securities.Single().CouponValue);
+        }
+
+        [Fact]
         public void OrdersTableFromTheDdeExportBecomesOrders()
         {
             var quik = new QuikClass(NewDir());

@@ -201,7 +201,7 @@ namespace Adapter.Quik.Providers.Channels
                                     if (Namespace[col].ToUpper() == "COUPONPERIOD" && !string.IsNullOrEmpty(xt.GetValue().ToString()))
                                         quoteEvent.CouponPeriod = Convert.ToInt32(xt.GetValue());
                                     if (Namespace[col].ToUpper() == "COUPONVALUE" && !string.IsNullOrEmpty(xt.GetValue().ToString()))
-                                        quoteEvent.CouponValue = Convert.ToInt32(xt.GetValue());
+                                        quoteEvent.CouponValue = Convert.ToDouble(xt.GetValue());
                                     if (Namespace[col].ToUpper() == "MAT_DATE" && !string.IsNullOrEmpty(xt.StringValue))
                                         quoteEvent.MatDate = ConfigTermins.ConvertToDateAndTime(xt.GetValue().ToString());
                                     if (Namespace[col].ToUpper() == "YIELD" && !string.IsNullOrEmpty(xt.GetValue().ToString()))
