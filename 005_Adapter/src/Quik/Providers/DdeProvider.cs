@@ -70,6 +70,7 @@ namespace Adapter.Quik.Providers
 				_server.Unregister();
 				_server.Dispose();
 				_server = null;
+				_ddeChannelGlass.Clear();
 				IsConnected = false;
 			}
 		}
