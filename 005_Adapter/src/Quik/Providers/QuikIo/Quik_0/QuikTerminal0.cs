@@ -275,13 +275,21 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
         }
 
         /// <summary>
-        /// Both paths send asynchronously and ignore the native return code, so a rejected order is
-        /// reported only through the reply callback.
+        /// Both paths send asynchronously. The 64-bit path ignores the native return code, so a
+        /// rejected order is reported only through the reply callback; a 32-bit send that fails at
+        /// once is reported as the reply to its transaction id.
         /// </summary>
         public void SendOrder(Adapter.Model.ParamOfTransactionModel paramOfTransaction)
         {
             if (!_is64bit)
-                Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, (int)msg.Capacity);
+            {
+                Trans2Quik.Result result = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, (int)msg.Capacity);
+                if (result != Trans2Quik.Result.SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(result, tid, 0, msg.ToString());
+                }
+            }
             else
             {
                 Trans2Quik0Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
