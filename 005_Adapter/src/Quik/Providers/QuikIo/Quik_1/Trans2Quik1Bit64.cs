@@ -420,10 +420,18 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_1
         /// This is an optional call.
         /// </summary>
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK")]
-        public static extern int set_connection_status_callback([MarshalAs(UnmanagedType.FunctionPtr)] connection_status_callback pfConnectionStatusCallback,
-                                                         uint pnExtendedErrorCode,
+        private static extern int set_connection_status_callback_impl([MarshalAs(UnmanagedType.FunctionPtr)] connection_status_callback pfConnectionStatusCallback,
+                                                         ref int pnExtendedErrorCode,
                                                          byte[] lpstrErrorMessage,
                                                          uint dwErrorMessageSize);
+        public static int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback,
+                                                         uint pnExtendedErrorCode,
+                                                         byte[] lpstrErrorMessage,
+                                                         uint dwErrorMessageSize)
+        {
+            int extended_error_code = (int)pnExtendedErrorCode;
+            return set_connection_status_callback_impl(pfConnectionStatusCallback, ref extended_error_code, lpstrErrorMessage, dwErrorMessageSize);
+        }
         /// <summary>
         /// Native signature for connection events; nConnectionEvent carries one of the result codes
         /// above, such as 8, 9, 10 or 11.
@@ -446,7 +454,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_1
         ///                                int32_t nTransactionExtendedErrorCode,
         ///                                int32_t nTransactionReplyCode,
         ///                                uint32_t dwTransId,
-        ///                                double dOrderNum,
+        ///                                uint64_t dOrderNum,
         ///                                const char* TransactionReplyMessage,
         ///                                PTRANS2QUIK_TRANSACTION_REPLY_DESCRIPTOR pTransReplyDescriptor);
         /// </summary>
