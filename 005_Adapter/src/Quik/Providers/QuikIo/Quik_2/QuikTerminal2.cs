@@ -343,9 +343,14 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
         {
             if (!_is64bit)
             {
-                // The send is asynchronous; failures show up only in the reply callback, and the
-                // return code is ignored.
-                Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                // The send is asynchronous; a failure returned at once is passed to the reply
+                // handler, later ones come through the reply callback.
+                Trans2Quik.Result sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                if (sendResult != Trans2Quik.Result.SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    TransactionReplyCallback(sendResult, error, 0, tid, 0, msg.ToString());
+                }
             }
             else
             {
