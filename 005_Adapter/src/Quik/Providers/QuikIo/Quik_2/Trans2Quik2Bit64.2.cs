@@ -495,8 +495,16 @@ public static class Trans2Quik2Bit64
     /// помощью функции
     /// TRANS2QUIK_GET_ERROR_MESSAGE</returns>
     [DllImport(DllName, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK", CallingConvention = CallingConvention.StdCall)]
-    public static extern int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback,
-        uint pnExtendedErrorCode, [In, Out] byte[] lpstrErrorMessage, uint dwErrorMessageSize);
+    private static extern int set_connection_status_callback_impl(connection_status_callback pfConnectionStatusCallback,
+        ref int pnExtendedErrorCode, [In, Out] byte[] lpstrErrorMessage, uint dwErrorMessageSize);
+
+    public static int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback,
+        uint pnExtendedErrorCode, [In, Out] byte[] lpstrErrorMessage, uint dwErrorMessageSize)
+    {
+        int extendedErrorCode = unchecked((int)pnExtendedErrorCode);
+        return set_connection_status_callback_impl(pfConnectionStatusCallback, ref extendedErrorCode,
+            lpstrErrorMessage, dwErrorMessageSize);
+    }
 
 
     /// /////////////////////////////////////////////////////////////////////////
