@@ -133,8 +133,15 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
         /// returned.
         /// </summary>
         [DllImport(DllName, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK", CallingConvention = CallingConvention.StdCall)]
-        public static extern Int32 set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, [Out()]byte[] lpstrErrorMessage,
+        private static extern Int32 set_connection_status_callback_native(connection_status_callback pfConnectionStatusCallback, ref Int32 pnExtendedErrorCode, [Out()]byte[] lpstrErrorMessage,
                 UInt32 dwErrorMessageSize);
+
+        public static Int32 set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, [Out()]byte[] lpstrErrorMessage,
+                UInt32 dwErrorMessageSize)
+        {
+            Int32 code = unchecked((Int32)pnExtendedErrorCode);
+            return set_connection_status_callback_native(pfConnectionStatusCallback, ref code, lpstrErrorMessage, dwErrorMessageSize);
+        }
         #endregion
         public static bool IsQuikConnected()
         {
