@@ -345,10 +345,15 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
         {
             if (!_is64bit)
             {
-                // Sends without waiting; the outcome arrives only through
-                // TransactionReplyCallback, and the return value is ignored.
-                Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction),
+                // Sends without waiting; the outcome arrives through TransactionReplyCallback,
+                // or is reported here when the library refuses the transaction at once.
+                Trans2Quik.Result sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction),
                     out error, msg, msg.Capacity);
+                if (sendResult != Trans2Quik.Result.SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(sendResult, tid, 0, msg.ToString());
+                }
             }
             else
             {
