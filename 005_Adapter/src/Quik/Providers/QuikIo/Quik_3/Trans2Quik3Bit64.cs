@@ -130,12 +130,18 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
 
 
         /// <summary>
-        /// Unlike the other imports, the extended error code here is passed by value, so the
-        /// library cannot write it back.
+        /// Unlike the other wrappers, the extended error code here is taken by value, so the
+        /// code the library writes does not reach the caller.
         /// </summary>
         [DllImport(DllName, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK", CallingConvention = CallingConvention.StdCall)]
-            public static extern Int32 set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, [Out()]byte[] lpstrErrorMessage,
+            private static extern Int32 set_connection_status_callback_impl(connection_status_callback pfConnectionStatusCallback, ref UInt32 pnExtendedErrorCode, [Out()]byte[] lpstrErrorMessage,
                     UInt32 dwErrorMessageSize);
+
+            public static Int32 set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, [Out()]byte[] lpstrErrorMessage,
+                    UInt32 dwErrorMessageSize)
+            {
+                return set_connection_status_callback_impl(pfConnectionStatusCallback, ref pnExtendedErrorCode, lpstrErrorMessage, dwErrorMessageSize);
+            }
         #endregion
         public static bool IsQuikConnected()
         {
