@@ -325,9 +325,14 @@ internal class QuikTerminal1 : AbstractEventHandlers
 
         if (!_is64bit)
         {
-            // The send is asynchronous, so the outcome arrives only through the transaction reply
-            // callback; the return value is ignored.
-            Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+            // The send is asynchronous, so the outcome arrives through the transaction reply
+            // callback; a send refused at once is reported here as the reply to its id.
+            Trans2Quik.Result sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+            if (sendResult != Trans2Quik.Result.SUCCESS)
+            {
+                int.TryParse(paramOfTransaction.TrandId, out int tid);
+                OnTransStatus(sendResult, tid, 0, msg.ToString());
+            }
         }
         else
         {

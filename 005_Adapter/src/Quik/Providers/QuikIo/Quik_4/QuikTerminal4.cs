@@ -297,14 +297,19 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_4
 
 
         /// <summary>
-        /// Fire-and-forget: the native result is discarded in both branches, and outcomes arrive
-        /// only through the transaction reply callback.
+        /// Fire-and-forget: outcomes arrive through the transaction reply callback; only a 32-bit
+        /// send refused at once is reported here, as the reply to its transaction id.
         /// </summary>
         public void SendOrder(ParamOfTransactionModel paramOfTransaction)
         {
             if (!_is64bit)
             {
-                Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                Trans2Quik.Result sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                if (sendResult != Trans2Quik.Result.SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(sendResult, tid, 0, msg.ToString());
+                }
             }
             else
             {

@@ -299,7 +299,12 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_5
             if (!_is64bit)
             {
                 //создаем транзакцию на стороне Quik
-                Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                var sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                if (sendResult != Result.SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(sendResult, tid, 0, msg.ToString());
+                }
             }
             else
             { //64 bit

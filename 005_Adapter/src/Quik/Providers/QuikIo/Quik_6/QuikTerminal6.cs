@@ -280,7 +280,12 @@ internal class QuikTerminal6: AbstractEventHandlers
     {
         if (!_is64bit)
         {
-            Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out this.error, this.msg, this.msg.Capacity);
+            Trans2Quik.Result sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out this.error, this.msg, this.msg.Capacity);
+            if (sendResult != Trans2Quik.Result.SUCCESS)
+            {
+                int.TryParse(paramOfTransaction.TrandId, out int tid);
+                this.OnTransStatus(sendResult, tid, 0, this.msg.ToString());
+            }
         }
         else
         {

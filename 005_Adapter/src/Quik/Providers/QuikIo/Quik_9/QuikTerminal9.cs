@@ -328,11 +328,16 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
         /// <param name="paramOfTransaction">Параметры ордера</param>
         public void SendOrder(ParamOfTransactionModel paramOfTransaction)
         {
-            // The send result and error text are discarded, so the outcome is known only through
-            // the reply callback.
+            // The outcome is known through the reply callback; only a 32-bit send refused at once
+            // is reported here, as the reply to its transaction id.
             if (_is64bit == false)
             {
-                Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                Trans2Quik.Result sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                if (sendResult != Trans2Quik.Result.SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(sendResult, tid, 0, msg.ToString());
+                }
             }
             else
             {
