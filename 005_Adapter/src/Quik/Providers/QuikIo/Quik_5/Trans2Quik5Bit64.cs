@@ -97,11 +97,17 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_5
         public static extern IntPtr TRANS2QUIK_TRANSACTION_REPLY_EXCHANGE_CODE_IMPL(IntPtr tradeDescriptor);
 
         /// <summary>
-        /// The extended error code is passed by value here, unlike the ref parameter of the other
-        /// imports, so the native side cannot report it back.
+        /// The extended error code is taken by value here, unlike the ref parameter of the other
+        /// imports, so it is not reported back to the caller.
         /// </summary>
         [DllImport("TRANS2QUIK_5_64.DLL", EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK", CallingConvention = CallingConvention.StdCall)]
-        public static extern int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, uint pnExtendedErrorCode, byte[] lpstrErrorMessage, uint dwErrorMessageSize);
+        static extern int set_connection_status_callback_impl(connection_status_callback pfConnectionStatusCallback, ref int pnExtendedErrorCode, byte[] lpstrErrorMessage, uint dwErrorMessageSize);
+
+        public static int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, uint pnExtendedErrorCode, byte[] lpstrErrorMessage, uint dwErrorMessageSize)
+        {
+            var extendedErrorCode = (int)pnExtendedErrorCode;
+            return set_connection_status_callback_impl(pfConnectionStatusCallback, ref extendedErrorCode, lpstrErrorMessage, dwErrorMessageSize);
+        }
 
         /// <summary>
         /// Only QUIK_CONNECTED counts as true; any other code, including failures, yields false.
