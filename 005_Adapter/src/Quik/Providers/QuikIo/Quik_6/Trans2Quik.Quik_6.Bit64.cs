@@ -145,10 +145,20 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_6
     /// TRANS2QUIK_FAILED - в случае ошибки. 
     /// TRANS2QUIK_WRONG_SYNTAX - в случае ошибки неправильной инициализации указателей. Подробная информация об ошибки записывается в буфер lpstrErrorMessage размером dwErrorMessageSize.
     /// </returns>
-    [DllImport(Trans2Quik6Bit64.DllName, CallingConvention = CallingConvention.StdCall, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK")]
-    public static extern int set_connection_status_callback(
+    public static int set_connection_status_callback(
       Trans2Quik6Bit64.connection_status_callback pfConnectionStatusCallback,
       uint pnExtendedErrorCode,
+      byte[] lpstrErrorMessage,
+      uint dwErrorMessageSize)
+    {
+      int extended_error_code = unchecked((int)pnExtendedErrorCode);
+      return set_connection_status_callback_impl(pfConnectionStatusCallback, ref extended_error_code, lpstrErrorMessage, dwErrorMessageSize);
+    }
+
+    [DllImport(Trans2Quik6Bit64.DllName, CallingConvention = CallingConvention.StdCall, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK")]
+    private static extern int set_connection_status_callback_impl(
+      Trans2Quik6Bit64.connection_status_callback pfConnectionStatusCallback,
+      ref int pnExtendedErrorCode,
       byte[] lpstrErrorMessage,
       uint dwErrorMessageSize);
     //---------------------------------------
