@@ -314,14 +314,20 @@ internal class QuikTerminal7 : AbstractEventHandlers
     }
 
     /// <summary>
-    /// Fire and forget in both modes: the send result is ignored, and the outcome only arrives
-    /// through the reply callback.
+    /// Fire and forget in both modes: in 32-bit mode a rejected send is reported as the reply to
+    /// its transaction id, otherwise the outcome only arrives through the reply callback.
     /// </summary>
     public void SendOrder(ParamOfTransactionModel paramOfTransaction)
     {
         if (_is64bit == false)
         {
             Trans2Quik.Result result = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+
+            if (result != Trans2Quik.Result.SUCCESS)
+            {
+                int.TryParse(paramOfTransaction.TrandId, out int tid);
+                OnTransStatus(result, tid, 0, msg.ToString());
+            }
 
             return;
         }
