@@ -305,9 +305,14 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_8
         {
             if (_is64bit == false)
             {
-                // The native return value is discarded, and the outcome arrives through
-                // TransactionReplyCallback.
-                Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                // The outcome arrives through TransactionReplyCallback; a send that fails at once
+                // is reported here instead.
+                var sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
+                if (sendResult != Trans2Quik.Result.SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(sendResult, tid, 0, msg.ToString());
+                }
             }
             else
             {
