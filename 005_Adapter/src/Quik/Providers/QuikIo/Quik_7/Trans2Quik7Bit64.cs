@@ -138,12 +138,17 @@ public static class Trans2Quik7Bit64
     /// Коллбек для регистрации событий о подключении
     /// </summary>
     [DllImport(DllName, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK", CallingConvention = CallingConvention.StdCall)]
-    public static extern int set_connection_status_callback(
+    private static extern int set_connection_status_callback_impl(
         connection_status_callback pfConnectionStatusCallback // функция обратного вызова
-        , uint pnExtendedErrorCode
+        , ref uint pnExtendedErrorCode
         , byte[] lpstrErrorMessage
         , uint dwErrorMessageSize
         );
+
+    public static int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, uint pnExtendedErrorCode, byte[] lpstrErrorMessage, uint dwErrorMessageSize)
+    {
+        return set_connection_status_callback_impl(pfConnectionStatusCallback, ref pnExtendedErrorCode, lpstrErrorMessage, dwErrorMessageSize);
+    }
 
     #endregion
 

@@ -111,7 +111,12 @@ public static class Trans2Quik8Bit64
     /// cannot write an error code back to the caller.
     /// </summary>
     [DllImport(DllName, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK", CallingConvention = CallingConvention.StdCall)]
-    public static extern int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, byte[] lpstrErrorMessage, UInt32 dwErrorMessageSize);
+    private static extern int set_connection_status_callback_impl(connection_status_callback pfConnectionStatusCallback, ref UInt32 pnExtendedErrorCode, byte[] lpstrErrorMessage, UInt32 dwErrorMessageSize);
+
+    public static int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, byte[] lpstrErrorMessage, UInt32 dwErrorMessageSize)
+    {
+        return set_connection_status_callback_impl(pfConnectionStatusCallback, ref pnExtendedErrorCode, lpstrErrorMessage, dwErrorMessageSize);
+    }
     /// <summary>
     /// The order number arrives as a 64-bit unsigned value; the descriptor pointer feeds the reply
     /// accessors above.

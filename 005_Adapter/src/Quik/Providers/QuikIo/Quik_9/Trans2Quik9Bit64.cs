@@ -68,7 +68,11 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
         /// которая будет вызываться при изменении состояния соединения. Function IN: function call back on terminal QUIK
         /// </summary>
         [DllImport(DllName, EntryPoint = "TRANS2QUIK_SET_CONNECTION_STATUS_CALLBACK", CallingConvention = CallingConvention.StdCall)]
-        public static extern int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, Byte[] lpstrErrorMessage, UInt32 dwErrorMessageSize);
+        static extern int set_connection_status_callback_impl(connection_status_callback pfConnectionStatusCallback, ref UInt32 pnExtendedErrorCode, Byte[] lpstrErrorMessage, UInt32 dwErrorMessageSize);
+        public static int set_connection_status_callback(connection_status_callback pfConnectionStatusCallback, UInt32 pnExtendedErrorCode, Byte[] lpstrErrorMessage, UInt32 dwErrorMessageSize)
+        {
+            return set_connection_status_callback_impl(pfConnectionStatusCallback, ref pnExtendedErrorCode, lpstrErrorMessage, dwErrorMessageSize);
+        }
         [DllImport(DllName, EntryPoint = "TRANS2QUIK_SET_TRANSACTIONS_REPLY_CALLBACK", CallingConvention = CallingConvention.StdCall)]
         public static extern int set_transaction_reply_callback(transaction_reply_callback pfTransactionReplyCallback, ref Int32 pnExtendedErrorCode, Byte[] lpstrErrorMessage, UInt32 dwErrorMessageSize);
         /// <summary>Посылка асинхронных транзакций на Московскую биржу.</summary> 
