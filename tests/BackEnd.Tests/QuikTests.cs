@@ -186,5 +186,19 @@ namespace BackEnd.Tests
                 quik.UnregistatedServer();
             }
         }
+
+        [Fact]
+        public void AnOrderBeforeConnectComesBackAsZero()
+        {
+            var quik = new QuikClass(NewDir());
+            try
+            {
+                Assert.Equal("0", quik.TransactionOrder(Order("L01-00000F00", "C32", "41", 100.5)));
+            }
+            finally
+            {
+                quik.UnregistatedServer();
+            }
+        }
     }
 }

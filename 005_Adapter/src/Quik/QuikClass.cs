@@ -804,7 +804,15 @@ namespace Adapter.Quik
 
             // SendOrder's return value is discarded. The result is read back from
             // paramOfTransaction.TrandId, which the call is expected to fill in.
-            this.Terminals.SendOrder(paramOfTransaction).ToString();
+            var terminals = this.Terminals;
+
+            if (terminals == null)
+            {
+                this.BaseMon.Raise_OnSomething("Отмена отправки транзакции, т.к. нет соединения с терминалами.", false);
+                return "0";
+            }
+
+            terminals.SendOrder(paramOfTransaction).ToString();
 
             // The value -1 means the client code was not found among the connected terminals. It
             // is reported and converted to 0, which callers treat as not sent, like the other
