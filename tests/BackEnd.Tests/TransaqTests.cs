@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Adapter.Model;
 using Adapter.TransaqConnector;
@@ -131,6 +133,52 @@ namespace BackEnd.Tests
                     TypeOrder = EnumTypeTransaction.NewOrder, Operation = EnumOperation.Buy, Symbol = "SBER", ClassCode = "TQBR",
                     ClientCode = "C00001", Account = "C00001", Price = 270.205, Quantity = 1
                 }));
+            }
+            finally
+            {
+                trCon.Disconnect();
+            }
+        }
+
+        private static Action<string> Feed(TransaqConnectorClass trCon, TrConItem item)
+        {
+            var handler = item.GetType().GetProperty("DataHandlers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item)
+                          ?? Activator.CreateInstance(typeof(TransaqConnectorClass).Assembly.GetType("Adapter.TransaqConnector.Logik.DataHandler"), trCon, item);
+            return xml => handler.GetType().GetMethod("Transaq_HandleData").Invoke(handler, new object[] { xml });
+        }
+
+        private static Data DataOf(TransaqConnectorClass trCon) =>
+            (Data)typeof(TransaqConnectorClass).GetField("DataProvider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(trCon);
+
+        [Fact]
+        public void AllTradesOfTwoSecuritiesAndTheMoneyOfAUnionReachEveryRow()
+        {
+            var trCon = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "trcon-" + Guid.NewGuid().ToString("N")));
+            var feed = Feed(trCon, new TrConItem { Login = "demo" });
+            var money = new List<string>();
+            trCon.BaseMon.OnAddLimitMoneyShares += (m, t) => { if (m.Balance == 100) money.Add(m.ClientCode); };
+
+            feed("<alltrades><trade secid=\"1\"><seccode>SBER</seccode><tradeno>1</tradeno><price>270.1</price><quantity>1</quantity><buysell>B</buysell><period>N</period></trade>" +
+                 "<trade secid=\"2\"><seccode>GAZP</seccode><tradeno>2</tradeno><price>150.5</price><quantity>2</quantity><buysell>S</buysell><period>N</period></trade></alltrades>");
+            Assert.Equal(new[] { "SBER", "GAZP" }, DataOf(trCon).AllTrade.Select(t => t.Seccode));
+
+            feed("<client id=\"C1/A\" remove=\"false\"><type>spot</type><currency>RUB</currency><union>U1</union></client>");
+            feed("<client id=\"C2/B\" remove=\"false\"><type>spot</type><currency>RUB</currency><union>U1</union></client>");
+            feed("<positions><money_position><client>C1/A</client><union>U1</union><register>T0</register><asset>FOND</asset><saldo>100</saldo></money_position></positions>");
+            Assert.Equal(new[] { "C1/A", "C2/B" }, money);
+        }
+
+        [Fact]
+        public void AMalformedQueuedMessageDoesNotStopTheSecuritiesThatFollow()
+        {
+            var trCon = Connected("demo", out var item);
+            try
+            {
+                var feed = Feed(trCon, item);
+                feed("<securities><security secid=\"901\"><seccode>BAD1</seccode></securities>");
+                feed("<securities><security secid=\"902\" active=\"true\"><seccode>GOOD1</seccode><board>TQBR</board><market>1</market>" +
+                     "<decimals>2</decimals><minstep>0.01</minstep><lotsize>1</lotsize><point_cost>1</point_cost></security></securities>");
+                Wait(() => trCon.AllSymbols.Any(a => a.Symbol == "GOOD1"));
             }
             finally
             {

@@ -100,7 +100,14 @@ namespace Adapter.TransaqConnector.Logik
             while (!token.IsCancellationRequested)
             {
                 // дела, с которыми вы собираетесь работать регулярно;
-                Work();
+                try
+                {
+                    Work();
+                }
+                catch (Exception ex)
+                {
+                    _trCon.BaseMon.Raise_OnSomething("Ошибка Work " + ex.Message, false);
+                }
                 await Task.Delay(TimeSpan.FromMilliseconds(200), token);
             }
         }
@@ -371,9 +378,10 @@ namespace Adapter.TransaqConnector.Logik
                                     value = xmlReader.GetAttribute(i);
                                     attribut += i + ":" + "<" + value + ">" + ";";
                                     // A connected flag is recognised by position (second of two
-                                    // attributes, or the third) or by the literal value. Other
-                                    // attributes are only recorded in attribut.
-                                    if ((i == 1 && xmlReader.AttributeCount == 2) || i == 2 || value == "true" || value == "false")
+                                    // attributes, or the third) or by the literal value, and only
+                                    // when it equals the connected attribute. Other attributes
+                                    // are only recorded in attribut.
+                                    if (((i == 1 && xmlReader.AttributeCount == 2) || i == 2 || value == "true" || value == "false") && value == xmlReader.GetAttribute("connected"))
 
                                     {
                                         if (value == "true")
@@ -2581,6 +2589,8 @@ namespace Adapter.TransaqConnector.Logik
                 string name = "";
                 string tmpValue = "";
 
+                try
+                {
                 while (xmlReader.Read())
                 {
 
@@ -3009,6 +3019,12 @@ namespace Adapter.TransaqConnector.Logik
 
                     #endregion
                 }
+                }
+                catch (Exception ex)
+                {
+                    _trCon.BaseMon.Raise_OnSomething("Data: " + _datas[i1], false);
+                    _trCon.BaseMon.Raise_OnSomething("Ошибка в получаемых данных TrCon " + ex.Message, false);
+                }
                 // The message is removed even when a section failed, so one bad message cannot
                 // block the queue.
                 _datas.RemoveAt(0);
@@ -3051,9 +3067,10 @@ namespace Adapter.TransaqConnector.Logik
                         else
                             _tmpSeccodeList.RemoveAt(0);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-
+                        _tmpSeccodeList.RemoveAt(0);
+                        _trCon.BaseMon.Raise_OnSomething("Ошибка securities " + ex.Message, false);
                     }
                 }
             }
@@ -3093,9 +3110,11 @@ namespace Adapter.TransaqConnector.Logik
                                 _tmpUpateSeccodeList.RemoveAt(0);
                             i--;
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
-
+                            _tmpUpateSeccodeList.RemoveAt(0);
+                            i--;
+                            _trCon.BaseMon.Raise_OnSomething("Ошибка sec_info_upd " + ex.Message, false);
                         }
 
                     }
@@ -3395,9 +3414,9 @@ namespace Adapter.TransaqConnector.Logik
             {
                 foreach (AllTrades item in _trCon.DataProvider.AllTrade)
                 {
-                    // Only period "N" trades are merged. A single stored item sets isAdd to false
-                    // whatever its secid, so an N trade is never appended once the list is
-                    // non-empty.
+                    // Only period "N" trades are merged. A stored item with the same secid and
+                    // seccode is updated in place, and the trade is appended only when none
+                    // matches.
                     if (AllTradesItem.Period == "N")
                     {
                         if (item.Secid == AllTradesItem.Secid && item.Seccode == AllTradesItem.Seccode)
@@ -3410,7 +3429,7 @@ namespace Adapter.TransaqConnector.Logik
                             isAdd = false;
                         }
                         else
-                            isAdd = false;
+                            continue;
                     }
                 }
             }
@@ -3596,7 +3615,8 @@ namespace Adapter.TransaqConnector.Logik
         }
         /// <summary>
         /// When the account shares a union with other accounts, the money is re-raised under each
-        /// of those accounts and true is returned. The caller then skips its own raise. Note that
+        /// account of that union, its own included, and true is returned. The caller then skips
+        /// its own raise. Note that
         /// money.ClientCode is overwritten on each pass.
         /// </summary>
         public bool AddPositionOnEdp(MoneyPosition money)
@@ -3617,7 +3637,7 @@ namespace Adapter.TransaqConnector.Logik
                     for (var i = 0; i < _trCon.DataProvider.ClietnAccountsList.Count; i++)
                     {
                         ClientAccount item = _trCon.DataProvider.ClietnAccountsList[i];
-                        if (money.ClientCode != item.ID && union == item.Union)
+                        if (union == item.Union)
                         {
                             money.ClientCode = item.ID;
                             if (money.ClientCode.Contains('/'))
