@@ -45,10 +45,6 @@ namespace Adapter.TransaqConnector.Model
 
         private TransaqConnectorClass _trCon;
 
-        /// <summary>
-        /// The change notification here is raised under the name PositionSharesList, not Positions,
-        /// so bindings to Positions are not told when the list is replaced.
-        /// </summary>
         public List<IPositionSymbol> Positions
         {
             get { return _positions ?? (_positions = new List<IPositionSymbol>()); }
@@ -57,7 +53,7 @@ namespace Adapter.TransaqConnector.Model
                 if (_positions != value)
                 {
                     _positions = value;
-                    RaisePropertyChanged("PositionSharesList");
+                    RaisePropertyChanged("Positions");
                 }
             }
         }

@@ -899,7 +899,7 @@ public class CurrentParamModelTrCon : ViewModelBase, ISecurity
             if (_seccode != value)
             {
                 _seccode = value;
-                RaisePropertyChanged("Seccode");
+                RaisePropertyChanged("Symbol");
                 // Called after storing the new value, so LongName is built from the updated
                 // Symbol.
                 SetLongName();

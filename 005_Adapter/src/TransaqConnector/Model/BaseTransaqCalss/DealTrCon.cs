@@ -51,7 +51,7 @@ public class DealTrCon : ViewModelBase, IDeals
             if (_numberTrade != value)
             {
                 _numberTrade = value;
-                RaisePropertyChanged("NumberTrade");
+                RaisePropertyChanged("TradeId");
             }
         }
     }
@@ -68,7 +68,7 @@ public class DealTrCon : ViewModelBase, IDeals
             if (_order != value)
             {
                 _order = value;
-                RaisePropertyChanged("OrderTrCon");
+                RaisePropertyChanged("OrderId");
             }
         }
     }
