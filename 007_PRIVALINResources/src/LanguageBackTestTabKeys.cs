@@ -108,7 +108,7 @@ namespace PRIVALIN.Resources {
         public static readonly string TimeFrameTypeKey = "LBTTKTimeFrameTypeKey";
         public static readonly string TimeframeKey = "LBTTKTimeframeKey";
         public static readonly string AddInstrumentKey = "LBTTKAddInstrumentKey";
-        public static readonly string AddSymbolDescriptionKey = "LBTTK";
+        public static readonly string AddSymbolDescriptionKey = "LBTTKAddSymbolDescriptionKey";
         public static readonly string EditSymbolKey = "LBTTKEditSymbolKey";
         public static readonly string DelSymbolKey = "LBTTKDelSymbolKey";
         public static readonly string CodeClassKey = "LBTTKCodeClassKey";
