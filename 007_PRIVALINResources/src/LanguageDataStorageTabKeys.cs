@@ -9,7 +9,7 @@ namespace PRIVALIN.Resources {
         public LanguageDataStorageTabKeys() { }
 
         public static readonly string CodeClassKey = "LDSTCodeClassKey";
-        public static readonly string RemovedInstrumentsKey = "LDSRemovedInstrumentsKeyT";
+        public static readonly string RemovedInstrumentsKey = "LDSTRemovedInstrumentsKey";
         public static readonly string LoadTabKey = "LDSTLoadTabKey";
         public static readonly string InstrumentKey = "LDSTInstrumentKey";
         public static readonly string NewInstrumentKey = "LDSTNewInstrumentKey";
