@@ -206,5 +206,12 @@ namespace BackEnd.Tests
 
             Assert.Same(second, storage.Glasses.Single(g => g.Symbol == "BOOK2"));
         }
+
+        [Fact]
+        public void CommonSetting_BinarySaveAndLoad_KeepsTheCountOfUnknownOrdersForStop()
+        {
+            var loaded = BinaryRoundTrip(new BelbeNor.CommonSettings.Common.CommonSetting { СountOrderUnknowForStop = 3 });
+            Assert.Equal(3, loaded.СountOrderUnknowForStop);
+        }
     }
 }

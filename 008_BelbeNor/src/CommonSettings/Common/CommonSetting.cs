@@ -202,8 +202,12 @@ namespace BelbeNor.CommonSettings.Common
         /// <param name="context"></param>
         public CommonSetting(SerializationInfo info, StreamingContext context)
         {
-            // СountOrderUnknowForStop is neither read here nor written in GetObjectData, so after
-            // a save and reload it is always 0.
+            // СountOrderUnknowForStop is read only when present, so settings saved without it keep 0.
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "CountOrderUnknowForStop")
+                    СountOrderUnknowForStop = Convert.ToInt32(entry.Value);
+            }
             CheckAutoUpdate = info.GetBoolean("CheckAutoUpdate");
             CheckDebugUpdate = info.GetBoolean("CheckDebugUpdate");
             IsSaveTradeListInRobot = info.GetBoolean("IsSaveTradeListInRobot");
@@ -288,6 +292,7 @@ namespace BelbeNor.CommonSettings.Common
             info.AddValue("LastTimeCreateFile", LastTimeCreateFile);
             info.AddValue("Theme", Theme);
             info.AddValue("IsLiteVersion", IsLiteVersion);
+            info.AddValue("CountOrderUnknowForStop", СountOrderUnknowForStop);
         }
     }
 }
