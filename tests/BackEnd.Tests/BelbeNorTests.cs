@@ -78,9 +78,8 @@ namespace BackEnd.Tests
             foreach (var type in groups)
             {
                 var group = Activator.CreateInstance(type);
-                // Every plain member gets a set value; NoticeSetting leaves this one flag out of its binary data.
-                var members = type.GetProperties().Where(p => p.CanWrite && values.ContainsKey(p.PropertyType) && !p.IsDefined(typeof(XmlIgnoreAttribute), true)
-                                                             && p.Name != nameof(NoticeSetting.IsOpenMessageNoticeNewWindow)).ToList();
+                // Every plain member gets a set value.
+                var members = type.GetProperties().Where(p => p.CanWrite && values.ContainsKey(p.PropertyType) && !p.IsDefined(typeof(XmlIgnoreAttribute), true)).ToList();
                 members.ForEach(p => p.SetValue(group, values[p.PropertyType]));
 
                 var serializer = new XmlSerializer(type);

@@ -14,7 +14,7 @@ namespace BelbeNor.CommonSettings.Notice
         private EmailNotice _emailNoticeSet;
         private MessageNotice _messageNoticeSet;
         /// <summary>
-        /// Not written by GetObjectData or read back, so this flag returns to false after a reload.
+        /// Written by GetObjectData and read back when present; data saved without it loads as false.
         /// </summary>
         private bool _isOpenMessageNoticeNewWindow;
         private MusicSignalNotice _musicNoticeSet;
@@ -161,6 +161,13 @@ namespace BelbeNor.CommonSettings.Notice
             SettingNoticesModels =
                 (List<SettingNoticesModel>) info.GetValue("SettingNoticesModels", typeof(List<SettingNoticesModel>));
             TxtNoticeSet = (TxtxNoticeModel) info.GetValue("TxtNoticeSet", typeof(TxtxNoticeModel));
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "IsOpenMessageNoticeNewWindow")
+                {
+                    IsOpenMessageNoticeNewWindow = info.GetBoolean("IsOpenMessageNoticeNewWindow");
+                }
+            }
         }
 
 
@@ -177,6 +184,7 @@ namespace BelbeNor.CommonSettings.Notice
             info.AddValue("TelegramNoticeSet", TelegramNoticeSet);
             info.AddValue("SettingNoticesModels", SettingNoticesModels);
             info.AddValue("TxtNoticeSet", TxtNoticeSet);
+            info.AddValue("IsOpenMessageNoticeNewWindow", IsOpenMessageNoticeNewWindow);
         }
     }
 }
