@@ -97,7 +97,7 @@ namespace Archive
                         {
                             // The name holds only the date and hour, so a second backup within the
                             // same UTC hour overwrites the first rather than adding a file.
-                            zipFile.Save($"{_savePath}\\{DateTime.UtcNow:d} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
+                            zipFile.Save($"{_savePath}\\{DateTime.UtcNow:dd.MM.yyyy} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
                         }
                         else
                         {
@@ -112,7 +112,7 @@ namespace Archive
                             if (filesInfo.OrderBy(f => f.CreationTime).FirstOrDefault() is { } earliestCreatedFile)
                             {
                                 File.Delete(earliestCreatedFile.FullName);
-                                zipFile.Save($"{_savePath}\\{DateTime.UtcNow:d} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
+                                zipFile.Save($"{_savePath}\\{DateTime.UtcNow:dd.MM.yyyy} {DateTime.UtcNow.TimeOfDay.Hours}-00.zip");
                             }
                         }
                         
