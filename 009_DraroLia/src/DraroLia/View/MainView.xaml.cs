@@ -679,12 +679,12 @@ namespace DraroLia.View
         /// <param name="namePanel"></param>
         public bool CheckOpenDocumentBool(string namePanel)
         {
-            bool isOpen = true;
+            bool isOpen = false;
             var docPanel = FindPanel(namePanel);
             if (docPanel != null)
             {
                 docPanel.IsActive = true;
-                return false;
+                return true;
             }
             return isOpen;
         }
