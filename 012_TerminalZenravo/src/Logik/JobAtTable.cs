@@ -63,8 +63,8 @@ namespace TerminalZenravo.Logik
             {
             // CurrentList is shared with the UI. Additions are made on the main dispatcher,
             // directly when already on it and queued otherwise. The duplicate check runs on the
-            // calling thread, so two quick calls for the same instrument can both pass it before
-            // either add is applied.
+            // calling thread and again in a queued add, so two quick calls for the same instrument
+            // cannot both add it.
             if (CheckAddCommonToTableCurParam(sec))
                 {
                 if (_allTerminals.MainDispatcher.CheckAccess())
@@ -77,7 +77,10 @@ namespace TerminalZenravo.Logik
                         MainDispatcher.
                         BeginInvoke(() =>
                         {
-                        _allTerminals.CurrentList.Add(sec);
+                        if (CheckAddCommonToTableCurParam(sec))
+                            {
+                            _allTerminals.CurrentList.Add(sec);
+                            }
                         });
                     }
                 }
@@ -744,11 +747,11 @@ namespace TerminalZenravo.Logik
                             }
                         }
 
-                    // Rows of the same union share balances, so every row with the same non-null
+                    // Rows of the same union share balances, so every row with the same non-empty
                     // Union gets the new EnterBalance, Balance and FreeMoney, not just the matched
                     // one. The loop stops at the first row that is fully accepted, so union rows
                     // after it are not reached.
-                    if (tmpSec.Union != null && tmpSec.Union == (money as Adapter.TransaqConnector.Model.BaseTransaqCalss.MoneyPosition).Union)
+                    if (!string.IsNullOrEmpty(tmpSec.Union) && tmpSec.Union == (money as Adapter.TransaqConnector.Model.BaseTransaqCalss.MoneyPosition).Union)
                         {
                         (money as Adapter.TransaqConnector.Model.BaseTransaqCalss.MoneyPosition).EnterBalance = tmpSec.EnterBalance;
                         (money as Adapter.TransaqConnector.Model.BaseTransaqCalss.MoneyPosition).Balance = tmpSec.Balance;

@@ -114,7 +114,7 @@ namespace TerminalZenravo.Logik
         private void AddCommonTableCurParam(ISecurity sec)
         {
             // The duplicate check runs on the calling thread, before a posted add has executed.
-            // Two calls in quick succession from a worker thread can therefore both pass it.
+            // A posted add repeats the check on the UI thread, so two quick calls cannot both add.
             if (CheckAddCommonToTableCurParam(sec))
             {
                 if (_allTerminals.MainDispatcher.CheckAccess())
@@ -123,7 +123,7 @@ namespace TerminalZenravo.Logik
                 }
                 else
                 {
-                    _allTerminals.MainDispatcher.BeginInvoke(new Action(() => { _allTerminals.CurrentList.Add(sec); }), System.Windows.Threading.DispatcherPriority.Normal);
+                    _allTerminals.MainDispatcher.BeginInvoke(new Action(() => { if (CheckAddCommonToTableCurParam(sec)) { _allTerminals.CurrentList.Add(sec); } }), System.Windows.Threading.DispatcherPriority.Normal);
                 }
             }
         }
@@ -1077,9 +1077,9 @@ namespace TerminalZenravo.Logik
                     }
 
                     // Runs for every row in the scan, including after a non-breaking match, so all
-                    // rows in the same Union get the same balances. With a null Union on both
-                    // sides every such row is updated.
-                    if (cur != null && tmpSec.Union == cur.Union)
+                    // rows in the same Union get the same balances. An empty Union on the
+                    // incoming row matches no row.
+                    if (cur != null && !string.IsNullOrEmpty(tmpSec.Union) && tmpSec.Union == cur.Union)
                     {
                         cur.EnterBalance = tmpSec.EnterBalance;
                         cur.Balance = tmpSec.Balance;
@@ -2439,15 +2439,14 @@ namespace TerminalZenravo.Logik
                 {
                     if (item.IsByMail)
                     {
-                        if (worker == null)
+                        if (worker == null || worker.IsBusy)
                         {
                             worker = new BackgroundWorker();
                             worker.DoWork += new DoWorkEventHandler(Work);
                             worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(RunWokerCompleteWork);
                         }
-                        // Reuses one BackgroundWorker. RunWorkerAsync throws while a previous mail
-                        // is still sending; the throw is swallowed by the catch here, so that mail
-                        // is lost.
+                        // Reuses one BackgroundWorker while it is idle. A new one is created while
+                        // a previous mail is still sending, so RunWorkerAsync does not throw.
                         worker.RunWorkerAsync(GetSmsAndEmailAndTelegramSignal(nameSignal, message));
                     }
 
@@ -2459,11 +2458,16 @@ namespace TerminalZenravo.Logik
                             workerTelegram.DoWork += new DoWorkEventHandler(WorkTelegram);
                             workerTelegram.RunWorkerCompleted += new RunWorkerCompletedEventHandler(RunWokerCompleteWorkTelegram);
                         }
-                        // The loops are started, without awaiting, on every Telegram notice, so
-                        // several loops can drain the same queues at once. Each message is
-                        // dequeued by only one of them.
-                        CheckTgMessage();//Для проверки лучше запустить сразу
-                        CheckTgMessageAdmin();//Для проверки лучше запустить сразу
+                        // The loops are started, without awaiting, only when not already running,
+                        // so one loop drains each queue.
+                        if (_tgLoop == null || _tgLoop.IsCompleted)
+                        {
+                            _tgLoop = CheckTgMessage();//Для проверки лучше запустить сразу
+                        }
+                        if (_tgLoopAdmin == null || _tgLoopAdmin.IsCompleted)
+                        {
+                            _tgLoopAdmin = CheckTgMessageAdmin();//Для проверки лучше запустить сразу
+                        }
                         _tgMessages.Enqueue(GetSmsAndEmailAndTelegramSignal(nameSignal, message));
                         // Every Telegram notice goes to both the user and the admin queue. Each
                         // loop checks its own token and user before sending.
@@ -2592,6 +2596,8 @@ namespace TerminalZenravo.Logik
 
         private BackgroundWorker worker;
         private BackgroundWorker workerTelegram;
+        private Task _tgLoop;
+        private Task _tgLoopAdmin;
 
         /// <summary>
         /// Получаем сообщение по типу сигнала
