@@ -590,9 +590,9 @@ namespace ScriptSolution.Indicators
                             {
                                 try
                                 {
-                                    // Stops once the candle index goes past the end of the source
-                                    // series.
-                                    if (setLine.PriceSeriesSource.Count < i)
+                                    // Stops once the candle's source index goes past the end of
+                                    // the source series.
+                                    if (setLine.PriceSeriesSource.Count <= numberCandle[i])
                                     {
                                         break;
                                     }
