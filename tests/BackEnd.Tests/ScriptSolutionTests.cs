@@ -313,6 +313,90 @@ namespace BackEnd.Tests
             new IndiChaikinOscillator().Calculation(Series(), new List<SettingLines> { osc });
             Assert.Equal(-10, Last(osc), 6);
         }
+
+        // issue 34: indicators
+
+        static ICandlesSeries Series(int bars)
+        {
+            var all = (CandlesSeries)Series();
+            var s = new CandlesSeries();
+            for (int i = 0; i < bars; i++)
+            {
+                s.CloseSeries.Add(all.CloseSeries[i]); s.HighSeries.Add(all.HighSeries[i]); s.LowSeries.Add(all.LowSeries[i]);
+                s.OpenSeries.Add(all.OpenSeries[i]); s.Volume.Add(all.Volume[i]); s.VolBuy.Add(all.VolBuy[i]); s.VolSell.Add(all.VolSell[i]);
+                s.DateTimeCandle.Add(all.DateTimeCandle[i]); s.MedianSeries.Add(all.MedianSeries[i]); s.TypicalSeries.Add(all.TypicalSeries[i]);
+            }
+            return s;
+        }
+
+        static (AbstractIndicators, Func<List<SettingLines>>) WarmUpCase(string name)
+        {
+            switch (name)
+            {
+                case "Ac": return (new IndiAc(), () => new List<SettingLines> { Line("Ac", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, ("ShortPeriod", 2), ("LongPeirod", 6)) });
+                case "Cci": return (new IndiCci(), () => new List<SettingLines> { Line("Cci", EnumMethodCalcultaion.Simple, EnumPriceSeries.Typical, Period(5)) });
+                case "Fractals": return (new IndiFractals(), () => new List<SettingLines> { Line("UpFractal", 0, EnumPriceSeries.High, Period(3)),
+                    Line("DownFractal", 0, EnumPriceSeries.Low, Period(3)), Line("UpDotFractal", 0, 0), Line("DownDotFractal", 0, 0) });
+                case "FractalsDotted": return (new IndiFractalsDotted(), () => new List<SettingLines> { Line("UpFractal", 0, EnumPriceSeries.High, Period(3)), Line("DownFractal", 0, EnumPriceSeries.Low, Period(3)) });
+                case "Osma": return (new IndiOsma(), () =>
+                {
+                    var macd = Line("MacdLine", 0, EnumPriceSeries.Close, ("ShortPeriod", 2), ("ShortMethod", 0), ("LongPeirod", 4), ("LongMethod", 0));
+                    macd.LineParam[1].ValueString = macd.LineParam[3].ValueString = "Simple";
+                    return new List<SettingLines> { macd, Line("SignalLine", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("OsmaHist", 0, 0) };
+                });
+                case "Pivot": return (new IndiPivot(), () => new List<SettingLines> { Line("UpPivot", 0, EnumPriceSeries.High, ("Left", 2), ("Right", 1)),
+                    Line("DownPivot", 0, EnumPriceSeries.Low, ("Left", 2), ("Right", 1)), Line("PointUpPivot", 0, 0), Line("PointDownPivot", 0, 0) });
+                case "Macd": return (new IndiMacd(), () =>
+                {
+                    var lines = new List<SettingLines> { Line("Macd", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, ("ShortPeriod", 2), ("LongPeirod", 4)),
+                        Line("SignalLine", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("MacdHistogramm", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close) };
+                    lines[0].NameLine = "Macd"; lines[1].NameLine = "SignalLine"; lines[2].NameLine = "MACD histogramm";
+                    return lines;
+                });
+                case "Stochastic": return (new IndiStochastic(), () => new List<SettingLines> { Line("StockhasticK", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(5), ("Smoothing", 3)),
+                    Line("StockhasticD", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)) });
+                case "ChaikinVolatility": return (new IndiChaikinVolatility(), () => new List<SettingLines> { Line("ChaikinVolatility", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)) });
+                case "ChaikinOscillator": return (new IndiChaikinOscillator(), () => new List<SettingLines> { Line("ChaikinOscillator", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, ("ShortPeriod", 2), ("LongPeirod", 4)) });
+                case "Momentum": return (new IndiMomentum(), () => new List<SettingLines> { Line("Momentum", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)) });
+                case "Roc": return (new IndiRoc(), () => new List<SettingLines> { Line("Roc", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)) });
+                default: return (new IndiVwap(), () => new List<SettingLines> { Line("Vwap", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, Period(3)) });
+            }
+        }
+
+        [Theory]
+        [InlineData("Ac")]
+        [InlineData("Cci")]
+        [InlineData("Fractals")]
+        [InlineData("FractalsDotted")]
+        [InlineData("Osma")]
+        [InlineData("Pivot")]
+        [InlineData("Macd")]
+        [InlineData("Stochastic")]
+        [InlineData("ChaikinVolatility")]
+        [InlineData("ChaikinOscillator")]
+        [InlineData("Momentum")]
+        [InlineData("Roc")]
+        [InlineData("Vwap")]
+        public void Indicator_RecalculatedOnEachNewBar_MatchesOneCalculationOverAllBars(string name)
+        {
+            // A robot or chart calls Calculation again with the same lines as each bar arrives and
+            // as the forming bar changes; warm-up bars must keep one value each.
+            var (once, linesOnce) = WarmUpCase(name);
+            var expected = linesOnce();
+            once.Calculation(Series(), expected);
+            var (stepwise, linesStepwise) = WarmUpCase(name);
+            var actual = linesStepwise();
+            for (int bars = 1; bars <= C.Length; bars++)
+            {
+                var series = Series(bars);
+                stepwise.Calculation(series, actual);
+                stepwise.Calculation(series, actual);
+                Assert.All(actual, line => Assert.Equal(bars, line.PriceSeriesSource.Count));
+            }
+            for (int l = 0; l < expected.Count; l++)
+                for (int i = 0; i < C.Length; i++)
+                    Assert.Equal(expected[l].PriceSeriesSource[i], actual[l].PriceSeriesSource[i], 6);
+        }
     }
 
     public class StatisticTests

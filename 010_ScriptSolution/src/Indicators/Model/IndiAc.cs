@@ -176,7 +176,7 @@ namespace ScriptSolution.Indicators.Model
                 {
                     // Bars before the long MA is defined get 0 so indices in Ao stay aligned with
                     // ma1, ma2 and the price series.
-                    if (i < iLongPeirod - 1) Ao.Add(0);                   
+                    if (i < iLongPeirod - 1) { if (Ao.Count - 1 < i) Ao.Add(0); else Ao[i] = 0; }
                     else if (Ao.Count - 1 < i) Ao.Add(ma1[i] - ma2[i]);
                     else Ao[i] = ma1[i] - ma2[i];
                 }
@@ -202,7 +202,7 @@ namespace ScriptSolution.Indicators.Model
 
                     // AC equals AO minus its short average; values before the long period are
                     // written as 0 into the first line's buffer.
-                    if(i < iLongPeirod - 1) settingIndicators[0].PriceSeriesSource.Add(0);
+                    if(i < iLongPeirod - 1) { if (settingIndicators[0].PriceSeriesSource.Count - 1 < i) settingIndicators[0].PriceSeriesSource.Add(0); }
                     else if (line.PriceSeriesSource.Count - 1 < i) line.PriceSeriesSource.Add(Ao[i] - dSumBuffer);
                     else line.PriceSeriesSource[i] = Ao[i] - dSumBuffer;
 

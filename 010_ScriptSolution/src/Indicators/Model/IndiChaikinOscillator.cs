@@ -138,7 +138,9 @@ namespace ScriptSolution.Indicators.Model
 					// Until the long average has a full window the output is padded with zeros,
 					// e.g. the first 9 points for the default period 10.
 					if (num < num4 - 1) {
-						settingIndicators[0].PriceSeriesSource.Add(0.0);
+						if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
+							settingIndicators[0].PriceSeriesSource.Add(0.0);
+						}
 					} else if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
 						settingIndicators[0].PriceSeriesSource.Add(value);
 					} else {

@@ -110,7 +110,9 @@ namespace ScriptSolution.Indicators.Model
 					}
 					// Points before a full averaging window are padded with zeros.
 					if (num < num3 - 1) {
-						settingIndicators[0].PriceSeriesSource.Add(0.0);
+						if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
+							settingIndicators[0].PriceSeriesSource.Add(0.0);
+						}
 					} else if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
 						settingIndicators[0].PriceSeriesSource.Add(num2);
 					} else {

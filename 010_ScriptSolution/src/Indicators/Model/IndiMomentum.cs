@@ -91,7 +91,8 @@ public class IndiMomentum : AbstractIndicators, ISerializable
                 // The first per bars have no earlier price to compare with and are filled with 0.
                 if (index < per)
                 {
-                    settingIndicators[0].PriceSeriesSource.Add(0);
+                    if (settingIndicators[0].PriceSeriesSource.Count - 1 < index)
+                        settingIndicators[0].PriceSeriesSource.Add(0);
                     continue;
                 }
 

@@ -73,7 +73,8 @@ public class IndiRoc : AbstractIndicators, ISerializable
                 // Bars before Period have no reference bar and are filled with zero.
                 if (k < p)
                 {
-                    settingIndicators[0].PriceSeriesSource.Add(0);
+                    if (settingIndicators[0].PriceSeriesSource.Count - 1 < k)
+                        settingIndicators[0].PriceSeriesSource.Add(0);
                     continue;
                 }
 

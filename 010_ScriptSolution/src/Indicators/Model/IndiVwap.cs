@@ -153,10 +153,12 @@ namespace ScriptSolution.Indicators.Model
 				}
 
 				
-				// Warm-up bars are always appended, not overwritten, so the start index must not
-				// fall inside existing warm-up bars.
+				// Warm-up bars are appended only once; a recalculated one already holds its 0.
 				if (i < p - 1)
-					settingIndicators[0].PriceSeriesSource.Add(0);
+				{
+					if (settingIndicators[0].PriceSeriesSource.Count - 1 < i)
+						settingIndicators[0].PriceSeriesSource.Add(0);
+				}
 				else
 				{
 					if (settingIndicators[0].PriceSeriesSource.Count - 1 < i)
