@@ -397,6 +397,34 @@ namespace BackEnd.Tests
                 for (int i = 0; i < C.Length; i++)
                     Assert.Equal(expected[l].PriceSeriesSource[i], actual[l].PriceSeriesSource[i], 6);
         }
+
+        [Fact]
+        public void Stochastic_DAveragesKWithTheMethodOfTheDLine()
+        {
+            // Only %D offers its method in the settings (IsMethodCalculation); %K keeps Simple.
+            var k = Line("StockhasticK", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(5), ("Smoothing", 3));
+            var d = Line("StockhasticD", EnumMethodCalcultaion.Exponential, EnumPriceSeries.Close, Period(3));
+            new IndiStochastic().Calculation(Series(), new List<SettingLines> { k, d });
+            var ema = new List<double>();
+            Ema(k.PriceSeriesSource, 3, ema, 0);
+            Assert.Equal(ema[ema.Count - 1], Last(d), 6);
+        }
+
+        [Fact]
+        public void AccumulationDistributionAndChaikinVolatility_FlatBarsStayFinite()
+        {
+            // Bar 2 closes at 12 with no range: it adds nothing to A/D (as its 13/11 range did).
+            var flat = (CandlesSeries)Series();
+            flat.HighSeries[2] = flat.LowSeries[2] = 12;
+            var ad = Line("Ad", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close);
+            new IndiAd().Calculation(flat, new List<SettingLines> { ad });
+            Assert.Equal(-186.666667, Last(ad), 5);
+            // Bars 0..3 without range: the averaged range three bars back is 0, so the change is 0.
+            for (int i = 0; i < 4; i++) flat.HighSeries[i] = flat.LowSeries[i] = flat.CloseSeries[i];
+            var cv = Line("ChaikinVolatility", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3));
+            new IndiChaikinVolatility().Calculation(flat, new List<SettingLines> { cv });
+            Assert.All(cv.PriceSeriesSource, v => Assert.True(!double.IsNaN(v) && !double.IsInfinity(v)));
+        }
     }
 
     public class StatisticTests

@@ -72,22 +72,22 @@ namespace ScriptSolution.Indicators.Model
                         {
                             // The money flow multiplier is ((C-L)-(H-C))/(H-L) times volume; for
                             // example C=12, L=10, H=13 gives (2-1)/3 = 0.333, times volume. A bar
-                            // with H=L divides by zero and yields NaN or infinity, which then
-                            // carries into every later cumulative value.
-                            line.PriceSeriesSource.Add(((seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i])) * seriesPrice.Volume[i]);
+                            // with H=L has no range and contributes zero, so later cumulative
+                            // values stay finite.
+                            line.PriceSeriesSource.Add(seriesPrice.HighSeries[i] == seriesPrice.LowSeries[i] ? 0 : ((seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i])) * seriesPrice.Volume[i]);
                         }
                         else
                         {
                             // A/D is cumulative: each value adds the multiplier times volume to
                             // the previous output at the shifted index.
-                            line.PriceSeriesSource.Add(((seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i])) * seriesPrice.Volume[i] + +settingIndicators[0].PriceSeriesSource[index - 1]);
+                            line.PriceSeriesSource.Add((seriesPrice.HighSeries[i] == seriesPrice.LowSeries[i] ? 0 : ((seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i])) * seriesPrice.Volume[i]) + +settingIndicators[0].PriceSeriesSource[index - 1]);
                         }
                     }
                     else
                     {
                         // An existing point, such as the forming bar, is overwritten rather than
                         // appended, so recalculation does not double-add it.
-                        line.PriceSeriesSource[index] = ((seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i])) * seriesPrice.Volume[i] + settingIndicators[0].PriceSeriesSource[index - 1];
+                        line.PriceSeriesSource[index] = (seriesPrice.HighSeries[i] == seriesPrice.LowSeries[i] ? 0 : ((seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i])) * seriesPrice.Volume[i]) + settingIndicators[0].PriceSeriesSource[index - 1];
                     }
                     // Stop once the shifted index reaches the last bar, so a positive shift never
                     // writes past the series length.
