@@ -425,6 +425,30 @@ namespace BackEnd.Tests
             new IndiChaikinVolatility().Calculation(flat, new List<SettingLines> { cv });
             Assert.All(cv.PriceSeriesSource, v => Assert.True(!double.IsNaN(v) && !double.IsInfinity(v)));
         }
+
+        [Fact]
+        public void Adx_AfterClear_RebuildsTheLinesForTheNewBars()
+        {
+            var expected = new List<SettingLines> { Line("ADX row", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("DIPlus", 0, 0), Line("DIMinus", 0, 0) };
+            new IndiAdx2().Calculation(Series(), expected);
+            var adx2 = new IndiAdx2();
+            var lines = new List<SettingLines> { Line("ADX row", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("DIPlus", 0, 0), Line("DIMinus", 0, 0) };
+            adx2.Calculation(Series(8), lines);
+            adx2.Clear();
+            adx2.Calculation(Series(), lines);
+            Assert.Equal(Last(expected[0]), Last(lines[0]), 6);
+            Assert.Equal(C.Length, lines[0].PriceSeriesSource.Count);
+
+            var adxExpected = new List<SettingLines> { Line("Adx", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("DIPlus", 0, 0), Line("DIMinus", 0, 0) };
+            new IndiAdx().Calculation(Series(), adxExpected);
+            var adx = new IndiAdx();
+            var adxLines = new List<SettingLines> { Line("Adx", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)), Line("DIPlus", 0, 0), Line("DIMinus", 0, 0) };
+            adx.Calculation(Series(8), adxLines);
+            adx.Clear();
+            adx.Calculation(Series(), adxLines);
+            Assert.Equal(67.167167, Last(adxLines[0]), 5);
+            Assert.Equal(C.Length, adxLines[0].PriceSeriesSource.Count);
+        }
     }
 
     public class StatisticTests

@@ -115,8 +115,8 @@ namespace ScriptSolution.Indicators.Model
         }
 
         /// <summary>
-        /// Drops cached intermediate series so the next Calculation rebuilds from whatever the line
-        /// series hold.
+        /// Drops cached intermediate series so the next Calculation rebuilds the lines from the
+        /// first candle.
         /// </summary>
         public override void Clear()
         {
@@ -144,9 +144,14 @@ namespace ScriptSolution.Indicators.Model
             var startIndex = 0;
             // With an empty ADX series the whole history is computed from 0; otherwise restart at
             // its last index so a still-forming candle is redone.
-            if (settingIndicators[0].PriceSeriesSource.Count > 0 && settingIndicators[0].PriceSeriesSource.Count > 0)
+            if (settingIndicators[0].PriceSeriesSource.Count > 0 && _sdPlus.Count >= settingIndicators[0].PriceSeriesSource.Count)
             {
                 startIndex = settingIndicators[0].PriceSeriesSource.Count - 1;
+            }
+            else
+            {
+                foreach (var line in settingIndicators)
+                    line.PriceSeriesSource.Clear();
             }
 
             for (var i = startIndex; i < seriesPrice.CloseSeries.Count; i++)
@@ -286,7 +291,7 @@ namespace ScriptSolution.Indicators.Model
 
         /// <summary>
         /// Rebuilds settings and lines only; the intermediate lists start empty, so the first
-        /// Calculation after loading starts from the last stored ADX index with no history.
+        /// Calculation after loading rebuilds the lines from the first candle.
         /// </summary>
         public IndiAdx(SerializationInfo info, StreamingContext context)
         {

@@ -141,9 +141,14 @@ namespace ScriptSolution.Indicators.Model
             var startIndex = 0;
             // Restart at the last filled ADX index so the newest candle is recomputed and later
             // ones appended.
-            if (settingIndicators[0].PriceSeriesSource.Count > 0 && settingIndicators[0].PriceSeriesSource.Count > 0)
+            if (settingIndicators[0].PriceSeriesSource.Count > 0 && _sdPlus.Count >= settingIndicators[0].PriceSeriesSource.Count)
             {
                 startIndex = settingIndicators[0].PriceSeriesSource.Count - 1;
+            }
+            else
+            {
+                foreach (var line in settingIndicators)
+                    line.PriceSeriesSource.Clear();
             }
 
             for (var i = startIndex; i < seriesPrice.CloseSeries.Count; i++)
@@ -385,7 +390,7 @@ namespace ScriptSolution.Indicators.Model
 
         /// <summary>
         /// Restores settings and lines only; running sums start empty, so the next Calculation
-        /// resumes at the last stored ADX index with no history.
+        /// rebuilds the lines from the first candle.
         /// </summary>
         public IndiAdx2(SerializationInfo info, StreamingContext context)
         {
