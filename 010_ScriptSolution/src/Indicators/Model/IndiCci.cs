@@ -138,7 +138,10 @@ public class IndiCci : AbstractIndicators, ISerializable
 				if (i < period - 1)
 				{
 					//Добавить 0
-					lineDev.Add(0.0d);
+					if (lineDev.Count - 1 < i)
+						lineDev.Add(0.0d);
+					else
+						lineDev[i] = 0.0d;
 				}
 				else
 				{
@@ -164,7 +167,8 @@ public class IndiCci : AbstractIndicators, ISerializable
 				if (i < period - 1)
 				{
 					//Добавить 0
-					line.PriceSeriesSource.Add(0.0d);
+					if (line.PriceSeriesSource.Count - 1 < i)
+						line.PriceSeriesSource.Add(0.0d);
 				}
 				else
 				{
