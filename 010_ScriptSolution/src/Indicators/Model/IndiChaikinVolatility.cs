@@ -103,7 +103,7 @@ namespace ScriptSolution.Indicators.Model
 					int num = i + settingIndicators[0].Shift;
 					double num2 = 0.0;
 					// The comparison needs a point period candles back; earlier points stay zero.
-					if (i >= num3) {
+					if (i >= num3 && _ma[i - num3] != 0.0) {
 						// Percent change rounded to four places: averages 2.0 now and 1.6 ten
 						// candles back give (2.0-1.6)/1.6*100 = 25.
 						num2 = Math.Round((_ma[i] - _ma[i - num3]) / _ma[i - num3] * 100.0, 4);
