@@ -170,11 +170,14 @@ namespace ScriptSolution.Indicators.Model
 						// going below zero for the comparisons.
 						if (i < Convert.ToInt32(line.LineParam[0].Value))
 						{
-							line.PriceSeriesSource.Add(0);
-							// The dot series is reached by position, index 2 for the up dots, so
-							// Init's line order must not change. It gets a value only when the
-							// stepped line grows, so both lists stay the same length.
-							settingIndicators[2].PriceSeriesSource.Add(0);
+							if (line.PriceSeriesSource.Count - 1 < i)
+							{
+								line.PriceSeriesSource.Add(0);
+								// The dot series is reached by position, index 2 for the up dots, so
+								// Init's line order must not change. It gets a value only when the
+								// stepped line grows, so both lists stay the same length.
+								settingIndicators[2].PriceSeriesSource.Add(0);
+							}
 							continue;
 						}
 						// The candidate at i - n must be at least as high as each of the n - 1
@@ -227,8 +230,11 @@ namespace ScriptSolution.Indicators.Model
 						bool downFlag = true;
 						if (i < Convert.ToInt32(line.LineParam[0].Value))
 						{
-							line.PriceSeriesSource.Add(0);
-							settingIndicators[3].PriceSeriesSource.Add(0);
+							if (line.PriceSeriesSource.Count - 1 < i)
+							{
+								line.PriceSeriesSource.Add(0);
+								settingIndicators[3].PriceSeriesSource.Add(0);
+							}
 							continue;
 						}
 
