@@ -125,7 +125,8 @@ namespace ScriptSolution.Indicators.Model
 						// indexes non-negative.
 						if (i < Convert.ToInt32(line.LineParam[0].Value))
 						{
-							line.PriceSeriesSource.Add(0);
+							if (line.PriceSeriesSource.Count - 1 < i)
+								line.PriceSeriesSource.Add(0);
 							continue;
 						}
 
@@ -178,7 +179,8 @@ namespace ScriptSolution.Indicators.Model
 						// branch, with the comparisons flipped for lows.
 						if (i < Convert.ToInt32(line.LineParam[0].Value))
 						{
-							line.PriceSeriesSource.Add(0);
+							if (line.PriceSeriesSource.Count - 1 < i)
+								line.PriceSeriesSource.Add(0);
 							continue;
 						}
 
