@@ -557,11 +557,14 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				// The padding only applies while the output is still shorter than firstValue - 1;
-				// existing entries are never re-zeroed.
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				// A warm-up bar gets its 0 only when it is appended; an entry it already has is left
+				// as it is.
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else if (currentSeries.Count - 1 < i)
 				{
@@ -588,9 +591,12 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else if (currentSeries.Count - 1 < i)
 				{
@@ -625,9 +631,12 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else
 				{
@@ -664,9 +673,12 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else if (currentSeries.Count - 1 < i)
 				{
@@ -707,9 +719,12 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else if (currentSeries.Count - 1 < i)
 				{
@@ -752,9 +767,12 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else if (currentSeries.Count - 1 < i)
 				{
@@ -788,9 +806,12 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else if (currentSeries.Count - 1 < i)
 				{
@@ -819,9 +840,12 @@ namespace ScriptSolution.Indicators
 
 			for (var i = start; i < count; i++)
 			{
-				if (i < firstValue - 1 && currentSeries.Count < firstValue - 1)
+				if (i < firstValue - 1)
 				{
-					currentSeries.Add(0);
+					if (currentSeries.Count - 1 < i)
+					{
+						currentSeries.Add(0);
+					}
 				}
 				else if (currentSeries.Count - 1 < i)
 				{

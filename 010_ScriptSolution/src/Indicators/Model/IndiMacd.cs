@@ -202,7 +202,7 @@ public class IndiMacd : AbstractIndicators, ISerializable
         {
             if (i < (firstValue - 1))
             {
-                currentSeries.Add(0);
+                if (currentSeries.Count - 1 < i) currentSeries.Add(0);
                 continue;
             }
 

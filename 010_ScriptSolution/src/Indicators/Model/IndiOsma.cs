@@ -280,7 +280,15 @@ namespace ScriptSolution.Indicators.Model
                 // price bars.
                 if (i < firstValue - 1)
                 {
-                    currentSeries.Add(0);
+                    if (currentSeries.Count - 1 < i)
+                    {
+                        currentSeries.Add(0);
+                    }
+                    else
+                    {
+                        currentSeries[i] = 0;
+                    }
+
                     continue;
                 }
 
