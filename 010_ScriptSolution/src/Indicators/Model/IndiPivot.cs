@@ -165,6 +165,11 @@ public class IndiPivot : AbstractIndicators, ISerializable
                     // and its point series get zero there.
                     if (j < left + right + 1)
                     {
+                        if (set.PriceSeriesSource.Count - 1 >= j)
+                        {
+                            set.PriceSeriesSource[j] = 0;
+                            continue;
+                        }
                         set.PriceSeriesSource.Add(0);
                         settingIndicators[2].PriceSeriesSource.Add(0);       
                     }
@@ -244,6 +249,11 @@ public class IndiPivot : AbstractIndicators, ISerializable
                     var t = true;
                     if (j < left + right + 1)
                     {
+                        if (set.PriceSeriesSource.Count - 1 >= j)
+                        {
+                            set.PriceSeriesSource[j] = 0;
+                            continue;
+                        }
                         set.PriceSeriesSource.Add(0);
                         settingIndicators[3].PriceSeriesSource.Add(0);      
                     }
