@@ -93,7 +93,7 @@ namespace ScriptSolution.Indicators.Model
 
 			
 			// %D draws its values from %K, so it must be added after %K; its MethodCalculation is
-			// shown in the UI, but Calculation reads the method from line 0.
+			// shown in the UI and sets how Calculation averages %K into %D.
 			SettingLines stochasticD = new SettingLines
 			{
 				NameLine = "%D",
@@ -180,14 +180,14 @@ namespace ScriptSolution.Indicators.Model
 			ParamIndicators.GetIncreaseSeriesWithValue(tmp, 100, settingIndicators[0].PriceSeriesSource, Convert.ToInt32(settingIndicators[0].LineParam[0].Value + settingIndicators[0].LineParam[1].Value - 1));
 
 			// %D is a moving average of %K with the %D period; the averaging method is read from
-			// the %K line (index 0), not from the %D line.
-			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple)
+			// the %D line (index 1).
+			if (settingIndicators[1].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple)
 				ParamIndicators.Sma(settingIndicators[0].PriceSeriesSource, Convert.ToInt32(
 					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), settingIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
-			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed)
+			if (settingIndicators[1].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed)
 				ParamIndicators.Smma(settingIndicators[0].PriceSeriesSource, Convert.ToInt32(
 					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), settingIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
-			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential)
+			if (settingIndicators[1].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential)
 				ParamIndicators.Ema(settingIndicators[0].PriceSeriesSource, Convert.ToInt32(
 					settingIndicators[1].LineParam.First(a => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value), settingIndicators[1].PriceSeriesSource, settingIndicators[1].Shift);
 
