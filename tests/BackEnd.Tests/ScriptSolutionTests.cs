@@ -593,5 +593,30 @@ namespace BackEnd.Tests
             Assert.Equal(BelbeNor.EnumOperation.Sell, cmd.Operation);
             Assert.Equal("copy", cmd.Signal);
         }
+
+        // issue 34: models
+        [Fact]
+        public void RobotCopy_TwiceFromTheSameRobot_ReplacesTradesAndCommissionsAndKeepsTheirSettings()
+        {
+            var src = new BaseRobotModel();
+            var trade = new ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen();
+            trade.Statistic.ProfitLossPoint = 7;
+            trade.Statistic.RealProfitLossPoint = 6;
+            src.TradeList.Add(trade);
+            src.OrderOpenCloseType.ComissionCommon.ComisModelList.Add(new ComissionModel { Symbol = "SBER", Accuracy = 3, AddComission = "0.5" });
+            src.ParamOptimizationsRobot.Add(new ParamOptimization { NameParam = "period", IsOptimization = true, IsVisibleOnlyModulControl = true });
+
+            var dst = new BaseRobotModel();
+            dst.Copy(src);
+            dst.Copy(src);
+
+            var deal = Assert.Single(dst.TradeList).Statistic;
+            Assert.Equal((7.0, 6.0), (deal.ProfitLossPoint, deal.RealProfitLossPoint));
+            var com = Assert.Single(dst.OrderOpenCloseType.ComissionCommon.ComisModelList);
+            Assert.Equal((3, "0.5"), (com.Accuracy, com.AddComission));
+            var param = Assert.Single(dst.ParamOptimizationsRobot);
+            Assert.True(param.IsOptimization);
+            Assert.True(param.IsVisibleOnlyModulControl);
+        }
     }
 }

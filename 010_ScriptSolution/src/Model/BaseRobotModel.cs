@@ -1324,8 +1324,9 @@ namespace ScriptSolution.Model
             OrderOpenCloseType.Copy(brm.OrderOpenCloseType);
             TimeTradeModel.Copy(brm.TimeTradeModel);
             
-            // TradeList is not cleared first, so each call appends brm's trades after the trades
-            // already held. Copying twice from the same robot gives each trade twice.
+            // TradeList is cleared first and then refilled with copies of brm's trades, so the
+            // trades held before are replaced.
+            TradeList.Clear();
             for (int i = 0; i < brm.TradeList.Count; i++)
             {
                 TradeList.Add(new TradesOpen(brm.TradeList[i]));
