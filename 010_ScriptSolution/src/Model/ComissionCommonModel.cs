@@ -91,9 +91,11 @@ namespace ScriptSolution.Model
         }
         public void Copy(ComissionCommonModel com)
         {
-            for (int i = 0; i < com.ComisModelList.Count; i++)
+            var source = new ObservableCollection<ComissionModel>(com.ComisModelList);
+            ComisModelList.Clear();
+            for (int i = 0; i < source.Count; i++)
             {
-                ComisModelList.Add(new ComissionModel(com.ComisModelList[i]));
+                ComisModelList.Add(new ComissionModel(source[i]));
             }
             UsePerconalSettingComis = com.UsePerconalSettingComis;
             UseComisForProfitLoss = com.UseComisForProfitLoss;
