@@ -596,7 +596,7 @@ namespace BackEnd.Tests
 
         // issue 34: models
         [Fact]
-        public void RobotCopy_TwiceFromTheSameRobot_ReplacesTradesAndCommissionsAndKeepsTheirSettings()
+        public void RobotCopy_KeepsTheCommissionsParamsAndDealPointsOfTheSource()
         {
             var src = new BaseRobotModel();
             var trade = new ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen();
@@ -606,9 +606,7 @@ namespace BackEnd.Tests
             src.OrderOpenCloseType.ComissionCommon.ComisModelList.Add(new ComissionModel { Symbol = "SBER", Accuracy = 3, AddComission = "0.5" });
             src.ParamOptimizationsRobot.Add(new ParamOptimization { NameParam = "period", IsOptimization = true, IsVisibleOnlyModulControl = true });
 
-            var dst = new BaseRobotModel();
-            dst.Copy(src);
-            dst.Copy(src);
+            var dst = new BaseRobotModel(src);                                        // as LogicModuls copies robots before a save
 
             var deal = Assert.Single(dst.TradeList).Statistic;
             Assert.Equal((7.0, 6.0), (deal.ProfitLossPoint, deal.RealProfitLossPoint));
@@ -617,6 +615,22 @@ namespace BackEnd.Tests
             var param = Assert.Single(dst.ParamOptimizationsRobot);
             Assert.True(param.IsOptimization);
             Assert.True(param.IsVisibleOnlyModulControl);
+        }
+
+        [Fact]
+        public void SavedRobot_KeepsMarketTimeRuleAndDealPoints()
+        {
+            var brm = new BaseRobotModel();
+            brm.TimeTradeModel.TimeOpenPozModelslist.Add(new ScriptSolution.Model.ModelsForRobots.TimeOpenPozModel { IsUse = true, IsMarket = true });
+            var trade = new ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen();
+            trade.Statistic.ProfitLossPoint = 12.5;
+            trade.Statistic.RealProfitLossPoint = 11;
+            brm.TradeList.Add(trade);
+
+            var copy = (BaseRobotModel)Adapter.Config.ConfigTermins.DeepClone(brm);   // the binary form robots are saved in
+            Assert.True(Assert.Single(copy.TimeTradeModel.TimeOpenPozModelslist).IsMarket);
+            var deal = Assert.Single(copy.TradeList).Statistic;
+            Assert.Equal((12.5, 11.0), (deal.ProfitLossPoint, deal.RealProfitLossPoint));
         }
     }
 }

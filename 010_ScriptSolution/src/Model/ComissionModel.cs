@@ -175,6 +175,8 @@ public class ComissionModel : ViewModelBase, ISerializable
         Symbol = com.Symbol;
         TypeComis = com.TypeComis;
         Comission = com.Comission;
+        AddComission = com.AddComission;
+        Accuracy = com.Accuracy;
         MaxTypeComis = com.MaxTypeComis;
         MaxComis = com.MaxComis;
         MinComis = com.MinComis;
