@@ -325,8 +325,7 @@ namespace ScriptSolution.Model.ModelsForRobots
             info.AddValue("IsKillOrdersForOpen", IsKillOrdersForOpen);
             info.AddValue("IsKillOrdersForClose", IsKillOrdersForClose);
             info.AddValue("TimeBeforeEnd", TimeBeforeEnd);
-            // IsMarket is written here but the serialization constructor never reads it, so after
-            // loading it always comes back false.
+            // IsMarket is written here and read back by the serialization constructor.
             info.AddValue("IsMarket", IsMarket);
             info.AddValue("IsTorgMonday", IsTorgMonday);
             info.AddValue("IsTorgTuesday", IsTorgTuesday);
@@ -358,6 +357,7 @@ namespace ScriptSolution.Model.ModelsForRobots
             IsKillOrdersForOpen = info.GetBoolean("IsKillOrdersForOpen");
             IsKillOrdersForClose = info.GetBoolean("IsKillOrdersForClose");
             TimeBeforeEnd = info.GetInt32("TimeBeforeEnd");
+            IsMarket = info.GetBoolean("IsMarket");
             IsTorgMonday = info.GetBoolean("IsTorgMonday");
             IsTorgTuesday = info.GetBoolean("IsTorgTuesday");
             IsTorgWednesday = info.GetBoolean("IsTorgWednesday");
