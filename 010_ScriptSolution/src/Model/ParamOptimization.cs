@@ -669,6 +669,8 @@ namespace ScriptSolution.Model
         /// </summary>
         public ParamOptimization(ParamOptimization param)
         {
+            IsVisibleOnlyModulControl = param.IsVisibleOnlyModulControl;
+            IsOptimization = param.IsOptimization;
             IsVisibleAccount = param.IsVisibleAccount;
             Value = param.Value;
             ValueBool = param.ValueBool;
@@ -707,8 +709,8 @@ namespace ScriptSolution.Model
         #region Serialize
 
         /// <summary>
-        /// IsVisibleOnlyModulControl and IsOptimization are restored here but are not set by the
-        /// copy constructor. Any key missing from an older stream makes the Get calls throw.
+        /// IsVisibleOnlyModulControl and IsOptimization are restored here, as in the copy
+        /// constructor. Any key missing from an older stream makes the Get calls throw.
         /// </summary>
         public ParamOptimization(SerializationInfo info, StreamingContext context)
         {
