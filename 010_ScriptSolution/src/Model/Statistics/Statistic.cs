@@ -1041,9 +1041,9 @@ namespace ScriptSolution.Model.Statistics
       int barExit = TradeDealsList[TradeDealsList.Count - 1].BarExit;
       double num1 = 0.0;
       double num2 = 0.0;
-      // The running peak starts from the raw equity value, while the points compared against it
-      // are rebased to InitialCapital.
-      double num3 = equity[barEnter];
+      // The running peak starts from InitialCapital, the same base the compared points are
+      // rebased to.
+      double num3 = InitialCapital;
       for (int index = barEnter; index <= barExit; ++index)
       {
         // Rebases equity so the curve starts at InitialCapital. For example, capital 1000, entry
