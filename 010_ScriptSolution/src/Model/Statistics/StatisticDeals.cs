@@ -1165,6 +1165,7 @@ namespace ScriptSolution.Model.Statistics
             info.AddValue("PriceExit", PriceExit);
             info.AddValue("PriceExitCurrent", PriceExitCurrent);
             info.AddValue("ProfitLoss", ProfitLoss);
+            info.AddValue("ProfitLossPoint", ProfitLossPoint);
             info.AddValue("ProfitLossPercents", ProfitLossPercents);
             info.AddValue("GrossProfitLoss", GrossProfitLoss);
             info.AddValue("BarHoldPosition", BarHoldPosition);
@@ -1181,6 +1182,7 @@ namespace ScriptSolution.Model.Statistics
             info.AddValue("RealPriceEnter", RealPriceEnter);
             info.AddValue("RealPriceExit", RealPriceExit);
             info.AddValue("RealProfitLoss", RealProfitLoss);
+            info.AddValue("RealProfitLossPoint", RealProfitLossPoint);
             info.AddValue("RealProfitLossPercents", RealProfitLossPercents);
             info.AddValue("RealGrossProfitLoss", RealGrossProfitLoss);
             info.AddValue("RealSlippageEnter", RealSlippageEnter);
@@ -1234,6 +1236,7 @@ namespace ScriptSolution.Model.Statistics
             PriceExit = sd.PriceExit;
             PriceExitCurrent = sd.PriceExitCurrent;
             ProfitLoss = sd.ProfitLoss;
+            ProfitLossPoint = sd.ProfitLossPoint;
             ProfitLossPercents = sd.ProfitLossPercents;
             GrossProfitLoss = sd.GrossProfitLoss;
             BarHoldPosition = sd.BarHoldPosition;
@@ -1250,6 +1253,7 @@ namespace ScriptSolution.Model.Statistics
             RealPriceEnter = sd.RealPriceEnter;
             RealPriceExit = sd.RealPriceExit;
             RealProfitLoss = sd.RealProfitLoss;
+            RealProfitLossPoint = sd.RealProfitLossPoint;
             RealProfitLossPercents = sd.RealProfitLossPercents;
             RealGrossProfitLoss = sd.RealGrossProfitLoss;
             RealSlippageEnter = sd.RealSlippageEnter;
@@ -1299,6 +1303,7 @@ namespace ScriptSolution.Model.Statistics
             PriceExit = info.GetDouble("PriceExit");
             PriceExitCurrent = info.GetDouble("PriceExitCurrent");
             ProfitLoss = info.GetDouble("ProfitLoss");
+            ProfitLossPoint = GetDoubleOrDefault(info, "ProfitLossPoint");
             ProfitLossPercents = info.GetDouble("ProfitLossPercents");
             GrossProfitLoss = info.GetDouble("GrossProfitLoss");
             BarHoldPosition = info.GetInt32("BarHoldPosition");
@@ -1315,6 +1320,7 @@ namespace ScriptSolution.Model.Statistics
             RealPriceEnter = info.GetDouble("RealPriceEnter");
             RealPriceExit = info.GetDouble("RealPriceExit");
             RealProfitLoss = info.GetDouble("RealProfitLoss");
+            RealProfitLossPoint = GetDoubleOrDefault(info, "RealProfitLossPoint");
             RealProfitLossPercents = info.GetDouble("RealProfitLossPercents");
             RealGrossProfitLoss = info.GetDouble("RealGrossProfitLoss");
             RealSlippageEnter = info.GetDouble("RealSlippageEnter");
@@ -1323,6 +1329,19 @@ namespace ScriptSolution.Model.Statistics
             RealMae = info.GetDouble("RealMae");
             RealMaePoint = info.GetDouble("RealMaePoint");
             TimeHoldPosition = info.GetInt32("TimeHoldPosition");
+        }
+
+        /// <summary>
+        /// Чтение необязательного значения: если ключа нет в потоке, возвращается 0
+        /// </summary>
+        private static double GetDoubleOrDefault(SerializationInfo info, string name)
+        {
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == name)
+                    return Convert.ToDouble(entry.Value);
+            }
+            return 0;
         }
     }
 }
