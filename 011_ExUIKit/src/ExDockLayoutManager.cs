@@ -60,15 +60,15 @@ namespace Ex.UI.Kit
         }
 
         /// <summary>
-        /// Docks a panel into the first root item, creating a document group first when the root is
-        /// empty.
+        /// Docks a panel into the first document group of the root, creating a document group first
+        /// when the root holds none.
         /// </summary>
         public void AddDocumentPanel(ExDockDocumentPanel panel, DockType type = DockType.Fill)
         {
-            if (this.LayoutRoot.Items.Count < 1)
+            if (!this.LayoutRoot.Items.OfType<DocumentGroup>().Any())
                 this.LayoutRoot.Items.Add(new ExDockDocumentGroup());
-            // If the first root item is not a DocumentGroup, the target passed to Dock is null.
-            var itemGroup = this.LayoutRoot.Items.FirstOrDefault() as DocumentGroup;
+            // The target passed to Dock is the first DocumentGroup among the root items.
+            var itemGroup = this.LayoutRoot.Items.OfType<DocumentGroup>().FirstOrDefault();
             this.DockController.Dock((BaseLayoutItem)panel, (BaseLayoutItem)itemGroup, type);
         }
     }
