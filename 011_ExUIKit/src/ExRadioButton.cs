@@ -9,7 +9,7 @@ namespace Ex.UI.Kit
 
         public static readonly DependencyProperty CornerRadiusProperty =
             DependencyProperty.Register(nameof(CornerRadius),
-                typeof(CornerRadius), typeof(ExRadioButton),new PropertyMetadata(null));
+                typeof(CornerRadius), typeof(ExRadioButton),new PropertyMetadata(default(CornerRadius)));
         #endregion
         
 
