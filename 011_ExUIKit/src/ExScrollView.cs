@@ -38,7 +38,7 @@ namespace Ex.UI.Kit
 
             // A negative delta scrolls down; while the bottom is not reached, this view keeps the
             // wheel.
-            if (e.Delta < 0 && this.VerticalOffset + this.ViewportHeight != this.ExtentHeight)
+            if (e.Delta < 0 && this.VerticalOffset < this.ScrollableHeight)
             {
                 return;
             }
@@ -49,7 +49,7 @@ namespace Ex.UI.Kit
                 return;
             }
 
-            var parent = FindParentScrollView(this.Parent);
+            var parent = FindParentScrollView(this);
             if (parent != null)
             {
                 // A fresh event is raised because the original one is still routing to this view.
