@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Ex.UI.Kit
 {
@@ -14,7 +15,19 @@ namespace Ex.UI.Kit
             CommandBindings.Add(
                 new CommandBinding(SelectedGreenValueCommand, SelectedValueCommandExecuted)
             );
-            DataContext = this;
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (VisualTreeHelper.GetChildrenCount(this) > 0)
+            {
+                var root = VisualTreeHelper.GetChild(this, 0) as FrameworkElement;
+                if (root != null)
+                {
+                    root.DataContext = this;
+                }
+            }
         }
         #endregion
 
