@@ -77,6 +77,8 @@ namespace Ex.UI.Kit
                 // columns.
                 source.Keys = source.DictionaryItems.Select(b => (object)b.Key).ToList();
                 source.Values = results;
+                source.OnPropertyChanged(nameof(Keys));
+                source.OnPropertyChanged(nameof(Values));
             }
         }
 
