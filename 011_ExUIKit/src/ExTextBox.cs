@@ -18,7 +18,7 @@ namespace Ex.UI.Kit
 
         public static readonly DependencyProperty CornerRadiusProperty =
                     DependencyProperty.Register(nameof(CornerRadius),
-                        typeof(CornerRadius), typeof(ExTextBox), new PropertyMetadata(null));
+                        typeof(CornerRadius), typeof(ExTextBox), new PropertyMetadata(default(CornerRadius)));
 
         public static readonly DependencyProperty LabelProperty =
                     DependencyProperty.Register(nameof(Label),typeof(string),typeof(ExTextBox));
