@@ -772,8 +772,7 @@ namespace DraroLia.View
         public bool CheckWindowForUserModul(string name)
         {
             // Before startup completes, the saved tab list is the source; afterwards the live
-            // layout is. Note the inverted meaning of CheckOpenDocumentBool, which returns true
-            // when the tab is not open.
+            // layout is.
             if (!_isLoadWindow)
             {
                 return GetWindow().Contains(name);
@@ -812,18 +811,18 @@ namespace DraroLia.View
         }
 
         /// <summary>
-        /// Returns true when no tab has that caption and false when one was found; a found tab is
+        /// Returns true when a tab has that caption and false when none was found; a found tab is
         /// also activated as a side effect.
         /// </summary>
         public bool CheckOpenDocumentBool(string namePanel)
         {
-            bool value = true;
+            bool value = false;
 
             DevExpress.Xpf.Docking.DocumentPanel panel = FindPanel(namePanel);
             if (panel != null)
             {
                 panel.IsActive = true;
-                value = false;
+                value = true;
             }
 
             return value;
