@@ -1627,10 +1627,9 @@ namespace TerminalZenravo.Logik
                     {
                     if (item.IsByMail)
                         {
-                        // Each worker is created once and reused. RunWorkerAsync throws if the
-                        // worker is still busy, so a second mail or Telegram sent while one is in
-                        // flight lands in the empty catch below and is dropped.
-                        if (worker == null)
+                        // Each worker is reused while idle. RunWorkerAsync throws if the worker is
+                        // still busy, so a busy worker is replaced by a new one for this send.
+                        if (worker == null || worker.IsBusy)
                             {
                             worker = new();
                             worker.DoWork += Work;
@@ -1643,7 +1642,7 @@ namespace TerminalZenravo.Logik
 
                     if (item.IsByTelegram)
                         {
-                        if (workerTelegram == null)
+                        if (workerTelegram == null || workerTelegram.IsBusy)
                             {
                             workerTelegram = new();
                             workerTelegram.DoWork += WorkTelegram;
