@@ -14,7 +14,7 @@ namespace TerminalZenravo.Model
             get { return _registrationInfo ?? (_registrationInfo = new RegistrationInfoModel()); }
             set
             {
-                if (_registrationInfo != null && _registrationInfo != value)
+                if (_registrationInfo != value)
                 {
                     _registrationInfo = value;
                 }
@@ -31,7 +31,7 @@ namespace TerminalZenravo.Model
             get { return _regInfoModul ?? (_regInfoModul = new ObservableCollection<RegInfoModulModel>()); }
             set
             {
-                if (_regInfoModul != null && _regInfoModul != value)
+                if (_regInfoModul != value)
                 {
                     _regInfoModul = value;
                 }
