@@ -36,18 +36,22 @@ namespace TerminalZenravo.View.MainSettingWizard.UcNoticeSetting
         private void RunWokerCompleteWork(object sender, RunWorkerCompletedEventArgs e)
         {
             BtnSendTestMail.Content = LanguageModel.GetString(LanguageMainSettingKeys.TestMessageButtonKey);
+            var sendError = e.Result as Exception;
+            if (sendError != null)
+                new DialogMessage(LanguageModel.GetString(LanguageMainSettingKeys.ErrorSendMessageKey) + ". " + sendError.Message, LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
         }
 
         private void Work(object sender, DoWorkEventArgs e)
         {
             try
             { 
-                // This runs on the worker thread. Errors are swallowed here, so the completed
-                // handler always runs and restores the button text.
+                // This runs on the worker thread. Errors are passed on as the result, so the completed
+                // handler always runs, restores the button text and reports the error.
                 smtp.Send(message);
              }
-            catch (Exception)
+            catch (Exception ex)
             {
+                e.Result = ex;
             }
         }
 
@@ -55,7 +59,9 @@ namespace TerminalZenravo.View.MainSettingWizard.UcNoticeSetting
         {
             _mainSettingsModel.NoticeSet.EmailNoticeSet.MailFrom = TxbxEmailFrom.Text;
             _mainSettingsModel.NoticeSet.EmailNoticeSet.MailPassword = TxbxMailPassword.Text;
-            _mainSettingsModel.NoticeSet.EmailNoticeSet.MailPort = Convert.ToInt32(TxbxMailPort.Text);
+            int mailPort;
+            if (int.TryParse(TxbxMailPort.Text, out mailPort))
+                _mainSettingsModel.NoticeSet.EmailNoticeSet.MailPort = mailPort;
             _mainSettingsModel.NoticeSet.EmailNoticeSet.MailServer = TxbxMailServer.Text;
             _mainSettingsModel.NoticeSet.EmailNoticeSet.MailTo = TxbxEmailTo.Text;
             _mainSettingsModel.NoticeSet.EmailNoticeSet.UseSsl = Convert.ToBoolean(ChbxUseSsl.IsChecked);
