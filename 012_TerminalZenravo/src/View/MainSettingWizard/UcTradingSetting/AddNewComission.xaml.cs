@@ -88,15 +88,21 @@ namespace TerminalZenravo.View.MainSettingWizard.UcTradingSetting
             {
                 // The values go straight into the model passed in, so the caller sees them without
                 // copying back.
-                _comisModel.Comission = Convert.ToDouble(TxbxComission.Text);
+                if (!double.TryParse(TxbxComission.Text, out var comission) ||
+                    !int.TryParse(TxbxAccuracy.Text, out var accuracy) ||
+                    !double.TryParse(TxbxMinComis.Text, out var minComis) ||
+                    !double.TryParse(TxbxMaxComis.Text, out var maxComis) ||
+                    !double.TryParse(TxbxRepo.Text, out var repo))
+                    return;
+                _comisModel.Comission = comission;
                 _comisModel.ClassCode = CmbxClassCode.SelectedItem.ToString();
                 _comisModel.Symbol = CmbxSymbol.SelectedItem.ToString();
                 _comisModel.TypeComis = (EnumComission)CmbxTypeComission.SelectedItem;
-                _comisModel.Accuracy = Convert.ToInt32(TxbxAccuracy.Text);
+                _comisModel.Accuracy = accuracy;
                 _comisModel.MaxTypeComis = (EnumComission)CmbxMaxComisType.SelectedItem;
-                _comisModel.MinComis = Convert.ToDouble(TxbxMinComis.Text);
-                _comisModel.MaxComis = Convert.ToDouble(TxbxMaxComis.Text);
-                _comisModel.Repo = Convert.ToDouble(TxbxRepo.Text);
+                _comisModel.MinComis = minComis;
+                _comisModel.MaxComis = maxComis;
+                _comisModel.Repo = repo;
                 DialogResult = true;
                 Close();
             }

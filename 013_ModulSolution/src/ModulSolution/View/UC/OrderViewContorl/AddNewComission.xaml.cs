@@ -79,15 +79,20 @@ namespace ModulSolution.View.UC.OrderViewContorl
             // open.
             if (CmbxClassCode.SelectedItem != null && CmbxSymbol.SelectedItem != null && !string.IsNullOrEmpty(CmbxClassCode.SelectedItem.ToString()) && !string.IsNullOrEmpty(CmbxSymbol.SelectedItem.ToString()))
             {
-                // Convert throws FormatException on text that is not a number.
-                _comisModel.Comission = System.Convert.ToDouble(TxbxComission.Text);
+                // Text that is not a number leaves the model unchanged and the window open.
+                if (!double.TryParse(TxbxComission.Text, out var comission) ||
+                    !int.TryParse(TxbxAccuracy.Text, out var accuracy) ||
+                    !double.TryParse(TxbxMinComis.Text, out var minComis) ||
+                    !double.TryParse(TxbxMaxComis.Text, out var maxComis))
+                    return;
+                _comisModel.Comission = comission;
                 _comisModel.ClassCode = CmbxClassCode.SelectedItem.ToString();
                 _comisModel.Symbol = CmbxSymbol.SelectedItem.ToString();
                 _comisModel.TypeComis = (EnumComission) CmbxTypeComission.SelectedItem;
-                _comisModel.Accuracy = System.Convert.ToInt32(TxbxAccuracy.Text);
+                _comisModel.Accuracy = accuracy;
                 _comisModel.MaxTypeComis = (EnumComission) CmbxMaxComisType.SelectedItem;
-                _comisModel.MinComis = System.Convert.ToDouble(TxbxMinComis.Text);
-                _comisModel.MaxComis = System.Convert.ToDouble(TxbxMaxComis.Text);
+                _comisModel.MinComis = minComis;
+                _comisModel.MaxComis = maxComis;
                 this.DialogResult = true;
                 Close();
             }
