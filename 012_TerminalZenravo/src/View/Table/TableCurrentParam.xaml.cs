@@ -57,9 +57,9 @@ namespace TerminalZenravo.View.Table
 
             if (sec != null)
             {
-                if (
-                    GetActiveWindowNewOrder(
-                        LanguageModel.GetString(LanguageNewOrder.NewOrderKey)) == null)
+                SendOrder openOrder = GetActiveWindowNewOrder(
+                        LanguageModel.GetString(LanguageNewOrder.NewOrderKey)) as SendOrder;
+                if (openOrder == null)
                 {
                     SendOrder sendOrder = new SendOrder(_allterminals, sec.Symbol, sec.ClassCode);
                     sendOrder.Show();
@@ -67,6 +67,7 @@ namespace TerminalZenravo.View.Table
                 }
                 else
                 {
+                    _sendOrder = openOrder;
                     _sendOrder.UpdateData(sec.Symbol, sec.ClassCode);
                 }
             }

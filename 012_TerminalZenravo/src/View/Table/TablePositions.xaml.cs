@@ -56,7 +56,8 @@ namespace TerminalZenravo.View.Table
             }
             if (sec != null)
             {
-                if (GetActiveWindowNewOrder(LanguageModel.GetString(LanguageNewOrder.NewOrderKey)) == null)
+                var openOrder = GetActiveWindowNewOrder(LanguageModel.GetString(LanguageNewOrder.NewOrderKey)) as SendOrder;
+                if (openOrder == null)
                 {
                     var orderAdd = new SendOrder(_allTerminals, sec.Symbol, sec.ClassCode, sec.ClientCode, sec.Account);
                     orderAdd.Show();
@@ -64,10 +65,7 @@ namespace TerminalZenravo.View.Table
                 }
                 else
                 {
-                    if (_sendOrder == null)
-                    {
-                        _sendOrder = new SendOrder(_allTerminals);
-                    }
+                    _sendOrder = openOrder;
                     _sendOrder.UpdateData(sec.Symbol, sec.ClassCode, sec.ClientCode, sec.Account);
                 }
             }
