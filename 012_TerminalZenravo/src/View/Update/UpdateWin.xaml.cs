@@ -113,6 +113,7 @@ namespace TerminalZenravo.View.Update
                 else
                 {
                     BtnLoadUpdate.Content = "Обновить";
+                    UnZipUpdate();
                 }
             }
             catch (Exception)
@@ -153,6 +154,9 @@ namespace TerminalZenravo.View.Update
             }
             catch (Exception)
             {
+                BtnLoadUpdate.Content = "Скачать обновления";
+                new DialogMessage("Ошибка при распаковке обновлений.",
+                            LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
             }
         }
 
@@ -191,13 +195,28 @@ namespace TerminalZenravo.View.Update
                 folder1.Create();
                 return false;
             }
-            return true;
+            string zipPath = Cfg.PathSaveSetting + "\\Update\\" + _lastVerstionUpdate + "\\update.zip";
+            try
+            {
+                return File.Exists(zipPath) && ZipFile.CheckZip(zipPath);
+            }
+            catch (ZipException)
+            {
+                // CheckZip throws on a broken or partly downloaded archive; it is downloaded again.
+                return false;
+            }
         }
 
         void web_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
             BtnLoadUpdate.IsEnabled = true;
             PgbLoadFile.Visibility = Visibility.Hidden;
+            if (e.Error != null || e.Cancelled)
+            {
+                new DialogMessage("Ошибка при скачивании обновлений.\n Не удается получить данные с сервера.\nПроверьте настройки сетевого соединения, а так же убедитесь, что программа не блокируется вашим фаерволом",
+                            LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
+                return;
+            }
             BtnLoadUpdate.Content = "Обновить";
             UnZipUpdate();
         }
