@@ -95,6 +95,9 @@ public partial class UcRmInstrumentsLimits : UserControl
     
     public void SaveParam(BaseRobotModel robot)
     {
+        // Parsed before the limits are replaced, so a bad entry throws before this tab changes the robot.
+        var limitMoneyAll = Convert.ToDouble(TxbxLimitMoneyAll.Text);
+
         // Replaces the robot's limits with the edited instances themselves, not copies.
         robot.SymbolLimits.Clear();
         foreach (var instrument in _limitModels)
@@ -102,6 +105,6 @@ public partial class UcRmInstrumentsLimits : UserControl
             robot.SymbolLimits.Add(instrument);
         }
         
-        robot.LimitMoneyAll = Convert.ToDouble(TxbxLimitMoneyAll.Text);
+        robot.LimitMoneyAll = limitMoneyAll;
     }
 }
