@@ -87,6 +87,15 @@ namespace ModulRiskManager.UserControls
 
         public void SaveParam(BaseRobotModel robot)
         {
+            // Every entry is parsed before any condition is added or changed.
+            System.Convert.ToDouble(TxbxDdBlock.Text);
+            System.Convert.ToDouble(TxbxProfit.Text);
+            System.Convert.ToDouble(TxbxMinLevelMoneyOnAccount.Text);
+            System.Convert.ToDouble(TxbxDefendProfitOtstup.Text);
+            System.Convert.ToDouble(TxbxDefendProfitActivation.Text);
+            System.Convert.ToDouble(TxbxTrallingProfitTypeCalcOtstup.Text);
+            System.Convert.ToDouble(TxbxTrallingProfitTypeCalcActivation.Text);
+
             //Если список робота пуст
             if (robot.RiskRobotModel.Conditions.Count == 0)
             {
