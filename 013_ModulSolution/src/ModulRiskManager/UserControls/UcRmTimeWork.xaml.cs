@@ -87,17 +87,12 @@ namespace ModulRiskManager.UserControls
             DialogOkCancel dialog = new DialogOkCancel("Вы действительно хотите УДАЛИТЬ отмеченные строки?",
                 LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
 
-            // Deletes the rows selected in the grid, not rows whose Check box is ticked.
+            // Deletes the rows whose Check box is ticked.
             if (dialog.Result == MessageBoxResult.OK)
             {
 
-                // SelectedItems is read again on every pass; each Remove goes through the list
-                // instance and not the grid's view.
-                for (int i = 0; i < DtgdTimeWork.SelectedItems.Count; i++)
-                {
-                    list.
-                        Remove(DtgdTimeWork.SelectedItems[i] as TimeOpenPozModel);
-                }
+                // Removal goes through the list instance and not the grid's view.
+                list.RemoveAll(x => x != null && x.Check == true);
                 // A plain List raises no change notifications, so the ItemsSource is reset to null
                 // and then set again to redraw the grid.
                 DtgdTimeWork.ItemsSource = null;
