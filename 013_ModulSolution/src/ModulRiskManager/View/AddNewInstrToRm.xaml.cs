@@ -72,8 +72,13 @@ public partial class AddNewInstrToRm : ExWindow
             new DialogMessage("Поле актив не может быть пустым", LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
             return;
         }
+        if (!double.TryParse(TxbxLimiMoney.Text, out double moneyLimit))
+        {
+            new DialogMessage("Некорректное значение лимита", LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
+            return;
+        }
         _limit.Symbol = CmbxSymbol.SelectedItem.ToString();
-        _limit.MoneyLimit = Convert.ToDouble(TxbxLimiMoney.Text);
+        _limit.MoneyLimit = moneyLimit;
 
         DialogResult = true;
         Close();
