@@ -444,9 +444,8 @@ namespace ModulRiskManager.View
                     if (new DialogOkCancel("Вы действительно хотите скопировать отмеченого робота(роботов) ?", LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey)).Result ==
                         MessageBoxResult.OK)
                     {
-                        // Copies are appended during the same loop. Since they are cloned from
-                        // checked rows, they can still be checked, so rows added this way are
-                        // reached again and copied in turn.
+                        // Copies are appended during the same loop. Their Check flag is cleared,
+                        // so rows added this way are reached again but not copied in turn.
                         for (var i = 0; i < TableItems.Count; i++)
                         {
                             if (TableItems[i].Check)
@@ -458,6 +457,7 @@ namespace ModulRiskManager.View
                                 newRobot.EventBaseScript = new BaseEventScript();
                                 newRobot.IsRun = false;
                                 newRobot.GuidRobotItem = Guid.NewGuid();
+                                newRobot.Check = false;
                                 newRobot.OnAddPersonalLog += SetCommonLogToForm;
                                 newRobot.CurPosition = 0;
                                 newRobot.RiskRobotModel.ClearCopyParam();
@@ -693,8 +693,8 @@ namespace ModulRiskManager.View
         }
 
         /// <summary>
-        /// Despite its message saying the robot is stopped, this method never changes IsRun. It
-        /// performs the same steps as MnitClearData_OnClick.
+        /// Performs the same steps as MnitClearData_OnClick, then sets IsRun to false to stop the
+        /// robot.
         /// </summary>
         private void MnitClearDataAndStop_OnClick(object sender, RoutedEventArgs e)
         {
@@ -711,6 +711,7 @@ namespace ModulRiskManager.View
                     brm.CountTradeList = 0;
                     brm.FinInfoBaseInstruments.Positions.Clear();
                     brm.Raise_AddTradesOpen(brm.TradeList);
+                    brm.IsRun = false;
                 }
             }
         }
