@@ -280,10 +280,10 @@ namespace ModulSolution.Logic
                                                                || tr.CloseTrallingProfitTradeModel.Id == id
                                                                || tr.CloseOrderFromTrallingProfitTradeModel.Id == id) {
                                     string symbol = "";
-                                    // Direction, side and signal name are filled in only for error
-                                    // replies. For a success reply the message falls back to the
-                                    // "close short" wording with an empty signal name.
-                                    if (isError) {
+                                    // The matching entry is marked as answered and its direction,
+                                    // side and signal name are filled in for both error and
+                                    // success replies.
+                                    {
                                         if (tr.OpenTradeModel.Id == id) {
                                             tr.OpenTradeModel.ReturnCallBack = true;
                                             symbol = tr.OpenTradeModel.Symbol;
