@@ -298,8 +298,10 @@ public partial class AddNewRobot
             _robot.IsCheckLogicInModul = true;
             Close();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            new DialogMessage(ex.Message,
+                LanguageModel.GetString(LanguageDialogMessageKeys.CaptionErrorKey));
         }
     }
 
