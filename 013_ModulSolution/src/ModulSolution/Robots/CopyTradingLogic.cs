@@ -336,7 +336,7 @@ namespace ModulSolution.Robots
                                 }
                                 else
                                 {
-                                    accPos.QtySynchLots = syn;
+                                    accPos.QtySynchLots = Math.Abs(syn);
                                 }
                                 accPos.PosVisible = (0).ToString() + " (" + (0).ToString() + "%)" + (accPos.QtySynch > 0 ? "  +" + accPos.QtySynch : "  " + accPos.QtySynch);
                                 continue;
