@@ -102,5 +102,39 @@ namespace BackEnd.Tests
             Assert.Equal(2, cut.Lot);                                      // 5000 over the limit at 250 = 20 shares = 2 lots
             Assert.Equal("SBER", cut.Symbol);
         }
+
+        [Fact]
+        public void Risk_manager_counts_the_start_deal_of_a_fractional_short_from_an_earlier_day_as_the_open_size()
+        {
+            var service = new ServicePropertiesModel { ServerTime = new DateTime(2026, 12, 11, 12, 0, 0) };
+            var brm = new BaseRobotModel { Account = "A1", ClientCode = "C1", IsSizeLot = true };
+            var sec = new Securities { Symbol = "BTCUSDT", ClassCode = "SPOT", LotSize = 1, LastPrice = 40000, IsTrade = true };
+            brm.TableDataForModul.Securuties.Add(sec);
+            brm.TableDataForModul.Positions.Add(new PositionSymbol
+            {
+                Account = "A1", ClientCode = "C1", Symbol = "BTCUSDT", ClassCode = "SPOT", Balance = -2.5, Security = sec
+            });
+            // A deal of another symbol waits for its order ahead of the start deal, so no deal is booked
+            // as a trade during the runs (that path needs the WPF-held MainSettingsModel).
+            brm.TableDataForModul.Deals.Add(new Deal
+            {
+                Account = "A1", ClientCode = "C1", Symbol = "ETHUSDT", Operation = EnumOperation.Buy, Quantity = 1, Price = 2000,
+                OrderId = "9", TradeId = "9", DateTrade = service.ServerTime.AddMinutes(1)
+            });
+            var start = new Deal
+            {
+                Account = "A1", ClientCode = "C1", Symbol = "BTCUSDT", Operation = EnumOperation.Sell, Quantity = 2.5, Price = 40000,
+                OrderId = "5", TradeId = "5", DateTrade = service.ServerTime.AddDays(-1)
+            };
+            brm.TableDataForModul.Deals.Add(start);
+            var rm = new LogicRm { Service = service, Brm = brm, AllTables = brm.TableDataForModul };
+            brm.ScriptRobot = rm;
+            for (int i = 0; i < 10; i++, service.ServerTime = service.ServerTime.AddSeconds(2))
+                rm.Execute();                                              // synchronizes: yesterday's sell is the start deal
+
+            var countDeal = typeof(LogicRm).GetMethod("SetPositionAccount", BindingFlags.NonPublic | BindingFlags.Instance);
+            var pos = (PositionsAccount)countDeal.Invoke(rm, new object[] { start });
+            Assert.Equal(-2.5, pos.CurPos, 8);                             // the account's short, not +2 (rounded, sign lost)
+        }
     }
 }

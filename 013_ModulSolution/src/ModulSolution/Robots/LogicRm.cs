@@ -270,7 +270,7 @@ namespace ModulSolution.Robots
                 Math.Abs(Math.Round(balance + posInterimTotal, CfgBelbeNor.RoundTo)) < CfgBelbeNor.MyEpsilon)
             {
               isOst = true;
-              posAcc.EnterOst = Math.Round(balance);
+              posAcc.EnterOst = Math.Abs(balance);
             }
             else
             {
