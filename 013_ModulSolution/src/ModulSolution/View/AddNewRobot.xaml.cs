@@ -239,6 +239,8 @@ namespace ModulSolution.View
                     return;
                 }
 
+                if (!StopsView.CheckParamStop(CmbxTypeClassCode.SelectedItem.ToString())) return;// если ошибка - выходим
+
                 // A new instrument, client code or account starts a history reset. The
                 // confirmation dialog is shown only when the account side changes.
                 if (CmbxTypeInstrument.SelectedItem.ToString() != _robot.Instrument
@@ -297,7 +299,6 @@ namespace ModulSolution.View
                 }               
 
                 /**закончилась очистка после смены параметров, если она была**/
-                if (!StopsView.CheckParamStop(CmbxTypeClassCode.SelectedItem.ToString())) return;// если ошибка - выходим
 
                 _robot.ClientCode = _clientCode;
                 _robot.Account = _account;         
@@ -385,7 +386,12 @@ namespace ModulSolution.View
                 #endregion
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new DialogMessage(
+                    ex.Message,
+                    LanguageModel.GetString(LanguageDialogMessageKeys.CaptionErrorKey));
+            }
         }
 
         /// <summary>
