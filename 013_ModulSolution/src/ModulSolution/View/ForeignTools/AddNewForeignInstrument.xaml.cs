@@ -98,7 +98,7 @@ namespace ModulSolution.View.ForeignTools
             // other types the earlier values stay on the model.
             if (_instr.TypeInstrument == "FUT" || _instr.TypeInstrument == "OPT")
             {
-                var dt = Convert.ToDateTime(DtpcDateExpire.SelectedDate);
+                var dt = DtpcDateExpire.SelectedDate ?? DateTime.Now;
                 _instr.DateSelectExpire = dt;
                 // This builds yyyyMMdd with zero padding, so month 3 and day 7 become "03" and
                 // "07". This is the format the constructor parses back.
