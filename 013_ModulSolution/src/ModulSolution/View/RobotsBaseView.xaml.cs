@@ -602,8 +602,8 @@ namespace ModulSolution.View
                     DialogOkCancel dialog = new DialogOkCancel(LanguageModel.GetString(PRIVALIN.Resources.RobotsBaseViewKey.ReallyCopySelectRobotKey), LanguageModel.GetString(PRIVALIN.Resources.LanguageDialogMessageKeys.CaptionAttentionKey));
                     if (dialog.Result == MessageBoxResult.OK)
                     {
-                        // Copies are appended to TableItems while this loop runs, so
-                        // TableItems.Count grows during the loop.
+                        // Copies are appended to TableItems while this loop runs. Their Check
+                        // flag is cleared, so rows added this way are reached but not copied again.
                         for (int i = 0; i < TableItems.Count; i++)
                         {
                             if (TableItems[i].Check)
@@ -613,6 +613,7 @@ namespace ModulSolution.View
                                 tempItem.IsRun = false;
                                 tempItem.CurPosition = 0;
                                 tempItem.GuidRobotItem = Guid.NewGuid();
+                                tempItem.Check = false;
                                 tempItem.TradeList.Clear();
                                 tempItem.RiskRobotModel.ClearCopyParam();
                                 this.TableItems.Add(tempItem);
