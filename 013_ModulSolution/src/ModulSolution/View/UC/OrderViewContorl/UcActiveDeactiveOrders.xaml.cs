@@ -106,14 +106,28 @@ namespace ModulSolution.View.UC.OrderViewContorl
 
         /// <summary>
         /// Writes every control back into the model in a fixed order, starting with the check
-        /// interval. Nothing is validated, so a field that fails to parse throws, and any fields
-        /// assigned before it keep their new values.
+        /// interval. Nothing is validated, so a field that fails to parse throws, and no field of
+        /// the model is assigned in that case.
         /// </summary>
         public void SaveInitialSettings()
         {
             // Convert.ToInt32 throws FormatException on empty or non-numeric text and
             // OverflowException on values outside the Int32 range.
-            model.TimeChekcActivationDeaction = Convert.ToInt32(TxbxTimeCheck.Text);
+            int timeCheck = Convert.ToInt32(TxbxTimeCheck.Text);
+            double openLimitActivation = Convert.ToDouble(TxbxOpenOrderValueActivate.Text);
+            double openLimitDeactivation = Convert.ToDouble(TxbxOpenOrderValueDeactivate.Text);
+            double openStopLimitActivation = Convert.ToDouble(TxbxOpenStopOrderValueActivate.Text);
+            double openStopLimitDeactivation = Convert.ToDouble(TxbxOpenStopOrderValueDeactivate.Text);
+            double openTrellingActivation = Convert.ToDouble(TxbxOpenTrellingOrderValueActivate.Text);
+            double openTrellingDeactivation = Convert.ToDouble(TxbxOpenTrellingOrderValueDeactivate.Text);
+            double closeLimitActivation = Convert.ToDouble(TxbxCloseOrderValueActivate.Text);
+            double closeLimitDeactivation = Convert.ToDouble(TxbxCloseOrderValueDeactivate.Text);
+            double closeStopLimitActivation = Convert.ToDouble(TxbxCloseStopOrderValueActivate.Text);
+            double closeStopLimitDeactivation = Convert.ToDouble(TxbxCloseStopOrderValueDeactivate.Text);
+            double closeTrellingActivation = Convert.ToDouble(TxbxCloseTrellingOrderValueActivate.Text);
+            double closeTrellingDeactivation = Convert.ToDouble(TxbxCloseTrellingOrderValueDeactivate.Text);
+
+            model.TimeChekcActivationDeaction = timeCheck;
 
             // IsChecked is a nullable bool. Convert.ToBoolean turns null (the indeterminate state)
             // into false.
@@ -128,14 +142,14 @@ namespace ModulSolution.View.UC.OrderViewContorl
 
             // Parsed with the current culture, which is the same culture ToString used when
             // loading, so a value round-trips on the same machine.
-            model.OpenManagmentOrders.LimitValueActivation = Convert.ToDouble(TxbxOpenOrderValueActivate.Text);
-            model.OpenManagmentOrders.LimitValueDeactivation = Convert.ToDouble(TxbxOpenOrderValueDeactivate.Text);
+            model.OpenManagmentOrders.LimitValueActivation = openLimitActivation;
+            model.OpenManagmentOrders.LimitValueDeactivation = openLimitDeactivation;
 
-            model.OpenManagmentOrders.StopLimitValueActivation = Convert.ToDouble(TxbxOpenStopOrderValueActivate.Text);
-            model.OpenManagmentOrders.StopLimitValueDeactivation = Convert.ToDouble(TxbxOpenStopOrderValueDeactivate.Text);
+            model.OpenManagmentOrders.StopLimitValueActivation = openStopLimitActivation;
+            model.OpenManagmentOrders.StopLimitValueDeactivation = openStopLimitDeactivation;
 
-            model.OpenManagmentOrders.TrellingValueActivation = Convert.ToDouble(TxbxOpenTrellingOrderValueActivate.Text);
-            model.OpenManagmentOrders.TrellingValueDeactivation = Convert.ToDouble(TxbxOpenTrellingOrderValueDeactivate.Text);
+            model.OpenManagmentOrders.TrellingValueActivation = openTrellingActivation;
+            model.OpenManagmentOrders.TrellingValueDeactivation = openTrellingDeactivation;
             
             model.CloseManagmentOrders.IsLimitActivation = Convert.ToBoolean(ChbxCloseOrderIsUseActivate.IsChecked);
             model.CloseManagmentOrders.IsLimitDeactivation = Convert.ToBoolean(ChbxCloseOrderIsUseDeactivate.IsChecked);
@@ -146,14 +160,14 @@ namespace ModulSolution.View.UC.OrderViewContorl
             model.CloseManagmentOrders.IsTrellingActivation = Convert.ToBoolean(ChbxCloseTrellingOrderIsUseActivate.IsChecked);
             model.CloseManagmentOrders.IsTrellingDeactivation = Convert.ToBoolean(ChbxCloseTrellingOrderIsUseDeactivate.IsChecked);
 
-            model.CloseManagmentOrders.LimitValueActivation = Convert.ToDouble(TxbxCloseOrderValueActivate.Text);
-            model.CloseManagmentOrders.LimitValueDeactivation = Convert.ToDouble(TxbxCloseOrderValueDeactivate.Text);
+            model.CloseManagmentOrders.LimitValueActivation = closeLimitActivation;
+            model.CloseManagmentOrders.LimitValueDeactivation = closeLimitDeactivation;
 
-            model.CloseManagmentOrders.StopLimitValueActivation = Convert.ToDouble(TxbxCloseStopOrderValueActivate.Text);
-            model.CloseManagmentOrders.StopLimitValueDeactivation = Convert.ToDouble(TxbxCloseStopOrderValueDeactivate.Text);
+            model.CloseManagmentOrders.StopLimitValueActivation = closeStopLimitActivation;
+            model.CloseManagmentOrders.StopLimitValueDeactivation = closeStopLimitDeactivation;
 
-            model.CloseManagmentOrders.TrellingValueActivation = Convert.ToDouble(TxbxCloseTrellingOrderValueActivate.Text);
-            model.CloseManagmentOrders.TrellingValueDeactivation = Convert.ToDouble(TxbxCloseTrellingOrderValueDeactivate.Text);
+            model.CloseManagmentOrders.TrellingValueActivation = closeTrellingActivation;
+            model.CloseManagmentOrders.TrellingValueDeactivation = closeTrellingDeactivation;
         }
 
         /// <summary>
