@@ -101,13 +101,22 @@ namespace ModulSolution.View.UC
                                                 if (itemChlid is ItemStplCmbx)
                                                 {
                                                     ItemStplCmbx iStplCmbx = itemChlid as ItemStplCmbx;
+                                                    nameControll = iStplCmbx.Name;
 
-                                                    if (itemLines.IsMethodCalculation)
+                                                    foreach (var setng in itemLines.LineParam)
+                                                    {
+                                                        if (setng.NameControl == nameControll && !String.IsNullOrEmpty(setng.ValueString))
+                                                        {
+                                                            iStplCmbx.SelectedItem = setng.ValueString;
+                                                        }
+                                                    }
+
+                                                    if (itemLines.IsMethodCalculation && nameControll == Cfg.LineParamIndiEnum.Method.ToString())
                                                     {
                                                         iStplCmbx.SelectedItem = itemLines.MethodCalculation.ToString();
                                                     }
 
-                                                    if (itemLines.IsTypePriceSeries)
+                                                    if (itemLines.IsTypePriceSeries && nameControll == Cfg.LineParamIndiEnum.TypePrice.ToString())
                                                     {
                                                         iStplCmbx.SelectedItem = itemLines.TypePriceSeries.ToString();
                                                     }
@@ -472,7 +481,7 @@ namespace ModulSolution.View.UC
                                                 if (itemChlid is ItemStplCmbx)
                                                 {
                                                     ItemStplCmbx iStplCmbx = itemChlid as ItemStplCmbx;
-                                                    nameControll = iStplCmbx.TxblText;
+                                                    nameControll = iStplCmbx.Name;
                                                     value = iStplCmbx.SelectedItem;
 
                                                     foreach (var setng in itemLines.LineParam)
@@ -756,7 +765,9 @@ namespace ModulSolution.View.UC
                         {
                             if (itemInd.NameForControl == iBVi.GpbxName)
                             {
-                                iBVi.CmbxTypeIntervalSelectedItem = inst;
+                                EnumTimeFrame typeTimeFrame;
+                                if (Enum.TryParse(inst, out typeTimeFrame))
+                                    iBVi.CmbxTypeIntervalSelectedItem = typeTimeFrame;
                             }
                         }
                     }
