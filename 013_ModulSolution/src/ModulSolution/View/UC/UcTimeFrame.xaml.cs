@@ -163,7 +163,8 @@ namespace ModulSolution.View.UC
         public bool Save(BaseRobotModel brm)
         {
             // A zero period shows an error and returns false before any robot field is written.
-            if (Convert.ToInt32(TxbxTimeframe.Text) == 0)
+            int period;
+            if (!int.TryParse(TxbxTimeframe.Text, out period) || period == 0)
             {
                 new DialogMessage(LanguageModel.GetString(LanguageRobotSettingKeys.TradePeriodKey),
                     LanguageModel.GetString(LanguageDialogMessageKeys.CaptionErrorKey));
@@ -375,7 +376,7 @@ namespace ModulSolution.View.UC
             {
                 // Until Load assigns _ucIndiView, text changes neither rebuild the source list nor
                 // notify the indicator view.
-                if ((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem != EnumTimeFrame.None)
+                if (CmbxTypeTimeframe.SelectedItem != null && (EnumTimeFrame)CmbxTypeTimeframe.SelectedItem != EnumTimeFrame.None)
                 {
                     SetAutoCompress();
                     _ucIndiView.SetAvalibleTimeFrame((EnumTimeFrame)CmbxTypeTimeframe.SelectedItem, TxbxTimeframe.Text);
