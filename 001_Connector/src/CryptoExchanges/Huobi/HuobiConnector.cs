@@ -513,7 +513,7 @@ namespace Connector.CryptoExchanges.Huobi
 						// this is the id returned for non-spot orders. Math.Abs throws
 						// OverflowException if those bytes read as long.MinValue, which the
 						// caller's catch then sees as a failed order.
-						var transId = (long)Math.Abs(BitConverter.ToInt64(numb.ToByteArray(), 0));
+						var transId = Math.Abs(BitConverter.ToInt64(numb.ToByteArray(), 0));
 
 						#region Выставляем заявку
 

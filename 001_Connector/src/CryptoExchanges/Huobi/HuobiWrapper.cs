@@ -129,7 +129,7 @@ namespace Connector.CryptoExchanges.Huobi
 				_abstractTerminal.QueueSecurities.Enqueue(securities);
 			}, new ExecutionDataflowBlockOptions() { EnsureOrdered = true });
 
-			(_huobiSocket.BufferUpdateSubscription as ISourceBlock<HuobiSymbolTick>).LinkTo(bufferInstrument);
+			_huobiSocket.BufferUpdateSubscription.LinkTo(bufferInstrument);
 		}
 
 
@@ -183,7 +183,7 @@ namespace Connector.CryptoExchanges.Huobi
 				((HuobiConnector)_abstractTerminal).UpdateGlass(glass);
 			});
 			
-			(_huobiSocket.BufferGlass as ISourceBlock<HuobiGlass>).LinkTo(bufferOrderBook);
+			_huobiSocket.BufferGlass.LinkTo(bufferOrderBook);
 		}
 
 		public async Task SubscribeToTradesAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
@@ -212,7 +212,7 @@ namespace Connector.CryptoExchanges.Huobi
 				listTradeInfo.ForEach(ticks => _abstractTerminal.QueueTicks.Enqueue(ticks));
 			});
 
-			(_huobiSocket.BufferTrades as ISourceBlock<TradesUpdate>).LinkTo(bufferTradeUpdate);
+			_huobiSocket.BufferTrades.LinkTo(bufferTradeUpdate);
 		}
 
 		public void UnSubscribePublicChannel(List<AvalibleInstrumentsModel> avalibleInstrumentsModels)
@@ -418,9 +418,9 @@ namespace Connector.CryptoExchanges.Huobi
 					}
 				}, new ExecutionDataflowBlockOptions() { EnsureOrdered = true });
 
-				(_huobiSocket.BufferSubmittedOrderUpdate as ISourceBlock<HuobiSubmittedOrderUpdate>).LinkTo(bufferSubmittedOrderUpdate);
-				(_huobiSocket.BufferCancelledOrderUpdate as ISourceBlock<HuobiCanceledOrderUpdate>).LinkTo(bufferCancelledOrderUpdate);
-				(_huobiSocket.BufferMatchedOrderUpdate as ISourceBlock<HuobiMatchedOrderUpdate>).LinkTo(bufferMatchedOrderUpdate);
+				_huobiSocket.BufferSubmittedOrderUpdate.LinkTo(bufferSubmittedOrderUpdate);
+				_huobiSocket.BufferCancelledOrderUpdate.LinkTo(bufferCancelledOrderUpdate);
+				_huobiSocket.BufferMatchedOrderUpdate.LinkTo(bufferMatchedOrderUpdate);
 			}
 
 			if (_typeMarket.Equals(TypeMarket.Futures))
@@ -732,10 +732,10 @@ namespace Connector.CryptoExchanges.Huobi
 					}
 				}, new ExecutionDataflowBlockOptions() { EnsureOrdered = true });
 
-				(_huobiSocket.BufferSubmittedOrderUpdate as ISourceBlock<HuobiSubmittedOrderUpdate>).LinkTo(bufferSubmittedOrderUpdate);
-				(_huobiSocket.BufferCancelledOrderUpdate as ISourceBlock<HuobiCanceledOrderUpdate>).LinkTo(bufferCanceledOrderUpdate);
-				(_huobiSocket.BufferMatchedOrderUpdate as ISourceBlock<HuobiMatchedOrderUpdate>).LinkTo(bufferMatchedOrderUpdate);
-				(_huobiSocket.BufferOrderUpdateUsdFutures as ISourceBlock<HuobiOrderUpdateUsdFutures>).LinkTo(bufferOrderUpdate);
+				_huobiSocket.BufferSubmittedOrderUpdate.LinkTo(bufferSubmittedOrderUpdate);
+				_huobiSocket.BufferCancelledOrderUpdate.LinkTo(bufferCanceledOrderUpdate);
+				_huobiSocket.BufferMatchedOrderUpdate.LinkTo(bufferMatchedOrderUpdate);
+				_huobiSocket.BufferOrderUpdateUsdFutures.LinkTo(bufferOrderUpdate);
 
 			}
 		}
@@ -762,7 +762,7 @@ namespace Connector.CryptoExchanges.Huobi
 				_abstractTerminal.AddMoneyLimit(moneyLimit);
 			});
 
-			(_huobiSocket.BufferBalances as ISourceBlock<HuobiAccountUpdate>).LinkTo(bufferBalances);
+			_huobiSocket.BufferBalances.LinkTo(bufferBalances);
 		}
 
 		public async Task SubscribeToPositionAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModels)
@@ -784,7 +784,7 @@ namespace Connector.CryptoExchanges.Huobi
 				_abstractTerminal.AddPosition(limit);
 			});
 
-			(_huobiSocket.BufferPositions as ISourceBlock<HuobiPositionFuturesUpdate>).LinkTo(bufferPositions);
+			_huobiSocket.BufferPositions.LinkTo(bufferPositions);
 		}
 
 		public async Task UnsubscribeAll()
