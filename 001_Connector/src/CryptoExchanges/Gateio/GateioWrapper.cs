@@ -548,7 +548,7 @@ public class GateioWrapper
                                 Price = Convert.ToDouble(item.Price),
                                 UserId = item.Text == null ? string.Empty : item.Text.ToString(),
                                 ClassCode = symbol.ClassCode,
-                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, (decimal)item.Size.GetValueOrDefault()))),
+                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Size.GetValueOrDefault()))),
                                 Operation = item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy,
                                 Time = item.CreateTime == null ? DateTime.UtcNow : (DateTime)item.CreateTime
                             };
@@ -581,7 +581,7 @@ public class GateioWrapper
                                 Price = Convert.ToDouble(item.Price),
                                 UserId = item.Text == null ? string.Empty : item.Text.ToString(),
                                 ClassCode = symbol.ClassCode,
-                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, (decimal)item.Size.GetValueOrDefault()))),
+                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Size.GetValueOrDefault()))),
                                 Operation = item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy,
                                 Time = item.CreateTime == null ? DateTime.UtcNow : (DateTime)item.CreateTime
                             };
@@ -614,7 +614,7 @@ public class GateioWrapper
                                 Price = Convert.ToDouble(item.Price),
                                 UserId = item.Text == null ? string.Empty : item.Text,
                                 ClassCode = symbol.ClassCode,
-                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, (decimal)item.Size.GetValueOrDefault()))),
+                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Size.GetValueOrDefault()))),
                                 Operation = item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy,
                                 Time = item.CreateTime == null ? DateTime.UtcNow : (DateTime)item.CreateTime
                             };
@@ -647,7 +647,7 @@ public class GateioWrapper
                                 Price = Convert.ToDouble(item.Price),
                                 UserId = item.Text == null ? string.Empty : item.Text,
                                 ClassCode = symbol.ClassCode,
-                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, (decimal)item.Size.GetValueOrDefault()))),
+                                Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Size.GetValueOrDefault()))),
                                 Operation = item.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy,
                                 Time = item.CreateTime == null ? DateTime.UtcNow : (DateTime)item.CreateTime
                             };
@@ -686,7 +686,7 @@ public class GateioWrapper
                             TradeId = item.Id == null ? string.Empty : item.Id.ToString(),
                             DateTrade = item.CreateTime.GetValueOrDefault(),
                             Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Size.GetValueOrDefault()))),
-                            Volume = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, (decimal)item.Size.GetValueOrDefault() * item.Price.GetValueOrDefault()))),
+                            Volume = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(symbol.ShortName, item.Size.GetValueOrDefault() * item.Price.GetValueOrDefault()))),
                             IsMaker = item.Role == "maker" ? true : false
                         };
                         _abstractTerminal.QueueDeals.Enqueue(deal);
@@ -740,7 +740,7 @@ public class GateioWrapper
                         ClassCode = FUTURES,
                         Symbol = pos.Contract.FormatSymbolName(),
                         NameSymbol = pos.Contract.FormatSymbolName(),
-                        Balance = Convert.ToDouble(ConvertOrderSizeToLot(pos.Contract, (decimal)pos.Size.GetValueOrDefault()))
+                        Balance = Convert.ToDouble(ConvertOrderSizeToLot(pos.Contract, pos.Size.GetValueOrDefault()))
                     };
                     _abstractTerminal.AddPosition(position);
                 }
@@ -886,7 +886,7 @@ public class GateioWrapper
                             Price = Convert.ToDouble(x.Price),
                             UserId = x.Text == null ? string.Empty : x.Text.ToString(),
                             ClassCode = item.ClassCode,
-                            Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, (decimal)x.Size.GetValueOrDefault()))),
+                            Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, x.Size.GetValueOrDefault()))),
                             Operation = x.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy,
                             Time = x.CreateTime.GetValueOrDefault()
                         });
@@ -955,7 +955,7 @@ public class GateioWrapper
                             TradeId = trade.Id == null ? string.Empty : trade.Id.ToString(),
                             DateTrade = trade.CreateTime.GetValueOrDefault(),
                             Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, trade.Size.GetValueOrDefault()))),
-                            Volume = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, (decimal)trade.Size.GetValueOrDefault() * trade.Price.GetValueOrDefault()))),
+                            Volume = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, trade.Size.GetValueOrDefault() * trade.Price.GetValueOrDefault()))),
                             IsMaker = trade.Role == GateIoConnector.Gateio.Net.Enums.Role.Maker ? true : false
                         };
 
@@ -1020,7 +1020,7 @@ public class GateioWrapper
                             Price = Convert.ToDouble(x.Price),
                             UserId = x.Text == null ? string.Empty : x.Text.ToString(),
                             ClassCode = item.ClassCode,
-                            Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, (decimal)x.Size.GetValueOrDefault()))),
+                            Quantity = Math.Abs(Convert.ToDouble(ConvertOrderSizeToLot(item.ShortName, x.Size.GetValueOrDefault()))),
                             Operation = x.Size < 0 ? EnumOperation.Sell : EnumOperation.Buy,
                             Time = x.CreateTime.GetValueOrDefault()
                         }).ToList();
@@ -1119,7 +1119,7 @@ public class GateioWrapper
                             ClassCode = FUTURES,
                             Symbol = x.Contract.FormatSymbolName(),
                             NameSymbol = x.Contract,
-                            Balance = Convert.ToDouble(ConvertOrderSizeToLot(x.Contract, (decimal)x.Size.GetValueOrDefault()))
+                            Balance = Convert.ToDouble(ConvertOrderSizeToLot(x.Contract, x.Size.GetValueOrDefault()))
                         }).ToList()
                         .ForEach(x =>
                         {
