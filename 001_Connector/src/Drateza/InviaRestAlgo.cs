@@ -417,7 +417,7 @@ namespace Connector.Drateza
             string clientOrderId, InviaTimeInForce timeInForce, double quantity, double? price = null, CancellationToken token = default)
         {
             var orderResult = await _restService.PlaceOrderAsync(symbol, instrumentGroup, side, typeOrder, Convert.ToDecimal(quantity), timeInForce,
-                 Convert.ToDecimal((object)price), clientOrderId, token);
+                 Convert.ToDecimal(price), clientOrderId, token);
 
             // A failure goes both to the message log and to the order-error channel, keyed by
             // clientOrderId, so the caller can match the error to the order it placed. A null id

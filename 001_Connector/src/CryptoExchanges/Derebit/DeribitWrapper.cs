@@ -193,7 +193,7 @@ public class DeribitWrapper
             // whole tick such as 1.0 the fraction is "0", length 1, which gives -1. The
             // parentheses also cast the double to int before ToString, so the fraction is
             // truncated to zero first; keep the grouping in mind before editing.
-            security.Accuracy = (int)(x.TickSize.Value - Math.Truncate(x.TickSize.Value)).ToString().Length - 2;
+            security.Accuracy = (x.TickSize.Value - Math.Truncate(x.TickSize.Value)).ToString().Length - 2;
 
             // BTC and SOL instruments get fixed lot sizes. Every other instrument uses the
             // exchange's minimum trade amount. The BTC test runs first, so a name that contains
@@ -240,7 +240,7 @@ public class DeribitWrapper
 
             // Same fractional-digit count as for futures. It carries the same -1 result for whole
             // ticks and the same early int cast.
-            security.Accuracy = (int)(x.TickSize.Value - Math.Truncate(x.TickSize.Value)).ToString().Length - 2;
+            security.Accuracy = (x.TickSize.Value - Math.Truncate(x.TickSize.Value)).ToString().Length - 2;
 
             security.LotSize = x.InstrumentName.Contains("BTC")
                 ? 0.00000001

@@ -234,7 +234,7 @@ public class KucoinWrapper
         futuresTickersTask.Result.ForEach(x =>
         {
             if (!FutureAccuracyLot.Futures.ContainsKey(x.Symbol))
-                FutureAccuracyLot.Futures.Add(x.Symbol, (decimal)x.LotSize * (decimal)x.Multiplier);
+                FutureAccuracyLot.Futures.Add(x.Symbol, x.LotSize * x.Multiplier);
         });
 
         return securities;

@@ -23,7 +23,7 @@ namespace Connector.CryptoExchanges.Phemex
             DateTime dtDateTime = new(1970, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc);
             // The input is taken as whole seconds since the Unix epoch, so 1700000000 gives
             // 2023-11-14 22:13:20 UTC. A millisecond value would land far in the future or throw.
-            dtDateTime = dtDateTime.AddSeconds((double)date);
+            dtDateTime = dtDateTime.AddSeconds(date);
             return dtDateTime;
         }
 

@@ -336,7 +336,7 @@ public class RestPrivateService : IRestPrivateService
             typeOrder,
             quantity: Convert.ToDecimal(quantity),
             newClientOrderId: clientOrderId ?? default,
-            price: price.HasValue ? Convert.ToDecimal(price.Value) : (decimal?)null,
+            price: price.HasValue ? Convert.ToDecimal(price.Value) : null,
             timeInForce: timeInForce,
             ct: token
         );
