@@ -353,7 +353,7 @@ public class BitmexSocket
                     Price = x.Price
                 }));
 
-                ((BitmexConnector)(object)_abstractTerminal).UpdateGlass(glass);
+                ((BitmexConnector)_abstractTerminal).UpdateGlass(glass);
             },
             result =>
             {
@@ -398,7 +398,7 @@ public class BitmexSocket
                     Price = x.Price
                 }));
 
-                ((BitmexConnector)(object)_abstractTerminal).UpdateGlass(glass);
+                ((BitmexConnector)_abstractTerminal).UpdateGlass(glass);
             },
             result =>
             {
