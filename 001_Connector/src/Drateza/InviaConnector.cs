@@ -616,7 +616,7 @@ namespace Connector.Drateza
             {
                 glass.Deep = 100;
             }
-            var flag = true;
+            var isNew = true;
             // An existing book for the symbol is updated in place so bound views keep the same
             // objects; levels beyond the new data are zeroed.
             for (var i = 0; i < _glasses.Count; i++)
@@ -624,7 +624,7 @@ namespace Connector.Drateza
                 var gl = _glasses[i];
                 if (gl != null && glass.Symbol == gl.Symbol)
                 {
-                    flag = false;
+                    isNew = false;
                     // The loop runs to the stored book's depth; the incoming book's depth is
                     // ignored, so the stored book never grows past the depth it was first given.
                     for (var j = 0; j < gl.Deep; j++)
@@ -656,7 +656,7 @@ namespace Connector.Drateza
 
                 }
             }
-            if (flag)
+            if (isNew)
             {
                 // A new book is padded with empty quotations up to its depth, so later in-place
                 // updates can index every level.

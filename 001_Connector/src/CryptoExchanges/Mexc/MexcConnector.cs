@@ -750,14 +750,14 @@ namespace Connector.CryptoExchanges.Mexc
                 glass.Deep = 100;
             }
 
-            bool flag = true;
+            bool isNew = true;
 
             for (int i = 0; i < _glasses.Count; i++)
             {
                 var gl = _glasses[i];
                 if (gl != null && glass.Symbol == gl.Symbol && glass.ClassCode == gl.ClassCode)
                 {
-                    flag = false;
+                    isNew = false;
 
                     // The stored glass is updated in place, level by level, so bound views keep
                     // the same quotation objects. The loop runs to the stored depth, and levels
@@ -794,7 +794,7 @@ namespace Connector.CryptoExchanges.Mexc
 
             }
 
-            if (flag)
+            if (isNew)
             {
                 // A new glass is padded with empty quotations up to its depth. Later in-place
                 // updates can then index every level without a range check.
