@@ -312,7 +312,7 @@ namespace Connector.Alor
                         Account = _restService.GetToken(),
                         ClientCode = _restService.GetAccount(),
                         ClassCode = userTrade.Board,
-                        Operation = userTrade.Side == 0 ? EnumOperation.Buy : EnumOperation.Sell,
+                        Operation = userTrade.Side == Enums.AlorDirection.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                         Symbol = userTrade.Symbol,
                         Price = userTrade.Price,
                         Quantity = userTrade.Quantity,

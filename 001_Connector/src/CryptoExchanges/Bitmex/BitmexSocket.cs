@@ -754,7 +754,7 @@ public class BitmexSocket
                     DateTrade = userTrade.Timestamp,
                     ClassCode = userTrade.Symbol.Contains('_') ? _spot : _futures,
                     Symbol = userTrade.Symbol.Replace("_", string.Empty),
-                    Operation = userTrade.Side == 0 ? EnumOperation.Buy : EnumOperation.Sell,
+                    Operation = userTrade.Side == Enums.BitmexDirection.Buy ? EnumOperation.Buy : EnumOperation.Sell,
                 });
 
                 ConnectorLogger.WriteLog(new MessageModel
