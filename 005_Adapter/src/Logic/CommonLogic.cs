@@ -2690,7 +2690,7 @@ namespace Adapter.Logic
                 ScriptSolution.Data.Position pos = trade.PositionTrade as ScriptSolution.Data.Position;
                 pos.IsReal = !trade.IsPretradeEmulationDeal;
                 bool isEnd = false;
-                pos.Statistic = (BelbeNor.BaseClass.IStatisticDeal)trade.Statistic;
+                pos.Statistic = trade.Statistic;
                 // Info set on the position wins once the position has a symbol. Otherwise the
                 // trade's Info is copied onto the position.
                 if (!string.IsNullOrEmpty(pos.Symbol) && !string.IsNullOrEmpty(pos.Info))

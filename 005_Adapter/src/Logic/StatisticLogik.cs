@@ -1077,7 +1077,7 @@ namespace Adapter.Logic
 				stat.AvaregeLossPercent = Math.Round(stat.GrossLoss / tmpParam.LossPriceQty * 100, accarr);
 			}
 
-			stat.ProfitDealsPercents = Math.Round(((double)stat.ProfitDeals / (double)stat.CountDeals) * 100, 2);
+			stat.ProfitDealsPercents = Math.Round((stat.ProfitDeals / (double)stat.CountDeals) * 100, 2);
 			stat.LossDealsPercents = Math.Round(100 - stat.ProfitDealsPercents, 2);
 			//Считаю среднее от того что было введено
 
@@ -1141,7 +1141,7 @@ namespace Adapter.Logic
 				stat.AvaregeLoss = stat.NetProfitLoss;
 			}
 
-			stat.ProfitDealsPercents = Math.Round(((double)stat.ProfitDeals / (double)stat.CountDeals) * 100, 2);
+			stat.ProfitDealsPercents = Math.Round((stat.ProfitDeals / (double)stat.CountDeals) * 100, 2);
 			stat.LossDealsPercents = Math.Round(100 - stat.ProfitDealsPercents, 2);
 			stat.AvaregeProfitLoss = (stat.AvaregeProfit * stat.ProfitDeals + stat.AvaregeLoss * stat.LossDeals) / stat.CountDeals;
 		}

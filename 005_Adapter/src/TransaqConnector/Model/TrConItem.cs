@@ -336,8 +336,8 @@ namespace Adapter.TransaqConnector.Model
 
             AccountsString = (string)info.GetValue("AccountsString", typeof(string));
             AccountsPairs = (ObservableCollection<AccountsPair>)info.GetValue("AccountsPairs", typeof(ObservableCollection<AccountsPair>));
-            IsConnect = (bool)info.GetBoolean("IsConnect");
-            IsUse = (bool)info.GetBoolean("IsUse");
+            IsConnect = info.GetBoolean("IsConnect");
+            IsUse = info.GetBoolean("IsUse");
 
             Terminal = info.GetString("Terminal");
             TypeTerminal = info.GetString("TypeTerminal");

@@ -50,8 +50,8 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_0
                 // In the 32-bit path both callbacks are registered before CONNECT, so the first
                 // status events reach StatusCallback; if either registration fails the method
                 // returns without connecting.
-                if (Trans2Quik.SET_CONNECTION_STATUS_CALLBACK(StatusCallback, out error, msg, (int)msg.Capacity) != Trans2Quik.Result.SUCCESS ||
-Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, (int)msg.Capacity) != Trans2Quik.Result.SUCCESS)
+                if (Trans2Quik.SET_CONNECTION_STATUS_CALLBACK(StatusCallback, out error, msg, msg.Capacity) != Trans2Quik.Result.SUCCESS ||
+Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, msg.Capacity) != Trans2Quik.Result.SUCCESS)
                 {
                     IsConnected = false;
                     return;
@@ -61,7 +61,7 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
                 Trans2Quik.Result result = Trans2Quik.Result.SUCCESS;
                 try
                 {
-                    result = Trans2Quik.CONNECT(path, out error, msg, (int)msg.Capacity);
+                    result = Trans2Quik.CONNECT(path, out error, msg, msg.Capacity);
                     OnChangedStatus(msg.ToString(), Key, true, result);
                 }
                 catch (Exception)
@@ -238,7 +238,7 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
             {
                 if (!_is64bit)
                 {
-                    Trans2Quik.DISCONNECT(out error, msg, (int)msg.Capacity);
+                    Trans2Quik.DISCONNECT(out error, msg, msg.Capacity);
                 }
                 else
                 {
@@ -258,7 +258,7 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
             {
                 if (!_is64bit)
                 {
-                    Trans2Quik.Result result = Trans2Quik.IS_QUIK_CONNECTED(out error, msg, (int)msg.Capacity);
+                    Trans2Quik.Result result = Trans2Quik.IS_QUIK_CONNECTED(out error, msg, msg.Capacity);
                     // Matches the enum name both with and without an underscore, so either
                     // spelling of the member is accepted.
                     if (result.ToString().ToUpper() == "QUIK_CONNECTED" || result.ToString().ToUpper() == "QUIKCONNECTED") return true;
@@ -283,7 +283,7 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
         {
             if (!_is64bit)
             {
-                Trans2Quik.Result result = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, (int)msg.Capacity);
+                Trans2Quik.Result result = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
                 if (result != Trans2Quik.Result.SUCCESS)
                 {
                     int.TryParse(paramOfTransaction.TrandId, out int tid);

@@ -266,8 +266,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
         {
 
 
-            // The transaction id is already an int; the cast has no effect.
-            OnTransStatus(r, (int)tid, order_id, msg);
+            OnTransStatus(r, tid, order_id, msg);
 
             switch (r)
             {

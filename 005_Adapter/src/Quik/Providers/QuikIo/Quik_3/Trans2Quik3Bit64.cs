@@ -281,7 +281,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
             UInt32 ressz = 256;
             byte[] errormessage = new Byte[ressz];
             Int32 exterr = 0;
-            return send_async_transaction(transactionString, ref exterr, errormessage, (UInt32)ressz);
+            return send_async_transaction(transactionString, ref exterr, errormessage, ressz);
 
         }
        

@@ -227,7 +227,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_4
         /// <param name="msg">Сообщение о результате транзакции</param>
         private void TransactionReplyCallback(Trans2Quik.Result r, int err, int rc, int tid, double order_id, string msg)
         {
-            OnTransStatus(r, (int)tid, order_id, msg);
+            OnTransStatus(r, tid, order_id, msg);
 
             switch (r)
             {

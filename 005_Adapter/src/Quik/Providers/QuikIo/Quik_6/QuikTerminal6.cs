@@ -171,7 +171,7 @@ internal class QuikTerminal6: AbstractEventHandlers
     {
         // The result is masked to its low byte for the text but not for the switch below, so a
         // code with high bits set matches no case.
-        OnTransStatus(Trans2Quik6Bit64.ResultToString(nTransactionResult & 0xFF), (int)(uint)dwTransId, nOrderNum, TransactionReplyMessage);
+        OnTransStatus(Trans2Quik6Bit64.ResultToString(nTransactionResult & 0xFF), (int)dwTransId, nOrderNum, TransactionReplyMessage);
 
         // Only these three results change IsConnected. Any other reply leaves it as it was.
         switch (nTransactionResult)
