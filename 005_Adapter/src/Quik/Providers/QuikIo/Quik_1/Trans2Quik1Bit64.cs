@@ -508,21 +508,21 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_1
         {
             switch (Result)
             {
-                case 0: return "SUCCESS";
-                case 1: return "FAILED";
-                case 2: return "QUIK_TERMINAL_NOT_FOUND";
-                case 3: return "DLL_VERSION_NOT_SUPPORTED";
-                case 4: return "ALREADY_CONNECTED_TO_QUIK";
-                case 5: return "WRONG_SYNTAX";
-                case 6: return "QUIK_NOT_CONNECTED";
-                case 7: return "DLL_NOT_CONNECTED";
-                case 8: return "QUIK_CONNECTED";
-                case 9: return "QUIK_DISCONNECTED";
-                case 10: return "DLL_CONNECTED";
-                case 11: return "DLL_DISCONNECTED";
-                case 12: return "MEMORY_ALLOCATION_ERROR";
-                case 13: return "WRONG_CONNECTION_HANDLE";
-                case 14: return "WRONG_INPUT_PARAMS";
+                case TRANS2QUIK_SUCCESS: return "SUCCESS";
+                case TRANS2QUIK_FAILED: return "FAILED";
+                case TRANS2QUIK_QUIK_TERMINAL_NOT_FOUND: return "QUIK_TERMINAL_NOT_FOUND";
+                case TRANS2QUIK_DLL_VERSION_NOT_SUPPORTED: return "DLL_VERSION_NOT_SUPPORTED";
+                case TRANS2QUIK_ALREADY_CONNECTED_TO_QUIK: return "ALREADY_CONNECTED_TO_QUIK";
+                case TRANS2QUIK_WRONG_SYNTAX: return "WRONG_SYNTAX";
+                case TRANS2QUIK_QUIK_NOT_CONNECTED: return "QUIK_NOT_CONNECTED";
+                case TRANS2QUIK_DLL_NOT_CONNECTED: return "DLL_NOT_CONNECTED";
+                case TRANS2QUIK_QUIK_CONNECTED: return "QUIK_CONNECTED";
+                case TRANS2QUIK_QUIK_DISCONNECTED: return "QUIK_DISCONNECTED";
+                case TRANS2QUIK_DLL_CONNECTED: return "DLL_CONNECTED";
+                case TRANS2QUIK_DLL_DISCONNECTED: return "DLL_DISCONNECTED";
+                case TRANS2QUIK_MEMORY_ALLOCATION_ERROR: return "MEMORY_ALLOCATION_ERROR";
+                case TRANS2QUIK_WRONG_CONNECTION_HANDLE: return "WRONG_CONNECTION_HANDLE";
+                case TRANS2QUIK_WRONG_INPUT_PARAMS: return "WRONG_INPUT_PARAMS";
                 default: return "UNKNOWN_VALUE";
             }
         }

@@ -66,7 +66,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_5
                 // просто запоминать, можно в структуры, так как
                 // есть параметр - id сообщения и по ним связать
                 // после получения из цикла, пробегая этот массив
-                if (Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, msg.Capacity) != 0)
+                if (Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, msg.Capacity) != Trans2Quik.Result.SUCCESS)
                 {
                     IsConnected = false;
                     return;

@@ -53,7 +53,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_8
                 // attempted.
                 var statusResult = Trans2Quik.SET_CONNECTION_STATUS_CALLBACK(StatusCallback, out error, msg, msg.Capacity);
 
-                if (statusResult != 0 || Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, msg.Capacity) != 0)
+                if (statusResult != Trans2Quik.Result.SUCCESS || Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, msg.Capacity) != Trans2Quik.Result.SUCCESS)
                 {
                     this.IsConnected = false;
                     return;

@@ -66,7 +66,7 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
 
                 // Because of the || short-circuit, the reply callback is registered only when the
                 // status callback registration succeeded.
-                if (statusResult != 0 || Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, msg.Capacity) != 0)
+                if (statusResult != Trans2Quik.Result.SUCCESS || Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, msg, msg.Capacity) != Trans2Quik.Result.SUCCESS)
                 {
                     this.IsConnected = false;
                     return;
