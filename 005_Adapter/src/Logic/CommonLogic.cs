@@ -496,20 +496,20 @@ namespace Adapter.Logic
                     // Далее работа с сигналом закрытия позиции.
                     for (int i1 = 0; i1 < _brm.TradeList.Count; i1++)
                     {
-                        ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen v1 = _brm.TradeList[i1];
+                        ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen openTrade = _brm.TradeList[i1];
 
                         // The trade must be on the same side as the position named in the command.
                         // Any of the three opening legs (direct, from stop order, from trailing
                         // profit) can carry the operation.
-                        if (inner.Pos.IsShort == true && (v1.OpenTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Sell) || inner.Pos.IsLong == true && (v1.OpenTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy))
+                        if (inner.Pos.IsShort == true && (openTrade.OpenTradeModel.Operation == EnumOperation.Sell || openTrade.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Sell || openTrade.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Sell) || inner.Pos.IsLong == true && (openTrade.OpenTradeModel.Operation == EnumOperation.Buy || openTrade.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || openTrade.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy))
                         {
                             // The trade must also match the position's entry signal name and
                             // symbol on one of the same three opening legs. This lets several
                             // trades on one instrument be told apart.
-                            if ((v1.OpenTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenTradeModel.Symbol == _inn.Pos.Symbol) || (v1.OpenOrderFromStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenOrderFromStopOrderTradeModel.Symbol == _inn.Pos.Symbol) || v1.OpenOrderFromTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenOrderFromTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol)
+                            if ((openTrade.OpenTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenTradeModel.Symbol == _inn.Pos.Symbol) || (openTrade.OpenOrderFromStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenOrderFromStopOrderTradeModel.Symbol == _inn.Pos.Symbol) || openTrade.OpenOrderFromTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenOrderFromTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol)
                             {
                                 // проверка на новую транзакцию
-                                if (v1.Deals.Count > 0)
+                                if (openTrade.Deals.Count > 0)
                                 {
                                     // Decides whether this trade may react to the close signal.
                                     // With a nonzero position during pre-trade emulation, only
@@ -517,20 +517,20 @@ namespace Adapter.Logic
                                     // after emulation ends every matching trade qualifies. With a
                                     // zero position, a trade qualifies only during emulation or
                                     // when it is itself an emulated deal.
-                                    if (_inn.Pos.Pos != 0 && ((!_brm.IsPretradeEmulationEnd && (v1.IsPretradeEmulationDeal || (!v1.IsPretradeEmulationDeal && v1.PositionTrade.EntryBar < _inn.Bar))) || _brm.IsPretradeEmulationEnd) || (_inn.Pos.Pos == 0 && (!_brm.IsPretradeEmulationEnd || v1.IsPretradeEmulationDeal)))
+                                    if (_inn.Pos.Pos != 0 && ((!_brm.IsPretradeEmulationEnd && (openTrade.IsPretradeEmulationDeal || (!openTrade.IsPretradeEmulationDeal && openTrade.PositionTrade.EntryBar < _inn.Bar))) || _brm.IsPretradeEmulationEnd) || (_inn.Pos.Pos == 0 && (!_brm.IsPretradeEmulationEnd || openTrade.IsPretradeEmulationDeal)))
                                     {
                                         // Minimum holding period in bars. Example: entered on bar
                                         // 100 with CountIsNotCloseOneCandle = 2, so a close on bar
                                         // 101 returns here (1 < 2) and a close on bar 102 goes
                                         // ahead.
-                                        if (_inn.Bar - v1.Statistic.BarEnter < _brm.StopOrdersForRobot.CountIsNotCloseOneCandle)
+                                        if (_inn.Bar - openTrade.Statistic.BarEnter < _brm.StopOrdersForRobot.CountIsNotCloseOneCandle)
                                         {
                                             return;
                                         }
 
                                         if (_inn.IsHistorical)
                                         {
-                                            v1.IsPretradeEmulationDeal = true;
+                                            openTrade.IsPretradeEmulationDeal = true;
                                         }
 
                                         trade.IsAlwaysMoveLimitClose = _inn.IsAlwaysMoveLimit;
@@ -539,32 +539,32 @@ namespace Adapter.Logic
                                         if (_inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.FallBack || _inn.TypeCommand == ScriptSolution.Config.Cfg.EnumTypeCommand.Resume)
                                         {
                                             // робот может остановиться только если на всех закрывающих заявках стоит неработающий статус! 
-                                            if (!v1.CloseTradeModel.MoveOrder
-                                                && !v1.CloseOrderFromStopOrderTradeModel.MoveOrder
-                                                && !v1.CloseOrderFromTrallingProfitTradeModel.MoveOrder)
+                                            if (!openTrade.CloseTradeModel.MoveOrder
+                                                && !openTrade.CloseOrderFromStopOrderTradeModel.MoveOrder
+                                                && !openTrade.CloseOrderFromTrallingProfitTradeModel.MoveOrder)
                                             {
                                                 // закрытие по времени позиции после открытия
-                                                if (_brm.StopOrdersForRobot.IsCloseTimePozAfterOpen && _brm.StopOrdersForRobot.CloseTimePozAfterOpen > 0 && _inn.Bar <= 0 && v1.Deals.Count > 0)
+                                                if (_brm.StopOrdersForRobot.IsCloseTimePozAfterOpen && _brm.StopOrdersForRobot.CloseTimePozAfterOpen > 0 && _inn.Bar <= 0 && openTrade.Deals.Count > 0)
                                                 {
-                                                    v1.CloseTradeModel.Price = _finInfo.Security.LastPrice;
-                                                    if (v1.Deals[0].DateDeal.AddSeconds(_brm.StopOrdersForRobot.CloseTimePozAfterOpen) <= AbsTerm.TimeServer)
+                                                    openTrade.CloseTradeModel.Price = _finInfo.Security.LastPrice;
+                                                    if (openTrade.Deals[0].DateDeal.AddSeconds(_brm.StopOrdersForRobot.CloseTimePozAfterOpen) <= AbsTerm.TimeServer)
                                                     {
-                                                        AddPersonaAndCommonlLogs(_brm, _inn, v1, v1.CloseTradeModel.Price, CloseTime);
+                                                        AddPersonaAndCommonlLogs(_brm, _inn, openTrade, openTrade.CloseTradeModel.Price, CloseTime);
                                                     }
                                                 }
 
                                                 // отработка закрывающих заявок в нашей логике рабочих
-                                                if (_brm.StopOrdersForRobot.TypeStopLimit != EnumStopOrders.StopLimit && (string.IsNullOrWhiteSpace(v1.CloseTradeModel.SignalName) || !v1.CloseTradeModel.SignalName.Contains(CloseTime)))
+                                                if (_brm.StopOrdersForRobot.TypeStopLimit != EnumStopOrders.StopLimit && (string.IsNullOrWhiteSpace(openTrade.CloseTradeModel.SignalName) || !openTrade.CloseTradeModel.SignalName.Contains(CloseTime)))
                                                 {
                                                     // Virtual exits are evaluated in Normal modes,
                                                     // during emulation, for emulated deals, or in Demo
                                                     // modes without real stops while nothing has been
                                                     // sent for the close leg yet.
-                                                    if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay || !_brm.IsPretradeEmulationEnd || v1.IsPretradeEmulationDeal || (!_brm.StopOrdersForRobot.IsRealStop && (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload) && _brm.IsPretradeEmulationEnd && v1.CloseTradeModel.Status == EnumOrderStatus.None))
+                                                    if (_brm.TypeRobot == EnumTradingMode.Real || _brm.TypeRobot == EnumTradingMode.NormalDelay || !_brm.IsPretradeEmulationEnd || openTrade.IsPretradeEmulationDeal || (!_brm.StopOrdersForRobot.IsRealStop && (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload) && _brm.IsPretradeEmulationEnd && openTrade.CloseTradeModel.Status == EnumOrderStatus.None))
                                                     {
                                                         try
                                                         {
-                                                            if (v1.Operation == EnumOperation.Buy || v1.OpenTradeModel.Operation == EnumOperation.Buy)
+                                                            if (openTrade.Operation == EnumOperation.Buy || openTrade.OpenTradeModel.Operation == EnumOperation.Buy)
                                                             {
                                                                 // Prices are compared only on live ticks (bar 0)
                                                                 // with a known last price. Otherwise a zero last
@@ -575,27 +575,27 @@ namespace Adapter.Logic
                                                                     // price drops to or below the stop. IsSendStop stops
                                                                     // a second close from being sent while one is
                                                                     // already pending.
-                                                                    if (v1.CloseStopOrderTradeModel.Price >= _finInfo.Security.LastPrice && v1.CloseStopOrderTradeModel.Price > 0 && !IsSendStop(v1))
+                                                                    if (openTrade.CloseStopOrderTradeModel.Price >= _finInfo.Security.LastPrice && openTrade.CloseStopOrderTradeModel.Price > 0 && !IsSendStop(openTrade))
                                                                     {
-                                                                        AddPersonaAndCommonlLogs(_brm, _inn, v1, v1.CloseStopOrderTradeModel.Price, CloseStop);
+                                                                        AddPersonaAndCommonlLogs(_brm, _inn, openTrade, openTrade.CloseStopOrderTradeModel.Price, CloseStop);
                                                                     }
 
-                                                                    if (v1.CloseTrallingProfitTradeModel.Price >= _finInfo.Security.LastPrice && v1.CloseTrallingProfitTradeModel.IsAcitve && v1.CloseTrallingProfitTradeModel.Price > 0 && !IsSendStop(v1))
+                                                                    if (openTrade.CloseTrallingProfitTradeModel.Price >= _finInfo.Security.LastPrice && openTrade.CloseTrallingProfitTradeModel.IsAcitve && openTrade.CloseTrallingProfitTradeModel.Price > 0 && !IsSendStop(openTrade))
                                                                     {
-                                                                        AddPersonaAndCommonlLogs(_brm, _inn, v1, v1.CloseTrallingProfitTradeModel.Price, CloseTralling);
+                                                                        AddPersonaAndCommonlLogs(_brm, _inn, openTrade, openTrade.CloseTrallingProfitTradeModel.Price, CloseTralling);
                                                                     }
 
                                                                     // The long profit target fires when the last price
                                                                     // rises to or above the target.
-                                                                    if (v1.CloseTradeModel.Price <= _finInfo.Security.LastPrice && v1.CloseTradeModel.Price > 0 && !IsSendStop(v1))
+                                                                    if (openTrade.CloseTradeModel.Price <= _finInfo.Security.LastPrice && openTrade.CloseTradeModel.Price > 0 && !IsSendStop(openTrade))
                                                                     {
-                                                                        AddPersonaAndCommonlLogs(_brm, _inn, v1, v1.CloseTradeModel.Price, CloseProfit);
+                                                                        AddPersonaAndCommonlLogs(_brm, _inn, openTrade, openTrade.CloseTradeModel.Price, CloseProfit);
                                                                     }
                                                                 }
                                                             }
 
                                                             // если позиция шорт - проверяем на закрытие стопом и профитом
-                                                            if (v1.Operation == EnumOperation.Sell || v1.OpenTradeModel.Operation == EnumOperation.Sell)
+                                                            if (openTrade.Operation == EnumOperation.Sell || openTrade.OpenTradeModel.Operation == EnumOperation.Sell)
 
                                                             {
                                                                 if (_inn.Bar == 0 && _finInfo.Security.LastPrice > 0)
@@ -603,19 +603,19 @@ namespace Adapter.Logic
                                                                     // Short positions mirror the long rules: the stop
                                                                     // fires when price rises to the stop, and the target
                                                                     // fires when price falls to it.
-                                                                    if (v1.CloseStopOrderTradeModel.Price <= _finInfo.Security.LastPrice && v1.CloseStopOrderTradeModel.Price > 0 && !IsSendStop(v1))
+                                                                    if (openTrade.CloseStopOrderTradeModel.Price <= _finInfo.Security.LastPrice && openTrade.CloseStopOrderTradeModel.Price > 0 && !IsSendStop(openTrade))
                                                                     {
-                                                                        AddPersonaAndCommonlLogs(_brm, _inn, v1, v1.CloseStopOrderTradeModel.Price, CloseStop);
+                                                                        AddPersonaAndCommonlLogs(_brm, _inn, openTrade, openTrade.CloseStopOrderTradeModel.Price, CloseStop);
                                                                     }
 
-                                                                    if (v1.CloseTrallingProfitTradeModel.Price <= _finInfo.Security.LastPrice && v1.CloseTrallingProfitTradeModel.IsAcitve && v1.CloseTrallingProfitTradeModel.Price > 0 && !IsSendStop(v1))
+                                                                    if (openTrade.CloseTrallingProfitTradeModel.Price <= _finInfo.Security.LastPrice && openTrade.CloseTrallingProfitTradeModel.IsAcitve && openTrade.CloseTrallingProfitTradeModel.Price > 0 && !IsSendStop(openTrade))
                                                                     {
-                                                                        AddPersonaAndCommonlLogs(_brm, _inn, v1, v1.CloseTrallingProfitTradeModel.Price, CloseTralling);
+                                                                        AddPersonaAndCommonlLogs(_brm, _inn, openTrade, openTrade.CloseTrallingProfitTradeModel.Price, CloseTralling);
                                                                     }
 
-                                                                    if (v1.CloseTradeModel.Price >= _finInfo.Security.LastPrice && v1.CloseTradeModel.Price > 0 && !IsSendStop(v1))
+                                                                    if (openTrade.CloseTradeModel.Price >= _finInfo.Security.LastPrice && openTrade.CloseTradeModel.Price > 0 && !IsSendStop(openTrade))
                                                                     {
-                                                                        AddPersonaAndCommonlLogs(_brm, _inn, v1, v1.CloseTradeModel.Price, CloseProfit);
+                                                                        AddPersonaAndCommonlLogs(_brm, _inn, openTrade, openTrade.CloseTradeModel.Price, CloseProfit);
                                                                     }
                                                                 }
                                                             }
@@ -632,10 +632,10 @@ namespace Adapter.Logic
                                                         {
                                                             // Emulated deals never reach the exchange, so the
                                                             // real exit order is placed only for live trades.
-                                                            if (_brm.IsPretradeEmulationEnd && !v1.IsPretradeEmulationDeal)
+                                                            if (_brm.IsPretradeEmulationEnd && !openTrade.IsPretradeEmulationDeal)
                                                             {
-                                                                SendStopOrderFromForm(v1, "Выставление стоп-лимит из формы робота");
-                                                                v1.CloseTypeOrder = EnumStopOrders.SendStop;
+                                                                SendStopOrderFromForm(openTrade, "Выставление стоп-лимит из формы робота");
+                                                                openTrade.CloseTypeOrder = EnumStopOrders.SendStop;
                                                             }
                                                         }
                                                     }
@@ -645,10 +645,10 @@ namespace Adapter.Logic
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
-                                                            if (_brm.IsPretradeEmulationEnd && !v1.IsPretradeEmulationDeal)
+                                                            if (_brm.IsPretradeEmulationEnd && !openTrade.IsPretradeEmulationDeal)
                                                             {
-                                                                SendOrderFromForm(v1, "Выставление лимитоной заявки из формы робота");
-                                                                v1.CloseTypeOrder = EnumStopOrders.SendOrder;
+                                                                SendOrderFromForm(openTrade, "Выставление лимитоной заявки из формы робота");
+                                                                openTrade.CloseTypeOrder = EnumStopOrders.SendOrder;
                                                             }
                                                         }
                                                     }
@@ -658,10 +658,10 @@ namespace Adapter.Logic
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
-                                                            if (_brm.IsPretradeEmulationEnd && !v1.IsPretradeEmulationDeal)
+                                                            if (_brm.IsPretradeEmulationEnd && !openTrade.IsPretradeEmulationDeal)
                                                             {
-                                                                SendStopOrderFromForm(v1, "Выставление связанной заявки из формы робота");
-                                                                v1.CloseTypeOrder = EnumStopOrders.SenlinkedOrder;
+                                                                SendStopOrderFromForm(openTrade, "Выставление связанной заявки из формы робота");
+                                                                openTrade.CloseTypeOrder = EnumStopOrders.SenlinkedOrder;
                                                             }
                                                         }
                                                     }
@@ -671,10 +671,10 @@ namespace Adapter.Logic
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
-                                                            if (_brm.IsPretradeEmulationEnd && !v1.IsPretradeEmulationDeal)
+                                                            if (_brm.IsPretradeEmulationEnd && !openTrade.IsPretradeEmulationDeal)
                                                             {
-                                                                SendStopOrderFromForm(v1, "Выставление треллинг-профит из формы робота");
-                                                                v1.CloseTypeOrder = EnumStopOrders.SendTrallingStop;
+                                                                SendStopOrderFromForm(openTrade, "Выставление треллинг-профит из формы робота");
+                                                                openTrade.CloseTypeOrder = EnumStopOrders.SendTrallingStop;
                                                             }
                                                         }
                                                     }
@@ -684,10 +684,10 @@ namespace Adapter.Logic
                                                     {
                                                         if (_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload)
                                                         {
-                                                            if (_brm.IsPretradeEmulationEnd && !v1.IsPretradeEmulationDeal)
+                                                            if (_brm.IsPretradeEmulationEnd && !openTrade.IsPretradeEmulationDeal)
                                                             {
-                                                                SendStopOrderFromForm(v1, "Выставление треллинг-профит и стоп-лимит из формы робота");
-                                                                v1.CloseTypeOrder = EnumStopOrders.SendTrallingStopOrStop;
+                                                                SendStopOrderFromForm(openTrade, "Выставление треллинг-профит и стоп-лимит из формы робота");
+                                                                openTrade.CloseTypeOrder = EnumStopOrders.SendTrallingStopOrStop;
                                                             }
                                                         }
                                                     }
@@ -696,7 +696,7 @@ namespace Adapter.Logic
                                         }
                                         else // если это не команда остановки - закрываем позицию по сигналу из скрипта
                                         {
-                                            AddPersonaAndCommonlLogs(_brm, _inn, v1, _inn.OrderPrice, CloseFromScript);
+                                            AddPersonaAndCommonlLogs(_brm, _inn, openTrade, _inn.OrderPrice, CloseFromScript);
                                         }
                                     }
                                 }
@@ -745,18 +745,18 @@ namespace Adapter.Logic
             // position side, signal and symbol in the command.
             if ((_brm.TypeRobot == EnumTradingMode.Demo || _brm.TypeRobot == EnumTradingMode.DemoUnload) && _brm.IsPretradeEmulationEnd)
             {
-                foreach (ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen v1 in _brm.TradeList)
+                foreach (ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen openTrade in _brm.TradeList)
                 {
                     // если имя совпадают - продолжаем работу 
-                    if ((_inn.Pos.IsShort == true && (v1.OpenTradeModel.Operation == EnumOperation.Sell || v1.OpenStopOrderTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Sell || v1.OpenTrallingProfitTradeModel.Operation == EnumOperation.Sell || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Sell)) || (_inn.Pos.IsLong == true && (v1.OpenTradeModel.Operation == EnumOperation.Buy || v1.OpenStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || v1.OpenTrallingProfitTradeModel.Operation == EnumOperation.Buy || v1.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy)))
+                    if ((_inn.Pos.IsShort == true && (openTrade.OpenTradeModel.Operation == EnumOperation.Sell || openTrade.OpenStopOrderTradeModel.Operation == EnumOperation.Sell || openTrade.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Sell || openTrade.OpenTrallingProfitTradeModel.Operation == EnumOperation.Sell || openTrade.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Sell)) || (_inn.Pos.IsLong == true && (openTrade.OpenTradeModel.Operation == EnumOperation.Buy || openTrade.OpenStopOrderTradeModel.Operation == EnumOperation.Buy || openTrade.OpenOrderFromStopOrderTradeModel.Operation == EnumOperation.Buy || openTrade.OpenTrallingProfitTradeModel.Operation == EnumOperation.Buy || openTrade.OpenOrderFromTrallingProfitTradeModel.Operation == EnumOperation.Buy)))
                     {
-                        if (v1.OpenTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenStopOrderTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenOrderFromStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenOrderFromStopOrderTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol || v1.OpenOrderFromTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && v1.OpenOrderFromTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol)
+                        if (openTrade.OpenTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenTradeModel.Symbol == _inn.Pos.Symbol || openTrade.OpenStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenStopOrderTradeModel.Symbol == _inn.Pos.Symbol || openTrade.OpenOrderFromStopOrderTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenOrderFromStopOrderTradeModel.Symbol == _inn.Pos.Symbol || openTrade.OpenTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol || openTrade.OpenOrderFromTrallingProfitTradeModel.SignalName == _inn.Pos.EntryNameSignal && openTrade.OpenOrderFromTrallingProfitTradeModel.Symbol == _inn.Pos.Symbol)
                         {
                             // заявки на снятие
                             if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillWorkLimit == _inn.TypeCommand)
                             {
                                 // лимитный на открытие 
-                                if (KillOrderFromScript(_brm, v1.OpenTradeModel, _inn, v1))
+                                if (KillOrderFromScript(_brm, openTrade.OpenTradeModel, _inn, openTrade))
                                 {
                                     // KillOrderFromScript as written returns false, so the loop
                                     // goes on to the next leg and the next trade.
@@ -764,13 +764,13 @@ namespace Adapter.Logic
                                 }
 
                                 // бирженовой заявки на открытие 
-                                if (KillOrderFromScript(_brm, v1.OpenOrderFromStopOrderTradeModel, _inn, v1))
+                                if (KillOrderFromScript(_brm, openTrade.OpenOrderFromStopOrderTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
 
                                 // бирженовой заявки на открытие трейлинг профит 
-                                if (KillOrderFromScript(_brm, v1.OpenOrderFromTrallingProfitTradeModel, _inn, v1))
+                                if (KillOrderFromScript(_brm, openTrade.OpenOrderFromTrallingProfitTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
@@ -779,19 +779,19 @@ namespace Adapter.Logic
                             if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillCloseLimit == _inn.TypeCommand)
                             {
                                 // лимитный на закрытие 
-                                if (KillOrderFromScript(_brm, v1.CloseTradeModel, _inn, v1))
+                                if (KillOrderFromScript(_brm, openTrade.CloseTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
 
                                 // бирженовой заявки на закрытие 
-                                if (KillOrderFromScript(_brm, v1.CloseOrderFromStopOrderTradeModel, _inn, v1))
+                                if (KillOrderFromScript(_brm, openTrade.CloseOrderFromStopOrderTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
 
                                 // бирженовой заявки на закрытие трейлинг профит 
-                                if (KillOrderFromScript(_brm, v1.CloseOrderFromTrallingProfitTradeModel, _inn, v1))
+                                if (KillOrderFromScript(_brm, openTrade.CloseOrderFromTrallingProfitTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
@@ -800,13 +800,13 @@ namespace Adapter.Logic
                             if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillWorkStop == _inn.TypeCommand)
                             {
                                 // стоп
-                                if (KillStopOrderFromScript(_brm, v1.OpenStopOrderTradeModel, _inn, v1))
+                                if (KillStopOrderFromScript(_brm, openTrade.OpenStopOrderTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
 
                                 // траллинг 
-                                if (KillTrallingStopFromScript(_brm, v1.OpenTrallingProfitTradeModel, _inn, v1))
+                                if (KillTrallingStopFromScript(_brm, openTrade.OpenTrallingProfitTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
@@ -815,13 +815,13 @@ namespace Adapter.Logic
                             if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillCloseStop == _inn.TypeCommand)
                             {
                                 // стоп 
-                                if (KillStopOrderFromScript(_brm, v1.CloseStopOrderTradeModel, _inn, v1))
+                                if (KillStopOrderFromScript(_brm, openTrade.CloseStopOrderTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
 
                                 // траллинг 
-                                if (KillTrallingStopFromScript(_brm, v1.CloseTrallingProfitTradeModel, _inn, v1))
+                                if (KillTrallingStopFromScript(_brm, openTrade.CloseTrallingProfitTradeModel, _inn, openTrade))
                                 {
                                     return;
                                 }
@@ -835,27 +835,27 @@ namespace Adapter.Logic
                 // In other modes only trailing orders are cancelled. The trade is removed right
                 // after, and the method returns before the foreach loop continues, which keeps the
                 // enumerated list unmodified during iteration.
-                foreach (ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen v1 in _brm.TradeList)
+                foreach (ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen openTrade in _brm.TradeList)
                 {
                     // снятие тралинг-заявкок 
-                    if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillCloseStop == _inn.TypeCommand && !string.IsNullOrEmpty(v1.OpenTrallingProfitTradeModel.Symbol))
+                    if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillCloseStop == _inn.TypeCommand && !string.IsNullOrEmpty(openTrade.OpenTrallingProfitTradeModel.Symbol))
                     {
-                        KillTrallingStopFromScript(_brm, v1.OpenTrallingProfitTradeModel, _inn, v1);
-                        _brm.TradeList.Remove(v1);
+                        KillTrallingStopFromScript(_brm, openTrade.OpenTrallingProfitTradeModel, _inn, openTrade);
+                        _brm.TradeList.Remove(openTrade);
                         return;
                     }
 
                     // The closing trailing order's fields are cleared before the trade is removed,
                     // so anything still holding a reference to this trade sees no active trailing
                     // order.
-                    if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillCloseStop == _inn.TypeCommand && !string.IsNullOrEmpty(v1.CloseTrallingProfitTradeModel.Symbol))
+                    if (ScriptSolution.Config.Cfg.EnumTypeCommand.KillCloseStop == _inn.TypeCommand && !string.IsNullOrEmpty(openTrade.CloseTrallingProfitTradeModel.Symbol))
                     {
-                        KillTrallingStopFromScript(_brm, v1.CloseTrallingProfitTradeModel, _inn, v1);
-                        v1.CloseTrallingProfitTradeModel.Symbol = null;
-                        v1.CloseTrallingProfitTradeModel.PriceActivation = 0;
-                        v1.CloseTrallingProfitTradeModel.Price = 0;
-                        v1.CloseTrallingProfitTradeModel.PriceMinMax = 0;
-                        _brm.TradeList.Remove(v1);
+                        KillTrallingStopFromScript(_brm, openTrade.CloseTrallingProfitTradeModel, _inn, openTrade);
+                        openTrade.CloseTrallingProfitTradeModel.Symbol = null;
+                        openTrade.CloseTrallingProfitTradeModel.PriceActivation = 0;
+                        openTrade.CloseTrallingProfitTradeModel.Price = 0;
+                        openTrade.CloseTrallingProfitTradeModel.PriceMinMax = 0;
+                        _brm.TradeList.Remove(openTrade);
                         return;
                     }
                 }
