@@ -224,8 +224,7 @@ namespace Adapter.TransaqConnector.Logik
                             {
                                 if (headerEl != "candles")
                                 {
-                                    var v1 = dataXml.ToUpper();
-                                    if (v1.Contains(
+                                    if (dataXml.ToUpper().Contains(
                                         "ВРЕМЯ ДЕЙСТВИЯ ВАШЕГО ПАРОЛЯ ИСТЕКЛО"))
                                     {
                                         var loginError =
@@ -3228,7 +3227,6 @@ namespace Adapter.TransaqConnector.Logik
             bool isAdd = true;
 
             string secCode = sec.Symbol;
-            string tmp = secCode;
 
 
             string _tmp2 = ClassCodeMCT(sec);
@@ -3257,7 +3255,7 @@ namespace Adapter.TransaqConnector.Logik
                         string symbol = item2.Symbol;
 
 
-                        if (item2 != null && symbol.CompareTo(tmp) > 0)
+                        if (item2 != null && symbol.CompareTo(secCode) > 0)
                             break;
 
                         insertIndex = j + 1;
