@@ -3229,9 +3229,9 @@ namespace Adapter.TransaqConnector.Logik
             string secCode = sec.Symbol;
 
 
-            string _tmp2 = ClassCodeMCT(sec);
+            string classCodeVisible = ClassCodeMCT(sec);
 
-            if (string.IsNullOrEmpty(_tmp2))
+            if (string.IsNullOrEmpty(classCodeVisible))
             {
                 return;
             }
@@ -3239,7 +3239,7 @@ namespace Adapter.TransaqConnector.Logik
 
             foreach (AllInstrForTrwModel item in allInstrForTrwModelList)
             {
-                if (item.ClassCodeVisible == _tmp2)
+                if (item.ClassCodeVisible == classCodeVisible)
                 {
                     var insertIndex = 0;
                     for (var j = 0; j < item.SeccodeList.Count; j++)
@@ -3263,7 +3263,7 @@ namespace Adapter.TransaqConnector.Logik
                     }
                     item.SeccodeList.Insert(insertIndex, new AvalibleInstrumentsModel
                     {
-                        ClassCodeVisible = _tmp2,
+                        ClassCodeVisible = classCodeVisible,
                         Symbol = sec.Symbol,
                         ClassCode = sec.ClassCode,
                         ShortName = sec.ShortName,
@@ -3281,7 +3281,7 @@ namespace Adapter.TransaqConnector.Logik
 
                 AvalibleInstrumentsModel tmpNew = new AvalibleInstrumentsModel
                 {
-                    ClassCodeVisible = _tmp2,
+                    ClassCodeVisible = classCodeVisible,
                     Symbol = sec.Symbol,
                     ClassCode = sec.ClassCode,
                     ShortName = sec.ShortName,
@@ -3291,7 +3291,7 @@ namespace Adapter.TransaqConnector.Logik
                 index = 0;
                 for (var i = 0; i < allInstrForTrwModelList.Count; i++)
                 {
-                    if (_tmp2.CompareTo(allInstrForTrwModelList[i].ClassCodeVisible) <= 0)
+                    if (classCodeVisible.CompareTo(allInstrForTrwModelList[i].ClassCodeVisible) <= 0)
                         break;
                     index = i + 1;
                 }
@@ -3299,7 +3299,7 @@ namespace Adapter.TransaqConnector.Logik
                 allInstrForTrwModelList.Insert(index, new AllInstrForTrwModel
                 {
                     ClassCode = sec.ClassCode,
-                    ClassCodeVisible = _tmp2,
+                    ClassCodeVisible = classCodeVisible,
                     SeccodeList = new List<AvalibleInstrumentsModel> { tmpNew }
                 });
             }
