@@ -827,11 +827,11 @@ namespace Adapter.IbTws
                 }
             }
 
-            var asd = "BUY";
+            var parentAction = "BUY";
             var takeProfitOrder = new Order
             {
                 OrderId = ++_eWrapper.NextOrderId,
-                Action = asd.Equals("BUY") ? "SELL" : "BUY",
+                Action = parentAction.Equals("BUY") ? "SELL" : "BUY",
                 OrderType = "LMT",
                 TotalQuantity = 100,
                 LmtPrice = 319,
@@ -842,7 +842,7 @@ namespace Adapter.IbTws
             var stopLossOrder = new Order
             {
                 OrderId = ++_eWrapper.NextOrderId,
-                Action = asd.Equals("BUY") ? "SELL" : "BUY",
+                Action = parentAction.Equals("BUY") ? "SELL" : "BUY",
                 OrderType = "STP",
                 AuxPrice = 315,
                 TotalQuantity = 100,
@@ -850,9 +850,9 @@ namespace Adapter.IbTws
                 Transmit = true
             };
 
-            var atvrt = new List<Order> {takeProfitOrder, stopLossOrder};
+            var bracketOrders = new List<Order> {takeProfitOrder, stopLossOrder};
 
-            foreach (var order1 in atvrt) _eWrapper.ClientSocket.placeOrder(order1.OrderId, contact, order1);
+            foreach (var order1 in bracketOrders) _eWrapper.ClientSocket.placeOrder(order1.OrderId, contact, order1);
         }
 
         /// <summary>
@@ -881,9 +881,9 @@ namespace Adapter.IbTws
                     priceStep = 3;
                 }
 
-                var num1 = Math.Truncate(priceSource);
-                var num2 = Math.Round(priceSource - num1, 2) * Math.Pow(10, 2);
-                var resPricePoint = num1 + (num2 * numStep / Math.Pow(10, priceStep));
+                var wholePart = Math.Truncate(priceSource);
+                var fractionNumerator = Math.Round(priceSource - wholePart, 2) * Math.Pow(10, 2);
+                var resPricePoint = wholePart + (fractionNumerator * numStep / Math.Pow(10, priceStep));
                 return resPricePoint;
             }
 
