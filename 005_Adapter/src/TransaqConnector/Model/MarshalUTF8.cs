@@ -41,17 +41,17 @@ namespace Adapter.TransaqConnector.Model
 
         public static string PtrToStringUTF8(IntPtr pData)
         {
-            byte[] array;
+            byte[] buffer;
 
             // the length in bytes up to the terminating zero (a UTF-8 character may take several bytes)
             int i = 0;
             while (Marshal.ReadByte(pData, i) != 0)
                 i++;
-            array = new byte[i];
+            buffer = new byte[i];
 
-            Marshal.Copy(pData, array, 0, i);
+            Marshal.Copy(pData, buffer, 0, i);
 
-            return _utf8.GetString(array);
+            return _utf8.GetString(buffer);
         }
     }
 }
