@@ -58,7 +58,7 @@ internal class QuikTerminal7 : AbstractEventHandlers
                 IsConnected = false;
                 return;
             }
-            bool Break_1 = false;
+            bool connectFailed = false;
             Trans2Quik.Result result = Trans2Quik.Result.SUCCESS;
 
             try
@@ -70,9 +70,9 @@ internal class QuikTerminal7 : AbstractEventHandlers
             catch(Exception ex)
             {
                 // On an exception IsConnected keeps its previous value.
-                Break_1 = true;
+                connectFailed = true;
             }
-            if(Break_1) return;
+            if(connectFailed) return;
 
 
             switch(result)
@@ -89,7 +89,7 @@ internal class QuikTerminal7 : AbstractEventHandlers
         }
         else
         { //---------------------------64----------------------------------------------
-            bool Break_1 = false;
+            bool connectFailed = false;
 
             string result = "";
             try
@@ -132,10 +132,10 @@ internal class QuikTerminal7 : AbstractEventHandlers
 			}
 			catch(Exception ex)
 			{
-				Break_1 = true;
+				connectFailed = true;
 			}
 
-			if (Break_1) return;
+			if (connectFailed) return;
 
 		//--------------------------------------------------------------------
 
