@@ -377,7 +377,7 @@ namespace Adapter.TransaqConnector.Model
         /// 12.5. Quantity is written with the current culture's format unchanged. Unfilled orders
         /// are always queued.
         /// </summary>
-        public string NewOrderBoardSeccode(bool marketOrLimit, bool useCredit, int secid, string board, string seccode, string client, double quantity, double price, char oper, string flag, bool isUnion)
+        public string NewOrderBoardSeccode(bool marketOrLimit, bool useCredit, int secid, string board, string seccode, string client, double quantity, double price, char oper, string brokerRef, bool isUnion)
         {
            string str1 = "<command id=\"neworder\">";
 
@@ -402,7 +402,7 @@ namespace Adapter.TransaqConnector.Model
            if (marketOrLimit)
                 str1 += "<bymarket/>";
 
-           str1 += "<brokerref>" + flag + "</brokerref>";
+           str1 += "<brokerref>" + brokerRef + "</brokerref>";
 
            str1 += "<unfilled>PutInQueue</unfilled>";
 
