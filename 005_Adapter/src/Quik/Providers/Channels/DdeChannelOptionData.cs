@@ -152,19 +152,18 @@ namespace Adapter.Quik.Providers.Channels
                         {
                             if (_observableCollection[i].BaseActiveCode == dmn.BaseActiveCode && Math.Abs(_observableCollection[i].Strike - dmn.Strike) < 0.01 && _observableCollection[i].OptionExpiry == dmn.OptionExpiry && _observableCollection[i].OptionType == dmn.OptionType)
                             {
-                                var sz = i;
                                 // Only pricing fields and Greeks are copied. Identity fields and
                                 // Strike keep the values already stored.
-                                _observableCollection[sz].Volatility = dmn.Volatility;
-                                _observableCollection[sz].SettlePrice = dmn.SettlePrice;
-                                _observableCollection[sz].TheoreticalPrice = dmn.TheoreticalPrice;
-                                _observableCollection[sz].PremiumValue = dmn.PremiumValue;
-                                _observableCollection[sz].VolatileValue = dmn.VolatileValue;
-                                _observableCollection[sz].GammaCoef = dmn.GammaCoef;
-                                _observableCollection[sz].ThetaCoeff = dmn.ThetaCoeff;
-                                _observableCollection[sz].DeltaCoeff = dmn.DeltaCoeff;
-                                _observableCollection[sz].VegaCoef = dmn.VegaCoef;
-                                _observableCollection[sz].RhoCoef = dmn.RhoCoef;
+                                _observableCollection[i].Volatility = dmn.Volatility;
+                                _observableCollection[i].SettlePrice = dmn.SettlePrice;
+                                _observableCollection[i].TheoreticalPrice = dmn.TheoreticalPrice;
+                                _observableCollection[i].PremiumValue = dmn.PremiumValue;
+                                _observableCollection[i].VolatileValue = dmn.VolatileValue;
+                                _observableCollection[i].GammaCoef = dmn.GammaCoef;
+                                _observableCollection[i].ThetaCoeff = dmn.ThetaCoeff;
+                                _observableCollection[i].DeltaCoeff = dmn.DeltaCoeff;
+                                _observableCollection[i].VegaCoef = dmn.VegaCoef;
+                                _observableCollection[i].RhoCoef = dmn.RhoCoef;
                                 notDu = true;
                             }
                         }
