@@ -145,7 +145,7 @@ namespace Adapter.Quik.Providers.Channels
                     // do not.
                     if (dmn != null)
                     {
-                        var notDu = false;
+                        var isFound = false;
                         // The loop does not stop at the first match, so every duplicate entry that
                         // matches is updated.
                         for (int i = 0; i < _observableCollection.Count; i++)
@@ -164,13 +164,13 @@ namespace Adapter.Quik.Providers.Channels
                                 _observableCollection[i].DeltaCoeff = dmn.DeltaCoeff;
                                 _observableCollection[i].VegaCoef = dmn.VegaCoef;
                                 _observableCollection[i].RhoCoef = dmn.RhoCoef;
-                                notDu = true;
+                                isFound = true;
                             }
                         }
                         // An unmatched option is appended to the shared collection. That
                         // collection is presumably bound to the UI, and if so, this call may need
                         // to run on the dispatcher thread.
-                        if (!notDu)
+                        if (!isFound)
                         {
                             AddOptionDataModel(dmn);
                         }
