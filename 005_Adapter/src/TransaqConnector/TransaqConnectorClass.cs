@@ -395,8 +395,7 @@ namespace Adapter.TransaqConnector
             BaseMon.Raise_OnSomething("ServerReply: " + messageReal, false);
 
             // The connection result comes from Transaq_Reflect rather than from the reply text.
-            bool notOh = DataProvider.Transaq_Reflect();
-            return notOh;
+            return DataProvider.Transaq_Reflect();
         }
 
         /// <summary>
