@@ -88,65 +88,65 @@ namespace ScriptSolution.Indicators.Model
 				// Resumes from the last stored accumulation point, so each call recomputes the
 				// final candle and appends only new ones.
 				for (int i = ParamIndicators.AddShift(1, _ad, 0); i < seriesPrice.CloseSeries.Count; i++) {
-					int num = i + settingIndicators[0].Shift;
+					int index = i + settingIndicators[0].Shift;
 					// Close location value times volume: high 10, low 6, close 9 gives
 					// ((9-6)-(10-9))/(10-6) = 0.5 of the candle's volume.
-					double num2 = (seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i]) * seriesPrice.Volume[i];
+					double moneyFlowVolume = (seriesPrice.CloseSeries[i] - seriesPrice.LowSeries[i] - (seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i])) / (seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i]) * seriesPrice.Volume[i];
 					// A candle with high equal to low divides by zero; it contributes nothing
 					// rather than poisoning every later cumulative value.
-					if (double.IsNaN(num2) || double.IsInfinity(num2)) {
-						num2 = 0.0;
+					if (double.IsNaN(moneyFlowVolume) || double.IsInfinity(moneyFlowVolume)) {
+						moneyFlowVolume = 0.0;
 					}
 					// Each point adds to the previous running total, so an overwritten point must
 					// reuse the stored predecessor, not the new candle.
-					if (_ad.Count - 1 < num) {
+					if (_ad.Count - 1 < index) {
 						if (i == 0) {
-							_ad.Add(num2);
+							_ad.Add(moneyFlowVolume);
 						} else {
-							_ad.Add(num2 + _ad[num - 1]);
+							_ad.Add(moneyFlowVolume + _ad[index - 1]);
 						}
-					} else if (num == 0) {
-						_ad[num] = num2;
+					} else if (index == 0) {
+						_ad[index] = moneyFlowVolume;
 					} else {
-						_ad[num] = num2 + _ad[num - 1];
+						_ad[index] = moneyFlowVolume + _ad[index - 1];
 					}
-					if (num + 1 == seriesPrice.CloseSeries.Count) {
+					if (index + 1 == seriesPrice.CloseSeries.Count) {
 						break;
 					}
 				}
-				int num3 = Convert.ToInt32(settingIndicators[0].LineParam.First((SettingLineParam a) => a.NameControl == _nameShortPeriod).Value);
+				int shortPeriod = Convert.ToInt32(settingIndicators[0].LineParam.First((SettingLineParam a) => a.NameControl == _nameShortPeriod).Value);
 				// The long period is read by position, so it must stay the second parameter added
 				// in Init.
-				int num4 = Convert.ToInt32(settingIndicators[0].LineParam[1].Value);
+				int longPeriod = Convert.ToInt32(settingIndicators[0].LineParam[1].Value);
 				// Only Simple, Smoothed and Exponential fill the averages; any other method leaves
 				// them unfilled before they are read below.
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple) {
-					ParamIndicators.Sma(_ad, num3, _adMaShort, 0);
-					ParamIndicators.Sma(_ad, num4, _adMaLong, 0);
+					ParamIndicators.Sma(_ad, shortPeriod, _adMaShort, 0);
+					ParamIndicators.Sma(_ad, longPeriod, _adMaLong, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed) {
-					ParamIndicators.Smma(_ad, num3, _adMaShort, 0);
-					ParamIndicators.Smma(_ad, num4, _adMaLong, 0);
+					ParamIndicators.Smma(_ad, shortPeriod, _adMaShort, 0);
+					ParamIndicators.Smma(_ad, longPeriod, _adMaLong, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential) {
-					ParamIndicators.Ema(_ad, num3, _adMaShort, 0);
-					ParamIndicators.Ema(_ad, num4, _adMaLong, 0);
+					ParamIndicators.Ema(_ad, shortPeriod, _adMaShort, 0);
+					ParamIndicators.Ema(_ad, longPeriod, _adMaLong, 0);
 				}
 				for (int i = ParamIndicators.AddShift(1, settingIndicators[0].PriceSeriesSource, 0); i < seriesPrice.CloseSeries.Count; i++) {
-					int num = i + settingIndicators[0].Shift;
+					int index = i + settingIndicators[0].Shift;
 					double value = _adMaShort[i] - _adMaLong[i];
 					// Until the long average has a full window the output is padded with zeros,
 					// e.g. the first 9 points for the default period 10.
-					if (num < num4 - 1) {
-						if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
+					if (index < longPeriod - 1) {
+						if (settingIndicators[0].PriceSeriesSource.Count - 1 < index) {
 							settingIndicators[0].PriceSeriesSource.Add(0.0);
 						}
-					} else if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
+					} else if (settingIndicators[0].PriceSeriesSource.Count - 1 < index) {
 						settingIndicators[0].PriceSeriesSource.Add(value);
 					} else {
-						settingIndicators[0].PriceSeriesSource[num] = value;
+						settingIndicators[0].PriceSeriesSource[index] = value;
 					}
-					if (num + 1 == seriesPrice.CloseSeries.Count) {
+					if (index + 1 == seriesPrice.CloseSeries.Count) {
 						break;
 					}
 				}
