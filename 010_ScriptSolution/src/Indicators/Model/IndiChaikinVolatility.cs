@@ -72,53 +72,53 @@ namespace ScriptSolution.Indicators.Model
 				// Resumes from the last stored range, recomputing the final candle and appending
 				// newer ones.
 				for (int i = ParamIndicators.AddShift(1, _spreads, 0); i < seriesPrice.HighSeries.Count; i++) {
-					int num = i + settingIndicators[0].Shift;
-					double num2 = seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i];
+					int index = i + settingIndicators[0].Shift;
+					double spread = seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i];
 					// Non-finite ranges from missing prices are stored as zero so the average
 					// stays finite.
-					if (double.IsNaN(num2) || double.IsInfinity(num2)) {
-						num2 = 0.0;
+					if (double.IsNaN(spread) || double.IsInfinity(spread)) {
+						spread = 0.0;
 					}
-					if (_spreads.Count - 1 < num) {
-						_spreads.Add(num2);
+					if (_spreads.Count - 1 < index) {
+						_spreads.Add(spread);
 					} else {
-						_spreads[num] = num2;
+						_spreads[index] = spread;
 					}
-					if (num + 1 == seriesPrice.HighSeries.Count) {
+					if (index + 1 == seriesPrice.HighSeries.Count) {
 						break;
 					}
 				}
 				// The period is read by position and must remain the first line parameter.
-				int num3 = Convert.ToInt32(settingIndicators[0].LineParam[0].Value);
+				int period = Convert.ToInt32(settingIndicators[0].LineParam[0].Value);
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple) {
-					ParamIndicators.Sma(_spreads, num3, _ma, 0);
+					ParamIndicators.Sma(_spreads, period, _ma, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Smoothed) {
-					ParamIndicators.Smma(_spreads, num3, _ma, 0);
+					ParamIndicators.Smma(_spreads, period, _ma, 0);
 				}
 				if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Exponential) {
-					ParamIndicators.Ema(_spreads, num3, _ma, 0);
+					ParamIndicators.Ema(_spreads, period, _ma, 0);
 				}
 				for (int i = ParamIndicators.AddShift(1, settingIndicators[0].PriceSeriesSource, 0); i < seriesPrice.HighSeries.Count; i++) {
-					int num = i + settingIndicators[0].Shift;
-					double num2 = 0.0;
+					int index = i + settingIndicators[0].Shift;
+					double percentChange = 0.0;
 					// The comparison needs a point period candles back; earlier points stay zero.
-					if (i >= num3 && _ma[i - num3] != 0.0) {
+					if (i >= period && _ma[i - period] != 0.0) {
 						// Percent change rounded to four places: averages 2.0 now and 1.6 ten
 						// candles back give (2.0-1.6)/1.6*100 = 25.
-						num2 = Math.Round((_ma[i] - _ma[i - num3]) / _ma[i - num3] * 100.0, 4);
+						percentChange = Math.Round((_ma[i] - _ma[i - period]) / _ma[i - period] * 100.0, 4);
 					}
 					// Points before a full averaging window are padded with zeros.
-					if (num < num3 - 1) {
-						if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
+					if (index < period - 1) {
+						if (settingIndicators[0].PriceSeriesSource.Count - 1 < index) {
 							settingIndicators[0].PriceSeriesSource.Add(0.0);
 						}
-					} else if (settingIndicators[0].PriceSeriesSource.Count - 1 < num) {
-						settingIndicators[0].PriceSeriesSource.Add(num2);
+					} else if (settingIndicators[0].PriceSeriesSource.Count - 1 < index) {
+						settingIndicators[0].PriceSeriesSource.Add(percentChange);
 					} else {
-						settingIndicators[0].PriceSeriesSource[num] = num2;
+						settingIndicators[0].PriceSeriesSource[index] = percentChange;
 					}
-					if (num + 1 == seriesPrice.HighSeries.Count) {
+					if (index + 1 == seriesPrice.HighSeries.Count) {
 						break;
 					}
 				}
