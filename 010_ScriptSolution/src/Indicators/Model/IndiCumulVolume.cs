@@ -68,11 +68,11 @@ namespace ScriptSolution.Indicators.Model
 			foreach (SettingLines a in settingIndicators) {
 				// Restarts at the last stored point so a still-forming candle is recomputed
 				// instead of duplicated.
-				int num = a.PriceSeriesSource.Count - 1;
-				if (num < 0) {
-					num = 0;
+				int startIndex = a.PriceSeriesSource.Count - 1;
+				if (startIndex < 0) {
+					startIndex = 0;
 				}
-				for (int i = num; i < seriesPrice.VolBuy.Count; i++) {
+				for (int i = startIndex; i < seriesPrice.VolBuy.Count; i++) {
 					if (a.PriceSeriesSource.Count - 1 == i) {
 						// The value is first reset to the candle's own delta; the running sum is
 						// added below only when the period continues.
