@@ -70,43 +70,43 @@ namespace ScriptSolution.Indicators.Model
 				settingIndicators = LinesIndicators;
 			}
 			int period = Convert.ToInt32(settingIndicators[0].LineParam.First((SettingLineParam a) => a.NameControl == Cfg.LineParamIndiEnum.Period.ToString()).Value);
-			int num = 0;
+			int startIndex = 0;
 			if (settingIndicators[0].PriceSeriesSource.Count > 0 && settingIndicators[0].PriceSeriesSource.Count > 0) {
-				num = settingIndicators[0].PriceSeriesSource.Count - 1;
+				startIndex = settingIndicators[0].PriceSeriesSource.Count - 1;
 			}
 			// Restarts at the last output point so the final candle is recomputed on each call.
-			for (int i = num; i < seriesPrice.CloseSeries.Count; i++) {
-				double num2 = 0.0;
-				double num3 = 0.0;
+			for (int i = startIndex; i < seriesPrice.CloseSeries.Count; i++) {
+				double diPlus = 0.0;
+				double diMinus = 0.0;
 				if (i > 0) {
 					// True range is the largest of the candle's range and its distances from the
 					// previous close, so gaps count.
-					double num4 = seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i];
-					if (num4 < seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i - 1]) {
-						num4 = seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i - 1];
+					double trueRange = seriesPrice.HighSeries[i] - seriesPrice.LowSeries[i];
+					if (trueRange < seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i - 1]) {
+						trueRange = seriesPrice.HighSeries[i] - seriesPrice.CloseSeries[i - 1];
 					}
-					if (num4 < seriesPrice.CloseSeries[i - 1] - seriesPrice.LowSeries[i]) {
-						num4 = seriesPrice.CloseSeries[i - 1] - seriesPrice.LowSeries[i];
+					if (trueRange < seriesPrice.CloseSeries[i - 1] - seriesPrice.LowSeries[i]) {
+						trueRange = seriesPrice.CloseSeries[i - 1] - seriesPrice.LowSeries[i];
 					}
-					double num5 = seriesPrice.HighSeries[i] - seriesPrice.HighSeries[i - 1];
-					double num6 = seriesPrice.LowSeries[i - 1] - seriesPrice.LowSeries[i];
+					double upMove = seriesPrice.HighSeries[i] - seriesPrice.HighSeries[i - 1];
+					double downMove = seriesPrice.LowSeries[i - 1] - seriesPrice.LowSeries[i];
 					// A zero true range would divide by zero; both directional values become zero
 					// instead.
-					if (num4 > 0.0) {
+					if (trueRange > 0.0) {
 						// Only the larger of the up and down moves counts; on a tie, neither does.
-						if (num5 > 0.0 && num5 > num6) {
-							num2 = num5 / num4 * 100.0;
+						if (upMove > 0.0 && upMove > downMove) {
+							diPlus = upMove / trueRange * 100.0;
 						} else {
-							num2 = 0.0;
+							diPlus = 0.0;
 						}
-						if (num6 > 0.0 && num6 > num5) {
-							num3 = num6 / num4 * 100.0;
+						if (downMove > 0.0 && downMove > upMove) {
+							diMinus = downMove / trueRange * 100.0;
 						} else {
-							num3 = 0.0;
+							diMinus = 0.0;
 						}
 					} else {
-						num2 = 0.0;
-						num3 = 0.0;
+						diPlus = 0.0;
+						diMinus = 0.0;
 					}
 				}
 				if (_sdPlus.Count - 1 < i) {
@@ -116,12 +116,12 @@ namespace ScriptSolution.Indicators.Model
 						_sdPlus.Add(0.0);
 						_sdMinus.Add(0.0);
 					} else {
-						_sdPlus.Add(num2);
-						_sdMinus.Add(num3);
+						_sdPlus.Add(diPlus);
+						_sdMinus.Add(diMinus);
 					}
 				} else {
-					_sdPlus[i] = num2;
-					_sdMinus[i] = num3;
+					_sdPlus[i] = diPlus;
+					_sdMinus[i] = diMinus;
 				}
 			}
 			if (settingIndicators[0].MethodCalculation == ParamIndicators.EnumMethodCalcultaion.Simple) {
@@ -134,11 +134,11 @@ namespace ScriptSolution.Indicators.Model
 				// Exponential mode uses the local rounding average rather than the shared one.
 				EmaForDiPlus(_sdPlus, period, _maDiPuls, 0);
 			}
-			num = 0;
+			startIndex = 0;
 			if (settingIndicators[0].PriceSeriesSource.Count > 0 && settingIndicators[0].PriceSeriesSource.Count > 0) {
-				num = settingIndicators[0].PriceSeriesSource.Count - 1;
+				startIndex = settingIndicators[0].PriceSeriesSource.Count - 1;
 			}
-			for (int i = num; i < _maDiPuls.Count; i++) {
+			for (int i = startIndex; i < _maDiPuls.Count; i++) {
 				// Output is rounded to whole numbers.
 				double val = Math.Round(_maDiPuls[i], 0);
 				if (settingIndicators[0].PriceSeriesSource.Count - 1 < i) {
@@ -156,10 +156,10 @@ namespace ScriptSolution.Indicators.Model
 		private void EmaForDiPlus(IList<double> array, int period, List<double> currentSeries, int shift) {
 			if (currentSeries != null) {
 				for (int i = ParamIndicators.AddShift(period, currentSeries, shift); i < array.Count; i++) {
-					double num = (i <= 0) ? array[i] : ((currentSeries[i - 1] * (Convert.ToDouble(period) - 1.0) + 2.0 * array[i]) / (Convert.ToDouble(period) + 1.0));
+					double value = (i <= 0) ? array[i] : ((currentSeries[i - 1] * (Convert.ToDouble(period) - 1.0) + 2.0 * array[i]) / (Convert.ToDouble(period) + 1.0));
 					// Rounds half up by hand: 21.5 becomes 22 and 21.49 becomes 21.
-					num = ((!(num - Math.Truncate(num) >= 0.5)) ? Math.Truncate(num) : (Math.Truncate(num) + 1.0));
-					if (ParamIndicators.SetValue(array, currentSeries, shift, i, num)) {
+					value = ((!(value - Math.Truncate(value) >= 0.5)) ? Math.Truncate(value) : (Math.Truncate(value) + 1.0));
+					if (ParamIndicators.SetValue(array, currentSeries, shift, i, value)) {
 						break;
 					}
 				}
