@@ -72,7 +72,7 @@ namespace ScriptSolution.Indicators.Model
 				Value = 2
 			});
 			LinesIndicators.Add(line);
-			SettingLines item = new SettingLines {
+			SettingLines upperLine = new SettingLines {
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.EnvolopesUp),
 				NameLineForControl = _nameUpperEnvelopes,
 				ArgbLine = line.ArgbLine,
@@ -83,8 +83,8 @@ namespace ScriptSolution.Indicators.Model
 				IsTypePriceSeries = false,
 				IsMethodCalculation = false
 			};
-			LinesIndicators.Add(item);
-			SettingLines item2 = new SettingLines {
+			LinesIndicators.Add(upperLine);
+			SettingLines lowerLine = new SettingLines {
 				NameLine = LanguageModel.GetString(LanguageIndiKeys.EnvolopesDown),
 				NameLineForControl = _nameLowerEnvelopes,
 				ArgbLine = line.ArgbLine,
@@ -95,7 +95,7 @@ namespace ScriptSolution.Indicators.Model
 				IsTypePriceSeries = false,
 				IsMethodCalculation = false
 			};
-			LinesIndicators.Add(item2);
+			LinesIndicators.Add(lowerLine);
 		}
 
 		public override void Calculation(ICandlesSeries seriesPrice, List<SettingLines> settingIndicators) {
@@ -107,15 +107,15 @@ namespace ScriptSolution.Indicators.Model
 			SettingLines settingLines = settingIndicators[0];
 			List<double> seriesFromTypeSeries = ParamIndicators.GetSeriesFromTypeSeries(seriesPrice, settingLines.TypePriceSeries);
 			ParamIndicators.CalculationMa(settingLines, Convert.ToInt32(settingLines.LineParam[0].Value), seriesFromTypeSeries);
-			int num = Convert.ToInt32(settingLines.LineParam[0].Value);
+			int period = Convert.ToInt32(settingLines.LineParam[0].Value);
 			// Resumes from the band points already stored, so the bands trail the average by at
 			// most the recalculated tail.
-			int num2 = ParamIndicators.AddShift(num, settingIndicators[1].PriceSeriesSource, settingLines.Shift);
+			int startIndex = ParamIndicators.AddShift(period, settingIndicators[1].PriceSeriesSource, settingLines.Shift);
 			try {
-				for (int i = num2; i < settingLines.PriceSeriesSource.Count; i++) {
+				for (int i = startIndex; i < settingLines.PriceSeriesSource.Count; i++) {
 					// Bands start once the average has a full window; before that they are padded
 					// with zeros.
-					if (i >= num - 1) {
+					if (i >= period - 1) {
 						if (settingIndicators[1].PriceSeriesSource.Count - 1 < i) {
 							// With coefficient 2, an average of 100 gives bands at 102 and 98.
 							settingIndicators[1].PriceSeriesSource.Add(settingLines.PriceSeriesSource[i] * (1.0 + settingLines.LineParam[1].Value / 100.0));
