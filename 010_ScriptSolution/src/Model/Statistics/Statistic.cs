@@ -993,18 +993,18 @@ namespace ScriptSolution.Model.Statistics
       NetProfitLossPercent = Math.Round(NetProfitLossPercent, 2);
       if (ProfitDeals > 0)
       {
-        AvaregeProfit = Math.Round(GrossProfit / (double) ProfitDeals, round);
+        AvaregeProfit = Math.Round(GrossProfit / ProfitDeals, round);
         AvaregeProfitPercent = Math.Round(AvaregeProfitPercent / ProfitDeals, 4);
         // Share of winning deals, for example 6 of 8 deals gives 75.
         ProfitDealsPercents = Math.Round(ProfitDeals * 1.0 / CountDeals * 100.0, 2);
       }
       if (LossDeals > 0)
       {
-        AvaregeLoss = Math.Round(GrossLoss / (double) LossDeals, round);
-        AvaregeLossPercent = Math.Round(AvaregeLossPercent / (double) LossDeals, 4);
+        AvaregeLoss = Math.Round(GrossLoss / LossDeals, round);
+        AvaregeLossPercent = Math.Round(AvaregeLossPercent / LossDeals, 4);
         LossDealsPercents = Math.Round(LossDeals * 1.0 / CountDeals * 100.0, 2);
       }
-      AvaregeProfitLoss = Math.Round(NetProfitLoss / (double) CountDeals, round);
+      AvaregeProfitLoss = Math.Round(NetProfitLoss / CountDeals, round);
       AvaregeProfitLossPercent = Math.Round(NetProfitLossPercent / CountDeals, 4);
       // The period length counts both end days, so a test from the 1st to the 10th is 10 days. A 2
       // percent result over 10 days annualises to 2 / 10 * 365 = 73.
