@@ -1039,11 +1039,11 @@ namespace ScriptSolution.Model.Statistics
         return;
       int barEnter = TradeDealsList[0].BarEnter;
       int barExit = TradeDealsList[TradeDealsList.Count - 1].BarExit;
-      double num1 = 0.0;
-      double num2 = 0.0;
+      double drawDown = 0.0;
+      double drawDownPercent = 0.0;
       // The running peak starts from InitialCapital, the same base the compared points are
       // rebased to.
-      double num3 = InitialCapital;
+      double peak = InitialCapital;
       for (int index = barEnter; index <= barExit; ++index)
       {
         // Rebases equity so the curve starts at InitialCapital. For example, capital 1000, entry
@@ -1052,27 +1052,27 @@ namespace ScriptSolution.Model.Statistics
         // Points are appended, so one EquityPoint entry is added per bar in the range on each
         // call.
         EquityPoint.Add(val);
-        if (num3 < val)
-          num3 = val;
+        if (peak < val)
+          peak = val;
         // Drawdown from the running peak is zero or negative. For example, peak 1100 and value 990
         // give -110 and -10 percent.
-        num1 = Math.Round(val - num3, 8);
-        num2 = Math.Round((val - num3) / num3 * 100.0, 2);
+        drawDown = Math.Round(val - peak, 8);
+        drawDownPercent = Math.Round((val - peak) / peak * 100.0, 2);
         // Drawdowns are negative, so a smaller value means a deeper one. The percent and money
         // values are taken together from the deepest percent drawdown.
-        if (num2 < MaxDrownDownPercent)
+        if (drawDownPercent < MaxDrownDownPercent)
         {
-          MaxDrownDown = num1;
-          MaxDrownDownPercent = Math.Round(num2, 2);
+          MaxDrownDown = drawDown;
+          MaxDrownDownPercent = Math.Round(drawDownPercent, 2);
         }
         // The deepest money drawdown is tracked on its own and can occur at a different bar than
         // the deepest percent drawdown.
-        if (num1 < MaxAbsDrownDown)
+        if (drawDown < MaxAbsDrownDown)
         {
-          MaxAbsDrownDown = num1;
+          MaxAbsDrownDown = drawDown;
           // This percentage is measured against InitialCapital, not the peak. A drawdown of -110
           // on capital 1000 gives -11.
-          MaxAbsDrownDownPercent = Math.Round((InitialCapital + num1) / InitialCapital * 100.0 - 100.0, 2);
+          MaxAbsDrownDownPercent = Math.Round((InitialCapital + drawDown) / InitialCapital * 100.0 - 100.0, 2);
         }
       }
     }
@@ -1084,19 +1084,19 @@ namespace ScriptSolution.Model.Statistics
     /// </summary>
     public double StdDev(List<double> valueList)
     {
-      double num1 = 0.0;
-      double num2 = 0.0;
-      int num3 = 1;
+      double mean = 0.0;
+      double sumSquaredDeviations = 0.0;
+      int counter = 1;
       foreach (double x in valueList)
       {
-        double num4 = num1;
+        double previousMean = mean;
         // Updates the running mean incrementally so that no separate pass over the list is needed.
-        double num5 = num4 + (x - num4) / num3;
-        num2 += (x - num4) * (x - num5);
-        num1 = num5;
-        ++num3;
+        double newMean = previousMean + (x - previousMean) / counter;
+        sumSquaredDeviations += (x - previousMean) * (x - newMean);
+        mean = newMean;
+        ++counter;
       }
-      return Math.Sqrt(num2 / (num3 - 2));
+      return Math.Sqrt(sumSquaredDeviations / (counter - 2));
     }
 
     /// <summary>
@@ -1108,16 +1108,16 @@ namespace ScriptSolution.Model.Statistics
       // At least two points are needed to form a return.
       if (EquityPoint.Count <= 1)
         return;
-      List<double> list = new List<double>();
-      double num1 = 0.0;
+      List<double> dailyReturns = new List<double>();
+      double baseValue = 0.0;
       for (int index = 1; index < EquityPoint.Count; ++index)
       {
         // Seeds the return series with a zero and takes the first point as the base for the first
         // day.
-        if (list.Count == 0)
+        if (dailyReturns.Count == 0)
         {
-          list.Add(0.0);
-          num1 = EquityPoint[0];
+          dailyReturns.Add(0.0);
+          baseValue = EquityPoint[0];
         }
         // A return is recorded only when the calendar date changes, measured from the last point
         // of the previous day against the previous base.
@@ -1126,19 +1126,19 @@ namespace ScriptSolution.Model.Statistics
           // Adds a zero return for each day in the gap between the two dates, so days without data
           // still count in the mean and the deviation.
           for (int i = 0; i < (dates[index].Date - dates[index - 1].Date).Days - 1; ++i)
-            list.Add(0.0);
-          double num2 = 0.0;
-          if (list.Count > 0)
-            num2 = Math.Round((EquityPoint[index - 1] - num1) / num1 * 100.0, 4);
+            dailyReturns.Add(0.0);
+          double dailyReturn = 0.0;
+          if (dailyReturns.Count > 0)
+            dailyReturn = Math.Round((EquityPoint[index - 1] - baseValue) / baseValue * 100.0, 4);
           // A zero base value would give an infinite or undefined return, which is recorded as
           // zero instead.
-          if (double.IsNaN(num2) || double.IsInfinity(num2))
-            num2 = 0.0;
-          list.Add(num2);
-          num1 = EquityPoint[index - 1];
+          if (double.IsNaN(dailyReturn) || double.IsInfinity(dailyReturn))
+            dailyReturn = 0.0;
+          dailyReturns.Add(dailyReturn);
+          baseValue = EquityPoint[index - 1];
         }
       }
-      KoefSharp = GetKoefSharp(list, RiskFreRate);
+      KoefSharp = GetKoefSharp(dailyReturns, RiskFreRate);
     }
 
     /// <summary>
@@ -1147,15 +1147,15 @@ namespace ScriptSolution.Model.Statistics
     /// </summary>
     private double GetKoefSharp(List<double> list, double riskFeeRate)
     {
-      double num1 = StdDev(list);
-      double num2 = 0.0;
-      foreach (double num3 in list)
-        num2 += num3;
-      double val2 = num2 / list.Count;
+      double stdDev = StdDev(list);
+      double sum = 0.0;
+      foreach (double dailyReturn in list)
+        sum += dailyReturn;
+      double meanReturn = sum / list.Count;
       // The annual rate is spread evenly over calendar days. For example, 7.3 becomes 0.02 per
       // day.
-      double num4 = riskFeeRate / 365.0;
-      return Math.Round((val2 - num4) / num1, 4);
+      double dailyRiskFreeRate = riskFeeRate / 365.0;
+      return Math.Round((meanReturn - dailyRiskFreeRate) / stdDev, 4);
     }
   }
 }
