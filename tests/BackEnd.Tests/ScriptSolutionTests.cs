@@ -314,7 +314,7 @@ namespace BackEnd.Tests
             Assert.Equal(-10, Last(osc), 6);
         }
 
-        // issue 34: indicators
+        // indicators
 
         static ICandlesSeries Series(int bars)
         {
@@ -594,7 +594,7 @@ namespace BackEnd.Tests
             Assert.Equal("copy", cmd.Signal);
         }
 
-        // issue 34: models
+        // models
         [Fact]
         public void RobotCopy_KeepsTheCommissionsParamsAndDealPointsOfTheSource()
         {
