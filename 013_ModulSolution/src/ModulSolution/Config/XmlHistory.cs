@@ -253,7 +253,7 @@ public class XmlHistory
                         // throws, and the whole load returns empty.
                         for (int index = 0; index < resultList[i].TradeDealsList.Count; index++)
                         {
-                            resultList[i].StatisticRobot.TradeDealsList.Add((IStatisticDeal) resultList[i].TradeDealsList[index]);
+                            resultList[i].StatisticRobot.TradeDealsList.Add(resultList[i].TradeDealsList[index]);
                         }
                         resultList[i].TradeDealsList.Clear();
                         collection.Add(resultList[i]);

@@ -372,7 +372,7 @@ namespace ModulSolution.Robots
                                 {
                                     accPos.QtySynchLots = Math.Abs(syn);
                                 }
-                                accPos.PosVisible = (accPos.Postion.Balance * positionLot).ToString() + " (" + Math.Abs(accPos.PercentFromDeposit) + "%)" + (accPos.QtySynch > 0 ? "  +" + accPos.QtySynch : "  " + (Math.Abs(accPos.QtySynch) > 0.00000001 ? (object)accPos.QtySynch : ""));
+                                accPos.PosVisible = (accPos.Postion.Balance * positionLot).ToString() + " (" + Math.Abs(accPos.PercentFromDeposit) + "%)" + (accPos.QtySynch > 0 ? "  +" + accPos.QtySynch : "  " + (Math.Abs(accPos.QtySynch) > 0.00000001 ? accPos.QtySynch : ""));
                             }
                             else
                             {

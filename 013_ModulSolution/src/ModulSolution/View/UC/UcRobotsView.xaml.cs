@@ -212,7 +212,7 @@ namespace ModulSolution.View.UC
                                     else
                                     {
                                         ResetStratetgy(item.ValueString, (""));
-                                        item.ValueString = (string)("");
+                                        item.ValueString = "";
                                         break;
                                     }
                                 }
