@@ -187,7 +187,7 @@ namespace ModulSolution.View.UC
                                     // path.
                                     if (r.SelectedItemSymbol != "не выбран")
                                     {                       //дополнительного добавления инструментов.
-                                        bool flag = true;
+                                        bool isNewSymbol = true;
                                         // The scan runs over the whole collection. Any match by
                                         // both symbol and class code means the instrument is
                                         // already loaded and needs no refresh.
@@ -195,10 +195,10 @@ namespace ModulSolution.View.UC
                                         {
                                             if (item_FII.Symbol == r.SelectedItemSymbol && item_FII.ClassCode == r.SelectedItemClassCode)
                                             {
-                                                flag = false;
+                                                isNewSymbol = false;
                                             }
                                         }
-                                        if (flag)
+                                        if (isNewSymbol)
                                         {
                                             flagInfo = true;
                                         }
@@ -348,15 +348,15 @@ namespace ModulSolution.View.UC
 
                                         if (zz.SelectedItemSymbol != "не выбран")
                                         {
-                                            bool flag = true;
+                                            bool isNewSymbol = true;
                                             foreach (var item_FII in brm.FinInfoBaseInstruments.ColFinInfoFromScript)
                                             {
                                                 if (item_FII.Symbol == zz.SelectedItemSymbol && item_FII.ClassCode == zz.SelectedItemClassCode)
                                                 {
-                                                    flag = false;
+                                                    isNewSymbol = false;
                                                 }
                                             }
-                                            if (flag)
+                                            if (isNewSymbol)
                                             {
                                                 flagInfo = true;
                                             }
@@ -540,14 +540,14 @@ namespace ModulSolution.View.UC
             var obser = new ObservableCollection<ParamOptimization>();
             foreach (var fil in fields)
             {
-                var obj = (fil.GetValue(logic));
-                if (obj is ParamOptimization)
+                var fieldValue = (fil.GetValue(logic));
+                if (fieldValue is ParamOptimization)
                 {
 
                     // i counts only matching fields, so each Insert lands at the end of the list.
                     // The result follows field order.
                     i++;
-                    var pi = obj as ParamOptimization;
+                    var pi = fieldValue as ParamOptimization;
                     // The field name becomes the parameter's key. It must equal the name stored
                     // with the robot for saved values to be picked up.
                     pi.NameVariable = fil.Name;
@@ -583,10 +583,10 @@ namespace ModulSolution.View.UC
             var fields = logic.GetType().GetFields();
             foreach (var fil in fields)
             {
-                var obj = (fil.GetValue(logic));
-                if (obj is ParamOptimization)
+                var fieldValue = (fil.GetValue(logic));
+                if (fieldValue is ParamOptimization)
                 {
-                    var pi = obj as ParamOptimization;
+                    var pi = fieldValue as ParamOptimization;
                     pi.NameVariable = fil.Name;
                     bool flag_add = true;
                     foreach (var item in brm.ParamOptimizationsRobot)
@@ -612,23 +612,23 @@ namespace ModulSolution.View.UC
             for (int j = brm.ParamOptimizationsRobot.Count - 1; j >= 0; j--)
             {
                 var item = brm.ParamOptimizationsRobot[j];
-                bool flag = false;
+                bool isDeclared = false;
                 foreach (var fil in fields)
                 {
                     // Field values are read again for each saved entry. With n entries and m
                     // fields this costs n times m reads.
-                    var obj = (fil.GetValue(logic));
-                    if (obj is ParamOptimization)
+                    var fieldValue = (fil.GetValue(logic));
+                    if (fieldValue is ParamOptimization)
                     {
-                        var pi = obj as ParamOptimization;
+                        var pi = fieldValue as ParamOptimization;
                         pi.NameVariable = fil.Name;
                         if (item.NameVariable == pi.NameVariable)
                         {
-                            flag = true;
+                            isDeclared = true;
                         }
                     }
                 }
-                if (!flag)
+                if (!isDeclared)
                 {
                     brm.ParamOptimizationsRobot.RemoveAt(j);
                 }
