@@ -1954,7 +1954,7 @@ namespace TerminalZenravo.Logik
                 {
                 if (item.ClassCodeVisible == tmpSortBY)
                     {
-                    int num = 0;
+                    int insertAt = 0;
                     for (int i = 0; i < item.SeccodeList.Count; i++)
                         {
                         AvalibleInstrumentsModel mm = item.SeccodeList[i];
@@ -1987,12 +1987,12 @@ namespace TerminalZenravo.Logik
                                 }
                             }
 
-                        num = i + 1;
+                        insertAt = i + 1;
                         }
 
                     if (isAdd)
                         {
-                        item.SeccodeList.Insert(num, new AvalibleInstrumentsModel
+                        item.SeccodeList.Insert(insertAt, new AvalibleInstrumentsModel
                             {
                             ClassCodeVisible = tmpSortBY,
                             Symbol = sec.Symbol,
@@ -2020,7 +2020,7 @@ namespace TerminalZenravo.Logik
                     IsSelected = isSel,
                     Security = sec
                     };
-                int num = 0;
+                int insertAt = 0;
                 if (sec.ClassCode == "MCT")
                     {
                     for (int i = 0; i < lists.Count; i++)
@@ -2030,11 +2030,11 @@ namespace TerminalZenravo.Logik
                             break;
                             }
 
-                        num = i + 1;
+                        insertAt = i + 1;
                         }
                     }
 
-                lists.Insert(num, new AllInstrForTrwModel
+                lists.Insert(insertAt, new AllInstrForTrwModel
                     {
                     ClassCode = sec.ClassCode,
                     ClassCodeVisible = tmpSortBY,
