@@ -406,7 +406,7 @@ namespace ModulSolution.Robots
                 List<IPositionSymbol> pos = GetPosition(acc);
                 for (int i = 0; i < Brm.SubAccounts[0].Positions.Count; i++)
                 {
-                    var b = false;
+                    var hasPosition = false;
                     // When several positions share a symbol, the loop runs backward and keeps
                     // overwriting, so the lowest-index match wins.
                     for (int j = pos.Count - 1; j >= 0; j--)
@@ -414,11 +414,11 @@ namespace ModulSolution.Robots
                         if (pos[j].Symbol == Brm.SubAccounts[0].Positions[i].Symbol)
                         {
                             acc.Positions[i].Postion = pos[j];
-                            b = true;
+                            hasPosition = true;
 
                         }
                     }
-                    if (b)
+                    if (hasPosition)
                     {
                         if ((acc.MoneyLimit == null) || (acc.MoneyLimit.Balance < 0.0000001))
                         {
@@ -502,17 +502,17 @@ namespace ModulSolution.Robots
             {
                 foreach (var item in AllTables.Positions)
                 {
-                    var b = false;
+                    var isConfiguredAccount = false;
                     for (int j = Brm.SubAccounts.Count - 1; j >= 0; j--)
                     {
                         if (Brm.SubAccounts[j].Account == item.Account && Brm.SubAccounts[j].ClientCode == item.ClientCode)
                         {
-                            b = true;
+                            isConfiguredAccount = true;
                             break;
                         }
                     }
 
-                    if (b)
+                    if (isConfiguredAccount)
                     {
                         if (list.Count(a => a == item.Symbol) == 0)
                         {
@@ -528,18 +528,18 @@ namespace ModulSolution.Robots
                 {
                     accSymbols.Positions[i].PosVisible = list[i];
                     accSymbols.Positions[i].Symbol = list[i];
-                    var b = false;
+                    var hasSecurity = false;
                     // The security lookup matches by symbol only and ignores class code. The
                     // backward loop means the lowest-index match wins.
                     for (int j = AllTables.Securuties.Count - 1; j >= 0; j--)
                     {
                         if (accSymbols.Positions[i].Symbol == AllTables.Securuties[j].Symbol)
                         {
-                            b = true;
+                            hasSecurity = true;
                             accSymbols.Positions[i].SecuritySymbol = AllTables.Securuties[j];
                         }
                     }
-                    if (!b)
+                    if (!hasSecurity)
                     {
                         accSymbols.Positions[i].SecuritySymbol = null;
                     }
