@@ -93,7 +93,7 @@ namespace ModulSolution.View
             Application.Current.Exit += CloseAppliaction;
             DataContext = _robotsItem.Stratetgy;
 
-            var str = new List<string>();
+            var columnNames = new List<string>();
             // Columns 0 and 1 are left out here and in SaveColumn, so they never get a visibility
             // checkbox and are never stored in ColumnDetails. Only columns whose header is an
             // ExTextBlock with non-empty text are listed.
@@ -107,19 +107,19 @@ namespace ModulSolution.View
                 }
                 if (!string.IsNullOrEmpty(name))
                 {
-                    str.Add(name);
+                    columnNames.Add(name);
                 }
             }
 
             // The checkboxes in the column settings window follow alphabetical header order, not
             // the grid's display order.
-            str.Sort();
+            columnNames.Sort();
 
-            for (int i = 0; i < str.Count; i++)
+            for (int i = 0; i < columnNames.Count; i++)
             {
-                var colName = str[i];
+                var colName = columnNames[i];
                 var chbxColumn = new ExCheckBox();
-                chbxColumn.Content = str[i];
+                chbxColumn.Content = columnNames[i];
                 chbxColumn.IsChecked = true;
                 chbxColumn.Margin = new Thickness(10, 5, 0, 0);
                 // Every checkbox starts checked, and a stored ColumnDetails entry with the same
