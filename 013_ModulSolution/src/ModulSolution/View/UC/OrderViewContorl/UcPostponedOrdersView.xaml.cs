@@ -139,9 +139,9 @@ namespace ModulSolution.View.UC.OrderViewContorl
         /// The limit, stop-limit and trailing options are usable only when the physical box is
         /// checked and the order type is market. Both must be true.
         /// </summary>
-        private void SetAdditionalParam(bool check, bool islimit)
+        private void SetAdditionalParam(bool check, bool isMarket)
         {
-            bool a = islimit && check;
+            bool a = isMarket && check;
 
             ChbxLimitOrderOpenOrder.IsEnabled = a;
             ChbxStopLimiOpenOrder.IsEnabled = a;
@@ -151,9 +151,9 @@ namespace ModulSolution.View.UC.OrderViewContorl
         /// <summary>
         /// This is the close-side counterpart of SetAdditionalParam and follows the same rule.
         /// </summary>
-        private void SetAdditionalParamClose(bool check, bool islimit)
+        private void SetAdditionalParamClose(bool check, bool isMarket)
         {
-            bool a = islimit && check;
+            bool a = isMarket && check;
 
             ChbxLimitOrderCloseOrder.IsEnabled = a;
             ChbxStopLimiCloseOrder.IsEnabled = a;
