@@ -420,7 +420,7 @@ namespace ModulSolution.Robots
                     }
                     if (hasPosition)
                     {
-                        if ((acc.MoneyLimit == null) || (acc.MoneyLimit.Balance < 0.0000001))
+                        if ((acc.MoneyLimit == null) || (acc.MoneyLimit.Balance < MyEpsilon))
                         {
                             acc.Positions[i].PosVisible = "Нет баланса";
                             continue;
