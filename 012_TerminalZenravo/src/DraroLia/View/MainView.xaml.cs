@@ -1212,22 +1212,22 @@ namespace DraroLia.View
                 SignalQualityString = SignalType.Empty;
             }
 
-            string _nameRobot = "";
+            string usedTerminalNames = "";
             if (isQuik)
             {
-                _nameRobot += CfgBelbeNor.AdapterQuik + "; ";
+                usedTerminalNames += CfgBelbeNor.AdapterQuik + "; ";
                 countTerminal++;
             }
 
             if (isTrCon)
             {
-                _nameRobot += CfgBelbeNor.AdapterTransaqConnector + "; ";
+                usedTerminalNames += CfgBelbeNor.AdapterTransaqConnector + "; ";
                 countTerminal++;
             }
 
             // Stays true unless a used Freedom connector reports that its symbols are not
             // downloaded yet; the last such connector decides.
-            bool _tmp = true;
+            bool isFreedomSymbolsLoaded = true;
             foreach (var item in AllTerminal.CryptoAdapters)
             {
                 foreach (var itemTerminalInfo in item.ListTerminalInfo)
@@ -1236,9 +1236,9 @@ namespace DraroLia.View
                     {
                         if(itemTerminalInfo.IsUse)
                         {
-                            _tmp = ((Connector.CryptoExchanges.Freedom.FreedomConnector)item).IsDownloadSymbols;
+                            isFreedomSymbolsLoaded = ((Connector.CryptoExchanges.Freedom.FreedomConnector)item).IsDownloadSymbols;
 
-                            _nameRobot += itemTerminalInfo.Terminal + "; ";
+                            usedTerminalNames += itemTerminalInfo.Terminal + "; ";
                             countTerminal++;
                             break;
                         }
@@ -1247,7 +1247,7 @@ namespace DraroLia.View
                     {
                         if (itemTerminalInfo.IsUse)
                         {
-                            _nameRobot += itemTerminalInfo.Terminal + "; ";
+                            usedTerminalNames += itemTerminalInfo.Terminal + "; ";
                             countTerminal++;
                             break;
                         }
@@ -1255,7 +1255,7 @@ namespace DraroLia.View
                 }
             }
 
-            if (!_tmp)
+            if (!isFreedomSymbolsLoaded)
             {
                 AllTerminal.Raise_OnSomething("Данные по Freedom Finance еще не загрузились, попробуйте через минуту", false);
                 DialogMessage dialog = new DialogMessage(
@@ -1266,10 +1266,10 @@ namespace DraroLia.View
             }
 
             // With a single "X; " entry, the split gives two parts, not one, so this branch runs
-            // only when _nameRobot has no ';' at all.
-            if (_nameRobot.Split(';').Count() == 1)
+            // only when usedTerminalNames has no ';' at all.
+            if (usedTerminalNames.Split(';').Count() == 1)
             {
-                _nameRobot = _nameRobot.Replace(";", "");
+                usedTerminalNames = usedTerminalNames.Replace(";", "");
             }
 
             // Checked after the name list is built; with no terminals configured, the user is sent
@@ -1285,7 +1285,7 @@ namespace DraroLia.View
                 return;
             }
 
-            if (string.IsNullOrEmpty(_nameRobot))
+            if (string.IsNullOrEmpty(usedTerminalNames))
             {
                 new DialogMessage(LanguageModel.GetString(LanguageCommonKeys.NeedSelectAnyConnectionKey),
                     LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
