@@ -80,7 +80,7 @@ namespace Ex.UI.Kit
         #region SelectedChangedCommandParameter
         public object SelectedChangedCommandParameter
         {
-            get => (object)GetValue(SelectedChangedCommandParameterProperty);
+            get => GetValue(SelectedChangedCommandParameterProperty);
             set => SetValue(SelectedChangedCommandParameterProperty, value);
         }
         #endregion

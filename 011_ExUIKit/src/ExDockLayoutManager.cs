@@ -69,7 +69,7 @@ namespace Ex.UI.Kit
                 this.LayoutRoot.Items.Add(new ExDockDocumentGroup());
             // The target passed to Dock is the first DocumentGroup among the root items.
             var itemGroup = this.LayoutRoot.Items.OfType<DocumentGroup>().FirstOrDefault();
-            this.DockController.Dock((BaseLayoutItem)panel, (BaseLayoutItem)itemGroup, type);
+            this.DockController.Dock(panel, itemGroup, type);
         }
     }
 }
