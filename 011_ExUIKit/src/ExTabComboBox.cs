@@ -42,13 +42,13 @@ namespace Ex.UI.Kit
         public static readonly DependencyProperty DictionaryItemsProperty
             = DependencyProperty.Register(nameof(DictionaryItems), typeof(Dictionary<string, List<object>>), typeof(ExTabComboBox),
             new FrameworkPropertyMetadata(null,
-                FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueSelected));
+                FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnDictionaryItemsChanged));
 
         /// <summary>
         /// Flattens the dictionary row by row into Values. For example, keys A with 3 items and B
         /// with 1 give 6 cells: A0, B0, A1, empty, A2, empty.
         /// </summary>
-        public static void OnValueSelected(DependencyObject o, DependencyPropertyChangedEventArgs e)
+        public static void OnDictionaryItemsChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
             var source = o as ExTabComboBox;
 
@@ -197,8 +197,8 @@ namespace Ex.UI.Kit
             {
                 var popupTemp = (Popup)Template.FindName("PART_Popup", this);
                 // Keeps the popup aligned with the grid's offset whenever the grid is resized.
-                var visualMatrix = VisualTreeHelper.GetOffset(mainGrid);
-                popupTemp.SetOffset(new Point(visualMatrix.X, visualMatrix.Y));
+                var offset = VisualTreeHelper.GetOffset(mainGrid);
+                popupTemp.SetOffset(new Point(offset.X, offset.Y));
             };
         }
         #endregion
