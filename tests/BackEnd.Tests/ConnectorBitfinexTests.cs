@@ -23,11 +23,11 @@ namespace BackEnd.Tests
         {
             public override bool Connect() => true;
             public override void Disconnect() { }
-            public override string TransactionOrder(ParamOfTransactionModel p) => "0";
+            public override string TransactionOrder(ParamOfTransactionModel paramOfTransaction) => "0";
             public override void ExecuteUserConnector(string path) { }
             public override void GetSymbolsSupplyData() { }
             public override List<EnumTimeFrameDownLoad> GetTimeFramesSupplyData() => new();
-            public override BelbeNor.Models.TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel s, EnumTimeFrameDownLoad t, DateTime a, DateTime b, int d, ForeignInstrumentModel i = null) => null;
+            public override BelbeNor.Models.TimeFrameTransformModel.Candles GetHistoryData(AvalibleInstrumentsModel symbol, EnumTimeFrameDownLoad timeFrame, DateTime dateStart, DateTime dateEnd, int deep, ForeignInstrumentModel instr = null) => null;
         }
 
         private static BitfinexRestApi Rest(string key) => new(key, "secret", CryptoCon.Bitfinex.Enums.TypeMarket.Spot, new QueueMessage(), false);
