@@ -42,17 +42,17 @@ namespace BackEnd.Tests
             var trading = new CommonTradingSetting();
             trading.ComissionCommon.ComisModelList.Add(new ComissionSettingModel { ClassCode = "SPBFUT", Comission = 2.5, TypeComis = EnumComission.Fix });
 
-            var n = BinaryRoundTrip(notices);
-            var t = BinaryRoundTrip(terminals);
-            var c = BinaryRoundTrip(trading);
+            var loadedNotices = BinaryRoundTrip(notices);
+            var loadedTerminals = BinaryRoundTrip(terminals);
+            var loadedTrading = BinaryRoundTrip(trading);
 
-            Assert.Equal("token", n.TelegramNoticeSet.Token);
-            Assert.Equal("42", n.TelegramNoticeSet.ChatId);
-            Assert.True(n.SettingNoticesModels.Last(a => a.Name == EnumNotice.OpenPos).IsByTelegram);
-            Assert.Equal(500, t.TrConSetting.DeepHistory);
-            Assert.Equal("SBER", t.TrConSetting.AvalibleInstruments.Single().Symbol);
-            Assert.Equal("glass1", t.QuikSetting.DdeGalssCol.Single().NameDdeChannelGlass);
-            var comis = c.ComissionCommon.ComisModelList.Last();
+            Assert.Equal("token", loadedNotices.TelegramNoticeSet.Token);
+            Assert.Equal("42", loadedNotices.TelegramNoticeSet.ChatId);
+            Assert.True(loadedNotices.SettingNoticesModels.Last(a => a.Name == EnumNotice.OpenPos).IsByTelegram);
+            Assert.Equal(500, loadedTerminals.TrConSetting.DeepHistory);
+            Assert.Equal("SBER", loadedTerminals.TrConSetting.AvalibleInstruments.Single().Symbol);
+            Assert.Equal("glass1", loadedTerminals.QuikSetting.DdeGalssCol.Single().NameDdeChannelGlass);
+            var comis = loadedTrading.ComissionCommon.ComisModelList.Last();
             Assert.Equal("SPBFUT", comis.ClassCode);
             Assert.Equal(2.5, comis.Comission);
             Assert.Equal(EnumComission.Fix, comis.TypeComis);
