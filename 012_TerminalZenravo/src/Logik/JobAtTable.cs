@@ -936,7 +936,7 @@ namespace TerminalZenravo.Logik
                         (money as Adapter.Quik.Model.Tables.LimitMoneyFuturesModel).CurrentEmptyOrder = tmpSec.CurrentEmptyOrder;
                         (money as Adapter.Quik.Model.Tables.LimitMoneyFuturesModel).CurrentEmptyPosition = tmpSec.CurrentEmptyPosition;
                         (money as Adapter.Quik.Model.Tables.LimitMoneyFuturesModel).Dohod = tmpSec.Dohod;
-                        (money as Adapter.Quik.Model.Tables.LimitMoneyFuturesModel).Kmolotiluas = tmpSec.Kmolotiluas;
+                        (money as Adapter.Quik.Model.Tables.LimitMoneyFuturesModel).LiquidityCoeff = tmpSec.LiquidityCoeff;
                         // A zero EnterBalance or FreeMoney is treated as "not sent" and keeps the
                         // stored value. Balance and margin are always copied, even when zero.
                         if (tmpSec.EnterBalance > 0)

@@ -1279,7 +1279,7 @@ namespace TerminalZenravo.Logik
                         cur.CurrentEmptyOrder = tmpSec.CurrentEmptyOrder;
                         cur.CurrentEmptyPosition = tmpSec.CurrentEmptyPosition;
                         cur.Dohod = tmpSec.Dohod;
-                        cur.Kmolotiluas = tmpSec.Kmolotiluas;
+                        cur.LiquidityCoeff = tmpSec.LiquidityCoeff;
                         if (tmpSec.EnterBalance > 0)
                         {
                             cur.EnterBalance = tmpSec.EnterBalance;

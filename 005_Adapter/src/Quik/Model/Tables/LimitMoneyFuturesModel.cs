@@ -13,7 +13,7 @@ namespace Adapter.Quik.Model.Tables
         public string Currency { get; set; }
         public string Exchange { get; set; }
         public string TypeLimit { get; set; }
-        public double Kmolotiluas { get; set; }
+        public double LiquidityCoeff { get; set; }
         public double EnterBalance { get; set; }
         public double Balance { get; set; }
         public double CurrentEmptyPosition { get; set; }

@@ -75,7 +75,7 @@ namespace Adapter.Quik.Providers.Channels
 
                                 //   Коэффициент ликвидности - LIQUIDITY_COEFF
                                 if (Namespace[j] == "LIQUIDITY_COEFF")
-                                    dmn.Kmolotiluas = xt.FloatValue;
+                                    dmn.LiquidityCoeff = xt.FloatValue;
 
                                 // Входящие обязательства - CBP_PREV_LIMIT
                                 if (Namespace[j] == "CBP_PREV_LIMIT")
