@@ -109,8 +109,8 @@ namespace BackEnd.Tests
             KucoinWrapperFor(TypeMarket.Spot, terminal, key).SubscribeToAccountUpdateAsync(new List<AvalibleInstrumentsModel>()).Wait();
 
             var id = KucoinClientFor(key).SpotApi.Trading.PlaceOrderAsync("ETH-USDT", OrderSide.Buy, NewOrderType.Limit, 0.1m, 4000m).Result.Data.Id;
-            Assert.NotNull(ConnectorCTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Active));
-            Assert.NotNull(ConnectorCTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Performed));
+            Assert.NotNull(ConnectorCryptoTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Active));
+            Assert.NotNull(ConnectorCryptoTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Performed));
         }
 
         [Fact]
@@ -127,7 +127,7 @@ namespace BackEnd.Tests
             KucoinClientFor(key + "-taker").FuturesApi.Trading.PlaceOrderAsync("ETHUSDTM", OrderSide.Buy, NewOrderType.Market, 1m, 1m).Wait();
             own.CancelOrderAsync(id).Wait();
 
-            Assert.NotNull(ConnectorCTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Cancel));
+            Assert.NotNull(ConnectorCryptoTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Cancel));
             var deal = Assert.Single(terminal.QueueDeals);
             Assert.Equal((id, 1.0, 3201.0), (deal.OrderId, deal.Quantity, deal.Price));
         }

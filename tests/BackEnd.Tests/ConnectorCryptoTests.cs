@@ -17,7 +17,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    public class ConnectorCTests
+    public class ConnectorCryptoTests
     {
         [Fact]
         public void Bitmex_loads_instruments_of_both_markets_from_the_exchange()

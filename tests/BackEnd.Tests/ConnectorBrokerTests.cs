@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    public class ConnectorDTests
+    public class ConnectorBrokerTests
     {
         [Fact]
         public async Task Alor_RefreshesTheJwtThenPlacesAndCancelsALimitOrder()

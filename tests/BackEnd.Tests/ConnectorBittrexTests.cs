@@ -19,7 +19,7 @@ namespace BackEnd.Tests
 {
     // The connectors' constructors (and their REST/socket classes) read LanguageModel (WPF), so these tests cover the helpers
     // on the way to the exchange, and run jobs through REST and wrapper classes made without their constructors.
-    public class ConnectorBTests
+    public class ConnectorBittrexTests
     {
         [Fact]
         public void Bittrex_SymbolsLoseEveryHyphen_AndSpotAccountsAreLabelledSpot()
