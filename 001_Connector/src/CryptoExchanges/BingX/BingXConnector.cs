@@ -55,7 +55,7 @@ namespace Connector.CryptoExchanges.BingX
         /// </summary>
         private BackgroundWorker _worker;
         private DispatcherTimer _dsTimer;
-        private List<Glass> _glasses;
+        private List<Glass> _glasses = new();
         private int count = 0;
 
         public BingXConnector()
