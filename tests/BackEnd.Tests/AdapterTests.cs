@@ -269,6 +269,26 @@ namespace BackEnd.Tests
             }));
         }
 
+        [Fact]
+        public void PartialOrders_ADeniedOrderWithoutATerminalOrder_IsCountedAndManagedNotAnError()
+        {
+            // an order the terminal denied at once never got a terminal order to refer to
+            var dir = Path.Combine(Path.GetTempPath(), "move-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var terminal = new TransaqConnectorClass(dir) { TimeServer = new DateTime(2026, 3, 2, 12, 0, 0) };
+            var robot = new BaseRobotModel();
+            robot.OrderOpenCloseType.OpenManagmentOrders.OrderType = EnumTypeOrder.Limit;
+            robot.OrderOpenCloseType.OpenManagmentOrders.IsNotPerfomedOrder = true;
+            var denied = new ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen();
+            denied.OpenTradeModel.Status = EnumOrderStatus.Rejected;
+            denied.OpenTradeModel.Quantity = 10;
+            robot.TradeList.Add(denied);
+
+            terminal.ExecutePartialOrders(robot);
+
+            Assert.Equal((1, 1), (denied.CountAbortPostOnlyEnter, denied.CountMoveEnter));
+        }
+
         private static void Wait(Func<bool> done) => TransaqTests.Wait(done);
     }
 }

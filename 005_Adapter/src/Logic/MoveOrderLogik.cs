@@ -486,7 +486,8 @@ namespace Adapter.Logic
                                     // re-posted on this pass, so the remainder is never computed
                                     // from a partial deal list. For example, ordered 10 with 4
                                     // remaining means 6 filled; deals summing to 5 cause a return.
-                                    if (Math.Abs(q - (item.RefOnOrder.Quantity - item.RefOnOrder.QuantityRemaining)) > CfgBelbeNor.MyEpsilon)
+                                    // An order without a terminal reference has no fill count to check.
+                                    if (item.RefOnOrder != null && Math.Abs(q - (item.RefOnOrder.Quantity - item.RefOnOrder.QuantityRemaining)) > CfgBelbeNor.MyEpsilon)
                                     {
                                         return;
                                     }
