@@ -136,6 +136,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void APortfolioRowKeepsItsLongAndShortVolumes()
+        {
+            var quik = new QuikClass(NewDir());
+            var limits = new ConcurrentQueue<IMoneyLimit>();
+            quik.BaseMon.OnAddLimitMoneyShares += (money, terminal) => limits.Enqueue(money);
+            using (var export = new QuikDdeExport())
+                Assert.True(export.Export(Cfg.DdeChannelportfel, new[] { "CLIENTCODE", "ISFUTURES", "VALLONG", "VALSHORT" },
+                    new[] { new object[] { "C32", "C32", 1500.0, 700.0 } }));
+            quik.UnregistatedServer();
+
+            var row = (Adapter.Quik.Model.Tables.LimitMoneySharesModel)limits.Single();
+            Assert.Equal((1500.0, 700.0), (row.Longs, row.Shorts));
+        }
+
+        [Fact]
         public void OrdersTableFromTheDdeExportBecomesOrders()
         {
             var quik = new QuikClass(NewDir());

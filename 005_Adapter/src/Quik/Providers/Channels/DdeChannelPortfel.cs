@@ -118,7 +118,7 @@ namespace Adapter.Quik.Providers.Channels
 
                                 //   Объем короткой позиции – VALSHORT
                                 if (Namespace[j].ToUpper() == "VALSHORT")
-                                    dmn.Longs = xt.FloatValue;
+                                    dmn.Shorts = xt.FloatValue;
                             }
                             catch (ArgumentOutOfRangeException)
                             {
