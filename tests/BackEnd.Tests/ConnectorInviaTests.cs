@@ -28,6 +28,30 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Invia_APartlyFilledOrderStaysActiveWithWhatIsLeft()
+        {
+            var seller = new JwtService("invia-refresh-token", "D51011", true);
+            var buyer = new JwtService("invia-refresh-token", "D51012", true);
+            for (int i = 0; i < 50 && (string.IsNullOrEmpty(seller.GetJwtToken()) || string.IsNullOrEmpty(buyer.GetJwtToken())); i++)
+                await Task.Delay(100);
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pconI" + Guid.NewGuid().ToString("N")));
+            await new InviaSocketAlgo(new SocketService(seller), terminal, new Connector.QueueMessage()).SubscribeToUserDataAsync();
+
+            string clientId = Guid.NewGuid().ToString();
+            Assert.True((await new RestService(seller).PlaceOrderAsync("SBER", "ITS", InviaSide.Sell, InviaOrderType.Limit, 3, InviaTimeInForce.GoodTillCancelled, 300.05m, clientId)).IsSuccess);
+            Assert.True((await new RestService(buyer).PlaceOrderAsync("SBER", "ITS", InviaSide.Buy, InviaOrderType.Limit, 1, InviaTimeInForce.GoodTillCancelled, 300.05m, Guid.NewGuid().ToString())).IsSuccess);
+
+            for (int i = 0; i < 50 && terminal.QueueOrders.Count(o => o.UserId == clientId) < 2; i++)
+                await Task.Delay(100);
+            var partlyFilled = terminal.QueueOrders.Where(o => o.UserId == clientId).Last();
+            Assert.Equal((EnumOrderStatus.Active, 2.0), (partlyFilled.Status, partlyFilled.QuantityRemaining));
+
+            var reloaded = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pconI" + Guid.NewGuid().ToString("N")));
+            await new InviaRestAlgo(new RestService(seller), reloaded, new Connector.QueueMessage(), true).GetUserDataAsync(new List<AvalibleInstrumentsModel>());
+            Assert.Equal(EnumOrderStatus.Active, reloaded.QueueOrders.Single(o => o.UserId == clientId).Status);
+        }
+
+        [Fact]
         public async Task Invia_MinuteCandlesStopAtTheRequestedEnd()
         {
             var jwt = new JwtService("invia-refresh-token", "D51003", true);

@@ -244,13 +244,13 @@ public class InviaSocketAlgo
                 return;
             }
 
-            // A partially filled order is passed on with status PartMatched. The null ClientOrderId
-            // is not replaced here, unlike the branches above.
+            // A partially filled order is still live: it is passed on as Active with what is left
+            // to fill. The null ClientOrderId is not replaced here, unlike the branches above.
             if (userOrder.Status == InviaOrderStatus.PartiallyFilled)
             {
                 _abstractTerminal.QueueOrders.Enqueue(new BelbeNor.Table.TableClass.Orders
                 {
-                    Status = EnumOrderStatus.PartMatched,
+                    Status = EnumOrderStatus.Active,
                     Account = _socketService.GetToken(),
                     ClientCode = _socketService.GetAccount(),
                     Quantity = userOrder.Quantity,

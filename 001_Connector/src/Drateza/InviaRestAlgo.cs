@@ -241,7 +241,7 @@ namespace Connector.Drateza
                 case InviaOrderStatus.New:
                     return EnumOrderStatus.Active;
                 case InviaOrderStatus.PartiallyFilled:
-                    return EnumOrderStatus.PartMatched;
+                    return EnumOrderStatus.Active;
                 case InviaOrderStatus.Filled:
                     return EnumOrderStatus.Performed;
                 case InviaOrderStatus.Cancelled:
