@@ -96,5 +96,26 @@ namespace BackEnd.Tests
             Assert.Equal(12.5m, (decimal)money);
             Assert.Equal($"{12.5m} rub", money.Format());
         }
+
+        [Fact]
+        public async Task TinkoffWrapper_CandlesFromASaturdayStartReachTheTradesOfThisWeek()
+        {
+            var token = "ptinC-" + Guid.NewGuid().ToString("N");
+            var rest = new Connector.Tinkoff.TinkoffRestApi(token);
+            var sber = (await rest.GetShares()).First(x => x.Symbol == "SBER");
+            Assert.True((await rest.PlaceOrderAsync(await rest.GetAccountId(), sber.InstrumentUid, Connector.Tinkoff.Enums.TinkoffDirectionRalleTia.Buy, Connector.Tinkoff.Enums.TinkoffOrderType.Market, 1, null, Guid.NewGuid().ToString())).IsSuccess);
+
+            // GetInStruments reads LanguageModel (WPF): the symbol map is filled by hand.
+            var wrapper = new Connector.Tinkoff.TinkoffWrapper(token, new Connector.QueueMessage(), new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ptinC" + Guid.NewGuid().ToString("N"))), true);
+            ((Dictionary<string, Connector.Tinkoff.Models.TinKoffSymbol>)typeof(Connector.Tinkoff.TinkoffWrapper).GetField("_symbols", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(wrapper))
+                .Add("SBER", new Connector.Tinkoff.Models.TinKoffSymbol { Symbol = "SBER", InstrumentUid = sber.InstrumentUid });
+
+            // One-hour chunks are seven days long; the start is a Saturday one to two weeks back.
+            var now = DateTime.UtcNow;
+            var saturday = now.Date.AddDays(-7 - ((int)now.DayOfWeek + 1) % 7);
+            var candles = await wrapper.DownloadCandlesAsync(new BelbeNor.AvalibleInstrumentsModel { Symbol = "SBER" }, BelbeNor.EnumTimeFrameDownLoad.Hour1, saturday, now.AddHours(1));
+
+            Assert.NotEmpty(candles.Candle);
+        }
     }
 }

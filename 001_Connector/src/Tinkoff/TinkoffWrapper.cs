@@ -223,10 +223,10 @@ namespace Connector.Tinkoff
                     break;
                 }
 
-                // A weekend start skips a whole chunk without a request.
+                // A weekend start moves to the start of the next day without a request.
                 if (stTime.DayOfWeek == DayOfWeek.Saturday || stTime.DayOfWeek == DayOfWeek.Sunday)
                 {
-                    edTime = edTime.AddDays(TinkoffHelper.GetMaxDaysRequestCandle(currentInterval));
+                    edTime = stTime.Date.AddDays(1);
                     stTime = edTime;
                     continue;
                 }
