@@ -432,7 +432,7 @@ namespace Connector.CryptoExchanges.Bitmex
         {
             if (GetTypeMarket() == BitmexTypeMarket.Spot)
             {
-                var result = await _restPrivateService.GetFutureOrders(symbol, 100);
+                var result = await _restPrivateService.GetSpotOrders(symbol, 100);
                 if (!result.IsSuccess)
                 {
                     // A null code is looked up as 0. A code found in the translation table gives a
