@@ -43,6 +43,36 @@ namespace BackEnd.Tests
             Assert.Empty((await download).Candle);
         }
 
+        // The stand-in exchange lets no order expire: the private stream hands over one order update as given.
+        private class BitmexPrivateStreamOf : Connector.CryptoExchanges.Bitmex.Interfaces.ISocketPrivateService
+        {
+            public Connector.CryptoExchanges.Bitmex.Models.BitmexOrderStream Order;
+            public Connector.CryptoExchanges.Bitmex.Models.BitmexSetting BitmexSetting { get; set; } = new("p001c-bitmex", "secret", Connector.CryptoExchanges.Bitmex.Enums.BitmexTypeMarket.Futures);
+            public System.Threading.Tasks.Task SubscribeToUserOrdersAsync(Action<Connector.CryptoExchanges.Bitmex.Models.BitmexOrderStream> handle, CancellationToken token = default) { handle(Order); return System.Threading.Tasks.Task.CompletedTask; }
+            public System.Threading.Tasks.Task SubscribeToPositionAsync(Action<Connector.CryptoExchanges.Bitmex.Models.BitmexPositionStream> handle, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task SubscribeToUserTradesAsync(Action<Connector.CryptoExchanges.Bitmex.Models.BitmexUserTrade> handle, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task SubscribeToWalletAsync(Action<Connector.CryptoExchanges.Bitmex.Models.BitmexBalanceStream> handle, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
+            public event Action<bool> LostPositionConnection { add { } remove { } }
+            public event Action<TimeSpan> RestoredPositionConnection { add { } remove { } }
+            public event Action<bool> LostOrderConnection { add { } remove { } }
+            public event Action<TimeSpan> RestoredOrderConnection { add { } remove { } }
+            public event Action<bool> LostTradeConnection { add { } remove { } }
+            public event Action<TimeSpan> RestoredTradeConnection { add { } remove { } }
+            public event Action<bool> LostWalletConnection { add { } remove { } }
+            public event Action<TimeSpan> RestoredWalletConnection { add { } remove { } }
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bitmex_order_the_exchange_reports_expired_reaches_the_terminal_cancelled()
+        {
+            var terminal = NewTerminal();
+            var stream = new BitmexPrivateStreamOf { Order = new Connector.CryptoExchanges.Bitmex.Models.BitmexOrderStream { Symbol = "XBTUSDT", OrderId = "7", Price = 60000, Quantity = 1, Side = BitmexSide.Buy, Status = BitmexOrderStatus.Expired, UpdateTime = DateTime.UtcNow } };
+
+            await new Connector.CryptoExchanges.Bitmex.BitmexSocket(stream, new QueueMessage(), terminal).SubscribeToUserDataAsync();
+
+            Assert.Equal(EnumOrderStatus.Cancel, ((Orders)Dequeue(terminal.QueueOrders, o => o.OrderId == "7")).Status);
+        }
+
         [Fact]
         public void Freedom_candle_history_asks_for_the_chosen_timeframe()
         {

@@ -671,7 +671,7 @@ public class BitmexSocket
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = orderData.Status == BitmexOrderStatus.Expired ? EnumOrderStatus.Pending : EnumOrderStatus.Cancel,
+                        Status = EnumOrderStatus.Cancel,
                         Account = _socketPrivateService.BitmexSetting.Key,
                         ClientCode = _socketPrivateService.BitmexSetting.SecretKey,
                         UserId = orderData.ClientOrderId ?? string.Empty,
