@@ -206,9 +206,9 @@ public class SocketPrivateService : ISocketPrivateService
             EnsureTickers();
             foreach (var tmpWalletInfo in walletStream.Data.Balances)
             {
-                // The lookup uses the currency code as the key, which usually finds nothing in the
-                // symbol table and leaves the balance unscaled.
-                var coefficient = _restPublicService.GetCoefficient(tmpWalletInfo.Currency);
+                // The lookup uses the upper-cased currency code as the key of the base-asset table,
+                // as the REST balances do; a currency with no coefficient is left unscaled.
+                var coefficient = _restPublicService.GetCoefficientBalance(tmpWalletInfo.Currency.ToUpper());
 
                 // USDt balances arrive in millionths, so a raw 2500000 becomes 2.5.
                 if (tmpWalletInfo.Currency == "USDt")
@@ -220,7 +220,7 @@ public class SocketPrivateService : ISocketPrivateService
                     // Gwei balances are relabelled ETH and scaled by whatever coefficient is
                     // stored under the key ETH; zero leaves them raw.
                     tmpWalletInfo.Currency = "ETH";
-                    coefficient = _restPublicService.GetCoefficient(tmpWalletInfo.Currency);
+                    coefficient = _restPublicService.GetCoefficientBalance(tmpWalletInfo.Currency);
                 }
 
                 handleWalletStream?.Invoke(new BitmexBalanceStream
