@@ -51,7 +51,7 @@ namespace Connector.CryptoExchanges.Bybit
 
         public BybitRest bybitRest;
 
-        private Dictionary<string, BybitGlass> _symbolsGlass;
+        private ConcurrentDictionary<string, BybitGlass> _symbolsGlass;
         private string _typeMarket;
 
         private AbstractTerminal _abstractTerminal;
@@ -141,7 +141,7 @@ namespace Connector.CryptoExchanges.Bybit
 
         private void Init()
         {
-            _symbolsGlass = new Dictionary<string, BybitGlass>();
+            _symbolsGlass = new ConcurrentDictionary<string, BybitGlass>();
         }
 
         public async Task<string> WithdrawAsync(string asset, string network, string address, decimal quantity, string memo = null, CancellationToken ct = default)
@@ -909,7 +909,7 @@ namespace Connector.CryptoExchanges.Bybit
                 {
                     // The first message object is kept and its dictionaries are changed by later
                     // updates, so it must not be reused elsewhere.
-                    _symbolsGlass.Add(symbolClassCode, x);
+                    _symbolsGlass.TryAdd(symbolClassCode, x);
                     var ask = x.DictionaryUpdateAskGlass.Select(ex => new GlassQuotation() { Qty = Convert.ToDouble(ex.Value), Price = (Convert.ToDouble(ex.Key)) }).ToList();
                     var bid = x.DictionaryUpdateBidGlass.Select(id => new GlassQuotation() { Qty = Convert.ToDouble(id.Value), Price = (Convert.ToDouble(id.Key)), IsBuy = true }).ToList();
 
@@ -996,7 +996,7 @@ namespace Connector.CryptoExchanges.Bybit
 
                 if (!_symbolsGlass.ContainsKey(symbolClassCode))
                 {
-                    _symbolsGlass.Add(symbolClassCode, x);
+                    _symbolsGlass.TryAdd(symbolClassCode, x);
                     var ask = x.DictionaryUpdateAskGlass.Select(ex => new GlassQuotation() { Qty = Convert.ToDouble(ex.Value), Price = (Convert.ToDouble(ex.Key)) }).ToList();
                     var bid = x.DictionaryUpdateBidGlass.Select(id => new GlassQuotation() { Qty = Convert.ToDouble(id.Value), Price = (Convert.ToDouble(id.Key)), IsBuy = true }).ToList();
 
