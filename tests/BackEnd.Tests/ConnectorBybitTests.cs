@@ -1,7 +1,11 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks.Dataflow;
 using BelbeNor;
+using BelbeNor.Table;
 using Bybit.Net.Enums;
 using Bybit.Net.Enums.V5;
 using Bybit.Net.Objects;
@@ -43,6 +47,32 @@ namespace BackEnd.Tests
             Assert.NotEmpty(glass.DictionaryUpdateBidGlass);
             Assert.NotEmpty(glass.DictionaryUpdateAskGlass);
             await socket.UnsubscribeAllAsync();
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bybit_SpotBookUpdateSendsTheBestBidAndOfferAndAsksInPriceOrder()
+        {
+            // The book reaches a BybitConnector made without its constructor; it already shows the glass, so the book is updated in place.
+            var connector = (BybitConnector)FormatterServices.GetUninitializedObject(typeof(BybitConnector));
+            var glass = new Glass { Symbol = "ETHUSDT", ClassCode = BybitWrapper.SPOT, Deep = 10 };
+            for (var i = 0; i < glass.Deep; i++) { glass.QuotationsBuy.Add(new GlassQuotation()); glass.QuotationsSell.Add(new GlassQuotation()); }
+            typeof(BybitConnector).GetField("_glasses", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connector, new List<Glass> { glass });
+            typeof(Adapter.AbstractTerminal).GetField("<QueueSecurities>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connector, new ConcurrentQueue<ISecurity>());
+            var wrapper = new BybitWrapper(new QueueMessage(), connector);
+            await wrapper.SubscribeToGlass(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ClassCode = BybitWrapper.SPOT } });
+
+            // The market maker rests 3198.4 / 3201.6 best; a deep bid and then an ask inside the spread join the book last.
+            var rest = new BybitRest(new BybitClientOptions { ApiCredentials = new ApiCredentials("bybit-best-key", "secret") }, new QueueMessage(), "Spot");
+            await rest.PlaceOrderAsync("ETHUSDT", OrderSideV5.Buy, NewOrderTypeV5.Limit, 0.01m, 1001m, TimeInForce.GoodTillCanceled, "cid-best-bid");
+            await rest.PlaceOrderAsync("ETHUSDT", OrderSideV5.Sell, NewOrderTypeV5.Limit, 0.01m, 3200m, TimeInForce.GoodTillCanceled, "cid-best-ask");
+
+            var quote = ConnectorCryptoTests.Dequeue(connector.QueueSecurities, s => s.Offer == 3200 || s.Bid == 1001);
+            await wrapper.bybitSocket.UnsubscribeAllAsync();
+            for (var i = 0; i < 50 && glass.QuotationsSell[0].Price != 3200; i++) System.Threading.Thread.Sleep(100);
+            var bestAsk = glass.QuotationsSell[0].Price;
+            foreach (var order in (await rest.GetOrdersAsync()).Where(x => x.ClientOrderId.StartsWith("cid-best")))
+                await rest.CancelOrderAsync("ETHUSDT", order.OrderId);
+            Assert.Equal((3198.4, 3200d, 3200d), (quote.Bid, quote.Offer, bestAsk));
         }
     }
 }

@@ -963,16 +963,16 @@ namespace Connector.CryptoExchanges.Bybit
 
                     glass.QuotationsBuy.AddRange(bid.OrderByDescending(i => i.Price));
 
-                    glass.QuotationsSell.AddRange(ask);
+                    glass.QuotationsSell.AddRange(ask.OrderBy(i => i.Price));
 
                     // Bid and offer are sent only for merged updates, not for the first snapshot.
-                    // First() and Last() throw if either side of the book has become empty.
+                    // Max() and Min() throw if either side of the book has become empty.
                     _abstractTerminal.QueueSecurities.Enqueue(new Securities
                     {
                         ClassCode = SPOT,
                         Symbol = x.Symbol,
-                        Bid = bid.Last().Price,
-                        Offer = ask.First().Price,
+                        Bid = bid.Max(i => i.Price),
+                        Offer = ask.Min(i => i.Price),
                     });
                 }
 
@@ -1046,7 +1046,7 @@ namespace Connector.CryptoExchanges.Bybit
 
                     glass.QuotationsBuy.AddRange(bid.OrderByDescending(i => i.Price));
 
-                    glass.QuotationsSell.AddRange(ask);
+                    glass.QuotationsSell.AddRange(ask.OrderBy(i => i.Price));
                 }
 
                 (_abstractTerminal as BybitConnector).UpdateGlass(glass);
