@@ -43,6 +43,19 @@ namespace BackEnd.Tests
             Assert.Empty((await download).Candle);
         }
 
+        [Fact]
+        public async System.Threading.Tasks.Task Bitmex_futures_user_data_load_brings_a_filled_order_as_performed()
+        {
+            var terminal = NewTerminal();
+            var setting = new Connector.CryptoExchanges.Bitmex.Models.BitmexSetting("p001c-bitmex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Bitmex.Enums.BitmexTypeMarket.Futures);
+            var rest = new Connector.CryptoExchanges.Bitmex.BitmexRest(new Connector.CryptoExchanges.Bitmex.Services.RestPrivateService(setting), new QueueMessage(), terminal, true);
+            await rest.PlaceOrderAsync("XBTUSDT", BitmexSide.Buy, Connector.CryptoExchanges.Bitmex.Enums.BitmexAlgoOrderType.Market, "cid-bmx-filled", 0.001);
+
+            await rest.GetUserDataAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "XBTUSDT", ShortName = "XBTUSDT", ClassCode = "Bitmex (Futures)" } }, true);
+
+            Assert.Equal(EnumOrderStatus.Performed, ((Orders)Dequeue(terminal.QueueOrders, o => o.UserId == "cid-bmx-filled")).Status);
+        }
+
         // The stand-in exchange lets no order expire: the private stream hands over one order update as given.
         private class BitmexPrivateStreamOf : Connector.CryptoExchanges.Bitmex.Interfaces.ISocketPrivateService
         {

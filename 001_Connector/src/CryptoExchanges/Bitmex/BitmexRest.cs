@@ -493,7 +493,7 @@ namespace Connector.CryptoExchanges.Bitmex
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = item.Status == BitmexOrderStatus.New ? EnumOrderStatus.Pending : item.Status == BitmexOrderStatus.PartiallyFilled ? EnumOrderStatus.Active : EnumOrderStatus.Unknown,
+                        Status = item.Status == BitmexOrderStatus.New ? EnumOrderStatus.Pending : item.Status == BitmexOrderStatus.PartiallyFilled ? EnumOrderStatus.Active : item.Status == BitmexOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Unknown,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         QuantityRemaining = item.QuantityRemaining,
