@@ -448,8 +448,7 @@ namespace ModulSolution.View.UC
 
 
                     }
-                    // A parameter with no TypeControl matches this branch, the Path branch and the
-                    // DateTime branch. It therefore gets three controls sharing one Name.
+                    // A parameter with no TypeControl gets only this text box.
                     if (string.IsNullOrEmpty(_robot.ParamOptimizationsRobot[i].TypeControl) || _robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.TextBox.ToString())
                     {
                         if(_robot.ParamOptimizationsRobot[i].IsStirng == false)
@@ -476,7 +475,7 @@ namespace ModulSolution.View.UC
 
 
                     }
-                    if (string.IsNullOrEmpty(_robot.ParamOptimizationsRobot[i].TypeControl) || _robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.Path.ToString())
+                    if (_robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.Path.ToString())
                     {
                         list.Add(new ItemLbxPath()
                         {
@@ -486,7 +485,7 @@ namespace ModulSolution.View.UC
                             TxblToolTipText = _robot.ParamOptimizationsRobot[i].Description
                         });
                     }
-                    if (string.IsNullOrEmpty(_robot.ParamOptimizationsRobot[i].TypeControl) || _robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.TimeSpan.ToString())
+                    if (_robot.ParamOptimizationsRobot[i].TypeControl == ParamOptimization.EnumTypeControl.TimeSpan.ToString())
                     {
                         list.Add(new ItemLbxTxbxDateTime()
                         {
