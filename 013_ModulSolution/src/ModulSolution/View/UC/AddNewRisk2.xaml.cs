@@ -285,8 +285,9 @@ namespace ModulSolution.View.UC
         /// <param name="e"></param>
         private void BtnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Только для паузы
-            if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.PausaSeconds && Convert.ToInt32(TxbxPause.Text) <= 0)
+            // Только для паузы. Text that is not a whole number is refused for every action.
+            if (!int.TryParse(TxbxPause.Text, out var pause) ||
+                ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.PausaSeconds && pause <= 0))
             {
                 new DialogMessage(LanguageModel.GetString(LanguageRobotSettingKeys.ValuePauseKey),
                         LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
@@ -294,8 +295,9 @@ namespace ModulSolution.View.UC
                 return;
             }
 
-            // Threshold must be strictly positive for every risk type, so 0 is rejected.
-            if (Convert.ToDouble(TxbxChange.Text) <= 0)
+            // Threshold must be strictly positive for every risk type, so 0 and text that is not a
+            // number are rejected.
+            if (!double.TryParse(TxbxChange.Text, out var change) || change <= 0)
             {
                 new DialogMessage(LanguageModel.GetString(LanguageRobotSettingKeys.ChangesMoreZeroKey),
                         LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
@@ -303,9 +305,18 @@ namespace ModulSolution.View.UC
                 return;
             }
 
-            // End earlier than start is refused. Equal times pass, which gives a zero-length
-            // window.
-            if (Convert.ToDateTime(TxbxTimeEndRisk.Text) < Convert.ToDateTime(TxbxTimeStartRisk.Text))
+            if (!double.TryParse(TxbxCondition.Text, out var condition))
+            {
+                new DialogMessage("Некорректное значение условия активации",
+                        LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
+
+                return;
+            }
+
+            // End earlier than start, or a time that is not a time, is refused. Equal times pass,
+            // which gives a zero-length window.
+            if (!DateTime.TryParse(TxbxTimeEndRisk.Text, out var timeEnd) ||
+                !DateTime.TryParse(TxbxTimeStartRisk.Text, out var timeStart) || timeEnd < timeStart)
             {
                 new DialogMessage(LanguageModel.GetString(LanguageRobotSettingKeys.TimeStartRiskKey),
                         LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
@@ -321,16 +332,16 @@ namespace ModulSolution.View.UC
             }
 
             _risk.Action = (EnumRiskAction)CmbxAction.SelectedItem;
-            _risk.Change = Convert.ToDouble(TxbxChange.Text);
+            _risk.Change = change;
             // Integer copy is truncated, not rounded. For example, 2.7 gives 2.
             _risk.ChangeInt = (int)_risk.Change;
             _risk.ClosePosAndKillOrders = Convert.ToBoolean(ChbxKillAllOrdersAndClose.IsChecked);
-            _risk.ConditionActivation = Convert.ToDouble(TxbxCondition.Text);
-            _risk.Pause = Convert.ToInt32(TxbxPause.Text);
+            _risk.ConditionActivation = condition;
+            _risk.Pause = pause;
             _risk.TypePointChange = (EnumRiskTypeChange)CmbxPointChange.SelectedItem;
             _risk.TypeRisk = (EnumRisk)CmbxTypeRisk.SelectedItem;
-            _risk.TimeEdnRisk = Convert.ToDateTime(TxbxTimeEndRisk.Text);
-            _risk.TimeStartRisk = Convert.ToDateTime(TxbxTimeStartRisk.Text);
+            _risk.TimeEdnRisk = timeEnd;
+            _risk.TimeStartRisk = timeStart;
             _risk.Name = TxbxName.Text;
 
             // Runs last so that the action text is built from the values just saved.
