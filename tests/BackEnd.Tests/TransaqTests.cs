@@ -169,6 +169,19 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void AnOvernightReconnectWindowDoesNotReconnectWithAutoReconnectOff()
+        {
+            var trCon = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "trcon-" + Guid.NewGuid().ToString("N")));
+            var start = DateTime.Now.AddMinutes(-1);
+            typeof(TransaqConnectorClass).GetField("commonSetting", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(trCon,
+                new BelbeNor.CommonSettings.Terminals.TrConSettingModel { IsAutoConnect = false, TimeStartReconnect = start, TimeStopReconnect = start.AddMinutes(-1) });
+            var last = DateTime.Now.AddMinutes(-1);
+            trCon.LastConnectTrCon = last;
+            trCon.Reconnect();
+            Assert.Equal(last, trCon.LastConnectTrCon);
+        }
+
+        [Fact]
         public void AMalformedQueuedMessageDoesNotStopTheSecuritiesThatFollow()
         {
             var trCon = Connected("demo", out var item);

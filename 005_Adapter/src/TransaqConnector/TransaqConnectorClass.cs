@@ -341,7 +341,7 @@ namespace Adapter.TransaqConnector
 
                     // Второй, когда начало позже конца, т.е. заходиим на следущий день
                     // Например, с 23-55 до 14-30
-                    if (commonSetting.TimeStartReconnect > commonSetting.TimeStopReconnect)
+                    if (commonSetting.IsAutoConnect && _useTrItems.Count > 0 && commonSetting.TimeStartReconnect > commonSetting.TimeStopReconnect)
                     {
                         // If start equals stop, neither branch runs and no reconnect happens.
                         if (commonSetting.TimeStartReconnect.TimeOfDay < DateTime.Now.TimeOfDay
