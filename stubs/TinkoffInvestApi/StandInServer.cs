@@ -451,7 +451,7 @@ public sealed class StandInServer
         };
     }
 
-    /// <summary>Candles built from the deals done on this server within [From, To).</summary>
+    /// <summary>Candles built from the deals done on this server within [From, To); a period longer than the interval allows is refused.</summary>
     private GetCandlesResponse Candles(GetCandlesRequest request)
     {
         var instrument = Find(request.HasInstrumentId ? request.InstrumentId : request.Figi);
@@ -459,6 +459,13 @@ public sealed class StandInServer
         var to = request.To.ToDateTime();
         if (request.Interval == CandleInterval.Unspecified || from >= to)
             throw Error(StatusCode.InvalidArgument, "interval and a period from before to are required");
+        var maxDays = request.Interval switch
+        {
+            CandleInterval._30Min => 2, CandleInterval.Hour => 7, CandleInterval._2Hour or CandleInterval._4Hour => 30,
+            CandleInterval.Day => 366, CandleInterval.Week => 731, CandleInterval.Month => 3660, _ => 1,
+        };
+        if (to - from > TimeSpan.FromDays(maxDays))
+            throw Error(StatusCode.InvalidArgument, "the period is longer than the interval allows");
         var response = new GetCandlesResponse();
         response.Candles.AddRange(instrument.Deals.Where(d => d.Time >= from && d.Time < to)
             .GroupBy(d => Start(d.Time, request.Interval))

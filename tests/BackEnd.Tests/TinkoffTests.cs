@@ -117,5 +117,20 @@ namespace BackEnd.Tests
 
             Assert.NotEmpty(candles.Candle);
         }
+
+        [Fact]
+        public async Task TinkoffWrapper_DaysWithoutCandlesKeepEachRequestWithinOneDay()
+        {
+            var token = "ptinE-" + Guid.NewGuid().ToString("N");
+            var sber = (await new Connector.Tinkoff.TinkoffRestApi(token).GetShares()).First(x => x.Symbol == "SBER");
+            var wrapper = new Connector.Tinkoff.TinkoffWrapper(token, new Connector.QueueMessage(), new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ptinE" + Guid.NewGuid().ToString("N"))), true);
+            ((Dictionary<string, Connector.Tinkoff.Models.TinKoffSymbol>)typeof(Connector.Tinkoff.TinkoffWrapper).GetField("_symbols", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(wrapper))
+                .Add("SBER", new Connector.Tinkoff.Models.TinKoffSymbol { Symbol = "SBER", InstrumentUid = sber.InstrumentUid });
+
+            // Fifteen-minute chunks are one day long; the server refuses a longer period. The three days back hold a weekday without deals.
+            var candles = await wrapper.DownloadCandlesAsync(new BelbeNor.AvalibleInstrumentsModel { Symbol = "SBER" }, BelbeNor.EnumTimeFrameDownLoad.Minutes15, DateTime.UtcNow.Date.AddDays(-3), DateTime.UtcNow.AddHours(1));
+
+            Assert.NotNull(candles);
+        }
     }
 }

@@ -239,11 +239,11 @@ namespace Connector.Tinkoff
                     edTime = dateEnd;
                 }
                 var response = await _restApi.GetCandlesAsync(GetUidBySymbol(avalibleInstruments.Symbol).InstrumentUid, currentInterval, stTime, edTime);
-                // The start only moves forward when data arrives. An empty chunk keeps the old
-                // start, so the next request covers a longer window from that same start.
+                // The start moves on to the chunk end even when the chunk is empty, so no request
+                // covers more than the interval's maximum window.
+                stTime = edTime;
                 if (response.Any())
                 {
-                    stTime = edTime;
                     klines.AddRange(response);
                     avalibleInstruments.SetProgress(stTime, realStartTime, realEndTime);
                 }
