@@ -289,6 +289,32 @@ namespace BackEnd.Tests
             Assert.Equal((1, 1), (denied.CountAbortPostOnlyEnter, denied.CountMoveEnter));
         }
 
+        [Fact]
+        public void MovedOpeningOrder_StillLiveAfterItsLastMove_IsCancelled()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "move-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var terminal = new TransaqConnectorClass(dir) { TimeServer = new DateTime(2026, 3, 2, 12, 0, 0) };
+            var robot = new BaseRobotModel();
+            var man = robot.OrderOpenCloseType.OpenManagmentOrders;
+            man.OrderType = EnumTypeOrder.Limit;
+            man.IsNotPerfomedOrder = true;
+            man.IsMoveOrder = true;
+            man.CountMoveOrder = 2;
+            man.PeriodMoveOrder = 10;
+            var trade = new ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen();
+            trade.OpenTradeModel.Status = EnumOrderStatus.Active;
+            trade.OpenTradeModel.Quantity = 10;
+            trade.OpenTradeModel.MoveOrder = true;
+            trade.OpenTradeModel.MoveCurCountOrder = 2;
+            trade.OpenTradeModel.Date = terminal.TimeServer.AddMinutes(-1);
+            robot.TradeList.Add(trade);
+
+            terminal.ExecutePartialOrders(robot);
+
+            Assert.True(trade.OpenTradeModel.Kill);
+        }
+
         private static void Wait(Func<bool> done) => TransaqTests.Wait(done);
     }
 }

@@ -372,10 +372,10 @@ namespace Adapter.Logic
                         {
                             if (manOrder.IsNotPerfomedOrder && !item.DeviationKillOrder) // Не снимать не исполненую заявку при отдалении цены
                             {
-                                // MoveCurCountOrder equal to CountMoveOrder + 1 means the last
+                                // MoveCurCountOrder equal to CountMoveOrder means the last
                                 // allowed move has been used. An opening order still live at that
                                 // point is cancelled for good instead of being moved again.
-                                if (item.Status == BelbeNor.EnumOrderStatus.Active && manOrder.IsMoveOrder && manOrder.CountMoveOrder + 1 == item.MoveCurCountOrder && !isColse)
+                                if (item.Status == BelbeNor.EnumOrderStatus.Active && manOrder.IsMoveOrder && manOrder.CountMoveOrder == item.MoveCurCountOrder && !isColse)
                                 {
                                     item.MoveOrder = false;
                                     SendPersonalLog("Снятие заявки после последнего перевыставления: Id=" + item.Id + ", сигнал " + (!isColse ? trade.SignalOpen : trade.SignalClose));
