@@ -567,14 +567,13 @@ namespace TerminalZenravo.Logik
                                 cur.PrevLastPrice = cur.LastPrice;
                                 cur.LastPrice = tmpSec.LastPrice;
                                 // When PriceQuotation is set, the fractional part is rescaled and
-                                // appended as decimal digits. Example: LastPrice 12.5 with
-                                // PriceQuotation 32 gives a fraction of 16; "16" has 2 characters,
-                                // so the result is 12 + 16/100 = 12.16. The digit count comes from
-                                // ToString, so the result depends on how that value formats.
+                                // written as two decimal digits, as GetPriceWhitQuotation reads it
+                                // back for orders. Example: LastPrice 12.5 with PriceQuotation 32
+                                // gives a fraction of 16, so 12.16; 1/32 gives 12.01, 10/32 12.10.
                                 if (cur.PriceQuotation > double.Epsilon)
                                 {
                                     double lastFraction = cur.LastPrice % 1 * cur.PriceQuotation;
-                                    cur.LastPrice = (int)cur.LastPrice + lastFraction / Math.Pow(10, lastFraction.ToString().Length);
+                                    cur.LastPrice = (int)cur.LastPrice + lastFraction / Math.Pow(10, 2);
                                 }
                             }
 
@@ -618,7 +617,7 @@ namespace TerminalZenravo.Logik
                                 if (cur.PriceQuotation > double.Epsilon)
                                 {
                                     double bidFraction = cur.Bid % 1 * cur.PriceQuotation;
-                                    cur.Bid = (int)cur.Bid + bidFraction / Math.Pow(10, bidFraction.ToString().Length);
+                                    cur.Bid = (int)cur.Bid + bidFraction / Math.Pow(10, 2);
                                 }
                             }
 
@@ -628,7 +627,7 @@ namespace TerminalZenravo.Logik
                                 if (cur.PriceQuotation > double.Epsilon)
                                 {
                                     double offerFraction = cur.Offer % 1 * cur.PriceQuotation;
-                                    cur.Offer = (int)cur.Offer + offerFraction / Math.Pow(10, offerFraction.ToString().Length);
+                                    cur.Offer = (int)cur.Offer + offerFraction / Math.Pow(10, 2);
                                 }
                             }
 
