@@ -359,6 +359,7 @@ namespace BackEnd.Tests
                 case "ChaikinOscillator": return (new IndiChaikinOscillator(), () => new List<SettingLines> { Line("ChaikinOscillator", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, ("ShortPeriod", 2), ("LongPeirod", 4)) });
                 case "Momentum": return (new IndiMomentum(), () => new List<SettingLines> { Line("Momentum", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)) });
                 case "Roc": return (new IndiRoc(), () => new List<SettingLines> { Line("Roc", EnumMethodCalcultaion.Simple, EnumPriceSeries.Close, Period(3)) });
+                case "ParabolicSar": return (new IndiParabolicSar(), () => new List<SettingLines> { Line("Sar", 0, 0, ("Step", 0.02), ("MaxStep", 0.2)), Line("SarPrev", 0, 0) });
                 default: return (new IndiVwap(), () => new List<SettingLines> { Line("Vwap", EnumMethodCalcultaion.Simple, EnumPriceSeries.Median, Period(3)) });
             }
         }
@@ -376,6 +377,7 @@ namespace BackEnd.Tests
         [InlineData("ChaikinOscillator")]
         [InlineData("Momentum")]
         [InlineData("Roc")]
+        [InlineData("ParabolicSar")]
         [InlineData("Vwap")]
         public void Indicator_RecalculatedOnEachNewBar_MatchesOneCalculationOverAllBars(string name)
         {

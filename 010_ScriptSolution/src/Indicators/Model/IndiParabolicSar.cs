@@ -186,11 +186,11 @@ namespace ScriptSolution.Indicators.Model
                         continue;
                     }
 
+                    _step = _line3[i - 1];
                     // This is the projected level before any clamping. It is stored in the second
                     // line only when a reversal happens on this bar.
                     prevSar = settingIndicators[0].PriceSeriesSource[i - 1] + _step * (_line2[i - 1] - settingIndicators[0].PriceSeriesSource[i - 1]);
                     search = Convert.ToInt32(_line1[i - 1]) == 1;
-                    _step = _line3[i - 1];
 
                     // Rechecks the previous trend against the previous level. A low below it flips
                     // the trend to the level-above-price side. The new level becomes the prior
