@@ -620,6 +620,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void RobotCopy_EditingItsTimeWindowsLeavesTheSourceAlone()
+        {
+            var src = new BaseRobotModel();
+            src.TimeTradeModel.TimeOpenPozModelslist.Add(new ScriptSolution.Model.ModelsForRobots.TimeOpenPozModel { IsUse = true, IsMarket = true, TimeBeforeEnd = 5 });
+
+            var dst = new BaseRobotModel(src);
+            var window = Assert.Single(dst.TimeTradeModel.TimeOpenPozModelslist);
+            Assert.Equal((true, 5), (window.IsMarket, window.TimeBeforeEnd));
+            window.IsUse = false;
+            dst.TimeTradeModel.TimeOpenPozModelslist.Add(new ScriptSolution.Model.ModelsForRobots.TimeOpenPozModel());
+
+            Assert.True(Assert.Single(src.TimeTradeModel.TimeOpenPozModelslist).IsUse);
+        }
+
+        [Fact]
         public void SavedRobot_KeepsMarketTimeRuleAndDealPoints()
         {
             var brm = new BaseRobotModel();

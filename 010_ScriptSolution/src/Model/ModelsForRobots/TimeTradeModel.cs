@@ -64,14 +64,24 @@ namespace ScriptSolution.Model.ModelsForRobots
         public TimeTradeModel(TimeTradeModel ttm)
         {
             IgnorTimeExchange = ttm.IgnorTimeExchange;
-            // Copies the list reference, not the items: both models then share one list and the
-            // same TimeOpenPozModel objects, so an edit through either shows in both.
-            TimeOpenPozModelslist = ttm.TimeOpenPozModelslist;
+            // Copies the list and each time window, so an edit through either model stays in it.
+            TimeOpenPozModelslist = CopyList(ttm.TimeOpenPozModelslist);
         }
         public void Copy(TimeTradeModel ttm)
         {
             IgnorTimeExchange = ttm.IgnorTimeExchange;
-            TimeOpenPozModelslist = ttm.TimeOpenPozModelslist;
+            TimeOpenPozModelslist = CopyList(ttm.TimeOpenPozModelslist);
+        }
+        private static List<TimeOpenPozModel> CopyList(List<TimeOpenPozModel> list)
+        {
+            return list.ConvertAll(t => new TimeOpenPozModel
+            {
+                IsUse = t.IsUse, TypeAction = t.TypeAction, Check = t.Check, TimeStart = t.TimeStart, TimeEnd = t.TimeEnd,
+                IsClosePoz = t.IsClosePoz, IsKillOrdersForOpen = t.IsKillOrdersForOpen, IsKillOrdersForClose = t.IsKillOrdersForClose,
+                TimeBeforeEnd = t.TimeBeforeEnd, IsMarket = t.IsMarket, IsTorgMonday = t.IsTorgMonday, IsTorgTuesday = t.IsTorgTuesday,
+                IsTorgWednesday = t.IsTorgWednesday, IsTorgThursday = t.IsTorgThursday, IsTorgFriday = t.IsTorgFriday,
+                IsTorgSaturday = t.IsTorgSaturday, IsTorgSunday = t.IsTorgSunday, DayTorg = t.DayTorg
+            });
         }
         /// <summary>
         /// Конструтор сериализации.
