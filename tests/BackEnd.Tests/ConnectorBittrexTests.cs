@@ -50,6 +50,30 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bittrex_ReloadOfTwoSymbolsKeepsTheOtherSymbolsActiveOrdersActive()
+        {
+            const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+            var rest = (BittrexRestApi)FormatterServices.GetUninitializedObject(typeof(BittrexRestApi));
+            typeof(BittrexRestApi).GetField("_bittrexClient", own).SetValue(rest, new BittrexClient(new BittrexClientOptions { ApiCredentials = new ApiCredentials("bittrex-two-key", "secret") }));
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "p001bx" + Guid.NewGuid().ToString("N")));
+            var wrapper = (BittrexWrapper)FormatterServices.GetUninitializedObject(typeof(BittrexWrapper));
+            wrapper.bittrexRestApi = rest;
+            typeof(BittrexWrapper).GetField("_abstractTerminal", own).SetValue(wrapper, terminal);
+
+            await rest.PlaceOrderAsync("ETH-USDT", OrderSide.Buy, OrderType.Limit, TimeInForce.GoodTillCancelled, 0.01m, "cid-e", 1000m);
+            await rest.PlaceOrderAsync("BTC-USDT", OrderSide.Buy, OrderType.Limit, TimeInForce.GoodTillCancelled, 0.01m, "cid-b", 20000m);
+            var active = (await rest.GetOpenOrdersAsync("ETH-USDT")).Concat(await rest.GetOpenOrdersAsync("BTC-USDT")).Select(o => new BittrexOrderUpdate { Delta = o }).ToList();
+            typeof(BittrexWrapper).GetField("_activeOrders", own).SetValue(wrapper, active);
+
+            wrapper.GetUserData(new List<AvalibleInstrumentsModel>
+            {
+                new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETH-USDT", ClassCode = BittrexWrapper.SPOT },
+                new AvalibleInstrumentsModel { Symbol = "BTCUSDT", ShortName = "BTC-USDT", ClassCode = BittrexWrapper.SPOT }
+            });
+            Assert.All(terminal.QueueOrders, o => Assert.Equal(EnumOrderStatus.Active, o.Status));
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bittrex_AccountStreamsNotYetSubscribedAreSkippedOnUnsubscribe()
         {
             // BittrexSocket's constructors read LanguageModel (WPF): it is made without them and handed the client.

@@ -472,9 +472,9 @@ namespace Connector.CryptoExchanges.Bittrex
                         };
                         _abstractTerminal.QueueOrders.Enqueue(tmp);
                     }
-                    // Any order still held in _activeOrders that is absent from both the closed
-                    // and open lists just fetched is reported as Cancelled.
-                    foreach (var active in _activeOrders)
+                    // Any order of this symbol still held in _activeOrders that is absent from both
+                    // the closed and open lists just fetched is reported as Cancelled.
+                    foreach (var active in _activeOrders.Where(x => x.Delta.Symbol == item.ShortName))
                     {
                         if (!list.Any(x => x.Id == active.Delta.Id))
                         {
