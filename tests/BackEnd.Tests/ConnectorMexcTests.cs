@@ -88,6 +88,17 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Mexc_CandleHistoryOfAnUnknownSymbolEndsEmpty()
+        {
+            var wrapper = (MexcWrapper)FormatterServices.GetUninitializedObject(typeof(MexcWrapper));
+            wrapper._mexcRestApi = Rest("mexc-candle-key-3");
+            var load = Task.Run(() => wrapper.GetHistoryKlinesAsync(new AvalibleInstrumentsModel { Symbol = "NOSUCHUSDT" }, EnumTimeFrameDownLoad.Minutes1,
+                DateTime.UtcNow.AddHours(-1), DateTime.UtcNow));
+            Assert.Same(load, await Task.WhenAny(load, Task.Delay(TimeSpan.FromSeconds(5))));
+            Assert.Empty((await load).Candle);
+        }
+
+        [Fact]
         public async Task Mexc_CandleHistoryOverTwoFullWindowsHoldsTheDealJustMade()
         {
             var rest = Rest("mexc-candle-key-2");
