@@ -74,6 +74,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bittrex_HourCandlesOfAPairWithoutTradesEndEmpty()
+        {
+            var rest = (BittrexRestApi)FormatterServices.GetUninitializedObject(typeof(BittrexRestApi));
+            typeof(BittrexRestApi).GetField("_bittrexClient", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(rest, new BittrexClient(new BittrexClientOptions()));
+            var wrapper = (BittrexWrapper)FormatterServices.GetUninitializedObject(typeof(BittrexWrapper));
+            wrapper.bittrexRestApi = rest;
+
+            var load = System.Threading.Tasks.Task.Run(() => wrapper.GetHistoryKlinesAsync(new AvalibleInstrumentsModel { Symbol = "ETHBTC", ShortName = "ETH-BTC" },
+                EnumTimeFrameDownLoad.Hour1, DateTime.UtcNow.AddHours(-2), DateTime.UtcNow));
+            Assert.Same(load, await System.Threading.Tasks.Task.WhenAny(load, System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(5))));
+            Assert.Empty((await load).Candle);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bittrex_AccountStreamsNotYetSubscribedAreSkippedOnUnsubscribe()
         {
             // BittrexSocket's constructors read LanguageModel (WPF): it is made without them and handed the client.

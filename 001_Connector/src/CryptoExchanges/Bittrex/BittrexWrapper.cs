@@ -625,8 +625,8 @@ namespace Connector.CryptoExchanges.Bittrex
                             {
                                 var filterList = result.Where(x => x.TradeDateTime >= minTime).ToList();
                                 lst.AddRange(filterList);
-                                break;
                             }
+                            break;
                         }
                         else
                         {
@@ -636,8 +636,8 @@ namespace Connector.CryptoExchanges.Bittrex
                                 var minTime = time1.AddDays(-time1.Day + 1);
                                 var filterList = result.Where(x => x.TradeDateTime >= minTime).ToList();
                                 lst.AddRange(filterList);
-                                break;
                             }
+                            break;
                         }
                     }
                     break;
