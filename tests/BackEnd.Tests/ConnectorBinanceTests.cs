@@ -68,6 +68,24 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Binance_TradeUnsubscribeSkipsASymbolNotSubscribedAndStopsTheOthers()
+        {
+            var client = new BinanceSocketClient();
+            var socket = (BinanceSocket)FormatterServices.GetUninitializedObject(typeof(BinanceSocket));
+            typeof(BinanceSocket).GetProperty("_binanceSocketClient", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(socket, client);
+            (socket.BufferTickers, socket.BufferTrades, socket.BufferGlass) = (new(), new(), new());
+            socket.InitSafeThreadCollections();
+            await socket.SubscribeToTradesAsync(new List<AvalibleInstrumentsModel> { new() { Symbol = "ETHBTC", ClassCode = "Binance (Spot)" } });
+            Assert.Equal(1, client.CurrentSubscriptions);
+
+            await socket.UnSubcribeToTradesTickerAsync(new List<AvalibleInstrumentsModel>
+            {
+                new() { Symbol = "BTCUSDT", ClassCode = "Binance (Spot)" }, new() { Symbol = "ETHBTC", ClassCode = "Binance (Spot)" }
+            });
+            Assert.Equal(0, client.CurrentSubscriptions);
+        }
+
+        [Fact]
         public void Binance_OrderStatusesAndOfferedTimeFramesMap()
         {
             Assert.Equal(EnumOrderStatus.Active, BinanceWrapper.GetOrderStatus(OrderStatus.PartiallyFilled));

@@ -872,8 +872,8 @@ namespace Connector.CryptoExchanges.Binance
             }
         }
         /// <summary>
-        /// This method has no ContainsKey check: the indexer throws KeyNotFoundException for any
-        /// symbol that was never subscribed, or that was already removed.
+        /// A symbol that was never subscribed, or that was already removed, is skipped, so the
+        /// other symbols are still unsubscribed.
         /// </summary>
         public async Task UnSubcribeToTradesTickerAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
         {
@@ -884,8 +884,10 @@ namespace Connector.CryptoExchanges.Binance
             {
                 foreach (var symbol in spotSubTickers)
                 {
-                    await _binanceSocketClient.UnsubscribeAsync(_dictionarySpotTradesUpdated[symbol.Symbol]);
-                    _dictionarySpotTradesUpdated.TryRemove(symbol.Symbol, out _);
+                    if (_dictionarySpotTradesUpdated.TryRemove(symbol.Symbol, out var id))
+                    {
+                        await _binanceSocketClient.UnsubscribeAsync(id);
+                    }
                 }
             }
             foreach (var symbol in avalibleInstrumentsModel.Where(x => x.ClassCode == $"Binance ({TypeMarket.Margin})"))
@@ -899,16 +901,20 @@ namespace Connector.CryptoExchanges.Binance
             {
                 foreach (var symbol in futuresSubTickers)
                 {
-                    await _binanceSocketClient.UnsubscribeAsync(_dictionaryFuturesTradesUpdated[symbol.Symbol]);
-                    _dictionaryFuturesTradesUpdated.TryRemove(symbol.Symbol, out _);
+                    if (_dictionaryFuturesTradesUpdated.TryRemove(symbol.Symbol, out var id))
+                    {
+                        await _binanceSocketClient.UnsubscribeAsync(id);
+                    }
                 }
             }
             if (coinMSubTickers.Any())
             {
                 foreach (var symbol in coinMSubTickers)
                 {
-                    await _binanceSocketClient.UnsubscribeAsync(_dictionaryCoinMTradesUpdated[symbol.Symbol]);
-                    _dictionaryCoinMTradesUpdated.TryRemove(symbol.Symbol, out _);
+                    if (_dictionaryCoinMTradesUpdated.TryRemove(symbol.Symbol, out var id))
+                    {
+                        await _binanceSocketClient.UnsubscribeAsync(id);
+                    }
                 }
             }
         }
