@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -11,6 +12,8 @@ using Binance.Net.Enums;
 using Binance.Net.Objects;
 using Connector.CryptoExchanges.Binance;
 using Connector.CryptoExchanges.Binance.SnapShotOrderBook;
+using Connector.CryptoExchanges.Binance.SnapShotOrderBook.Models;
+using CryptoCon.Binance.Enums;
 using CryptoExchange.Net.Authentication;
 using Xunit;
 
@@ -65,6 +68,37 @@ namespace BackEnd.Tests
             wrapper._binanceSocket = socket;
             wrapper.UnSubscribePublicChannel(margin);
             Assert.Equal(0, client.CurrentSubscriptions);
+        }
+
+        [Theory]
+        [InlineData(TypeMarket.Spot, "ETHBTC", 0.03, 0.031)]
+        [InlineData(TypeMarket.Futures, "ETHUSDT", 3000, 3001)]
+        public async Task Binance_UpdatesBufferedWhileASnapshotIsFetchedAreAppliedOverIt(TypeMarket market, string symbol, decimal bid1, decimal bid2)
+        {
+            var book = new BinanceOrderBook();
+            var spot = market == TypeMarket.Spot;
+            Task SnapShot() => spot ? book.GetSpotSnapShot(symbol) : book.GetFuturesSnapShot(symbol);
+            Task Update(long first, long last, decimal price, decimal qty)
+            {
+                var update = new OrderBookSnapShot { Symbol = symbol, FullSymbol = $"{symbol} ({market})", TypeMarket = market, FirstUpdateId = first, LastUpdateId = last, LastUpdateIdStream = first - 1, Bids = { [price] = qty } };
+                if (!spot) return book.UpdateFuturesOrderBook(update);
+                book.UpdateSpotOrderBook(update);
+                return Task.CompletedTask;
+            }
+            await SnapShot();
+
+            // The exchange's book moves on while the terminal's is out of sync, so the next snapshot is newer.
+            var client = new BinanceClient(new BinanceClientOptions { ApiCredentials = new ApiCredentials("binance-resync-key", "secret") });
+            var api = spot ? client.SpotApi : client.UsdFuturesApi;
+            Assert.True((await api.Trading.PlaceOrderAsync(symbol, OrderSide.Buy, OrderType.Limit, 1m, bid1, TimeInForce.GoodTillCanceled, "cid-resync-" + market)).Success);
+            var id = (await api.ExchangeData.GetOrderBookAsync(symbol, 5)).Data.LastUpdateId;
+
+            // The update that follows that snapshot arrives while it is fetched, the next one after it.
+            await Update(spot ? id + 1 : id, id + 1, bid1, 3m);
+            await SnapShot();
+            await Update(id + 2, id + 2, bid2, 2m);
+            Assert.True(book.OrderBookToEtsBuffer.TryReceiveAll(out var outputs));
+            Assert.Equal((3m, 2m), (outputs.Last().Bids[bid1], outputs.Last().Bids[bid2]));
         }
 
         [Fact]

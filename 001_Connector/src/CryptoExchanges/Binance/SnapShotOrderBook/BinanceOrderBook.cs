@@ -313,8 +313,9 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
 
             if (responseOrderBook.Success)
             {
-                // The new entry starts with IsSync false and an empty event buffer. The next
-                // stream event is therefore matched against SnapShotId before the book is sent on.
+                // The new entry starts with IsSync false. Unless the buffered events below bring it
+                // in sync, the next stream event is matched against SnapShotId before the book is
+                // sent on.
                 OrderBookSnapShot Orderbook = new OrderBookSnapShot
                 {
                     IsSync = false,
@@ -330,14 +331,33 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
                 foreach (var bid in responseOrderBook.Data.Bids)
                     Orderbook.Bids.Add(bid.Price, bid.Quantity);
 
-                if (OrderBookData.InformationOrderBook.ContainsKey(fullSymbol))
+                if (OrderBookData.InformationOrderBook.TryGetValue(fullSymbol, out var oldOrderBook))
                 {
-                    // The entry is replaced rather than updated. Any buffered events and flags of
-                    // the old entry are discarded with it.
+                    // The entry is replaced rather than updated. The flags of the old entry are
+                    // discarded with it, its buffered events are kept for the new one.
+                    Orderbook.BufferOrderBook = oldOrderBook.BufferOrderBook;
                     OrderBookData.InformationOrderBook[fullSymbol] = Orderbook;
                 }
                 else
                     OrderBookData.InformationOrderBook.TryAdd(fullSymbol, Orderbook);
+
+                // Events buffered while the request was in flight are applied in order: the first
+                // must contain SnapShotId, each next one must follow on the one before.
+                foreach (var update in Orderbook.BufferOrderBook.BufferEvent.Values.Where(x => x.LastUpdateId >= Orderbook.SnapShotId).OrderBy(x => x.LastUpdateId))
+                {
+                    if (Orderbook.IsSync ? update.LastUpdateIdStream != Orderbook.LastUpdateId : update.FirstUpdateId > Orderbook.SnapShotId)
+                        break;
+
+                    UpdateSnapShot(update);
+                    Orderbook.LastUpdateId = update.LastUpdateId;
+                    Orderbook.IsSync = true;
+                }
+
+                if (Orderbook.IsSync)
+                {
+                    Orderbook.BufferOrderBook.BufferEvent.Clear();
+                    TransferToEtsSpotOrderBook(fullSymbol);
+                }
 
                 // These flags are reset on the newly stored object, so the symbol can be queued
                 // again after a later gap.
@@ -388,12 +408,31 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
                 foreach (var bid in responseOrderBook.Data.Bids)
                     Orderbook.Bids.Add(bid.Price, bid.Quantity);
 
-                if (OrderBookData.InformationOrderBook.ContainsKey(fullSymbol))
+                if (OrderBookData.InformationOrderBook.TryGetValue(fullSymbol, out var oldOrderBook))
                 {
+                    Orderbook.BufferOrderBook = oldOrderBook.BufferOrderBook;
                     OrderBookData.InformationOrderBook[fullSymbol] = Orderbook;
                 }
                 else
                     OrderBookData.InformationOrderBook.TryAdd(fullSymbol, Orderbook);
+
+                // As for futures, except that the first event must contain SnapShotId + 1 and
+                // each next one must start right after the one before.
+                foreach (var update in Orderbook.BufferOrderBook.BufferEvent.Values.Where(x => x.LastUpdateId > Orderbook.SnapShotId).OrderBy(x => x.LastUpdateId))
+                {
+                    if (Orderbook.IsSync ? update.FirstUpdateId != Orderbook.LastUpdateId + 1 : update.FirstUpdateId > Orderbook.SnapShotId + 1)
+                        break;
+
+                    UpdateSnapShot(update);
+                    Orderbook.LastUpdateId = update.LastUpdateId;
+                    Orderbook.IsSync = true;
+                }
+
+                if (Orderbook.IsSync)
+                {
+                    Orderbook.BufferOrderBook.BufferEvent.Clear();
+                    TransferToEtsSpotOrderBook(fullSymbol);
+                }
 
                 OrderBookData.InformationOrderBook[fullSymbol].IsGettingSnapShot = false;
                 OrderBookData.InformationOrderBook[fullSymbol].IsSendToGetSnapShotQueue = false;
@@ -421,6 +460,7 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
             BaseOrderBook resultOrderBook = new()
             {
                 LastUpdateId = binanceOrderBook.LastUpdateId,
+                LastUpdateIdStream = binanceOrderBook.LastUpdateIdStream,
                 FirstUpdateId = binanceOrderBook.FirstUpdateId,
                 Symbol = binanceOrderBook.Symbol,
                 FullSymbol = binanceOrderBook.TypeMarket.Equals(TypeMarket.Futures) 
@@ -497,7 +537,7 @@ namespace Connector.CryptoExchanges.Binance.SnapShotOrderBook
         /// Обновление стакана.
         /// </summary>
         /// <param name="orderBook"></param>
-        private void UpdateSnapShot(OrderBookSnapShot orderBook)
+        private void UpdateSnapShot(BaseOrderBook orderBook)
         {
             // A quantity of 0 removes the price level, a positive quantity overwrites or adds it,
             // and a negative quantity is ignored.
