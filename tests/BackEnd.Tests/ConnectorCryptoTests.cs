@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Threading;
 using Adapter;
 using Adapter.TransaqConnector;
+using BingX.Net.Enums;
 using Bitmex.Net.Enums;
 using BelbeNor.Table.TableClass;
 using Connector;
@@ -84,6 +85,58 @@ namespace BackEnd.Tests
             await new Connector.CryptoExchanges.Bitmex.BitmexSocket(stream, new QueueMessage(), terminal).SubscribeToUserDataAsync();
 
             Assert.Equal(EnumOrderStatus.Cancel, ((Orders)Dequeue(terminal.QueueOrders, o => o.OrderId == "7")).Status);
+        }
+
+        // The stand-in exchange lets no BingX order expire: the private stream hands over the order updates as given.
+        private class BingXPrivateStreamOf : Connector.CryptoExchanges.BingX.Interfaces.ISocketPrivateService
+        {
+            public Connector.CryptoExchanges.BingX.Models.BingXOrderStream[] Orders;
+            public Connector.CryptoExchanges.BingX.Models.BingXSetting BingXSetting { get; set; }
+            public System.Threading.Tasks.Task SubscribeToSpotUserDataUpdatesAsync(Action<Connector.CryptoExchanges.BingX.Models.BingXOrderStream> handleOrderStream, Action<Connector.CryptoExchanges.BingX.Models.BingXBalanceStream> handleBalance, CancellationToken token = default)
+            {
+                foreach (var order in Orders) handleOrderStream(order);
+                return System.Threading.Tasks.Task.CompletedTask;
+            }
+            public System.Threading.Tasks.Task SubscribeToFutureUserDataUpdatesAsync(Action<Connector.CryptoExchanges.BingX.Models.BingXOrderStream> handleOrderStream, Action<Connector.CryptoExchanges.BingX.Models.BingXBalanceStream> handleBalance, Action<Connector.CryptoExchanges.BingX.Models.BingXPositionStream> handlePosition, CancellationToken token = default) =>
+                SubscribeToSpotUserDataUpdatesAsync(handleOrderStream, handleBalance, token);
+            public System.Threading.Tasks.Task KeepAliveFutureStreamAsync(string listenKey, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task KeepAliveSpotStreamAsync(string listenKey, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
+            public event Action<bool> LostUserAccountConnection { add { } remove { } }
+            public event Action<TimeSpan> RestoredUserAccountConnection { add { } remove { } }
+        }
+
+        private static async System.Threading.Tasks.Task<AbstractTerminal> BingXOrderUpdate(Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket market, Connector.CryptoExchanges.BingX.Models.BingXOrderStream order)
+        {
+            var terminal = NewTerminal();
+            var stream = new BingXPrivateStreamOf { BingXSetting = new("p001c-bingx", "secret", market), Orders = new[] { order } };
+            await new Connector.CryptoExchanges.BingX.BingXSocket(stream, new QueueMessage(), terminal).SubscribeToUserDataAsync();
+            return terminal;
+        }
+
+        [Theory]
+        [InlineData(Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket.Spot)]
+        [InlineData(Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket.Futures)]
+        public async System.Threading.Tasks.Task BingX_order_the_exchange_reports_expired_reaches_the_terminal_cancelled_with_no_deal(Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket market)
+        {
+            var terminal = await BingXOrderUpdate(market, new() { Symbol = "ETH-USDT", OrderId = 7, Price = 3000, Quantity = 1, Side = BingXOrderSide.Buy, Status = BingXOrderStatus.Expired, UpdateTime = DateTime.UtcNow });
+
+            Assert.Equal(EnumOrderStatus.Cancel, ((Orders)Dequeue(terminal.QueueOrders, o => o.OrderId == "7")).Status);
+            Assert.Empty(terminal.QueueDeals);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task BingX_spot_part_fill_is_a_deal_and_leaves_the_rest_of_the_order_active()
+        {
+            var terminal = await BingXOrderUpdate(Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket.Spot, new()
+            {
+                Symbol = "ETH-USDT", OrderId = 8, Price = 3000, Quantity = 3, QuantityFilled = 1, LastQuantityFilled = 1, LastPriceFilled = 3000,
+                Side = BingXOrderSide.Sell, Status = BingXOrderStatus.PartiallyFilled, UpdateTime = DateTime.UtcNow
+            });
+
+            var deal = Dequeue(terminal.QueueDeals, d => d.OrderId == "8");
+            Assert.Equal((1d, 3000d), (deal?.Quantity, deal?.Price));
+            var order = (Orders)Dequeue(terminal.QueueOrders, o => o.OrderId == "8");
+            Assert.Equal((EnumOrderStatus.Active, 2d), (order.Status, order.QuantityRemaining));
         }
 
         [Fact]

@@ -434,18 +434,17 @@ namespace Connector.CryptoExchanges.BingX
         }
 
         /// <summary>
-        /// Order updates are sorted by status. New and PartiallyFilled become queued orders.
-        /// Cancelled and Rejected become cancel records. Filled and Expired produce a deal plus an
-        /// order update. Any other status is ignored.
+        /// Order updates are sorted by status. New becomes a queued order. Cancelled, Rejected and
+        /// Expired become cancel records. PartiallyFilled and Filled produce a deal plus an order
+        /// update. Any other status is ignored.
         /// </summary>
         private async Task SubscribeToSpotUserDataAsync(CancellationToken token = default)
         {
             await _socketPrivateService.SubscribeToSpotUserDataUpdatesAsync(order =>
             {
-                if (order.Status == BingXOrderStatus.New || order.Status == BingXOrderStatus.PartiallyFilled)
+                if (order.Status == BingXOrderStatus.New)
                 {
-                    // QuantityRemaining is the full order quantity even for PartiallyFilled,
-                    // because QuantityFilled is not subtracted in this branch.
+                    // Nothing is filled yet, so QuantityRemaining is the full order quantity.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
                         Status = EnumOrderStatus.Active,
@@ -474,9 +473,9 @@ namespace Connector.CryptoExchanges.BingX
                     $"Balance: {order.Quantity}, Quantity: {order.Quantity}, Operation: {order.Side}"
                     });
                 }
-                else if (order.Status == BingXOrderStatus.Cancelled || order.Status == BingXOrderStatus.Rejected)
+                else if (order.Status == BingXOrderStatus.Cancelled || order.Status == BingXOrderStatus.Rejected || order.Status == BingXOrderStatus.Expired)
                 {
-                    // Rejected and Cancelled both map to CancelPartiallyFilled on spot. Remaining
+                    // Rejected, Cancelled and Expired all map to Cancel on spot. Remaining
                     // is quantity minus filled, for example 10 minus 4 gives 6.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
@@ -507,11 +506,11 @@ namespace Connector.CryptoExchanges.BingX
                     $"Balance: {order.Quantity}, Quantity: {order.Quantity}, Operation: {order.Side}"
                     });
                 }
-                else if (order.Status == BingXOrderStatus.Filled || order.Status == BingXOrderStatus.Expired)
+                else if (order.Status == BingXOrderStatus.Filled || order.Status == BingXOrderStatus.PartiallyFilled)
                 {
                     // The deal uses the last fill only: LastQuantityFilled times LastPriceFilled,
-                    // for example 2 at 1.5 gives a volume of 3. An Expired update also produces a
-                    // deal from these fields.
+                    // for example 2 at 1.5 gives a volume of 3. Each PartiallyFilled update and the
+                    // final Filled one bring their own fill.
                     _abstractTerminal.QueueDeals.Enqueue(new Deal
                     {
                         Account = _socketPrivateService.BingXSetting.Key,
@@ -529,8 +528,8 @@ namespace Connector.CryptoExchanges.BingX
                     });
 
                     // The deal is enqueued before the order update, so consumers see the fill
-                    // before the status change. Filled maps to Matched and Expired maps to
-                    // PutInQueue. UserId is not null-coalesced in this branch, unlike the others.
+                    // before the status change. Filled maps to Performed and PartiallyFilled to
+                    // Active. UserId is not null-coalesced in this branch, unlike the others.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
                         Status = order.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
@@ -588,8 +587,8 @@ namespace Connector.CryptoExchanges.BingX
         }
 
         /// <summary>
-        /// Futures differ from spot: only New is treated as queued, a PartiallyFilled update is
-        /// ignored, and Rejected maps to Denied.
+        /// Futures differ from spot: a PartiallyFilled update is ignored, and Rejected maps to
+        /// Denied.
         /// </summary>
         private async Task SubscribeToFutureUserDataAsync(CancellationToken token = default)
         {
@@ -627,7 +626,7 @@ namespace Connector.CryptoExchanges.BingX
                     $"Balance: {orderUpdate.Quantity}, Quantity: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Operation: {orderUpdate.Side}"
                     });
                 }
-                else if (orderUpdate.Status == BingXOrderStatus.Cancelled || orderUpdate.Status == BingXOrderStatus.Rejected)
+                else if (orderUpdate.Status == BingXOrderStatus.Cancelled || orderUpdate.Status == BingXOrderStatus.Rejected || orderUpdate.Status == BingXOrderStatus.Expired)
                 {
                     // Values are converted to double here, while the other branches assign them
                     // directly.
@@ -660,7 +659,7 @@ namespace Connector.CryptoExchanges.BingX
                     $"Balance: {orderUpdate.Quantity - orderUpdate.QuantityFilled}, Quantity: {orderUpdate.Quantity}, Operation: {orderUpdate.Side}"
                     });
                 }
-                else if (orderUpdate.Status == BingXOrderStatus.Filled || orderUpdate.Status == BingXOrderStatus.Expired)
+                else if (orderUpdate.Status == BingXOrderStatus.Filled)
                 {
                     // The futures deal uses TradePrice and the whole order Quantity rather than
                     // the last fill. Volume is Quantity times TradePrice, for example 3 at 100
