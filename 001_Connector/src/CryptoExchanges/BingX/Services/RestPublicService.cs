@@ -40,9 +40,11 @@ namespace Connector.CryptoExchanges.BingX.Services
         /// <inheritdoc cref="IRestPublicService.GetSpotTickersAsync"/>
         public async Task<IEnumerable<BingXExchangeInfo>> GetSpotTickersAsync()
         {
-            // The result's success flag is not checked here, so a failed call surfaces as an
-            // exception on Data rather than as an empty list.
-            var tickers = (await _restClient.SpotApi.ExchangeData.GetExchangeInfoAsync()).Data;
+            // A failed call gives an empty list rather than an exception on Data.
+            var response = await _restClient.SpotApi.ExchangeData.GetExchangeInfoAsync();
+            if (!response.Success)
+                return Enumerable.Empty<BingXExchangeInfo>();
+            var tickers = response.Data;
             // Only symbols with status Trading are returned; halted or delisted symbols are
             // dropped.
             return tickers.Symbols.Where(x => x.Status == BingXSymbolStatus.Trading)
@@ -60,7 +62,10 @@ namespace Connector.CryptoExchanges.BingX.Services
         /// <inheritdoc cref="IRestPublicService.GetFutureTickersAsync"/>
         public async Task<IEnumerable<BingXExchangeInfo>> GetFutureTickersAsync()
         {
-            var tickers = (await _restClient.FutureApi.ExchangeData.GetExchangeInfoAsync()).Data;
+            var response = await _restClient.FutureApi.ExchangeData.GetExchangeInfoAsync();
+            if (!response.Success)
+                return Enumerable.Empty<BingXExchangeInfo>();
+            var tickers = response.Data;
             // Futures info carries precision digits instead of a tick, so the step is rebuilt from
             // them: precision 4 gives 1 / 10^4 = 0.0001.
             return tickers.Where(x => x.Status == BingXSymbolStatus.Trading).Select(x => new BingXExchangeInfo { Symbol = x.Symbol, BaseAsset = x.Asset, QuoteAsset = x.Currency, LotSize = Convert.ToDouble(x.Size), PriceStep = 1 / Math.Pow(10, x.PricePrecision), AccuracyPrice = x.PricePrecision, AccuracyLostSize = x.QuantityPrecision }).ToList();
