@@ -88,24 +88,38 @@ namespace ModulRiskManager.View
         }
 
         /// <summary>
-        /// Convert calls throw on empty or non-numeric text and on unparsable times, so invalid
-        /// input ends the handler with an exception.
+        /// Empty or non-numeric text and unparsable times are refused with a message before any
+        /// field of the risk is written.
         /// </summary>
         private void BtnSave_Click(object sender, RoutedEventArgs e)
         {
             {
                 // A pause action needs a positive number of seconds; other actions ignore the
-                // pause value.
-                if ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.PausaSeconds && Convert.ToInt32(TxbxPause.Text) <= 0)
+                // pause value. Text that is not a whole number is refused for every action.
+                if (!int.TryParse(TxbxPause.Text, out var pause) ||
+                    ((EnumRiskAction)CmbxAction.SelectedItem == EnumRiskAction.PausaSeconds && pause <= 0))
                 {
 
                     new ClassControlsAndStyle.Dialogs.DialogMessage("Величина паузы должна быть больше нуля",
                         LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
                     return;
                 }
-                if (Convert.ToInt32(TxbxChange.Text) <= 0)
+                if (!int.TryParse(TxbxChange.Text, out var change) || change <= 0)
                 {
                     new ClassControlsAndStyle.Dialogs.DialogMessage("Количество должно быть больше нуля",
+                        LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
+                    return;
+                }
+                if (!double.TryParse(TxbxCondition.Text, out var condition))
+                {
+                    new ClassControlsAndStyle.Dialogs.DialogMessage("Некорректное значение условия активации",
+                        LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
+                    return;
+                }
+                if (!DateTime.TryParse(TxbxTimeEndRisk.Text, out var timeEnd) ||
+                    !DateTime.TryParse(TxbxTimeStartRisk.Text, out var timeStart))
+                {
+                    new ClassControlsAndStyle.Dialogs.DialogMessage("Некорректное значение времени",
                         LanguageModel.GetString(LanguageDialogMessageKeys.CaptionAttentionKey));
                     return;
                 }
@@ -117,16 +131,16 @@ namespace ModulRiskManager.View
                     _risk.IsUse = true;
                 }
                 _risk.Action = (EnumRiskAction)CmbxAction.SelectedItem;
-                // Both fields come from the same text, so Change always equals ChangeInt after
+                // Both fields come from the same number, so Change always equals ChangeInt after
                 // saving.
-                _risk.Change = Convert.ToDouble(TxbxChange.Text);
-                _risk.ChangeInt = Convert.ToInt32(TxbxChange.Text);
+                _risk.Change = change;
+                _risk.ChangeInt = change;
                 _risk.ClosePosAndKillOrders = Convert.ToBoolean(ChbxKillAllOrdersAndClose.IsChecked);
-                _risk.ConditionActivation = Convert.ToDouble(TxbxCondition.Text);
-                _risk.Pause = Convert.ToInt32(TxbxPause.Text);
+                _risk.ConditionActivation = condition;
+                _risk.Pause = pause;
                 _risk.TypeRisk = (EnumRisk)CmbxTypeRisk.SelectedItem;
-                _risk.TimeEdnRisk = Convert.ToDateTime(TxbxTimeEndRisk.Text);
-                _risk.TimeStartRisk = Convert.ToDateTime(TxbxTimeStartRisk.Text);
+                _risk.TimeEdnRisk = timeEnd;
+                _risk.TimeStartRisk = timeStart;
                 _risk.Name = TxbxName.Text;
                 // Display text defaults to the enum name and is replaced with a readable form for
                 // timed stop and pause, e.g. a pause of 30 becomes "Пауза 30 сек.".
