@@ -327,9 +327,9 @@ namespace ModulSolution.View.UC
                         if ((sp as ItemLbxTimeFrame).Name == item.NameVariable)
                         {
                             ResetStratetgy(item.TimeFrame.ToString(), (sp as ItemLbxTimeFrame).TxbxTimeFrame);
-                            // Non-numeric or empty time frame text throws here, with no catch,
-                            // after the change flag has already been set.
-                            item.TimeFrame = Convert.ToInt32((sp as ItemLbxTimeFrame).TxbxTimeFrame);
+                            // Non-numeric or empty time frame text keeps the stored time frame, as
+                            // a number box does, and the save goes on; the change flag is already set.
+                            if (int.TryParse((sp as ItemLbxTimeFrame).TxbxTimeFrame, out var timeFrame)) item.TimeFrame = timeFrame;
                             ResetStratetgy(item.TypeTimeFrame.ToString(), (sp as ItemLbxTimeFrame).SelectedItemTimeFrame.ToString());
                             item.TypeTimeFrame = (sp as ItemLbxTimeFrame).SelectedItemTimeFrame;
 
