@@ -300,10 +300,9 @@ namespace ModulSolution.View.UC
                         if ((sp as ItemLbxTxbxDateTime).Name == item.NameVariable)
                         {
                             ResetStratetgy(item.ValueString, (sp as ItemLbxTxbxDateTime).TxbxText);
-                            // Convert.ToDateTime throws on text it cannot parse. There is no catch
-                            // here, so the exception leaves this method and skips every control
-                            // after this one.
-                            item.ValueDateTime = Convert.ToDateTime((sp as ItemLbxTxbxDateTime).TxbxText);
+                            // Text that is not a time keeps the stored time, as a number box does,
+                            // and the save goes on with the controls after this one.
+                            if (DateTime.TryParse((sp as ItemLbxTxbxDateTime).TxbxText, out var time)) item.ValueDateTime = time;
                             break;
                         }
                     }
