@@ -264,6 +264,22 @@ namespace BackEnd.Tests
             Assert.Empty(terminal.QueueDeals);
         }
 
+        [Fact]
+        public async System.Threading.Tasks.Task Phemex_futures_order_filled_in_two_trades_loads_two_deals()
+        {
+            var terminal = NewTerminal();
+            var setting = new Connector.CryptoExchanges.Phemex.Models.PhemexSetting("p001c-phemex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Futures);
+            var rest = new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(setting), new QueueMessage(), terminal, true);
+            var taker = new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(new Connector.CryptoExchanges.Phemex.Models.PhemexSetting("p001c-phemex-taker", "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Futures)), new QueueMessage(), NewTerminal(), true);
+            await rest.PlaceOrderAsync("ETHUSDT", Phemes.Net.Enums.PhemexSide.Sell, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Limit, 2, 3201, "cid-phx-two");
+            await taker.PlaceOrderAsync("ETHUSDT", Phemes.Net.Enums.PhemexSide.Buy, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Limit, 1, 3201, "cid-phx-taker-1");
+            await taker.PlaceOrderAsync("ETHUSDT", Phemes.Net.Enums.PhemexSide.Buy, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Limit, 1, 3201, "cid-phx-taker-2");
+
+            await rest.GetUserDataAsync(new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ShortName = "ETHUSDT", ClassCode = "Phemex (Futures)" } }, true);
+
+            Assert.Equal(2, terminal.QueueDeals.Select(d => d.TradeId).Distinct().Count());
+        }
+
         // CommexRest's and BingXRest's private constructors read LanguageModel (WPF): they are made without it, errors untranslated.
         private static T Bare<T>(params (string Name, object Value)[] members) =>
             ConnectorDeribitTests.Bare<T>(members.Append(("_queueMessage", new QueueMessage())).Append(("_errorsRestApiTranslate", new Dictionary<int, string>())).ToArray());

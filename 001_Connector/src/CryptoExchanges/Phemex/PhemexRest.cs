@@ -562,7 +562,7 @@ namespace Connector.CryptoExchanges.Phemex
                         Price = responseData.Price,
                         Symbol = PhemexHelpers.CommonFormatSymbol(responseData.Symbol),
                         OrderId = responseData.OrderId.ToString(),
-                        TradeId = responseData.OrderId.ToString(),
+                        TradeId = responseData.TradeId,
                         DateTrade = responseData.Timestamp,
                         Quantity = responseData.Quantity,
                         Volume = responseData.Quantity * responseData.Price,
