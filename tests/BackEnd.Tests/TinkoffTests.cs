@@ -132,5 +132,23 @@ namespace BackEnd.Tests
 
             Assert.NotNull(candles);
         }
+
+        [Fact]
+        public async Task TinkoffWrapper_HistoryOrderOfAnInstrumentMissingFromTheMapKeepsItsQuantity()
+        {
+            var token = "ptinH-" + Guid.NewGuid().ToString("N");
+            var rest = new Connector.Tinkoff.TinkoffRestApi(token);
+            var sber = (await rest.GetShares()).First(x => x.Symbol == "SBER");
+            Assert.True((await rest.PlaceOrderAsync(await rest.GetAccountId(), sber.InstrumentUid, Connector.Tinkoff.Enums.TinkoffDirectionRalleTia.Buy, Connector.Tinkoff.Enums.TinkoffOrderType.Market, 1, null, Guid.NewGuid().ToString())).IsSuccess);
+
+            // The wrapper's UID map is left empty, so the order's instrument is not in it.
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ptinH" + Guid.NewGuid().ToString("N")));
+            var wrapper = new Connector.Tinkoff.TinkoffWrapper(token, new Connector.QueueMessage(), terminal, true);
+            await wrapper.GetAccountIdAsync();
+            await wrapper.GetHistoryOrdersASync();
+
+            Assert.True(terminal.QueueOrders.TryDequeue(out var order));
+            Assert.Equal(sber.Lot, order.Quantity);
+        }
     }
 }

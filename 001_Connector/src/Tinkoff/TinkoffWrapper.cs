@@ -738,7 +738,7 @@ namespace Connector.Tinkoff
                 return _uId[uId];
             }
 
-            return new();
+            return new() { LotSize = 1 };
         }
         #endregion
     }
