@@ -246,7 +246,7 @@ public class PhemexSocket
         var spotSymbols = avalibleInstruments.Where(x => x.ClassCode == _spot)
             .Select(x => x.ShortName).ToList();
         var futuresSymbols = avalibleInstruments.Where(x => x.ClassCode == _futures)
-            .Select(x => x.ShortName).ToList();
+            .Select(x => x.Symbol).ToList();
 
         foreach (var symbol in spotSymbols)
         {
