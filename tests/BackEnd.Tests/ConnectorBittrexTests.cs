@@ -88,6 +88,25 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bittrex_TradeSubscriptionThatFailsReachesTheCaller()
+        {
+            // BittrexSocket is made without its constructors and given what trade subscriptions use. A failed subscription's report
+            // reads LanguageModel (WPF), which throws here: the throw after the subscription's await must reach the caller.
+            const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+            var socket = (BittrexSocket)FormatterServices.GetUninitializedObject(typeof(BittrexSocket));
+            typeof(BittrexSocket).GetField("_bittrexSocket", own).SetValue(socket, new BittrexSocketClient());
+            typeof(BittrexSocket).GetField("_errors", own).SetValue(socket, new Dictionary<string, string>());
+            typeof(BittrexSocket).GetField("_tradeFailedSymbols", own).SetValue(socket, new System.Collections.Concurrent.ConcurrentBag<string>());
+            socket.BufferStreamTrade = new Dictionary<string, System.Threading.Tasks.Dataflow.BufferBlock<BittrexTradesUpdate>>();
+            var wrapper = (BittrexWrapper)FormatterServices.GetUninitializedObject(typeof(BittrexWrapper));
+            wrapper.bittrexSocket = socket;
+
+            var subscribe = (System.Threading.Tasks.Task)typeof(BittrexWrapper).GetMethod("SubscribeToTradesAsync", own)
+                .Invoke(wrapper, new object[] { new List<AvalibleInstrumentsModel> { new AvalibleInstrumentsModel { Symbol = "NOPEUSDT", ShortName = "NOPE-USDT" } } });
+            await Assert.ThrowsAnyAsync<Exception>(() => subscribe);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bittrex_AccountStreamsNotYetSubscribedAreSkippedOnUnsubscribe()
         {
             // BittrexSocket's constructors read LanguageModel (WPF): it is made without them and handed the client.

@@ -410,13 +410,13 @@ namespace Connector.CryptoExchanges.Bittrex
 
 		#region метод подписки на потоки трэйдов
 
-		public void SubscribeToTradeUpdatesAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
+		public async Task SubscribeToTradeUpdatesAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
 		{
-			// List.ForEach with an async lambda runs each body as async void: the method returns
-			// before any subscription completes, and an exception thrown after the first await is
-			// not observed by the caller. The buffer is added before the await, so a symbol
-			// already in BufferStreamTrade is skipped even if its subscription later failed.
-			avalibleInstrumentsModel.ForEach(async x =>
+			// The subscriptions run one after another and the returned task completes after the
+			// last one, carrying any exception to the caller. The buffer is added before the
+			// await, so a symbol already in BufferStreamTrade is skipped even if its subscription
+			// later failed.
+			foreach (var x in avalibleInstrumentsModel)
 			{
 				if (!BufferStreamTrade.ContainsKey(x.ShortName))
 				{
@@ -425,7 +425,7 @@ namespace Connector.CryptoExchanges.Bittrex
 
 					await SubscribeToTradeUpdatesAsync(x);
 				}
-			});
+			}
 		}
 
 		public async Task SubscribeToOrderBookUpdates(List<AvalibleInstrumentsModel> avalibleInstrumentsModel, bool reSubscribe = false)

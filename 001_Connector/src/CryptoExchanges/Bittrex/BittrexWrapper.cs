@@ -288,7 +288,7 @@ namespace Connector.CryptoExchanges.Bittrex
 
         private async Task SubscribeToTradesAsync(List<AvalibleInstrumentsModel> avalibleInstrumentsModel)
         {
-            bittrexSocket.SubscribeToTradeUpdatesAsync(avalibleInstrumentsModel);
+            await bittrexSocket.SubscribeToTradeUpdatesAsync(avalibleInstrumentsModel);
             foreach (var symbol in avalibleInstrumentsModel)
             {
 
