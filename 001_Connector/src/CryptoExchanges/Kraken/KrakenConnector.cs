@@ -372,12 +372,10 @@ public class KrakenConnector : AbstractTerminal
                 return;
             }
 
-            // The initial load runs once per connect; Disconnect resets _connected so the next
-            // connect reloads.
+            // The initial load runs on each tick until one pass completes it; Disconnect resets
+            // _connected so the next connect reloads.
             if (!_connected)
             {
-                _connected = true;
-
                 // Tickers are skipped while the public socket reports a lost connection.
                 if (!PublicKrakenWrapper.krakenSocket.LostConnection)
                     SetTicker();
@@ -412,6 +410,7 @@ public class KrakenConnector : AbstractTerminal
                 // The worker waits for every subscription before continuing, so a slow account
                 // delays the whole tick.
                 Task.WaitAll(tasks.ToArray());
+                _connected = true;
             }
 
             // Compares only day-of-month, so the list reloads once when the UTC date changes, e.g.
