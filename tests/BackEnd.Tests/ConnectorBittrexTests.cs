@@ -74,6 +74,37 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bittrex_OrderCancelledAfterAPartFillLeavesTheActiveOrders()
+        {
+            const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+            var rest = (BittrexRestApi)FormatterServices.GetUninitializedObject(typeof(BittrexRestApi));
+            typeof(BittrexRestApi).GetField("_bittrexClient", own).SetValue(rest, new BittrexClient(new BittrexClientOptions { ApiCredentials = new ApiCredentials("bittrex-part-key", "secret") }));
+            var socket = (BittrexSocket)FormatterServices.GetUninitializedObject(typeof(BittrexSocket));
+            typeof(BittrexSocket).GetField("_bittrexSocket", own).SetValue(socket, new BittrexSocketClient(new BittrexSocketClientOptions { ApiCredentials = new ApiCredentials("bittrex-part-key", "secret") }));
+            socket.BufferOrderUpdate = new System.Threading.Tasks.Dataflow.BufferBlock<BittrexOrderUpdate>();
+            socket.BufferUserTradeUpdate = new System.Threading.Tasks.Dataflow.BufferBlock<BittrexExecutionUpdate>();
+            socket.BufferBalanceUpdate = new System.Threading.Tasks.Dataflow.BufferBlock<BittrexBalanceUpdate>();
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), "p001bx" + Guid.NewGuid().ToString("N")));
+            var wrapper = (BittrexWrapper)FormatterServices.GetUninitializedObject(typeof(BittrexWrapper));
+            wrapper.bittrexSocket = socket;
+            typeof(BittrexWrapper).GetField("_abstractTerminal", own).SetValue(wrapper, terminal);
+            var updates = new List<BittrexOrderUpdate>();
+            var active = new List<BittrexOrderUpdate>();
+            typeof(BittrexWrapper).GetField("_orders", own).SetValue(wrapper, updates);
+            typeof(BittrexWrapper).GetField("_activeOrders", own).SetValue(wrapper, active);
+            await wrapper.SubscribeToAccountUpdateAsync(new List<AvalibleInstrumentsModel>());
+
+            // The buy takes the best ask level whole and rests with the rest; then it is cancelled.
+            var ask = (await rest.GetOrderBookAsync("ETH-USDT", 1)).Asks.First();
+            await rest.PlaceOrderAsync("ETH-USDT", OrderSide.Buy, OrderType.Limit, TimeInForce.GoodTillCancelled, ask.Quantity + 1m, "cid-part", ask.Price);
+            await rest.CancelOrderAsync((await rest.GetOpenOrdersAsync("ETH-USDT")).Single().Id);
+
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => updates.Count == 3, 5000));
+            Assert.Empty(active);
+            Assert.NotEqual(EnumOrderStatus.Active, terminal.QueueOrders.Last().Status);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bittrex_HourCandlesOfAPairWithoutTradesEndEmpty()
         {
             var rest = (BittrexRestApi)FormatterServices.GetUninitializedObject(typeof(BittrexRestApi));

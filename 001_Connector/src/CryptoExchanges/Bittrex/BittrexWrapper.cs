@@ -137,11 +137,11 @@ namespace Connector.CryptoExchanges.Bittrex
             await bittrexSocket.SubscribeToAccountUpdateAsync();
             var orderUpdate = new ActionBlock<BittrexOrderUpdate>(x =>
             {
-                // A partial fill has a non-zero filled amount that differs from the full quantity.
-                // It is reported as still Placed, with the unfilled remainder in
+                // An open order with a partial fill has a non-zero filled amount that differs from
+                // the full quantity. It is reported as still Placed, with the unfilled remainder in
                 // QuantityRemaining. This branch comes first, so a partly filled order is never
-                // added to _activeOrders here.
-                if (x.Delta.QuantityFilled > 0 && x.Delta.QuantityFilled != x.Delta.Quantity)
+                // added to _activeOrders here; a closed one goes on to the Closed branches.
+                if (x.Delta.Status == OrderStatus.Open && x.Delta.QuantityFilled > 0 && x.Delta.QuantityFilled != x.Delta.Quantity)
                 {
                     var order = new Orders()
                     {
