@@ -677,13 +677,13 @@ namespace Connector.CryptoExchanges.Huobi
 							ClientCode = SecretKey,
 							ClassCode = $"Huobi ({_typeMarket})",
 							Operation = x.Side.Equals(OrderSide.Sell) ? BelbeNor.EnumOperation.Sell : BelbeNor.EnumOperation.Buy,
-							Price = Convert.ToDouble(x?.Price),
+							Price = Convert.ToDouble(x?.TradePrice),
 							Symbol = x.Symbol.ToUpper(),
 							OrderId = x.OrderId.ToString(),
 							TradeId = x.TradeId.ToString(),
 							DateTrade = x.TradeTime,
-							Quantity = security.LotSizeAccuracy == 0 ? Convert.ToDouble(x?.Quantity) * security.LotSize : Convert.ToDouble(x?.Quantity) / Math.Pow(10, security.LotSizeAccuracy),
-							Volume = security.LotSizeAccuracy == 0 ? Convert.ToDouble(x?.Quantity * x?.Price) * security.LotSize : Convert.ToDouble(x?.Quantity * x?.Price) / Math.Pow(10, security.LotSizeAccuracy),
+							Quantity = security.LotSizeAccuracy == 0 ? Convert.ToDouble(x?.TradeQuantity) * security.LotSize : Convert.ToDouble(x?.TradeQuantity) / Math.Pow(10, security.LotSizeAccuracy),
+							Volume = security.LotSizeAccuracy == 0 ? Convert.ToDouble(x?.TradeQuantity * x?.TradePrice) * security.LotSize : Convert.ToDouble(x?.TradeQuantity * x?.TradePrice) / Math.Pow(10, security.LotSizeAccuracy),
 						};
 
 						Orders orders = new()
