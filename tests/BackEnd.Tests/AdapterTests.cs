@@ -290,6 +290,32 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PartialOrders_WithMarketAndMoveBothOn_ARejectedOrderIsRepostedOnceAtMarket()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "move-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var terminal = new TransaqConnectorClass(dir) { TimeServer = new DateTime(2026, 3, 2, 12, 0, 0) };
+            var robot = new BaseRobotModel();
+            var man = robot.OrderOpenCloseType.OpenManagmentOrders;
+            man.OrderType = EnumTypeOrder.Limit;
+            man.IsNotPerfomedOrder = true;
+            man.IsMarketPerfomedOrder = true;
+            man.IsMoveOrder = true;
+            man.CountMoveOrder = 3;
+            robot.FinInfoBaseInstruments.FinInfo.ClassCode = "TQBR";
+            var trade = new ScriptSolution.Model.OrderAndStopOrderModels.TradesOpen();
+            trade.OpenTradeModel.Status = EnumOrderStatus.Rejected;
+            trade.OpenTradeModel.Quantity = 10;
+            trade.OpenTradeModel.ClassCode = "TQBR";
+            robot.TradeList.Add(trade);
+
+            terminal.ExecutePartialOrders(robot);
+
+            // one re-post only: a second (limit) one would have counted a second move
+            Assert.Equal(1, trade.OpenTradeModel.MoveCurCountOrder);
+        }
+
+        [Fact]
         public void MovedOpeningOrder_StillLiveAfterItsLastMove_IsCancelled()
         {
             var dir = Path.Combine(Path.GetTempPath(), "move-" + Guid.NewGuid().ToString("N"));

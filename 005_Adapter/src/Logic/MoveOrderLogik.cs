@@ -549,10 +549,9 @@ namespace Adapter.Logic
                                         item.Balance = 0;
                                     }
 
-                                    // If both market and move settings are on, this block can run
-                                    // in the same pass after the market re-post and uses its own
-                                    // budget check.
-                                    if (manOrder.IsMoveOrder && manOrder.CountMoveOrder > item.MoveCurCountOrder)
+                                    // If both market and move settings are on, the market re-post
+                                    // above is the only one sent in this pass.
+                                    else if (manOrder.IsMoveOrder && manOrder.CountMoveOrder > item.MoveCurCountOrder)
                                     {
                                         item.MoveCurCountOrder = item.MoveCurCountOrder + 1;
 
