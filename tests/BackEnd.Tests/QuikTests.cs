@@ -104,6 +104,15 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void AnOrderForATerminalWithoutItsSlotIsNotSent()
+        {
+            // the terminal's slot was never created (its connect failed)
+            var item = Terminal("noslot", false, "A", "C");
+            item.IsConnTerminalToSever = true;
+            Assert.Equal("-1", Call(Terminals(item), "SendOrder", Order("A", "C", "22", 1)));
+        }
+
+        [Fact]
         public void AnOrderTheLibraryRefusesAtOnceComesBackAsItsReply()
         {
             QuikItem q32 = Terminal("q32", false, "L01-00000F00", "C32");

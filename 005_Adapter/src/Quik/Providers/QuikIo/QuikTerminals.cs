@@ -339,8 +339,8 @@ namespace Adapter.Quik.Providers.QuikIo
 							    t2QItemAccountsPair.Account == paramOfTransaction.Account)
 							{
 								// A terminal not connected to its server sends nothing and does not
-								// count as found, so the caller gets "-1".
-								isFindAccount |= _data.T2QItems[c].IsConnTerminalToSever;
+								// count as found, so the caller gets "-1". A send that throws does not
+								// count as found either.
 								if (i == 0 && _data.T2QItems[c].IsConnTerminalToSever)
 									TransQuikItems0.SendOrder(paramOfTransaction);
 								if (i == 1 && _data.T2QItems[c].IsConnTerminalToSever)
@@ -361,6 +361,7 @@ namespace Adapter.Quik.Providers.QuikIo
 									TransQuikItems8.SendOrder(paramOfTransaction);
 								if (i == 9 && _data.T2QItems[c].IsConnTerminalToSever)
 									TransQuikItems9.SendOrder(paramOfTransaction);
+								isFindAccount |= _data.T2QItems[c].IsConnTerminalToSever;
 								break;
 							}
 						}
@@ -372,8 +373,8 @@ namespace Adapter.Quik.Providers.QuikIo
 			{
 				// ignored
 			}
-			// TrandId becomes "-1" only when no used terminal lists the pair. Exceptions above are
-			// swallowed and do not set it.
+			// TrandId becomes "-1" when no used terminal connected to its server lists the pair,
+			// or when the send to it threw (a slot that is null included).
 			if (!isFindAccount)
 			{
 				paramOfTransaction.TrandId = "-1"; 
