@@ -88,10 +88,12 @@ namespace BackEnd.Tests
             }
         }
 
-        [Fact]
-        public void ATerminalNotConnectedToItsServerSendsNothing()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ATerminalNotConnectedToItsServerSendsNothing(bool is64Bit)
         {
-            var item = Terminal("gone", false, "A", "C");
+            var item = Terminal("gone", is64Bit, "A", "C");
             item.Path = Path.Combine(item.Path, "missing");
             var terminals = Terminals(item);
             var statuses = new ConcurrentQueue<string>();

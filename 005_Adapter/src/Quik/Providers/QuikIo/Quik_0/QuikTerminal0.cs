@@ -112,14 +112,12 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
                     uint nExtendedErrorCode = 0;
                     int dwTransId = 0;
                     // The status callback is registered only when the DLL reports itself
-                    // connected; otherwise the method returns with IsConnected unchanged and no
-                    // reply callback set.
+                    // connected; a failed connect still raises the status event with its result and
+                    // clears IsConnected below.
                     if (Trans2Quik0Bit64.IsDLLConnected())
                     {
                         Trans2Quik0Bit64.set_connection_status_callback(connection_status_delegated, nExtendedErrorCode, EMsg, EMsgSz);
                     }
-                    else
-                        return;
                     Trans2Quik0Bit64.set_transaction_reply_callback(transaction_reply_callback_delegated, ref dwTransId, EMsg, EMsgSz);
                     OnChangedStatus(msg.ToString(), Key, true, r);
                 }

@@ -126,14 +126,10 @@ internal class QuikTerminal1 : AbstractEventHandlers
                 UInt32 _errorCode = 0;
                 int pnExtendedErrorCode = 0;
                 // The status callback is installed only while the library reports a connection;
-                // otherwise the method returns early and leaves IsConnected unchanged.
+                // a failed connect still raises the status event and clears IsConnected below.
                 if (Trans2Quik1Bit64.IsDLLConnected())
                 {
                     Trans2Quik1Bit64.set_connection_status_callback(connection_status_callback_Report, _errorCode, EMsg, EMsgSz);
-                }
-                else
-                {
-                    return;
                 }
 
                 Trans2Quik1Bit64.set_transaction_reply_callback(transaction_reply_callback_Report, ref pnExtendedErrorCode,

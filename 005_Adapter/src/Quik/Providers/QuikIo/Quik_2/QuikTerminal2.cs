@@ -117,16 +117,11 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
                     uint n_EC = 0;
 
 
-                    // If the library is not linked, this returns before any handler is set and
-                    // IsConnected keeps its old value.
+                    // If the library is not linked, no status handler is set; the status event
+                    // still carries the connect result and IsConnected is cleared below.
                     if (Trans2Quik2Bit64.IsDLLConnected())
                     {
                         Trans2Quik2Bit64.set_connection_status_callback(c, n_EC, EMsg, EMsgSz);
-                    }
-                    else
-                    {
-
-                        return;
                     }
                     int x = 0;
                     Trans2Quik2Bit64.set_transaction_reply_callback(t, ref x, EMsg, EMsgSz);

@@ -85,16 +85,12 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_3
                     EMsgSz = 50;
                     uint n_EC = 0;
 
-                    // Callbacks are registered only once the library reports it is linked; if not,
-                    // Connect returns early with IsConnected unchanged.
+                    // The status callback is registered only once the library reports it is linked;
+                    // if not, the status event still carries the connect result and IsConnected is
+                    // cleared below.
                     if (Trans2Quik3Bit64.IsDLLConnected())
                     {
                         Trans2Quik3Bit64.set_connection_status_callback(c, n_EC, EMsg, EMsgSz);
-                    }
-                    else
-                    {
-
-                        return;
                     }
                     int x = 0;
                     Trans2Quik3Bit64.set_transaction_reply_callback(t, ref x, EMsg, EMsgSz);

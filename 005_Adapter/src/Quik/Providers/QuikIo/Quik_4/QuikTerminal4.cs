@@ -117,11 +117,6 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_4
                     {
                         Trans2Quik4Bit64.set_connection_status_callback(del, nExtendedErrorCode, EMsg, EMsgSz);
 
-                    } else
-                    {
-                        // Returns with IsConnected left unchanged, so a previous value survives a
-                        // connect where the DLL is not connected.
-                        return;
                     }
                     Trans2Quik4Bit64.set_transaction_reply_callback(del2, ref pnExtendedErrorCode, EMsg, EMsgSz);
                     OnChangedStatus(msg.ToString(), Key, true, Result);

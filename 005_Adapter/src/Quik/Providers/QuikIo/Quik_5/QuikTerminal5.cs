@@ -123,13 +123,12 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_5
                     int pnExtendedErrorCodeOut = 0;
 
                     // The status callback is registered only once the library reports
-                    // TRANS2QUIK_DLL_CONNECTED. Otherwise the method returns before registering
-                    // the reply callback or setting IsConnected.
+                    // TRANS2QUIK_DLL_CONNECTED. A failed connect still raises the status event with
+                    // its result and clears IsConnected below.
                     if (Trans2Quik5Bit64.IsDLLConnected())
                     {
                         Trans2Quik5Bit64.set_connection_status_callback(connection_status_callback, nExtendedErrorCode, EMsg, EMsgSz);
                     }
-                    else { return; }
                     Trans2Quik5Bit64.set_transaction_reply_callback(transaction_reply_callback, ref pnExtendedErrorCodeOut, EMsg, EMsgSz);
                     OnChangedStatus(msg.ToString(), Key, true, result);
                 }

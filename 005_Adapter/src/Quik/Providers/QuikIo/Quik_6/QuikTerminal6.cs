@@ -98,13 +98,12 @@ internal class QuikTerminal6: AbstractEventHandlers
                 uint pnExtErrCode = 0;
                 int pTra_err_c = 0;
                 // The status callback is registered only when the DLL reports it is connected.
-                // Otherwise the method returns with no status event, and IsConnected is left
-                // unchanged.
+                // A failed connect still raises the status event with its result, and IsConnected
+                // is cleared below.
                 if (Trans2Quik6Bit64.IsDLLConnected())
                 {
                     Trans2Quik6Bit64.set_connection_status_callback(connectionStatusDelegate, pnExtErrCode, EMsg, EMsgSz);
                 }
-                else return;
                 Trans2Quik6Bit64.set_transaction_reply_callback(transactionReplyDelegate, ref pTra_err_c, EMsg, EMsgSz);
 
                 // msg is filled only by the 32-bit calls, so here it carries whatever text it

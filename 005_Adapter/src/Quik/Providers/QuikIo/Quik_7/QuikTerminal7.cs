@@ -114,14 +114,12 @@ internal class QuikTerminal7 : AbstractEventHandlers
                 UInt32 pnExtendedErrorCode = 0;
                 int TransReply = 0;
 
-                // The status callback is set only once the DLL reports a connection; otherwise the
-                // method returns without changing IsConnected.
+                // The status callback is set only once the DLL reports a connection; a failed
+                // connect still raises the status event and clears IsConnected below.
                 if(Trans2Quik7Bit64.IsDLLConnected())
                 {
                     Trans2Quik7Bit64.set_connection_status_callback(StatusCallback, pnExtendedErrorCode, EMsg, EMsgSz);
                 }
-                else
-                    return;
 
                 Trans2Quik7Bit64.set_transaction_reply_callback(TransactionReplyCallback, ref TransReply, EMsg, EMsgSz);
 

@@ -107,15 +107,11 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_8
                     UInt32 EC = 0;
                     int handl = 0;
 
-                    // Returns early with IsConnected unchanged when the library is not linked to
-                    // the terminal.
+                    // No status callback is set when the library is not linked to the terminal;
+                    // the status event still carries the connect result.
                     if (Trans2Quik8Bit64.IsDLLConnected() == true)
                     {
                         Trans2Quik8Bit64.set_connection_status_callback(_scbt, EC, EMsg, EMsgSz);
-                    }
-                    else
-                    {
-                        return;
                     }
                     Trans2Quik8Bit64.set_transaction_reply_callback(_t, ref handl, EMsg, EMsgSz);
 

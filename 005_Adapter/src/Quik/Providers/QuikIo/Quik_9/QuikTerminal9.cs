@@ -127,16 +127,12 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
                         UInt32 EC = 0;
                         int handl = 0;
 
-                        // If the library reports it is not linked to the terminal, the method
-                        // returns without registering the reply callback, raising a status event
-                        // or updating IsConnected.
+                        // If the library reports it is not linked to the terminal, no status
+                        // callback is set; the status event and IsConnected still follow the
+                        // connect result.
                         if (Trans2Quik9Bit64.IsDLLConnected() == true)
                         {
                             Trans2Quik9Bit64.set_connection_status_callback(_scbt, EC, EMsg, EMsgSz);
-                        }
-                        else
-                        {
-                            return;
                         }
                         Trans2Quik9Bit64.set_transaction_reply_callback(_t, ref handl, EMsg, EMsgSz);
 
