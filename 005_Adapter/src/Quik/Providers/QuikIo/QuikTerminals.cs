@@ -122,16 +122,16 @@ namespace Adapter.Quik.Providers.QuikIo
 		public bool Connects()
 		{
 			bool ret = true;
-			// An exception from any terminal ends the loop, so later used entries get no terminal.
-			// The method still returns true.
-			try
+			// An exception from one terminal makes the method return false; later used entries
+			// still get their terminals.
+			int i = 0;
+			// i counts only used entries. If entries 0 and 2 are used and entry 1 is not,
+			// entry 2 goes to slot 1.
+			for (int c = 0; c < _data.T2QItems.Count; c++)
 			{
-				int i = 0;
-				// i counts only used entries. If entries 0 and 2 are used and entry 1 is not,
-				// entry 2 goes to slot 1.
-				for (int c = 0; c < _data.T2QItems.Count; c++)
+				if (_data.T2QItems[c].IsUse)
 				{
-					if (_data.T2QItems[c].IsUse)
+					try
 					{
 						if (i == 0)
 						{
@@ -203,12 +203,13 @@ namespace Adapter.Quik.Providers.QuikIo
 							TransQuikItems9.OnStatusTrans += OnStatusTrans;
 							TransQuikItems9.Connect(_data.T2QItems[c].Path, _data.T2QItems[c].Is64Bit);								
 						}
-						i++;
 					}
+					catch (Exception)
+					{
+						ret = false;
+					}
+					i++;
 				}
-			}
-			catch (Exception)
-			{
 			}
 			return ret;
 		}
