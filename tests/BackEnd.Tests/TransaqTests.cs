@@ -198,5 +198,12 @@ namespace BackEnd.Tests
                 trCon.Disconnect();
             }
         }
+
+        [Fact]
+        public void CommandsWithAttributesAreWellFormedXml()
+        {
+            var history = System.Xml.Linq.XElement.Parse(new TransaqCommands().GetHistoryDate(3, 1, 100, "true"));
+            Assert.Equal(("3", "true"), ((string)history.Attribute("secid"), (string)history.Attribute("reset")));
+        }
     }
 }

@@ -333,13 +333,13 @@ namespace Adapter.TransaqConnector.Model
         /// <returns></returns>
         public string GetHistoryDate(int secid, int timeframe, int countCandle, string flag)
         {
-            // Attribute values are unquoted; flag is inserted as given, so the caller must pass
-            // the text the server expects for reset.
+            // flag is inserted as given, so the caller must pass the text the server expects for
+            // reset.
             return "<command id=\"gethistorydata\"" +
-            " secid=" + secid +
-            " period=" + timeframe +
-            " count=" + countCandle +
-            " reset=" + flag + " />";
+            " secid=\"" + secid + "\"" +
+            " period=\"" + timeframe + "\"" +
+            " count=\"" + countCandle + "\"" +
+            " reset=\"" + flag + "\" />";
         }
 
         /// <summary>
