@@ -204,6 +204,7 @@ namespace BackEnd.Tests
         {
             var history = System.Xml.Linq.XElement.Parse(new TransaqCommands().GetHistoryDate(3, 1, 100, "true"));
             Assert.Equal(("3", "true"), ((string)history.Attribute("secid"), (string)history.Attribute("reset")));
+            Assert.Equal("C00001", (string)System.Xml.Linq.XElement.Parse(new TransaqCommands().GetFortsPosion("C00001")).Attribute("client"));
         }
     }
 }

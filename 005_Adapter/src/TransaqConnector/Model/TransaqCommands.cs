@@ -513,9 +513,8 @@ namespace Adapter.TransaqConnector.Model
         /// <returns></returns>
         public string GetFortsPosion(string client)
         {
-            // The client value is unquoted in the attribute.
             return "<command id=\"get_forts_positions\" " +
-                   "client=" + client +
+                   "client=\"" + client + "\"" +
                    "/>";
         }
 
@@ -527,7 +526,7 @@ namespace Adapter.TransaqConnector.Model
         public string GetClientLimtis(string client)
         {
             return "<command id=\"get_client_limits\" " +
-                   "client=" + client +
+                   "client=\"" + client + "\"" +
                    "/>";
         }
         /// <summary>
