@@ -114,10 +114,12 @@ namespace BackEnd.Tests
             Assert.Equal("-1", Call(Terminals(item), "SendOrder", Order("A", "C", "22", 1)));
         }
 
-        [Fact]
-        public void AnOrderTheLibraryRefusesAtOnceComesBackAsItsReply()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AnOrderTheLibraryRefusesAtOnceComesBackAsItsReply(bool is64Bit)
         {
-            QuikItem q32 = Terminal("q32", false, "L01-00000F00", "C32");
+            QuikItem q32 = Terminal("q32", is64Bit, "L01-00000F00", "C32");
             var terminals = Terminals(q32);
             var replies = new BlockingCollection<Tuple<string, int, string>>();
             terminals.OnTerminalsTransaction += (result, tid, order, msg) => replies.Add(Tuple.Create(result.ToString(), tid, msg));

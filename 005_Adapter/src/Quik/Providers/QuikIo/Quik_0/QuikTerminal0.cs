@@ -273,9 +273,8 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
         }
 
         /// <summary>
-        /// Both paths send asynchronously. The 64-bit path ignores the native return code, so a
-        /// rejected order is reported only through the reply callback; a 32-bit send that fails at
-        /// once is reported as the reply to its transaction id.
+        /// Both paths send asynchronously. A rejected order is reported through the reply
+        /// callback; a send that fails at once is reported as the reply to its transaction id.
         /// </summary>
         public void SendOrder(Adapter.Model.ParamOfTransactionModel paramOfTransaction)
         {
@@ -290,7 +289,12 @@ Trans2Quik.SET_TRANSACTIONS_REPLY_CALLBACK(TransactionReplyCallback, out error, 
             }
             else
             {
-                Trans2Quik0Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                int sendResult = Trans2Quik0Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                if ((sendResult & 0xFF) != Trans2Quik0Bit64.TRANS2QUIK_SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(Trans2Quik0Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik0Bit64.ResultToString(sendResult & 0xFF));
+                }
             }
         }
     }

@@ -332,7 +332,12 @@ internal class QuikTerminal1 : AbstractEventHandlers
         }
         else
         {
-            Trans2Quik1Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+            int sendResult = Trans2Quik1Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+            if ((sendResult & 0xFF) != Trans2Quik1Bit64.TRANS2QUIK_SUCCESS)
+            {
+                int.TryParse(paramOfTransaction.TrandId, out int tid);
+                OnTransStatus(Trans2Quik1Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik1Bit64.ResultToString(sendResult & 0xFF));
+            }
         }
     }
 }

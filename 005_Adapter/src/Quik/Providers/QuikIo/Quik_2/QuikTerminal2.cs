@@ -349,9 +349,14 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_2
             }
             else
             {
-                // The return code is dropped; the result comes through
-                // transaction_reply_callback_impl.
-                Trans2Quik2Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                // The result comes through transaction_reply_callback_impl; a send refused at
+                // once is reported here as the reply to its id.
+                int sendResult = Trans2Quik2Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                if ((sendResult & 0xFF) != Trans2Quik2Bit64.TRANS2QUIK_SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(Trans2Quik2Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik2Bit64.ResultToString(sendResult & 0xFF));
+                }
             }
 
         }

@@ -292,8 +292,8 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_4
 
 
         /// <summary>
-        /// Fire-and-forget: outcomes arrive through the transaction reply callback; only a 32-bit
-        /// send refused at once is reported here, as the reply to its transaction id.
+        /// Fire-and-forget: outcomes arrive through the transaction reply callback; a send
+        /// refused at once is reported here, as the reply to its transaction id.
         /// </summary>
         public void SendOrder(ParamOfTransactionModel paramOfTransaction)
         {
@@ -308,7 +308,12 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_4
             }
             else
             {
-                Trans2Quik4Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                int sendResult = Trans2Quik4Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                if ((sendResult & 0xFF) != Trans2Quik4Bit64.TRANS2QUIK_SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(Trans2Quik4Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik4Bit64.ResultToString(sendResult & 0xFF));
+                }
             }
         }
     }

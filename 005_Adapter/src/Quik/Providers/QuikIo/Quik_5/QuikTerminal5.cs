@@ -307,9 +307,14 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_5
             }
             else
             { //64 bit
-                // The return code is not checked. The result of an asynchronous order arrives
-                // later through transaction_reply_callback_impl.
+                // The result of an asynchronous order arrives later through
+                // transaction_reply_callback_impl; a send refused at once is reported here.
                 var res = Trans2Quik5Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                if ((res & 0xFF) != Trans2Quik5Bit64.TRANS2QUIK_SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(Trans2Quik5Bit64.ResultToString(res & 0xFF), tid, 0, Trans2Quik5Bit64.ResultToString(res & 0xFF));
+                }
             }
         }//SendOrder()
     }//QuikTerminal

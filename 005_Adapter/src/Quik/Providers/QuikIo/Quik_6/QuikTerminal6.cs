@@ -288,9 +288,14 @@ internal class QuikTerminal6: AbstractEventHandlers
         }
         else
         {
-            // The returned code is not checked. The outcome arrives only through the transaction
-            // reply callback.
-            Trans2Quik6Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+            // The outcome arrives through the transaction reply callback; a send refused at once
+            // is reported here as the reply to its id.
+            int sendResult = Trans2Quik6Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+            if ((sendResult & 0xFF) != Trans2Quik6Bit64.TRANS2QUIK_SUCCESS)
+            {
+                int.TryParse(paramOfTransaction.TrandId, out int tid);
+                this.OnTransStatus(Trans2Quik6Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik6Bit64.ResultToString(sendResult & 0xFF));
+            }
         }
     }
 }

@@ -312,8 +312,8 @@ internal class QuikTerminal7 : AbstractEventHandlers
     }
 
     /// <summary>
-    /// Fire and forget in both modes: in 32-bit mode a rejected send is reported as the reply to
-    /// its transaction id, otherwise the outcome only arrives through the reply callback.
+    /// Fire and forget in both modes: a rejected send is reported as the reply to its
+    /// transaction id, otherwise the outcome arrives through the reply callback.
     /// </summary>
     public void SendOrder(ParamOfTransactionModel paramOfTransaction)
     {
@@ -329,6 +329,11 @@ internal class QuikTerminal7 : AbstractEventHandlers
 
             return;
         }
-        Trans2Quik7Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+        int sendResult = Trans2Quik7Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+        if ((sendResult & 0xFF) != Trans2Quik7Bit64.TRANS2QUIK_SUCCESS)
+        {
+            int.TryParse(paramOfTransaction.TrandId, out int tid);
+            OnTransStatus(Trans2Quik7Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik7Bit64.ResultToString(sendResult & 0xFF));
+        }
     }
 }

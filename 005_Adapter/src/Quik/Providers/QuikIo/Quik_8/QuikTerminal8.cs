@@ -312,7 +312,12 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_8
             }
             else
             {
-                Trans2Quik8Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                int sendResult = Trans2Quik8Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                if ((sendResult & 0xFF) != Trans2Quik8Bit64.TRANS2QUIK_SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(Trans2Quik8Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik8Bit64.ResultToString(sendResult & 0xFF));
+                }
             }
         }
         #endregion

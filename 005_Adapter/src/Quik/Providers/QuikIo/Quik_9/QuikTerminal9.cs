@@ -324,8 +324,8 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
         /// <param name="paramOfTransaction">Параметры ордера</param>
         public void SendOrder(ParamOfTransactionModel paramOfTransaction)
         {
-            // The outcome is known through the reply callback; only a 32-bit send refused at once
-            // is reported here, as the reply to its transaction id.
+            // The outcome is known through the reply callback; a send refused at once is
+            // reported here, as the reply to its transaction id.
             if (_is64bit == false)
             {
                 Trans2Quik.Result sendResult = Trans2Quik.SEND_ASYNC_TRANSACTION(GetstringFormatTransaction(paramOfTransaction), out error, msg, msg.Capacity);
@@ -337,7 +337,12 @@ namespace Adapter.Quik.Providers.QuikIo.Quik_9
             }
             else
             {
-                Trans2Quik9Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));               
+                int sendResult = Trans2Quik9Bit64.send_async_transaction_test(GetstringFormatTransaction(paramOfTransaction));
+                if ((sendResult & 0xFF) != Trans2Quik9Bit64.TRANS2QUIK_SUCCESS)
+                {
+                    int.TryParse(paramOfTransaction.TrandId, out int tid);
+                    OnTransStatus(Trans2Quik9Bit64.ResultToString(sendResult & 0xFF), tid, 0, Trans2Quik9Bit64.ResultToString(sendResult & 0xFF));
+                }
             }
         }
         #endregion INTERFACE METHOD
