@@ -120,6 +120,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Binance_RetryRoundKeepsTheSymbolThatStillFailsAndSubscribesTheOtherOnce()
+        {
+            var client = new BinanceSocketClient();
+            var socket = (BinanceSocket)FormatterServices.GetUninitializedObject(typeof(BinanceSocket));
+            typeof(BinanceSocket).GetProperty("_binanceSocketClient", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(socket, client);
+            socket.BufferBookTickers = new();
+            socket.InitSafeThreadCollections();
+            // ETHBTC's book ticker failed in an earlier pass; NOSUCH fails in this one and in every retry.
+            var failed = typeof(BinanceSocket).GetProperty("spotBookFailedSymbols", BindingFlags.Instance | BindingFlags.NonPublic);
+            ((System.Collections.Concurrent.ConcurrentBag<string>)failed.GetValue(socket)).Add("ETHBTC");
+            await socket.SubscribeToBookTickerUpdatesAsync(new List<AvalibleInstrumentsModel> { new() { Symbol = "NOSUCH", ClassCode = "Binance (Spot)" } });
+
+            Assert.Equal(1, client.CurrentSubscriptions);
+            Assert.Equal(new[] { "NOSUCH" }, ((IEnumerable<string>)failed.GetValue(socket)).ToArray());
+        }
+
+        [Fact]
         public void Binance_OrderStatusesAndOfferedTimeFramesMap()
         {
             Assert.Equal(EnumOrderStatus.Active, BinanceWrapper.GetOrderStatus(OrderStatus.PartiallyFilled));

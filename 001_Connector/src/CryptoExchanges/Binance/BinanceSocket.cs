@@ -1019,9 +1019,11 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        // The bag is enumerated at the start of each round. Entries added or taken
-                        // during the round show up only in the next round.
-                        Task.WaitAll(spotFailedSymbols.Select(async x =>
+                        // Each round takes the whole bag and leaves an empty one, so only the
+                        // symbols that fail again in the round are in the bag for the next round.
+                        var failedSymbols = spotFailedSymbols;
+                        spotFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeSpotToTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1041,7 +1043,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(marginFailedSymbols.Select(async x =>
+                        var failedSymbols = marginFailedSymbols;
+                        marginFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeMarginToTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1058,7 +1062,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(futuresFailedSymbols.Select(async x =>
+                        var failedSymbols = futuresFailedSymbols;
+                        futuresFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeFuturesToTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1075,7 +1081,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(coinMFailedSymbols.Select(async x =>
+                        var failedSymbols = coinMFailedSymbols;
+                        coinMFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeCoinMToTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1090,8 +1098,8 @@ namespace Connector.CryptoExchanges.Binance
         }
         /// <summary>
         /// Subscribes one spot ticker and reports failure by adding the symbol to
-        /// spotFailedSymbols. On a retry that succeeds, TryTake removes one arbitrary entry from
-        /// the bag, not necessarily this symbol.
+        /// spotFailedSymbols. A retry that succeeds adds nothing, as the retry round has already
+        /// taken the symbol out of the bag.
         /// </summary>
         private async Task SubscribeSpotToTickerUpdatesAsync(string symbol, bool reSubscribe = false)
         {
@@ -1111,15 +1119,11 @@ namespace Connector.CryptoExchanges.Binance
             subscribeToTickerUpdate = resultSubTickerSpot;
             if (subscribeToTickerUpdate.Success)
             {
-                // A duplicate success for a symbol already in the dictionary is neither recorded
-                // nor removed from the bag, so its new subscription id is lost.
+                // A duplicate success for a symbol already in the dictionary is not recorded, so
+                // its new subscription id is lost.
                 if (!_dictionarySpotTickerUpdated.ContainsKey(symbol))
                 {
                     _dictionarySpotTickerUpdated.TryAdd(symbol, subscribeToTickerUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        spotFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -1239,10 +1243,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryMarginTickerUpdated.ContainsKey(symbol))
                 {
                     _dictionaryMarginTickerUpdated.TryAdd(symbol, subscribeToTickerUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        marginFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -1281,10 +1281,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryFuturesTickerUpdated.ContainsKey(symbol))
                 {
                     _dictionaryFuturesTickerUpdated.TryAdd(symbol, subscribeToTickerUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        futuresFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -1366,10 +1362,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryCoinMTickerUpdated.ContainsKey(symbol))
                 {
                     _dictionaryCoinMTickerUpdated.TryAdd(symbol, subscribeToTickerUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        coinMFailedSymbols.TryTake(out symbol);
-                    }
                 }
 
             }
@@ -1434,7 +1426,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(spotBookFailedSymbols.Select(async x =>
+                        var failedSymbols = spotBookFailedSymbols;
+                        spotBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeSpotToBookTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1451,7 +1445,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(marginBookFailedSymbols.Select(async x =>
+                        var failedSymbols = marginBookFailedSymbols;
+                        marginBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeMarginToBookTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1468,7 +1464,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(futuresBookFailedSymbols.Select(async x =>
+                        var failedSymbols = futuresBookFailedSymbols;
+                        futuresBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeFutuersToBookTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1485,7 +1483,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(coinMBookFailedSymbols.Select(async x =>
+                        var failedSymbols = coinMBookFailedSymbols;
+                        coinMBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubscribeCoinMToBookTickerUpdatesAsync(x, true);
                         }).ToArray());
@@ -1517,10 +1517,6 @@ namespace Connector.CryptoExchanges.Binance
                 // There is no ContainsKey guard here. TryAdd keeps the first id and silently drops
                 // the id of a repeat subscription.
                 _dictionarySpotBookTickerUpdated.TryAdd(symbol, subscribeToBookTickerUpdate.Data.Id);
-                if (reSubscribe)
-                {
-                    spotBookFailedSymbols.TryTake(out symbol);
-                }
             }
             else
             {
@@ -1544,10 +1540,6 @@ namespace Connector.CryptoExchanges.Binance
             if (subscribeToBookTickerUpdate.Success)
             {
                 _dictionaryMarginBookTickerUpdated.TryAdd(symbol, subscribeToBookTickerUpdate.Data.Id);
-                if (reSubscribe)
-                {
-                    marginBookFailedSymbols.TryTake(out symbol);
-                }
             }
             else
             {
@@ -1572,10 +1564,6 @@ namespace Connector.CryptoExchanges.Binance
             if (subscribeToBookTickerUpdate.Success)
             {
                 _dictionaryFuturesBookTickerUpdated.TryAdd(symbol, subscribeToBookTickerUpdate.Data.Id);
-                if (reSubscribe)
-                {
-                    futuresBookFailedSymbols.TryTake(out symbol);
-                }
             }
             else
             {
@@ -1600,10 +1588,6 @@ namespace Connector.CryptoExchanges.Binance
             if (subscribeToBookTickerUpdate.Success)
             {
                 _dictionaryCoinMBookTickerUpdated.TryAdd(symbol, subscribeToBookTickerUpdate.Data.Id);
-                if (reSubscribe)
-                {
-                    coinMBookFailedSymbols.TryTake(out symbol);
-                }
             }
             else
             {
@@ -1735,7 +1719,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(spotOrderBookFailedSymbols.Select(async x =>
+                        var failedSymbols = spotOrderBookFailedSymbols;
+                        spotOrderBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await OrderBookSpotAsync(x, levels, true);
                         }).ToArray());
@@ -1752,7 +1738,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(marginOrderBookFailedSymbols.Select(async x =>
+                        var failedSymbols = marginOrderBookFailedSymbols;
+                        marginOrderBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await OrderBookMarginAsync(x, levels, true);
                         }).ToArray());
@@ -1769,7 +1757,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(futuresOrderBookFailedSymbols.Select(async x =>
+                        var failedSymbols = futuresOrderBookFailedSymbols;
+                        futuresOrderBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await OrderBookFuturesAsync(x, levels, true);
                         }).ToArray());
@@ -1786,7 +1776,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(coinMOrderBookFailedSymbols.Select(async x =>
+                        var failedSymbols = coinMOrderBookFailedSymbols;
+                        coinMOrderBookFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await OrderBookCoinMAsync(x, levels, true);
                         }).ToArray());
@@ -1821,10 +1813,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryFuturesOrderBookUpdated.ContainsKey(symbol))
                 {
                     _dictionaryFuturesOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        futuresOrderBookFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -1859,10 +1847,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionarySpotOrderBookUpdated.ContainsKey(symbol))
                 {
                     _dictionarySpotOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        spotOrderBookFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -1897,10 +1881,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryMarginOrderBookUpdated.ContainsKey(symbol))
                 {
                     _dictionaryMarginOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        marginOrderBookFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -1935,10 +1915,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryCoinMOrderBookUpdated.ContainsKey(symbol))
                 {
                     _dictionaryCoinMOrderBookUpdated.TryAdd(symbol, subscribeToOrderBookUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        coinMOrderBookFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -1997,7 +1973,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(spotTradesFailedSymbols.Select(async x =>
+                        var failedSymbols = spotTradesFailedSymbols;
+                        spotTradesFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubcribeToTradeSpotAsync(x, true);
                         }).ToArray());
@@ -2014,7 +1992,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(marginTradesFailedSymbols.Select(async x =>
+                        var failedSymbols = marginTradesFailedSymbols;
+                        marginTradesFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubcribeToTradeMarginAsync(x, true);
                         }).ToArray());
@@ -2031,7 +2011,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(futuresTradesFailedSymbols.Select(async x =>
+                        var failedSymbols = futuresTradesFailedSymbols;
+                        futuresTradesFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubcribeToTradeFuturesAsync(x, true);
                         }).ToArray());
@@ -2048,7 +2030,9 @@ namespace Connector.CryptoExchanges.Binance
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Task.WaitAll(coinMTradesFailedSymbols.Select(async x =>
+                        var failedSymbols = coinMTradesFailedSymbols;
+                        coinMTradesFailedSymbols = new ConcurrentBag<string>();
+                        Task.WaitAll(failedSymbols.Select(async x =>
                         {
                             await SubcribeToTradeCoinMAsync(x, true);
                         }).ToArray());
@@ -2082,10 +2066,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionarySpotTradesUpdated.ContainsKey(symbol))
                 {
                     _dictionarySpotTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        spotTradesFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -2122,10 +2102,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryMarginTradesUpdated.ContainsKey(symbol))
                 {
                     _dictionaryMarginTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        marginTradesFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -2164,10 +2140,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryFuturesTradesUpdated.ContainsKey(symbol))
                 {
                     _dictionaryFuturesTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        futuresTradesFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
@@ -2205,10 +2177,6 @@ namespace Connector.CryptoExchanges.Binance
                 if (!_dictionaryCoinMTradesUpdated.ContainsKey(symbol))
                 {
                     _dictionaryCoinMTradesUpdated.TryAdd(symbol, subscribeToTradesUpdate.Data.Id);
-                    if (reSubscribe)
-                    {
-                        coinMTradesFailedSymbols.TryTake(out symbol);
-                    }
                 }
             }
             else
