@@ -140,6 +140,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task BingX_order_history_brings_a_cancelled_order_cancelled()
+        {
+            var terminal = NewTerminal();
+            var service = new Connector.CryptoExchanges.BingX.Services.RestPrivateService(new("p001c-bingx-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket.Spot));
+            Assert.True((await service.PlaceSpotOrderAsync("ETH-USDT", BingXOrderSide.Buy, BingXOrderType.Limit, 0.01m, 3000m, "cid-bingx-hist")).IsSuccess);
+            Assert.True((await service.CancelSpotOrderAsync("ETH-USDT", clientOrderId: "cid-bingx-hist")).IsSuccess);
+            var rest = Bare<Connector.CryptoExchanges.BingX.BingXRest>(("_restPrivateService", service), ("_abstractTerminal", terminal), ("_spot", "BingX (Spot)"));
+
+            await (System.Threading.Tasks.Task)typeof(Connector.CryptoExchanges.BingX.BingXRest).GetMethod("GetHistoryOrdersAsync", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(rest, new object[] { "ETH-USDT", CancellationToken.None });
+
+            Assert.Equal(EnumOrderStatus.Cancel, ((Orders)Dequeue(terminal.QueueOrders, o => o.UserId == "cid-bingx-hist")).Status);
+        }
+
+        [Fact]
         public void Freedom_candle_history_asks_for_the_chosen_timeframe()
         {
             Assert.Equal(FreedomKlineInterval.OneHour, EnumTimeFrameDownLoad.Hour1.ConvertToFreedomInterval());

@@ -788,7 +788,7 @@ namespace Connector.CryptoExchanges.BingX
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : item.Status == BingXOrderStatus.PartiallyFilled || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
+                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : item.Status == BingXOrderStatus.Cancelled || item.Status == BingXOrderStatus.Expired ? EnumOrderStatus.Cancel : item.Status == BingXOrderStatus.Rejected || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         QuantityRemaining = item.Status == BingXOrderStatus.Filled ? 0 : item.QuantityRemaining,
@@ -826,7 +826,7 @@ namespace Connector.CryptoExchanges.BingX
                 {
                     _abstractTerminal.QueueOrders.Enqueue(new Orders
                     {
-                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : item.Status == BingXOrderStatus.PartiallyFilled || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
+                        Status = item.Status == BingXOrderStatus.Filled ? EnumOrderStatus.Performed : item.Status == BingXOrderStatus.Cancelled || item.Status == BingXOrderStatus.Expired ? EnumOrderStatus.Cancel : item.Status == BingXOrderStatus.Rejected || item.Status == BingXOrderStatus.Failed ? EnumOrderStatus.Rejected : EnumOrderStatus.Active,
                         Account = GetKey(),
                         ClientCode = GetSecretKey(),
                         QuantityRemaining = item.Status == BingXOrderStatus.Filled ? 0 : item.QuantityRemaining,
