@@ -140,6 +140,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task BingX_futures_order_that_expires_part_filled_brings_the_deal_of_its_filled_part()
+        {
+            var terminal = await BingXOrderUpdate(Connector.CryptoExchanges.BingX.Enums.BingXTypeMarket.Futures, new()
+            {
+                Symbol = "ETH-USDT", OrderId = 9, Price = 3000, TradePrice = 2990, Quantity = 3, QuantityFilled = 1,
+                Side = BingXOrderSide.Buy, Status = BingXOrderStatus.Expired, UpdateTime = DateTime.UtcNow
+            });
+
+            var deal = Dequeue(terminal.QueueDeals, d => d.OrderId == "9");
+            Assert.Equal((1d, 2990d), (deal?.Quantity, deal?.Price));
+            Assert.Equal(EnumOrderStatus.Cancel, ((Orders)Dequeue(terminal.QueueOrders, o => o.OrderId == "9")).Status);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task BingX_order_history_brings_a_cancelled_order_cancelled()
         {
             var terminal = NewTerminal();

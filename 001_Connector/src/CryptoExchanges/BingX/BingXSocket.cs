@@ -587,8 +587,8 @@ namespace Connector.CryptoExchanges.BingX
         }
 
         /// <summary>
-        /// Futures differ from spot: a PartiallyFilled update is ignored, and Rejected maps to
-        /// Denied.
+        /// Futures differ from spot: a PartiallyFilled update is ignored, its fill coming as one
+        /// deal with the final Filled, Cancelled or Expired update, and Rejected maps to Rejected.
         /// </summary>
         private async Task SubscribeToFutureUserDataAsync(CancellationToken token = default)
         {
@@ -628,6 +628,27 @@ namespace Connector.CryptoExchanges.BingX
                 }
                 else if (orderUpdate.Status == BingXOrderStatus.Cancelled || orderUpdate.Status == BingXOrderStatus.Rejected || orderUpdate.Status == BingXOrderStatus.Expired)
                 {
+                    // The PartiallyFilled updates are ignored, so a part filled before the order
+                    // ended brings its deal here: QuantityFilled at the average TradePrice.
+                    if (orderUpdate.QuantityFilled > 0)
+                    {
+                        _abstractTerminal.QueueDeals.Enqueue(new Deal
+                        {
+                            Account = _socketPrivateService.BingXSetting.Key,
+                            ClientCode = _socketPrivateService.BingXSetting.SecretKey,
+                            ClassCode = _futures,
+                            Operation = orderUpdate.Side == BingXOrderSide.Buy ? EnumOperation.Buy : EnumOperation.Sell,
+                            Price = orderUpdate.TradePrice,
+                            Symbol = BingXHelpers.CommonFormatSymbol(orderUpdate.Symbol),
+                            OrderId = $"{orderUpdate.OrderId}",
+                            TradeId = orderUpdate.TradeId.ToString(),
+                            DateTrade = orderUpdate.UpdateTime,
+                            Quantity = orderUpdate.QuantityFilled,
+                            Volume = orderUpdate.QuantityFilled * orderUpdate.TradePrice,
+                            IsMaker = orderUpdate.BuyerIsMaker
+                        });
+                    }
+
                     // Values are converted to double here, while the other branches assign them
                     // directly.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
