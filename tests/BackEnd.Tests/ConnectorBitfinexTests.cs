@@ -96,6 +96,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bitfinex_ExecutedOrderInTheHistoryReachesTheTerminalPerformed()
+        {
+            var terminal = (BitfinexConnector)FormatterServices.GetUninitializedObject(typeof(BitfinexConnector));
+            typeof(AbstractTerminal).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(terminal, null);
+            var wrapper = new BitfinexWrapper("bitfinex-history-key", "secret", CryptoCon.Bitfinex.Enums.TypeMarket.Spot, new QueueMessage(), terminal, false);
+            await wrapper.bitfinexRestApi.PlaceOrderAsync("tETHUSD", OrderSide.Buy, OrderType.ExchangeMarket, 0.01m, 83, 0, postOnly: false);
+            var models = new List<AvalibleInstrumentsModel> { new() { Symbol = "ETHUSD", ShortName = "tETHUSD", ClassCode = BitfinexWrapper.SPOT } };
+
+            await (System.Threading.Tasks.Task)typeof(BitfinexWrapper).GetMethod("GetAllHistoryOrdersAsync", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wrapper, new object[] { models, 300 });
+
+            Assert.Equal(EnumOrderStatus.Performed, Assert.Single(terminal.QueueOrders.OfType<Orders>(), o => o.UserId == "83").Status);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bitfinex_BookChangeReachesTheSocketBuffer()
         {
             var wrapper = new BitfinexWrapper(new QueueMessage(), new Terminal());
