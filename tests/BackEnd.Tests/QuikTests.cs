@@ -114,6 +114,27 @@ namespace BackEnd.Tests
             Assert.Equal("-1", Call(Terminals(item), "SendOrder", Order("A", "C", "22", 1)));
         }
 
+        [Fact]
+        public void AnOrderForAPairUnderTwoTerminalsIsSentOnce()
+        {
+            QuikItem first = Terminal("first", false, "A", "C"), second = Terminal("second", true, "A", "C");
+            var terminals = Terminals(first, second);
+            var replies = new BlockingCollection<int>();
+            terminals.OnTerminalsTransaction += (result, tid, order, msg) => replies.Add(tid);
+            try
+            {
+                Call(terminals, "Connects");
+                first.IsConnTerminalToSever = second.IsConnTerminalToSever = true;
+                Assert.Equal("23", Call(terminals, "SendOrder", Order("A", "C", "23", 1)));
+                Assert.True(replies.TryTake(out var tid, 5000) && tid == 23, "no reply to the order");
+                Assert.False(replies.TryTake(out _, 1000), "the order was sent twice");
+            }
+            finally
+            {
+                Call(terminals, "Disconnect");
+            }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

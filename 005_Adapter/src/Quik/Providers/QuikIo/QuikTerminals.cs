@@ -333,9 +333,9 @@ namespace Adapter.Quik.Providers.QuikIo
 					{
 						foreach (AccountsPair t2QItemAccountsPair in _data.T2QItems[c].AccountsPairs)
 						{
-							// Both client code and account must match. break stops only this
-							// terminal's pairs, so a pair listed under two used terminals is sent
-							// to both.
+							// Both client code and account must match. Once a terminal has sent the
+							// order, the later terminals are not searched, so a pair listed under
+							// two used terminals is sent once.
 							if (t2QItemAccountsPair.ClientCode == paramOfTransaction.ClientCode &&
 							    t2QItemAccountsPair.Account == paramOfTransaction.Account)
 							{
@@ -366,6 +366,8 @@ namespace Adapter.Quik.Providers.QuikIo
 								break;
 							}
 						}
+						if (isFindAccount)
+							break;
 						i++;
 					}	
 				}
