@@ -150,5 +150,39 @@ namespace BackEnd.Tests
             Assert.True(terminal.QueueOrders.TryDequeue(out var order));
             Assert.Equal(sber.Lot, order.Quantity);
         }
+
+        [Fact]
+        public void TinkoffConnector_ConnectRightAfterDisconnectKeepsTheNewAccountAndTimerThroughTheNextWorkPass()
+        {
+            // TinkoffConnector's constructor reads LanguageModel (WPF): the instance is made without it and given what it sets.
+            var type = typeof(Connector.Tinkoff.TinkoffConnector);
+            var connector = (Adapter.AbstractTerminal)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+            for (var t = type; t != null; t = t.BaseType)
+                foreach (var field in t.GetFields(all))
+                    if (field.FieldType == typeof(Adapter.BaseMonitor) || field.FieldType == typeof(Adapter.Logic.LogicServerHistory.QouteSubscribe) || field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                        field.SetValue(connector, Activator.CreateInstance(field.FieldType));
+            void Set(string name, object value) => type.GetField(name, all).SetValue(connector, value);
+            // The connection was up: its message queue runs.
+            var queue = new Connector.QueueMessage();
+            _ = queue.StartHandlingQueueAsync(connector);
+            Set("_queueMessage", queue);
+            var timer = new System.Windows.Threading.DispatcherTimer();
+            Set("_dsTimer", timer);
+            var accounts = type.GetProperty("_dictionaryConnectors", all);
+            accounts.SetValue(connector, Activator.CreateInstance(accounts.PropertyType));
+            connector.ListTerminalInfo.Add(new BelbeNor.UserConnector.TerminalInfo { IsUse = true, UserConSettings = { new BelbeNor.UserConnector.SettingUserCon { NameControl = "Token", ValueString = "ptinR-" + Guid.NewGuid().ToString("N") } } });
+
+            connector.Disconnect();
+            connector.Connect();
+            // The pass then finds the connection up and the tickers fresh: only a teardown still pending would change anything.
+            Set("_connected", true);
+            Set("_lastDay", DateTime.UtcNow);
+            connector.IsConnect = true;
+            type.GetMethod("Work", all).Invoke(connector, new object[] { null, null });
+
+            Assert.Single((System.Collections.IDictionary)accounts.GetValue(connector));
+            Assert.True(timer.IsEnabled);
+        }
     }
 }
