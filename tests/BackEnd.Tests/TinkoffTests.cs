@@ -184,5 +184,31 @@ namespace BackEnd.Tests
             Assert.Single((System.Collections.IDictionary)accounts.GetValue(connector));
             Assert.True(timer.IsEnabled);
         }
+
+        [Fact]
+        public async Task TinkoffWrapper_PortfolioStreamPostsARublePricedShareUnderItsTicker()
+        {
+            var token = "ptinP-" + Guid.NewGuid().ToString("N");
+            var rest = new Connector.Tinkoff.TinkoffRestApi(token);
+            var sber = (await rest.GetShares()).First(x => x.Symbol == "SBER");
+            Assert.True((await rest.PlaceOrderAsync(await rest.GetAccountId(), sber.InstrumentUid, Connector.Tinkoff.Enums.TinkoffDirectionRalleTia.Buy, Connector.Tinkoff.Enums.TinkoffOrderType.Market, 1, null, Guid.NewGuid().ToString())).IsSuccess);
+
+            // GetInStruments reads LanguageModel (WPF): the UID map is filled by hand.
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ptinP" + Guid.NewGuid().ToString("N")));
+            var wrapper = new Connector.Tinkoff.TinkoffWrapper(token, new Connector.QueueMessage(), terminal, true);
+            const System.Reflection.BindingFlags field = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            ((Dictionary<string, Connector.Tinkoff.Models.TinKoffSymbol>)typeof(Connector.Tinkoff.TinkoffWrapper).GetField("_uId", field).GetValue(wrapper))
+                .Add(sber.InstrumentUid, new Connector.Tinkoff.Models.TinKoffSymbol { Symbol = "SBER", ClassCode = "TQBR", InstrumentUid = sber.InstrumentUid });
+            await wrapper.GetAccountIdAsync();
+            ((Connector.Tinkoff.TinkoffSocketApi)typeof(Connector.Tinkoff.TinkoffWrapper).GetField("_restSocketApi", field).GetValue(wrapper)).SubscribeToPortfolioAsync(wrapper._accountId);
+            using var cts = new System.Threading.CancellationTokenSource();
+            var reading = wrapper.ReadPortfolioDataStreamAsync(cts.Token);
+            for (int i = 0; i < 50 && terminal.BaseTable.Positions.Count < 2; i++) await Task.Delay(100);
+            cts.Cancel();
+            await reading;
+
+            // The cash position keeps its currency code; the share, also priced in rubles, its ticker.
+            Assert.Equal(new[] { "RUB", "SBER" }, terminal.BaseTable.Positions.Select(p => p.Symbol).OrderBy(x => x));
+        }
     }
 }

@@ -582,9 +582,9 @@ namespace Connector.Tinkoff
                             ClientCode = data.AccountId,
                             Account = _token,
                             ClassCode = GetSymbolByUid(item.InstrumentUid).ClassCode,
-                            Symbol = item.Currency != "rub" ?
+                            Symbol = item.InstrumentType != "currency" ?
                                      GetSymbolByUid(item.InstrumentUid).Symbol : item.Currency.ToUpper(),
-                            NameSymbol = item.Currency != "rub" ?
+                            NameSymbol = item.InstrumentType != "currency" ?
                                          GetSymbolByUid(item.InstrumentUid).Symbol : item.Currency.ToUpper(),
                             EnterBalance = item.Qunaitty,
                             Balance = item.Qunaitty
