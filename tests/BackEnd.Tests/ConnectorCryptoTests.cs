@@ -57,6 +57,23 @@ namespace BackEnd.Tests
             Assert.Equal(EnumOrderStatus.Performed, ((Orders)Dequeue(terminal.QueueOrders, o => o.UserId == "cid-bmx-filled")).Status);
         }
 
+        [Fact]
+        public void Bitmex_spot_market_order_for_a_symbol_not_in_the_table_comes_back_not_sent()
+        {
+            // BitmexConnector's constructor reads LanguageModel (WPF): the instance is made without it, holding one private spot account and an empty table.
+            var type = typeof(Connector.CryptoExchanges.Bitmex.BitmexConnector);
+            var connector = (AbstractTerminal)FormatterServices.GetUninitializedObject(type);
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            typeof(AbstractTerminal).GetField("<BaseTable>k__BackingField", all).SetValue(connector, new BaseTableTerminal());
+            var setting = new Connector.CryptoExchanges.Bitmex.Models.BitmexSetting("p001c-bitmex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Bitmex.Enums.BitmexTypeMarket.Spot);
+            var rest = new Connector.CryptoExchanges.Bitmex.BitmexRest(new Connector.CryptoExchanges.Bitmex.Services.RestPrivateService(setting), new QueueMessage(), connector, false);
+            type.GetProperty("_dictionaryConnectors", all).SetValue(connector, new Dictionary<string, Connector.CryptoExchanges.Bitmex.BitmexWrapper> { ["account"] = new(rest, null) });
+
+            var id = connector.TransactionOrder(new Adapter.Model.ParamOfTransactionModel { TypeOrder = EnumTypeTransaction.NewOrder, IsMarketOrder = true, Symbol = "XBTUSDT", Operation = EnumOperation.Buy, Quantity = 1, Account = setting.Key, ClientCode = "secret" });
+
+            Assert.True(string.IsNullOrWhiteSpace(id) || id == "0");
+        }
+
         // The stand-in exchange lets no order expire: the private stream hands over one order update as given.
         private class BitmexPrivateStreamOf : Connector.CryptoExchanges.Bitmex.Interfaces.ISocketPrivateService
         {

@@ -670,8 +670,11 @@ namespace Connector.CryptoExchanges.Bitmex
                         if (position.Value.Rest.GetTypeMarket() == BitmexTypeMarket.Spot)
                         {
                             var instrument = BaseTable.CurrentParamModelList.FirstOrDefault(x => x.Symbol.Equals(paramOfTransaction.Symbol) && x.ClassCode == $"Bitmex (Spot)");
-                            if (instrument != null)
-                                position.Value.Rest.PlaceOrderAsync(instrument.ShortName, paramOfTransaction.Operation == EnumOperation.Buy ? BitmexSide.Buy : BitmexSide.Sell, BitmexAlgoOrderType.Market, orderId, paramOfTransaction.Quantity, null, null);
+                            if (instrument == null)
+                            {
+                                return "";
+                            }
+                            position.Value.Rest.PlaceOrderAsync(instrument.ShortName, paramOfTransaction.Operation == EnumOperation.Buy ? BitmexSide.Buy : BitmexSide.Sell, BitmexAlgoOrderType.Market, orderId, paramOfTransaction.Quantity, null, null);
                         }
                         else if (position.Value.Rest.GetTypeMarket() == BitmexTypeMarket.Futures)
                         {
