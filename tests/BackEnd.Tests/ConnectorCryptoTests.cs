@@ -58,6 +58,28 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bitmex_disconnect_pass_closes_the_private_accounts_user_data_streams()
+        {
+            // BitmexConnector's constructor reads LanguageModel (WPF): the teardown pass runs on an instance made without it, holding one private account.
+            var type = typeof(Connector.CryptoExchanges.Bitmex.BitmexConnector);
+            var connector = (AbstractTerminal)FormatterServices.GetUninitializedObject(type);
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            connector.AvalibleInstruments = new List<AvalibleInstrumentsModel>();
+            var service = new Connector.CryptoExchanges.Bitmex.Services.SocketPrivateService(new Connector.CryptoExchanges.Bitmex.Models.BitmexSetting("p001c-bitmex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Bitmex.Enums.BitmexTypeMarket.Futures));
+            var socket = new Connector.CryptoExchanges.Bitmex.BitmexSocket(service, new QueueMessage(), connector);
+            await socket.SubscribeToUserDataAsync();
+            type.GetField("_dsTimer", all).SetValue(connector, new System.Windows.Threading.DispatcherTimer());
+            type.GetField("_queueMessage", all).SetValue(connector, new QueueMessage());
+            type.GetField("_BitmexSocket", all).SetValue(connector, new Connector.CryptoExchanges.Bitmex.BitmexSocket(new Connector.CryptoExchanges.Bitmex.Services.SocketPublicService(), new QueueMessage(), connector));
+            type.GetProperty("_dictionaryConnectors", all).SetValue(connector, new Dictionary<string, Connector.CryptoExchanges.Bitmex.BitmexWrapper> { ["account"] = new(null, socket) });
+            type.GetField("_unSubscribe", all).SetValue(connector, true);
+
+            type.GetMethod("Work", all).Invoke(connector, new object[] { null, null });
+
+            Assert.Equal(0, ((Bitmex.Net.Clients.BitmexSocketClient)typeof(Connector.CryptoExchanges.Bitmex.Services.SocketPrivateService).GetField("_socketClient", all).GetValue(service)).CurrentSubscriptions);
+        }
+
+        [Fact]
         public void Bitmex_spot_market_order_for_a_symbol_not_in_the_table_comes_back_not_sent()
         {
             // BitmexConnector's constructor reads LanguageModel (WPF): the instance is made without it, holding one private spot account and an empty table.
@@ -83,6 +105,7 @@ namespace BackEnd.Tests
             public System.Threading.Tasks.Task SubscribeToPositionAsync(Action<Connector.CryptoExchanges.Bitmex.Models.BitmexPositionStream> handle, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
             public System.Threading.Tasks.Task SubscribeToUserTradesAsync(Action<Connector.CryptoExchanges.Bitmex.Models.BitmexUserTrade> handle, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
             public System.Threading.Tasks.Task SubscribeToWalletAsync(Action<Connector.CryptoExchanges.Bitmex.Models.BitmexBalanceStream> handle, CancellationToken token = default) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task UnsubscribeAllAsync() => System.Threading.Tasks.Task.CompletedTask;
             public event Action<bool> LostPositionConnection { add { } remove { } }
             public event Action<TimeSpan> RestoredPositionConnection { add { } remove { } }
             public event Action<bool> LostOrderConnection { add { } remove { } }

@@ -148,6 +148,13 @@ namespace Connector.CryptoExchanges.Bitmex
                     _unSubscribe = false;
                     _queueMessage.StopHandlingQueue();
                     _BitmexSocket.UnsubscribeFromPublicAsync(AvalibleInstruments, _isOrderBookConnect.GetValueOrDefault()).Wait();
+                    foreach (var keyValue in _dictionaryConnectors)
+                    {
+                        if (keyValue.Value.Socket.IsPrivate())
+                        {
+                            keyValue.Value.Socket.UnsubscribeFromUserDataAsync().Wait();
+                        }
+                    }
                     // A fresh socket and an empty connector map mean the next Connect starts with
                     // no stale subscriptions or wrappers.
                     _BitmexSocket = new BitmexSocket(new SocketPublicService(), _queueMessage, this, _isOrderBookConnect.GetValueOrDefault());

@@ -626,6 +626,14 @@ public class BitmexSocket
     }
 
     /// <summary>
+    /// Unsubscribes from the user data streams on Bitmex.
+    /// </summary>
+    public async Task UnsubscribeFromUserDataAsync()
+    {
+        await _socketPrivateService.UnsubscribeAllAsync();
+    }
+
+    /// <summary>
     /// User orders.
     /// </summary>
     /// <param name="token">Flag.</param>

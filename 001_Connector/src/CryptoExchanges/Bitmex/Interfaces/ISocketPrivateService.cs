@@ -17,6 +17,7 @@ namespace Connector.CryptoExchanges.Bitmex.Interfaces
         Task SubscribeToUserOrdersAsync(Action<BitmexOrderStream> handleOrderStream, CancellationToken token = default);
         Task SubscribeToUserTradesAsync(Action<BitmexUserTrade> handleTradesStream, CancellationToken token = default);
         Task SubscribeToWalletAsync(Action<BitmexBalanceStream> handleWalletStream, CancellationToken token = default);
+        Task UnsubscribeAllAsync();
 
         event Action<bool> LostPositionConnection;
         event Action<TimeSpan> RestoredPositionConnection;

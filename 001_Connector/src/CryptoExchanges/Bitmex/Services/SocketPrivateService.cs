@@ -249,6 +249,11 @@ public class SocketPrivateService : ISocketPrivateService
         LostWalletConnection?.Invoke(true);
     }
 
+    public async Task UnsubscribeAllAsync()
+    {
+        await _socketClient.UnsubscribeAllAsync();
+    }
+
     private void EnsureTickers()
     {
         // A load that threw or came back failed is started again on the next message.
