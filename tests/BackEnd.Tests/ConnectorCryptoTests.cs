@@ -545,6 +545,28 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task BitMart_disconnect_pass_closes_the_private_accounts_streams()
+        {
+            // BitMartConnector's, BitMartWrapper's and BitMartSocket's constructors read LanguageModel (WPF): they are made without them, with one private account.
+            Connector.CryptoExchanges.BitMart.BitMartWrapper Wrapper(BitMart.BitMart.Net.Clients.BitMartSocketClient socketClient)
+            {
+                var socket = ConnectorDeribitTests.Bare<Connector.CryptoExchanges.BitMart.BitMartSocket>(("_bitMartSocketClient", socketClient));
+                socket.InitSafeThreadCollections();
+                return ConnectorDeribitTests.Bare<Connector.CryptoExchanges.BitMart.BitMartWrapper>(("_bitMartSocket", socket));
+            }
+            var client = new BitMart.BitMart.Net.Clients.BitMartSocketClient(new BitMart.BitMart.Net.Objects.BitMartSocketClientOptions { ApiCredentials = new BitMart.BitMart.Net.Objects.BitMartApiCredentials("p001c-bitmart-" + Guid.NewGuid().ToString("N"), "secret", "memo") });
+            var account = Wrapper(client);
+            await account._bitMartSocket.SubscribeSpotToUserOrderUpdatesAsync(new[] { "ETH_USDT" });
+            var connector = ConnectorDeribitTests.Bare<Connector.CryptoExchanges.BitMart.BitMartConnector>(("_dsTimer", new System.Windows.Threading.DispatcherTimer()), ("_queueMessage", new QueueMessage()),
+                ("_publicBitMartWrapper", Wrapper(new BitMart.BitMart.Net.Clients.BitMartSocketClient())), ("_unSubscribe", true),
+                ("_dictionaryConnectors", new Dictionary<Connector.CryptoExchanges.BitMart.Models.BitMartConnectorSetting, Connector.CryptoExchanges.BitMart.BitMartWrapper> { [new() { IsPrivateConnect = true }] = account }));
+
+            typeof(Connector.CryptoExchanges.BitMart.BitMartConnector).GetMethod("Work", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(connector, new object[] { null, null });
+
+            Assert.Equal(0, client.CurrentSubscriptions);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task BitMart_candle_history_two_full_windows_long_brings_the_last_window()
         {
             var now = DateTime.UtcNow;

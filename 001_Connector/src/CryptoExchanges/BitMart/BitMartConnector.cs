@@ -195,6 +195,13 @@ namespace Connector.CryptoExchanges.BitMart
                     _unSubscribe = false;
                     _queueMessage.StopHandlingQueue();
                     _publicBitMartWrapper.UnsubscribeAll().GetAwaiter().GetResult();
+                    foreach (var connector in _dictionaryConnectors)
+                    {
+                        if (connector.Key.IsPrivateConnect)
+                        {
+                            connector.Value.UnsubscribeAll().GetAwaiter().GetResult();
+                        }
+                    }
                     _dictionaryConnectors = new Dictionary<BitMartConnectorSetting, BitMartWrapper>();
 
                     return;
