@@ -138,6 +138,37 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Bittrex_DisconnectPassClosesThePrivateAccountsStreams()
+        {
+            // BittrexConnector's, BittrexWrapper's and BittrexSocket's constructors read LanguageModel (WPF): they are made without them,
+            // with one private account whose order stream is open.
+            const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+            BittrexWrapper Wrapper(BittrexSocketClient client)
+            {
+                var socket = (BittrexSocket)FormatterServices.GetUninitializedObject(typeof(BittrexSocket));
+                typeof(BittrexSocket).GetField("_bittrexSocket", own).SetValue(socket, client);
+                foreach (var field in typeof(BittrexSocket).GetFields(own))
+                    if (field.FieldType.IsGenericType && typeof(System.Collections.IEnumerable).IsAssignableFrom(field.FieldType)) field.SetValue(socket, Activator.CreateInstance(field.FieldType));
+                var wrapper = (BittrexWrapper)FormatterServices.GetUninitializedObject(typeof(BittrexWrapper));
+                wrapper.bittrexSocket = socket;
+                return wrapper;
+            }
+            var accountClient = new BittrexSocketClient(new BittrexSocketClientOptions { ApiCredentials = new ApiCredentials("bittrex-disconnect-key", "secret") });
+            await accountClient.SpotStreams.SubscribeToOrderUpdatesAsync(order => { });
+            var connector = (BittrexConnector)FormatterServices.GetUninitializedObject(typeof(BittrexConnector));
+            typeof(BittrexConnector).GetField("_dsTimer", own).SetValue(connector, new System.Windows.Threading.DispatcherTimer());
+            typeof(BittrexConnector).GetField("_queueMessage", own).SetValue(connector, new Connector.QueueMessage());
+            typeof(BittrexConnector).GetField("unSubscribe", own).SetValue(connector, true);
+            connector.PublicBittrexWrapper = Wrapper(new BittrexSocketClient());
+            typeof(BittrexConnector).GetProperty("_dictionaryConnectors", own).SetValue(connector,
+                new Dictionary<Connector.CryptoExchanges.Bittrex.Connector, BittrexWrapper> { [new() { IsPrivateConnect = true }] = Wrapper(accountClient) });
+
+            typeof(BittrexConnector).GetMethod("Work", own).Invoke(connector, new object[] { null, null });
+
+            Assert.Equal(0, accountClient.CurrentSubscriptions);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Bittrex_AccountStreamsNotYetSubscribedAreSkippedOnUnsubscribe()
         {
             // BittrexSocket's constructors read LanguageModel (WPF): it is made without them and handed the client.

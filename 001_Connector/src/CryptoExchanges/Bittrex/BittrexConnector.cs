@@ -355,6 +355,9 @@ public class BittrexConnector : AbstractTerminal
                 // Stopping the timer first and clearing the flag ensures this teardown runs once;
                 // the dictionary is replaced so a later Connect starts with no wrappers.
                 PublicBittrexWrapper.UnsubscribeAll().Wait();
+                foreach (var connector in _dictionaryConnectors)
+                    if (connector.Key.IsPrivateConnect)
+                        connector.Value.UnsubscribeAll().Wait();
                 _dictionaryConnectors = new Dictionary<Connector, BittrexWrapper>();
                 return;
             }
