@@ -567,6 +567,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void BitMart_new_orders_that_are_not_sent_come_back_not_sent()
+        {
+            // BitMartConnector's constructor reads LanguageModel (WPF): the instance is made without it, holding one private account and ETH_USDT in its table.
+            var connector = ConnectorDeribitTests.Bare<Connector.CryptoExchanges.BitMart.BitMartConnector>(
+                ("_dictionaryConnectors", new Dictionary<Connector.CryptoExchanges.BitMart.Models.BitMartConnectorSetting, Connector.CryptoExchanges.BitMart.BitMartWrapper> { [new() { IsPrivateConnect = true, Key = "p001c-bitmart", SecretKey = "secret" }] = null }));
+            typeof(AbstractTerminal).GetField("<BaseTable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(connector, new BaseTableTerminal());
+            connector.BaseTable.CurrentParamModelList.Add(new Securities { Symbol = "ETHUSDT", ShortName = "ETH_USDT", ClassCode = "BitMart (Spot)", LastPrice = 2000, Accuracy = 2 });
+            string Send(string symbol, bool market, bool postOnly) => connector.TransactionOrder(new Adapter.Model.ParamOfTransactionModel { TypeOrder = EnumTypeTransaction.NewOrder, Symbol = symbol, IsMarketOrder = market, IsPostOnly = postOnly,
+                Operation = EnumOperation.Buy, Quantity = 1, Price = 1000, Account = "p001c-bitmart", ClientCode = "secret" });
+
+            // A market order for a symbol not in the table, and a post-only limit order, send nothing.
+            Assert.All(new[] { Send("XBTUSDT", true, false), Send("ETHUSDT", false, true) }, id => Assert.True(string.IsNullOrWhiteSpace(id) || id == "0"));
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task BitMart_candle_history_two_full_windows_long_brings_the_last_window()
         {
             var now = DateTime.UtcNow;

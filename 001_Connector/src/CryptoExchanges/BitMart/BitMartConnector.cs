@@ -707,10 +707,14 @@ namespace Connector.CryptoExchanges.BitMart
 
                     if (paramOfTransaction.TypeOrder == EnumTypeTransaction.NewOrder)
                     {
-                        // The client order id is a GUID without dashes, 32 hex characters. It is
-                        // returned to the caller even when no order was sent, for example when the
-                        // instrument is missing or a post-only order is requested.
+                        // The client order id is a GUID without dashes, 32 hex characters. When no
+                        // order is sent, because the instrument is missing or a post-only order is
+                        // requested, "0" is returned instead.
                         var clOrdID = Guid.NewGuid().ToString().Replace("-", "");
+                        if (instrument == null || !paramOfTransaction.IsMarketOrder && paramOfTransaction.IsPostOnly)
+                        {
+                            return "0";
+                        }
 
                         if (!paramOfTransaction.IsMarketOrder && !paramOfTransaction.IsPostOnly &&
                             instrument != null)
