@@ -1106,7 +1106,7 @@ public class OkexWrapper
                                  : $"Okx ({TypeMarket.Margin})",
                          Symbol = pos.Instrument.ToSameFormatSymbol(),
                          NameSymbol = pos.Instrument.ToSameFormatSymbol(),
-                         Balance = Math.Abs(Convert.ToDouble(pos.PositionsQuantity))
+                         Balance = Convert.ToDouble(pos.PositionsQuantity)
                      }))
             {
                 var security = _abstractTerminal.BaseTable.CurrentParamModelList.Find(x =>
