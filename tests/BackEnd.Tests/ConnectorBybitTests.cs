@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Threading.Tasks.Dataflow;
 using BelbeNor;
 using BelbeNor.Table;
+using BelbeNor.Table.TableClass;
 using Bybit.Net.Enums;
 using Bybit.Net.Enums.V5;
 using Bybit.Net.Objects;
@@ -30,6 +31,25 @@ namespace BackEnd.Tests
 
             await rest.CancelOrderAsync("BTCUSDT", open.OrderId);
             Assert.DoesNotContain(await rest.GetOrdersAsync(), x => x.ClientOrderId == "cid-1");
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Bybit_CancelledSpotLimitOrderReachesTheTerminalCancelled()
+        {
+            var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p001bybit" + System.Guid.NewGuid().ToString("N")));
+            var key = "bybit-cancel-" + System.Guid.NewGuid().ToString("N");
+            var wrapper = new BybitWrapper(new QueueMessage(), terminal);
+            wrapper.bybitSocket = new BybitSocket(new BybitSocketClientOptions { ApiCredentials = new ApiCredentials(key, "secret") }, new QueueMessage(), terminal, "Spot");
+            await wrapper.SubscribeToAccountUpdateAsync();
+
+            var rest = new BybitRest(new BybitClientOptions { ApiCredentials = new ApiCredentials(key, "secret") }, new QueueMessage(), "Spot");
+            await rest.PlaceOrderAsync("BTCUSDT", OrderSideV5.Buy, NewOrderTypeV5.Limit, 0.001m, 30000m, TimeInForce.GoodTillCanceled, "cid-cancel");
+            var open = (await rest.GetOrdersAsync()).Single(x => x.ClientOrderId == "cid-cancel");
+            await rest.CancelOrderAsync("BTCUSDT", open.OrderId);
+
+            var cancelled = (Orders)ConnectorCryptoTests.Dequeue(terminal.QueueOrders, o => o.OrderId == open.OrderId && o.Status != EnumOrderStatus.Pending);
+            await wrapper.bybitSocket.UnsubscribeAllAsync();
+            Assert.Equal(EnumOrderStatus.Cancel, cancelled.Status);
         }
 
         [Fact]

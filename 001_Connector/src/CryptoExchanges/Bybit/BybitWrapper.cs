@@ -386,10 +386,10 @@ namespace Connector.CryptoExchanges.Bybit
                 else if (x.OrderType == OrderTypeV5.Limit && (x.Status == OrderStatusV5.Cancelled || x.Status == OrderStatusV5.PartiallyFilledCanceled))
                 {
                     // A cancelled or partially-filled-then-cancelled Limit order is sent with
-                    // status Executed and LastPriceOnCreated as the price.
+                    // status Cancelled and LastPriceOnCreated as the price.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
-                        Status = EnumOrderStatus.Performed,
+                        Status = EnumOrderStatus.Cancel,
                         Account = bybitTransaction.Key,
                         ClientCode = bybitTransaction.SecretKey,
                         QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
@@ -409,7 +409,7 @@ namespace Connector.CryptoExchanges.Bybit
                         ActionTime = x.UpdateTime,
                         ExchangeName = x.Category == Category.Spot ? SPOT : FUTURES,
                         Message = $"Symbol: {x.Symbol}, " +
-                        $"Status: {EnumOrderStatus.Performed}, " +
+                        $"Status: {EnumOrderStatus.Cancel}, " +
                         $"Number: {x.OrderId}," +
                         $"Id: {x.ClientOrderId}, " +
                         $"Balance: {x.Quantity - x.QuantityFilled}, Quantity: {x.Quantity}, Operation: {x.Side}",
