@@ -45,6 +45,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Huobi_SpotUserTradeHistoryBringsTheDealVolumeAsPriceTimesQuantity()
+        {
+            var terminal = NewTerminal();
+            var client = Client("huobi-trades-key");
+            var account = (await client.SpotApi.Account.GetAccountsAsync()).Data.First().Id;
+            await client.SpotApi.Trading.PlaceOrderAsync(account, "ETHUSDT", OrderSide.Buy, OrderType.Limit, 0.5m, 3300m);
+            var model = new AvalibleInstrumentsModel { Symbol = "ETHUSDT", ClassCode = "Huobi (Spot)", Security = new Securities { Symbol = "ETHUSDT", ClassCode = "Huobi (Spot)" } };
+
+            await Wrapper("huobi-trades-key", TypeMarket.Spot, terminal).GetAllUserTrades(new List<AvalibleInstrumentsModel> { model });
+            var deal = ConnectorCryptoTests.Dequeue(terminal.QueueDeals, d => true);
+            Assert.Equal(0.5, deal.Quantity);
+            Assert.Equal(deal.Price * 0.5, deal.Volume, 6);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Huobi_FuturesPositionOpenAtConnectIsLoadedWithTheUserData()
         {
             var terminal = NewTerminal();

@@ -1485,7 +1485,7 @@ namespace Connector.CryptoExchanges.Huobi
 						DateTrade = x.Timestamp,
 						Quantity = _typeMarket.Equals(TypeMarket.Spot) ? Convert.ToDouble(x?.Quantity) :
 						ticker.Security.LotSizeAccuracy != 0 ? (Convert.ToDouble(x.Quantity) / Math.Pow(10, ticker.Security.LotSizeAccuracy)) : (Convert.ToDouble(x.Quantity) * ticker.Security.LotSize),
-						Volume = _typeMarket.Equals(TypeMarket.Spot) ? Convert.ToDouble(x?.Quantity) :
+						Volume = _typeMarket.Equals(TypeMarket.Spot) ? Convert.ToDouble(x?.Quantity) * Convert.ToDouble(x?.Price) :
 						ticker.Security.LotSizeAccuracy != 0 ? ((Convert.ToDouble(x.Quantity) / Math.Pow(10, ticker.Security.LotSizeAccuracy)) * Convert.ToDouble(x?.Price)) : (Convert.ToDouble(x.Quantity) * Convert.ToDouble(x?.Price) * ticker.Security.LotSize)
 					}))
 					{
