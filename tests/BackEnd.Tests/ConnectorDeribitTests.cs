@@ -57,6 +57,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task Deribit_CancelledOptionOrderInTheHistoryCarriesTheOptionsClassCode()
+        {
+            var terminal = new TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p001deribit" + Guid.NewGuid().ToString("N")));
+            var key = "deribit-option-" + Guid.NewGuid().ToString("N");
+            var rest = Rest(key);
+            await rest.PlaceOrderAsync(DeribitDirection.buy, "BTC-25DEC26-70000-C", 1m, "limit", "option-1", 0.01m);
+            await rest.CancelOrderAsync((await rest.GetOpenOrdersAsync()).Single(x => x.Label == "option-1").OrderId);
+
+            Bare<DeribitWrapper>(("Key", key), ("SecretKey", "secret"), ("_typeMarket", DeribitTypeMarket.Option), ("_abstractTerminal", terminal), ("_derebitRestApi", rest)).GetUserData(true);
+            var order = terminal.QueueOrders.Single(x => x.UserId == "option-1");
+            Assert.Equal((EnumOrderStatus.Cancel, $"Deribit ({DeribitTypeMarket.Option})"), (order.Status, order.ClassCode));
+        }
+
+        [Fact]
         public async Task Deribit_FuturesBookReachesTheGlassBuffer()
         {
             var socket = Bare<DeribitSocket>(
