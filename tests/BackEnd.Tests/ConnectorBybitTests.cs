@@ -34,7 +34,7 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public async System.Threading.Tasks.Task Bybit_CancelledSpotLimitOrderReachesTheTerminalCancelled()
+        public async System.Threading.Tasks.Task Bybit_CancelledSpotLimitOrderReachesTheTerminalCancelledAtItsPrice()
         {
             var terminal = new Adapter.TransaqConnector.TransaqConnectorClass(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p001bybit" + System.Guid.NewGuid().ToString("N")));
             var key = "bybit-cancel-" + System.Guid.NewGuid().ToString("N");
@@ -49,7 +49,7 @@ namespace BackEnd.Tests
 
             var cancelled = (Orders)ConnectorCryptoTests.Dequeue(terminal.QueueOrders, o => o.OrderId == open.OrderId && o.Status != EnumOrderStatus.Pending);
             await wrapper.bybitSocket.UnsubscribeAllAsync();
-            Assert.Equal(EnumOrderStatus.Cancel, cancelled.Status);
+            Assert.Equal((EnumOrderStatus.Cancel, 30000d), (cancelled.Status, cancelled.Price));
         }
 
         [Fact]

@@ -352,8 +352,8 @@ namespace Connector.CryptoExchanges.Bybit
 
                 if (x.Status == OrderStatusV5.New)
                 {
-                    // A new order is reported as Pending with its limit price. The other branches
-                    // report LastPriceOnCreated instead.
+                    // A new order is reported as Pending with its limit price. Fills and
+                    // cancellations of non-Limit orders report LastPriceOnCreated instead.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
                         Status = EnumOrderStatus.Pending,
@@ -386,7 +386,7 @@ namespace Connector.CryptoExchanges.Bybit
                 else if (x.OrderType == OrderTypeV5.Limit && (x.Status == OrderStatusV5.Cancelled || x.Status == OrderStatusV5.PartiallyFilledCanceled))
                 {
                     // A cancelled or partially-filled-then-cancelled Limit order is sent with
-                    // status Cancelled and LastPriceOnCreated as the price.
+                    // status Cancelled and its limit price.
                     _abstractTerminal.QueueOrders.Enqueue(new Orders()
                     {
                         Status = EnumOrderStatus.Cancel,
@@ -395,7 +395,7 @@ namespace Connector.CryptoExchanges.Bybit
                         QuantityRemaining = Convert.ToDouble(x.Quantity - x.QuantityFilled),
                         Quantity = Convert.ToDouble(x.Quantity),
                         OrderId = x.OrderId.ToString(),
-                        Price = Convert.ToDouble(x.LastPriceOnCreated),
+                        Price = Convert.ToDouble(x.Price),
                         Symbol = x.Symbol,
                         Time = x.CreateTime,
                         UserId = x.ClientOrderId == null ? string.Empty : x.ClientOrderId,
