@@ -133,6 +133,23 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Kucoin_FuturesStreamQuantitiesUseTheLotFactorEvenWhenItIsNoPowerOfTen()
+        {
+            var key = "p001kc" + Guid.NewGuid().ToString("N");
+            var terminal = new TransaqConnectorClass(Path.Combine(Path.GetTempPath(), key));
+            terminal.BaseTable.CurrentParamModelList.Add(new Securities { Symbol = "ETHUSDTM", ClassCode = KucoinWrapper.FUTURES, LotSize = 0.05, LotSizeAccuracy = 2 });
+            KucoinWrapperFor(TypeMarket.Futures, terminal, key).SubscribeToAccountUpdateAsync(new List<AvalibleInstrumentsModel>
+                { new AvalibleInstrumentsModel { Symbol = "ETHUSDTM", ShortName = "ETHUSDTM", ClassCode = KucoinWrapper.FUTURES } }).Wait();
+
+            var id = KucoinClientFor(key).FuturesApi.Trading.PlaceOrderAsync("ETHUSDTM", OrderSide.Sell, NewOrderType.Limit, 3m, 3m, 3201m).Result.Data.Id;
+            KucoinClientFor(key + "-taker").FuturesApi.Trading.PlaceOrderAsync("ETHUSDTM", OrderSide.Buy, NewOrderType.Market, 1m, 1m).Wait();
+
+            var order = ConnectorCryptoTests.Dequeue(terminal.QueueOrders, o => o.OrderId == id && o.Status == EnumOrderStatus.Active);
+            Assert.Equal(0.15, order.Quantity);
+            Assert.Equal(0.05, ConnectorCryptoTests.Dequeue(terminal.QueueDeals, d => d.OrderId == id).Quantity);
+        }
+
+        [Fact]
         public void Kucoin_CancelledFuturesOrderIsReloadedAsCancelled()
         {
             var key = "p001kc" + Guid.NewGuid().ToString("N");

@@ -195,7 +195,7 @@ public class KucoinWrapper
 
         // A futures lot is LotSize * Multiplier, expressed in base units. For example, LotSize 1
         // and Multiplier 0.001 give a LotSize of 0.001 and a LotSizeAccuracy of 3. Socket handlers
-        // later rely on LotSizeAccuracy and LotSize to turn contract counts into base quantity.
+        // later rely on LotSize to turn contract counts into base quantity.
         securities.AddRange(futuresTickersTask.Result.Select(x =>
         {
             var security = new Securities
@@ -577,24 +577,24 @@ public class KucoinWrapper
                 // wins even when the update type would also match a later branch.
                 if (x.Status == ExtendedOrderStatus.New)
                 {
-                    // Futures quantities arrive as contract counts. When LotSizeAccuracy is
-                    // non-zero the count is divided by 10^accuracy, so accuracy 3 and 5 contracts
-                    // give 0.005. When it is 0 the count is multiplied by LotSize, so LotSize 10
-                    // and 5 contracts give 50. The same rule is repeated for remaining quantity,
-                    // positions and fills below, and it must stay in step across all of them.
+                    // Futures quantities arrive as contract counts and are multiplied by LotSize,
+                    // the contract's lot factor, as the REST paths do: LotSize 0.001 and 5
+                    // contracts give 0.005, LotSize 0.05 and 5 contracts give 0.25. The same rule
+                    // is repeated for remaining quantity, positions and fills below, and it must
+                    // stay in step across all of them.
                     order = new Orders
                     {
                         Status = EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
-                        QuantityRemaining = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity - x.QuantityFilled) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity - x.QuantityFilled) * ticker.LotSize,
+                        QuantityRemaining = Convert.ToDouble((x.Quantity - x.QuantityFilled) * (decimal)ticker.LotSize),
                         Price = Convert.ToDouble(price),
                         UserId = x.ClientOrderId == null ? String.Empty : x.ClientOrderId,
                         OrderId = x.OrderId.ToString(),
                         Time = x.OrderTime,
                         Symbol = FormatSpotSymbol(x.Symbol.ToUpper()),
                         ClassCode = FUTURES,
-                        Quantity = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity) * ticker.LotSize,
+                        Quantity = Convert.ToDouble((x.Quantity) * (decimal)ticker.LotSize),
                         Operation = x.Side.Equals(OrderSide.Sell) ? EnumOperation.Sell : EnumOperation.Buy,
                     };
 
@@ -622,14 +622,14 @@ public class KucoinWrapper
                     {
                         Account = _key,
                         ClientCode = _secret,
-                        QuantityRemaining = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity - x.QuantityFilled) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity - x.QuantityFilled) * ticker.LotSize,
+                        QuantityRemaining = Convert.ToDouble((x.Quantity - x.QuantityFilled) * (decimal)ticker.LotSize),
                         Price = Convert.ToDouble(price),
                         UserId = x.ClientOrderId == null ? String.Empty : x.ClientOrderId,
                         OrderId = x.OrderId.ToString(),
                         Time = x.OrderTime,
                         Symbol = FormatSpotSymbol(x.Symbol.ToUpper()),
                         ClassCode = FUTURES,
-                        Quantity = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity) * ticker.LotSize,
+                        Quantity = Convert.ToDouble((x.Quantity) * (decimal)ticker.LotSize),
                         Operation = x.Side.Equals(OrderSide.Sell) ? EnumOperation.Sell : EnumOperation.Buy,
                     };
 
@@ -658,13 +658,13 @@ public class KucoinWrapper
                         Status = x.Quantity == x.QuantityFilled ? EnumOrderStatus.Performed : EnumOrderStatus.Active,
                         Account = _key,
                         ClientCode = _secret,
-                        QuantityRemaining = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity - x.QuantityFilled) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity - x.QuantityFilled) * ticker.LotSize,
+                        QuantityRemaining = Convert.ToDouble((x.Quantity - x.QuantityFilled) * (decimal)ticker.LotSize),
                         OrderId = x.OrderId.ToString(),
                         Symbol = FormatSpotSymbol(x.Symbol.ToUpper()),
                         Price = Convert.ToDouble(price),
                         UserId = x.ClientOrderId == null ? String.Empty : x.ClientOrderId,
                         ClassCode = FUTURES,
-                        Quantity = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity) * ticker.LotSize,
+                        Quantity = Convert.ToDouble((x.Quantity) * (decimal)ticker.LotSize),
                         Operation = x.Side.Equals(OrderSide.Sell) ? EnumOperation.Sell : EnumOperation.Buy,
                         Time = x.OrderTime
                     };
@@ -692,8 +692,8 @@ public class KucoinWrapper
                         Status = EnumOrderStatus.Cancel,
                         Account = _key,
                         ClientCode = _secret,
-                        Quantity = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity) * ticker.LotSize,
-                        QuantityRemaining = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.Quantity - x.QuantityFilled) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.Quantity - x.QuantityFilled) * ticker.LotSize,
+                        Quantity = Convert.ToDouble((x.Quantity) * (decimal)ticker.LotSize),
+                        QuantityRemaining = Convert.ToDouble((x.Quantity - x.QuantityFilled) * (decimal)ticker.LotSize),
                         OrderId = x.OrderId.ToString(),
                         Symbol = FormatSpotSymbol(x.Symbol.ToUpper()),
                         Price = Convert.ToDouble(x.Price),
@@ -733,10 +733,8 @@ public class KucoinWrapper
                         OrderId = x.OrderId.ToString(),
                         TradeId = x.TradeId != null ? x.TradeId.ToString() : string.Empty,
                         DateTrade = x.OrderTime,
-                        Quantity = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x?.MatchQuantity) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x?.MatchQuantity) * ticker.LotSize,
-                        Volume = ticker.LotSizeAccuracy == 0
-                            ? Convert.ToDouble(x?.MatchQuantity * x?.MatchPrice) * ticker.LotSize
-                            : Convert.ToDouble(x?.MatchQuantity * x?.MatchPrice) / Math.Pow(10, ticker.LotSizeAccuracy),
+                        Quantity = Convert.ToDouble((x?.MatchQuantity) * (decimal)ticker.LotSize),
+                        Volume = Convert.ToDouble(x?.MatchQuantity * x?.MatchPrice * (decimal)ticker.LotSize),
                         IsMaker = x.Liquidity.Equals(LiquidityType.Maker) ? true : false,
                     };
 
@@ -787,7 +785,7 @@ public class KucoinWrapper
                     ClientCode = _secret,
                     Symbol = FormatSpotSymbol(x.Symbol.ToUpper()),
                     NameSymbol = FormatSpotSymbol(x.Symbol.ToUpper()),
-                    Balance = ticker.LotSizeAccuracy != 0 ? Convert.ToDouble(x.CurrentQuantity) / Math.Pow(10, ticker.LotSizeAccuracy) : Convert.ToDouble(x.CurrentQuantity) * ticker.LotSize,
+                    Balance = Convert.ToDouble((x.CurrentQuantity) * (decimal)ticker.LotSize),
                     ClassCode = FUTURES,
                 };
 
