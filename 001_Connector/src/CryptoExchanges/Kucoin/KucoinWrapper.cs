@@ -1600,7 +1600,9 @@ public class KucoinWrapper
         {
             var currentInterval = ConvertFuturesTimeFrame(timeFrame);
 
-            edTime = AddFutureTime(edTime, currentInterval, 1000);
+            // Futures candles are fetched in windows of 200 intervals, the most one futures
+            // response holds.
+            edTime = AddFutureTime(edTime, currentInterval, 200);
 
             for (int i = 0; i < int.MaxValue; i++)
             {
@@ -1617,9 +1619,8 @@ public class KucoinWrapper
                         break;
 
                     stTime = edTime;
-                    // After a window that returned data, futures advance the next window by only
-                    // 200 intervals. After an empty window they advance by 1000. Returned data can
-                    // overlap the next window, and the later filter does not remove duplicates.
+                    // Returned data can overlap the next window, and the later filter does not
+                    // remove duplicates.
                     edTime = AddFutureTime(edTime, currentInterval, 200);
 
                     if (kline.Data != null)
@@ -1632,7 +1633,7 @@ public class KucoinWrapper
                         break;
 
                     stTime = edTime;
-                    edTime = AddFutureTime(edTime, currentInterval, 1000);
+                    edTime = AddFutureTime(edTime, currentInterval, 200);
 
                     avalibleInstruments.SetProgress(stTime, realStartTime, realEndTime);
                 }
