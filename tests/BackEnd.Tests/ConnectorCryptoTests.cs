@@ -333,6 +333,21 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Phemex_spot_order_cancelled_reaches_the_table_as_cancel()
+        {
+            var terminal = NewTerminal();
+            var setting = new Connector.CryptoExchanges.Phemex.Models.PhemexSetting("p001c-phemex-" + Guid.NewGuid().ToString("N"), "secret", Connector.CryptoExchanges.Phemex.Enums.PhemexTypeMarket.Spot);
+            await new Connector.CryptoExchanges.Phemex.PhemexSocket(new Connector.CryptoExchanges.Phemex.Services.SocketPrivateService(setting), new QueueMessage(), terminal).SubscribeToUserDataAsync();
+            var rest = new Connector.CryptoExchanges.Phemex.PhemexRest(new Connector.CryptoExchanges.Phemex.Services.RestPrivateService(setting), new QueueMessage(), terminal, true);
+
+            await rest.PlaceOrderAsync("sETHUSDT", Phemes.Net.Enums.PhemexSide.Buy, Connector.CryptoExchanges.Phemex.Enums.PhemexAlgoOrderType.Limit, 0.1, 3000, "cid-phx-spot");
+            var active = (Orders)Dequeue(terminal.QueueOrders, o => o.Status == EnumOrderStatus.Active);
+            await rest.CancelOrderAsync("sETHUSDT", active.OrderId);
+
+            Assert.Equal(EnumOrderStatus.Cancel, Dequeue(terminal.QueueOrders, o => o.OrderId == active.OrderId).Status);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task Phemex_futures_order_filled_in_two_trades_loads_two_deals()
         {
             var terminal = NewTerminal();
