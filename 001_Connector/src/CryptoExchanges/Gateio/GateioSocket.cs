@@ -74,34 +74,34 @@ namespace Connector.CryptoExchanges.Gateio
         public BufferBlock<GateioTick> BufferTrades { get; set; } = new();
 
 
-        public Dictionary<string, BufferBlock<TickEntity>> BufferSpotStreamTrade { get; set; }
-        public Dictionary<string, BufferBlock<List<PerpetualFuturesTickUpdate>>> BufferFuturesStreamTrade { get; set; }
-        public Dictionary<string, BufferBlock<TickerEntity>> BufferSpotStreamTicker { get; set; }
-        public Dictionary<string, BufferBlock<PerpetualFuturesTickerEntity>> BufferFuturesStreamTicker { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<TickEntity>> BufferSpotStreamTrade { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<List<PerpetualFuturesTickUpdate>>> BufferFuturesStreamTrade { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<TickerEntity>> BufferSpotStreamTicker { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<PerpetualFuturesTickerEntity>> BufferFuturesStreamTicker { get; set; }
 
-        public Dictionary<string, BufferBlock<OrderBookUpdate>> BufferSpotStreamOrderBook { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<OrderBookUpdate>> BufferSpotStreamOrderBook { get; set; }
 
-        public Dictionary<string, BufferBlock<PerpetualFuturesOrderBookUpdate>>
+        public ConcurrentDictionary<string, BufferBlock<PerpetualFuturesOrderBookUpdate>>
             BufferFuturesStreamOrderBook { get; set; }
 
         public BufferBlock<IEnumerable<SpotBalanceUpdate>> BufferSpotBalanceUpdate { get; set; }
 
         public BufferBlock<IEnumerable<PerpetualFuturesBalance>> BufferFuturesBalanceUpdate { get; set; }
 
-        public Dictionary<string, BufferBlock<IEnumerable<OrderUpdate>>> BufferSpotOrderUpdate { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<IEnumerable<OrderUpdate>>> BufferSpotOrderUpdate { get; set; }
 
-        public Dictionary<string, BufferBlock<IEnumerable<PerpetualFuturesOrderUpdate>>>
+        public ConcurrentDictionary<string, BufferBlock<IEnumerable<PerpetualFuturesOrderUpdate>>>
             BufferFuturesOrderUpdate { get; set; }
 
-        public Dictionary<string, BufferBlock<IEnumerable<UserTradeUpdate>>> BufferSpotUserTradeUpdate { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<IEnumerable<UserTradeUpdate>>> BufferSpotUserTradeUpdate { get; set; }
 
-        public Dictionary<string, BufferBlock<IEnumerable<PerpetualFuturesUserTradeUpdate>>>
+        public ConcurrentDictionary<string, BufferBlock<IEnumerable<PerpetualFuturesUserTradeUpdate>>>
             BufferFuturesUserTradeUpdate { get; set; }
 
-        public Dictionary<string, BufferBlock<IEnumerable<PerpetualFuturesKlineUpdate>>>
+        public ConcurrentDictionary<string, BufferBlock<IEnumerable<PerpetualFuturesKlineUpdate>>>
             BufferFuturesCandlesticksUpdate { get; set; }
 
-        public Dictionary<string, BufferBlock<PerpetualFuturesBidAsk>> BufferFuturesBidAskUpdate { get; set; }
+        public ConcurrentDictionary<string, BufferBlock<PerpetualFuturesBidAsk>> BufferFuturesBidAskUpdate { get; set; }
 
         public BufferBlock<IEnumerable<PerpetualFuturesPositionUpdate>> BufferFuturesPositionsUpdate { get; set; }
 
@@ -153,22 +153,22 @@ namespace Connector.CryptoExchanges.Gateio
         private void Init()
         {
             FillErrorsDictionary();
-            BufferSpotStreamTrade = new Dictionary<string, BufferBlock<TickEntity>>();
-            BufferFuturesStreamTrade = new Dictionary<string, BufferBlock<List<PerpetualFuturesTickUpdate>>>();
-            BufferSpotStreamTicker = new Dictionary<string, BufferBlock<TickerEntity>>();
-            BufferFuturesStreamTicker = new Dictionary<string, BufferBlock<PerpetualFuturesTickerEntity>>();
-            BufferSpotStreamOrderBook = new Dictionary<string, BufferBlock<OrderBookUpdate>>();
-            BufferFuturesStreamOrderBook = new Dictionary<string, BufferBlock<PerpetualFuturesOrderBookUpdate>>();
+            BufferSpotStreamTrade = new ConcurrentDictionary<string, BufferBlock<TickEntity>>();
+            BufferFuturesStreamTrade = new ConcurrentDictionary<string, BufferBlock<List<PerpetualFuturesTickUpdate>>>();
+            BufferSpotStreamTicker = new ConcurrentDictionary<string, BufferBlock<TickerEntity>>();
+            BufferFuturesStreamTicker = new ConcurrentDictionary<string, BufferBlock<PerpetualFuturesTickerEntity>>();
+            BufferSpotStreamOrderBook = new ConcurrentDictionary<string, BufferBlock<OrderBookUpdate>>();
+            BufferFuturesStreamOrderBook = new ConcurrentDictionary<string, BufferBlock<PerpetualFuturesOrderBookUpdate>>();
 
-            BufferSpotOrderUpdate = new Dictionary<string, BufferBlock<IEnumerable<OrderUpdate>>>();
-            BufferFuturesOrderUpdate = new Dictionary<string, BufferBlock<IEnumerable<PerpetualFuturesOrderUpdate>>>();
+            BufferSpotOrderUpdate = new ConcurrentDictionary<string, BufferBlock<IEnumerable<OrderUpdate>>>();
+            BufferFuturesOrderUpdate = new ConcurrentDictionary<string, BufferBlock<IEnumerable<PerpetualFuturesOrderUpdate>>>();
 
-            BufferSpotUserTradeUpdate = new Dictionary<string, BufferBlock<IEnumerable<UserTradeUpdate>>>();
+            BufferSpotUserTradeUpdate = new ConcurrentDictionary<string, BufferBlock<IEnumerable<UserTradeUpdate>>>();
             BufferFuturesUserTradeUpdate =
-                new Dictionary<string, BufferBlock<IEnumerable<PerpetualFuturesUserTradeUpdate>>>();
+                new ConcurrentDictionary<string, BufferBlock<IEnumerable<PerpetualFuturesUserTradeUpdate>>>();
 
-            BufferFuturesCandlesticksUpdate = new Dictionary<string, BufferBlock<IEnumerable<PerpetualFuturesKlineUpdate>>>();
-            BufferFuturesBidAskUpdate = new Dictionary<string, BufferBlock<PerpetualFuturesBidAsk>>();
+            BufferFuturesCandlesticksUpdate = new ConcurrentDictionary<string, BufferBlock<IEnumerable<PerpetualFuturesKlineUpdate>>>();
+            BufferFuturesBidAskUpdate = new ConcurrentDictionary<string, BufferBlock<PerpetualFuturesBidAsk>>();
 
             BufferSpotBalanceUpdate = new BufferBlock<IEnumerable<SpotBalanceUpdate>>();
             BufferFuturesBalanceUpdate = new BufferBlock<IEnumerable<PerpetualFuturesBalance>>();
@@ -345,13 +345,13 @@ namespace Connector.CryptoExchanges.Gateio
                     // The id is removed only after UnsubscribeAsync has completed. If that call
                     // throws, the id and buffer stay, and a later call can retry the same id.
                     _dictionarySpotTradeUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferSpotStreamTrade.Remove(symbol.ShortName);
+                    BufferSpotStreamTrade.TryRemove(symbol.ShortName, out _);
                 }
                 else if (symbol.ClassCode == _futures && _dictionaryFuturesTradeUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesTradeUpdated[symbol.ShortName]);
                     _dictionaryFuturesTradeUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesStreamTrade.Remove(symbol.ShortName);
+                    BufferFuturesStreamTrade.TryRemove(symbol.ShortName, out _);
                 }
             }
         }
@@ -364,13 +364,13 @@ namespace Connector.CryptoExchanges.Gateio
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionarySpotTickerUpdated[symbol.ShortName]);
                     _dictionarySpotTickerUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferSpotStreamTicker.Remove(symbol.ShortName);
+                    BufferSpotStreamTicker.TryRemove(symbol.ShortName, out _);
                 }
                 else if (symbol.ClassCode == _futures && _dictionaryFuturesTickerUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesTickerUpdated[symbol.ShortName]);
                     _dictionaryFuturesTickerUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesStreamTicker.Remove(symbol.ShortName);
+                    BufferFuturesStreamTicker.TryRemove(symbol.ShortName, out _);
                 }
             }
             // Unsubscribing tickers also removes the futures bid/ask streams, matching how
@@ -386,7 +386,7 @@ namespace Connector.CryptoExchanges.Gateio
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesBidAskUpdated[symbol.ShortName]);
                     _dictionaryFuturesBidAskUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesBidAskUpdate.Remove(symbol.ShortName);
+                    BufferFuturesBidAskUpdate.TryRemove(symbol.ShortName, out _);
                 }
             }
         }
@@ -399,13 +399,13 @@ namespace Connector.CryptoExchanges.Gateio
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionarySpotOrderBookUpdated[symbol.ShortName]);
                     _dictionarySpotOrderBookUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferSpotStreamOrderBook.Remove(symbol.ShortName);
+                    BufferSpotStreamOrderBook.TryRemove(symbol.ShortName, out _);
                 }
                 else if (symbol.ClassCode == _futures && _dictionaryFuturesOrderBookUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesOrderBookUpdated[symbol.ShortName]);
                     _dictionaryFuturesOrderBookUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesStreamOrderBook.Remove(symbol.ShortName);
+                    BufferFuturesStreamOrderBook.TryRemove(symbol.ShortName, out _);
                 }
             }
         }
@@ -437,26 +437,26 @@ namespace Connector.CryptoExchanges.Gateio
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionarySpotOrderUpdated[symbol.ShortName]);
                     _dictionarySpotOrderUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferSpotOrderUpdate.Remove(symbol.ShortName);
+                    BufferSpotOrderUpdate.TryRemove(symbol.ShortName, out _);
                 }
                 else if (symbol.ClassCode == _futures && _dictionaryFuturesOrderUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesOrderUpdated[symbol.ShortName]);
                     _dictionaryFuturesOrderUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesOrderUpdate.Remove(symbol.ShortName);
+                    BufferFuturesOrderUpdate.TryRemove(symbol.ShortName, out _);
                 }
 
                 if (symbol.ClassCode == _spot && _dictionarySpotUserTradeUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionarySpotUserTradeUpdated[symbol.ShortName]);
                     _dictionarySpotUserTradeUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferSpotUserTradeUpdate.Remove(symbol.ShortName);
+                    BufferSpotUserTradeUpdate.TryRemove(symbol.ShortName, out _);
                 }
                 else if (symbol.ClassCode == _futures && _dictionaryFuturesUserTradeUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesUserTradeUpdated[symbol.ShortName]);
                     _dictionaryFuturesUserTradeUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesUserTradeUpdate.Remove(symbol.ShortName);
+                    BufferFuturesUserTradeUpdate.TryRemove(symbol.ShortName, out _);
                 }
             }
         }
@@ -470,26 +470,26 @@ namespace Connector.CryptoExchanges.Gateio
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionarySpotOrderUpdated[symbol.ShortName]);
                     _dictionarySpotOrderUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferSpotOrderUpdate.Remove(symbol.ShortName);
+                    BufferSpotOrderUpdate.TryRemove(symbol.ShortName, out _);
                 }
                 else if (symbol.ClassCode == _futures && _dictionaryFuturesOrderUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesOrderUpdated[symbol.ShortName]);
                     _dictionaryFuturesOrderUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesOrderUpdate.Remove(symbol.ShortName);
+                    BufferFuturesOrderUpdate.TryRemove(symbol.ShortName, out _);
                 }
 
                 if (symbol.ClassCode == _spot && _dictionarySpotUserTradeUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionarySpotUserTradeUpdated[symbol.ShortName]);
                     _dictionarySpotUserTradeUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferSpotUserTradeUpdate.Remove(symbol.ShortName);
+                    BufferSpotUserTradeUpdate.TryRemove(symbol.ShortName, out _);
                 }
                 else if (symbol.ClassCode == _futures && _dictionaryFuturesUserTradeUpdated.ContainsKey(symbol.ShortName))
                 {
                     await _gateioSocket.UnsubscribeAsync(_dictionaryFuturesUserTradeUpdated[symbol.ShortName]);
                     _dictionaryFuturesUserTradeUpdated.TryRemove(symbol.ShortName, out _);
-                    BufferFuturesUserTradeUpdate.Remove(symbol.ShortName);
+                    BufferFuturesUserTradeUpdate.TryRemove(symbol.ShortName, out _);
                 }
             }
         }
@@ -748,7 +748,7 @@ namespace Connector.CryptoExchanges.Gateio
                             var bufferTickerSpot = new BufferBlock<TickerEntity>();
                             // The buffer must be added before SubscribeToSpotTickerAsync, because
                             // its callback looks the buffer up by ShortName on every message.
-                            BufferSpotStreamTicker.Add(item.ShortName, bufferTickerSpot);
+                            BufferSpotStreamTicker.TryAdd(item.ShortName, bufferTickerSpot);
                             await SubscribeToSpotTickerAsync(item);
                             var block = new ActionBlock<TickerEntity>(data =>
                             {
@@ -777,7 +777,7 @@ namespace Connector.CryptoExchanges.Gateio
                         if (!BufferFuturesStreamTicker.ContainsKey(item.ShortName))
                         {
                             var bufferTickerFutures = new BufferBlock<PerpetualFuturesTickerEntity>();
-                            BufferFuturesStreamTicker.Add(item.ShortName, bufferTickerFutures);
+                            BufferFuturesStreamTicker.TryAdd(item.ShortName, bufferTickerFutures);
                             // The ticker is subscribed before bid/ask, and the bid/ask
                             // subscription registers its own buffer. The indexer used when linking
                             // the bid/ask consumer therefore relies on that buffer having been
@@ -933,7 +933,7 @@ namespace Connector.CryptoExchanges.Gateio
                     // The buffer is registered before subscribing because the stream callback
                     // indexes it by ShortName. No consumer is linked here, so readers of
                     // BufferSpotStreamOrderBook have to link their own.
-                    BufferSpotStreamOrderBook.Add(avalibleInstrumentsModel.ShortName, bufferSpotStreamOrderBook);
+                    BufferSpotStreamOrderBook.TryAdd(avalibleInstrumentsModel.ShortName, bufferSpotStreamOrderBook);
                     await SubscribeToSpotOrderBookUpdates(avalibleInstrumentsModel);
                 }
 
@@ -947,7 +947,7 @@ namespace Connector.CryptoExchanges.Gateio
                 if (!BufferFuturesStreamOrderBook.ContainsKey(avalibleInstrumentsModel.ShortName))
                 {
                     var bufferFuturesStreamOrderBook = new BufferBlock<PerpetualFuturesOrderBookUpdate>();
-                    BufferFuturesStreamOrderBook.Add(avalibleInstrumentsModel.ShortName,
+                    BufferFuturesStreamOrderBook.TryAdd(avalibleInstrumentsModel.ShortName,
                         bufferFuturesStreamOrderBook);
                     await SubscribeToFuturesOrderBookUpdates(avalibleInstrumentsModel);
                 }
@@ -1066,7 +1066,7 @@ namespace Connector.CryptoExchanges.Gateio
                         {
                             var orderSpotBuffer = new BufferBlock<IEnumerable<OrderUpdate>>();
 
-                            BufferSpotOrderUpdate.Add(x.ShortName, orderSpotBuffer);
+                            BufferSpotOrderUpdate.TryAdd(x.ShortName, orderSpotBuffer);
                         }
                         
                         await SubscribeToSpotOrderUpdatesAsync(x);
@@ -1074,7 +1074,7 @@ namespace Connector.CryptoExchanges.Gateio
                         if (!BufferSpotUserTradeUpdate.ContainsKey(x.ShortName))
                         {
                             var dealsBufferSpot = new BufferBlock<IEnumerable<UserTradeUpdate>>();
-                            BufferSpotUserTradeUpdate.Add(x.ShortName, dealsBufferSpot);
+                            BufferSpotUserTradeUpdate.TryAdd(x.ShortName, dealsBufferSpot);
                         }
 
                         await SubscribeToSpotUserTradeUpdatesAsync(x);
@@ -1100,7 +1100,7 @@ namespace Connector.CryptoExchanges.Gateio
                         {
                             var orderFuturesBuffer = new BufferBlock<IEnumerable<PerpetualFuturesOrderUpdate>>();
 
-                            BufferFuturesOrderUpdate.Add(x.ShortName, orderFuturesBuffer);
+                            BufferFuturesOrderUpdate.TryAdd(x.ShortName, orderFuturesBuffer);
                         }
                         
                         await SubscribeToFuturesOrderUpdatesAsync(userId, x);
@@ -1108,7 +1108,7 @@ namespace Connector.CryptoExchanges.Gateio
                         if (!BufferFuturesUserTradeUpdate.ContainsKey(x.ShortName))
                         {
                             var dealsBufferFuture = new BufferBlock<IEnumerable<PerpetualFuturesUserTradeUpdate>>();
-                            BufferFuturesUserTradeUpdate.Add(x.ShortName, dealsBufferFuture);
+                            BufferFuturesUserTradeUpdate.TryAdd(x.ShortName, dealsBufferFuture);
                         }
 
                         await SubscribeToFuturesUserTradeUpdatesAsync(userId, x);
@@ -1392,7 +1392,7 @@ namespace Connector.CryptoExchanges.Gateio
             if (!BufferFuturesBidAskUpdate.ContainsKey(symbol.ShortName))
             {
                 var bufferFuturesBidAskUpdate = new BufferBlock<PerpetualFuturesBidAsk>();
-                BufferFuturesBidAskUpdate.Add(symbol.ShortName, bufferFuturesBidAskUpdate);
+                BufferFuturesBidAskUpdate.TryAdd(symbol.ShortName, bufferFuturesBidAskUpdate);
             }
 
             // Unlike the other subscriptions, bid/ask is tried only once, with no retry loop.
